@@ -1,0 +1,40 @@
+/// <summary>
+/// Client service for entering a store, identified by its store id.
+/// </summary>
+public class GSFEnterStoreSvc : GSFClientService
+{
+	public GSFEnterStoreSvc()
+	{ }
+
+	public class GSFRequest : GSFClientService.GSFRequest
+	{
+		public GSFOID storeID;
+
+		public GSFRequest( GSFOID storeID ) : base()
+		{
+			this.storeID = storeID;
+		}
+
+		public override void SerializeMembers( ProtocolType protocol, GSFIProtocolOutput output )
+		{
+			base.SerializeMembers( protocol, output );
+			// The id is written after the base members.
+			output.Write( storeID );
+		}
+
+		public override void DeserializeMembers( ProtocolType protocol, GSFIProtocolInput input )
+		{
+			base.DeserializeMembers( protocol, input );
+			storeID = (GSFOID)input.ReadObject(typeof(GSFOID));
+		}
+	}
+
+	/// <summary>
+	/// The reply adds no fields beyond the base members.
+	/// </summary>
+	public class GSFResponse : GSFClientService.GSFResponse
+	{
+		public GSFResponse() : base()
+		{ }
+	}
+}

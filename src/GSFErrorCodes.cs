@@ -1,0 +1,235 @@
+using UnityEngine;
+
+/// <summary>
+/// Error code tables for server replies. The values are sent on the wire, so each number must match
+/// the server; renumbering a member changes which error a reply is read as.
+/// </summary>
+public class GSFErrorCodes
+{
+	/// <summary>
+	/// Transport-level result codes. OK is 0 and INCOMPLETE is -1; the other members fall in bands
+	/// of ten, such as 40-59 for communication failures.
+	/// </summary>
+	public enum ResultCodeError
+	{
+		INCOMPLETE = -1,
+		OK	= 0,
+		APP = 5,
+		APP_DB = 6,
+		ERR = 10,
+		QUEUE = 11,
+		DB	= 20,
+		DB_QUEUE = 21,
+		DB_NO_RETRY = 22,
+		REDIR = 23,
+		REDIR_TTL = 24,
+		NO_MEM = 30,
+		COMM = 40,
+		CONN_FAILED = 41,
+		DISCONNECT = 42,
+		SHUTDOWN = 43,
+		IO = 44,
+		TIMEOUT	= 45,
+		BUSY = 46,
+		COMM_INIT = 47,
+		CANCEL = 48,
+		WOULD_BLOCK	= 49,
+		PROTOCOL_VER = 50,
+		SERIALIZE = 51,
+		PENDING_IO = 52,
+		ASYNC = 53,
+		CONN = 54,
+		CHNL_CLOSED = 55,
+		CONN_EXHST = 56,
+		NO_DEST = 57,
+		CHRONO = 58,
+		NOT_READY = 59
+	}
+	
+	/// <summary>
+	/// Errors common to every service. SESSION (43) is exposed as
+	/// GSFErrorMessageHelper.ERROR_SESSION_INACTIVE, so changing its value changes that constant
+	/// too.
+	/// </summary>
+	public enum CommonServiceErrors
+	{
+		ILG = -1,
+		OK = 0,
+		CONTINUE = 1,
+		ERR	= 10,
+		TYPE = 11,
+		INTERLOCK = 12,
+		NO_INTERLOCK = 13,
+		INPUT = 14,
+		DUP_REQUEST	= 15,
+		SVC_VER = 16,
+		MULT_ERRS = 17,
+		NOT_FOUND = 18,
+		NOT_IMPLEMENTED	= 19,
+		MEMORY = 20,
+		NOT_READY = 21,
+		STATE = 22,
+		BIND = 23,
+		PERM = 40,
+		XPERM = 41,
+		AUTH = 42,
+		SESSION = 43,
+		NO_SPACE = 50,
+		FILE_PATH = 51,
+		FILE_NAME = 52,
+		FILE = 53,
+		FILE_IO = 54,
+		FILE_MODE = 55,
+		FILE_DAMAGED = 56,
+		FILE_ACCESS = 57,
+		FILE_NF	= 58,
+		FILE_RENAME = 59,
+		FILE_MOVE = 60,
+		FILE_COPY = 61,
+		DB = 70,
+		DUP_KEY	= 71,
+		DBRC_UNKNOWN = 72
+	}
+
+	/// <summary>
+	/// Location service codes start at 101, which overlaps the user and sync codes. A bare number
+	/// can match members of several of these enums.
+	/// </summary>
+	public enum LocationServiceErros {
+		LOC_UNKNOWN	= 101,
+		BUILDING_UNKNOWN = 102,
+		SYNC_NOTIFY_FAIL = 301,
+		NPC_ALREADY_ACTIVE = 350,
+		NPC_NOT_ACTIVE = 351,
+		NPC_SCRIPT_COMPLETE = 352,
+		NPC_SCRIPT_GEN = 353,
+		NPC_IS_NOT_FOUND = 354,
+		NPC_AGENT_PAUSED = 355,
+		NPC_AGENT_RESUMED = 356,
+		DCACHE_PUT_FAIL = 400,
+		DCACHE_GET_FAIL = 401,
+		DCACHE_REMOVE_FAIL = 402
+	}
+	
+	/// <summary>
+	/// User service codes run in sequence from 100 to 181, then jump to 190 and 200-202. A new code
+	/// appended at 182 would keep the sequence without touching the numbers already in use.
+	/// </summary>
+	public enum UserServiceErrors
+	{
+		USER_UNKNOWN = 100,
+		MAZE_EDIT_IN_PROGRESS = 101,
+		INVALID_CODE = 102,
+		INVALID_CODE_TYPE = 103,
+		MAZE_INVALID = 104,
+		MAZE_SEARH_CRITERIA_INVALID = 105,
+		MAZE_EDIT_NOT_STARTED = 106,
+		FRIEND_REQUEST_OK = 107,
+		FRIEND_REQUEST_PENDING = 108,
+		FRIEND_REQUEST_BLOCKED = 109,
+		FRIEND_REQUEST_DELETED = 110,
+		NO_PENDING_INVITE = 111,
+		MAZE_RATING_INVALID = 112,
+		MAZE_HOME_CANNOT_PUBLISH = 113,
+		MAZE_HOME_CANNOT_DELETE = 114,
+		MAZE_PUBLISHED = 115,
+		NOTIFICATION_INVALID = 116,
+		NOTIFICATION_READ = 117,
+		NAME_REQUIRED = 118,
+		NAME_INVALID = 119,
+		NOTIFICATION_CATEGORY_INVALID = 120,
+		NOTIFICATION_OPTION_INVALID = 121,
+		NOTIFICATION_TYPE_INVALID = 122,
+		MAZE_NOT_PUBLISHED = 123,
+		MAZE_PUBLISH_EXPIRED = 124,
+		INVALID_MANAGE_FRIEND_ACTION = 125,
+		INVALID_FRIEND	= 126,
+		ITEM_INVALID = 127,
+		ITEM_CATEGORY_INVALID = 128,
+		COLLECTION_INVALID = 129,
+		INVENTORY_INVALID = 130,
+		PLAYER_COLLECTION_ITEM_INVALID = 131,
+		ORDINAL_INVALID = 132,
+		FRIEND_PLAYER_INVALID = 133,
+		FRIEND_REQUEST_RECEIVED	= 134,
+		NO_RECEIVED_INVITE	= 135,
+		PLAYER_BUSY = 136,
+		FAILED_ADD_CHAT_PRIVATE_GROUP_MEMBER = 137,
+		PRIVATE_CHAT_GROUP_FULL = 138,
+		PLAYER_CHAT_GROUP_MEMBER_INVALID = 139,
+		PRIVATE_CHAT_GROUP_DISBANDED = 140,
+		PLAYER_CHAT_GROUP_INVALID = 141,
+		ALREADY_COMPLETED_DAILY_ACTIVITY = 142,
+
+		QUEST_INVALID = 143,
+		PLAYER_QUEST_INVALID = 144,
+		QUEST_INVENTORY_INVALID = 145,
+		SLOT_INVALID = 146,
+
+		GAME_INVALID = 147,
+		QUEST_STATE_INVALID	= 148,
+		
+		PLAYER_AVATAR_INVALID	= 149,		
+		ZONE_INVALID = 150,
+		
+		GAME_INACTIVE = 151,
+		PLAYER_WEEKLY_AWARD_ID_INVALID = 152,
+		
+		PLAYER_GIFT_INVALID = 153,
+		GIFT_ALREADY_SENT	= 154,
+		GIFT_ALREADY_OPENED	= 155,
+		GIFT_ALREADY_RECEIVED = 156,
+		GIFT_NOT_GIFTED	= 157,
+		GIFT_ALREADY_REJECTED = 158,
+		GIFT_HAS_NOT_BEEN_SENT	= 159,
+		ALREADY_SEND_GIFT_FOR_TODAY = 160,
+		
+		YARD_ROTATION_INVALID = 161,
+		YARD_POSITION_INVALID = 162,
+		
+		INVALID_PURCHASES	= 163,
+		INSUFFICIENT_FUNDS	= 164,
+		
+		NO_AVAILABLE_SHARD	= 165,
+		
+		INVALID_CRAFTABLE_ITEM = 166,
+		NO_AVAILABLE_ITEMS_FOR_CRAFT = 167,
+		ITEM_NOT_CONSUMABLE = 168,
+		NOTIFICATION_ALREADY_READ = 169,
+		FAILED_UPDATE_LANG_LOCALE_ID = 170,
+		USERNAME_NOT_AVAILABLE = 171,
+		BAD_STRING = 172,
+		ALREADY_MAX_OUTFITS	= 173,
+		OUTFIT_ITEM_WORE_BY_AVATAR = 174,
+		FRIEND_ALREADY_BLOCKED = 175,
+		FRIEND_ALREADY_DELETED = 176,
+		FRIEND_ALREADY_UNBLOCKED = 177,
+		NICKNAME_INVALID = 178,
+		PLAYER_INVALID = 179,
+		NO_START_QUEST_FOR_NPC = 180,
+		DYNAMIC_SURPRISE_INVALID = 181,
+
+		SYNC = 190,
+
+		INVALID_NPC = 200,
+		NOT_IN_ZONE = 201,
+		INVALID_LOC = 202
+	}
+	
+	/// <summary>
+	/// Sync service codes 100-108. For example, LOC_UNKNOWN here is 103, while the location service
+	/// uses 101 for its own LOC_UNKNOWN.
+	/// </summary>
+	public enum SyncServiceErrors
+	{
+		ILG_MOVE = 100,
+		VILLAGE_UNKNOWN = 101,
+		VILLAGE_INIT = 102,
+		LOC_UNKNOWN = 103,
+		USER_UNKNOWN = 104,
+		ALREADY_STARTED = 105,
+		ALREADY_QUEUED = 106,
+		SERVER_UNKNOWN = 107,
+		REFUSED = 108
+	}	
+}

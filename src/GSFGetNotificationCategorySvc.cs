@@ -1,0 +1,79 @@
+using System.Xml.Serialization;
+
+public class GSFGetNotificationCategorySvc : GSFClientService {				// This is used by Client to send a service request to the server
+
+	#region Constructor Method
+
+	public GSFGetNotificationCategorySvc() : base() {
+	}
+
+	#endregion
+
+	#region Inner Classes
+
+	public class GSFRequest : GSFClientService.GSFRequest {
+        public GSFOID notificationCategoryID;
+
+		#region Constructor Methods
+
+		public GSFRequest(GSFOID notificationCategoryID) : base() {
+            this.notificationCategoryID = notificationCategoryID;
+		} // constructor
+
+		#endregion
+
+		#region Common Methods
+
+		#region Serialization/Deserialization methods
+
+		public override void SerializeMembers(GSFIProtocolOutput.ProtocolType protocol, GSFIProtocolOutput output) {
+			base.SerializeMembers(protocol, output);
+
+			// The category ID is the only field after the base members.
+			output.Write(notificationCategoryID);
+
+		} // SerializeMembers
+
+		public override void DeserializeMembers(GSFIProtocolInput.ProtocolType protocol, GSFIProtocolInput input) {
+			base.DeserializeMembers(protocol, input);
+
+			// Read as GSFOID to mirror the write.
+			notificationCategoryID = (GSFOID)input.ReadObject(typeof(GSFOID));
+
+		} // Deserialize
+
+		#endregion // Serial
+
+		#endregion // Common
+	} // GSFRequest
+
+	public class GSFResponse : GSFClientService.GSFResponse {
+		public GSFNotificationCategory notificationCategory;
+
+		#region Common Methods
+
+
+		#region Serialization/Deserialization methods
+
+		public override void SerializeMembers(GSFIProtocolOutput.ProtocolType protocol, GSFIProtocolOutput output) {
+			base.SerializeMembers(protocol, output);
+			// One category object follows the base members.
+			output.Write(notificationCategory);
+
+		} // SerializeMembers
+
+		public override void DeserializeMembers(GSFIProtocolInput.ProtocolType protocol, GSFIProtocolInput input) {
+			base.DeserializeMembers(protocol, input);
+
+			// The cast must match the type passed to ReadObject.
+			notificationCategory = (GSFNotificationCategory)input.ReadObject(typeof(GSFNotificationCategory));
+
+		} // Deserialize
+
+		#endregion // Serial
+
+		#endregion // Common
+	} // GSFResponse
+
+	#endregion // InnerClasses
+} // GSFGetNotificationCategorySvc

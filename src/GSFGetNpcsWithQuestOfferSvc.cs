@@ -1,0 +1,56 @@
+using System.Xml.Serialization;
+using System.Collections.Generic;
+
+public class GSFGetNpcsWithQuestOfferSvc : GSFClientService {				// This is used by Client to send a service request to the server
+
+	#region Constructor Method
+
+	public GSFGetNpcsWithQuestOfferSvc() : base() {
+	}
+
+	#endregion
+
+	#region Inner Classes
+
+	/// <summary>
+	/// Adds no fields; only the base members are sent.
+	/// </summary>
+	public class GSFRequest : GSFClientService.GSFRequest {
+		#region Constructor Methods
+
+		public GSFRequest() : base() {
+		} // constructor
+
+		#endregion
+	} // GSFRequest
+
+	public class GSFResponse : GSFClientService.GSFResponse {
+		public List<GSFNPC> npcs;
+
+		#region Common Methods
+
+
+		#region Serialization/Deserialization methods
+
+		public override void SerializeMembers(GSFIProtocolOutput.ProtocolType protocol, GSFIProtocolOutput output) {
+			base.SerializeMembers(protocol, output);
+			// The NPC list is the only payload.
+			output.Write(npcs);
+
+		} // SerializeMembers
+
+		public override void DeserializeMembers(GSFIProtocolInput.ProtocolType protocol, GSFIProtocolInput input) {
+			base.DeserializeMembers(protocol, input);
+
+			// Reads back the list written above.
+			npcs = input.ReadObjectList<GSFNPC>();
+
+		} // Deserialize
+
+		#endregion // Serial
+
+		#endregion // Common
+	} // GSFResponse
+
+	#endregion // InnerClasses
+} // GSFGetNpcsWithQuestOfferSvc

@@ -1,0 +1,4 @@
+public class GSFHomeTheme : GSFAssetContainer
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to GSFService.
+/// </summary>
+public class GSFRemoteService : GSFService {
+
+	
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds no fields and does not take part in the protocol.
+/// </summary>
+public class GSFStoreDetails {
+	public GSFStoreDetails() {
+	}
+}

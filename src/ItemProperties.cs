@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ItemProperties : MonoBehaviour
+{
+    public enum BlockType
+    {
+        All,
+        AllExceptRug,
+    }
+
+    public BlockType blockType = BlockType.AllExceptRug;
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class LoadZoneSimpleCommand : QueueableObject
+{
+    public LoadZoneSimpleCommand()
+    {
+    }
+
+    public override void Begin()
+    {
+
+        // With a current zone nothing is loaded; otherwise it falls back to "Spring Bay".
+        if (ZoneManager.Instance.currentZone != null)
+        {
+            End();
+        }
+        else
+        {
+            Debug.LogError("ZoneManager.Instance.currentZone is null");
+            GSFZone homeZone = ZoneManager.Instance.GetZoneByZoneName("Spring Bay");
+
+            NotificationService<GSFZoneInstance>.AddListener("InitLocationEvent", LocationResponse);
+            ZoneManager.Instance.InitLocationZone(homeZone.oid);
+        }
+
+    }
+
+    /// <summary>
+    /// The listener is never removed, so a later InitLocationEvent calls End again.
+    /// </summary>
+    private void LocationResponse(GSFZoneInstance zone)
+    {
+        End();
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Shared base for these business objects; it adds no members.
+/// </summary>
+public class MelsaVoObject : GSFBusinessObject {
+    public MelsaVoObject()
+    {
+		
+    }
+}

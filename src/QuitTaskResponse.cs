@@ -1,0 +1,7 @@
+public class QuitTaskResponse {
+	/// <summary>
+	/// Names which task instance the quit applies to.
+	/// </summary>
+	public GSFOID TaskInstanceId;
+	public bool IsAbandoned;
+}

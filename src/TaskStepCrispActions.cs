@@ -1,0 +1,18 @@
+using UnityEngine;
+
+using GSFGetCrispActionsSvc;
+
+/// <summary>
+/// Sends the crisp actions request with an empty request body and the base handlers.
+/// </summary>
+public class TaskStepCrispActions : TaskStep
+{
+    public TaskStepCrispActions() : base((int)UserMessageType.GSF_GET_CRISP_ACTIONS)
+    {
+    }
+
+    public override void Run()
+    {
+        CMSVerify.Instance.UserServiceCall(this.type, new GSFGetCrispActionsSvc.GSFRequest(), new GSFSession.CallResponseHandler(this.SuccessHandler), ErrorHandler);
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+using GSFGetItemCategoriesSvc;
+
+/// <summary>
+/// Sends the item categories request with an empty request body and the base handlers.
+/// </summary>
+public class TaskStepItemCategories : TaskStep
+{
+    public TaskStepItemCategories() : base((int)UserMessageType.GSF_GET_ITEM_CATEGORIES)
+    {}
+
+    public override void Run()
+    {
+        CMSVerify.Instance.UserServiceCall(this.type, new GSFGetItemCategoriesSvc.GSFRequest(), new GSFSession.CallResponseHandler(this.SuccessHandler), ErrorHandler);
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+using GSFGetPlayerNpcsSvc;
+
+/// <summary>
+/// Requests the NPCs of one player within one zone; the response goes to the given callback.
+/// </summary>
+public class TaskStepPlayerNPC : TaskStep
+{
+	private GSFOID playerId;
+	private GSFOID zoneId;
+
+    public TaskStepPlayerNPC(GSFOID playerId, GSFOID zoneId, GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_GET_PLAYER_NPCS, callback) 
+	{
+		this.playerId = playerId;
+		this.zoneId = zoneId;
+	}
+
+    public override void Run()
+    {
+		CMSVerify.Instance.UserServiceCall(this.type, new GSFGetPlayerNpcsSvc.GSFRequest(playerId, zoneId), new GSFSession.CallResponseHandler(this.SuccessHandler), ErrorHandler);
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+using GSFGetDebugQuestsSvc;
+
+/// <summary>
+/// Uses the debug quests service to list quest ids; the request filter is null.
+/// </summary>
+public class TaskStepQuestsIDs : TaskStep
+{
+    public TaskStepQuestsIDs(GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_GET_DEBUG_QUESTS, callback)
+    {
+    }
+
+    public override void Run()
+    {
+        CMSVerify.Instance.UserServiceCall(this.type, new GSFGetDebugQuestsSvc.GSFRequest(null), new GSFSession.CallResponseHandler(this.SuccessHandler), ErrorHandler);
+    }
+}

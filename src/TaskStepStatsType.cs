@@ -1,0 +1,18 @@
+using UnityEngine;
+
+using GSFGetStatsTypeSvc;
+
+/// <summary>
+/// Sends the stats type request with an empty request body and the base handlers.
+/// </summary>
+public class TaskStepStatsType : TaskStep
+{
+    public TaskStepStatsType() : base((int)UserMessageType.GSF_GET_STATS_TYPE)
+    {
+    }
+
+    public override void Run()
+    {
+        CMSVerify.Instance.UserServiceCall(this.type, new GSFGetStatsTypeSvc.GSFRequest(), new GSFSession.CallResponseHandler(this.SuccessHandler), ErrorHandler);
+    }
+}

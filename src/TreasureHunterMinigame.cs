@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Treasure hunt reuses the jump mini-game's behaviour unchanged.
+/// </summary>
+public class TreasureHunterMinigame : JumpGameMiniGame {
+}

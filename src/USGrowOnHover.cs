@@ -1,0 +1,94 @@
+using System;
+using UnityEngine;
+
+public class USGrowOnHover : UIScript
+{
+	private Rect mRect;
+
+	private bool mSaved;
+
+	private float mSize;
+
+	private float mTarget;
+
+	private float mAmount = 0.4f;
+
+	public bool isMoving;
+
+	public float amount
+	{
+		get
+		{
+			return mAmount;
+		}
+		set
+		{
+			mAmount = value;
+		}
+	}
+
+	/// <summary>
+	/// Target size is 1 only while the mouse is inside the owner's rect and the widget under the
+	/// mouse is the owner or one of its ancestors.
+	/// </summary>
+	public override void OnUpdate(bool dimensionsChanged)
+	{
+		UIWidget widgetUnderMouse = UIManager.Instance.widgetUnderMouse;
+		if (widgetUnderMouse != null)
+		{
+			USTween script = widgetUnderMouse.GetScript<USTween>();
+			// While any tween runs on the hovered widget, growth is cancelled at once without
+			// restoring the rect.
+			if (script != null && script.tweener != null)
+			{
+				mSize = (mTarget = 0f);
+				mSaved = false;
+				return;
+			}
+			mTarget = ((owner.region.rect.Contains(Mouse.Instance.position / UIManager.Instance.resolutionScale) && (widgetUnderMouse == owner || owner.IsChildOf(widgetUnderMouse))) ? 1 : 0);
+		}
+		else
+		{
+			mTarget = 0f;
+		}
+		if (mSize == mTarget)
+		{
+			isMoving = false;
+			return;
+		}
+		isMoving = true;
+		// Keeps the resting rect from the start of a grow, so scaling always works from the
+		// original size and never builds on an already enlarged one.
+		if (!mSaved)
+		{
+			mSaved = true;
+			mRect = owner.region.rect;
+		}
+		// Eases toward the target at about 10 times the frame time, then snaps once within 0.01 so
+		// the loop ends.
+		mSize = Interpolation.Linear(mSize, mTarget, Time.deltaTime * 10f);
+		if (Mathf.Abs(mSize - mTarget) <= 0.01f)
+		{
+			mSize = mTarget;
+		}
+		// Keeps the centre fixed relative to the parent. With amount 0.4, a full hover makes a
+		// 100-wide rect 140 wide.
+		Vector2 vector = new Vector2((mRect.xMin + mRect.xMax) * 0.5f - owner.parent.region.calculatedLeft, (mRect.yMin + mRect.yMax) * 0.5f - owner.parent.region.calculatedTop);
+		Vector2 vector2 = new Vector2((mRect.xMax - mRect.xMin) * 0.5f, (mRect.yMax - mRect.yMin) * 0.5f);
+		vector2 *= 1f + mAmount * mSize;
+		owner.region.SetRect(vector.x - vector2.x, vector.y - vector2.y, vector2.x * 2f, vector2.y * 2f);
+		// Once fully shrunk, the saved rect is released so the next hover takes a fresh snapshot.
+		if (mSize == mTarget && mTarget == 0f)
+		{
+			mSaved = false;
+		}
+	}
+
+	public override void OnSerializeFrom(TreeNode node)
+	{
+		if (node.TagIs("Amount"))
+		{
+			mAmount = node.AsFloat();
+		}
+	}
+}

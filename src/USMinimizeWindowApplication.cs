@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Define the behaviour of minimize application button/menu
+/// </summary>
+class USMinimizeWindowApplication : UIScript
+{
+}

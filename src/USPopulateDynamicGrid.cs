@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class USPopulateDynamicGrid : UIScript
+{
+	protected UIGridDynamicLength mGrid;
+
+	protected UISlider mSlider;
+
+	protected List<GameEvents> mEvents = new List<GameEvents>();
+
+	protected EventDelegate mDisplayTabEvent;
+
+	public override void OnInit()
+	{
+		mGrid = owner as UIGridDynamicLength;
+		if (mGrid == null)
+		{
+			Debug.LogError("USPopulateDynamicGrid was not attached to a UIGridDynamicLength!");
+		}
+		else
+		{
+			OnFinishedLoading(null);
+		}
+	}
+
+	protected virtual void OnFinishedLoading(object param)
+	{
+	}
+
+	protected virtual void PopulateGrid()
+	{
+	}
+
+	public void RepopulateGrid()
+	{
+		mGrid.DestroyAllWidgets();
+		PopulateGrid();
+	}
+
+	public override void OnUpdate(bool dimensionsChanged)
+	{
+		base.OnUpdate(dimensionsChanged);
+		if (mSlider != null)
+		{
+			SetChildrenState(mSlider.parent, mGrid.isUseScroll);
+			if (!mGrid.forceVisible)
+			{
+				mSlider.parent.visible = mGrid.isUseScroll;
+			}
+			else
+			{
+				mSlider.parent.visible = true;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Recursively enables or disables every button and slider under the widget. A disabled slider
+	/// is pinned to 1, its starting end.
+	/// </summary>
+	public void SetChildrenState(UIWidget widget, bool state)
+	{
+		UIButton uIButton = widget as UIButton;
+		if (uIButton != null)
+		{
+			uIButton.SetState(UIButton.State.Enabled, state);
+		}
+		UISlider uISlider = widget as UISlider;
+		if (uISlider != null)
+		{
+			uISlider.SetState(1u, state);
+			if (!state)
+			{
+				uISlider.value = 1f;
+			}
+		}
+		if (widget.children == null)
+		{
+			return;
+		}
+		foreach (UIWidget child in widget.children)
+		{
+			SetChildrenState(child, state);
+		}
+	}
+
+	public void ResetSliderOffset()
+	{
+		float num = 1f;
+		if (!mGrid.inverseUpdate)
+		{
+			// The fraction of content hidden beyond the visible height. For example, with content
+			// 500 tall in a 200 view, (500-200)/500 = 0.6.
+			num = (mGrid.dynamicSize.y - mGrid.region.rect.height) / mGrid.dynamicSize.y;
+		}
+		mGrid.rowOffsetPosition = (1f - mSlider.value) * num;
+		mGrid.SetDirty();
+	}
+
+	protected virtual void SliderValueChanged(UIWidget widget)
+	{
+		float value = mSlider.value;
+		Vector2 displayIndex = mGrid.displayIndex;
+		float num = 1f;
+		if (!mGrid.inverseUpdate)
+		{
+			num = (mGrid.dynamicSize.y - mGrid.region.rect.height) / mGrid.dynamicSize.y;
+		}
+		mGrid.rowOffsetPosition = (1f - mSlider.value) * num;
+		if (mSlider.isVertical)
+		{
+			// A slider value of 1 shows the first row and 0 shows the last hidden row. For
+			// example, 10 expected rows, 4 shown and a value of 0.5 give index 3.
+			int num2 = mGrid.expectedRows - mGrid.rows;
+			displayIndex.y = (float)num2 * (1f - value);
+		}
+		else
+		{
+			int num3 = mGrid.expectedColumns - mGrid.columns;
+			displayIndex.x = (float)num3 * (1f - value);
+		}
+		mGrid.displayIndex = displayIndex;
+		SetChildrenState(mSlider.parent, true);
+	}
+
+	private void OnChange(object obj, EventArgs efa)
+	{
+		ScriptEventArgs<Vector2> scriptEventArgs = efa as ScriptEventArgs<Vector2>;
+		Vector2 value = scriptEventArgs.value;
+		OnChange((object)value);
+	}
+
+	public void OnChange(object param)
+	{
+		Vector2 vector = (Vector2)param;
+		if (mSlider.isVertical)
+		{
+			// Each repeated press moves the slider by 0.05 times the offset's y. Only vertical
+			// sliders respond.
+			mSlider.value = mSlider.value - 0.05f * vector.y;
+		}
+	}
+
+	public override void OnSerializeFrom(TreeNode node)
+	{
+		if (node.TagIs("ButtonClick"))
+		{
+			string text = node.AsString();
+			UIButton uIButton;
+			if (text.Contains("Down"))
+			{
+				uIButton = owner.parent.FindWidget("DecreaseButton") as UIButton;
+			}
+			else
+			{
+				uIButton = owner.parent.FindWidget("IncreaseButton") as UIButton;
+			}
+			if (uIButton != null)
+			{
+				Vector2 vector = Vector2.zero;
+				if (node.hasChildren)
+				{
+					foreach (TreeNode child in node.children)
+					{
+						if (child.TagIs("Offset"))
+						{
+							vector = child.AsVector2();
+						}
+					}
+				}
+				// The Increase and Decrease buttons get a repeating handler, so holding one keeps
+				// scrolling on every frame.
+				USKeepPressedButtonEvent<Vector2> uSKeepPressedButtonEvent = new USKeepPressedButtonEvent<Vector2>();
+				uSKeepPressedButtonEvent.mEventArgs = new ScriptEventArgs<Vector2>(vector);
+				uIButton.AddExistingScript(uSKeepPressedButtonEvent);
+				uSKeepPressedButtonEvent.Init(uIButton);
+				uSKeepPressedButtonEvent.ClickEvent += OnChange;
+			}
+		}
+		else
+		{
+			if (!node.TagIs("Slider"))
+			{
+				return;
+			}
+			UIWidget uIWidget = owner.parent.FindWidget(node.AsString(), true);
+			if (uIWidget != null && uIWidget is UISlider)
+			{
+				mSlider = uIWidget as UISlider;
+				USEventListener uSEventListener = mSlider.AddScript<USEventListener>();
+				uSEventListener.onValueChange = SliderValueChanged;
+			}
+		}
+	}
+}
