@@ -1,5 +1,4 @@
 using System;
-using DragonUnity;
 using UnityEngine;
 
 /// <summary>

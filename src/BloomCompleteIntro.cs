@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GSFCommands.ZoneCommands;
 using GSFService;
 using UnityEngine;
 

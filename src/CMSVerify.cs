@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using Solvivo;
 
 /// <summary>
 /// Test component that logs in, fetches the content asset lists, downloads every asset, checks that

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Norvetro.Utility;
 
 /// <summary>
 /// Screens for the car mini game. Each Load_ method binds named layout widgets and returns false at

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
-using Garlezo.Loading;
-using HutongGames.PlayMaker;
 
 /// <summary>
 /// Clicking darkens this renderer's material and releasing restores the color captured in Start,

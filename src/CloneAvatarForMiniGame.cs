@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HutongGames.PlayMaker;
 
 /// <summary>
 /// Puts a copy of the player's animated avatar under this object for the mini game and copies its

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Simplicity;
 
 /// <summary>
 /// Singleton hotkey handler for performance tests. Every key path only acts while LeftControl is

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using GameStateConfig;
-using GSFDataTypes;
 
 public interface GSFIExecutable
 {

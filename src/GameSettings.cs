@@ -2,10 +2,7 @@ using UnityEngine;
 using System.IO;
 using System;
 using System.Collections.Generic;
-using gs.util;
 using System.Xml;
-using Zing.Item;
-using Zing.ItemState.Catalog;
 
 
 public static class GameSettings {

@@ -1,9 +1,5 @@
 using System;
 using UnityEngine;
-using Mod.Util.Callbacks;
-using Mod.Util.Collections.Concurrent;
-using Mod.Core.Net;
-using Mod.Core.Client;
 
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using USWDL.Utilities;
 using System.Linq;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using GSFDataTypes;
 using UnityEngine;
-using GameStateConfig;
 
 /// <summary>
 /// This is to guarantee we are following the most important protocols

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using GameStateConfig;
-using GSFDataTypes;
 
 /// <summary>
 /// Services for the NPC store.

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using GameStateConfig;
-using GSFDataTypes;
 
 /// <summary>
 /// This is where all the logic in responding and calling the server occurs

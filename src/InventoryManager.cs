@@ -5,10 +5,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using GameSparks.Api.Messages;
-using GameSparks.Api.Requests;
-using GameSparks.Api.Responses;
-using GameSparks.Core;
 
 
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SU;
 
 /// <summary>
 /// Singleton that owns the friend and NPC journal cards; they only exist after the layout asset has

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GSF;
-using GSF.ZaWarudo;
 
 /// <summary>
 /// Gathers player friends, blocked players and NPC friends into one JournalFriendsDO through a

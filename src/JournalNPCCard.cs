@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using SU;
 
 /// <summary>
 /// Card for an NPC: description, skill, relationship status and progress, plus a visit button.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GSF;
 
 /// <summary>
 /// Pages the player's avatars six at a time and supplies the current avatar's details.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GSF;
 
 /// <summary>
 /// Builds profile data. The first callback has no level point range; OnGetExperience calls it again

@@ -1,4 +1,3 @@
-using IntroQuestSample;
 using JetBrains.Annotations;
 
 [UsedImplicitly]

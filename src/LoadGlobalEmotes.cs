@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Cytera.Cylatra;
 
 /// <summary>
 /// Loads the PlayerEmotes config once; when globalEmotes is already set, it ends at once.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cytera.Cylatra;
 
 /// <summary>
 /// This command is used to initialize the player's home location.

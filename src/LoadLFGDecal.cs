@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cytera.Cylatra;
 
 public class LoadLFGDecal : QueueableObject
 {

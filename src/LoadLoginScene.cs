@@ -1,7 +1,4 @@
 using UnityEngine;
-using Fit;
-using GameDataRespect;
-using GSFDataServices;
 
 public class LoadLoginScene : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cytera.Cylatra;
 
 /// <summary>
 /// Requests the maze id of the given player (null for the local player).

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Cytera.Cylatra;
 
 /// <summary>
 /// Retrieves a list of items that the player owns a bject pointing to.

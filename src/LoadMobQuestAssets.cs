@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CALLAREL.Client;
-using Mod.Core.Net;
-using Mod.Core.Client;
 
 
 // This queueableObject enqueues asset downloads for a mob quest

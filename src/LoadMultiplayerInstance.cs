@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Cytera.Cylatra;
 
 /// <summary>
 /// Loads one multiplayer instance by asset oid: its main scene, then its asset map, then the player

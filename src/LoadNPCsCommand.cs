@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Cytera.Cylatra;
 
 /// <summary>
 /// Loads NPCs for a zone, or for the home zone when zoneId is null, then their spawn counts, store

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Steamworks;
 
 /// <summary>
 /// Marbles are tracked by name and looked up with GameObject.Find on every query, so each spawned

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Steamworks;
 
 /// <summary>
 /// Computer player: on its turn it shoots at the nearest marble with a random share of the maximum

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Steamworks;
 
 public class MarblesCameraManager : MarblesSingleton<MarblesCameraManager>
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Steamworks;
 
 public abstract class MarblesCharacterBaseScript : MarblesScript
 {

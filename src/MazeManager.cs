@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Affinity;
 
 /// <summary>
 /// Builder Maze Manager :: This singleton class handles communication to/from the GSF (via ClientManager) for any READ/WRITE/DELETE actions

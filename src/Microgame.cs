@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameStateConfig;
-using GSFDataTypes;
 
 /// <summary>
 /// Base type for all MicrogameConfiguration to be used

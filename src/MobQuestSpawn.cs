@@ -1,6 +1,4 @@
 using UnityEngine;
-using Mod.Util.Localization;
-using Mod.Core.Net;
 
 
 /// <summary>

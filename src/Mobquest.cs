@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using GameFederation;
 
 /// <summary>
 /// Quest whose participants each collect items toward a shared total, with award tiers parsed from

@@ -1,5 +1,3 @@
-using Affinity;
-using GameMessages.Response.Parsers;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

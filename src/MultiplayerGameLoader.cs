@@ -6,9 +6,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using GameStateManagement;
-using GameStateManagement.StateChangeConditions;
-using Scaleform;
 
 public class MultiplayerGameLoader : BaseLoadScript
 {

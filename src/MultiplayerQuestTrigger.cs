@@ -1,16 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GSFSession = BrireLix.GSF4.WebService.GSFSession;
-using GSFResponseMessage = BrireLix.GSF4.WebService.GSFResponseMessage;
-using GSFRequestMessage = BrireLix.GSF4.WebService.GSFRequestMessage;
-using GSFErrorMessage = BrireLix.GSF4.WebService.GSFErrorMessage;
-using GSFErrorMessageHelper = BrireLix.GSF4.WebService.GSFErrorMessageHelper;
-using GSFQuest = BrireLix.GSF4.WebService.GSFQuest;
-using GSFQuestGroupDetail = BrireLix.GSF4.WebService.GSFQuestGroupDetail;
-using GSFGetQuestFromOidSvc = BrireLix.GSF4.WebService.GSFGetQuestFromOidSvc;
-using GSFGetQuestFromIdSvc = BrireLix.GSF4.WebService.GSFGetQuestFromIdSvc;
-using GSFGetQuestFromParentSvc = BrireLix.GSF4.WebService.GSFGetQuestFromParentSvc;
-using GSFGetQuestAllFromParentSvc = BrireLix.GSF4.WebService.GSFGetQuestAllFromParentSvc;
 
 
 /// <summary>
@@ -91,7 +80,7 @@ public class MultiplayerQuestTrigger : MonoBehaviour
             QuestManager.Instance.GetQuestFromParent(null, hierarchy1, GetQuestHandler, ErrorHandler);
             QuestManager.Instance.GetQuestFromParent(null, hierarchy2, GetQuestHandler, ErrorHandler);
             QuestManager.Instance.GetQuestFromParent(null, hierarchy3, GetQuestHandler, ErrorHandler);
-            DownloadManager.LoadAsset(mLayoutName, UILoaded, typeof(BrireLix.Widgets.TreeNode));
+            DownloadManager.LoadAsset(mLayoutName, UILoaded, typeof(TreeNode));
         }
     }
 

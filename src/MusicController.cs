@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CharacterAnimations;
+using static CharacterAnimations;
 
 /// <summary>
 /// Plays different a looping background music 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using com.norveria.GSF.treeBuilder;
 
 /// <summary>
 /// Plays NPC emotes picked at random by weight from data loaded in SerializeFrom, showing the

@@ -1,7 +1,5 @@
 using UnityEngine;
 // these are the different types of messages
-using GameScript.SSMessage;
-using HomePlanetsCommon;
 
 public class NotifyManager
 {

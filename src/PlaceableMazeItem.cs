@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GSFAssets;
 using UnityEngine;
 public class PlaceableMazeItem : MonoBehaviour 
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameDataStore;
-using Jetpack;
 using UnityEngine;
 
 public class PlayerReportManager : BaseCommunicationManager

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using USKit;
-using USSerializable;
 
 /// <summary>
 /// Rotate variant of the picture puzzle: each square tile holds an angle in whole quarter turns,

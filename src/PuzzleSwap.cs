@@ -1,6 +1,4 @@
 using UnityEngine;
-using USKit;
-using USSerializable;
 
 /// <summary>
 /// Swap variant: position[i][j] holds the cell where tile i,j is shown. The puzzle is solved when

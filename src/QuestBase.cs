@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using GameFederation;
 
 /// <summary>
 /// Shared quest state: participants, spawn data, and the prop dressed on the local avatar.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZALRANEX.MG.GSF;
 
 /// <summary>
 /// Field bag filled piecemeal by SetData from form scripts and read when the player is registered.

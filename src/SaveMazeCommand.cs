@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ZALRANEX.MG.GSF;
 
 //This is the main Command structure
 public class SaveMazeCommand : QueueableObject

@@ -1,4 +1,3 @@
-using GameDataStoreFramework;
 using ManagedSteam;
 using System;
 using System.Collections.Generic;

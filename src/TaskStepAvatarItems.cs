@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetAvatarItemsSvc;
+using static GSFGetAvatarItemsSvc;
 
 /// <summary>
 /// Requests the items of one avatar of one player; no callback is passed to the base.

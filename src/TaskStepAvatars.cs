@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetAvatarsSvc;
+using static GSFGetAvatarsSvc;
 
 /// <summary>
 /// Requests avatars with arguments 0, -1 and null; the callback receives the list.

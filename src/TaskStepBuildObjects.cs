@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetBuildObjectsSvc;
+using static GSFGetBuildObjectsSvc;
 
 /// <summary>
 /// Sends the build objects request; no callback is passed to the base.

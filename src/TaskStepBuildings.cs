@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetAllBuildingsSvc;
+using static GSFGetAllBuildingsSvc;
 
 
 /// <summary>

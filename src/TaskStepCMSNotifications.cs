@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetCmsNotificationsSvc;
+using static GSFGetCmsNotificationsSvc;
 
 /// <summary>
 /// Sends the CMS notifications request with the base success and error handlers.

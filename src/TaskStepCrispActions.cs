@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetCrispActionsSvc;
+using static GSFGetCrispActionsSvc;
 
 /// <summary>
 /// Sends the crisp actions request with an empty request body and the base handlers.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetCurrenciesSvc;
+using static GSFGetCurrenciesSvc;
 
 /// <summary>
 /// Sends the currencies request with an empty request body and the base handlers.

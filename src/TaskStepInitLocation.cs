@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFInitLocationSvc;
+using static GSFInitLocationSvc;
 
 /// <summary>
 /// Sends the init location request for the given player to the callback passed in.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetInventoryObjectsSvc;
+using static GSFGetInventoryObjectsSvc;
 
 /// <summary>
 /// Requests the objects held in one inventory container; the response goes to the given callback.

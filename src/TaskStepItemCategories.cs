@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetItemCategoriesSvc;
+using static GSFGetItemCategoriesSvc;
 
 /// <summary>
 /// Sends the item categories request with an empty request body and the base handlers.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetBuildObjectsSvc;
+using static GSFGetBuildObjectsSvc;
 
 /// <summary>
 /// Uses the same build objects message as TaskStepBuildObjects but passes a callback for maze

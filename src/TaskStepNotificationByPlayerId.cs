@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetNotificationByPlayerIdSvc;
+using static GSFGetNotificationByPlayerIdSvc;
 
 /// <summary>
 /// Sends the notification by player id request with an empty request body.

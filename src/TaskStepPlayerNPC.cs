@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetPlayerNpcsSvc;
+using static GSFGetPlayerNpcsSvc;
 
 /// <summary>
 /// Requests the NPCs of one player within one zone; the response goes to the given callback.

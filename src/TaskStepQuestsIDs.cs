@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetDebugQuestsSvc;
+using static GSFGetDebugQuestsSvc;
 
 /// <summary>
 /// Uses the debug quests service to list quest ids; the request filter is null.

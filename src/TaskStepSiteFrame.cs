@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetSiteFrameSvc;
+using static GSFGetSiteFrameSvc;
 
 /// <summary>
 /// Sends the site frame request; the given callback receives the response.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetStatsTypeSvc;
+using static GSFGetStatsTypeSvc;
 
 /// <summary>
 /// Sends the stats type request with an empty request body and the base handlers.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetTiersSvc;
+using static GSFGetTiersSvc;
 
 /// <summary>
 /// Sends the tiers request; no callback is passed to the base.

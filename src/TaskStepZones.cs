@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GSFGetZonesSvc;
+using static GSFGetZonesSvc;
 
 /// <summary>
 /// Sends the zones request; the given callback receives the zone list.

@@ -1,4 +1,3 @@
-using Device;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

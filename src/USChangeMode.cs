@@ -1,4 +1,3 @@
-using PetUtilities;
 using System.Collections.Generic;
 
 public class USChangeMode : UIScript

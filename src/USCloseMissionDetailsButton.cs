@@ -1,5 +1,4 @@
 using System;
-using Multiverse.Tutorial;
 using UnityEngine;
 using KeyCode = UnityEngine.KeyCode;
 

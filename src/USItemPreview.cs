@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GSF;
 
 /// <summary>
 /// This class displays an item in a 3d preview window.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GSF;
 
 /// <summary>
 /// This class displays an item in 3d in its preview window

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GSF;
-using GSF.MemberServices.Inventory;
 
 public class USMerchandiseThumbnail : USShopUIScript
 {

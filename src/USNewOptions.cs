@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Zenmetor.Mar.Framework.TagNode;
 
 /// <summary>
 /// Membership panel of the options menu; on init it shows exactly one membership message.

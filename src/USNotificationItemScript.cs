@@ -1,5 +1,4 @@
 using UnityEngine;
-using HomePlanetsCommon;
 
 /// <summary>
 /// One row in the message centre. Assigning Notification fills the text and title and hands the

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Zenmetor.Mar.Framework.TagNode;
 
 /// <summary>
 /// Game settings window that binds three volume sliders and writes their values to the saved

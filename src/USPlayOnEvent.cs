@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Zenmetor.Mar.Framework.TagNode;
 
 class USPlayOnEvent : UIScript
 {

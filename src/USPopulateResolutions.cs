@@ -1,5 +1,4 @@
 using UnityEngine;
-using Zenmetor.Mar.Framework.TagNode;
 
 /// <summary>
 /// Runs its init at most once per instance, guarded by initialized.

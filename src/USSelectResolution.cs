@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Zenmetor.Mar.Framework.TagNode;
 
 public class USSelectResolution : UIScript
 {

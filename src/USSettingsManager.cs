@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Zenmetor.Mar.Framework.TagNode;
 
 /// <summary>
 /// Settings checkboxes: each option has a checked and an unchecked button, and exactly one of the

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ProjectCommon;
 using UnityEngine;
 
 public class USWorldShopVisual : MonoBehaviour

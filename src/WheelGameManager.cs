@@ -1,5 +1,3 @@
-using Zenmetor.SelnoDex.Client.Loggers;
-using Zenmetor.SelnoDex.Client.Managers;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
