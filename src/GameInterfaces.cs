@@ -32,13 +32,6 @@ public interface IEnvironmentController
 	Vector3 GetMovingDirection();
 }
 
-public interface IFishingGameState
-{
-	void BeginState();
-	void EndState();
-	void OnUpdate();
-}
-
 /// <summary>
 /// The identifier is a plain int set and read through methods.
 /// </summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum UpgradeSlot {AirCurrent, Fuel, Power, WaterBounce};
 
 public class UpgradeManager : MonoBehaviour {
 

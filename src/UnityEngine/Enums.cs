@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum GameState
-{
-    GameOver,
-    Playing,
-    Shopping,
-    TitleScreen
-}
-
 namespace UnityEngine
 {
 	/// <summary>
