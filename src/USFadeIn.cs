@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Fades its widget in from transparent to opaque over duration seconds, then removes itself.
+/// </summary>
+
+public class USFadeIn : UIScript
+{
+	public float duration = 0.5f;
+
+	float mStart;
+
+	public override void OnInit()
+	{
+		mStart = Time.time;
+		owner.alpha = 0f;
+	}
+
+	public override void OnUpdate(bool dimensionsChanged)
+	{
+		float a = (duration > 0f) ? (Time.time - mStart) / duration : 1f;
+
+		if (a >= 1f)
+		{
+			owner.alpha = 1f;
+			DestroySelf();
+		}
+		else owner.alpha = a;
+	}
+}
