@@ -8,8 +8,8 @@ public class UIHitTest
 {
 	public enum Request : uint
 	{
-		Ignore = UIWidget.EventHandling.None,
-		Children = UIWidget.EventHandling.Children,
-		Source = UIWidget.EventHandling.All,
+		Ignore = (uint)UIWidget.EventHandling.None,
+		Children = (uint)UIWidget.EventHandling.Children,
+		Source = (uint)UIWidget.EventHandling.All,
 	}
 }
