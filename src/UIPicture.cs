@@ -29,6 +29,7 @@ public class UIPicture : UIWidget
 	protected Color mColor = Color.white;
 	protected bool mTiled = false;
 	protected string mPath;
+	protected Rect mTextureRect = new Rect(0f, 0f, 1f, 1f);
 
 	/// <summary>
 	/// Texture drawn by this picture.
@@ -67,6 +68,16 @@ public class UIPicture : UIWidget
 	{
 		get { return mTiled; }
 		set { if (mTiled != value) { mTiled = value; SetDirty(); } }
+	}
+
+	/// <summary>
+	/// Part of the texture drawn, in texture coordinates (all of it by default).
+	/// </summary>
+
+	public Rect textureRect
+	{
+		get { return mTextureRect; }
+		set { mTextureRect = value; SetDirty(); }
 	}
 
 	public override void SetDirty()
@@ -182,11 +193,15 @@ public class UIPicture : UIWidget
 		Rect r = region.rect;
 		if (r.xMin >= r.xMax || r.yMin >= r.yMax) return;
 
-		float u = 1f;
-		float v = 1f;
+		float u0 = mTextureRect.xMin;
+		float v0 = mTextureRect.yMin;
+		float u = mTextureRect.xMax;
+		float v = mTextureRect.yMax;
 
 		if (mTiled)
 		{
+			u0 = 0f;
+			v0 = 0f;
 			u = r.width / tex.width;
 			v = r.height / tex.height;
 		}
@@ -196,15 +211,15 @@ public class UIPicture : UIWidget
 		vert.color.a *= region.calculatedAlpha;
 
 		vert.pos = new Vector3(r.xMin, r.yMin, 0f);
-		vert.tc = new Vector2(0f, v);
+		vert.tc = new Vector2(u0, v);
 		verts.Add(vert);
 
 		vert.pos = new Vector3(r.xMin, r.yMax, 0f);
-		vert.tc = new Vector2(0f, 0f);
+		vert.tc = new Vector2(u0, v0);
 		verts.Add(vert);
 
 		vert.pos = new Vector3(r.xMax, r.yMax, 0f);
-		vert.tc = new Vector2(u, 0f);
+		vert.tc = new Vector2(u, v0);
 		verts.Add(vert);
 
 		vert.pos = new Vector3(r.xMax, r.yMin, 0f);
