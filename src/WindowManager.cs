@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The HUD's window state: whether the dock is hidden (flipped by every "HideDock: Click"), whether
+/// the portrait and minimap panels are open, and closing the windows of a group (the children of
+/// the widget named after the group), all or all but one.
+/// </summary>
+public class WindowManager
+{
+	public static readonly WindowManager Instance	= new WindowManager();
+
+	private bool mDockHidden						= false;
+	private EventDelegate mHideDockEvent			= null;
+
+	public bool PortraitVisible						{ get; set; }
+	public bool MiniMapVisible						{ get; set; }
+
+	public bool DockHidden {
+		get {
+			Register();
+			return mDockHidden;
+		}
+	}
+
+	public WindowManager()
+	{
+	}
+
+	/// <summary>
+	/// Hides every window of the group except the one named; an empty name hides them all.
+	/// </summary>
+	public void CloseOthers(string windowName, string groupName)
+	{
+		Register();
+		if (UIManager.Instance == null || UIManager.Instance.root == null) {
+			return;
+		}
+		UIWidget group = UIManager.Instance.root.FindWidget(groupName);
+		if (group == null || group.children == null) {
+			return;
+		}
+		foreach (UIWidget window in group.children) {
+			if (window != null && window.name != windowName) {
+				window.visible = false;
+			}
+		}
+		PortraitVisible = false;
+		MiniMapVisible = false;
+	}
+
+	public void CloseAll(string groupName)
+	{
+		CloseOthers(string.Empty, groupName);
+	}
+
+	public void CleanUp()
+	{
+		if (mHideDockEvent != null) {
+			EventReceiver.UnregisterEvent(mHideDockEvent);
+			mHideDockEvent = null;
+		}
+		mDockHidden = false;
+		PortraitVisible = false;
+		MiniMapVisible = false;
+	}
+
+	private void Register()
+	{
+		if (mHideDockEvent == null) {
+			mHideDockEvent = new EventDelegate();
+			mHideDockEvent.eventName = "HideDock: Click";
+			mHideDockEvent.callback = OnHideDock;
+			EventReceiver.RegisterEvent(mHideDockEvent);
+		}
+	}
+
+	private void OnHideDock(object param)
+	{
+		mDockHidden = !mDockHidden;
+	}
+}
