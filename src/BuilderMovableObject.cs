@@ -528,7 +528,7 @@ public class BuilderMovableObject : MonoBehaviour
         // active item, never runs with an item active.
         if (mActive != null)
             return false;
-        if (BuilderOptions.Instance.mode == BuilderOptions.Mode.Play)
+        if (BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play)
             return false;
        
 
@@ -617,7 +617,7 @@ public class BuilderMovableObject : MonoBehaviour
         {
             return false;
         }
-        if (key == KeyCode.Mouse0 && BuilderOptions.Instance.mode != BuilderOptions.Mode.Play && isDown && UIManager.Instance.widgetUnderMouse == null)
+        if (key == KeyCode.Mouse0 && BuilderOptions.Instance.editMode != BuilderOptions.EditMode.Play && isDown && UIManager.Instance.widgetUnderMouse == null)
         {
             float distance = 100.0f;
             Ray mouse = Camera.main.ScreenPointToRay(Input.mousePosition + mMousePosShift);

@@ -75,7 +75,7 @@ public class RoomEditOrbitCamera : OrbitCamera
                 // that axis.
                 dolly.y += Vector3.Dot(target - mPreTarget, mDir);
                 mDolly = dolly.y;
-                if (BuilderOptions.Instance.cameraControlMode == BuilderOptions.CAMERA_MODE.NORMAL)
+                if (BuilderOptions.Instance.cameraControlMode == BuilderOptions.CameraControlMode.Normal)
                 {
                     mPos = target;
                 }

@@ -198,7 +198,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 			this.HighlightedSoldItem = null;
 			// Defaults to bought. Only a Sell transaction plays the sold variant.
 			bool bought = true;
-			if (ShopManager.Instance.lastTransactionType == WorldShopSVCS.WSTransactionType.Purchase)
+			if (ShopManager.Instance.lastTransactionType == WorldShopSVCS.WSTransactionType.Buy)
 			{
 				bought = true;
 			}
