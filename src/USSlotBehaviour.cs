@@ -256,7 +256,7 @@ public class USSlotBehaviour : UIScript
 		
 		//bring friend list
 		FriendManager.Instance.GetActiveFriendList();
-		FriendManager.Instance.ManageFriendByPlayerId(currentNotification.fromOid, (int)FriendEnums.FriendStatus.FRIEND, "Accepting request");
+		FriendManager.Instance.ManageFriendByPlayerId(currentNotification.fromOid, (int)MessageActionType.accept, "Accepting request");
 	}
 	
 	/// <summary>
@@ -312,7 +312,7 @@ public class USSlotBehaviour : UIScript
 				mBody.text = currentNotification.description;
 				
 				FriendManager.Instance.GetActiveFriendList();
-				FriendManager.Instance.ManageFriendByPlayerId(currentNotification.fromOid, (int)FriendEnums.FriendStatus.DECLINE, "Decline request");
+				FriendManager.Instance.ManageFriendByPlayerId(currentNotification.fromOid, (int)MessageActionType.reject, "Decline request");
 		    }
             else if (currentNotification.type == MessageCenterNotification.Types.HomeInvite)
             {
