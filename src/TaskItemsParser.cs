@@ -26,7 +26,7 @@ public class TaskItemsParser
 			GSFOID gsfOid = null;
 			string assetBundle = null;
 			int collectAmount = 0;
-			int spawnAmount = 0;
+			int spawnAmount = -1;
 			bool showInUI = true;
 			List<string> sets = new List<string>();
 			string npcName = null;
@@ -110,8 +110,8 @@ public class TaskItemsParser
 				}
 			}
 
-			// At least as many are spawned as have to be collected.
-			if (spawnAmount < collectAmount)
+			// Without a spawn amount, as many are spawned as have to be collected.
+			if (spawnAmount < 0)
 			{
 				spawnAmount = collectAmount;
 			}
