@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get; private set; } = "";
 		public static int loadedLevel { get; private set; }
 		public static bool isLoadingLevel { get; internal set; }
-		public static int levelCount { get { return PlayerLoop.LevelNames.Count; } }
 
 		internal static void SetLoadedLevel(string name, int index)
 		{
@@ -63,8 +62,6 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) { PlayerLoop.RequestLoad(name, false, null); }
 		public static void LoadLevel(int index) { string n = LevelName(index); if (n != null) LoadLevel(n); }
-		public static void LoadLevelAdditive(string name) { PlayerLoop.RequestLoad(name, true, null); }
-		public static void LoadLevelAdditive(int index) { string n = LevelName(index); if (n != null) LoadLevelAdditive(n); }
 
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
@@ -108,14 +105,12 @@ namespace UnityEngine
 		public static string unityVersion { get { return "4.6.0f1"; } }
 		/// <summary>The web page's src value: none outside a web player.</summary>
 		public static string srcValue { get { return ""; } }
-		public static string absoluteURL { get { return ""; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 
 		/// <summary>The Assets folder under Resources.RootPath.</summary>
 		public static string dataPath { get { return Path.Combine(Resources.RootPath, "Assets").Replace('\\', '/'); } }
-		public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
 
 		/// <summary>A writable folder (settable by the host; default: engine-standin/persistent in the temp folder).</summary>
 		public static string persistentDataPath

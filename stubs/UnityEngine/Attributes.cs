@@ -5,8 +5,7 @@ namespace UnityEngine
 {
 	public sealed class AddComponentMenu : Attribute
 	{
-		public AddComponentMenu(string menuName) { componentMenu = menuName; }
-		public string componentMenu { get; private set; }
+		public AddComponentMenu(string menuName) { }
 	}
 
 	/// <summary>AddComponent adds the required components first.</summary>

@@ -22,8 +22,6 @@ namespace UnityEngine
 			set { if (gameObject != null) gameObject.tag = value; }
 		}
 
-		public bool CompareTag(string tag) { return gameObject != null && gameObject.CompareTag(tag); }
-
 		/// <summary>Called once the component sits on its GameObject (engine-side components may override).</summary>
 		internal virtual void OnAttached() { }
 		/// <summary>Called when the component is destroyed (engine-side components may override).</summary>
@@ -74,8 +72,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
-
 		internal void SetEnabledSilently(bool value) { m_Enabled = value; }
 	}
 
@@ -89,14 +85,11 @@ namespace UnityEngine
 		internal bool m_OnEnableCalled;
 		internal bool m_Started;
 
-		public bool useGUILayout { get; set; } = true;
-
 		public static void print(object message) { Debug.Log(message); }
 
 		// ---- Invoke ----
 
 		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
 		public bool IsInvoking() { return PlayerLoop.IsInvoking(this, null); }
@@ -110,8 +103,6 @@ namespace UnityEngine
 			if (routine == null) throw new NullReferenceException("routine is null");
 			return PlayerLoop.StartCoroutine(this, routine, null);
 		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)

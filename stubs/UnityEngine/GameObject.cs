@@ -86,8 +86,6 @@ namespace UnityEngine
 
 		internal void SetActiveSilently(bool value) { m_ActiveSelf = value; }
 
-		public bool CompareTag(string tag) { return m_Tag == tag; }
-
 		// ---- components ----
 
 		internal Component AttachNew(Type type)
@@ -340,16 +338,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in PlayerLoop.AllGameObjects())
-			{
-				if (go.activeInHierarchy && go.m_Tag == tag) return go;
-			}
-			return null;
-		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{

@@ -103,7 +103,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
@@ -161,8 +160,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetButton(string buttonName) { return Array.Exists(ButtonKeys(buttonName), GetKey); }
-		public static bool GetButtonDown(string buttonName) { return Array.Exists(ButtonKeys(buttonName), GetKeyDown); }
-		public static bool GetButtonUp(string buttonName) { return Array.Exists(ButtonKeys(buttonName), GetKeyUp); }
 
 		/// <summary>Horizontal/Vertical from the arrow keys and WASD (-1, 0 or 1); Mouse X/Y from the mouse movement; Mouse ScrollWheel from SetScroll.</summary>
 		public static float GetAxis(string axisName)

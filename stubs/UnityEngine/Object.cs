@@ -162,7 +162,13 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<Type, FieldInfo[]> s_FieldCache = new Dictionary<Type, FieldInfo[]>();
+		static readonly MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
+		/// <summary>
+		/// The fields a clone takes over: all of an engine type's own state; of a script, what the
+		/// engine serializes (public or [SerializeField], not [NonSerialized] or readonly, of a
+		/// serializable type); the rest keep their initial values, as in the engine.
+		/// </summary>
 		static FieldInfo[] CopyableFields(Type t)
 		{
 			lock (s_FieldCache)
@@ -172,9 +178,13 @@ namespace UnityEngine
 				List<FieldInfo> list = new List<FieldInfo>();
 				for (Type cur = t; cur != null && cur != typeof(Object) && cur != typeof(Component) && cur != typeof(Behaviour) && cur != typeof(MonoBehaviour); cur = cur.BaseType)
 				{
+					bool engine = cur.Assembly == typeof(Object).Assembly;
 					foreach (FieldInfo f in cur.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						list.Add(f);
+						if (engine || (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType)))
+						{
+							list.Add(f);
+						}
 					}
 				}
 				fields = list.ToArray();
@@ -183,16 +193,58 @@ namespace UnityEngine
 			}
 		}
 
+		static bool IsSerializable(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
+			if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			return t.IsClass && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false);
+		}
+
 		static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
 		{
 			foreach (FieldInfo f in CopyableFields(from.GetType()))
 			{
 				object v = f.GetValue(from);
-				Object o = v as Object;
-				Object mapped;
-				if (o != null && map != null && map.TryGetValue(o, out mapped)) v = mapped;
+				if (f.DeclaringType.Assembly == typeof(Object).Assembly)
+				{
+					Object o = v as Object;
+					Object mapped;
+					if (o != null && map != null && map.TryGetValue(o, out mapped)) v = mapped;
+				}
+				else v = CopyValue(v, map);
 				f.SetValue(to, v);
 			}
+		}
+
+		/// <summary>A serialized value for the clone: references into the cloned hierarchy point to the clones; arrays, lists and plain serializable objects are copied.</summary>
+		static object CopyValue(object v, Dictionary<Object, Object> map)
+		{
+			if (v == null) return null;
+			Object o = v as Object;
+			if (o != null)
+			{
+				Object mapped;
+				return map != null && map.TryGetValue(o, out mapped) ? mapped : o;
+			}
+			Type t = v.GetType();
+			if (t.IsValueType || v is string) return v;
+			Array a = v as Array;
+			if (a != null)
+			{
+				Array copy = (Array)a.Clone();
+				for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map), i);
+				return copy;
+			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				System.Collections.IList src = (System.Collections.IList)v;
+				System.Collections.IList copy = (System.Collections.IList)Activator.CreateInstance(t);
+				foreach (object e in src) copy.Add(CopyValue(e, map));
+				return copy;
+			}
+			if (t.IsDefined(typeof(SerializableAttribute), false)) return s_MemberwiseClone.Invoke(v, null);
+			return v;
 		}
 
 		// ---- Destroy ----

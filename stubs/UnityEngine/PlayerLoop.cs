@@ -611,7 +611,6 @@ namespace UnityEngine
 			}
 			if (!additive)
 			{
-				Time.levelLoadTime = Time.time;
 				SendToAll("OnLevelWasLoaded", index < 0 ? 0 : index);
 			}
 		}

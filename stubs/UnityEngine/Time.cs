@@ -13,14 +13,11 @@ namespace UnityEngine
 		/// <summary>Seconds this frame took (PlayerLoop.FrameDelta, or 1/captureFramerate, times timeScale).</summary>
 		public static float deltaTime { get; private set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float unscaledDeltaTime { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float fixedTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static int captureFramerate { get; set; }
-		internal static float levelLoadTime;
 
 		public static float timeScale
 		{
@@ -31,7 +28,6 @@ namespace UnityEngine
 		internal static void BeginFrame(float frameDelta)
 		{
 			float delta = captureFramerate > 0 ? 1f / captureFramerate : frameDelta;
-			unscaledDeltaTime = delta;
 			deltaTime = delta * s_TimeScale;
 			if (frameCount > 0) time += deltaTime;
 			frameCount++;
@@ -43,13 +39,11 @@ namespace UnityEngine
 		{
 			time = 0f;
 			deltaTime = 0f;
-			unscaledDeltaTime = 0f;
 			frameCount = 0;
 			fixedTime = 0f;
 			fixedDeltaTime = 0.02f;
 			s_TimeScale = 1f;
 			captureFramerate = 0;
-			levelLoadTime = 0f;
 		}
 	}
 }

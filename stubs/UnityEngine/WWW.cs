@@ -135,7 +135,6 @@ namespace UnityEngine
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return System.Net.WebUtility.UrlDecode(s); }
 
 		/// <summary>No cache here: downloads.</summary>
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
