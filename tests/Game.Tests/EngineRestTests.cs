@@ -1,0 +1,61 @@
+using UnityEngine;
+using Xunit;
+
+public class EngineRestTests
+{
+	public EngineRestTests()
+	{
+		PlayerLoop.Reset();
+		Screen.width = 1024;
+		Screen.height = 768;
+	}
+
+	[Fact]
+	public void CameraProjectsThroughItsTransformAndItsRaysGoBackThroughThePoint()
+	{
+		GameObject go = new GameObject("Main Camera");
+		go.tag = "MainCamera";
+		go.transform.position = new Vector3(1f, 2f, -10f);
+		go.transform.rotation = Quaternion.Euler(10f, 30f, 0f);
+		Camera cam = go.AddComponent<Camera>();
+		Assert.Same(cam, Camera.main);
+
+		// Straight ahead lands mid-screen; half the 60 degree field of view up lands on the top edge.
+		Vector3 ahead = cam.WorldToScreenPoint(go.transform.position + go.transform.rotation * new Vector3(0f, 0f, 5f));
+		Assert.Equal(new Vector3(512f, 384f, 5f), ahead);
+		Vector3 top = cam.WorldToScreenPoint(go.transform.position + go.transform.rotation * new Vector3(0f, 5f * Mathf.Tan(30f * Mathf.Deg2Rad), 5f));
+		Assert.Equal(768f, top.y, 2);
+
+		Vector3 world = new Vector3(2f, 3f, 5f);
+		Vector3 screen = cam.WorldToScreenPoint(world);
+		Assert.True((cam.ScreenToWorldPoint(screen) - world).magnitude < 1e-3f);
+		Ray ray = cam.ScreenPointToRay(screen);
+		Assert.True(Vector3.Dot((world - ray.origin).normalized, ray.direction) > 0.99999f);
+	}
+
+	[Fact]
+	public void DebugEventsWindowIsRecordedAndAClickOnItsButtonSendsTheEvent()
+	{
+		bool sent = false;
+		CallbackDelegate<bool> handler = value => sent = value;
+		NotificationService<bool>.AddListener("OpenGate", handler);
+		try
+		{
+			LDDebugEvents events = new GameObject("debug").AddComponent<LDDebugEvents>();
+			events.eventName = "OpenGate";
+			// The window sits at (10, 10) and its button at (145, 25) inside it; screen y counts up.
+			Input.SetMousePosition(new Vector3(160f, Screen.height - 40f, 0f));
+			Input.ClickMouse(0);
+			PlayerLoop.Frame();
+
+			Assert.True(sent);
+			GUI.Drawn label = GUI.drawn.Find(d => d.kind == "Label");
+			Assert.Equal("OpenGate", label.text);
+			Assert.Equal(new Rect(20f, 35f, 125f, 25f), label.rect);
+		}
+		finally
+		{
+			NotificationService<bool>.RemoveListener("OpenGate", handler);
+		}
+	}
+}
