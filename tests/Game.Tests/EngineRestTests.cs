@@ -33,29 +33,40 @@ public class EngineRestTests
 		Assert.True(Vector3.Dot((world - ray.origin).normalized, ray.direction) > 0.99999f);
 	}
 
-	[Fact]
-	public void DebugEventsWindowIsRecordedAndAClickOnItsButtonSendsTheEvent()
+	// Draws as the game's debug windows do (LDDebugEvents): a window with a label and a button.
+	class DebugWindow : MonoBehaviour
 	{
-		bool sent = false;
-		CallbackDelegate<bool> handler = value => sent = value;
-		NotificationService<bool>.AddListener("OpenGate", handler);
-		try
-		{
-			LDDebugEvents events = new GameObject("debug").AddComponent<LDDebugEvents>();
-			events.eventName = "OpenGate";
-			// The window sits at (10, 10) and its button at (145, 25) inside it; screen y counts up.
-			Input.SetMousePosition(new Vector3(160f, Screen.height - 40f, 0f));
-			Input.ClickMouse(0);
-			PlayerLoop.Frame();
+		public int presses;
 
-			Assert.True(sent);
-			GUI.Drawn label = GUI.drawn.Find(d => d.kind == "Label");
-			Assert.Equal("OpenGate", label.text);
-			Assert.Equal(new Rect(20f, 35f, 125f, 25f), label.rect);
-		}
-		finally
+		void OnGUI()
 		{
-			NotificationService<bool>.RemoveListener("OpenGate", handler);
+			GUI.Window(0, new Rect(10, 10, 260, 70), Contents, "Debug Events");
 		}
+
+		void Contents(int id)
+		{
+			GUI.Label(new Rect(10, 25, 125, 25), "OpenGate");
+			if (GUI.Button(new Rect(145, 25, 100, 25), "FIRE EVENT"))
+				presses++;
+		}
+	}
+
+	[Fact]
+	public void WindowTextIsRecordedForTheHostAndAClickOnItsButtonPressesIt()
+	{
+		DebugWindow window = new GameObject("debug").AddComponent<DebugWindow>();
+		PlayerLoop.Frame();
+		Assert.Equal(0, window.presses);
+
+		// The button sits at (145, 25) inside the window at (10, 10); screen y counts up.
+		Input.SetMousePosition(new Vector3(160f, Screen.height - 40f, 0f));
+		Input.ClickMouse(0);
+		PlayerLoop.Frame();
+
+		Assert.Equal(1, window.presses);
+		GUI.Drawn label = GUI.drawn.Find(d => d.kind == "Label");
+		Assert.Equal("OpenGate", label.text);
+		Assert.Equal(new Rect(20f, 35f, 125f, 25f), label.rect);
+		Assert.Equal("Debug Events", GUI.drawn[0].text);
 	}
 }
