@@ -108,6 +108,7 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
+		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 
 		/// <summary>The Assets folder under Resources.RootPath.</summary>
 		public static string dataPath { get { return Path.Combine(Resources.RootPath, "Assets").Replace('\\', '/'); } }

@@ -806,13 +806,15 @@ namespace UnityEngine
 	}
 
 	/// <summary>A hit of a ray cast (the physics stand-in fills it).</summary>
-	public partial struct RaycastHit
+	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		/// <summary>The body the hit collider belongs to (on its object or a parent).</summary>
+		public Rigidbody rigidbody { get { return collider != null ? collider.GetComponentInParent<Rigidbody>() : null; } }
 	}
 
 	/// <summary>Random numbers from one shared generator; seed restarts it.</summary>

@@ -132,6 +132,14 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A clip of the downloaded sound (it plays nothing here).</summary>
+		public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
+		{
+			AudioClip clip = new AudioClip();
+			clip.name = Path.GetFileNameWithoutExtension(m_Url);
+			return clip;
+		}
+
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
