@@ -1,6 +1,6 @@
 using System;
 
-using GSFService;
+using static GSFService;
 
 /// <summary>
 /// Sends server calls with retries and gives shared error handling.
@@ -76,7 +76,7 @@ public class BaseCommunicationManager {
             return;
         }
 
-        GSFService.MessageHeader messageHeader = response.Header ;
+        MessageHeader messageHeader = response.Header ;
         if ( GSFAppCode.debug_gsfAppCodeNameDict.ContainsKey( messageHeader.appCode) ) {
             UnityEngine.Debug.Log("appCode = " + GSFAppCode.debug_gsfAppCodeNameDict[messageHeader.appCode]) ;
         } else {

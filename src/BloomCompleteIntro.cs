@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GSFCommands.ZoneCommands;
-using GSFService;
+using static GSFService;
 using UnityEngine;
 
 /// <summary>

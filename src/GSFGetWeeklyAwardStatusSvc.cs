@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 /// <summary>
 /// Return the response from the server to the QB's GetWeeklyAwardStatus function.

@@ -1,5 +1,4 @@
 using System;
-using GSPClient;
 /// <summary> 
 /// This GSFGiftBox class contains all the attributes in the GiftBox element
 /// </summary>

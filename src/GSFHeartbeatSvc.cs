@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 /// <summary>
 /// Sends the player's periodic state and receives stats, server time and queued notifications.

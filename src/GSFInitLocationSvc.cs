@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 /// <summary>
 /// Provides an interface to the Bounce Gamestate Service's QB's InitLocation Function.  

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using GameStateConfig;
-using GSFDataTypes;
 
 public interface GSFIExecutable
 {
@@ -34,7 +32,7 @@ public interface GSFIProtocolCodec
 	GSFIProtocolOutput CreateOutput();
 }
 
-public interface GSFIProtocolInput
+public interface GSFIProtocolInput : GSFIProtocol
 {
 	BinaryReader InputReader { get; set; }
 
@@ -69,7 +67,7 @@ public interface GSFIProtocolInput
 	List<T> ReadObjectList<T>() where T : class;
 }
 
-public interface GSFIProtocolOutput
+public interface GSFIProtocolOutput : GSFIProtocol
 {
 	BinaryWriter OutputWriter { get; set; }
 

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 /// <summary>
 /// Asks to change the state of an interactable object and returns the resulting NPC item.

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 /// <summary>
 /// Returns the response from the server to the Kickout function of the QB.

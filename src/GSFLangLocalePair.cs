@@ -1,4 +1,3 @@
-using GSPClient;
 /// <summary> 
 /// This GSFLangLocalePair class contains all the attributes in the LangLocalePair element
 /// </summary>

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 /// <summary>
 /// Asks to leave the given chat group. The response carries only base fields.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 /// <summary>
 /// Returns the response from the server to the ListFindablePlayers function of the QB.

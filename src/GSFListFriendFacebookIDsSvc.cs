@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 /// <summary>
 /// Returns the Facebook IDs of the player's friends. The request carries no fields.

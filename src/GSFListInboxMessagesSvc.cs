@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 public class GSFListInboxMessagesSvc : GSFClientService
 {

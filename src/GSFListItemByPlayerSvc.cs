@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using GSPClient;
 
 /// <summary>
 /// Return the response from the server to the ListItemByPlayer function of the QB.

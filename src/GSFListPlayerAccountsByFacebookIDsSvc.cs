@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameSparks;
 
 /// <summary>
 /// Wraps a request carrying a list of Facebook IDs and a response splitting the matching player

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameSparks;
 
 /// <summary>
 /// Asks for the spawned items of one quest for a player, identified by both the player's quest and

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameSparks;
 
 /// <summary>
 /// The request has no fields of its own, so it sends only what the base request writes.

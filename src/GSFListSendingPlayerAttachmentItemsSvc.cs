@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameSparks;
 
 /// <summary>
 /// Lists the player's items that can go as attachments when sending to the given friend.

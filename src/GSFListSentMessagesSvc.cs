@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameSparks;
 
 /// <summary>
 /// Requests one page of the sent messages, optionally with subjects only.

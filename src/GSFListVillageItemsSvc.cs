@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameSparks;
 
 /// <summary>
 /// Requests one page of a village's items; page and pageSize are nullable and may be left unset.

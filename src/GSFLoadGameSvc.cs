@@ -1,4 +1,3 @@
-using GameSparks;
 
 /// <summary>
 /// Loads one saved game by its player game-state ID.

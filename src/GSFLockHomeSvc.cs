@@ -1,4 +1,3 @@
-using GameSparks;
 
 /// <summary>
 /// Sets the lock on the player's home, with an option to evict.

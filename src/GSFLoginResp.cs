@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GSPClient;
 
 /// <summary>
 /// This GSFLoginResp class contains all the attributes in the GSFLoginResp element

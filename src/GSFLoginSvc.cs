@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameSparks;
 
 /// <summary>
 /// Login request and response; the request and response extend the user service types, not the

@@ -1,4 +1,3 @@
-using GameSparks;
 
 /// <summary>
 /// Logout has no fields on either side; only the user-service base fields are sent.

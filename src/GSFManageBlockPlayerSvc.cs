@@ -1,4 +1,3 @@
-using GameSparks;
 
 /// <summary>
 /// Sets the block status of another player.

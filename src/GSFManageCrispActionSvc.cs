@@ -1,4 +1,3 @@
-using GameSparks;
 
 /// <summary>
 /// Sends a moderation action against a user, with a ban length and a message that may be emailed.

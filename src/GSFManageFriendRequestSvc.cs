@@ -1,4 +1,3 @@
-using GameSparks;
 
 /// <summary>
 /// Sends, removes, accepts or declines a friend request, or acknowledges its result.

@@ -1,5 +1,5 @@
 #if RELEASE
-using GSFService;
+using static GSFService;
 
 public class GSFNotifyMsg : GSFRequestMessage {
 	public GSFNotifyMsg (GSFService.GSFRequest body) : this (new MessageHeader (), body) {

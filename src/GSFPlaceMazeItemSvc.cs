@@ -1,11 +1,4 @@
 using System.Collections.Generic;
-using Syvanix.ThemeForest.Common;
-using Syvanix.ThemeForest.CommonUnity;
-using Syvanix.ThemeForest.CommonSupportUnity;
-using Syvanix.ThemeForest.Commute.Iface;
-using Syvanix.ThemeForest.Commute.Iface.ClientService;
-using Syvanix.ThemeForest.Commute.Iface.Objects;
-using GSFProtocol;
 
 /// <summary>
 /// Client service for placing an inventory item into a player's maze; the nested request and reply

@@ -1,10 +1,3 @@
-using Syvanix.ThemeForest.Common;
-using Syvanix.ThemeForest.CommonUnity;
-using Syvanix.ThemeForest.CommonSupportUnity;
-using Syvanix.ThemeForest.Commute.Iface;
-using Syvanix.ThemeForest.Commute.Iface.ClientService;
-using Syvanix.ThemeForest.Commute.Iface.Objects;
-using GSFProtocol;
 
 /// <summary>
 /// Client service for placing an item in a village at a position with a rotation; the reply returns

@@ -1,11 +1,4 @@
 using System.Collections.Generic;
-using Syvanix.ThemeForest.Common;
-using Syvanix.ThemeForest.CommonUnity;
-using Syvanix.ThemeForest.CommonSupportUnity;
-using Syvanix.ThemeForest.Commute.Iface;
-using Syvanix.ThemeForest.Commute.Iface.ClientService;
-using Syvanix.ThemeForest.Commute.Iface.Objects;
-using GSFProtocol;
 
 /// <summary>
 /// Client service for placing an inventory item in the yard; like the maze request but without maze

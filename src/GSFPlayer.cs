@@ -1,10 +1,4 @@
 using System;
-using Syvanix.ThemeForest.Common;
-using Syvanix.ThemeForest.CommonUnity;
-using Syvanix.ThemeForest.CommonSupportUnity;
-using Syvanix.ThemeForest.Commute.Iface;
-using Syvanix.ThemeForest.Commute.Iface.Objects;
-using GSFProtocol;
 
 /// <summary>
 /// Player record exchanged with the server; the serialized fields are written and read in one fixed

@@ -1,10 +1,4 @@
 using System.Collections.Generic;
-using Syvanix.ThemeForest.Common;
-using Syvanix.ThemeForest.CommonUnity;
-using Syvanix.ThemeForest.CommonSupportUnity;
-using Syvanix.ThemeForest.Commute.Iface;
-using Syvanix.ThemeForest.Commute.Iface.Objects;
-using GSFProtocol;
 
 /// <summary>
 /// Item attachment that can hold nested attachments of its own type, forming a tree.

@@ -187,10 +187,6 @@ public enum ParticipantState {
 	Petrified
 }
 
-public enum ProtocolType {
-	Bit
-}
-
 /// <summary>
 /// A default QuestAward has amount 0 and a null awardUrl.
 /// </summary>

@@ -1,7 +1,7 @@
 #if RELEASE
 using System;
 using System.Threading;
-using GSFService;
+using static GSFService;
 
 
 public class GSFRequestMessage : GSFMessage {

@@ -1,6 +1,6 @@
 #if RELEASE
 using System;
-using GSFService;
+using static GSFService;
 
 public class GSFResponseMessage : GSFMessage {
     private GSFResponse body;

@@ -1,5 +1,5 @@
 #if RELEASE
-using GSFService;
+using static GSFService;
 
 public class GSFTimeoutErrorMessage : GSFErrorMessage {
 	public GSFTimeoutErrorMessage (int requestId) : base(new MessageHeader()) {

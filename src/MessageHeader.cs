@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class MessageHeader : GSFIExternalizable {
 	public int flags = 0;
 	public int priority = 30;
-	public int svcClass = (int) ServiceClass.SERVICE_CLASS_USER;
+	public int svcClass = (int) ServiceClass.UserServer;
 	public int msgType = -1;
 	public int requestId = -1;
 	public int resultCode = 0;

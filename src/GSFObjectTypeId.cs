@@ -1,0 +1,7 @@
+/// <summary>
+/// Object types of placed objects, as MelsaVoObjectTypes numbers them.
+/// </summary>
+public static class GSFObjectTypeId
+{
+	public const int PlayerItem = MelsaVoObjectTypes.INVENTORY;
+}

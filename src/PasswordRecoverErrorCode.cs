@@ -1,0 +1,7 @@
+/// <summary>
+/// Application code of a failed password recovery.
+/// </summary>
+public enum PasswordRecoverErrorCode
+{
+	PasswordRecoveryFailure = GSFAppCode.SECRET_CODE_VERIFICATION_FAILED
+}

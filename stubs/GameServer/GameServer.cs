@@ -1,0 +1,379 @@
+// Stand-in game server: reads the client's requests and writes answers with the game's own codec (GSFBitProtocolCodec, MessageHeader, the GSF*Svc classes).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+
+/// <summary>
+/// Listens on 127.0.0.1 for the client's user session and, on the sync port, for its sync session.
+/// LOGIN checks name and password against the data file; every other service the client calls gets
+/// its own response type, filled from the data file where it holds one; an unknown message type,
+/// a purchase or a product code gets an error. Start(0) picks free ports (for tests).
+/// </summary>
+public class GameServer
+{
+	private readonly ServerData mData;
+	private readonly List<TcpListener> mListeners = new List<TcpListener>();
+	private readonly List<Connection> mConnections = new List<Connection>();
+	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
+	private volatile bool mRunning;
+	private long mNextSession = 1;
+
+	public int Port { get; private set; }
+	public int SyncPort { get; private set; }
+
+	/// <summary>
+	/// Message types answered with an error: purchases and product codes are refused.
+	/// </summary>
+	private static readonly HashSet<int> sRefused = new HashSet<int>()
+	{
+		GSFUserMessageTypes.PURCHASE_ITEMS, GSFUserMessageTypes.PURCHASE_QUEST, GSFUserMessageTypes.PURCHASE_UNLOCK,
+		GSFUserMessageTypes.PURCHASE_USER_STORE_ITEMS, GSFUserMessageTypes.PURCHASE_WALLET_ITEM,
+		GSFUserMessageTypes.VALIDATE_AND_REDEEM_MOBILE_PRODUCT_PURCHASE, GSFUserMessageTypes.CLAIM_MEMBERSHIP_SUBSCRIPTION,
+		GSFUserMessageTypes.REDEEM_FEATURE_CODE, GSFUserMessageTypes.REGISTER_FCSS_CODE
+	};
+
+	public GameServer(ServerData data)
+	{
+		mData = data;
+	}
+
+	/// <summary>
+	/// Starts listening on port (0: a free one) and on the data file's sync port (a free one too
+	/// when port is 0). Returns the user port.
+	/// </summary>
+	public int Start(int port)
+	{
+		mRunning = true;
+		Port = Listen(port, false);
+		SyncPort = Listen(port == 0 ? 0 : mData.syncPort, true);
+		return Port;
+	}
+
+	public void Stop()
+	{
+		mRunning = false;
+		foreach (TcpListener listener in mListeners)
+		{
+			listener.Stop();
+		}
+		lock (mConnections)
+		{
+			foreach (Connection connection in mConnections)
+			{
+				connection.client.Close();
+			}
+			mConnections.Clear();
+		}
+	}
+
+	/// <summary>
+	/// Sends a notify to every connected client.
+	/// </summary>
+	public void Notify(GSFNotifyMsg notify)
+	{
+		lock (mConnections)
+		{
+			foreach (Connection connection in mConnections)
+			{
+				connection.Write(notify);
+			}
+		}
+	}
+
+	private int Listen(int port, bool sync)
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+		listener.Start();
+		mListeners.Add(listener);
+		Thread accept = new Thread(delegate()
+		{
+			try
+			{
+				while (mRunning)
+				{
+					TcpClient client = listener.AcceptTcpClient();
+					Connection connection = new Connection(client, sync);
+					lock (mConnections)
+					{
+						mConnections.Add(connection);
+					}
+					Thread serve = new Thread(delegate() { Serve(connection); });
+					serve.IsBackground = true;
+					serve.Start();
+				}
+			}
+			catch (SocketException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+		});
+		accept.IsBackground = true;
+		accept.Start();
+		return ((IPEndPoint)listener.LocalEndpoint).Port;
+	}
+
+	private void Serve(Connection connection)
+	{
+		try
+		{
+			BinaryReader reader = new BinaryReader(connection.client.GetStream());
+			while (mRunning)
+			{
+				int numBytes;
+				int length = connection.codec.ReadLength(reader, 4, out numBytes);
+				byte[] payload = reader.ReadBytes(length);
+				if (payload.Length < length)
+				{
+					break;
+				}
+				IncomingMessage request = (IncomingMessage)connection.codec.ReadMessage(new BinaryReader(new MemoryStream(payload)));
+				if (request != null && request.Header.IsRequest)
+				{
+					connection.Write(Answer(connection, request));
+				}
+			}
+		}
+		catch (IOException)
+		{
+		}
+		catch (ObjectDisposedException)
+		{
+		}
+		finally
+		{
+			lock (mConnections)
+			{
+				mConnections.Remove(connection);
+			}
+			connection.client.Close();
+		}
+	}
+
+	private GSFMessage Answer(Connection connection, IncomingMessage request)
+	{
+		MessageHeader header = request.Header;
+		Type service = AWMessageFactory.FindService(header.svcClass, header.msgType);
+		if (service == null || request.Body == null)
+		{
+			return Error(header, GSFResultCode.ERR, GSFAppCode.NOT_IMPLEMENTED, "Unknown message type " + header.svcClass + "/" + header.msgType);
+		}
+		Type responseType = service.GetNestedType("GSFResponse");
+		if (connection.sync)
+		{
+			return AnswerSync(connection, header, request.Body, responseType);
+		}
+		switch (header.msgType)
+		{
+		case GSFUserMessageTypes.LOGIN:
+			return Login(connection, header, (GSFLoginSvc.GSFRequest)request.Body);
+		case GSFUserMessageTypes.INIT_LOCATION:
+			if (connection.playerId == null)
+			{
+				return Error(header, GSFResultCode.APP, GSFAppCode.NOT_LOG_IN, "Not logged in");
+			}
+			GSFInitLocationSvc.GSFResponse location = (GSFInitLocationSvc.GSFResponse)mData.Response(header.msgType, responseType);
+			location.syncServerIP = "127.0.0.1";
+			location.syncServerPort = SyncPort;
+			location.syncServerToken = Guid.NewGuid().ToString("N");
+			lock (mSyncTokens)
+			{
+				mSyncTokens[connection.playerId.ToLong()] = location.syncServerToken;
+			}
+			return Response(header, location);
+		}
+		if (sRefused.Contains(header.msgType))
+		{
+			return Error(header, GSFResultCode.APP, header.msgType == GSFUserMessageTypes.REDEEM_FEATURE_CODE || header.msgType == GSFUserMessageTypes.REGISTER_FCSS_CODE ? GSFAppCode.INVALID_CODE : GSFAppCode.INSUFFICIENT_FUNDS, "Refused");
+		}
+		return Response(header, mData.Response(header.msgType, responseType));
+	}
+
+	/// <summary>
+	/// The name and password must match an account of the data file; a wrong one gets the result
+	/// code APP with the application code AuthenticationErrorCode.IncorrectPassword.
+	/// </summary>
+	private GSFMessage Login(Connection connection, MessageHeader header, GSFLoginSvc.GSFRequest login)
+	{
+		ServerData.Account account = mData.FindAccount(login.loginID);
+		if (account == null || account.password != login.password)
+		{
+			return Error(header, (int)GSFErrorCodes.ResultCodeError.APP, (int)AuthenticationErrorCode.IncorrectPassword, "Incorrect name or password");
+		}
+		GSFLoginSvc.GSFResponse response = (GSFLoginSvc.GSFResponse)ServerData.ToObject(account.login, typeof(GSFLoginSvc.GSFResponse));
+		response.sessionID = new GSFOID(4, (byte)MelsaVoObjectTypes.SESSION, 0, Interlocked.Increment(ref mNextSession));
+		response.currentServerTime = DateTime.UtcNow;
+		response.cnl = login.cnl;
+		connection.playerId = response.player.oid;
+		return Response(header, response);
+	}
+
+	/// <summary>
+	/// The sync session logs in with GSFSyncLoginSvc (uid = the player's id, token = the
+	/// syncServerToken INIT_LOCATION gave that player); other sync calls get empty answers.
+	/// </summary>
+	private GSFMessage AnswerSync(Connection connection, MessageHeader header, GSFIExternalizable body, Type responseType)
+	{
+		if (header.msgType == GSFSyncMessageTypes.LOGIN)
+		{
+			GSFSyncLoginSvc.GSFRequest login = (GSFSyncLoginSvc.GSFRequest)body;
+			string token;
+			bool known;
+			lock (mSyncTokens)
+			{
+				known = login.uid != null && mSyncTokens.TryGetValue(login.uid.ToLong(), out token) && token == login.token;
+			}
+			if (!known)
+			{
+				return Error(header, GSFResultCode.APP, (int)GSFErrorCodes.SyncServiceErrors.USER_UNKNOWN, "Unknown sync login");
+			}
+			connection.playerId = login.uid;
+		}
+		return Response(header, ServerData.Create(responseType));
+	}
+
+	private static GSFMessage Response(MessageHeader request, object body)
+	{
+		return new OutgoingResponse(Reply(request), (GSFIExternalizable)body);
+	}
+
+	private static GSFMessage Error(MessageHeader request, int resultCode, int appCode, string appString)
+	{
+		ResponseHeader header = Reply(request);
+		header.resultCode = resultCode;
+		header.appCode = appCode;
+		header.appString = appString;
+		return new OutgoingResponse(header, null);
+	}
+
+	private static ResponseHeader Reply(MessageHeader request)
+	{
+		ResponseHeader header = new ResponseHeader();
+		header.flags = (int)Flag.RESPONSE;
+		header.svcClass = request.svcClass;
+		header.msgType = request.msgType;
+		header.requestId = request.requestId;
+		return header;
+	}
+
+	private class Connection
+	{
+		public readonly TcpClient client;
+		public readonly bool sync;
+		public readonly GSFBitProtocolCodec codec = new GSFBitProtocolCodec(new IncomingFactory());
+		public GSFOID playerId;
+
+		public Connection(TcpClient client, bool sync)
+		{
+			this.client = client;
+			this.sync = sync;
+		}
+
+		/// <summary>
+		/// One frame as GSFSession writes it: the length (payload + 1), the payload, a 0 byte.
+		/// </summary>
+		public void Write(GSFMessage message)
+		{
+			MemoryStream payload = new MemoryStream();
+			codec.WriteMessage(message, new BinaryWriter(payload));
+			MemoryStream frame = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(frame);
+			codec.WriteLength((uint)payload.Length + 1, writer);
+			writer.Write(payload.ToArray());
+			writer.Write((byte)0);
+			lock (this)
+			{
+				try
+				{
+					client.GetStream().Write(frame.ToArray(), 0, (int)frame.Length);
+				}
+				catch (IOException)
+				{
+				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Reads a request's body as its service's GSFRequest; other messages keep no body.
+	/// </summary>
+	private class IncomingFactory : GSFBitProtocolCodec.IMessageFactory
+	{
+		public GSFMessage BuildMessage(MessageHeader header)
+		{
+			Type service = header.IsRequest ? AWMessageFactory.FindService(header.svcClass, header.msgType) : null;
+			return new IncomingMessage(header, service == null ? null : service.GetNestedType("GSFRequest"));
+		}
+	}
+
+	private class IncomingMessage : GSFMessage
+	{
+		private readonly Type mBodyType;
+		public GSFIExternalizable Body;
+
+		public IncomingMessage(MessageHeader header, Type bodyType) : base(header)
+		{
+			mBodyType = bodyType;
+		}
+
+		/// <summary>
+		/// Request classes need not have a parameterless constructor, so the body is made without
+		/// one and then read as the codec reads any object: a null bit, then its members.
+		/// </summary>
+		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
+		{
+			if (mBodyType == null || input.ReadBool())
+			{
+				return;
+			}
+			Body = (GSFIExternalizable)RuntimeHelpers.GetUninitializedObject(mBodyType);
+			Body.DeserializeMembers(protocol, input);
+			Body.OnDeserialized(protocol);
+		}
+	}
+
+	/// <summary>
+	/// MessageHeader writes what a request carries; a response adds its result code, application
+	/// code and, with an application code, its string, in the order MessageHeader reads them.
+	/// </summary>
+	private class ResponseHeader : MessageHeader, GSFIExternalizable
+	{
+		public new void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
+		{
+			base.SerializeMembers(protocol, output);
+			output.Write(resultCode);
+			output.Write(appCode);
+			if (appCode != 0)
+			{
+				output.Write(appString);
+			}
+		}
+	}
+
+	private class OutgoingResponse : GSFMessage
+	{
+		private readonly GSFIExternalizable mBody;
+
+		public OutgoingResponse(MessageHeader header, GSFIExternalizable body) : base(header)
+		{
+			mBody = body;
+		}
+
+		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
+		{
+			base.SerializeMembers(protocol, output);
+			if (header.resultCode == 0)
+			{
+				output.Write(mBody);
+			}
+		}
+	}
+}
