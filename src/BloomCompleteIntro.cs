@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GSFCommands.ZoneCommands;
 using static GSFService;
 using UnityEngine;
 
