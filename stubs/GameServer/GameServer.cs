@@ -328,7 +328,7 @@ public class GameServer
 		/// Request classes need not have a parameterless constructor, so the body is made without
 		/// one and then read as the codec reads any object: a null bit, then its members.
 		/// </summary>
-		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
+		public override void DeserializeMembers(GSFIProtocol.ProtocolType protocol, GSFIProtocolInput input)
 		{
 			if (mBodyType == null || input.ReadBool())
 			{
@@ -346,7 +346,7 @@ public class GameServer
 	/// </summary>
 	private class ResponseHeader : MessageHeader, GSFIExternalizable
 	{
-		public new void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
+		public new void SerializeMembers(GSFIProtocol.ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
 			output.Write(resultCode);
@@ -367,7 +367,7 @@ public class GameServer
 			mBody = body;
 		}
 
-		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
+		public override void SerializeMembers(GSFIProtocol.ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
 			if (header.resultCode == 0)

@@ -22,4 +22,5 @@ public class NetworkTests
 		Assert.Equal("spring", byId[new GSFOID(292733975781503755L)]);
 		Assert.True(zone == new GSFOID(zone));
 	}
+
 }
