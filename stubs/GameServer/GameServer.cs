@@ -139,11 +139,12 @@ public class GameServer
 				}
 			}
 		}
-		catch (IOException)
+		catch (Exception e)
 		{
-		}
-		catch (ObjectDisposedException)
-		{
+			if (!(e is IOException || e is ObjectDisposedException))
+			{
+				Console.Error.WriteLine("Connection dropped: " + e);
+			}
 		}
 		finally
 		{
@@ -159,9 +160,17 @@ public class GameServer
 	{
 		MessageHeader header = request.Header;
 		Type service = AWMessageFactory.FindService(header.svcClass, header.msgType);
-		if (service == null || request.Body == null)
+		if (service == null)
 		{
 			return Error(header, GSFResultCode.ERR, GSFAppCode.NOT_IMPLEMENTED, "Unknown message type " + header.svcClass + "/" + header.msgType);
+		}
+		if (!connection.sync && sRefused.Contains(header.msgType))
+		{
+			return Error(header, GSFResultCode.APP, header.msgType == GSFUserMessageTypes.REDEEM_FEATURE_CODE || header.msgType == GSFUserMessageTypes.REGISTER_FCSS_CODE ? GSFAppCode.INVALID_CODE : GSFAppCode.INSUFFICIENT_FUNDS, "Refused");
+		}
+		if (request.Body == null)
+		{
+			return Error(header, GSFResultCode.SERIALIZE, GSFAppCode.INPUT, "Unreadable request " + service.Name);
 		}
 		Type responseType = service.GetNestedType("GSFResponse");
 		if (connection.sync)
@@ -186,10 +195,6 @@ public class GameServer
 				mSyncTokens[connection.playerId.ToLong()] = location.syncServerToken;
 			}
 			return Response(header, location);
-		}
-		if (sRefused.Contains(header.msgType))
-		{
-			return Error(header, GSFResultCode.APP, header.msgType == GSFUserMessageTypes.REDEEM_FEATURE_CODE || header.msgType == GSFUserMessageTypes.REGISTER_FCSS_CODE ? GSFAppCode.INVALID_CODE : GSFAppCode.INSUFFICIENT_FUNDS, "Refused");
 		}
 		return Response(header, mData.Response(header.msgType, responseType));
 	}
@@ -326,7 +331,8 @@ public class GameServer
 
 		/// <summary>
 		/// Request classes need not have a parameterless constructor, so the body is made without
-		/// one and then read as the codec reads any object: a null bit, then its members.
+		/// one and then read as the codec reads any object: a null bit, then its members. A body
+		/// that does not read as its service's request is left null and gets an error answer.
 		/// </summary>
 		public override void DeserializeMembers(GSFIProtocol.ProtocolType protocol, GSFIProtocolInput input)
 		{
@@ -334,9 +340,17 @@ public class GameServer
 			{
 				return;
 			}
-			Body = (GSFIExternalizable)RuntimeHelpers.GetUninitializedObject(mBodyType);
-			Body.DeserializeMembers(protocol, input);
-			Body.OnDeserialized(protocol);
+			GSFIExternalizable body = (GSFIExternalizable)RuntimeHelpers.GetUninitializedObject(mBodyType);
+			try
+			{
+				body.DeserializeMembers(protocol, input);
+				body.OnDeserialized(protocol);
+				Body = body;
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("Unreadable " + mBodyType + ": " + e.Message);
+			}
 		}
 	}
 
