@@ -4,14 +4,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 
 /// <summary>
 /// Listens on 127.0.0.1 for the client's user session and, on the sync port, for its sync session.
 /// LOGIN checks name and password against the data file; every other service the client calls gets
-/// its own response type, filled from the data file where it holds one; an unknown message type,
-/// a purchase or a product code gets an error. Start(0) picks free ports (for tests).
+/// its own response type, filled from the data file where it holds one and otherwise empty but for
+/// what the request names; an unknown message type, a purchase or a product code gets an error. Start(0) picks free ports (for tests).
 /// </summary>
 public class GameServer
 {
@@ -196,7 +197,32 @@ public class GameServer
 			}
 			return Response(header, location);
 		}
-		return Response(header, mData.Response(header.msgType, responseType));
+		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
+	}
+
+	/// <summary>
+	/// An answer's lists and maps are empty rather than null, and a field the request has too
+	/// (the same name and type) answers with the request's value where the data file gives none.
+	/// </summary>
+	private static object Fill(object response, object request)
+	{
+		foreach (FieldInfo field in response.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (field.GetValue(response) != null)
+			{
+				continue;
+			}
+			FieldInfo asked = request.GetType().GetField(field.Name, BindingFlags.Public | BindingFlags.Instance);
+			if (asked != null && asked.FieldType == field.FieldType)
+			{
+				field.SetValue(response, asked.GetValue(request));
+			}
+			else if (field.FieldType.IsGenericType && (field.FieldType.GetGenericTypeDefinition() == typeof(List<>) || field.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>)))
+			{
+				field.SetValue(response, Activator.CreateInstance(field.FieldType));
+			}
+		}
+		return response;
 	}
 
 	/// <summary>
@@ -239,7 +265,7 @@ public class GameServer
 			}
 			connection.playerId = login.uid;
 		}
-		return Response(header, ServerData.Create(responseType));
+		return Response(header, Fill(ServerData.Create(responseType), body));
 	}
 
 	private static GSFMessage Response(MessageHeader request, object body)
