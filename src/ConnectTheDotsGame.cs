@@ -241,7 +241,7 @@ public class ConnectTheDotsGame : MicroGameBehaviour
 			nodeText.font = pCaptionTemplate.font;
 			nodeText.alignment = pCaptionTemplate.alignment;
 			nodeText.textColor = pCaptionTemplate.textColor;
-			nodeText.eventHandling = EventHandling.NoWidgets;
+			nodeText.eventHandling = (uint)UIWidget.EventHandling.None;
 			nodeText.layer = pDot.layer + 1;
 			//We add 1 since list is indexed from 0.
 			nodeText.text = (currentDot + 1).ToString();

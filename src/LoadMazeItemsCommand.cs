@@ -90,9 +90,9 @@ public class LoadMazeItemsCommand : QueueableObject
         LoadMazeScene[] textureUpdaters = FindObjectsOfType(typeof(LoadMazeScene)) as LoadMazeScene[];
         foreach (LoadMazeScene updater in textureUpdaters)
         {
-            if (updater.scene == StandardSceneLoadType.Height)
+            if (updater.scene == LoadMazeScene.SceneName.Expansion)
             {
-                // Height scenes get the expansion port name "PORT_" plus the maze id, for example
+                // Expansion portals get the expansion port name "PORT_" plus the maze id, for example
                 // PORT_42 for maze id 42.
                 updater.ExpansionPortPoint = "PORT_" + MazeManager.Instance.mazeId;
             }

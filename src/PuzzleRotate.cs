@@ -564,7 +564,7 @@ public class PuzzleRotate : PuzzleBase {
 		return pic;
 	}
 	
-	public override void OnLoadGameAsset(OnLoadGameAssetDelegate loadAssetCallback)
+	public override void OnLoadGameAsset(PuzzleGame.OnLoadGameAssetDelegate loadAssetCallback)
 	{	
 		base.OnLoadGameAsset(loadAssetCallback);
 		

@@ -212,7 +212,7 @@ public class PuzzleSwap : PuzzleBase {
 		return null;
 	}
 	
-	public override void OnLoadGameAsset(OnLoadGameAssetDelegate loadAssetCallback)
+	public override void OnLoadGameAsset(PuzzleGame.OnLoadGameAssetDelegate loadAssetCallback)
 	{
 		mOnLoadGameAssetCallback = loadAssetCallback;
 	}

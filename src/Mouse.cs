@@ -1,0 +1,201 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The mouse as the game reads it: position (top-left origin, as the UI draws), movement, scroll,
+/// buttons, and the object under the pointer. Update (called each frame by Config) sends each
+/// change to the listeners added for it, highest layer first, until one returns true.
+/// </summary>
+public class Mouse
+{
+	public delegate bool OnMouseButton(KeyCode key, Vector2 pos, bool isDown);
+
+	public delegate bool OnMouseClick(KeyCode key, Vector2 pos);
+
+	public delegate bool OnMouseMove(Vector2 pos, Vector2 delta, bool dragging);
+
+	public delegate bool OnMouseScroll(float delta);
+
+	public const KeyCode LeftMouse = KeyCode.Mouse0;
+
+	/// <summary>
+	/// Next free layer for listeners that only need one of their own, above the fixed ones.
+	/// </summary>
+	public static int mouseLisntenerIndex = 200000;
+
+	public static readonly Mouse Instance = new Mouse();
+
+	// A press that moves further than this (in pixels) is a drag, not a click
+	private const float cDragDistance = 4f;
+
+	private SortedList<int, OnMouseButton> mOnButton = new SortedList<int, OnMouseButton>();
+	private SortedList<int, OnMouseClick> mOnClick = new SortedList<int, OnMouseClick>();
+	private SortedList<int, OnMouseMove> mOnMove = new SortedList<int, OnMouseMove>();
+	private SortedList<int, OnMouseScroll> mOnScroll = new SortedList<int, OnMouseScroll>();
+
+	private Vector2 mPosition;
+	private Vector2 mDelta;
+	private Vector2 mPressPosition;
+	private float mScroll;
+	private bool mDragging;
+	private int mLastLayer;
+	private bool[] mDown = new bool[3];
+
+	public bool clickingEnabled = true;
+
+	/// <summary>
+	/// Leaves avatars out of gameObjectUnderMouse.
+	/// </summary>
+	public bool ignoreAvatarLayer;
+
+	/// <summary>
+	/// Camera the pointer is cast through for gameObjectUnderMouse.
+	/// </summary>
+	public Camera projectionCam;
+
+	private Mouse()
+	{
+	}
+
+	public Vector2 position { get { return mPosition; } }
+
+	public Vector2 delta { get { return mDelta; } }
+
+	public float scroll { get { return mScroll; } }
+
+	public bool isDragging { get { return mDragging; } }
+
+	/// <summary>
+	/// Layer of the listener that took the last button press.
+	/// </summary>
+	public int lastLayer { get { return mLastLayer; } }
+
+	public bool isInsideWindow
+	{
+		get { return mPosition.x >= 0f && mPosition.y >= 0f && mPosition.x < Screen.width && mPosition.y < Screen.height; }
+	}
+
+	public bool IsButtonDown(KeyCode key)
+	{
+		int button = key - KeyCode.Mouse0;
+		return button >= 0 && button < mDown.Length && mDown[button];
+	}
+
+	/// <summary>
+	/// The first collider hit by a ray from projectionCam through the pointer, or null.
+	/// </summary>
+	public GameObject gameObjectUnderMouse
+	{
+		get
+		{
+			if (projectionCam == null || !isInsideWindow) return null;
+
+			int mask = projectionCam.cullingMask;
+			if (ignoreAvatarLayer) mask &= ~(1 << RaycastLayer.Avatar);
+
+			RaycastHit hit;
+			Ray ray = projectionCam.ScreenPointToRay(new Vector3(mPosition.x, Screen.height - mPosition.y, 0f));
+			if (Physics.Raycast(ray, out hit, projectionCam.farClipPlane, mask))
+				return hit.collider.gameObject;
+			return null;
+		}
+	}
+
+	#region Listeners
+
+	public void AddOnButton(int layer, OnMouseButton callback) { mOnButton[layer] = callback; }
+	public void RemoveOnButton(int layer) { mOnButton.Remove(layer); }
+	public void RemoveOnButton(OnMouseButton callback) { RemoveValue(mOnButton, callback); }
+
+	public void AddOnClick(int layer, OnMouseClick callback) { mOnClick[layer] = callback; }
+	public void RemoveOnClick(int layer) { mOnClick.Remove(layer); }
+	public void RemoveOnClick(OnMouseClick callback) { RemoveValue(mOnClick, callback); }
+
+	public void AddOnMove(int layer, OnMouseMove callback) { mOnMove[layer] = callback; }
+	public void RemoveOnMove(int layer) { mOnMove.Remove(layer); }
+	public void RemoveOnMove(OnMouseMove callback) { RemoveValue(mOnMove, callback); }
+
+	public void AddOnScroll(int layer, OnMouseScroll callback) { mOnScroll[layer] = callback; }
+	public void RemoveOnScroll(int layer) { mOnScroll.Remove(layer); }
+	public void RemoveOnScroll(OnMouseScroll callback) { RemoveValue(mOnScroll, callback); }
+
+	private static void RemoveValue<T>(SortedList<int, T> list, T callback) where T : class
+	{
+		for (int i = list.Count - 1; i >= 0; i--)
+		{
+			if (list.Values[i].Equals(callback)) list.RemoveAt(i);
+		}
+	}
+
+	// Layers from the highest down; a copy, so listeners may add or remove listeners
+	private static List<KeyValuePair<int, T>> Descending<T>(SortedList<int, T> list)
+	{
+		List<KeyValuePair<int, T>> result = new List<KeyValuePair<int, T>>(list);
+		result.Reverse();
+		return result;
+	}
+
+	#endregion
+
+	public void Update()
+	{
+		Vector3 raw = Input.mousePosition;
+		Vector2 pos = new Vector2(raw.x, Screen.height - raw.y);
+		mDelta = pos - mPosition;
+		mPosition = pos;
+
+		bool anyDown = mDown[0] || mDown[1] || mDown[2];
+		if (anyDown && (pos - mPressPosition).magnitude > cDragDistance)
+			mDragging = true;
+
+		if (mDelta != Vector2.zero)
+		{
+			foreach (KeyValuePair<int, OnMouseMove> l in Descending(mOnMove))
+			{
+				if (l.Value(mPosition, mDelta, anyDown)) break;
+			}
+		}
+
+		mScroll = Input.GetAxis("Mouse ScrollWheel");
+		if (mScroll != 0f)
+		{
+			foreach (KeyValuePair<int, OnMouseScroll> l in Descending(mOnScroll))
+			{
+				if (l.Value(mScroll)) break;
+			}
+		}
+
+		for (int button = 0; button < mDown.Length; button++)
+		{
+			bool down = Input.GetMouseButton(button);
+			if (down == mDown[button]) continue;
+			mDown[button] = down;
+
+			KeyCode key = KeyCode.Mouse0 + button;
+			if (down)
+			{
+				mPressPosition = mPosition;
+				mDragging = false;
+				mLastLayer = 0;
+			}
+
+			foreach (KeyValuePair<int, OnMouseButton> l in Descending(mOnButton))
+			{
+				if (l.Value(key, mPosition, down))
+				{
+					if (down) mLastLayer = l.Key;
+					break;
+				}
+			}
+
+			if (!down && !mDragging && clickingEnabled)
+			{
+				foreach (KeyValuePair<int, OnMouseClick> l in Descending(mOnClick))
+				{
+					if (l.Value(key, mPosition)) break;
+				}
+			}
+			if (!down) mDragging = false;
+		}
+	}
+}

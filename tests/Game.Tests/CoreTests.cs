@@ -1,0 +1,51 @@
+using System.Text;
+using Xunit;
+
+public class CoreTests
+{
+	private const string Layout =
+		"// login screen\n" +
+		"UI\n" +
+		"{\n" +
+		"\tDefault Skin = Login_Texture\n" +
+		"\tLayout\n" +
+		"\t{\n" +
+		"\t\tUIWidget = root\n" +
+		"\t\t{\n" +
+		"\t\t\tLeft = 0, 120.5\n" +
+		"\t\t\tLayer = 3\n" +
+		"\t\t\tSkipAdjust = true\n" +
+		"\t\t\tTooltip = \"Say \\\"hi\\\"\\nthen go\"\n" +
+		"\t\t\tItem = a\n" +
+		"\t\t\tItem = b\n" +
+		"\t\t}\n" +
+		"\t}\n" +
+		"}\n";
+
+	[Fact]
+	public void TreeNodeReadsTextAndWritesItBack()
+	{
+		TreeNode root = TreeNode.FromBytes(Encoding.UTF8.GetBytes(Layout));
+
+		TreeNode ui = root.GetChild("UI");
+		Assert.Equal("Login_Texture", ui.GetChild("Default Skin").AsString());
+		Assert.Null(root.GetChild("Layout"));
+		TreeNode widget = root.FindChild("UIWidget");
+		Assert.Equal("root", widget.AsString());
+		Assert.Equal(120.5f, widget.GetChild("Left").AsVector2().y);
+		Assert.Equal(3, (int)widget.GetChild("Layer").value);
+		Assert.True((bool)widget.GetChild("SkipAdjust").value);
+		Assert.Equal("Say \"hi\"\nthen go", widget.GetChild("Tooltip").AsString());
+		Assert.Equal(2, root.FindChildGroup("Item").Count);
+
+		// Values set in code come back as the same values, a numeric-looking string as a string
+		widget.AddChild("Name", "0042");
+		widget.AddChild("Visible", false);
+		TreeNode again = TreeNode.FromBytes(Encoding.UTF8.GetBytes(root.ToString()));
+		Assert.Equal(root.ToString(), again.ToString());
+		TreeNode widget2 = again.FindChild("UIWidget");
+		Assert.Equal("0042", widget2.GetChild("Name").value);
+		Assert.False(widget2.GetChild("Visible").AsBool());
+		Assert.Equal("Say \"hi\"\nthen go", widget2.GetChild("Tooltip").AsString());
+	}
+}
