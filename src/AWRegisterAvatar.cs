@@ -225,10 +225,7 @@ public class AWRegisterAvatar : MonoBehaviour
 	private IEnumerator LoadLayoutFile(float time)
 	{
 		yield return new WaitForSeconds(time);
-		DownloadManager.LoadAsset("UI/Layouts/InGameRegistration_Layout.txt", new DownloadManager.LoadAssetCallback(this.OnLayoutLoaded), new object[]
-		{
-			typeof(TreeNode)
-		});
+		DownloadManager.LoadAsset("UI/Layouts/InGameRegistration_Layout.txt", new DownloadManager.LoadAssetCallback(this.OnLayoutLoaded), typeof(TreeNode));
 		yield break;
 	}
 
