@@ -22,8 +22,8 @@ public class USEventReceiver : UIScript
 		}
 
 		GameEvents script = Activator.CreateInstance(type) as GameEvents;
-		owner.AddExistingScript(script);
 		script.Init(owner);
+		owner.AddExistingScript(script);
 		script.SerializeFrom(node);
 
 		if (string.IsNullOrEmpty(script.eventName))
