@@ -130,6 +130,8 @@ public class UISubPicture : UIWidget
 	/// Assign a new face to use.
 	/// </summary>
 
+	public void SetFace (string face) { SetFace(face, true); }
+
 	public void SetFace (string face, bool setDirty)
 	{
 		// Falls back to the default skin when none has been assigned yet.
