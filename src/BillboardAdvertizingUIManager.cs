@@ -62,6 +62,10 @@ public class BillboardAdvertizingUIManager
 		mBanner = banner;
 		mSource = source;
 		mVisible = true;
+		if (banner == Banner.LevelUp.ToString())
+		{
+			FreePlayModeManager.Instance.RewardBillBoardShown = true;
+		}
 		BIManager.Instance.SendGoogleAnalytics("/billboard/" + banner + "/" + source);
 
 		UIWidget layout = UIManager.Instance.root.FindWidget(cLayoutRoot);
