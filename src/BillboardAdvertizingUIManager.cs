@@ -62,8 +62,7 @@ public class BillboardAdvertizingUIManager
 		mBanner = banner;
 		mSource = source;
 		mVisible = true;
-		if (banner == Banner.LevelUp.ToString())
-		{
+		if (banner == Banner.LevelUp.ToString()) {
 			FreePlayModeManager.Instance.RewardBillBoardShown = true;
 		}
 		BIManager.Instance.SendGoogleAnalytics("/billboard/" + banner + "/" + source);
