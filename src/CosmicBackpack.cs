@@ -15,7 +15,11 @@ public class CosmicBackpack : MonoBehaviour
 
 	void Start()
 	{
-		SyncMoveController syncPlayer = GetComponentInParent<SyncMoveController>();
+		SyncMoveController syncPlayer = null;
+		for (Transform t = transform; t != null && syncPlayer == null; t = t.parent)
+		{
+			syncPlayer = t.GetComponent<SyncMoveController>();
+		}
 		if (syncPlayer != null && syncPlayer.oid != null)
 		{
 			mOwnerId = syncPlayer.oid.ToLong();

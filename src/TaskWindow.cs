@@ -182,7 +182,14 @@ public class TaskWindow
 		Rect rect = window.relativeRect;
 		float x = Mathf.Clamp(screen.x, 0f, Mathf.Max(0f, Screen.width - rect.width));
 		float y = Mathf.Clamp(Screen.height - screen.y, 0f, Mathf.Max(0f, Screen.height - rect.height));
-		window.relativeRect = new Rect(x, y, rect.width, rect.height);
+		if (window.parent != null)
+		{
+			window.SetAbsoluteRect(x, y, rect.width, rect.height);
+		}
+		else
+		{
+			window.relativeRect = new Rect(x, y, rect.width, rect.height);
+		}
 	}
 
 	/// <summary>
