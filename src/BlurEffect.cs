@@ -20,7 +20,8 @@ public class BlurEffect : MonoBehaviour
 		int width = source.width / 2;
 		int height = source.height / 2;
 		RenderTexture buffer = RenderTexture.GetTemporary(width, height, 0);
-		Graphics.Blit(source, buffer);
+		mMaterial.SetFloat("_Spread", 0f);
+		Graphics.Blit(source, buffer, mMaterial);
 		for (int i = 0; i < iterations; ++i)
 		{
 			RenderTexture next = RenderTexture.GetTemporary(width, height, 0);
@@ -29,7 +30,8 @@ public class BlurEffect : MonoBehaviour
 			RenderTexture.ReleaseTemporary(buffer);
 			buffer = next;
 		}
-		Graphics.Blit(buffer, destination);
+		mMaterial.SetFloat("_Spread", 0f);
+		Graphics.Blit(buffer, destination, mMaterial);
 		RenderTexture.ReleaseTemporary(buffer);
 	}
 }

@@ -22,8 +22,7 @@ public class BuildingManager
 
 	public class Building
 	{
-		public GSFOID oid;
-		public GSFBuilding data;
+		public GSFBuilding building;
 		/// <summary>
 		/// The scene of each stage, by the completion amount the stage starts at.
 		/// </summary>
@@ -130,9 +129,9 @@ public class BuildingManager
 		Building building = mLoadQueue.Dequeue();
 		building.last = mLoadQueue.Count == 0;
 		if (building.buildingContainer == null) {
-			building.buildingContainer = new GameObject("Building_" + building.oid.ToLong());
-			if (building.data != null && building.data.position != null) {
-				building.buildingContainer.transform.position = AffinityConversion.ToUnityVector3(building.data.position);
+			building.buildingContainer = new GameObject("Building_" + building.building.oid.ToLong());
+			if (building.building.position != null) {
+				building.buildingContainer.transform.position = AffinityConversion.ToUnityVector3(building.building.position);
 			}
 		}
 		if (building.buildingModel != null) {
@@ -168,14 +167,13 @@ public class BuildingManager
 	private Building GetBuilding(GSFBuilding data)
 	{
 		foreach (Building known in buildings.Values) {
-			if (known.oid.ToLong() == data.oid.ToLong()) {
-				known.data = data;
+			if (known.building.oid.ToLong() == data.oid.ToLong()) {
+				known.building = data;
 				return known;
 			}
 		}
 		Building building = new Building();
-		building.oid = data.oid;
-		building.data = data;
+		building.building = data;
 		List<GSFAsset> assets;
 		if (data.assetMap != null && data.assetMap.TryGetValue(cStageAssets, out assets)) {
 			for (int i = 0; i < assets.Count; ++i) {
@@ -193,7 +191,7 @@ public class BuildingManager
 		if (data.assetMap != null && data.assetMap.TryGetValue("Text", out assets) && assets.Count > 0) {
 			DownloadManager.LoadAsset(assets[0], OnTextLoaded, typeof(TreeNode), building, false);
 		}
-		buildings[building.oid] = building;
+		buildings[data.oid] = building;
 		return building;
 	}
 

@@ -245,7 +245,8 @@ public class DressAvatarManager : BaseCommunicationManager
 		if (item == null || avatar == null) {
 			return;
 		}
-		AvatarSlot slot = item.GetComponentInChildren<AvatarSlot>(true);
+		AvatarSlot[] slots = item.GetComponentsInChildren<AvatarSlot>(true);
+		AvatarSlot slot = slots.Length > 0 ? slots[0] : null;
 		if (slot == null) {
 			Debugger.LogError("Dress item " + item.name + " has no AvatarSlot");
 			return;

@@ -102,7 +102,7 @@ public class USHUDInterface : UIScript
 		if (ignore)
 		{
 			mEventHandling = owner.eventHandling;
-			owner.eventHandling = (uint)EventHandling.None;
+			owner.eventHandling = (uint)UIWidget.EventHandling.None;
 		}
 		else
 		{
