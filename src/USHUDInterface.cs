@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Script of the HUD layout's root frame: the HUD's visibility (with a lock held during scene
-/// fades), its Decorate and Builder buttons, the inventory filter buttons, input blocking while
+/// fades), its Decorate and Build buttons, the inventory filter buttons, input blocking while
 /// another screen owns the input, and whether the Spring Bay zone is open to the player.
 /// </summary>
 public class USHUDInterface : UIScript
@@ -24,13 +24,17 @@ public class USHUDInterface : UIScript
 	private bool mIgnoringInput						= false;
 
 	private static readonly Dictionary<ItemFilterType, string> mFilterButtons = new Dictionary<ItemFilterType, string>() {
-		{ ItemFilterType.AvatarItem, "PetFilterBtn" },
-		{ ItemFilterType.Clothing, "PetFilterBtn" },
-		{ ItemFilterType.ConsumableCategory, "ConsumablesFilterBtn" },
-		{ ItemFilterType.MazeItem, "BuildFilterBtn" },
-		{ ItemFilterType.HouseCategory, "HomeFilterBtn" },
-		{ ItemFilterType.Decoration, "HomeFilterBtn" },
-		{ ItemFilterType.Yard, "YardFilterBtn" }
+		{ ItemFilterType.AvatarItem, UIWidgetName.PetFilter_Button },
+		{ ItemFilterType.Clothing, UIWidgetName.PetFilter_Button },
+		{ ItemFilterType.ConsumableCategory, UIWidgetName.ConsumablesFilter_Button },
+		{ ItemFilterType.MazeItem, UIWidgetName.MazeFilter_Button },
+		{ ItemFilterType.HouseCategory, UIWidgetName.HouseFilter_Button },
+		{ ItemFilterType.Decoration, UIWidgetName.HouseFilter_Button },
+		{ ItemFilterType.Yard, UIWidgetName.YardFilter_Button },
+		{ ItemFilterType.Dances, UIWidgetName.DancesFilter_Button },
+		{ ItemFilterType.Feelings, UIWidgetName.FeelingsFilter_Button },
+		{ ItemFilterType.Gestures, UIWidgetName.GesturesFilter_Button },
+		{ ItemFilterType.ShowOff, UIWidgetName.ShowOffFilter_Button }
 	};
 
 	public static USHUDInterface Instance
@@ -75,8 +79,8 @@ public class USHUDInterface : UIScript
 	public override void OnInit()
 	{
 		mInstance = this;
-		mDecorateButton = owner.FindWidget("Decorate") as UIButton;
-		mBuilderButton = owner.FindWidget("Builder") as UIButton;
+		mDecorateButton = owner.FindWidget(UIWidgetName.DecorateMode_HomeEdit_Button) as UIButton;
+		mBuilderButton = owner.FindWidget(UIWidgetName.BuilderMode_HomeEdit_Button) as UIButton;
 		owner.visible = mVisible;
 		CheckSpringZoneLocked();
 	}

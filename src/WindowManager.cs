@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The HUD's window state: whether the dock is hidden (flipped by every "HideDock: Click"), whether
-/// the portrait and minimap panels are open, and closing the windows of a group (the children of
-/// the widget named after the group), all or all but one.
+/// the portrait and minimap panels are shown, and closing the windows of a group (the children of
+/// the widget named after the group, such as "HUDIconGroup"), all or all but one.
 /// </summary>
 public class WindowManager
 {
@@ -13,8 +13,17 @@ public class WindowManager
 	private bool mDockHidden						= false;
 	private EventDelegate mHideDockEvent			= null;
 
-	public bool PortraitVisible						{ get; set; }
-	public bool MiniMapVisible						{ get; set; }
+	public bool PortraitVisible {
+		get {
+			return IsShown(UIWidgetName.Portrait_MainUI);
+		}
+	}
+
+	public bool MiniMapVisible {
+		get {
+			return IsShown(UIWidgetName.MiniMap_Panel);
+		}
+	}
 
 	public bool DockHidden {
 		get {
@@ -45,8 +54,6 @@ public class WindowManager
 				window.visible = false;
 			}
 		}
-		PortraitVisible = false;
-		MiniMapVisible = false;
 	}
 
 	public void CloseAll(string groupName)
@@ -61,8 +68,6 @@ public class WindowManager
 			mHideDockEvent = null;
 		}
 		mDockHidden = false;
-		PortraitVisible = false;
-		MiniMapVisible = false;
 	}
 
 	private void Register()
@@ -73,6 +78,15 @@ public class WindowManager
 			mHideDockEvent.callback = OnHideDock;
 			EventReceiver.RegisterEvent(mHideDockEvent);
 		}
+	}
+
+	private bool IsShown(string widgetName)
+	{
+		if (UIManager.Instance == null || UIManager.Instance.root == null) {
+			return false;
+		}
+		UIWidget widget = UIManager.Instance.root.FindWidget(widgetName);
+		return widget != null && widget.visible;
 	}
 
 	private void OnHideDock(object param)
