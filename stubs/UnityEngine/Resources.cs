@@ -51,19 +51,31 @@ namespace UnityEngine
 
 		static string ResourcesDir { get { return Path.Combine(RootPath, "Assets", "Resources"); } }
 
-		/// <summary>The file for a resource path, or null.</summary>
+		/// <summary>The file for a resource path, or null. Names match without regard to case, as in the engine.</summary>
 		internal static string FindFile(string path)
 		{
 			if (string.IsNullOrEmpty(path)) return null;
-			string full = Path.Combine(ResourcesDir, path.Replace('\\', '/').TrimStart('/'));
-			string dir = Path.GetDirectoryName(full);
-			string file = Path.GetFileName(full);
+			string[] parts = path.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) return null;
+			string dir = ResourcesDir;
+			for (int i = 0; i < parts.Length - 1; i++)
+			{
+				if (!Directory.Exists(dir)) return null;
+				string next = null;
+				foreach (string d in Directory.GetDirectories(dir))
+				{
+					if (string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase)) { next = d; break; }
+				}
+				if (next == null) return null;
+				dir = next;
+			}
 			if (!Directory.Exists(dir)) return null;
+			string file = parts[parts.Length - 1];
 			string best = null;
 			foreach (string f in Directory.GetFiles(dir))
 			{
 				if (f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) continue;
-				if (Path.GetFileNameWithoutExtension(f) == file)
+				if (string.Equals(Path.GetFileNameWithoutExtension(f), file, StringComparison.OrdinalIgnoreCase))
 				{
 					if (best == null || string.CompareOrdinal(f, best) < 0) best = f;
 				}
@@ -88,7 +100,9 @@ namespace UnityEngine
 			if (IsImage(file))
 			{
 				if (!wantsTexture && systemTypeInstance != typeof(Object)) return null;
-				return NewBlankTexture(name);
+				Texture2D t = NewBlankTexture(name);
+				t.LoadImage(File.ReadAllBytes(file));
+				return t;
 			}
 			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset))
 			{
@@ -97,13 +111,10 @@ namespace UnityEngine
 			return wantsTexture ? NewBlankTexture(name) : null;
 		}
 
-		/// <summary>A blank 2x2 texture (the stand-in decodes no images).</summary>
+		/// <summary>A blank 2x2 texture (missing art).</summary>
 		internal static Texture2D NewBlankTexture(string name)
 		{
-			Texture2D t;
-			System.Reflection.ConstructorInfo ctor = typeof(Texture2D).GetConstructor(new[] { typeof(int), typeof(int) });
-			if (ctor != null) t = (Texture2D)ctor.Invoke(new object[] { 2, 2 });
-			else t = (Texture2D)Activator.CreateInstance(typeof(Texture2D), true);
+			Texture2D t = new Texture2D(2, 2);
 			t.name = name;
 			return t;
 		}

@@ -112,12 +112,16 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A blank texture (the stand-in decodes no images).</summary>
+		/// <summary>A blank texture of the downloaded image's size.</summary>
 		public Texture2D texture
 		{
 			get
 			{
-				if (m_Texture == null && m_Done) m_Texture = Resources.NewBlankTexture(Path.GetFileNameWithoutExtension(m_Url));
+				if (m_Texture == null && m_Done)
+				{
+					m_Texture = Resources.NewBlankTexture(Path.GetFileNameWithoutExtension(m_Url));
+					m_Texture.LoadImage(m_Bytes);
+				}
 				return m_Texture;
 			}
 		}
