@@ -212,8 +212,11 @@ namespace UnityEngine
 
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-		/// <summary>The script's method of this name with at most one parameter, in its class or a base class, any access.</summary>
-		internal static MethodInfo FindMethod(Type type, string name)
+		/// <summary>
+		/// The script's method of this name with at most one parameter, in its class or a base
+		/// class, any access; with an argument to pass, the one-parameter form comes first.
+		/// </summary>
+		internal static MethodInfo FindMethod(Type type, string name, bool withArg)
 		{
 			lock (s_Methods)
 			{
@@ -223,8 +226,10 @@ namespace UnityEngine
 					byName = new Dictionary<string, MethodInfo>();
 					s_Methods[type] = byName;
 				}
+				string key = withArg ? name + "(arg)" : name;
 				MethodInfo found;
-				if (byName.TryGetValue(name, out found)) return found;
+				if (byName.TryGetValue(key, out found)) return found;
+				int preferred = withArg ? 1 : 0;
 				for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				{
 					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -232,11 +237,11 @@ namespace UnityEngine
 						if (m.Name != name || m.IsGenericMethodDefinition) continue;
 						int n = m.GetParameters().Length;
 						if (n > 1) continue;
-						if (found == null || (n == 0 && found.GetParameters().Length == 1)) found = m;
+						if (found == null || (n == preferred && found.GetParameters().Length != preferred)) found = m;
 					}
 					if (found != null) break;
 				}
-				byName[name] = found;
+				byName[key] = found;
 				return found;
 			}
 		}
@@ -244,7 +249,7 @@ namespace UnityEngine
 		/// <summary>Calls the script's method by name (if it has one); exceptions are logged. True when the method exists.</summary>
 		internal static bool Call(MonoBehaviour mb, string name, object arg)
 		{
-			MethodInfo m = FindMethod(mb.GetType(), name);
+			MethodInfo m = FindMethod(mb.GetType(), name, arg != null);
 			if (m == null) return false;
 			Invoke(mb, m, arg);
 			return true;
@@ -302,7 +307,7 @@ namespace UnityEngine
 
 		internal static IEnumerator CallForEnumerator(MonoBehaviour mb, string name, object arg)
 		{
-			MethodInfo m = FindMethod(mb.GetType(), name);
+			MethodInfo m = FindMethod(mb.GetType(), name, arg != null);
 			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) return null;
 			object[] args = m.GetParameters().Length == 1 ? new object[] { arg } : null;
 			try
