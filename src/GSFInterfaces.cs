@@ -32,7 +32,7 @@ public interface GSFIProtocolCodec
 	GSFIProtocolOutput CreateOutput();
 }
 
-public interface GSFIProtocolInput
+public interface GSFIProtocolInput : GSFIProtocol
 {
 	BinaryReader InputReader { get; set; }
 
@@ -67,7 +67,7 @@ public interface GSFIProtocolInput
 	List<T> ReadObjectList<T>() where T : class;
 }
 
-public interface GSFIProtocolOutput
+public interface GSFIProtocolOutput : GSFIProtocol
 {
 	BinaryWriter OutputWriter { get; set; }
 
