@@ -686,7 +686,7 @@ public class Task
             task.UseTaskPath = !string.IsNullOrEmpty(task.FollowPathName);
 
             //Processing collectable information
-            if ((dataParser.TaskType == QuestTypes.INDIRECT_COLLECTION) || (dataParser.TaskType == QuestTypes.MULTIPLE_COLLECTION) || (dataParser.TaskType == QuestTypes.COLLECTION))
+            if ((dataParser.TaskType == QuestTypes.INDIRECT_COLLECTION) || (dataParser.TaskType == QuestTypes.MULTIPLE_COLLECTION) || (dataParser.TaskType == QuestTypes.STRAIGHT_COLLECTION))
             {
                 TaskItemsParser itemsParser = null;
                 TaskFinishCondition finishCondition = null;
@@ -1184,8 +1184,8 @@ public class Task
         }
 		
         AudioClip clip = SoundManager.Instance.GetClip("SFX_UI_goal_window_appear");
-        SoundManager.Instance.Play(clip, SoundManager.VolumeSource.Sounds);
-        SoundManager.Instance.LoadAudioClip(task.TaskObjectiveAudio, AudioLoadedCallback, task.TaskObjectiveAudio);
+        SoundManager.Instance.Play(clip, SoundManager.VolumeSource.Sounds, false);
+        SoundManager.Instance.LoadAudioClip(task.TaskObjectiveAudio, AudioLoadedCallback, task.TaskObjectiveAudio, false);
     }
 
     public void PlayDescriptionAudio(Task task)
@@ -1198,7 +1198,7 @@ public class Task
 
         if (task.TaskIntroAudios.Count != 0)
         {
-            SoundManager.Instance.LoadAudioClip(task.TaskIntroAudios.Peek(), AudioLoadedCallback, task.TaskIntroAudios.Peek());
+            SoundManager.Instance.LoadAudioClip(task.TaskIntroAudios.Peek(), AudioLoadedCallback, task.TaskIntroAudios.Peek(), false);
         }
     }
 	
@@ -1213,7 +1213,7 @@ public class Task
 		// Only one dialogue line plays at a time.
 		SoundManager.Instance.StopDialog();
         SoundManager.Instance.AddTemporaryAudio(path, (AudioClip)asset, (string)param);
-        SoundManager.Instance.Play(lAudioClip, SoundManager.VolumeSource.Dialogue);
+        SoundManager.Instance.Play(lAudioClip, SoundManager.VolumeSource.Dialogue, false);
 		
 		// if the npc has an animation while his dialog is playing, play it
 		if (TaskController.Instance.viewingTask != null && TaskController.Instance.viewingTask.NpcController != null)
