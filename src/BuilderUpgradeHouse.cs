@@ -303,7 +303,7 @@ public class BuilderUpgradeHouse : MonoBehaviour
 		if (obj is TreeNode && ((TreeNode)obj).hasChildren)
 		{
 			TreeNode catalogItem = (TreeNode)obj;	
-			TreeNode[] childNodes = catalogItem.children;
+			TreeNode[] childNodes = catalogItem.children.ToArray();
 			foreach (TreeNode childNode in childNodes)
 			{
 				if (childNode.TagIs("Name"))

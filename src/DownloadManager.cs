@@ -93,10 +93,14 @@ public class DownloadManager
 	}
 
 	/// <summary>
-	/// A fileSize of -1 (unknown) is looked up through filenameToFileSize.
+	/// A fileSize of -1 (unknown) is looked up through filenameToFileSize; with no type given the
+	/// asset is a GameObject (a bundle's prefab).
 	/// </summary>
-	public static bool LoadAsset(string path, long fileSize, LoadAssetCallback callback, Type type, object param, bool isPersistent, bool skipFileCache, bool delayedExecution, GSFOID groupID, LoadAssetErrorCallback errorCallback = null)
+	public static bool LoadAsset(string path, long fileSize, LoadAssetCallback callback, Type type = null, object param = null, bool isPersistent = false, bool skipFileCache = false, bool delayedExecution = false, GSFOID groupID = null, LoadAssetErrorCallback errorCallback = null)
 	{
+		if (type == null)
+			type = typeof(GameObject);
+
 		if (string.IsNullOrEmpty(path))
 		{
 			Debugger.LogError("DownloadManager: no asset name given");

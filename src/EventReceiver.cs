@@ -37,7 +37,7 @@ public class EventReceiver
 	/// <summary>
 	/// Fires a copy of the list, so an event may register or unregister events while it runs.
 	/// </summary>
-	public static void TriggerEvent(string eventName, object param)
+	public static void TriggerEvent(string eventName, object param = null)
 	{
 		List<GameEvents> list;
 		if (eventName == null || !sEvents.TryGetValue(eventName, out list)) return;

@@ -12,6 +12,8 @@ public class Mouse
 
 	public delegate bool OnMouseClick(KeyCode key, Vector2 pos);
 
+	public delegate bool OnMouseDoubleClick(KeyCode key, Vector2 pos);
+
 	public delegate bool OnMouseMove(Vector2 pos, Vector2 delta, bool dragging);
 
 	public delegate bool OnMouseScroll(float delta);
@@ -28,8 +30,12 @@ public class Mouse
 	// A press that moves further than this (in pixels) is a drag, not a click
 	private const float cDragDistance = 4f;
 
+	// A second click of the same button within this time (in seconds) is a double click
+	private const float cDoubleClickTime = 0.3f;
+
 	private SortedList<int, OnMouseButton> mOnButton = new SortedList<int, OnMouseButton>();
 	private SortedList<int, OnMouseClick> mOnClick = new SortedList<int, OnMouseClick>();
+	private SortedList<int, OnMouseDoubleClick> mOnDoubleClick = new SortedList<int, OnMouseDoubleClick>();
 	private SortedList<int, OnMouseMove> mOnMove = new SortedList<int, OnMouseMove>();
 	private SortedList<int, OnMouseScroll> mOnScroll = new SortedList<int, OnMouseScroll>();
 
@@ -40,6 +46,7 @@ public class Mouse
 	private bool mDragging;
 	private int mLastLayer;
 	private bool[] mDown = new bool[3];
+	private float[] mLastClick = { -1f, -1f, -1f };
 
 	public bool clickingEnabled = true;
 
@@ -110,6 +117,9 @@ public class Mouse
 	public void AddOnClick(int layer, OnMouseClick callback) { mOnClick[layer] = callback; }
 	public void RemoveOnClick(int layer) { mOnClick.Remove(layer); }
 	public void RemoveOnClick(OnMouseClick callback) { RemoveValue(mOnClick, callback); }
+
+	public void AddOnDoubleClick(int layer, OnMouseDoubleClick callback) { mOnDoubleClick[layer] = callback; }
+	public void RemoveOnDoubleClick(int layer) { mOnDoubleClick.Remove(layer); }
 
 	public void AddOnMove(int layer, OnMouseMove callback) { mOnMove[layer] = callback; }
 	public void RemoveOnMove(int layer) { mOnMove.Remove(layer); }
@@ -193,6 +203,19 @@ public class Mouse
 				foreach (KeyValuePair<int, OnMouseClick> l in Descending(mOnClick))
 				{
 					if (l.Value(key, mPosition)) break;
+				}
+
+				if (mLastClick[button] >= 0f && Time.time - mLastClick[button] <= cDoubleClickTime)
+				{
+					mLastClick[button] = -1f;
+					foreach (KeyValuePair<int, OnMouseDoubleClick> l in Descending(mOnDoubleClick))
+					{
+						if (l.Value(key, mPosition)) break;
+					}
+				}
+				else
+				{
+					mLastClick[button] = Time.time;
 				}
 			}
 			if (!down) mDragging = false;

@@ -44,6 +44,11 @@ public class NotificationService<T>
 		}
 	}
 
+	public static void Notify(string eventName)
+	{
+		Notify(eventName, default(T), NotificationMode.DONT_REQUIRE_LISTENER);
+	}
+
 	public static void Notify(string eventName, T arg)
 	{
 		Notify(eventName, arg, NotificationMode.DONT_REQUIRE_LISTENER);

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A named timer on a GameObject of its own name: once initialized it calls back after the given
-/// number of seconds, once or repeatedly, until disabled.
+/// A timer on a GameObject (Get makes one of a given name): once initialized it calls back, or sends
+/// a message to its object, after the given number of seconds, once or repeatedly, until disabled.
 /// </summary>
 public class TimerMessage : MonoBehaviour
 {
@@ -40,6 +40,15 @@ public class TimerMessage : MonoBehaviour
 	public void Initialize(TimeExpired callback, float seconds)
 	{
 		Initialize(callback, seconds, 1);
+	}
+
+	/// <summary>
+	/// Sends the message (calls the method of that name on this object's scripts) once, after the
+	/// given seconds.
+	/// </summary>
+	public void Initialize(string message, float seconds)
+	{
+		Initialize(delegate { gameObject.SendMessage(message); }, seconds, 1);
 	}
 
 	/// <summary>
