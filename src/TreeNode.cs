@@ -24,6 +24,11 @@ public class TreeNode
 
 	public List<TreeNode> children = new List<TreeNode>();
 
+	/// <summary>
+	/// State a view keeps on the node (a tree view marks expanded nodes); not part of the text.
+	/// </summary>
+	public Flags flags = new Flags();
+
 	// Text the value was read from, so AsString gives back what the file said
 	private string mText;
 

@@ -48,4 +48,26 @@ public class CoreTests
 		Assert.False(widget2.GetChild("Visible").AsBool());
 		Assert.Equal("Say \"hi\"\nthen go", widget2.GetChild("Tooltip").AsString());
 	}
+
+	[Fact]
+	public void NotificationReachesItsListenersAndNotARemovedOne()
+	{
+		string got1 = null, got2 = null, got3 = null;
+		CallbackDelegate<string> first = s => got1 = s;
+		CallbackDelegate<string> second = s => got2 = s;
+		CallbackDelegate<string> removed = s => got3 = s;
+		NotificationService<string>.AddListener("CoreTests.Event", first);
+		NotificationService<string>.AddListener("CoreTests.Event", second);
+		NotificationService<string>.AddListener("CoreTests.Event", removed);
+		NotificationService<string>.RemoveListener("CoreTests.Event", removed);
+
+		NotificationService<string>.Notify("CoreTests.Event", "hello");
+		NotificationService<int>.Notify("CoreTests.Event", 5);
+
+		Assert.Equal("hello", got1);
+		Assert.Equal("hello", got2);
+		Assert.Null(got3);
+		NotificationService<string>.RemoveListener("CoreTests.Event", first);
+		NotificationService<string>.RemoveListener("CoreTests.Event", second);
+	}
 }
