@@ -43,12 +43,12 @@ public class Keyboard
 
     public void RemoveOnKey( int layer )
     {
-        this.mListener.RemoveKey( layer );
+        this.mListener.Remove( layer );
     }
 
     public void RemoveOnKey( OnKey callback )
     {
-        this.mListener.RemoveValue( callback );
+        if ( this.mListener.ContainsValue( callback ) ) this.mListener.RemoveAt( this.mListener.IndexOfValue( callback ) );
     }
 
     public void Update()
