@@ -73,7 +73,8 @@ public class BuilderOptions
 	public CameraControlMode cameraControlMode = CameraControlMode.Normal;
 
 	public BuilderState builderState;
-	public BuilderUpdateUI builderUpdateUI;
+
+	private BuilderUpdateUI mBuilderUpdateUI;
 
 	public List<GSFOID> yardItems = new List<GSFOID>();
 	public List<GSFOID> mazeItems = new List<GSFOID>();
@@ -92,9 +93,31 @@ public class BuilderOptions
 
 	protected BuilderOptions()
 	{
+		mPlayModeClicked = new EventDelegate();
+		mPlayModeClicked.eventName = "PlayMode: Click";
+		mPlayModeClicked.callback = new EventDelegate.EvntDelegate(OnPlayModeClicked);
+
+		mMoveObjectModeClicked = new EventDelegate();
+		mMoveObjectModeClicked.eventName = "MoveObjectMode: Click";
+		mMoveObjectModeClicked.callback = new EventDelegate.EvntDelegate(OnMoveObjectModeClicked);
+
 		builderState = new BuilderPlayMode();
-		RegisterEvents();
-		NotificationService<float>.AddListener("FrameUpdate", FrameUpdate);
+		Listen();
+	}
+
+	/// <summary>
+	/// The updater run every frame for the builder buttons of the current scene and mode. Setting
+	/// it (as every scene load and mode does) also renews the builder's listeners, which logout
+	/// and scene cleanups drop.
+	/// </summary>
+	public BuilderUpdateUI builderUpdateUI
+	{
+		get { return mBuilderUpdateUI; }
+		set
+		{
+			mBuilderUpdateUI = value;
+			Listen();
+		}
 	}
 
 	public bool isInMaze
@@ -115,17 +138,16 @@ public class BuilderOptions
 		return starterRoom != null;
 	}
 
-	private void RegisterEvents()
+	/// <summary>
+	/// Registers the mode buttons' events and the frame update once (registering again changes
+	/// nothing).
+	/// </summary>
+	private void Listen()
 	{
-		mPlayModeClicked = new EventDelegate();
-		mPlayModeClicked.eventName = "PlayMode: Click";
-		mPlayModeClicked.callback = new EventDelegate.EvntDelegate(OnPlayModeClicked);
 		EventReceiver.RegisterEvent(mPlayModeClicked);
-
-		mMoveObjectModeClicked = new EventDelegate();
-		mMoveObjectModeClicked.eventName = "MoveObjectMode: Click";
-		mMoveObjectModeClicked.callback = new EventDelegate.EvntDelegate(OnMoveObjectModeClicked);
 		EventReceiver.RegisterEvent(mMoveObjectModeClicked);
+		NotificationService<float>.RemoveListener("FrameUpdate", FrameUpdate);
+		NotificationService<float>.AddListener("FrameUpdate", FrameUpdate);
 	}
 
 	private void OnPlayModeClicked(object param)
@@ -146,9 +168,9 @@ public class BuilderOptions
 
 	private void FrameUpdate(float deltaTime)
 	{
-		if (builderUpdateUI != null)
+		if (mBuilderUpdateUI != null)
 		{
-			builderUpdateUI.Update();
+			mBuilderUpdateUI.Update();
 		}
 	}
 
@@ -267,7 +289,7 @@ public class BuilderOptions
 	public void CleanUp()
 	{
 		Clear();
-		builderUpdateUI = null;
+		mBuilderUpdateUI = null;
 		builderState = new BuilderPlayMode();
 		editMode = EditMode.Play;
 		movementMode = MovementMode.Move;
