@@ -35,6 +35,16 @@ public class ShopManager
 		get { return services.lastTransactionType; }
 	}
 
+	public void EnterStore()
+	{
+		services.EnterStore();
+	}
+
+	public void ExitStore()
+	{
+		services.ExitStore();
+	}
+
 	public void GetCategories(CallbackDelegate<GetCategoriesResponse> callback)
 	{
 		services.GetCategories(callback);
