@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GSFService;
+using static GSFService;
 using UnityEngine;
 
 /// <summary>
