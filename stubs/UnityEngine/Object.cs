@@ -205,20 +205,17 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in CopyableFields(from.GetType()))
 			{
-				object v = f.GetValue(from);
-				if (f.DeclaringType.Assembly == typeof(Object).Assembly)
-				{
-					Object o = v as Object;
-					Object mapped;
-					if (o != null && map != null && map.TryGetValue(o, out mapped)) v = mapped;
-				}
-				else v = CopyValue(v, map);
-				f.SetValue(to, v);
+				bool engine = f.DeclaringType.Assembly == typeof(Object).Assembly;
+				f.SetValue(to, CopyValue(f.GetValue(from), map, engine));
 			}
 		}
 
-		/// <summary>A serialized value for the clone: references into the cloned hierarchy point to the clones; arrays, lists and plain serializable objects are copied.</summary>
-		static object CopyValue(object v, Dictionary<Object, Object> map)
+		/// <summary>
+		/// A field's value for the clone: references into the cloned hierarchy point to the clones;
+		/// arrays and lists are copied, and so are plain serializable objects (of a script) or the
+		/// engine's own helper objects (of an engine component), so that no two objects share state.
+		/// </summary>
+		static object CopyValue(object v, Dictionary<Object, Object> map, bool engine)
 		{
 			if (v == null) return null;
 			Object o = v as Object;
@@ -233,17 +230,31 @@ namespace UnityEngine
 			if (a != null)
 			{
 				Array copy = (Array)a.Clone();
-				for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map), i);
+				for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map, engine), i);
 				return copy;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				System.Collections.IList src = (System.Collections.IList)v;
 				System.Collections.IList copy = (System.Collections.IList)Activator.CreateInstance(t);
-				foreach (object e in src) copy.Add(CopyValue(e, map));
+				foreach (object e in src) copy.Add(CopyValue(e, map, engine));
 				return copy;
 			}
-			if (t.IsDefined(typeof(SerializableAttribute), false)) return s_MemberwiseClone.Invoke(v, null);
+			if (engine && t.Assembly == typeof(Object).Assembly && !typeof(Delegate).IsAssignableFrom(t))
+			{
+				object copy = s_MemberwiseClone.Invoke(v, null);
+				for (Type cur = t; cur != null && cur != typeof(object); cur = cur.BaseType)
+				{
+					foreach (FieldInfo f in cur.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						Object r = f.GetValue(copy) as Object;
+						Object mapped;
+						if (r != null && map != null && map.TryGetValue(r, out mapped)) f.SetValue(copy, mapped);
+					}
+				}
+				return copy;
+			}
+			if (!engine && t.IsDefined(typeof(SerializableAttribute), false)) return s_MemberwiseClone.Invoke(v, null);
 			return v;
 		}
 
