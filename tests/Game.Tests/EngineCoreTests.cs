@@ -7,7 +7,7 @@ using Xunit;
 // tests that drive it must not run side by side.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class EngineCoreTests
+public class EngineCoreTests : System.IDisposable
 {
 	static readonly List<string> Calls = new List<string>();
 
@@ -47,6 +47,13 @@ public class EngineCoreTests
 		PlayerLoop.FrameDelta = 0.05f;
 		PlayerLoop.SceneBuilder = null;
 		Calls.Clear();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+		PlayerLoop.FrameDelta = 1f / 30f;
+		PlayerLoop.SceneBuilder = null;
 	}
 
 	[Fact]
