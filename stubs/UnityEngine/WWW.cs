@@ -152,28 +152,15 @@ namespace UnityEngine
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 	}
 
-	/// <summary>Form fields sent as application/x-www-form-urlencoded, or multipart/form-data once binary data is added.</summary>
+	/// <summary>Form fields, sent as application/x-www-form-urlencoded.</summary>
 	public sealed class WWWForm
 	{
-		readonly List<string> m_Names = new List<string>();
-		readonly List<byte[]> m_Values = new List<byte[]>();
-		readonly List<string> m_FileNames = new List<string>();
-		readonly List<string> m_Types = new List<string>();
-		readonly string m_Boundary = "----StandInBoundary" + Guid.NewGuid().ToString("N");
-		bool m_Multipart;
+		readonly StringBuilder m_Data = new StringBuilder();
 
 		public void AddField(string fieldName, string value)
 		{
-			Add(fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null);
-		}
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-		void Add(string name, byte[] value, string fileName, string mimeType)
-		{
-			m_Names.Add(name);
-			m_Values.Add(value);
-			m_FileNames.Add(fileName);
-			m_Types.Add(mimeType);
+			if (m_Data.Length > 0) m_Data.Append('&');
+			m_Data.Append(WWW.EscapeURL(fieldName)).Append('=').Append(WWW.EscapeURL(value ?? ""));
 		}
 
 		public Dictionary<string, string> headers
@@ -181,43 +168,12 @@ namespace UnityEngine
 			get
 			{
 				Dictionary<string, string> h = new Dictionary<string, string>();
-				h["Content-Type"] = m_Multipart ? "multipart/form-data; boundary=\"" + m_Boundary + "\"" : "application/x-www-form-urlencoded";
+				h["Content-Type"] = "application/x-www-form-urlencoded";
 				return h;
 			}
 		}
 
-		public byte[] data
-		{
-			get
-			{
-				MemoryStream ms = new MemoryStream();
-				if (!m_Multipart)
-				{
-					for (int i = 0; i < m_Names.Count; i++)
-					{
-						string part = (i > 0 ? "&" : "") + WWW.EscapeURL(m_Names[i]) + "=" + WWW.EscapeURL(Encoding.UTF8.GetString(m_Values[i]));
-						byte[] b = Encoding.UTF8.GetBytes(part);
-						ms.Write(b, 0, b.Length);
-					}
-					return ms.ToArray();
-				}
-				for (int i = 0; i < m_Names.Count; i++)
-				{
-					StringBuilder head = new StringBuilder();
-					head.Append("--").Append(m_Boundary).Append("\r\n");
-					head.Append("Content-Disposition: form-data; name=\"").Append(m_Names[i]).Append('"');
-					if (m_FileNames[i] != null) head.Append("; filename=\"").Append(m_FileNames[i]).Append('"');
-					head.Append("\r\nContent-Type: ").Append(m_Types[i] ?? "text/plain; charset=\"utf-8\"").Append("\r\n\r\n");
-					byte[] hb = Encoding.UTF8.GetBytes(head.ToString());
-					ms.Write(hb, 0, hb.Length);
-					ms.Write(m_Values[i], 0, m_Values[i].Length);
-					ms.Write(new byte[] { 13, 10 }, 0, 2);
-				}
-				byte[] end = Encoding.UTF8.GetBytes("--" + m_Boundary + "--\r\n");
-				ms.Write(end, 0, end.Length);
-				return ms.ToArray();
-			}
-		}
+		public byte[] data { get { return Encoding.UTF8.GetBytes(m_Data.ToString()); } }
 	}
 
 	/// <summary>A downloaded bundle: holds its bytes; the stand-in reads no engine assets out of it.</summary>
