@@ -205,10 +205,26 @@ namespace UnityEngine
 			lock (s_Lock) s_PendingKeys.Add(new KeyValuePair<KeyCode, bool>(key, held));
 		}
 
-		/// <summary>Text typed: Input.inputString of the next frame ('\b' backspace, '\n' return).</summary>
+		/// <summary>
+		/// Text typed: Input.inputString of the next frame ('\b' backspace, '\n' return), and, as
+		/// on a keyboard, each character's key pressed (letters, digits, space, return, backspace, tab, escape).
+		/// </summary>
 		public static void FeedText(string text)
 		{
 			lock (s_Lock) s_PendingText += text;
+			foreach (char ch in text)
+			{
+				char c = char.ToLowerInvariant(ch);
+				KeyCode key = KeyCode.None;
+				if (c >= 'a' && c <= 'z') key = KeyCode.A + (c - 'a');
+				else if (c >= '0' && c <= '9') key = KeyCode.Alpha0 + (c - '0');
+				else if (c == ' ') key = KeyCode.Space;
+				else if (c == '\n') key = KeyCode.Return;
+				else if (c == '\b') key = KeyCode.Backspace;
+				else if (c == '\t') key = KeyCode.Tab;
+				else if (c == '\x1b') key = KeyCode.Escape;
+				if (key != KeyCode.None) PressKey(key);
+			}
 		}
 
 		public static void SetMousePosition(Vector3 position)
