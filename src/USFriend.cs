@@ -77,7 +77,7 @@ public class USFriend : UIScript
 		if (friendName != null) friendName.text = mPlayerFriend.friendName;
 
 		UIWidget online = owner.FindWidget("Online");
-		if (online != null) online.visible = (mPlayerFriend.friendStatus == (int)FriendStatus.Online);
+		if (online != null) online.visible = (mPlayerFriend.friendStatus == (int)GSFOnlineStatus.GSFValue.ONLINE);
 
 		mAttached = true;
 	}
