@@ -35,7 +35,7 @@ internal class USJournalRenameAvatar : UIScript
 
     private void AvatarRenamedHandler(string avatarName, object callData)
     {
-        ClientManager.Instance.UserServiceCall(GSFService.GSFClientService.updateAvatarName,
+        ClientManager.Instance.UserServiceCall(GSFService.UPDATE_AVATAR_NAME,
             new GSFUpdateAvatarNameSvc.GSFRequest(avatarName, currentAvatar.oid),
             RenameAvatarHandler, RenameAvatarErrorHandler, 0);
     }
