@@ -16,7 +16,7 @@ public class GSFAddEventSvc : GSFClientService {
     public Nullable<System.Boolean> returnRewards;
     public int count;
 
-    public GSFRequest(GSFOID eventID, GSFOID eventObjectID, GSFOID targetObjectID, GSFOID targetObjectTemplateID, System.Collections.Generic.List<GSFOID> contextIDs, System.Collections.Generic.List<System.String> dynamicAttributes, Nullable<System.Boolean> returnRewards, int count) : base() {
+    public GSFRequest(GSFOID eventID, GSFOID eventObjectID, GSFOID targetObjectID, GSFOID targetObjectTemplateID, System.Collections.Generic.List<GSFOID> contextIDs = null, System.Collections.Generic.List<System.String> dynamicAttributes = null, Nullable<System.Boolean> returnRewards = false, int count = 1) : base() {
       this.eventID = eventID;
       this.eventObjectID = eventObjectID;
       this.targetObjectID = targetObjectID;

@@ -10,7 +10,7 @@ public class GSFGetInventoryObjectsSvc : GSFClientService {
 		public List<GSFOID> itemCategoryIDs;
 		public List<GSFOID> playerItemIDs;
 		
-		public GSFRequest(GSFOID containerID, List<GSFOID> itemCategoryIDs, List<GSFOID> playerItemIDs) {
+		public GSFRequest(GSFOID containerID = null, List<GSFOID> itemCategoryIDs = null, List<GSFOID> playerItemIDs = null) {
 			this.containerID = containerID;
 			this.itemCategoryIDs = itemCategoryIDs;
 			this.playerItemIDs = playerItemIDs;

@@ -132,7 +132,7 @@ public class InventoryManager : BaseCommunicationManager
     // if inventory isn't dirty. else it will send out a web request and 
     // then start a filter process on all items
     //--------------------------------------------------------------------------
-    public bool GetInventory(InventoryCallback callback, bool isDirty)
+    public bool GetInventory(InventoryCallback callback, bool isDirty = false)
     {
 		// Invalid means no filter has been chosen yet, so AvatarItem is used.
 		if (mCurrentFilterCategory == ItemFilterType.Invalid)
@@ -167,7 +167,7 @@ public class InventoryManager : BaseCommunicationManager
     // if inventory isn't dirty. else it will send out a web request and 
     // then start a filter process on all items
     //--------------------------------------------------------------------------
-    public bool GetInventory(InventoryCallback callback, ItemFilterType filterCategory, bool isDirty)
+    public bool GetInventory(InventoryCallback callback, ItemFilterType filterCategory, bool isDirty = false)
     {
         // A null callback changes no state and returns false.
         if(callback == null)
@@ -199,7 +199,7 @@ public class InventoryManager : BaseCommunicationManager
         return true;
     }
     
-    public void ItemAwarded(GSFOID playerItemOid, GSFOID itemOid, AwardCallback callback, object callData)
+    public void ItemAwarded(GSFOID playerItemOid, GSFOID itemOid, AwardCallback callback, object callData = null)
     {
         // Check if item data is already available before contacting server
         GSFPlayerItem pItem = null;
@@ -247,9 +247,9 @@ public class InventoryManager : BaseCommunicationManager
                 instanceIds.Add(playerItemOid);
             }
 
-            UserServiceCall(20, new GSFGetInventoryObjectsSvc.GSFRequest(inventoryTypeId: null,
-                                                                         containerId: null,
-                                                                         instanceIds: instanceIds),
+            UserServiceCall(20, new GSFGetInventoryObjectsSvc.GSFRequest(itemCategoryIDs: null,
+                                                                         containerID: null,
+                                                                         playerItemIDs: instanceIds),
                                  new GSFSession.CallResponseHandler(GetInventoryObjectsUpdateHandler), new GSFSession.CallErrorHandler(ItemAwardedErrorHandlerInventory));
         }
         else
@@ -296,7 +296,7 @@ public class InventoryManager : BaseCommunicationManager
         ProcessNextAward();
     }
     
-    public ItemBase BuildGSFItem(GSFPlayerItem pItem, bool addToInventory)
+    public ItemBase BuildGSFItem(GSFPlayerItem pItem, bool addToInventory = false)
     {
         return BuildGSFItem(pItem, addToInventory, false);
     }
@@ -968,7 +968,7 @@ public class InventoryManager : BaseCommunicationManager
     void GetInventoryObjects(GSFOID inventoryTypeId, GSFOID containerId)
     {  
 		UserServiceCall(20, new GSFGetInventoryObjectsSvc.GSFRequest(
-			containerId: containerId),
+			containerID: containerId),
 			new GSFSession.CallResponseHandler(GetInventoryObjectsResponseHandler), new GSFSession.CallErrorHandler(ErrorHandlerInventory));
     }
     
@@ -1053,8 +1053,8 @@ public class InventoryManager : BaseCommunicationManager
 
         UserServiceCall(110, new GSFDressAvatarSvc.GSFRequest(
             inventoryID: inventoryId,
-            playerAvatarId: ClientManager.Instance.player.activePlayerAvatar.oid,
-            acceptableSlotId: slotId
+            playerAvatarID: ClientManager.Instance.player.activePlayerAvatar.oid,
+            slotID: slotId
 		), 
 		new GSFSession.CallResponseHandler(AttachInventoryItemResponseHandler), new GSFSession.CallErrorHandler(AttachInventoryItemErrorHandler));
     }
@@ -1067,8 +1067,8 @@ public class InventoryManager : BaseCommunicationManager
         mDetachItemCallback = callback;
         
         UserServiceCall(176, new GSFUndressAvatarSvc.GSFRequest(
-            playerAvatarId: ClientManager.Instance.player.activePlayerAvatar.oid,
-            inventoryIDList: itemList
+            playerAvatarID: ClientManager.Instance.player.activePlayerAvatar.oid,
+            inventoryIDs: itemList
 		),
 			new GSFSession.CallResponseHandler(DetachInventoryItemResponseHandler), new GSFSession.CallErrorHandler(DetachInventoryItemErrorHandler));
     }
@@ -1079,8 +1079,8 @@ public class InventoryManager : BaseCommunicationManager
         mAttachedItemsCallData = callData;
     
         UserServiceCall(102, new GSFGetAvatarItemsSvc.GSFRequest(
-            playerAvatarId: ClientManager.Instance.player.activePlayerAvatar.oid,
-            playerId: ClientManager.Instance.player.oid),
+            playerAvatarID: ClientManager.Instance.player.activePlayerAvatar.oid,
+            playerID: ClientManager.Instance.player.oid),
     		new GSFSession.CallResponseHandler(GetAttachedInventoryItemsResponseHandler), new GSFSession.CallErrorHandler(GetAttachedInventoryItemsErrorHandler));
     }
     
@@ -1090,12 +1090,12 @@ public class InventoryManager : BaseCommunicationManager
         mAttachedItemsCallData = callData;
     
         UserServiceCall(102, new GSFGetAvatarItemsSvc.GSFRequest(
-            playerAvatarId: playerAvatarId,
-            playerId: playerId),
+            playerAvatarID: playerAvatarId,
+            playerID: playerId),
 			new GSFSession.CallResponseHandler(GetAttachedInventoryItemsResponseHandler), new GSFSession.CallErrorHandler(GetAttachedInventoryItemsErrorHandler));
     }
 
-    public void CancelConsumableItem(GSFOID inventoryId, GSFOID itemId, AttachItemCallback callback)
+    public void CancelConsumableItem(GSFOID inventoryId, GSFOID itemId, AttachItemCallback callback = null)
     {
         mCancelItemCallback = callback;
         
@@ -1106,7 +1106,7 @@ public class InventoryManager : BaseCommunicationManager
             itemId, // subject
             inventoryId, // context
             itemId, // target
-			quantity: 1),
+			count: 1),
 			new GSFSession.CallResponseHandler(CancelConsumableItemResponseHandler), new GSFSession.CallErrorHandler(CancelConsumableItemErrorHandler));
     }
 
