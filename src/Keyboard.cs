@@ -60,5 +60,19 @@ public class Keyboard
             this.mTextCallback( this.mKeyboard.text );
             this.mKeyboard = null;
         }
+
+        // Each key that went down or up this frame goes to the listeners, top layer first, until
+        // one handles it.
+        foreach ( KeyCode key in Enum.GetValues( typeof( KeyCode ) ) )
+        {
+            bool isDown = Input.GetKeyDown( key );
+            if ( !isDown && !Input.GetKeyUp( key ) ) continue;
+            for ( int i = this.mListener.Count - 1; i >= 0; i-- )
+            {
+                this.mLastLayer = (int) this.mListener.GetKey( i );
+                if ( ( (OnKey) this.mListener.GetByIndex( i ) )( key, isDown ) ) break;
+                if ( i > this.mListener.Count ) i = this.mListener.Count;
+            }
+        }
     }
 }
