@@ -31,8 +31,20 @@ public abstract class QueueableObject : BaseLoadCommand
 		AssetDownloadManager.LoadAssetMap(assetMap, callback, isPersistent, skipPrefabs);
 	}
 
+	// The engine's object functions, which steps call as their own
+
 	protected static UnityEngine.Object[] FindObjectsOfType(Type type)
 	{
 		return UnityEngine.Object.FindObjectsOfType(type);
+	}
+
+	protected static UnityEngine.Object FindObjectOfType(Type type)
+	{
+		return UnityEngine.Object.FindObjectOfType(type);
+	}
+
+	protected static void Destroy(UnityEngine.Object obj)
+	{
+		UnityEngine.Object.Destroy(obj);
 	}
 }
