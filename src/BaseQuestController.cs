@@ -263,6 +263,11 @@ public abstract class BaseQuestController
 	{
 	}
 
+	public virtual void OnGetCmsMissionsError(GSFErrorMessage error)
+	{
+		Debugger.LogError(GSFErrorMessageHelper.GetErrorResponseMessage(error));
+	}
+
 	// Contributions -------------------------------------------------------------------------
 
 	public void RegisterForContributions(ContributionHandler handler)
