@@ -17,7 +17,7 @@ public class USMissionFriend : USFriend
         {
             friendName.text = mPlayerFriend.friendName;
             
-             SetOnlineState(mPlayerFriend.friendStatus == (int)GSFOnlineStatus.GSFValue.ONLINE);
+             SetOnlineState(mPlayerFriend.friendStatus == (uint)FriendStatus.Online);
         }
     }
     
