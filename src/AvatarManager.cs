@@ -204,7 +204,7 @@ public class AvatarManager : BaseCommunicationManager
 	}
 	
 	/**********************  Public Methods  **********************/
-	public void AddAvatar(GSFPlayerAvatar playerAvatar, LoadAvatarAssetsListCallback callback)
+	public void AddAvatar(GSFPlayerAvatar playerAvatar, LoadAvatarAssetsListCallback callback = null)
 	{
 		if (playerAvatar == null)
 		{
@@ -244,7 +244,7 @@ public class AvatarManager : BaseCommunicationManager
 	
 	//The number of avatars loaded here is currently defined by mPageSize.  If more are requested than currently loaded then more will be loaded in the background.
 	//Defaults to RaycastLayer.Avatar
-	public void GetAvatarAssetsInRange(LoadAvatarAssetsListCallback callback, int startIndex, int endIndex, object param)
+	public void GetAvatarAssetsInRange(LoadAvatarAssetsListCallback callback, int startIndex, int endIndex, object param = null)
 	{
 		GetAvatarAssetsInRange(callback, startIndex, endIndex, RaycastLayer.Avatar, param);
 	}
@@ -266,7 +266,7 @@ public class AvatarManager : BaseCommunicationManager
 		helper.Help();
 	}
 	
-	public void LoadAvatarAssets(GSFPlayerAvatar playerAvatar, LoadAvatarAssetsListCallback callback, object param)
+	public void LoadAvatarAssets(GSFPlayerAvatar playerAvatar, LoadAvatarAssetsListCallback callback, object param = null)
 	{
 		if (playerAvatar == null)
 		{

@@ -9,6 +9,9 @@ public class BaseCommunicationManager {
     private const int DEFAULT_NUM_RETRIES = 3;
     static int count = 0;
 
+    public virtual void Start() {}
+    public virtual void Stop() {}
+
     /// <summary>
     /// This is the mechanism for sending messages to the AppShards.
     /// </summary>

@@ -72,7 +72,7 @@ public abstract class BaseNixController : MonoBehaviour
 		}
 	}
 	
-	protected void PlaySound(string name, bool loop)
+	protected void PlaySound(string name, bool loop = false)
 	{
 		AudioClip audioClip = SoundManager.Instance.GetClip(name);
 		if(audioClip != null)

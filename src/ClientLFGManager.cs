@@ -166,7 +166,7 @@ public class ClientLFGManager
 	/// <summary>
 	/// Only needs the player quest id, not the quest, unlike the other quest actions.
 	/// </summary>
-	public void SendQuestInvitations(List<GSFOID> playerIds, ClientLFGCallback callback)
+	public void SendQuestInvitations(List<GSFOID> playerIds, ClientLFGCallback callback = null)
 	{
 		if (mPlayerQuestId != null)
 		{
@@ -266,7 +266,7 @@ public class ClientLFGManager
 		}
 	}
 	
-	public void FinalizeQuestTransaction(string transactionType, ClientLFGCallback callback)
+	public void FinalizeQuestTransaction(string transactionType, ClientLFGCallback callback = null)
 	{
 		if (mQuest != null && mPlayerQuestId != null)
 		{

@@ -99,6 +99,16 @@ public class DesktopController : IEnvironmentController
 	{
 		return false;
 	}
+
+	public Vector3 GetMovingDirection ()
+	{
+		return Vector3.zero;
+	}
+
+	public float GetTurningFactor ()
+	{
+		return 0;
+	}
 	
 	public float GetAxis (string axisType)
 	{

@@ -256,7 +256,7 @@ public class FriendManager : BaseCommunicationManager
 	/// <param name="isHost">
 	/// Is the player the host.
 	/// </param>
-	public void InviteHome(GSFOID friendPlayerID, bool accept, bool isHost, bool permenant)
+	public void InviteHome(GSFOID friendPlayerID, bool accept, bool isHost, bool permenant = false)
 	{
 		// A host invite is refused while the friend is still in mPlayerInviteStatus, meaning an
 		// earlier invite has not been answered, rejected or timed out.

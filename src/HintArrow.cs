@@ -187,7 +187,7 @@ public class HintArrow : TaskItemIndicator
     protected void SetPosition(GameObject pLookTo,
         GameObject pLookFrom,
         Vector3? pLookToPosition,
-        Vector3? pLookOffset)
+        Vector3? pLookOffset = null)
     {
         // A null argument means keep the current value; no argument can clear a target.
         lookTo = pLookTo ?? lookTo;

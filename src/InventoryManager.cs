@@ -199,7 +199,7 @@ public class InventoryManager : BaseCommunicationManager
         return true;
     }
     
-    public void ItemAwarded(GSFOID playerItemOid, GSFOID itemOid, AwardCallback callback, object callData)
+    public void ItemAwarded(GSFOID playerItemOid, GSFOID itemOid, AwardCallback callback, object callData = null)
     {
         // Check if item data is already available before contacting server
         GSFPlayerItem pItem = null;
@@ -1095,7 +1095,7 @@ public class InventoryManager : BaseCommunicationManager
 			new GSFSession.CallResponseHandler(GetAttachedInventoryItemsResponseHandler), new GSFSession.CallErrorHandler(GetAttachedInventoryItemsErrorHandler));
     }
 
-    public void CancelConsumableItem(GSFOID inventoryId, GSFOID itemId, AttachItemCallback callback)
+    public void CancelConsumableItem(GSFOID inventoryId, GSFOID itemId, AttachItemCallback callback = null)
     {
         mCancelItemCallback = callback;
         

@@ -672,7 +672,7 @@ public class MgConnectTheDotsMeshPatternScript : MonoBehaviour
 	/// Clamps p to 0..1. Unless forced, displayed progress only grows; mAlwaysPercent always takes
 	/// the new value.
 	/// </summary>
-	public void UpdateProgressPercent(float p, bool forced)
+	public void UpdateProgressPercent(float p, bool forced = false)
 	{
 		p											= (p < 0.0f) ? 0.0f : p;
 		p											= (p > 1.0f) ? 1.0f : p;

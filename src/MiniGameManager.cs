@@ -483,7 +483,7 @@ public class MiniGameManager
         }
     }
 
-    public void Load(bool isStandAlone, string gameName, bool isMultiPlaying)
+    public void Load(bool isStandAlone, string gameName, bool isMultiPlaying = false)
     {
         mIsInMinigame = true;
         

@@ -115,7 +115,7 @@ public class NPCManager : BaseCommunicationManager
                         );
     }
 
-    public void GetPlayerNPCs(GSFOID playerId, GSFOID zoneId)
+    public void GetPlayerNPCs(GSFOID playerId, GSFOID zoneId = null)
     {
         playerNpcMap.Clear();
         UserServiceCall(16,

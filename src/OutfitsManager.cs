@@ -101,7 +101,7 @@ public class OutfitsManager : BaseCommunicationManager
     /// Old ids are announced as unequipped before new ids are announced as equipped, so an id in
     /// both lists ends as equipped for listeners.
     /// </summary>
-    public void ReplaceOutfitItems(GSFOID playerAvatarOutfitId, List<GSFOID> oldInventoryIds, List<GSFOID> newInventoryIds, GSFSession.CallResponseHandler onSuccess, GSFSession.CallErrorHandler onError)
+    public void ReplaceOutfitItems(GSFOID playerAvatarOutfitId, List<GSFOID> oldInventoryIds, List<GSFOID> newInventoryIds, GSFSession.CallResponseHandler onSuccess, GSFSession.CallErrorHandler onError = null)
     {
         UserServiceCall(GSFService.REPLACE_OUTFIT_ITEMS, new GSFReplaceOutfitItemsSvc.GSFRequest(playerAvatarOutfitId, oldInventoryIds, newInventoryIds),
                         onSuccess, onError);

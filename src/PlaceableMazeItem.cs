@@ -234,7 +234,7 @@ public class PlaceableMazeItem : MonoBehaviour
 
         return null;
     }
-    public static void AttachItem(GameObject parent, GameObject target, int ordinal)
+    public static void AttachItem(GameObject parent, GameObject target, int ordinal = -1)
     {
         if(parent != null)
         {

@@ -9,7 +9,7 @@ public class QuestGiftUI
 {
 	public delegate void OnClose(bool additionalAction);
 
-	public void Load(GSFQuestAwardElement award, bool crownHeader, OnClose onClose)
+	public void Load(GSFQuestAwardElement award, bool crownHeader = false, OnClose onClose = null)
 	{
 		mAward = award;
 		mCrownHeader = crownHeader;

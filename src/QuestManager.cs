@@ -886,8 +886,8 @@ public class QuestManager
         mQuestServices.GetQuestAllFromParent(parentId, parentHierarchy, questTypeID, callback, errorCallback);
     }
     
-    public void AbandonQuest(GSFOID playerQuestId, GSFOID questId, GSFOID locationId, bool isFailed,
-        GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback)
+    public void AbandonQuest(GSFOID playerQuestId, GSFOID questId, GSFOID locationId, bool isFailed = false,
+        GSFSession.CallResponseHandler callback = null, GSFSession.CallErrorHandler errorCallback = null)
     {
         //Adding this check in case you call abandon quest with a null playerQuest Id.
         if(playerQuestId == null)
@@ -900,13 +900,13 @@ public class QuestManager
     }
 
     public void AcceptQuest(GSFOID playerQuestId, GSFOID questId, GSFOID locationId, GSFSession.CallResponseHandler callback,
-     GSFSession.CallErrorHandler errorCallback)
+     GSFSession.CallErrorHandler errorCallback = null)
     {
         mQuestServices.AcceptQuest(playerQuestId, questId, locationId, callback, errorCallback);
     }
 
-    public void CompleteQuest(GSFOID playerQuestId, GSFOID questId, GSFOID locationId, GSFSession.CallResponseHandler callback,
-     GSFSession.CallErrorHandler errorCallback, params object[] viewContext)
+    public void CompleteQuest(GSFOID playerQuestId, GSFOID questId, GSFOID locationId, GSFSession.CallResponseHandler callback = null,
+     GSFSession.CallErrorHandler errorCallback = null, params object[] viewContext)
     {
         mQuestServices.CompleteQuest(playerQuestId, questId, locationId, callback, errorCallback, viewContext);
     }
@@ -922,7 +922,7 @@ public class QuestManager
     /// <param name="errorCallback"></param>
     /// <param name="viewContext"></param>
     public void StartQuest(GSFOID playerQuestId, GSFOID questId, GSFOID locationId, List<GSFSpawnedItem> spawnedItems,
-     GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback, params object[] viewContext)
+     GSFSession.CallResponseHandler callback = null, GSFSession.CallErrorHandler errorCallback = null, params object[] viewContext)
     {
         mQuestServices.StartQuest(playerQuestId, questId, locationId, spawnedItems, callback, errorCallback, viewContext);
     }
@@ -948,12 +948,12 @@ public class QuestManager
     /// <param name="questIds"></param>
     /// <param name="callback"></param>
     /// <param name="errorCallback"></param>
-    public void GetPlayerQuestsByIds(List<GSFOID> questIds, GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback)
+    public void GetPlayerQuestsByIds(List<GSFOID> questIds, GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback = null)
     {
         mQuestServices.GetPlayerQuestsByIds(questIds, callback, errorCallback);
     }
 
-    public void CreatePlayerMission(GSFOID missionId, GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback, params object[] viewContext)
+    public void CreatePlayerMission(GSFOID missionId, GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback = null, params object[] viewContext)
     {
         mQuestServices.CreatePlayerMission(missionId, callback, errorCallback, viewContext);
     }
@@ -971,9 +971,9 @@ public class QuestManager
     }
 
     public void AddQuestItem(GSFOID playerQuestId, GSFOID questId, string itemInstanceUUID, GSFOID itemId, int count,
-     string spawnPoint, GSFOID zoneId, GSFObjectPosition objectPosition, GSFOID placedNpcId, GSFOID placedZoneId, string placedText,
-     GSFObjectPosition placedObjectPosition, GSFSession.CallResponseHandler callback,
-     GSFSession.CallErrorHandler errorCallback, params object[] viewContext)
+     string spawnPoint, GSFOID zoneId, GSFObjectPosition objectPosition, GSFOID placedNpcId = null, GSFOID placedZoneId = null, string placedText = "",
+     GSFObjectPosition placedObjectPosition = null, GSFSession.CallResponseHandler callback = null,
+     GSFSession.CallErrorHandler errorCallback = null, params object[] viewContext)
     {
         mQuestServices.AddQuestItem(playerQuestId, questId, itemInstanceUUID, itemId, count, spawnPoint,
         zoneId, objectPosition, placedNpcId, placedZoneId, placedText, placedObjectPosition, callback, errorCallback, viewContext);
@@ -986,7 +986,7 @@ public class QuestManager
     }
 
     public void GetRuleInfo(GSFOID objectId, bool detail, GSFOID ownerId, GSFSession.CallResponseHandler callback, 
-        GSFSession.CallErrorHandler errorCallback)
+        GSFSession.CallErrorHandler errorCallback = null)
     {
         mQuestServices.GetRuleInfo(objectId, detail, ownerId, callback, errorCallback);
     }
@@ -1011,7 +1011,7 @@ public class QuestManager
     /// <param name="callback"></param>
     /// <param name="errorCallback"></param>
     public void GetRuleInstanceData(GSFOID instanceID, GSFOID templateID, GSFOID locationId, string expression, bool details, GSFOID playerID,
-        GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback)
+        GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback = null)
     {
         mQuestServices.GetRuleInstanceData(instanceID, templateID, locationId, expression, details, playerID, callback, errorCallback);
     }
@@ -1038,7 +1038,7 @@ public class QuestManager
         mQuestServices.QuestEventInProgress(callback, errorCallback);
     }
 	
-    public void GetAssetsByOIDs(List<GSFOID> oids, GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback, params object[] viewContext)
+    public void GetAssetsByOIDs(List<GSFOID> oids, GSFSession.CallResponseHandler callback, GSFSession.CallErrorHandler errorCallback = null, params object[] viewContext)
     {
         mQuestServices.GetAssetsByOIDs(oids, callback, errorCallback, viewContext);
     }

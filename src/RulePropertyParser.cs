@@ -270,7 +270,7 @@ public static class RulePropertyParser
 		return ret;
 	}
 
-	public static List<RuledAsset> GetItems(GSFRuleProperty ruleProperty, GSFOID templateOid, bool collectedOnly)
+	public static List<RuledAsset> GetItems(GSFRuleProperty ruleProperty, GSFOID templateOid, bool collectedOnly = false)
 	{
 		List<RuledAsset> ret = new List<RuledAsset>();
 		List<GSFRuleProperty> maps;

@@ -163,7 +163,7 @@ class SiteContentFactory
 	}
 	
 	// add content if the content is not exist,
-	public bool AddAsset( string contentName, Dictionary<string, List<GSFAsset>> assetMap, bool createIfNotExist, string key )
+	public bool AddAsset( string contentName, Dictionary<string, List<GSFAsset>> assetMap, bool createIfNotExist = true, string key = null )
 	{
 		if( assetMap == null ) return false;
 		

@@ -310,7 +310,7 @@ public class SoundManager : MonoBehaviour
     /// <param name="path">Path to the asset</param>
     /// <param name="callback">Function to invoke when the clip is loaded</param>
     /// <param name="param">Parameter passed on to the callback</param>
-    public void LoadAudioClip(string path, DownloadManager.LoadAssetCallback callback, object param, bool is3D)
+    public void LoadAudioClip(string path, DownloadManager.LoadAssetCallback callback, object param = null, bool is3D = false)
     {
         DownloadManager.LoadAsset(path, callback, typeof(AudioClip), param, false);
     }
@@ -578,7 +578,7 @@ public class SoundManager : MonoBehaviour
         return Play(name, volumeSource, callback, 0.1f, false, -1);
     }
 
-    public object PlayMapped(string eventName, VolumeSource volumeSource, PlayBackFinished callback)
+    public object PlayMapped(string eventName, VolumeSource volumeSource = VolumeSource.Sounds, PlayBackFinished callback = null)
     {
         string sndName;
 
@@ -610,7 +610,7 @@ public class SoundManager : MonoBehaviour
          return Play(name, VolumeSource.Sounds, null, 0.1f, looping, fadeTime);
      }
 
-     public void Play(AudioClip clip, VolumeSource volumeSource, bool loop)
+     public void Play(AudioClip clip, VolumeSource volumeSource, bool loop = false)
      {
 
          if (!clip)
@@ -873,7 +873,7 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     /// <param name="mute">If set to <c>true</c> mute.</param>
     /// <param name="fade">If set to <c>true</c> fade.</param>
-    public void MuteBGM(bool mute, bool fade)
+    public void MuteBGM(bool mute, bool fade = false)
     {
         // Get BGM controller
         MusicController musicController = Instance.GetActiveMusicController();

@@ -150,7 +150,7 @@ public class TradingServicesManager : BaseCommunicationManager
 	/// The first call creates the money object with Add; later calls Update the cached one, which
 	/// only exists once the first reply has arrived.
 	/// </summary>
-	public void UpdateCurrencyAmount(GSFOID playerId, int currencyAmount, int slotNumber)
+	public void UpdateCurrencyAmount(GSFOID playerId, int currencyAmount, int slotNumber = 0)
 	{
 		if (IsInitialized())
 		{
@@ -213,7 +213,7 @@ public class TradingServicesManager : BaseCommunicationManager
 	/// Only one pending callback is kept: a second call before the reply replaces the first
 	/// callback and its data.
 	/// </summary>
-	public void GetItem(GSFOID playerItemId, TradingServicesManager.GetItemCallback callback, object callData)
+	public void GetItem(GSFOID playerItemId, TradingServicesManager.GetItemCallback callback, object callData = null)
 	{
 		if (IsInitialized())
 		{

@@ -68,7 +68,7 @@ public class UIFont
     }
   }
 
-  public int GetSize(string text, int start, int end)
+  public int GetSize(string text, int start = 0, int end = int.MaxValue)
   {
     if (string.IsNullOrEmpty(text))
       return 0;

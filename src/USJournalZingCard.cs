@@ -53,7 +53,7 @@ class USJournalZingCard : UIScript
 
     public delegate void OnSelectCardChangeDelegate(USJournalZingCard selectedCard, object param);
 
-    public void AssignOnSelectionChangeCallback(OnSelectCardChangeDelegate callback, object param)
+    public void AssignOnSelectionChangeCallback(OnSelectCardChangeDelegate callback, object param = null)
     {
         mOnSelectionChange = callback;
         mCallbackParam = param;

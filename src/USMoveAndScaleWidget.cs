@@ -19,7 +19,7 @@ public class USMoveAndScaleWidget : UIScript
 	private Tweener4D mTweener = new Tweener4D();
 
 
-	public void MoveWidget(Vector4 startPosition, Vector4 endPosition, float verticalShift, float duration, CompletionCallback completionCallback, object callbackData)
+	public void MoveWidget(Vector4 startPosition, Vector4 endPosition, float verticalShift, float duration, CompletionCallback completionCallback, object callbackData = null)
 	{
 		mEndPosition = endPosition;
 		

@@ -179,7 +179,7 @@ public class USResizableOwner : UIScript
 		return GetOriginalRect(widgetName, mOwnerWidget);
 	}
 
-    public Rect? GetOriginalRect(string widgetName, OwnerWidget ownerWidget)
+    public Rect? GetOriginalRect(string widgetName, OwnerWidget ownerWidget = null)
 	{
         if ( ownerWidget == null )
             ownerWidget = mOwnerWidget;

@@ -199,7 +199,7 @@ public class USSlotWindow : UIScript
         }
     }
 
-    public void HighlightWindow(bool showSlotPicture)
+    public void HighlightWindow(bool showSlotPicture = false)
     {
         if (string.IsNullOrEmpty(mHighlightedSubpicture))
             return;

@@ -48,7 +48,7 @@ public class ZoomCameraInHomeUpdater
         }
     }
 
-    public void ActiveZoomCamera(float fadeTime, CameraController.DoneFadingCallback callback)
+    public void ActiveZoomCamera(float fadeTime, CameraController.DoneFadingCallback callback = null)
     {
         // Without a mount point, mBuilderCam stays null, and activating or restoring only logs.
         if (mBuilderCam == null)
@@ -62,7 +62,7 @@ public class ZoomCameraInHomeUpdater
         CameraController.Instance.Activate(mBuilderCam, fadeTime, callback);
     }
 
-    public void RestoreOriginalCamera(float fadeTime, CameraController.DoneFadingCallback callback)
+    public void RestoreOriginalCamera(float fadeTime, CameraController.DoneFadingCallback callback = null)
     {
         if (mBuilderCam == null)
         {
