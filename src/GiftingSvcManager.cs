@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static UnityEngine.Object;
 
 /// <summary>
 /// Singleton that keeps the gift lists up to date from the game server and drives the gift piles

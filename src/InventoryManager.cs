@@ -132,7 +132,7 @@ public class InventoryManager : BaseCommunicationManager
     // if inventory isn't dirty. else it will send out a web request and 
     // then start a filter process on all items
     //--------------------------------------------------------------------------
-    public bool GetInventory(InventoryCallback callback, bool isDirty)
+    public bool GetInventory(InventoryCallback callback, bool isDirty = false)
     {
 		// Invalid means no filter has been chosen yet, so AvatarItem is used.
 		if (mCurrentFilterCategory == ItemFilterType.Invalid)
@@ -296,7 +296,7 @@ public class InventoryManager : BaseCommunicationManager
         ProcessNextAward();
     }
     
-    public ItemBase BuildGSFItem(GSFPlayerItem pItem, bool addToInventory)
+    public ItemBase BuildGSFItem(GSFPlayerItem pItem, bool addToInventory = false)
     {
         return BuildGSFItem(pItem, addToInventory, false);
     }

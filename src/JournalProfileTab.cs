@@ -182,7 +182,7 @@ internal class JournalProfileTab : JournalTab
             {
                 // Images of empty cards must not take clicks. SetAvatarListing turns events back
                 // on for filled cards.
-                zingImage.eventHandling = UIWidget.EventHandling.None;
+                zingImage.eventHandling = (uint)UIWidget.EventHandling.None;
             }
         }
         HideCards();
@@ -258,7 +258,7 @@ internal class JournalProfileTab : JournalTab
         mMembersOnlyIcon.visible = true;
         mMembersOnlyIcon.layer = 3;
         mMembersOnlyIcon.texture = currTexture;
-        mMembersOnlyIcon.eventHandling = UIWidget.EventHandling.None;
+        mMembersOnlyIcon.eventHandling = (uint)UIWidget.EventHandling.None;
         // The icon ignores event handling but is given a click listener that opens the level-up
         // billboard.
         mMembersOnlyIcon.AddScript<USEventListener>().onMouseClick = OnMembersOnlyClick; 

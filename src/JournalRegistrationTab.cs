@@ -236,9 +236,9 @@ internal class JournalRegistrationTab : JournalTab
 			if (mSecretCodeCheckCorrectButton != null && mSecretCodeCheckIncorrectButton != null)
 			{
 				mSecretCodeCheckCorrectButton.skin = skin;
-				mSecretCodeCheckCorrectButton.eventHandling = UIWidget.EventHandling.None;
+				mSecretCodeCheckCorrectButton.eventHandling = (uint)UIWidget.EventHandling.None;
 				mSecretCodeCheckIncorrectButton.skin = skin;
-				mSecretCodeCheckIncorrectButton.eventHandling = UIWidget.EventHandling.None;
+				mSecretCodeCheckIncorrectButton.eventHandling = (uint)UIWidget.EventHandling.None;
 			}
 
 			ShowSecretCodeCorrectAndIncorrectButton(null);
@@ -258,9 +258,9 @@ internal class JournalRegistrationTab : JournalTab
 			if (mCaptchaCodeCheckCorrectButton != null && mCaptchaCodeCheckIncorrectButton != null)
 			{
 				mCaptchaCodeCheckCorrectButton.skin = skin;
-				mCaptchaCodeCheckCorrectButton.eventHandling = UIWidget.EventHandling.None;
+				mCaptchaCodeCheckCorrectButton.eventHandling = (uint)UIWidget.EventHandling.None;
 				mCaptchaCodeCheckIncorrectButton.skin = skin;
-				mCaptchaCodeCheckIncorrectButton.eventHandling = UIWidget.EventHandling.None;
+				mCaptchaCodeCheckIncorrectButton.eventHandling = (uint)UIWidget.EventHandling.None;
 			}
 
 			ShowCaptchaCodeCorrectAndIncorrectButton(null);
@@ -298,9 +298,9 @@ internal class JournalRegistrationTab : JournalTab
 		if (mZingInputNameCorrectButton != null && mZingInputNameIncorrectButton != null)
 		{
 			mZingInputNameCorrectButton.skin = skin;
-			mZingInputNameCorrectButton.eventHandling = UIWidget.EventHandling.None;
+			mZingInputNameCorrectButton.eventHandling = (uint)UIWidget.EventHandling.None;
 			mZingInputNameIncorrectButton.skin = skin;
-			mZingInputNameIncorrectButton.eventHandling = UIWidget.EventHandling.None;
+			mZingInputNameIncorrectButton.eventHandling = (uint)UIWidget.EventHandling.None;
 
 			ShowZingNameInputCorrectAndIncorrectButton(null);
 		}
@@ -1033,7 +1033,7 @@ internal class JournalRegistrationTab : JournalTab
 		// turns both buttons back on when the tab is selected again.
 		if (mNewCaptchaButton != null)
 		{
-			mNewCaptchaButton.eventHandling = (UIWidget.EventHandling.None);
+			mNewCaptchaButton.eventHandling = (uint)UIWidget.EventHandling.None;
 		}
 
 		if (mContinueBtn != null)

@@ -285,7 +285,7 @@ public class EmoteController : MonoBehaviour
 		LoadEmotesFromTreeNode(mLoadEmoted, false);
 	}
 
-	public float DoEmote(string name, bool clickedByMe, long oid)
+	public float DoEmote(string name, bool clickedByMe = false, long oid = -1)
 	{
 		return DoEmote(name, clickedByMe, oid, false);
 	}

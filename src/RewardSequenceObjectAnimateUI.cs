@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using static UnityEngine.Object;
 
 /// <summary>
 /// Loads a layout and a sprite texture, runs an optional script when the window appears, then

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using static UnityEngine.Object;
 
 /// <summary>
 /// Plays a camera clip on the reward package camera, optionally keeps the NPC facing it, and with

@@ -1252,7 +1252,7 @@ public class UIManager : MonoBehaviour
             UIButton b = widget as UIButton;
             string status;
 
-            switch (b.state)
+            switch ((UIButton.State)b.state)
             {
                 case UIButton.State.Pressed: status = ": Pressed"; break;
                 case UIButton.State.Highlighted: status = ": Highlighted"; break;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using static UnityEngine.Object;
 
 public class USOffsetCamera : UIScript
 {

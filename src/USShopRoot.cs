@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System.Linq;
+using static UnityEngine.Object;
 
 public class USShopRoot : USMenuScreen
 {

@@ -136,11 +136,11 @@ class USTopLeftButtons :
             UIWidget widget = owner.parent.FindWidget ("Journal");
             // Widget event handling is disabled so tooltips do not pop while buttons move; missing
             // widgets are skipped.
-            if (widget != null) { widget.eventHandling = UIWidget.EventHandling.None; }
+            if (widget != null) { widget.eventHandling = (uint)UIWidget.EventHandling.None; }
             widget = owner.parent.FindWidget ("FriendList");
-            if (widget != null) { widget.eventHandling = UIWidget.EventHandling.None; }
+            if (widget != null) { widget.eventHandling = (uint)UIWidget.EventHandling.None; }
             widget = owner.parent.FindWidget ("NPC Relationships");
-            if (widget != null) { widget.eventHandling = UIWidget.EventHandling.None; }
+            if (widget != null) { widget.eventHandling = (uint)UIWidget.EventHandling.None; }
 
             if ( !isInExpandedState () )
             {
@@ -164,11 +164,11 @@ class USTopLeftButtons :
             // hiddenPos.
             mState &= ~states.Hover;
             UIWidget widget = owner.parent.FindWidget ("Journal");
-            if (widget != null) { widget.eventHandling = UIWidget.EventHandling.None; }
+            if (widget != null) { widget.eventHandling = (uint)UIWidget.EventHandling.None; }
             widget = owner.parent.FindWidget ("FriendList");
-            if (widget != null) { widget.eventHandling = UIWidget.EventHandling.None; }
+            if (widget != null) { widget.eventHandling = (uint)UIWidget.EventHandling.None; }
             widget = owner.parent.FindWidget ("NPC Relationships");
-            if (widget != null) { widget.eventHandling = UIWidget.EventHandling.None; }
+            if (widget != null) { widget.eventHandling = (uint)UIWidget.EventHandling.None; }
 
             mItween1.ReTween (hiddenPos, journalTweenGameObject.transform.position, 1.2f);
             mItween2.ReTween (hiddenPos, friendTweenGameObject.transform.position, 1.2f);

@@ -60,7 +60,7 @@ public class USTweenHUD : UIScript
             // Input is disabled during the slide and the saved mode is restored in
             // OnTweenComplete.
             _eventHandling = owner.eventHandling;
-            owner.eventHandling = UIWidget.EventHandling.None;
+            owner.eventHandling = (uint)UIWidget.EventHandling.None;
 
             if (!visible)
             {

@@ -203,7 +203,7 @@ public class ZoneManager : BaseCommunicationManager
 	/// Clears the interior override before travelling, so the yard loads without one. The player's
 	/// own oid is the yard owner.
 	/// </summary>
-	public void TravelToHomeYard(bool resetCamera, string portPoint)
+	public void TravelToHomeYard(bool resetCamera, string portPoint = null)
 	{
 		MazeManager.Instance.InteriorOverride = string.Empty;
 		TravelToHomeYard(ClientManager.Instance.player.oid, resetCamera, portPoint);
@@ -283,7 +283,7 @@ public class ZoneManager : BaseCommunicationManager
 	/// Travel is skipped when the requested yard is already the current target; the check compares
 	/// against currentTargetYardId, not the loaded location.
 	/// </summary>
-	public void TravelToHomeYard(GSFOID oid, bool resetCamera, string portPoint)
+	public void TravelToHomeYard(GSFOID oid, bool resetCamera, string portPoint = null)
 	{
 		Debugger.LogComment("TravelToHome " + Time.time, Color.blue);
 		// currentTargetYardId is never cleared in this class, so a second request for the same
@@ -362,7 +362,7 @@ public class ZoneManager : BaseCommunicationManager
 		TravelToZone(GetZoneByZoneName(zoneName).oid, resetCamera);
 	}
 
-	public void TravelToZone(GSFOID zoneId, bool resetCamera)
+	public void TravelToZone(GSFOID zoneId, bool resetCamera = true)
 	{
 		TravelToZone(zoneId, resetCamera, null);
 	}
