@@ -132,7 +132,7 @@ public class InventoryManager : BaseCommunicationManager
     // if inventory isn't dirty. else it will send out a web request and 
     // then start a filter process on all items
     //--------------------------------------------------------------------------
-    public bool GetInventory(InventoryCallback callback, bool isDirty)
+    public bool GetInventory(InventoryCallback callback, bool isDirty = false)
     {
 		// Invalid means no filter has been chosen yet, so AvatarItem is used.
 		if (mCurrentFilterCategory == ItemFilterType.Invalid)
@@ -199,7 +199,7 @@ public class InventoryManager : BaseCommunicationManager
         return true;
     }
     
-    public void ItemAwarded(GSFOID playerItemOid, GSFOID itemOid, AwardCallback callback, object callData)
+    public void ItemAwarded(GSFOID playerItemOid, GSFOID itemOid, AwardCallback callback, object callData = null)
     {
         // Check if item data is already available before contacting server
         GSFPlayerItem pItem = null;
@@ -296,7 +296,7 @@ public class InventoryManager : BaseCommunicationManager
         ProcessNextAward();
     }
     
-    public ItemBase BuildGSFItem(GSFPlayerItem pItem, bool addToInventory)
+    public ItemBase BuildGSFItem(GSFPlayerItem pItem, bool addToInventory = false)
     {
         return BuildGSFItem(pItem, addToInventory, false);
     }
@@ -1095,7 +1095,7 @@ public class InventoryManager : BaseCommunicationManager
 			new GSFSession.CallResponseHandler(GetAttachedInventoryItemsResponseHandler), new GSFSession.CallErrorHandler(GetAttachedInventoryItemsErrorHandler));
     }
 
-    public void CancelConsumableItem(GSFOID inventoryId, GSFOID itemId, AttachItemCallback callback)
+    public void CancelConsumableItem(GSFOID inventoryId, GSFOID itemId, AttachItemCallback callback = null)
     {
         mCancelItemCallback = callback;
         
