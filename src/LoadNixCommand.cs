@@ -12,9 +12,9 @@ public class LoadNixCommand : QueueableObject
 	private int mAnimationsCount;
 	private string mSpawnPointsFile;
 
-	public LoadNixCommand(string spawnPointsFile)
+	public LoadNixCommand(string nixScnFile)
 	{
-		mSpawnPointsFile = spawnPointsFile;
+		mSpawnPointsFile = nixScnFile;
 	}
 
 	/// <summary>
