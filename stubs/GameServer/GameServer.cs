@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Threading;
 
 /// <summary>
@@ -25,6 +26,7 @@ public class GameServer
 
 	public int Port { get; private set; }
 	public int SyncPort { get; private set; }
+	public int StatusPort { get; private set; }
 
 	/// <summary>
 	/// Message types answered with an error: purchases and product codes are refused.
@@ -51,7 +53,51 @@ public class GameServer
 		mRunning = true;
 		Port = Listen(port, false);
 		SyncPort = Listen(port == 0 ? 0 : mData.syncPort, true);
+		StatusPort = ListenStatus(port == 0 ? 0 : mData.statusPort);
 		return Port;
+	}
+
+	/// <summary>
+	/// The status page the client reads before it connects (plain HTTP/1.0 GET; any path).
+	/// </summary>
+	private int ListenStatus(int port)
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+		listener.Start();
+		mListeners.Add(listener);
+		Thread accept = new Thread(delegate()
+		{
+			try
+			{
+				while (mRunning)
+				{
+					using (TcpClient client = listener.AcceptTcpClient())
+					{
+						NetworkStream stream = client.GetStream();
+						StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+						while (!string.IsNullOrEmpty(reader.ReadLine()))
+						{
+						}
+						byte[] body = Encoding.UTF8.GetBytes(mData.statusPage);
+						byte[] head = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: text/html\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+						stream.Write(head, 0, head.Length);
+						stream.Write(body, 0, body.Length);
+					}
+				}
+			}
+			catch (SocketException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+			catch (IOException)
+			{
+			}
+		});
+		accept.IsBackground = true;
+		accept.Start();
+		return ((IPEndPoint)listener.LocalEndpoint).Port;
 	}
 
 	public void Stop()

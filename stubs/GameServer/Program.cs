@@ -27,7 +27,7 @@ public static class Program
 		}
 		GameServer server = new GameServer(ServerData.Load(dataFile));
 		server.Start(port);
-		Console.WriteLine("Game server on 127.0.0.1:" + server.Port + ", sync server on 127.0.0.1:" + server.SyncPort);
+		Console.WriteLine("Game server on 127.0.0.1:" + server.Port + ", sync server on 127.0.0.1:" + server.SyncPort + ", status page on http://127.0.0.1:" + server.StatusPort + "/");
 		ManualResetEvent stop = new ManualResetEvent(false);
 		Console.CancelKeyPress += delegate(object sender, ConsoleCancelEventArgs e)
 		{

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Text.Json;
 
 /// <summary>
-/// The data file: "syncPort", "accounts" (name, password and the "login" answer) and "responses"
+/// The data file: "syncPort", "statusPort" and "statusPage" (the status page's text), "accounts" (name, password and the "login" answer) and "responses"
 /// (answers keyed by GSFUserMessageTypes name). An answer is a JSON object whose members are the
 /// public fields of the service's GSFResponse; ids are written "class,type,server,number".
 /// </summary>
@@ -23,6 +23,8 @@ public class ServerData
 	}
 
 	public int syncPort;
+	public int statusPort;
+	public string statusPage = string.Empty;
 	public List<Account> accounts = new List<Account>();
 	public Dictionary<string, JsonElement> responses = new Dictionary<string, JsonElement>();
 
@@ -33,6 +35,8 @@ public class ServerData
 		{
 			JsonElement root = doc.RootElement;
 			data.syncPort = root.GetProperty("syncPort").GetInt32();
+			data.statusPort = root.GetProperty("statusPort").GetInt32();
+			data.statusPage = root.GetProperty("statusPage").GetString();
 			foreach (JsonElement a in root.GetProperty("accounts").EnumerateArray())
 			{
 				Account account = new Account();
