@@ -19,3 +19,33 @@ public class PluginTests
 		Assert.Equal("{\"url\":\"http://127.0.0.1/p.png\",\"error_code\":\"7\"}", data.ToString());
 	}
 }
+
+public class TweenTests
+{
+	[Fact]
+	public void FishJumpsUpFlipsAndComesBackDownThroughItsTweenCallbacks()
+	{
+		UnityEngine.PlayerLoop.Reset();
+		UnityEngine.PlayerLoop.FrameDelta = 0.05f;
+		Fish fish = new UnityEngine.GameObject("fish").AddComponent<Fish>();
+		fish.jumpHeightRange = new UnityEngine.Vector2(4f, 4f);
+		fish.jumpLength = 0.5f;
+
+		System.Collections.Generic.List<float> heights = new System.Collections.Generic.List<float>();
+		bool upsideDownAtTop = false;
+		for (int i = 0; i < 50; i++)
+		{
+			UnityEngine.PlayerLoop.Frame();
+			heights.Add(fish.transform.position.y);
+			upsideDownAtTop |= fish.transform.position.y == 4f && (fish.transform.rotation * UnityEngine.Vector3.up).y < -0.99f;
+		}
+
+		// Waits its second, rises over the tween's frames to the top, flips there (JumpUpComplete), then
+		// comes back down (SpinComplete) to where it started.
+		int top = heights.IndexOf(4f);
+		Assert.InRange(top, 20, 35);
+		Assert.InRange(heights[top - 5], 0.5f, 3.9f);
+		Assert.True(upsideDownAtTop);
+		Assert.True(heights.IndexOf(0f, top) > top);
+	}
+}
