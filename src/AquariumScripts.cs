@@ -28,7 +28,7 @@ public class USCloseAquarium : USFrameAwareScript
         if (parentFrame != null)
         {
             // Stops the frame taking input while it fades out before destruction.
-            parentFrame.eventHandling = UIWidget.EventHandling.PassThrough;
+            parentFrame.eventHandling = (uint)UIWidget.EventHandling.None;
             UIFrame frame = parentFrame as UIFrame;
             if (UIManager.Instance.frontFrames != null && UIManager.Instance.frontFrames.Contains(frame))
             {

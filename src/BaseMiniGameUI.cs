@@ -170,8 +170,8 @@ public abstract class BaseMiniGameUI
 	private void FadeToBlack()
 	{
 		mBlackPanel = UIManager.Instance.root.AddWidget<UIFrame>("BlackFrame");
-		// PassOn lets clicks reach widgets beneath the black overlay.
-		mBlackPanel.eventHandling = UIFrame.EventHandling.PassOn;
+		// Event handling None lets clicks reach widgets beneath the black overlay.
+		mBlackPanel.eventHandling = (uint)UIFrame.EventHandling.None;
 		UIPicture texture = mBlackPanel.AddWidget<UIPicture>("BlackPicture");
 		mBlackTexture = new Texture2D(1,1, TextureFormat.RGBA32, false);
 		mBlackTexture.SetPixel(0,0,Color.black);

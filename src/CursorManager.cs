@@ -578,7 +578,7 @@ class CursorManager
         // both ButtonUp and ButtonDown before the comparison below.
         if (mCurrentWidget == null && UIManager.Instance.widgetUnderMouse == null)
         {
-            UIManager.Instance.FindWidgetUnderMouse((uint)(UIEventManager.EventType.ButtonUp | UIEventManager.EventType.ButtonDown));
+            UIManager.Instance.FindWidgetUnderMouse((int)(UIEventManager.EventType.ButtonUp | UIEventManager.EventType.ButtonDown));
         }
         if (mCurrentWidget != UIManager.Instance.widgetUnderMouse)
         {

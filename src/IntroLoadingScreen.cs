@@ -273,30 +273,30 @@ public class IntroLoadingScreen : AWLoadingScreen
         // Bottom-most frame that holds the name, chat bubble and progress layers; they must exist
         // before the HUD layout is read in.
         UIFrame gui = UIManager.Instance.root.AddWidget<UIFrame>(BackFrame);
-        gui.eventHandling = UIWidget.EventHandlingMask.OnlyWhenMouseOn;
+        gui.eventHandling = (uint)UIWidget.EventHandling.Children;
         gui.AbsolutePosition = true;        
         gui.alwaysOnBottom = true;
 
         gui.BringToBack();
 
         UIFrame entityName = gui.AddWidget<UIFrame>("EntityNames");
-        entityName.eventHandling = UIWidget.EventHandlingMask.OnlyWhenMouseOn;
+        entityName.eventHandling = (uint)UIWidget.EventHandling.Children;
         entityName.AbsolutePosition = true;
         EntityName.entityNames = entityName;
 
         UIFrame npcName = gui.AddWidget<UIFrame>("npcNames");
-        npcName.eventHandling = UIWidget.EventHandlingMask.OnlyWhenMouseOn;
+        npcName.eventHandling = (uint)UIWidget.EventHandling.Children;
         npcName.AbsolutePosition = true;
         NPCName.entityNames = npcName;
 
         UIFrame chatBubblesName = gui.AddWidget<UIFrame>("ChatBubbles");
-        chatBubblesName.eventHandling = UIWidget.EventHandlingMask.OnlyWhenMouseOn;
+        chatBubblesName.eventHandling = (uint)UIWidget.EventHandling.Children;
         chatBubblesName.AddScript<USChatBubbleLayer>();
         chatBubblesName.AbsolutePosition = true;
         ChatManager.Instance.chatBubbleFrame = chatBubblesName;
 
         UIFrame progressMeter = gui.AddWidget<UIFrame>("ProgressMeter");
-        progressMeter.eventHandling = UIWidget.EventHandlingMask.OnlyWhenMouseOn;
+        progressMeter.eventHandling = (uint)UIWidget.EventHandling.Children;
         progressMeter.AbsolutePosition = true;
         // Sized to the screen as it is when the HUD loads.
         progressMeter.region.SetRect(0f, 0f, Screen.width, Screen.height);

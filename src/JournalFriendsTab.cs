@@ -255,7 +255,7 @@ internal class JournalFriendsTab : JournalTab
             // Setup Avatar
             if (mainFriendAvatar != null && currfriend != null && !currFriendData.isNPC)
             {
-                mainFriendAvatar.eventHandling = UIWidget.EventHandling.EH_ENABLED;
+                mainFriendAvatar.eventHandling = (uint)UIWidget.EventHandling.All;
                 SnapshotData data = new SnapshotData();
                 data.snapshotScript = mainFriendAvatar.AddScript<USFriendAvatarSnapshot>();
                 data.friendPlayerId = currfriend.friendPlayerId;
@@ -270,7 +270,7 @@ internal class JournalFriendsTab : JournalTab
             }
             else if (mainFriendAvatar != null && currFriendData.isNPC) // NPC pre-populate
             {
-                mainFriendAvatar.eventHandling = UIWidget.EventHandling.EH_ENABLED;
+                mainFriendAvatar.eventHandling = (uint)UIWidget.EventHandling.All;
                 mainFriendAvatar.visible = true;
 
                 JournalFriendsServices.Instance.GetNpcSnapshot(currnpcFriend, mainFriendAvatar);
@@ -315,7 +315,7 @@ internal class JournalFriendsTab : JournalTab
             if (onlineIndicator != null)
             {
                 // The status button is display only, so it ignores input.
-                onlineIndicator.eventHandling = UIWidget.EventHandling.EH_HIDDEN;
+                onlineIndicator.eventHandling = (uint)UIWidget.EventHandling.None;
                 onlineIndicator.prefix = currFriendData.isOnline ? Layout.OnlinePrefix : Layout.OfflinePrefix;
                 // NPCs have no online state, so their indicator stays hidden even though a prefix
                 // is set.
@@ -334,7 +334,7 @@ internal class JournalFriendsTab : JournalTab
 
                 if (friendsCardWidget != null && !currFriendData.isNPC)
                 {                    
-                    friendsCardWidget.eventHandling = UIWidget.EventHandling.EH_ENABLED;
+                    friendsCardWidget.eventHandling = (uint)UIWidget.EventHandling.All;
 
                     // The same card script sits on both the avatar and the card widget, so a click
                     // on either one selects the card.
@@ -342,7 +342,7 @@ internal class JournalFriendsTab : JournalTab
                 }
                 else if (npcFriendCardWidget != null && currFriendData.isNPC)
                 {                    
-                    npcFriendCardWidget.eventHandling = UIWidget.EventHandling.EH_ENABLED;
+                    npcFriendCardWidget.eventHandling = (uint)UIWidget.EventHandling.All;
 
                     npcFriendCardWidget.AddExistingScript(currCard);
                 }

@@ -491,7 +491,7 @@ public sealed class JournalManager
         {
             // Throws if read before the layout is loaded, since the root widget is not checked for
             // null here.
-            return mJournalRootWidget.eventHandling != UIWidget.HandlingFlags.None;
+            return mJournalRootWidget.eventHandling != (uint)UIWidget.EventHandling.None;
         }
         set
         {
@@ -503,7 +503,7 @@ public sealed class JournalManager
                 }
                 else
                 {
-                    mJournalRootWidget.eventHandling = UIWidget.HandlingFlags.OnlyAcceptThoroughfares;
+                    mJournalRootWidget.eventHandling = (uint)UIWidget.EventHandling.Children;
                 }
             }
         }

@@ -66,7 +66,7 @@ internal class JournalNPCCard : JournalCard
 
         if (widget != null)
         {
-            widget.eventHandling = UIPicture.EventHandling.Self;
+            widget.eventHandling = (uint)UIPicture.EventHandling.All;
             widget.visible = true;
 
             JournalFriendsServices.Instance.GetNpcSnapshot(pNPC, widget);

@@ -589,7 +589,7 @@ internal class JournalProfileTab : JournalTab
 
                 // Image clicks pass through to the card. While a card is hidden its image is set
                 // to ignore events in InitAvatarListing.
-                zingImage.eventHandling = UIWidget.EventHandling.PassThrough;                
+                zingImage.eventHandling = (uint)UIWidget.EventHandling.None;                
                 
             }
             

@@ -664,7 +664,7 @@ internal class JournalRegistrationTab : JournalTab
 
 		if (mNewCaptchaButton != null)
 		{
-			mNewCaptchaButton.eventHandling = UIWidget.EventHandling.StandardEvents;
+			mNewCaptchaButton.eventHandling = (uint)UIWidget.EventHandling.All;
 		}
 		
 		if (mZingNameInput != null)

@@ -150,7 +150,7 @@ public class RadialMenu : UIScript
             snap.region.SetRect(x, y, w, h);
 			// Position the portrait texture behind the portrait mask
             snap.SetLayer(-100, true);
-            snap.eventHandling = UIWidget.EventHandling.Ignore;
+            snap.eventHandling = (uint)UIWidget.EventHandling.None;
         }
     }
 
@@ -209,7 +209,7 @@ public class RadialMenu : UIScript
                 else
 					// Position the portrait texture behind the mask if on any other radial menu
                     snap.SetLayer(-100, true);
-                snap.eventHandling = UIWidget.EventHandling.Ignore;
+                snap.eventHandling = (uint)UIWidget.EventHandling.None;
             }
         }
     }

@@ -76,8 +76,8 @@ public abstract class TutorialBase
 				arrow = arrowParent.AddWidget<UISubPictureRotated>("Tutorial Arrow");
 				arrow.skin = UIManager.Instance.GetSkin(mHeaderTexture);
 				arrow.SetFace(arrowFace, false);
-				arrow.eventHandling = UIWidget.EventHandling.PassThrough;
-				// A high layer keeps it above other widgets, and PassThrough lets clicks reach the
+				arrow.eventHandling = (uint)UIWidget.EventHandling.None;
+				// A high layer keeps it above other widgets, and event handling None lets clicks reach the
 				// target beneath.
 				arrow.layer = 100;
 

@@ -16,7 +16,7 @@ internal class UIBoundaryCheckHelpSubPicture : UISubPicture
 
     public override UIWidget FindWidget(Vector2 pos, bool onlyEventReceivers)
     {
-        if (!onlyEventReceivers || eventHandling != EventHandling.PassThrough)
+        if (!onlyEventReceivers || eventHandling != (uint)EventHandling.None)
         {
             if (visible && IsInsideWidget(pos))
             {
@@ -35,7 +35,7 @@ internal class UIBoundaryCheckHelpSubPicture : UISubPicture
                     }
                 }
 
-                if (!onlyEventReceivers || eventHandling == EventHandling.BlockAll)
+                if (!onlyEventReceivers || eventHandling == (uint)EventHandling.All)
                 {
                     return this;
                 }

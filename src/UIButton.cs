@@ -59,8 +59,8 @@ public class UIButton : UIWidget
         mLabel.parent = this;
 
         // Be sure to disable the event handling on the labels
-        mImage.eventHandling = EventHandling.PassThrough;
-        mLabel.eventHandling = EventHandling.PassThrough;
+        mImage.eventHandling = (uint)EventHandling.None;
+        mLabel.eventHandling = (uint)EventHandling.None;
 
         mImage.SetLayer(0, false);
         mLabel.SetLayer(1, false);

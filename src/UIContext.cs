@@ -109,7 +109,7 @@ public class UIContext : UIFrame
 		}
 		else mRegion.SetRect(mAnchor.x, mAnchor.y, mSize.x, mSize.y);
 		// Events are enabled only once the region has been placed.
-		eventHandling = EventHandling.Everything;
+		eventHandling = (uint)EventHandling.All;
 	}
 
 	/// <summary>
@@ -213,7 +213,7 @@ public class UIContext : UIFrame
 						lbl.textColor	= mTextColor;
 						lbl.font		= mFont;
 						lbl.text		= mEntries[i];
-						lbl.eventHandling = EventHandling.World;
+						lbl.eventHandling = (uint)EventHandling.None;
 					}
 					cursorY += grh + itemHeight;
 				}
@@ -264,7 +264,7 @@ public class UIContext : UIFrame
 
 					if (mHighlight != null)
 					{
-						mHighlight.eventHandling = EventHandling.World;
+						mHighlight.eventHandling = (uint)EventHandling.None;
 						mHighlight.skin = sub.skin;
 						mHighlight.SetFace("Generic Highlight", true);
 						mHighlight.region.SetTop(0f, ofs);

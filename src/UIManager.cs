@@ -238,7 +238,7 @@ public class UIManager : MonoBehaviour
             {
                 mCursor = new UICursor();
                 mCursor.name = "MouseCursor";
-                mCursor.eventHandling = UIScript.EventHandling.Ignore;
+                mCursor.eventHandling = (uint)UIScript.EventHandling.Ignore;
             }
 
             return mCursor;
@@ -393,7 +393,7 @@ public class UIManager : MonoBehaviour
                 mRoot = new UIFrame();
                 mRoot.region.fullScreenAdjust = false;
                 mRoot.name = "Root";
-                mRoot.eventHandling = UIScript.EventHandling.FirstPass;
+                mRoot.eventHandling = (uint)UIScript.EventHandling.FirstPass;
             }
 
             if (mTooltipWidget == null)
@@ -950,7 +950,7 @@ public class UIManager : MonoBehaviour
     {
         if (widget is UIFrame && widget.visible && !((UIFrame)widget).alwaysOnTop)
         {
-            if (widget.eventHandling == UIScript.EventHandling.Modal)
+            if (widget.eventHandling == (uint)UIScript.EventHandling.Modal)
                 return true;
             if (widget.children != null)
             {

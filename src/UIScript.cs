@@ -6,6 +6,16 @@ using UnityEngine;
 /// </summary>
 public class UIScript
 {
+	// Event handling values UIManager gives its own widgets, in UIWidget.EventHandling's terms:
+	// the cursor is never hit, the root only passes hits to its children, and a frame that takes
+	// every event itself counts as modal.
+	public enum EventHandling
+	{
+		Ignore = (int)UIWidget.EventHandling.None,
+		FirstPass = (int)UIWidget.EventHandling.Children,
+		Modal = (int)UIWidget.EventHandling.All,
+	}
+
 	private UIWidget mOwner;
 
 	public UIWidget owner

@@ -256,7 +256,7 @@ public class USFriendPrivateChatGrid : USPopulateFriendGrid
 					inputChatField.RemoveScript<USPrivateChatInput>();
 				}
 				
-				inputChatField.eventHandling = UIWidget.EventHandling.Disabled;
+				inputChatField.eventHandling = (uint)UIWidget.EventHandling.None;
 			}
 			else
 			{
@@ -265,7 +265,7 @@ public class USFriendPrivateChatGrid : USPopulateFriendGrid
 					inputChatField.AddScript<USPrivateChatInput>();
 				}
 				
-				inputChatField.eventHandling = UIWidget.EventHandling.WidgetOnly;
+				inputChatField.eventHandling = (uint)UIWidget.EventHandling.All;
 			}
 		}
 		

@@ -373,7 +373,7 @@ public class USPopulateNPCGrid : USPopulateDynamicGrid
 		UISubPicture npcSlotFace = gridItem.FindWidget ("NPC Slot") as UISubPicture;
 		if(npcSlotFace != null)
 		{
-			npcSlotFace.eventHandling = UIWidget.EventHandling.Region;
+			npcSlotFace.eventHandling = (uint)UIWidget.EventHandling.All;
 			// Example: min 100, max 200, points 150 gives the tooltip "50/100".
 			npcSlotFace.tooltip = (relationship.max > relationship.min) ? (relationship.points - relationship.min).ToString () + "/" +
 				(relationship.max - relationship.min).ToString () : "MAX";
@@ -384,7 +384,7 @@ public class USPopulateNPCGrid : USPopulateDynamicGrid
 		{
 			if(rpTrackerUnlocked)
 			{
-				teleportButton.eventHandling = UIWidget.EventHandling.Region; 
+				teleportButton.eventHandling = (uint)UIWidget.EventHandling.All; 
 				var teleport = teleportButton.AddScript<USNpcTeleport> ();
 				teleport.targetNpc = npc;
 			}
@@ -411,7 +411,7 @@ public class USPopulateNPCGrid : USPopulateDynamicGrid
 				// Null until OnTierLockTextureLoaded runs; rows built earlier get a badge with no
 				// texture.
 				picture.texture = mMembersOnlyTexture ;			
-				picture.eventHandling = UIWidget.EventHandling.Region;
+				picture.eventHandling = (uint)UIWidget.EventHandling.All;
 				picture.AddScript<USEventListener>().onMouseClick = OnMembersOnlyClick ;
 				
 				UITextArea buttonText = gridItem.FindWidget ("Button Text") as UITextArea;

@@ -121,7 +121,7 @@ public class USTogglePublicChatLog : UIScript
     {
         if (mUIRoot != null)
         {
-            mUIRoot.eventHandling = UIWidget.EventHandlingType.NONE;
+            mUIRoot.eventHandling = (uint)UIWidget.EventHandling.None;
             mUIRoot.visible = false;
         }
 

@@ -161,7 +161,7 @@ class USTweenSubPicture : UIScript {
 			gameObject.transform.localScale = new Vector3(1f,1f,1f);
 			isPopup = false;
 			//restore event handling
-			owner.eventHandling = UIWidget.EventHandling.Event;
+			owner.eventHandling = (uint)UIWidget.EventHandling.All;
 		}
 	}
 	
