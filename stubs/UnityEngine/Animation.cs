@@ -242,11 +242,6 @@ namespace UnityEngine
 			mStates.Add(new AnimationState(this, clip, newName));
 		}
 
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
-		{
-			AddClip(clip, newName);
-		}
-
 		public void RemoveClip(string clipName)
 		{
 			mStates.RemoveAll(s => s.name == clipName);

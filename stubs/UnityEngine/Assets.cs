@@ -129,11 +129,6 @@ namespace UnityEngine
 			return (Color[])mPixels.Clone();
 		}
 
-		public Color[] GetPixels(int miplevel)
-		{
-			return GetPixels();
-		}
-
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			Color[] result = new Color[blockWidth * blockHeight];
@@ -148,11 +143,6 @@ namespace UnityEngine
 			SetPixels(0, 0, width, height, colors);
 		}
 
-		public void SetPixels(Color[] colors, int miplevel)
-		{
-			SetPixels(colors);
-		}
-
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
 			for (int j = 0; j < blockHeight; j++)
@@ -165,14 +155,6 @@ namespace UnityEngine
 		}
 
 		public void Apply()
-		{
-		}
-
-		public void Apply(bool updateMipmaps)
-		{
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
 		{
 		}
 
