@@ -109,7 +109,7 @@ class CursorManager
         }
 
         ObjectIdentifier oi = obj.GetComponent<ObjectIdentifier>();
-        if (oi && oi.objectType == ObjectIdentifier.ObjectType.Door)
+        if (oi && oi.objectType == ObjectIdentifier.ObjectType.defaultDoor)
         {
             return true;
         }

@@ -167,7 +167,7 @@ public class InventoryManager : BaseCommunicationManager
     // if inventory isn't dirty. else it will send out a web request and 
     // then start a filter process on all items
     //--------------------------------------------------------------------------
-    public bool GetInventory(InventoryCallback callback, ItemFilterType filterCategory, bool isDirty)
+    public bool GetInventory(InventoryCallback callback, ItemFilterType filterCategory, bool isDirty = false)
     {
         // A null callback changes no state and returns false.
         if(callback == null)

@@ -741,7 +741,7 @@ public class QuestManager
     public void GetQuestsByHierarchy(List<string> hierarchies
                                    , bool returnLocked
                                    , GSFSession.CallResponseHandler callback
-                                   , GSFSession.CallErrorHandler error)
+                                   , GSFSession.CallErrorHandler error = null)
     {
         // The null first argument is passed on unchanged; replies return through OnGetCmsMissions,
         // where viewContext[0] decides the route.

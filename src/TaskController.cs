@@ -499,7 +499,7 @@ public class TaskController
         {
             rewardCallback = rewardSuccess;
             Debug.LogWarning("Completed task " + task.quest.playerQuestId);
-            QuestManager.Instance.CompleteQuest(task.PlayerQuestId, task.quest.oid,(List<string>)null, CompleteTaskCallback, TaskErrorCallback);
+            QuestManager.Instance.CompleteQuest(task.PlayerQuestId, task.quest.oid,(GSFOID)null, CompleteTaskCallback, TaskErrorCallback);
         }
         else
         {
@@ -906,7 +906,7 @@ public class TaskController
 		{
 			QuestManager.Instance.CompleteQuest(lastCalledSubTask.PlayerQuestId,
 											lastCalledSubTask.quest.oid,
-											(List<string>)null,
+											(GSFOID)null,
 											CompleteSubTaskCallback,
 											TaskErrorCallback);	
 		}

@@ -53,7 +53,7 @@ public class USResizableOwner : UIScript
 		return null;
     }
 
-    public OwnerWidget GetOwnerWidget(UIWidget wid, OwnerWidget curWidget)
+    public OwnerWidget GetOwnerWidget(UIWidget wid, OwnerWidget curWidget = null)
     {
         OwnerWidget ownerWidget = curWidget;
         if(ownerWidget == null) ownerWidget = mOwnerWidget;
@@ -72,7 +72,7 @@ public class USResizableOwner : UIScript
         return null;
     }
 
-    public OwnerWidget GetOwnerWidget(OwnerWidget curWidget)
+    public OwnerWidget GetOwnerWidget(OwnerWidget curWidget = null)
     {
         OwnerWidget ownerWidget = curWidget;
         // With no starting node, the search starts at the parent resizable's root. It needs

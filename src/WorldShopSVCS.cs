@@ -116,7 +116,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
     {
         this.mProductItemInfoResponse = pCallback;
 
-        UserServiceCall((byte)GameSVCS.SELL_ITEM_INFO,
+        UserServiceCall(GameSVCS.SELL_ITEM_INFO,
                         new GSFSellItemInfoSvc.GSFRequest(WORLD_SHOP_STORE_ID, pItemForSale.oid),
                         new GSFSession.CallResponseHandler(this.SellItemInfoResponseHandler),
                         new GSFSession.CallErrorHandler(ErrorHandler));
@@ -736,7 +736,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         }
         else
         {
-            UserServiceCall((byte)GameSVCS.LIST_STORE_INVENTORY_BY_CATEGORY,
+            UserServiceCall(GameSVCS.LIST_STORE_INVENTORY_BY_CATEGORY,
                         new GSFGetAllStoreItemsSvc.GSFRequest(WORLD_SHOP_STORE_ID, filterSubCategory, 8, null),
                         new GSFSession.CallResponseHandler(this.ListStoreInventoryResponseHandler),
                         new GSFSession.CallErrorHandler(this.ErrorHandler));
@@ -1075,7 +1075,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         this.mSortBy = pSortBy;
 
         // response is the ListStoreInventoryResponseHandler function
-        UserServiceCall((byte)GameSVCS.LIST_STORE_INVENTORY_BY_TYPE,
+        UserServiceCall(GameSVCS.LIST_STORE_INVENTORY_BY_TYPE,
                         new GSFGetAllStoreItemsSvc.GSFRequest(WORLD_SHOP_STORE_ID, null, (int)MoveInventoryType.MoveInventory_New, null),
                         new GSFSession.CallResponseHandler(this.ListStoreInventoryResponseHandler),
                         new GSFSession.CallErrorHandler(this.ErrorHandler));
@@ -1088,7 +1088,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         this.mSortBy = pSortBy;
 
         // response is the ListStoreInventoryResponseHandler function
-        UserServiceCall((byte)GameSVCS.LIST_STORE_INVENTORY_BY_TYPE,
+        UserServiceCall(GameSVCS.LIST_STORE_INVENTORY_BY_TYPE,
                         new GSFGetAllStoreItemsSvc.GSFRequest(WORLD_SHOP_STORE_ID, null, (int)MoveInventoryType.MoveInventory_Sale, null),
                         new GSFSession.CallResponseHandler(this.ListStoreInventoryResponseHandler),
                         new GSFSession.CallErrorHandler(this.ErrorHandler));
@@ -1096,7 +1096,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
 
     public void EnterStore()
     {
-        UserServiceCall((byte)GameSVCS.ENTER_STORE,
+        UserServiceCall(GameSVCS.ENTER_STORE,
                         new GSFEnterStoreSvc.GSFRequest(WORLD_SHOP_STORE_ID),
                         new GSFSession.CallResponseHandler(this.EnterShopResponseHandler),
                         new GSFSession.CallErrorHandler(this.ErrorHandler));
@@ -1104,7 +1104,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
 
     public void ExitStore()
     {
-        UserServiceCall((byte)GameSVCS.EXIT_STORE,
+        UserServiceCall(GameSVCS.EXIT_STORE,
                         new GSFExitStoreSvc.GSFRequest(WORLD_SHOP_STORE_ID),
                         new GSFSession.CallResponseHandler(this.ExitShopResponseHandler),
                         new GSFSession.CallErrorHandler(this.ErrorHandler));
