@@ -368,7 +368,7 @@ public class GiftingSvcManager : BaseCommunicationManager
 
     public void ExpiredGift(Notification msg)
     {
-        Destroy(PlayerController.Instance.gameObject.GetComponent<AcceptGiftWindow>());
+        GameObject.Destroy(PlayerController.Instance.gameObject.GetComponent<AcceptGiftWindow>());
     }
 
     #region Svc Call
@@ -387,7 +387,7 @@ public class GiftingSvcManager : BaseCommunicationManager
         giftList.Add(tPlayerGift.oid);
         UserServiceCall(
             GSFServiceNames.ManageGiftRequest,
-            new GSFManageGiftRequestSvc.GSFRequest(null, giftList, (int)GSFPlayerGiftAction.ACCEPT, 0),
+            new GSFManageGiftRequestSvc.GSFRequest(null, giftList, (int)GSFManageGiftRequestAction.ACCEPT_GIFT, 0),
             OnOpenGift,
             ErrorHandler,
             tPlayerGift
@@ -453,7 +453,7 @@ public class GiftingSvcManager : BaseCommunicationManager
             giftList.Add(mCurrentPlayerUngiftedGifts[0].oid);
             UserServiceCall(
                 GSFServiceNames.ManageGiftRequest,
-                new GSFManageGiftRequestSvc.GSFRequest(toPlayerId, giftList, (int)GSFPlayerGiftAction.SEND, GiftingConfiguration.Instance.mGiftExpireTimeValue),
+                new GSFManageGiftRequestSvc.GSFRequest(toPlayerId, giftList, (int)GSFManageGiftRequestAction.SEND_GIFT, GiftingConfiguration.Instance.mGiftExpireTimeValue),
                 SendGiftHandler,
                 SendGiftErrorHandler
             );
@@ -476,7 +476,7 @@ public class GiftingSvcManager : BaseCommunicationManager
             giftList.Add(tNotification.objectId);
             UserServiceCall(
                 GSFServiceNames.ManageGiftRequest,
-                new GSFManageGiftRequestSvc.GSFRequest(tNotification.toPlayerId, giftList, (int)GSFPlayerGiftAction.ACCEPT, 0),
+                new GSFManageGiftRequestSvc.GSFRequest(tNotification.toPlayerId, giftList, (int)GSFManageGiftRequestAction.ACCEPT_GIFT, 0),
                 AcceptGiftHandler,
                 ErrorHandler
             );
@@ -492,7 +492,7 @@ public class GiftingSvcManager : BaseCommunicationManager
             giftList.Add(tNotification.objectId);
             UserServiceCall(
                 GSFServiceNames.ManageGiftRequest,
-                new GSFManageGiftRequestSvc.GSFRequest(tNotification.toPlayerId, giftList, (int)GSFPlayerGiftAction.REJECT, 0),
+                new GSFManageGiftRequestSvc.GSFRequest(tNotification.toPlayerId, giftList, (int)GSFManageGiftRequestAction.DECLINE_GIFT, 0),
                 RejectGiftHandler,
                 ErrorHandler
             );
@@ -559,10 +559,10 @@ public class GiftingSvcManager : BaseCommunicationManager
                 // Statuses other than UNGIFTED and GIFTED are dropped.
                 switch (tGift.giftStatusId)
                 {
-                    case (int)GSFGiftStatus.UNGIFTED:
+                    case (int)GSFPlayerGiftAction.UNGIFTED:
                         mCurrentPlayerUngiftedGifts.Add(tGift);
                         break;
-                    case (int)GSFGiftStatus.GIFTED:
+                    case (int)GSFPlayerGiftAction.GIFTED:
                         mCurrentPlayerGiftedGifts.Add(tGift);
                         break;
                 }
@@ -584,7 +584,7 @@ public class GiftingSvcManager : BaseCommunicationManager
     {
         // Hitting the send limit shows its own message; any other error goes to the default
         // handler.
-        if (response.AppCode == (int)GSFErrorCodes.GIFTING_SEND_LIMIT_REACHED)
+        if (response.AppCode == (int)GSFErrorCodes.UserServiceErrors.ALREADY_SEND_GIFT_FOR_TODAY)
         {
             MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Warning, "Gifting", "Already sent a gift today");
         }

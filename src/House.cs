@@ -1048,7 +1048,7 @@ public class House : ItemBehaviour
 		// Particle effect
 		if (mUpgradeObj != null)
 		{
-			GameObject upgradeFX = Instantiate(mUpgradeObj, placeableObject.transform.position, Quaternion.identity) as GameObject;
+			GameObject upgradeFX = GameObject.Instantiate(mUpgradeObj, placeableObject.transform.position, Quaternion.identity) as GameObject;
 			
 			if (upgradeFX != null)
 			{
@@ -1080,7 +1080,7 @@ public class House : ItemBehaviour
 	/// </summary>
 	private void ApplyNextStage(TimeLineAction action)
 	{
-		GameObject clone = Instantiate(itemTemplate);
+		GameObject clone = GameObject.Instantiate(itemTemplate);
 		Queue<GameObject> queue = new Queue<GameObject>();
 			
 		// collect the children first, destroying them while iterating the transform is unsafe
@@ -1095,7 +1095,7 @@ public class House : ItemBehaviour
 
 		while (queue.Count > 0)
 		{
-			DestroyImmediate(queue.Dequeue());
+			GameObject.DestroyImmediate(queue.Dequeue());
 		}
 		ChangeLayer(clone, RaycastLayer.Spawned);
 
@@ -1114,7 +1114,7 @@ public class House : ItemBehaviour
 		{
 			childTransform.parent = placeableObject.transform;
 		}
-		Destroy(clone);
+		GameObject.Destroy(clone);
 
 		//Reposition attachedItems
 		RepositionAttachedItems();

@@ -80,7 +80,7 @@ public class MissionController : BaseCommunicationManager
 		if (mShowMission != null)
 		{
 			HUDManager.MenuState menu = HUDManager.Instance.GetCurrentMenu();
-			if (menu == HUDManager.MenuState.NONE || menu == HUDManager.MenuState.TutorialArrow)
+			if (menu == HUDManager.MenuState.MainDefaultHUD || menu == HUDManager.MenuState.TutorialArrow)
 			{
 				if (!USDressingArea.loading)
 				{

@@ -715,7 +715,7 @@ public class NPCController : NPCBaseScript
 		// runs once the HUD returns to no menu or only the tutorial arrow.
 		if (mWaitForUIToClose)
 		{
-			if (HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.None ||
+			if (HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.MainDefaultHUD ||
 				HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.TutorialArrow
 				)
 			{
@@ -2099,7 +2099,7 @@ public class NPCController : NPCBaseScript
 
 		// If a menu is still open, the closing steps are postponed. Update finishes them once the
 		// HUD is clear.
-		if(HUDManager.Instance.GetCurrentMenu() != HUDManager.MenuState.None &&
+		if(HUDManager.Instance.GetCurrentMenu() != HUDManager.MenuState.MainDefaultHUD &&
 		   HUDManager.Instance.GetCurrentMenu() != HUDManager.MenuState.TutorialArrow)
 		{
 			mWaitForUIToClose = camera;

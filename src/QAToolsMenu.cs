@@ -138,18 +138,18 @@ public class QAToolsMenu : QAToolsUI
 	}
 
 	/// <summary>
-	/// Any host other than gaia switches to gaia, so this only alternates between the two values.
+	/// Any host other than generic switches to generic, so this only alternates between the two values.
 	/// </summary>
 	private void ToggleSteam(object param)
 	{
 		Host host;
-		if (GameSettings.host == Host.gaia)
+		if (GameSettings.host == Host.generic)
 		{
 			host = Host.steam;
 		}
 		else
 		{
-			host = Host.gaia;
+			host = Host.generic;
 		}
 		GameSettings.host = host;
 	}

@@ -219,7 +219,7 @@ public class RewardSequenceObjectAnimateUI : RewardSequenceBaseObject
 	        }
 		}
 		
-		if (mAnimObject != null) Destroy(mAnimObject);
+		if (mAnimObject != null) GameObject.Destroy(mAnimObject);
 		mAnimObject = null;
 		
 		removeAnims(w);

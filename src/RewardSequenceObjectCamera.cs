@@ -215,7 +215,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
             // mResetTime is a 0..1 fraction; with mResetLength 1 it fills in one second of
             // deltaTime.
             mResetTime += deltaTime / mResetLength;
-            PlayerControllerCamera camControlCam = (PlayerControllerCamera)FindObjectOfType(typeof(PlayerControllerCamera));
+            PlayerControllerCamera camControlCam = (PlayerControllerCamera)GameObject.FindObjectOfType(typeof(PlayerControllerCamera));
             Camera[] array = RewardSequenceManager.Instance.package.GetComponentsInChildren<Camera>(true);
             Camera RScam = null;
             if (array.Length > 0)
@@ -231,7 +231,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
         }else if (mResetTime < 1)
         {
             mResetTime += deltaTime / mResetLength;
-            PlayerControllerCamera camControlCam = (PlayerControllerCamera)FindObjectOfType(typeof(PlayerControllerCamera));
+            PlayerControllerCamera camControlCam = (PlayerControllerCamera)GameObject.FindObjectOfType(typeof(PlayerControllerCamera));
             Camera[] array = RewardSequenceManager.Instance.package.GetComponentsInChildren<Camera>(true);
             Camera RScam = null;
             if (array.Length > 0)
@@ -241,7 +241,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
             RScam.transform.rotation.SetLookRotation(RScam.transform.position);
 
         }else{
-            PlayerControllerCamera camControlCam = (PlayerControllerCamera)FindObjectOfType(typeof(PlayerControllerCamera));
+            PlayerControllerCamera camControlCam = (PlayerControllerCamera)GameObject.FindObjectOfType(typeof(PlayerControllerCamera));
             Camera[] array = RewardSequenceManager.Instance.package.GetComponentsInChildren<Camera>(true);
             Camera RScam = null;
             if (array.Length > 0)
@@ -302,7 +302,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
             }
 			
 			if(mCamera != null && mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>() != null){
-				Destroy(mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>());
+				GameObject.Destroy(mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>());
 			}
         }
     }
@@ -321,7 +321,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
         } 
 		else{
 			if(mCamera != null && mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>() != null){
-				Destroy(mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>());
+				GameObject.Destroy(mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>());
 			}
 			if(closed == false && mWaitToFinish == true){
             	End();

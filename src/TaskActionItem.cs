@@ -262,7 +262,7 @@ public class TaskActionItem : TaskItem
         inactiveDuringMicrogame = false;
         DeactivateMicrogameCamera();
 
-        if (microgame.MicrogameConfiguration.triggerType == TriggerType.OnClick)
+        if (microgame.MicrogameConfiguration.triggerType == TriggerType.OnClickObject)
             microgameTriggered = false;
 
         // Microgames that do not disable the player only credit the active mob quest on a win;
@@ -438,7 +438,7 @@ public class TaskActionItem : TaskItem
 		if (this.microgame == null)
 			return;
         
-        if (this.microgame.MicrogameConfiguration.triggerType != TriggerType.OnClick)
+        if (this.microgame.MicrogameConfiguration.triggerType != TriggerType.OnClickObject)
             return;
         
         StartMicrogame();

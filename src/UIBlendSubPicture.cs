@@ -13,7 +13,7 @@ class UIBlendSubPicture : UISubPicture
 	
 	protected override void OnDestroy ()
 	{
-		DestroyImmediate(UiShader);
+		Object.DestroyImmediate(UiShader);
 		base.OnDestroy ();
 	}
 }

@@ -32,7 +32,7 @@ public class USLoginScreen: UIScript
 			{
 				// While a menu or a queued dialog is showing, Enter is swallowed so it does not
 				// start play behind it.
-				if(HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.None
+				if(HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.MainDefaultHUD
 					&& MessageDialogManager.Instance.queueSize == 0)
 				{
 					UIWidget playNow = UIManager.Instance.root.FindWidget("Play Now");

@@ -41,7 +41,7 @@ public class USOffsetCamera : UIScript
         {
             // Any orbit target on the selected piece is removed, so that manual panning or
             // rotating is not overridden by it.
-            Destroy(BuilderOptions.selectedMazePiece.GetComponent<OrbitCameraTarget>());
+            Object.Destroy(BuilderOptions.selectedMazePiece.GetComponent<OrbitCameraTarget>());
         }
 		
         if( BuilderOptions.Instance.cameraControlMode == BuilderOptions.CameraControlMode.Pan )

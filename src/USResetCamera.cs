@@ -12,10 +12,10 @@ public class USResetCamera : UIScript
             {
 
                 //destroy any builder movable object
-                BuilderMovableObject movableObject = FindObjectOfType( typeof( BuilderMovableObject ) ) as BuilderMovableObject;
+                BuilderMovableObject movableObject = Object.FindObjectOfType( typeof( BuilderMovableObject ) ) as BuilderMovableObject;
                 if ( movableObject != null )
                 {
-                    Destroy( movableObject );
+                    Object.Destroy( movableObject );
                 }
 
                 //clear radial menu wheelies

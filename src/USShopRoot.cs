@@ -580,7 +580,7 @@ public class USShopRoot : USMenuScreen
         
         if(mPreviewObj != null)
         {
-            Destroy(mPreviewObj);
+            Object.Destroy(mPreviewObj);
             mPreviewObj = null;
         }
         
@@ -594,7 +594,7 @@ public class USShopRoot : USMenuScreen
             // subcategory it is kept and dressed again.
             if(merchandise.FkSubCategoryId == null || mAvatarSubcategory != merchandise.FkSubCategoryId)
             {
-                Destroy(mAvatar); //reset each pkg anim plays properly
+                Object.Destroy(mAvatar); //reset each pkg anim plays properly
                 mAvatar = null;
             }
         }
@@ -626,7 +626,7 @@ public class USShopRoot : USMenuScreen
                 // Character models are used as they arrive. Any other downloaded asset is copied,
                 // so the preview can later destroy its copy without touching the asset it came
                 // from.
-                mPreviewObj = Instantiate(loadedGameObject) as GameObject; //must instantiate so that system doesnt have two pointers
+                mPreviewObj = Object.Instantiate(loadedGameObject) as GameObject; //must instantiate so that system doesnt have two pointers
                                                                            //to same object
             }
             mPreviewObj.name = "Merchandise Preview";
@@ -655,7 +655,7 @@ public class USShopRoot : USMenuScreen
             foreach(GSFItemCategory itemCategory in merchandise.GsfStoreItem.item.itemCategories)
             {
                 ItemCategory typeOfClothing = InventoryManager.GetItemType(itemCategory.oid);
-                if(typeOfClothing == ItemCategory.Shirt || 
+                if(typeOfClothing == ItemCategory.Clothing || 
                    typeOfClothing == ItemCategory.ConsumableVanity ||
                    typeOfClothing == ItemCategory.ConsumableAbility)
                 {
@@ -669,7 +669,7 @@ public class USShopRoot : USMenuScreen
                             if(currAvatar.gsfPlayerAvatar.oid.ToLong() == ClientManager.Instance.player.activePlayerAvatar.oid.ToLong())
                             //activePlayerAvatar is cached "always" on first avatar actually spawned
                             {
-                                mAvatar = Instantiate(currAvatar.avatarGameObj) as GameObject;
+                                mAvatar = Object.Instantiate(currAvatar.avatarGameObj) as GameObject;
                                 break;
                             }
                         }
@@ -678,7 +678,7 @@ public class USShopRoot : USMenuScreen
                             Animation anim = PlayerController.Instance.gameObject.GetComponentInChildren<Animation>();
                             if(anim != null)
                             {
-                                mAvatar = Instantiate(anim.gameObject) as GameObject; //gets only player as object
+                                mAvatar = Object.Instantiate(anim.gameObject) as GameObject; //gets only player as object
                             }
                         }
                         // If neither the active avatar nor the player's Animation object was
@@ -694,7 +694,7 @@ public class USShopRoot : USMenuScreen
                     
                     Animation mMannequinAnimation = mAvatar.GetComponentInChildren<Animation>();
                     
-                    if(typeOfClothing == ItemCategory.Shirt)
+                    if(typeOfClothing == ItemCategory.Clothing)
                     {
                         DressAvatarManager.Instance.DressUpItem(mPreviewObj, mAvatar, firstAttachment);
                         if(mMannequinAnimation != null)
@@ -1104,7 +1104,7 @@ public class USShopRoot : USMenuScreen
         // checks below cover objects made while no root existed.
         if (_mMerchPreview != null)
         {
-            Destroy(_mMerchPreview);
+            Object.Destroy(_mMerchPreview);
             _mMerchPreview = null;
             mPreviewObj = null;
             mPreviewCamera = null;
@@ -1113,17 +1113,17 @@ public class USShopRoot : USMenuScreen
         }
         if (mPreviewObj != null)
         {
-            Destroy(mPreviewObj);
+            Object.Destroy(mPreviewObj);
             mPreviewObj = null;
         }
         if (mPreviewCamera != null)
         {
-            Destroy(mPreviewCamera);
+            Object.Destroy(mPreviewCamera);
             mPreviewCamera = null;
         }
         if (mPreviewLighting != null)
         {
-            Destroy(mPreviewLighting);
+            Object.Destroy(mPreviewLighting);
             mPreviewLighting = null;
         }
 
@@ -1150,7 +1150,7 @@ public class USShopRoot : USMenuScreen
 
         UIRenderTexture _mPreviewTexture = owner.FindWidget ("Merchandise Preview") as UIRenderTexture;
         if (_mPreviewTexture != null && _mPreviewTexture.texture != null) {
-            Destroy (_mPreviewTexture.texture);
+            Object.Destroy (_mPreviewTexture.texture);
             _mPreviewTexture.texture = null;
         }
         

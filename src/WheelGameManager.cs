@@ -836,12 +836,12 @@ public class WheelGameManager
 
         switch(responseBody.purchaseResponse)
         {
-            case (int)GSFPurchaseItemsSvc.Response.PURCHASE_FAILED_NOT_AVAILABLE:
+            case (int)GSFErrorCodes.UserServiceErrors.INVALID_PURCHASES:
                 MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.TimedWarning, 
                     string.Empty, cCannotBuySpin);
                 break;
 
-            case (int)GSFPurchaseItemsSvc.Response.NOT_ENOUGH_CURRENCY:
+            case (int)GSFErrorCodes.UserServiceErrors.INSUFFICIENT_FUNDS:
                 MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.TimedWarning, 
                     string.Empty, cNotEnoughMoney);
                 break;
