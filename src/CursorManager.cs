@@ -109,7 +109,7 @@ class CursorManager
         }
 
         ObjectIdentifier oi = obj.GetComponent<ObjectIdentifier>();
-        if (oi && oi.objectType == ObjectIdentifier.ObjectType.Door)
+        if (oi && oi.objectType == ObjectIdentifier.ObjectType.defaultDoor)
         {
             return true;
         }
@@ -578,7 +578,7 @@ class CursorManager
         // both ButtonUp and ButtonDown before the comparison below.
         if (mCurrentWidget == null && UIManager.Instance.widgetUnderMouse == null)
         {
-            UIManager.Instance.FindWidgetUnderMouse((uint)(UIEventManager.EventType.ButtonUp | UIEventManager.EventType.ButtonDown));
+            UIManager.Instance.FindWidgetUnderMouse((int)(UIEventManager.EventType.ButtonUp | UIEventManager.EventType.ButtonDown));
         }
         if (mCurrentWidget != UIManager.Instance.widgetUnderMouse)
         {
@@ -605,11 +605,11 @@ class CursorManager
                 return Mouse.Instance.IsButtonDown(KeyCode.Mouse0) ? defaultClickFace : string.Empty;
             }
 
-            // The GotUICursor check runs before the Enabled check, so a button holding the UI
+            // The Highlighted check runs before the Enabled check, so a button holding the UI
             // cursor shows the press face even when disabled.
             if ((UIManager.Instance.widgetUnderMouse is UIButton) || UIManager.Instance.widgetUnderMouse.GetType().IsSubclassOf(typeof(UIButton)))
             {
-                if (((UIManager.Instance.widgetUnderMouse as UIButton).state & (uint)UIButton.State.GotUICursor) != 0)
+                if (((UIManager.Instance.widgetUnderMouse as UIButton).state & (uint)UIButton.State.Highlighted) != 0)
                 {
                     return Mouse.Instance.IsButtonDown(KeyCode.Mouse0) ? buttonClickFace : buttonOverFace;
                 }
@@ -625,7 +625,7 @@ class CursorManager
 
             if ((UIManager.Instance.widgetUnderMouse is UISlider) || UIManager.Instance.widgetUnderMouse.GetType().IsSubclassOf(typeof(UISlider)))
             {
-                if (((UIManager.Instance.widgetUnderMouse as UISlider).state & (uint)UISlider.State.GotUICursor) != 0)
+                if (((UIManager.Instance.widgetUnderMouse as UISlider).state & (uint)UISlider.State.Highlighted) != 0)
                 {
                     return Mouse.Instance.IsButtonDown(KeyCode.Mouse0) ? buttonClickFace : buttonOverFace;
                 }

@@ -525,7 +525,7 @@ public class DecorationCamera : CameraScript
         {
             if (CalculatePan(newPos, finalPos, false) == finalPos)
             {
-                temp.SetState(UIButton.State.Disabled, false);
+                temp.SetState(UIButton.State.Enabled, false);
                 return;
             }
             else

@@ -588,7 +588,7 @@ public class FootPrint : MonoBehaviour
                 ItemProperties props = ray.collider.gameObject.GetComponent<ItemProperties>();
                 if (props != null)
                 {
-                    if (props.blockType == ItemProperties.BlockType.Everything)
+                    if (props.blockType == ItemProperties.BlockType.All)
                     {
                         footPrintHitObject = rayHead;
                         detected = true;

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class GSFGetStoreItemsSvc : GSFClientService
 {
+	public enum Filter { ALL_WITH_ASSETS = 8 }
 	public class GSFRequest : GSFClientService.GSFRequest
 	{
 		public GSFOID storeID;

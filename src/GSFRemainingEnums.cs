@@ -184,7 +184,8 @@ public enum MultiplayerGameState
 public enum ParticipantState {
 	Nixed,
 	None,
-	Petrified
+	Petrified,
+	AWAITING_CHOICE
 }
 
 /// <summary>

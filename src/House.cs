@@ -266,7 +266,7 @@ public class House : ItemBehaviour
 			LoadMazeScene door = placeableObject.GetComponentInChildren<LoadMazeScene>();
 			if (door != null)
 			{
-				door.scene = interiorIsOutdoors ? LoadMazeScene.SceneName.WD_MazeOutdoor_Scene : LoadMazeScene.SceneName.WD_MazeIndoor_Scene;
+				door.scene = interiorIsOutdoors ? LoadMazeScene.SceneName.HomeExtension : LoadMazeScene.SceneName.House;
 				door.mazeoid = ZoneManager.Instance.GetMazeOidByParentOid(playerItem.oid);
 				door.InteriorOverride = interiorToUse;
 			 

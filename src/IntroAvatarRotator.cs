@@ -93,9 +93,9 @@ public class IntroAvatarRotator : MonoBehaviour
             IntroAvatarClothing[] clothing = FindObjectsOfType(typeof(IntroAvatarClothing)) as IntroAvatarClothing[];
 
             foreach (IntroAvatarClothing cloth in clothing) {
-                if (cloth.clothingType == ItemType.LowerBody) {
+                if (cloth.clothingType == IntroAvatarClothing.ClothingType.Pants) {
                     // Start in the middle of the range, for example 5 items gives index 3 and 4
-                    // items gives index 2. Any item type other than LowerBody is treated as
+                    // items gives index 2. Any clothing type other than Pants is treated as
                     // shirts.
                     mPants.currentIndex = Mathf.CeilToInt((float)cloth.clothesCount/2);
                     mPants.clothesCount = cloth.clothesCount;

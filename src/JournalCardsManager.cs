@@ -123,14 +123,14 @@ public sealed class JournalCardsManager
     }
 
     /// <summary>
-    /// Does nothing while the journal is on the Avatar tab or before the cards exist, which leaves
+    /// Does nothing while the journal is on the Profile (avatar) tab or before the cards exist, which leaves
     /// event handling unchanged.
     /// </summary>
     private void ShowCard(Journal.Cards pCard)
     {
         if (mCardsLayouts == null ||
             mCardsLayouts.Count <= 0 ||
-            JournalManager.Instance.currentTab == Journal.Tabs.Avatar)
+            JournalManager.Instance.currentTab == Journal.Tabs.Profile)
             return;
 
         if (mJournalCardsRootWidget != null)

@@ -329,7 +329,7 @@ internal class JournalFriendsTab : JournalTab
             
             if (currCard != null)
             {
-                currCard.cardType   = currFriendData.isNPC ? Journal.Cards.NPC : Journal.Cards.Friend;
+                currCard.cardType   = currFriendData.isNPC ? Journal.Cards.Npc : Journal.Cards.Friend;
                 currCard.friendData = currFriendData;
 
                 if (friendsCardWidget != null && !currFriendData.isNPC)

@@ -121,7 +121,7 @@ public class MessageCenterNotification
 		get
 		{
 			GSFPlayerFriend friend = FriendManager.Instance.playerFriends.Find(gsfPlayer => gsfPlayer.playerId == fromOid);
-			return (friend == null) ? GSFOnlineStatus.GSFValue.Offline : (GSFOnlineStatus.GSFValue)friend.friendStatus;  
+			return (friend == null) ? GSFOnlineStatus.GSFValue.OFFLINE : (GSFOnlineStatus.GSFValue)friend.friendStatus;  
 		}
 	}
 

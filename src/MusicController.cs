@@ -123,7 +123,7 @@ public class MusicController : MonoBehaviour
     /// <summary>
     /// The type of background music theme.
     /// </summary>
-    public enum BGMTheme { Loading, Home, SpringZone, WorldMap, MiniGame, Multiplayer, MultiplayerWithIntro, None };
+    public enum BGMTheme { Loading, Home, SpringZone, WorldMap, MiniGame, Multiplayer, MultiplayerWithIntro, None, Web };
 
     private bool mIsLoading;
 

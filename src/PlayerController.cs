@@ -952,7 +952,7 @@ public class PlayerController : Controller
     /// <param name="key">Key.</param>
     public override bool OnInputEvent( bool startEvent, InputEventType eventType, KeyCode key )
     {
-        if( eventType == InputEventType.Movement )
+        if( eventType == InputEventType.Jump )
         {
             if ( !ignoreInput && !isPaused && GetComponent<Rigidbody>() != null && !GetComponent<Rigidbody>().isKinematic && readyToMove )
             {

@@ -60,7 +60,7 @@ public class SpaceRaceArrow : HintArrow
             {
                 // Candidates are Free participants other than the local player that have a game
                 // object.
-                if (keypair.Value.participantState == QuestParticipantState.Free)
+                if (keypair.Value.participantState == ParticipantState.None)
                 {
                     if (ClientManager.Instance.player != null)
                     {

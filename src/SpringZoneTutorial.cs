@@ -59,7 +59,7 @@ public class SpringZoneTutorial : TutorialBase
 
 		// The Go button only counts while it is in the Active state.
 		if (target != null && (target == mTargetIcon ||
-			(target is UIButton && (target as UIButton).state == UIButton.State.Active && target.name.Contains(mGoButton))))
+			(target is UIButton && (target as UIButton).GetState(UIButton.State.Enabled) && target.name.Contains(mGoButton))))
 		{
 			if (mOnToggleEvent != null)
 			{

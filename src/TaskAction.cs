@@ -150,7 +150,7 @@ public abstract class TaskAction
 					// Only the randomly chosen object's first TaskItem is flagged, and only for
 					// microgame tasks whose item has no microgame set yet. The index counts only
 					// non-null objects.
-					if (index == pick && componentsInChildren.Length > 0 && componentsInChildren[0].TaskAction.Task.TaskType == QuestTypes.MICROGAME && componentsInChildren[0] is TaskActionItem && ((TaskActionItem)componentsInChildren[0]).microgame == null)
+					if (index == pick && componentsInChildren.Length > 0 && componentsInChildren[0].TaskAction.Task.TaskType == QuestTypes.MINIGAME && componentsInChildren[0] is TaskActionItem && ((TaskActionItem)componentsInChildren[0]).microgame == null)
 					{
 						((TaskActionItem)componentsInChildren[0]).GenerateNix = true;
 					}

@@ -131,7 +131,7 @@ public class TaskController
 
         // The task is only shown as the viewed task if it can start; the TaskAsked notification
         // goes out either way.
-        if (task.CanStartTask == Task.StartTaskError.None)
+        if (task.CanStartTask == Task.PreConditions.True)
             viewingTask = task;
 
         NotificationService<Task>.Notify("TaskAsked", task, NotificationMode.DONT_REQUIRE_LISTENER);
@@ -499,7 +499,7 @@ public class TaskController
         {
             rewardCallback = rewardSuccess;
             Debug.LogWarning("Completed task " + task.quest.playerQuestId);
-            QuestManager.Instance.CompleteQuest(task.PlayerQuestId, task.quest.oid,(List<string>)null, CompleteTaskCallback, TaskErrorCallback);
+            QuestManager.Instance.CompleteQuest(task.PlayerQuestId, task.quest.oid,null, CompleteTaskCallback, TaskErrorCallback);
         }
         else
         {
@@ -906,7 +906,7 @@ public class TaskController
 		{
 			QuestManager.Instance.CompleteQuest(lastCalledSubTask.PlayerQuestId,
 											lastCalledSubTask.quest.oid,
-											(List<string>)null,
+											null,
 											CompleteSubTaskCallback,
 											TaskErrorCallback);	
 		}

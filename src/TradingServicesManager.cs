@@ -103,7 +103,7 @@ public class TradingServicesManager : BaseCommunicationManager
 						mLfgManager.quest.oid, 
 						mLfgManager.zoneId, 
 						synchObjects,
-						(short)GSFManageSynchronizedObjectsSvc.GSFRequest.GSFAction.Add),
+						GSFManageSynchronizedObjectsSvc.ACTION_ADD_TRADE_OBJECTS),
 					AddItemHandler,
 					ItemErrorHandler
 				);
@@ -134,7 +134,7 @@ public class TradingServicesManager : BaseCommunicationManager
 						mLfgManager.quest.oid, 
 						mLfgManager.zoneId, 
 						synchObjects,
-						(short)GSFManageSynchronizedObjectsSvc.GSFRequest.GSFAction.Remove),
+						GSFManageSynchronizedObjectsSvc.ACTION_REMOVE_TRADE_OBJECTS),
 					RemoveItemHandler,
 					ItemErrorHandler
 				);
@@ -179,7 +179,7 @@ public class TradingServicesManager : BaseCommunicationManager
 						mLfgManager.quest.oid, 
 						mLfgManager.zoneId, 
 						synchObjects,
-						(short)GSFManageSynchronizedObjectsSvc.GSFRequest.GSFAction.Add),
+						GSFManageSynchronizedObjectsSvc.ACTION_ADD_TRADE_OBJECTS),
 					UpdateCurrencyAmountHandler,
 					ItemErrorHandler
 				);
@@ -199,7 +199,7 @@ public class TradingServicesManager : BaseCommunicationManager
 						mLfgManager.quest.oid, 
 						mLfgManager.zoneId, 
 						synchObjects,
-						(short)GSFManageSynchronizedObjectsSvc.GSFRequest.GSFAction.Update),
+						GSFManageSynchronizedObjectsSvc.ACTION_UPDATE_TRADE_OBJECTS),
 					UpdateCurrencyAmountHandler,
 					ItemErrorHandler
 				);
@@ -235,7 +235,7 @@ public class TradingServicesManager : BaseCommunicationManager
 					mLfgManager.quest.oid,
 					mLfgManager.zoneId,
 					synchObjects,
-					(short)GSFManageSynchronizedObjectsSvc.GSFRequest.GSFAction.Get),
+					GSFManageSynchronizedObjectsSvc.ACTION_GET_TRADE_OBJECTS),
 				GetItemHandler,
 				GetItemErrorHandler
 			);

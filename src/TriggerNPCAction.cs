@@ -163,9 +163,9 @@ public class TriggerNPCAction : MonoBehaviour
                     mTaskReqested = true;
                 }
             }
-            else if (script.taskIcon == NPCController.TaskIcon.Award)
+            else if (script.taskIcon == NPCController.TaskIcon.Reward)
             {
-                // Award clicks do not check IsClickable.
+                // Reward clicks do not check IsClickable.
                 RewardSequenceManager.Instance.Begin(); 
             }    
             else

@@ -18,7 +18,7 @@ public class USFriendAvatarHeadSnapShot : UIScript
     /// <summary>
     /// Static, so setting the camera position on one instance changes it for every snapshot.
     /// </summary>
-    private static AvatarAssets.SnapshotCameraPosition  mCameraPosition = AvatarAssets.SnapshotCameraPosition.FullBody;
+    private static AvatarAssets.SnapshotCameraPosition  mCameraPosition = AvatarAssets.SnapshotCameraPosition.Body;
 	private AvatarAssets                    mAvatarAssets;
     private UIPicture                       mRenderWidget;
 	private TextureSize						mTextureSize = TextureSize.Medium;

@@ -28,7 +28,7 @@ public class USFriendAvatarSnapshot : UIScript
     /// <summary>
     /// Static: setting CameraPosition on one instance changes it for every friend snapshot.
     /// </summary>
-    static AvatarAssets.SnapshotCameraPosition mCameraPosition = AvatarAssets.SnapshotCameraPosition.Portrait;
+    static AvatarAssets.SnapshotCameraPosition mCameraPosition = AvatarAssets.SnapshotCameraPosition.Face;
     TextureSize mTextureSize = TextureSize.Medium;
 
     public UIPicture renderWidget

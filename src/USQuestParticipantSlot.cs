@@ -153,7 +153,7 @@ public class USQuestParticipantSlot : UIScript
         int dbNameSlot = nameSlot + 1;
         string key = "Player" + dbNameSlot;
         UIWidget parentWidget = owner.FindParentWidget(key);
-        if (state == ParticipantState.InQuest)
+        if (state == ParticipantState.None)
         {
             foreach (UIWidget w in parentWidget.children)
             {

@@ -629,8 +629,8 @@ public class USRegisterPlayer : USFrameAwareScript
         {
             BIManager.Instance.SendGoogleAnalytics("/end_intro");
             TimeLine timeline = new TimeLine("LogInPlayer");
-            timeline.Add(4.0f, DisplayApproval);
-            timeline.Add(5.0f, LogInPlayer);
+            timeline.Add(4.0f, new TimeLineAction(DisplayApproval));
+            timeline.Add(5.0f, new TimeLineAction(LogInPlayer));
             timeline.Start();
 
 			// Click tracking for the web player only
