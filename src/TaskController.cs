@@ -131,7 +131,7 @@ public class TaskController
 
         // The task is only shown as the viewed task if it can start; the TaskAsked notification
         // goes out either way.
-        if (task.CanStartTask == Task.StartTaskError.None)
+        if (task.CanStartTask == Task.PreConditions.True)
             viewingTask = task;
 
         NotificationService<Task>.Notify("TaskAsked", task, NotificationMode.DONT_REQUIRE_LISTENER);
