@@ -605,11 +605,11 @@ class CursorManager
                 return Mouse.Instance.IsButtonDown(KeyCode.Mouse0) ? defaultClickFace : string.Empty;
             }
 
-            // The GotUICursor check runs before the Enabled check, so a button holding the UI
+            // The Highlighted check runs before the Enabled check, so a button holding the UI
             // cursor shows the press face even when disabled.
             if ((UIManager.Instance.widgetUnderMouse is UIButton) || UIManager.Instance.widgetUnderMouse.GetType().IsSubclassOf(typeof(UIButton)))
             {
-                if (((UIManager.Instance.widgetUnderMouse as UIButton).state & (uint)UIButton.State.GotUICursor) != 0)
+                if (((UIManager.Instance.widgetUnderMouse as UIButton).state & (uint)UIButton.State.Highlighted) != 0)
                 {
                     return Mouse.Instance.IsButtonDown(KeyCode.Mouse0) ? buttonClickFace : buttonOverFace;
                 }
@@ -625,7 +625,7 @@ class CursorManager
 
             if ((UIManager.Instance.widgetUnderMouse is UISlider) || UIManager.Instance.widgetUnderMouse.GetType().IsSubclassOf(typeof(UISlider)))
             {
-                if (((UIManager.Instance.widgetUnderMouse as UISlider).state & (uint)UISlider.State.GotUICursor) != 0)
+                if (((UIManager.Instance.widgetUnderMouse as UISlider).state & (uint)UISlider.State.Highlighted) != 0)
                 {
                     return Mouse.Instance.IsButtonDown(KeyCode.Mouse0) ? buttonClickFace : buttonOverFace;
                 }

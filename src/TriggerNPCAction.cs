@@ -165,7 +165,7 @@ public class TriggerNPCAction : MonoBehaviour
             }
             else if (script.taskIcon == NPCController.TaskIcon.Reward)
             {
-                // Award clicks do not check IsClickable.
+                // Reward clicks do not check IsClickable.
                 RewardSequenceManager.Instance.Begin(); 
             }    
             else
