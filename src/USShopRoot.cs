@@ -656,7 +656,7 @@ public class USShopRoot : USMenuScreen
             foreach(GSFItemCategory itemCategory in merchandise.GsfStoreItem.item.itemCategories)
             {
                 ItemCategory typeOfClothing = InventoryManager.GetItemType(itemCategory.oid);
-                if(typeOfClothing == ItemCategory.Shirt || 
+                if(typeOfClothing == ItemCategory.Clothing || 
                    typeOfClothing == ItemCategory.ConsumableVanity ||
                    typeOfClothing == ItemCategory.ConsumableAbility)
                 {
@@ -695,7 +695,7 @@ public class USShopRoot : USMenuScreen
                     
                     Animation mMannequinAnimation = mAvatar.GetComponentInChildren<Animation>();
                     
-                    if(typeOfClothing == ItemCategory.Shirt)
+                    if(typeOfClothing == ItemCategory.Clothing)
                     {
                         DressAvatarManager.Instance.DressUpItem(mPreviewObj, mAvatar, firstAttachment);
                         if(mMannequinAnimation != null)
