@@ -125,7 +125,7 @@ public abstract class QuestBase
 		if ((playerId != null) && participants.ContainsKey(playerId))
 		{
 			// if they had frozen, thaw them
-			if (participants[playerId].participantState == QuestParticipant.ParticipantState.Frozen)
+			if (participants[playerId].participantState == ParticipantState.Nixed)
 			{
 				if (playerId == ClientManager.Instance.player.oid)
 				{
