@@ -247,9 +247,9 @@ public class InventoryManager : BaseCommunicationManager
                 instanceIds.Add(playerItemOid);
             }
 
-            UserServiceCall(20, new GSFGetInventoryObjectsSvc.GSFRequest(inventoryTypeId: null,
-                                                                         containerId: null,
-                                                                         instanceIds: instanceIds),
+            UserServiceCall(20, new GSFGetInventoryObjectsSvc.GSFRequest(itemCategoryIDs: null,
+                                                                         containerID: null,
+                                                                         playerItemIDs: instanceIds),
                                  new GSFSession.CallResponseHandler(GetInventoryObjectsUpdateHandler), new GSFSession.CallErrorHandler(ItemAwardedErrorHandlerInventory));
         }
         else
@@ -968,7 +968,7 @@ public class InventoryManager : BaseCommunicationManager
     void GetInventoryObjects(GSFOID inventoryTypeId, GSFOID containerId)
     {  
 		UserServiceCall(20, new GSFGetInventoryObjectsSvc.GSFRequest(
-			containerId: containerId),
+			containerID: containerId),
 			new GSFSession.CallResponseHandler(GetInventoryObjectsResponseHandler), new GSFSession.CallErrorHandler(ErrorHandlerInventory));
     }
     
@@ -1053,8 +1053,8 @@ public class InventoryManager : BaseCommunicationManager
 
         UserServiceCall(110, new GSFDressAvatarSvc.GSFRequest(
             inventoryID: inventoryId,
-            playerAvatarId: ClientManager.Instance.player.activePlayerAvatar.oid,
-            acceptableSlotId: slotId
+            playerAvatarID: ClientManager.Instance.player.activePlayerAvatar.oid,
+            slotID: slotId
 		), 
 		new GSFSession.CallResponseHandler(AttachInventoryItemResponseHandler), new GSFSession.CallErrorHandler(AttachInventoryItemErrorHandler));
     }
@@ -1067,8 +1067,8 @@ public class InventoryManager : BaseCommunicationManager
         mDetachItemCallback = callback;
         
         UserServiceCall(176, new GSFUndressAvatarSvc.GSFRequest(
-            playerAvatarId: ClientManager.Instance.player.activePlayerAvatar.oid,
-            inventoryIDList: itemList
+            playerAvatarID: ClientManager.Instance.player.activePlayerAvatar.oid,
+            inventoryIDs: itemList
 		),
 			new GSFSession.CallResponseHandler(DetachInventoryItemResponseHandler), new GSFSession.CallErrorHandler(DetachInventoryItemErrorHandler));
     }
@@ -1079,8 +1079,8 @@ public class InventoryManager : BaseCommunicationManager
         mAttachedItemsCallData = callData;
     
         UserServiceCall(102, new GSFGetAvatarItemsSvc.GSFRequest(
-            playerAvatarId: ClientManager.Instance.player.activePlayerAvatar.oid,
-            playerId: ClientManager.Instance.player.oid),
+            playerAvatarID: ClientManager.Instance.player.activePlayerAvatar.oid,
+            playerID: ClientManager.Instance.player.oid),
     		new GSFSession.CallResponseHandler(GetAttachedInventoryItemsResponseHandler), new GSFSession.CallErrorHandler(GetAttachedInventoryItemsErrorHandler));
     }
     
@@ -1090,8 +1090,8 @@ public class InventoryManager : BaseCommunicationManager
         mAttachedItemsCallData = callData;
     
         UserServiceCall(102, new GSFGetAvatarItemsSvc.GSFRequest(
-            playerAvatarId: playerAvatarId,
-            playerId: playerId),
+            playerAvatarID: playerAvatarId,
+            playerID: playerId),
 			new GSFSession.CallResponseHandler(GetAttachedInventoryItemsResponseHandler), new GSFSession.CallErrorHandler(GetAttachedInventoryItemsErrorHandler));
     }
 
@@ -1106,7 +1106,7 @@ public class InventoryManager : BaseCommunicationManager
             itemId, // subject
             inventoryId, // context
             itemId, // target
-			quantity: 1),
+			count: 1),
 			new GSFSession.CallResponseHandler(CancelConsumableItemResponseHandler), new GSFSession.CallErrorHandler(CancelConsumableItemErrorHandler));
     }
 

@@ -14,7 +14,7 @@ class UIBlendSubPicture : UISubPicture
 	
 	protected override void OnDestroy ()
 	{
-		DestroyImmediate(UiShader);
+		Object.DestroyImmediate(UiShader);
 		base.OnDestroy ();
 	}
 }
