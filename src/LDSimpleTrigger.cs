@@ -504,7 +504,7 @@ public class LDSimpleTrigger : LDScript
             }			
 
 			if (takeAction)
-                taskActionItem.Action(TaskActionItem.TaskAction.TakeItem, isLocal);
+                taskActionItem.Action(1, isLocal);
 		}
         // Objects without a TaskActionItem always pass.
         return true;
