@@ -72,6 +72,16 @@ public class Debugger
 		Instance.Add(message, Color.red);
 	}
 
+	public static void LogWarning(object[] message)
+	{
+		LogWarning(string.Concat(message));
+	}
+
+	public static void LogError(object[] message)
+	{
+		LogError(string.Concat(message));
+	}
+
 	/// <summary>
 	/// Messages for level designers about how a scene's scripts are set up.
 	/// </summary>

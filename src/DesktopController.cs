@@ -47,8 +47,8 @@ public class DesktopController : IEnvironmentController
 	/// </summary>
 	public void OnEnable(Controller parent)
 	{
-		Keyboard.Instance.AddOnKey(Keyboard.KeyType.Down, OnKey);
-		Mouse.Instance.AddOnButton(Mouse.MouseButtonEvent.Clicked, OnMouseButton);
+		Keyboard.Instance.AddOnKey(1, OnKey);
+		Mouse.Instance.AddOnButton(1, OnMouseButton);
 		this.parent = parent;
 	}
 

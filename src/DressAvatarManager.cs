@@ -238,9 +238,10 @@ public class DressAvatarManager : BaseCommunicationManager
 
 	/// <summary>
 	/// Puts an item model on the avatar at its slot's mount point, replacing what was worn in
-	/// that slot.
+	/// that slot. The shop preview also says whether this is its new avatar's first item; dressing
+	/// is the same either way.
 	/// </summary>
-	public void DressUpItem(GameObject item, GameObject avatar)
+	public void DressUpItem(GameObject item, GameObject avatar, bool firstAttachment = false)
 	{
 		if (item == null || avatar == null) {
 			return;

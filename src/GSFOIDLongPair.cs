@@ -4,7 +4,7 @@
 public class GSFOIDLongPair : GSFTransportObject
 {
 	public GSFOID a;
-	public long b;
+	public long? b;
 
 	public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 	{
@@ -17,6 +17,6 @@ public class GSFOIDLongPair : GSFTransportObject
 	{
 		base.DeserializeMembers(protocol, input);
 		a = (GSFOID)input.ReadObject(typeof(GSFOID));
-		b = input.ReadLong();
+		b = (long?)input.ReadObject(typeof(long?));
 	}
 }

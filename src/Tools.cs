@@ -44,13 +44,14 @@ public static class Tools
 	}
 
 	/// <summary>
-	/// As above; also gives the object that was hit.
+	/// As above; also records the object that was hit, keyed by itself, in hitObjects.
 	/// </summary>
-	public static bool BiDirectionalRaycast(Vector3 origin, Vector3 direction, float distance, ref RaycastHit hit, int layerMask, ref GameObject hitObject)
+	public static bool BiDirectionalRaycast(Vector3 origin, Vector3 direction, float distance, ref RaycastHit hit, int layerMask, ref Dictionary<GameObject, GameObject> hitObjects)
 	{
 		if (!BiDirectionalRaycast(origin, direction, distance, out hit, layerMask))
 			return false;
-		hitObject = hit.collider.gameObject;
+		GameObject hitObject = hit.collider.gameObject;
+		hitObjects[hitObject] = hitObject;
 		return true;
 	}
 

@@ -18,6 +18,8 @@ public class UILabel : UIWidget
 	protected float mVerticalPadding = 0f;
 	protected string mDefaultText = string.Empty;
 	protected bool mAllowTrim = false;
+	protected Vector2 mContentOffset = Vector2.zero;
+	protected bool mHideOverflow = false;
 
 	/// <summary>
 	/// Text shown by the label.
@@ -120,6 +122,22 @@ public class UILabel : UIWidget
 		set { if (mVerticalPadding != value) { mVerticalPadding = value; SetDirty(); } }
 	}
 
+	/// <summary>
+	/// Shift of the text inside the region (scrolling text moves it); with hideOverflow the text is
+	/// clipped to the region.
+	/// </summary>
+	public Vector2 contentOffset
+	{
+		get { return mContentOffset; }
+		set { if (mContentOffset != value) { mContentOffset = value; SetDirty(); } }
+	}
+
+	public bool hideOverflow
+	{
+		get { return mHideOverflow; }
+		set { if (mHideOverflow != value) { mHideOverflow = value; SetDirty(); } }
+	}
+
 	public override void SetDirty()
 	{
 		UIFont f = font;
@@ -144,9 +162,9 @@ public class UILabel : UIWidget
 		entry.shadowColor = mShadowColor;
 		entry.shadowColor.a *= region.calculatedAlpha;
 		entry.shadow = mShadow;
-		entry.rect = new Rect(rect.xMin + mHorizontalPadding, rect.yMin + mVerticalPadding,
+		entry.rect = new Rect(rect.xMin + mHorizontalPadding + mContentOffset.x, rect.yMin + mVerticalPadding + mContentOffset.y,
 			rect.width - mHorizontalPadding * 2f, rect.height - mVerticalPadding * 2f);
-		entry.clipRect = rect;
+		entry.clipRect = mHideOverflow ? rect : entry.rect;
 		entry.alignment = mAlignment;
 		entry.wordWrap = mWordWrap;
 		entry.type = UITextQueue.TextType.Label;

@@ -9,7 +9,7 @@ public class USFPS : UIScript
 	const float cInterval = 0.5f;
 
 	// Frames per second over the last interval
-	public float current = 0f;
+	public int current = 0;
 
 	int mFrames = 0;
 	float mStart = -1f;
@@ -23,12 +23,12 @@ public class USFPS : UIScript
 
 		if (elapsed >= cInterval)
 		{
-			current = mFrames / elapsed;
+			current = Mathf.RoundToInt(mFrames / elapsed);
 			mFrames = 0;
 			mStart = Time.realtimeSinceStartup;
 
 			UILabel label = owner as UILabel;
-			if (label != null) label.text = "FPS: " + current.ToString("F1");
+			if (label != null) label.text = "FPS: " + current;
 		}
 	}
 }

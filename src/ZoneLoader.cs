@@ -63,13 +63,13 @@ public class ZoneLoader : BaseLoadScript
 		AddCommand(new LoadSpawnLocationCommand());
         Debug.Log("Call LoadEnterBuildingCommand");
 		AddCommand(new LoadEnterBuildingCommand(ZoneManager.Instance.CurrentID));
-        AddCommand(new LoadBuildingsCommand(), addToFront: false, topPriority: true);
+        AddCommand(new LoadBuildingsCommand(), lastInQueue: false, doNotCount: true);
         AddCommand(new LoadingScreenCommand(this));
         if (Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android)
         {
-            AddCommand(new LoadNixCommand(nixScnFile: "NixSpawnpoints.unity3d"), addToFront: false, topPriority: true);
+            AddCommand(new LoadNixCommand(nixScnFile: "NixSpawnpoints.unity3d"), lastInQueue: false, doNotCount: true);
         }
-        AddCommand(new TriggerMobquestEvents(), addToFront: true, topPriority: true);
+        AddCommand(new TriggerMobquestEvents(), lastInQueue: true, doNotCount: true);
 		// Set at enqueue time so the next outdoor maze load also loads the home zone.
 		MazeManager.Instance.firstEntry = true;
     }

@@ -142,6 +142,10 @@ namespace UnityEngine
 		{
 		}
 
+		public void AddTorque(Vector3 torque, ForceMode mode)
+		{
+		}
+
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
 		{
 		}
