@@ -1,12 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
+using System.Text;
 using UnityEngine;
 
 /// <summary>
 /// Plays the engine player's part: points the engine stand-in at Assets/Resources, builds each scene
 /// the game loads by name as the GameObjects and components its scripts look up, and runs frames.
-/// Scene contents are named by class, so a scene holds whatever of the game is in the build.
 /// </summary>
 public static class GameHost
 {
@@ -15,7 +15,7 @@ public static class GameHost
 	public static void Boot(string projectRoot)
 	{
 		string resources = Path.Combine(projectRoot, "Assets", "Resources");
-		Resources.RootPath = resources;
+		Resources.RootPath = projectRoot;
 		// GetConfigurationFile reads ServerConfig.xml from the working directory first.
 		Directory.SetCurrentDirectory(resources);
 		PlayerLoop.SceneBuilder = BuildScene;
@@ -29,21 +29,21 @@ public static class GameHost
 		{
 			case "Splash":
 				GameObject splash = new GameObject("Splash");
-				Add(splash, "UnityEngine.MeshRenderer");
-				Add(splash, "Splash");
+				splash.AddComponent<MeshRenderer>();
+				splash.AddComponent<Splash>();
 				new GameObject("_Config");
 				break;
 			case "Login":
+				// The managers wait, inactive, until GetConfigurationFile has read the settings.
 				GameObject config = new GameObject("_Config");
 				config.SetActive(false);
-				Add(config, "Config");
-				Add(config, "MessageDialogManager");
-				Add(config, "AWSUpdater");
-				Add(config, "UIManager", "startingLayout", "UI/Layouts/Log_In_Layout.txt");
-				Add(config, "AkamaiServerCheck");
-				Add(config, "LoadLoginScene");
-				GameObject loader = new GameObject("GetConfigurationFile");
-				Add(loader, "GetConfigurationFile", "configGO", config);
+				config.AddComponent<Config>();
+				config.AddComponent<MessageDialogManager>();
+				config.AddComponent<AWSUpdater>();
+				config.AddComponent<UIManager>().startingLayout = "UI/Layouts/Log_In_Layout.txt";
+				config.AddComponent<AkamaiServerCheck>();
+				config.AddComponent<LoadLoginScene>();
+				new GameObject("GetConfigurationFile").AddComponent<GetConfigurationFile>().configGO = config;
 				break;
 			default:
 				// Zone and minigame scenes come from asset bundles that are not here: an empty scene.
@@ -51,31 +51,71 @@ public static class GameHost
 		}
 	}
 
-	/// <summary>Adds the named component if its class is in the build, and sets the given fields.</summary>
-	public static Component Add(GameObject go, string typeName, params object[] fields)
+	static readonly Queue<Action> sInput = new Queue<Action>();
+
+	/// <summary>True while a typed line is still being handed to the game, a step a frame.</summary>
+	public static bool Typing { get { return sInput.Count > 0; } }
+
+	/// <summary>
+	/// Types a line: its text, a Tab press for each tab in it, then Enter; "click NAME" clicks
+	/// the widget of that name instead. Each step goes to its own frame, as a person's keys would.
+	/// </summary>
+	public static void TypeLine(string line)
 	{
-		Type type = FindType(typeName);
-		if (type == null)
+		if (line.StartsWith("click "))
 		{
-			Debug.LogWarning("Host: no class " + typeName + " in the build; " + go.name + " goes without it");
-			return null;
+			string name = line.Substring(6);
+			sInput.Enqueue(delegate() { Click(name); });
+			return;
 		}
-		Component component = go.AddComponent(type);
-		for (int i = 0; i + 1 < fields.Length; i += 2)
+		string[] parts = line.Split('\t');
+		for (int i = 0; i < parts.Length; i++)
 		{
-			FieldInfo field = type.GetField((string)fields[i], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			field.SetValue(component, fields[i + 1]);
+			string part = parts[i];
+			if (i > 0) sInput.Enqueue(delegate() { Input.PressKey(KeyCode.Tab); });
+			if (part.Length > 0) sInput.Enqueue(delegate() { Input.FeedText(part); });
 		}
-		return component;
+		sInput.Enqueue(delegate() { Input.PressKey(KeyCode.Return); });
 	}
 
-	static Type FindType(string name)
+	/// <summary>Moves the mouse to the middle of the named widget and clicks it.</summary>
+	public static bool Click(string name)
 	{
-		foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+		UIWidget widget = UIManager.Instance != null ? UIManager.Instance.root.FindWidget(name) : null;
+		if (widget == null)
 		{
-			Type type = assembly.GetType(name);
-			if (type != null) return type;
+			Debug.LogWarning("Host: no widget " + name + " on the screen");
+			return false;
 		}
-		return Type.GetType(name + ", Game");
+		Vector2 centre = widget.region.rect.center * UIManager.Instance.resolutionScale;
+		// The UI counts y from the top of the screen, the mouse from the bottom.
+		Input.SetMousePosition(new Vector3(centre.x, Screen.height - centre.y, 0f));
+		Input.ClickMouse(0);
+		return true;
+	}
+
+	/// <summary>Runs one frame, after the next queued input step.</summary>
+	public static void Step()
+	{
+		if (sInput.Count > 0) sInput.Dequeue()();
+		PlayerLoop.Frame();
+	}
+
+	/// <summary>The text of the visible widgets, one a line, in drawing order.</summary>
+	public static string ScreenText()
+	{
+		StringBuilder text = new StringBuilder();
+		if (UIManager.Instance != null && UIManager.Instance.root != null) AppendText(UIManager.Instance.root, text);
+		return text.ToString();
+	}
+
+	static void AppendText(UIWidget widget, StringBuilder text)
+	{
+		if (!widget.visible) return;
+		UILabel label = widget as UILabel;
+		if (label != null && !string.IsNullOrEmpty(label.text)) text.Append(label.text).Append('\n');
+		else if (widget is UIButton) text.Append('[').Append(widget.name).Append("]\n");
+		if (widget.children == null) return;
+		foreach (UIWidget child in widget.children) AppendText(child, text);
 	}
 }

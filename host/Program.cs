@@ -1,14 +1,19 @@
 using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using UnityEngine;
 
 /// <summary>
 /// dotnet run --project host [-- --frames N]: runs the game from its first scene until it quits.
-/// Lines typed on the console are typed into the game, Enter included.
+/// A line typed on the console is typed into the game and ends with Enter; a Tab in it presses
+/// Tab; "click NAME" clicks the widget of that name. What the screen shows is printed as it changes.
 /// </summary>
 public static class Program
 {
+	static readonly ConcurrentQueue<string> sLines = new ConcurrentQueue<string>();
+
 	public static int Main(string[] args)
 	{
 		int frames = int.MaxValue;
@@ -16,12 +21,26 @@ public static class Program
 		{
 			if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
 		}
-		string root = FindProjectRoot();
-		GameHost.Boot(root);
+		GameHost.Boot(FindProjectRoot());
 		Thread reader = new Thread(ReadConsole) { IsBackground = true };
 		reader.Start();
-		PlayerLoop.PaceToRealTime = true;
-		PlayerLoop.RunUntilQuit(frames);
+		Stopwatch clock = Stopwatch.StartNew();
+		string screen = string.Empty;
+		for (int frame = 0; frame < frames && !PlayerLoop.QuitRequested; frame++)
+		{
+			string line;
+			if (!GameHost.Typing && sLines.TryDequeue(out line)) GameHost.TypeLine(line);
+			GameHost.Step();
+			string now = GameHost.ScreenText();
+			if (now != screen)
+			{
+				screen = now;
+				Console.WriteLine("---- screen ----\n" + screen);
+			}
+			double due = (frame + 1) * (double)PlayerLoop.FrameDelta;
+			double elapsed = clock.Elapsed.TotalSeconds;
+			if (due > elapsed) Thread.Sleep((int)((due - elapsed) * 1000.0));
+		}
 		return 0;
 	}
 
@@ -30,8 +49,7 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			Input.FeedText(line);
-			Input.PressKey(KeyCode.Return);
+			sLines.Enqueue(line);
 		}
 	}
 

@@ -97,9 +97,9 @@ public class USLogin : UIScript
 		{
 			text = ((UIEditableArea)field).text;
 		}
-		else if (field is UIPasswordInput)
+		else if (field is UIInput)
 		{
-			text = ((UIPasswordInput)field).text;
+			text = ((UIInput)field).text;
 		}
 		return text != null ? text : string.Empty;
 	}

@@ -95,6 +95,8 @@ namespace UnityEngine
 			bool wantsTexture = typeof(Texture).IsAssignableFrom(systemTypeInstance);
 			if (file == null)
 			{
+				// Missing art: a blank texture, or a font with nothing in it.
+				if (systemTypeInstance == typeof(Font)) return new Font { name = name };
 				return wantsTexture ? NewBlankTexture(name) : null;
 			}
 			if (IsImage(file))

@@ -8,6 +8,7 @@ public class EngineRestTests
 		PlayerLoop.Reset();
 		Screen.width = 1024;
 		Screen.height = 768;
+		GUI.matrix = Matrix4x4.identity;
 	}
 
 	[Fact]

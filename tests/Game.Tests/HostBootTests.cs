@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start, as a user runs it: the host boots the game from its first scene against the
+/// stand-in server, the user logs in on the login screen, and the game walks into the world.
+/// </summary>
+public class HostBootTests : IDisposable
+{
+	private readonly GameServer mServer;
+
+	public HostBootTests()
+	{
+		mServer = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
+		mServer.Start(8182);
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+		mServer.Stop();
+	}
+
+	[Fact]
+	public void BootsFromTheSplashToTheLoginScreenPastTheServerChecks()
+	{
+		GameHost.Boot(FindProjectRoot());
+		Assert.True(RunUntil(() => UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
+		Assert.Equal(1, GameSettings.clientLocalVersion);
+		Assert.False(GameSettings.isServerDown);
+		Assert.Contains("[Play Now]", GameHost.ScreenText());
+	}
+
+	private bool RunUntil(Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			if (done()) return true;
+			GameHost.Step();
+			System.Threading.Thread.Sleep(2);
+		}
+		return done();
+	}
+
+	private static string FindProjectRoot()
+	{
+		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		{
+			if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return dir.FullName;
+		}
+		throw new DirectoryNotFoundException("Assets/Resources");
+	}
+}
