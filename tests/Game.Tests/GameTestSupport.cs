@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// What the job tests share: one stand-in game server for the test run, the client's session to
+/// it, and frames run until a condition holds.
+/// </summary>
+public static class GameTestSupport
+{
+	private static GameServer sServer;
+
+	public static GameServer Server
+	{
+		get
+		{
+			if (sServer == null)
+			{
+				sServer = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
+				sServer.Start(0);
+			}
+			return sServer;
+		}
+	}
+
+	/// <summary>Opens ClientManager's session to the stand-in server, as the login does.</summary>
+	public static void Connect()
+	{
+		if (ClientManager.Instance.session == null)
+		{
+			ClientManager.Instance.CreateSession("127.0.0.1", Server.Port, true);
+		}
+	}
+
+	/// <summary>Runs frames (the session's messages, then the player loop) until done holds.</summary>
+	public static bool RunUntil(Func<bool> done, int frames = 300)
+	{
+		for (int i = 0; i < frames && !done(); i++)
+		{
+			ClientManager.Instance.Update();
+			PlayerLoop.Frame();
+			Thread.Sleep(2);
+		}
+		return done();
+	}
+}
