@@ -101,6 +101,7 @@ public class Jobs01to12Tests : IDisposable
 		try
 		{
 			AkamaiServerCheck check = new GameObject("_Config").AddComponent<AkamaiServerCheck>();
+			check.enabled = false;	// only the version check: no status page, no dialogs
 			typeof(AkamaiServerCheck).GetMethod("CheckClientVersion", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(check, null);
 			Assert.True(GameTestSupport.RunUntil(() => GameSettings.needsUpdate != UpdateType.None && ClientManager.Instance.session == null));
 			Assert.Equal(2, GameSettings.serverVersion);
@@ -135,6 +136,45 @@ public class Jobs01to12Tests : IDisposable
 		{
 			ClientManager.Instance.CloseSession();
 		}
+	}
+
+	// Job 3: Intro / new-player onboarding
+	[Fact]
+	public void IntroOpensItsOwnSessionAsThePlaceholderPlayerThenStartsLoading()
+	{
+		ClientManager.Instance.CloseSession();
+		string ip = GameSettings.serverIP;
+		int port = GameSettings.serverPort;
+		BuilderOptions.HomeSceneMode mode = BuilderOptions.Instance.homeSceneMode;
+		float volume = AudioListener.volume;
+		GameSettings.serverIP = "127.0.0.1";
+		GameSettings.serverPort = GameTestSupport.Server.Port;
+		try
+		{
+			IntroManager.destroyed = false;
+			IntroManager intro = IntroManager.Instance;
+			intro.LoadIntro("guest", "secret");
+			Assert.True(GameSettings.isIntro);
+			Assert.NotNull(ClientManager.Instance.session);
+			Assert.Equal(new GSFOID(4, 1, 1, 1), ZoneManager.Instance.yardPlayerId);
+
+			// Once the session is open the intro goes on: the intro's home mode, sound muted.
+			Assert.True(GameTestSupport.RunUntil(() => BuilderOptions.Instance.homeSceneMode == BuilderOptions.HomeSceneMode.Intro));
+			Assert.False(intro.creatSessionForIntro);
+			Assert.Equal(0f, AudioListener.volume);
+			Assert.Equal("guest", GameSettings.username);
+		}
+		finally
+		{
+			if (IntroManager.Instance != null) IntroManager.Instance.DestroyIntroObjects();
+			ClientManager.Instance.CloseSession();
+			ZoneManager.Instance.yardPlayerId = null;
+			BuilderOptions.Instance.homeSceneMode = mode;
+			AudioListener.volume = volume;
+			GameSettings.serverIP = ip;
+			GameSettings.serverPort = port;
+		}
+		Assert.False(GameSettings.isIntro);
 	}
 
 	// Job 4: In-world tutorials
@@ -263,6 +303,69 @@ public class Jobs01to12Tests : IDisposable
 			NotificationService<GSFZoneInstance>.RemoveListener("InitLocationEvent", onEnter);
 			ZoneManager.Instance.currentZone = null;
 		}
+	}
+
+	// Job 9: Zone map & minimap navigation
+	[Fact]
+	public void MinimapTakesItsSnapshotFromFourTimesItsViewAndLaysItUnderTheMap()
+	{
+		GameObject go = new GameObject("MiniMapCamera");
+		go.SetActive(false);
+		Camera minimap = go.AddComponent<Camera>();
+		minimap.orthographic = true;
+		minimap.orthographicSize = 10f;
+		go.transform.position = new Vector3(30f, 50f, 20f);
+		go.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		go.AddComponent<MiniMapCameraScript>();
+		go.SetActive(true);
+		Assert.Equal((1 << 9) | (1 << 10), minimap.cullingMask);
+		Camera snapshot = GameObject.Find("MiniMapSnapShotObject").GetComponent<Camera>();
+		Assert.False(snapshot.enabled);
+		Assert.Equal(~(1 << 10), snapshot.cullingMask);
+
+		GameObject under = null;
+		for (int i = 0; i < 5 && under == null; i++)
+		{
+			PlayerLoop.Frame();
+			under = GameObject.Find("minimapSnapShotFollowUpObj");
+		}
+		Assert.NotNull(under);
+		Assert.Equal(40f, snapshot.orthographicSize);
+		Assert.Null(snapshot.transform.parent);				// stays where the picture was taken
+		Assert.Equal(new Vector3(30f, 45f, 20f), under.transform.position);
+		Assert.Equal(10, under.layer);							// the layer only the minimap draws
+		Assert.NotNull(under.GetComponent<Renderer>().material.mainTexture);
+	}
+
+	// Job 10: Player avatar movement & control
+	[Fact]
+	public void PushingTheMoveStickForwardDrivesThePetAlongItsFacing()
+	{
+		Joystick move = Stick("LeftJoystick");
+		Stick("RightJoystick");
+		GameObject pet = new GameObject("Player");
+		pet.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		Rigidbody body = pet.AddComponent<Rigidbody>();
+		pet.AddComponent<BoxCollider>();
+		new GameObject("Model").AddComponent<Animation>().transform.parent = pet.transform;
+		pet.AddComponent<PlayerController>();
+		PlayerLoop.Frame();
+
+		move.position = new Vector2(0f, 1f);
+		for (int i = 0; i < 10; i++) PlayerLoop.Frame();
+		Assert.True(body.velocity.x > 0.1f, "velocity " + body.velocity);
+		Assert.True(Mathf.Abs(body.velocity.z) < 0.01f, "velocity " + body.velocity);
+		Assert.NotEqual(PlayerController.PlayerState.Idle, PlayerController.Instance.playerState);
+	}
+
+	/// <summary>A touch stick as the mobile controller finds it; the test moves it, not touches.</summary>
+	private static Joystick Stick(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<GUITexture>();
+		Joystick stick = go.AddComponent<Joystick>();
+		stick.enabled = false;
+		return stick;
 	}
 
 	// Job 11: Other players: presence & movement sync
