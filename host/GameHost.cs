@@ -74,6 +74,8 @@ public static class GameHost
 			string part = parts[i];
 			if (i > 0) sInput.Enqueue(delegate() { Input.PressKey(KeyCode.Tab); });
 			if (part.Length > 0) sInput.Enqueue(delegate() { Input.FeedText(part); });
+			// Typed keys go down one a frame: the next step waits until they are all in.
+			for (int wait = 0; wait <= part.Length; wait++) sInput.Enqueue(delegate() { });
 		}
 		sInput.Enqueue(delegate() { Input.PressKey(KeyCode.Return); });
 	}

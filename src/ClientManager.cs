@@ -555,7 +555,7 @@ public class ClientManager : BaseCommunicationManager
 			this.mLoginTime.Arm();
 			// The timer is armed just before the request so the 90 second timeout in Update
 			// measures only the server round trip.
-			this.UserServiceCall(GSFUserService.Login, new GSFLoginSvc.GSFRequest(username, password, mSitePin, this.mLanguageID, loginType, GetEnvironmentData(), token, externalSiteTokenAvailable, (GameSettings.cnl + GameSettings.clickid)), this.LoginResponseHandler, this.LoginErrorHandler, 0); 
+			this.UserServiceCall(GSFUserService.Login, new GSFLoginSvc.GSFRequest(username, password, mSitePin, this.mLanguageID, loginType, GetEnvironmentData(), token, externalSiteTokenAvailable, (GameSettings.cnl + GameSettings.clickid)), 0, this.LoginResponseHandler, this.LoginErrorHandler, new object[0]); 
 		}
 	}
 

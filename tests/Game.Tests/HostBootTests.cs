@@ -25,13 +25,27 @@ public class HostBootTests : IDisposable
 	}
 
 	[Fact]
-	public void BootsFromTheSplashToTheLoginScreenPastTheServerChecks()
+	public void BootsPastTheServerChecksRefusesAWrongPasswordAndLogsIn()
 	{
 		GameHost.Boot(FindProjectRoot());
-		Assert.True(RunUntil(() => UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
-		Assert.Equal(1, GameSettings.clientLocalVersion);
+		Assert.True(RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
 		Assert.False(GameSettings.isServerDown);
 		Assert.Contains("[Play Now]", GameHost.ScreenText());
+
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\twrong");
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
+		Assert.Contains("incorrect password", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
+		Assert.False(GameSettings.isLoggedIn);
+
+		// The user closes the message, clears the password and types the right one.
+		GameHost.Click("OK");
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
+		((UIInput)UIManager.Instance.root.FindWidget("Password Text")).text = string.Empty;
+		GameHost.Click("Password Text");
+		GameHost.TypeLine("player");
+		Assert.True(RunUntil(() => GameSettings.isLoggedIn, 300));
+		Assert.Equal(new GSFOID(4, 1, 1, 1), ClientManager.Instance.player.oid);
 	}
 
 	private bool RunUntil(Func<bool> done, int frames)
