@@ -85,6 +85,21 @@ namespace UnityEngine
 
 		static bool IsImage(string file) { return Array.IndexOf(s_ImageExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0; }
 
+		static readonly Dictionary<string, GameObject> s_BlankPrefabs = new Dictionary<string, GameObject>();
+
+		// A missing model: one empty object a name, kept across scene loads as an asset is.
+		static GameObject BlankPrefab(string name)
+		{
+			GameObject prefab;
+			if (!s_BlankPrefabs.TryGetValue(name, out prefab) || prefab == null)
+			{
+				prefab = new GameObject(name);
+				Object.DontDestroyOnLoad(prefab);
+				s_BlankPrefabs[name] = prefab;
+			}
+			return prefab;
+		}
+
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
@@ -97,6 +112,7 @@ namespace UnityEngine
 			{
 				// Missing art: a blank texture, or a font with nothing in it.
 				if (systemTypeInstance == typeof(Font)) return new Font { name = name };
+				if (systemTypeInstance == typeof(GameObject)) return BlankPrefab(name);
 				return wantsTexture ? NewBlankTexture(name) : null;
 			}
 			if (IsImage(file))

@@ -32,6 +32,13 @@ public class HostBootTests : IDisposable
 		Assert.False(GameSettings.isServerDown);
 		Assert.Contains("[Play Now]", GameHost.ScreenText());
 
+		// Enter on empty fields: the login screen asks for a name and sends nothing.
+		GameHost.TypeLine(string.Empty);
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 100));
+		Assert.Contains("user name", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
+		GameHost.Click("OK");
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
+
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\twrong");
 		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
@@ -46,6 +53,16 @@ public class HostBootTests : IDisposable
 		GameHost.TypeLine("player");
 		Assert.True(RunUntil(() => GameSettings.isLoggedIn, 300));
 		Assert.Equal(new GSFOID(4, 1, 1, 1), ClientManager.Instance.player.oid);
+
+		// The location's answer names the sync server: the sync session logs in there and hands
+		// the server's notifies on.
+		GSFClientNotify handed = null;
+		NotificationService<GSFClientNotify>.AddListener("GSFChatNotify", n => handed = n);
+		ZoneManager.Instance.InitLocationHome(ClientManager.Instance.player.oid);
+		Assert.True(RunUntil(() => SyncManager.Instance.loggedIn, 300));
+		mServer.Notify(new GSFChatNotify("hello", new GSFOID(4, 70, 0, 1), null, new GSFOID(4, 1, 1, 2), new System.Collections.Generic.List<string>(), 0));
+		Assert.True(RunUntil(() => handed != null, 300));
+		Assert.Equal("hello", ((GSFChatNotify.GSFRequest)((GSFChatNotify)handed).Body).msg);
 	}
 
 	private bool RunUntil(Func<bool> done, int frames)
