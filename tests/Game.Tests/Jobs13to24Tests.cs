@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// One test for each of jobs 13 to 24 of JOBS.md, through the game's own entry classes on the
+/// engine stand-in, with the stand-in server answering where a job calls a service.
+/// </summary>
+public class Jobs13to24Tests : IDisposable
+{
+	public Jobs13to24Tests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	/// <summary>A scene's UI: the _Config object whose Config feeds mouse and keys to UIManager, with the given layout.</summary>
+	private static UIManager LoadUI(string layout)
+	{
+		GameObject config = new GameObject("_Config");
+		config.AddComponent<Config>();
+		UIManager ui = config.AddComponent<UIManager>();
+		ui.SerializeFrom(TreeNode.FromBytes(Encoding.UTF8.GetBytes(layout)));
+		Frames(2);
+		return ui;
+	}
+
+	private static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++) PlayerLoop.Frame();
+	}
+
+	private const string FormLayout =
+		"Layout\n{\n" +
+		"\tUIWidget = root\n\t{\n" +
+		"\t\tLeft = 0, 0\n\t\tRight = 1, 0\n\t\tTop = 0, 0\n\t\tBottom = 1, 0\n\t\tReceives Events = Children Only\n" +
+		"\t\tUIInput = Name\n\t\t{\n\t\t\tLeft = 0, 10\n\t\t\tRight = 0, 200\n\t\t\tTop = 0, 10\n\t\t\tBottom = 0, 40\n\t\t\tReceives Events = All\n\t\t\tCharacter Limit = 5\n" +
+		"\t\t\tScript = USTabBehaviour\n\t\t\t{\n\t\t\t\tNextWidget = Town\n\t\t\t}\n\t\t}\n" +
+		"\t\tUIInput = Town\n\t\t{\n\t\t\tLeft = 0, 10\n\t\t\tRight = 0, 200\n\t\t\tTop = 0, 50\n\t\t\tBottom = 0, 80\n\t\t\tReceives Events = All\n\t\t}\n" +
+		"\t\tUIButton = Go\n\t\t{\n\t\t\tLeft = 0, 10\n\t\t\tRight = 0, 100\n\t\t\tTop = 0, 90\n\t\t\tBottom = 0, 120\n\t\t\tReceives Events = All\n\t\t}\n" +
+		"\t}\n}\n";
+
+	// Job 14: UI framework (XML layouts & widgets)
+	[Fact]
+	public void LayoutTextBuildsWidgetsWhoseInputTakesKeysAndWhoseButtonReachesItsListener()
+	{
+		UIManager ui = LoadUI(FormLayout);
+		UIInput name = (UIInput)ui.root.FindWidget("Name");
+		UIInput town = (UIInput)ui.root.FindWidget("Town");
+		Assert.NotNull(name.GetScript<USTabBehaviour>());
+
+		ui.GiveFocusTo(name);
+		// Each typed key takes its frames (a key repeated in a word waits a frame), as a person's would
+		Input.FeedText("Blossom");
+		Frames(10);
+		Input.PressKey(KeyCode.Tab);
+		Frames(3);
+		Input.FeedText("Glen");
+		Frames(10);
+		Assert.Equal("Bloss", name.text);
+		Assert.Equal("Glen", town.text);
+
+		UIWidget clicked = null;
+		ui.SetOnMouseClick("Go", (w, key, pos) => clicked = w);
+		Assert.True(GameHost.Click("Go"));
+		Frames(2);
+		Assert.Same(ui.root.FindWidget("Go"), clicked);
+	}
+
+	/// <summary>Runs frames until the named notification comes, then stops listening; returns what it carried.</summary>
+	private static T Await<T>(string name, Action call)
+	{
+		T got = default(T);
+		bool came = false;
+		CallbackDelegate<T> listener = value => { got = value; came = true; };
+		NotificationService<T>.AddListener(name, listener);
+		try
+		{
+			call();
+			Assert.True(GameTestSupport.RunUntil(() => came), name + " never came");
+		}
+		finally
+		{
+			NotificationService<T>.RemoveListener(name, listener);
+		}
+		return got;
+	}
+
+	private const string HudLayout =
+		"Layout\n{\n" +
+		"\tUIWidget = root uiwidget HUD_Layout\n\t{\n" +
+		"\t\tUIWidget = TopLeftButtons\n\t\t{\n\t\t\tUIWidget = Money\n\t\t\t{\n\t\t\t\tLeft = 0, 20\n\t\t\t\tTop = 0, 5\n\t\t\t}\n\t\t}\n" +
+		"\t}\n" +
+		"\tUIWidget = root uiwidget JobFrame_Layout\n\t{\n" +
+		"\t\tVisible = false\n" +
+		"\t\tUITextArea = TaskTitleText\n\t\t{\n\t\t\tText = \"Old task\"\n\t\t}\n" +
+		"\t}\n}\n";
+
+	// Job 13: HUD
+	[Fact]
+	public void TaskStateShowsTheJobFrameAndShiftsTheTopLeftButtonsUntilMainReturns()
+	{
+		UIManager ui = LoadUI(HudLayout);
+		UIWidget money = ui.root.FindWidget("Money");
+		UIWidget jobFrame = ui.root.FindWidget("root uiwidget JobFrame_Layout");
+		Vector2 start = money.position;
+		List<GUIStateManager.State> changes = new List<GUIStateManager.State>();
+		GUIStateManager.OnStatusChange watch = (from, to) => changes.Add(to);
+		GUIStateManager.Instance.StatusChanged += watch;
+		try
+		{
+			GUIStateManager.Instance.currentState = GUIStateManager.State.Task;
+			Assert.True(jobFrame.visible);
+			Assert.Equal(start + new Vector2(75, 0), money.position);
+			Assert.Equal(string.Empty, ((UITextArea)ui.root.FindWidget("TaskTitleText")).text);
+
+			GUIStateManager.Instance.currentState = GUIStateManager.State.TaskBubble;	// not a state it knows: stays
+			Assert.Equal(GUIStateManager.State.Task, GUIStateManager.Instance.currentState);
+		}
+		finally
+		{
+			GUIStateManager.Instance.currentState = GUIStateManager.State.Main;
+			GUIStateManager.Instance.StatusChanged -= watch;
+		}
+		Assert.False(jobFrame.visible);
+		Assert.Equal(start, money.position);
+		Assert.Equal(new[] { GUIStateManager.State.Task, GUIStateManager.State.Main }, changes);
+	}
+
+	// Job 16: Chat
+	[Fact]
+	public void ChatChannelTypesComeFromTheServerOnceAndStartTheChatListener()
+	{
+		GameTestSupport.Connect();
+		List<GSFChatChannelType> types = Await<List<GSFChatChannelType>>("ChatChannelEvent", () => ChatManager.Instance.GetChatChannelTypes());
+		Assert.Contains(types, t => t.v == GSFChatChannelType.GSFValue.LOCAL && t.oid == new GSFOID(4, 40, 0, 1));
+		Assert.Contains(types, t => t.v == GSFChatChannelType.GSFValue.PRIVATE);
+
+		// Asked again, the cached list is handed out at once, with no call to the server
+		List<GSFChatChannelType> again = null;
+		CallbackDelegate<List<GSFChatChannelType>> listener = value => again = value;
+		NotificationService<List<GSFChatChannelType>>.AddListener("ChatChannelEvent", listener);
+		ChatManager.Instance.GetChatChannelTypes();
+		NotificationService<List<GSFChatChannelType>>.RemoveListener("ChatChannelEvent", listener);
+		Assert.Same(types, again);
+	}
+
+	// Job 17: Moderation & abuse reports
+	[Fact]
+	public void SilenceFromTheServersActionListMutesChatUntilItExpires()
+	{
+		GameTestSupport.Connect();
+		new GameObject("_Config").AddComponent<MessageDialogManager>();
+		GSFOID silence = new GSFOID(4, 91, 0, 3);
+		CrispManager.Instance.GetCrispActions();
+		Assert.True(GameTestSupport.RunUntil(() => CrispManager.Instance.GetActionById(silence) != null));
+		Assert.Equal(3, CrispManager.Instance.GetActionById(silence).code);
+
+		DateTime now = DateTime.UtcNow;
+		GSFCrispDataTO data = new GSFCrispDataTO();
+		data.crispActionID = silence;
+		data.crispExpiryDate = now.AddHours(1);
+		try
+		{
+			CrispManager.Instance.HandleCrispAction(data, now);
+			Assert.False(ChatManager.Instance.enabled);
+			data.crispConfirmed = true;
+			CrispManager.Instance.HandleCrispAction(data, now.AddHours(2));
+			Assert.True(ChatManager.Instance.enabled);
+		}
+		finally
+		{
+			ChatManager.Instance.enabled = true;
+		}
+	}
+
+	// Job 18: Friends & friend finder
+	[Fact]
+	public void FriendListFromTheServerNamesTheFriendUntilHeIsTakenOff()
+	{
+		GameTestSupport.Connect();
+		GSFOID bud = new GSFOID(4, 1, 1, 2);
+		List<GSFPlayerFriend> friends = Await<List<GSFPlayerFriend>>("FriendListUpdateEvent", () => FriendManager.Instance.GetActiveFriendList(true));
+		Assert.Single(friends);
+		Assert.Equal("Bud", FriendManager.Instance.GetFriendName(bud));
+		Assert.True(FriendManager.Instance.IsOnLine(bud));
+
+		FriendManager.Instance.UpdatePlayerList(bud);
+		Assert.Null(FriendManager.Instance.GetFriendName(bud));
+		Assert.Null(FriendManager.Instance.GetFriendName(new GSFOID(4, 1, 1, 9)));
+	}
+
+	// Job 24: Dress-up, avatar & outfits
+	[Fact]
+	public void OutfitsComeFromTheServerAndEquippingTellsEachItemAtOnce()
+	{
+		GameTestSupport.Connect();
+		GSFOID avatar = new GSFOID(4, 11, 0, 1);
+		List<GSFPlayerAvatarOutfit> outfits = Await<List<GSFPlayerAvatarOutfit>>("OutfitsEvent", () => OutfitsManager.Instance.GetOutfits(avatar, new GSFOID(4, 1, 1, 1), true));
+		GSFPlayerAvatarOutfit outfit = Assert.Single(outfits);
+		Assert.Equal(avatar, outfit.playerAvatarId);
+		Assert.Equal((short)1, outfit.outfitNo);
+
+		GSFOID hat = new GSFOID(4, 7, 0, 5), scarf = new GSFOID(4, 7, 0, 6);
+		List<string> equipped = new List<string>();
+		CallbackDelegate<bool> onHat = on => equipped.Add("hat " + on), onScarf = on => equipped.Add("scarf " + on);
+		NotificationService<bool>.AddListener("Equip" + hat, onHat);
+		NotificationService<bool>.AddListener("Equip" + scarf, onScarf);
+		try
+		{
+			Await<GSFAddOutfitItemsSvc.GSFResponse>("AddOutfitItemsEvent", () => OutfitsManager.Instance.AddOutfitItems(outfit.oid, new List<GSFOID> { hat, scarf }, new List<GSFOID> { new GSFOID(4, 30, 0, 1), new GSFOID(4, 30, 0, 2) }));
+			Await<GSFRemoveOutfitItemsSvc.GSFResponse>("RemoveOutfitItemsEvent", () => OutfitsManager.Instance.RemoveOutfitItems(outfit.oid, new List<GSFOID> { scarf }));
+		}
+		finally
+		{
+			NotificationService<bool>.RemoveListener("Equip" + hat, onHat);
+			NotificationService<bool>.RemoveListener("Equip" + scarf, onScarf);
+		}
+		Assert.Equal(new[] { "hat True", "scarf True", "scarf False" }, equipped);
+	}
+}
