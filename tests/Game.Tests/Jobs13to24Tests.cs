@@ -224,4 +224,100 @@ public class Jobs13to24Tests : IDisposable
 		}
 		Assert.Equal(new[] { "hat True", "scarf True", "scarf False" }, equipped);
 	}
+
+	/// <summary>Runs call on a session to a stand-in server of its own that gives these extra answers (message type name, JSON).</summary>
+	private static void WithServerAnswering(Dictionary<string, string> answers, Action call)
+	{
+		ServerData data = ServerData.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "data.json"));
+		foreach (KeyValuePair<string, string> answer in answers) data.responses[answer.Key] = System.Text.Json.JsonDocument.Parse(answer.Value).RootElement;
+		GameServer server = new GameServer(data);
+		data.syncPort = 0;
+		data.statusPort = 0;
+		server.Start(0);
+		ClientManager.Instance.CloseSession();
+		ClientManager.Instance.CreateSession("127.0.0.1", server.Port, true);
+		try
+		{
+			call();
+		}
+		finally
+		{
+			ClientManager.Instance.CloseSession();
+			server.Stop();
+		}
+	}
+
+	private static string Item(string playerItem, int ordinal, string item, string category)
+	{
+		return "{ \"oid\": \"" + playerItem + "\", \"ordinal\": " + ordinal + ", \"item\": { \"oid\": \"" + item + "\", \"itemCategories\": [ { \"oid\": \"" + category + "\" } ], " +
+			"\"assetMap\": { \"Images\": [ { \"groupName\": \"Inventory Icon\", \"resName\": \"" + item + ".png\" } ] } } }";
+	}
+
+	// Job 22: Inventory & items
+	[Fact]
+	public void InventoryFromTheServerStacksLikeItemsAndFiltersByCategory()
+	{
+		Dictionary<string, string> answers = new Dictionary<string, string>();
+		answers["GET_CMS_ITEMCATEGORIES"] = "{ \"itemCategories\": [ { \"oid\": \"4,20,0,1\", \"name\": \"Decoration\" }, { \"oid\": \"4,20,0,2\", \"name\": \"Clothing\" } ] }";
+		answers["GET_INVENTORY_OBJECTS"] = "{ \"playerItems\": [ " + Item("4,50,0,1", 1, "4,7,0,10", "4,20,0,1") + ", " + Item("4,50,0,2", 2, "4,7,0,10", "4,20,0,1") + ", " +
+			Item("4,50,0,3", 3, "4,7,0,11", "4,20,0,1") + ", " + Item("4,50,0,4", 4, "4,7,0,12", "4,20,0,2") + " ] }";
+		WithServerAnswering(answers, () =>
+		{
+			Await<List<GSFItemCategory>>("ItemCategoryEvent", () => InventoryManager.Instance.GetItemCategories(true));
+			List<List<ItemBase>> shown = null;
+			Assert.True(InventoryManager.Instance.GetInventory(stacks => shown = stacks, ItemFilterType.Decoration, true));
+			Assert.True(GameTestSupport.RunUntil(() => shown != null));
+
+			Assert.Equal(2, shown.Count);
+			List<ItemBase> lamps = shown.Find(stack => stack[0].playerItem.item.oid == new GSFOID(4, 7, 0, 10));
+			Assert.Equal(2, lamps.Count);
+			Assert.True(InventoryManager.Instance.IsInventoryLoaded());
+			Assert.NotNull(InventoryManager.Instance.GetItemById(new GSFOID(4, 50, 0, 4)));	// the shirt is owned, only not shown here
+			Assert.Equal(ItemCategory.Clothing, InventoryManager.GetItemType(new GSFOID(4, 20, 0, 2)));
+		});
+	}
+
+	/// <summary>Runs frames, with the downloads' agents, until done holds.</summary>
+	private static bool FramesUntil(Func<bool> done, int frames = 200)
+	{
+		for (int i = 0; i < frames && !done(); i++) PlayerLoop.Frame();
+		return done();
+	}
+
+	// Job 23: Consumables & abilities
+	[Fact]
+	public void AbilitySnackReadsItsPropertiesAndSpeedsUpThePlayer()
+	{
+		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs13to24-" + Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "rocket.txt"), "Property = \"RunSpeed:2.5\"\nProperty = \"JumpConstant:1\"\nProperty = \"Colour:red\"\n");
+		string deliveryURL = GameSettings.assetDeliveryURL;
+		GameSettings.assetDeliveryURL = "file://" + dir + "/";
+		try
+		{
+			GameObject player = new GameObject("Player");
+			player.AddComponent<Rigidbody>();
+			PlayerController controller = player.AddComponent<PlayerController>();
+			float runSpeed = controller.runSpeed, jump = controller.jumpForceConstant;
+
+			GSFAsset text = new GSFAsset();
+			text.cdnId = "rocket.txt";
+			GSFPlayerItem snack = new GSFPlayerItem();
+			snack.item = new GSFItem();
+			snack.item.assetMap = new Dictionary<string, List<GSFAsset>> { { "Text", new List<GSFAsset> { text } } };
+			ConsumableItemsManager.Instance.ApplyAbilityToPlayer(snack);
+
+			Assert.True(FramesUntil(() => ConsumableItemsManager.Instance.activePlayerState != null));
+			Assert.Equal(2.5f, ConsumableItemsManager.Instance.activePlayerState.runSpeed);
+			Assert.Null(ConsumableItemsManager.Instance.activePlayerState.playerMass);
+			Assert.Equal(runSpeed + 2.5f, controller.runSpeed);
+			Assert.Equal(jump + 1f, controller.jumpForceConstant);
+		}
+		finally
+		{
+			GameSettings.assetDeliveryURL = deliveryURL;
+			ConsumableItemsManager.Instance.CleanUp();
+			System.IO.Directory.Delete(dir, true);
+		}
+	}
 }
