@@ -320,4 +320,113 @@ public class Jobs13to24Tests : IDisposable
 			System.IO.Directory.Delete(dir, true);
 		}
 	}
+
+	// Job 21: Collections
+	[Fact]
+	public void CollectionsFromThePlayersMissionsTakeTheirTitleAndRedeemOnce()
+	{
+		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs13to24-" + Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "shells.txt"), "Mission_Title = \"Sea Shells\"\nmission_description = \"Find them all\"\n");
+		string deliveryURL = GameSettings.assetDeliveryURL;
+		GameSettings.assetDeliveryURL = "file://" + dir + "/";
+		Dictionary<string, string> answers = new Dictionary<string, string>();
+		answers["GET_PLAYER_MISSIONS"] = "{ \"playerMissions\": [ " +
+			"{ \"oid\": \"4,71,0,1\", \"questStateName\": \"COMPLETED\", \"quest\": { \"oid\": \"4,70,0,1\", \"assetMap\": { \"Treenode\": [ { \"cdnId\": \"shells.txt\" } ] } } }, " +
+			"{ \"oid\": \"4,71,0,2\", \"questStateName\": \"CLOSED\", \"quest\": { \"oid\": \"4,70,0,2\", \"assetMap\": {} } } ] }";
+		GSFOID shells = new GSFOID(4, 70, 0, 1);
+		try
+		{
+			WithServerAnswering(answers, () =>
+			{
+				CollectionsManager.Instance.Start();
+				Assert.True(GameTestSupport.RunUntil(() => CollectionsManager.Instance.collections.ContainsKey(shells) && CollectionsManager.Instance.collections[shells].jsonLoaded));
+				CollectionsManager.Collection collection = CollectionsManager.Instance.collections[shells];
+				Assert.Equal("Find them all", collection.description);
+				Assert.Equal(shells, CollectionsManager.Instance.FindCollectionByName("Sea Shells"));
+				Assert.True(collection.completed);
+				Assert.True(CollectionsManager.Instance.collections[new GSFOID(4, 70, 0, 2)].redeemed);
+
+				bool redeemed = false, unknown = false;
+				CollectionsManager.Instance.CompleteCollection(shells, award => redeemed = true);
+				CollectionsManager.Instance.CompleteCollection(shells, award => unknown = award == null);	// one redemption at a time
+				Assert.True(unknown);
+				Assert.True(GameTestSupport.RunUntil(() => redeemed));
+				Assert.True(collection.redeemed);
+				Assert.False(collection.completed);
+			});
+		}
+		finally
+		{
+			CollectionsManager.Instance.Stop();
+			GameSettings.assetDeliveryURL = deliveryURL;
+			System.IO.Directory.Delete(dir, true);
+		}
+	}
+
+	private static string Mission(string playerQuest, string state, string quest, string subcategory, int points, string json)
+	{
+		string award = "{ \"properties\": { \"GameEventableTemplates\": \"APoints\", \"Count\": \"" + points + "\" } }";
+		string rule = "{ \"components\": [ \"Activity\", \"Achievement\", \"Explorer\", \"" + subcategory + "\" ], \"childrenGroup\": { \"Maps\": [ { \"childrenGroup\": { \"AwardSets\": [ { \"childrenGroup\": { \"Awards\": [ " + award + " ] } } ] } } ] } }";
+		string assets = json == null ? "{}" : "{ \"Treenode\": [ { \"cdnId\": \"" + json + "\" } ] }";
+		return "{ \"oid\": \"" + playerQuest + "\", \"questStateName\": \"" + state + "\", \"completedDate\": \"2026-01-02T00:00:00Z\", \"quest\": { \"oid\": \"" + quest + "\", \"assetMap\": " + assets + ", \"ruleProperty\": " + rule + " } }";
+	}
+
+	private static object Achievements()
+	{
+		return typeof(ClientManager).Assembly.GetType("AchievementsNotificationManager").GetField("Instance").GetValue(null);
+	}
+
+	private static object Call(object target, string method, object[] args = null)
+	{
+		return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(target, args);
+	}
+
+	private static object Member(object target, string name)
+	{
+		System.Reflection.PropertyInfo property = target.GetType().GetProperty(name);
+		return property != null ? property.GetValue(target) : target.GetType().GetField(name).GetValue(target);
+	}
+
+	// Job 20: Achievements
+	[Fact]
+	public void AchievementsFromThePlayersMissionsCountTheEarnedPointsOfTheClosedOnes()
+	{
+		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs13to24-" + Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(dir);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "explorer.txt"), "mission_title = \"Explorer\"\nAward_Text = \"Well\\\\ndone\"\n");
+		string deliveryURL = GameSettings.assetDeliveryURL;
+		GameSettings.assetDeliveryURL = "file://" + dir + "/";
+		Dictionary<string, string> answers = new Dictionary<string, string>();
+		answers["GET_PLAYER_MISSIONS"] = "{ \"playerMissions\": [ " + Mission("4,71,0,5", "CLOSED", "4,70,0,5", "Zones", 10, "explorer.txt") + ", " +
+			Mission("4,71,0,6", "STARTED", "4,70,0,6", "Shops", 20, null) + " ] }";
+		GSFOID explorer = new GSFOID(4, 70, 0, 5);
+		try
+		{
+			WithServerAnswering(answers, () =>
+			{
+				// The manager is internal to the game: reached through reflection, as its journal tab reaches it
+				Call(Achievements(), "Start");
+				System.Collections.IDictionary achievements = (System.Collections.IDictionary)Member(Achievements(), "achievements");
+				Assert.True(GameTestSupport.RunUntil(() => achievements.Contains(explorer) && (string)Member(achievements[explorer], "titleText") == "Explorer"));
+				object earned = achievements[explorer];
+				Assert.True((bool)Member(earned, "completed"));
+				Assert.Equal("Explorer", Member(earned, "categoryName"));
+				Assert.Equal("Well\ndone", Member(earned, "awardText"));
+				Assert.Equal(new DateTime(2026, 1, 2), ((DateTime)Member(earned, "mDateEarned")).ToUniversalTime().Date);
+				Assert.False((bool)Member(achievements[new GSFOID(4, 70, 0, 6)], "completed"));
+
+				object[] score = new object[2];
+				Call(Achievements(), "GetCompletedAchievementsScore", score);
+				Assert.Equal(10, score[0]);
+				Assert.Equal(30, score[1]);
+			});
+		}
+		finally
+		{
+			Call(Achievements(), "Stop");
+			GameSettings.assetDeliveryURL = deliveryURL;
+			System.IO.Directory.Delete(dir, true);
+		}
+	}
 }
