@@ -429,4 +429,38 @@ public class Jobs13to24Tests : IDisposable
 			System.IO.Directory.Delete(dir, true);
 		}
 	}
+
+	// Job 19: Journal (profile, pets, friends, NPC cards)
+	[Fact]
+	public void JournalPlayTimeCountsEachHeartbeatAfterTheFirstForTheActiveAvatar()
+	{
+		GameTestSupport.Connect();
+		GSFPlayer before = ClientManager.Instance.player;
+		float frame = PlayerLoop.FrameDelta;
+		GSFPlayer player = new GSFPlayer();
+		player.activePlayerAvatar = new GSFPlayerAvatar();
+		player.activePlayerAvatar.oid = new GSFOID(4, 11, 0, 1);
+		ClientManager.Instance.player = player;
+		JournalCurrentSessionTimeManager playTime = new JournalCurrentSessionTimeManager();
+		int beats = 0;
+		CallbackDelegate<GSFHeartbeatSvc.GSFResponse> count = response => beats++;
+		HeartBeat.Instance.Subscribe(count);
+		PlayerLoop.FrameDelta = GameConfig.Instance.heartbeatFrequency / 4f;	// a beat every few frames
+		HeartBeat.Instance.active = true;
+		try
+		{
+			// The heartbeat goes out as AWSUpdater sends it each frame; the server answers it
+			Assert.True(GameTestSupport.RunUntil(() => { HeartBeat.Instance.Update(); return beats >= 3; }));
+			Assert.Equal(TimeSpan.FromSeconds((beats - 1) * (int)GameConfig.Instance.heartbeatFrequency), playTime.GetAvatarSessionPlayingTime(player.activePlayerAvatar.oid));
+			Assert.Equal(TimeSpan.Zero, playTime.GetAvatarSessionPlayingTime(new GSFOID(4, 11, 0, 2)));
+		}
+		finally
+		{
+			HeartBeat.Instance.active = false;
+			HeartBeat.Instance.UnSubscribe(count);
+			playTime.CleanUp();
+			PlayerLoop.FrameDelta = frame;
+			ClientManager.Instance.player = before;
+		}
+	}
 }
