@@ -463,4 +463,48 @@ public class Jobs13to24Tests : IDisposable
 			ClientManager.Instance.player = before;
 		}
 	}
+
+	// Job 15: Radial menus & click interaction
+	[Fact]
+	public void ClickOnAClickableObjectOpensItsRadialMenuFromTheObjectLayout()
+	{
+		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs13to24-" + Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dir, "UI", "Layouts"));
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "UI", "Layouts", "RadialMenu_Object_Layout.txt"),
+			"Layout\n{\n\tUIWidget = Object_Radial\n\t{\n\t\tScript = WorldObjectRadialMenu\n\t\tUIButton = AddToInventory\n\t}\n}\n");
+		string testPath = DownloadManager.testPath;
+		DownloadManager.testPath = dir;
+		try
+		{
+			UIManager ui = LoadUI("Layout\n{\n\tUIWidget = root\n}\n");
+			new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
+			GameObject lamp = new GameObject("Lamp OID=4,7,0,10");
+			Properties properties = lamp.AddComponent<Properties>();
+			properties.clickable = true;
+			properties.RadialType = RadialMenuManager.RadialType.WorldObject;
+			properties.gsfOid = new GSFOID(4, 7, 0, 10);
+
+			RadialMenuManager.Instance.selectedObj = lamp;
+			RadialMenuManager.Instance.TriggerMouseClick(true);
+			Frames(1);
+			RadialMenuManager.Instance.TriggerMouseClick(false);
+			Assert.True(FramesUntil(() => RadialMenuManager.Instance.activeMenu != null));
+
+			RadialMenu menu = RadialMenuManager.Instance.activeMenu;
+			Assert.IsType<WorldObjectRadialMenu>(menu);
+			Assert.Equal("Object_Radial", menu.owner.name);
+			Assert.Equal(new GSFOID(4, 7, 0, 10), menu.playerId);
+			Assert.Same(lamp, RadialMenuManager.Instance.selectedObj);
+
+			menu.Close();
+			Frames(2);
+			Assert.Null(RadialMenuManager.Instance.selectedObj);
+			Assert.Null(ui.root.FindWidget("Object_Radial"));
+		}
+		finally
+		{
+			DownloadManager.testPath = testPath;
+			System.IO.Directory.Delete(dir, true);
+		}
+	}
 }
