@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class Jobs25to36Tests
+{
+	public Jobs25to36Tests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Job 25: World shop
+	[Fact]
+	public void WorldShopReadsSalePriceLevelAndTierLockFromTheStoreItems()
+	{
+		GameTestSupport.Connect();
+		GetPlayerMoneyResponse money = null;
+		CurrencySVCS.Instance.GetPlayerMoney(r => money = r);
+		Assert.True(GameTestSupport.RunUntil(() => money != null));
+		Assert.Contains(CurrencySVCS.Instance.currencies, c => c.CurrencyId == new GSFOID(4, 89, 0, 1));
+
+		GSFStoreItem onSale = StoreItem(new GSFOID(4, 70, 0, 1), 100, 80);
+		onSale.locked = true;
+		onSale.ruleProperty = Rules(Rule("Player.Level", 5, 2, false), Rule("Player.Tier", 3, 2, false));
+		GSFStoreItem plain = StoreItem(new GSFOID(4, 70, 0, 2), 50, null);
+		plain.ruleProperty = Rules(Rule("Player.Level", 9, 1, false));
+		GSFStoreItem noAssets = StoreItem(new GSFOID(4, 70, 0, 3), 10, null);
+		noAssets.item.assetMap = null;
+
+		WorldShopSVCS shop = new WorldShopSVCS();
+		ShopSubCategory hats = new ShopSubCategory() { SubCategoryId = new GSFOID(4, 71, 0, 1) };
+		GSFGetAllStoreItemsSvc.GSFResponse answer = new GSFGetAllStoreItemsSvc.GSFResponse() { storeItems = new List<GSFStoreItem>() { onSale, plain, noAssets } };
+		GetProductItemsResponse listed = null;
+		int answers = 0;
+		shop.GetProductItems(null, ShopEnums.ItemSorting.ByLowerPrice, hats, r => { answers++; listed = r; });
+		Assert.True(GameTestSupport.RunUntil(() => answers == 1));
+		Assert.Null(listed);
+		Handle(shop, "ListStoreInventoryResponseHandler", answer, new GSFGetAllStoreItemsSvc.GSFRequest(WorldShopSVCS.WORLD_SHOP_STORE_ID, hats.SubCategoryId, 8, null));
+		Assert.Equal(2, listed.shopProducts.Count);
+		ShopProductItem sale = listed.shopProducts.Find(p => p.ProductId == onSale.oid);
+		Assert.True(sale.IsSale && sale.IsLocked && sale.TierLocked);
+		Assert.Equal(80, sale.Price);
+		Assert.Equal(5, sale.RequiredLevel);
+		Assert.Equal(new GSFOID(4, 89, 0, 1), sale.FkCurrency.CurrencyId);
+		ShopProductItem regular = listed.shopProducts.Find(p => p.ProductId == plain.oid);
+		Assert.False(regular.IsSale || regular.IsLocked || regular.TierLocked);
+		Assert.Equal(50, regular.Price);
+		Assert.Equal(0, regular.RequiredLevel);
+	}
+
+	// Job 26: NPC stores
+	[Fact]
+	public void NpcStoreSortsByLockLevelAndReloadsWhenTheRelationshipLevelMoves()
+	{
+		GameTestSupport.Connect();
+		GSFOID npc = new GSFOID(4, 30, 0, 77);
+		USNPCStoreManager.Instance.currentNPC = npc;
+		NPCManager.Instance.listRelationships[npc] = new NPCManager.NPCRelationship() { level = 2 };
+		NPCStoreSVCS store = new NPCStoreSVCS();
+		store.currentNPCStoreID = new GSFOID(4, 69, 0, 5);
+
+		List<GetProductItemsResponse> answers = new List<GetProductItemsResponse>();
+		store.GetProductItems(null, ShopEnums.ItemSorting.ByLockLevel, r => answers.Add(r));
+		Assert.True(GameTestSupport.RunUntil(() => answers.Count == 1));
+		Assert.Empty(answers[0].shopProducts);
+
+		GSFStoreItem high = StoreItem(new GSFOID(4, 70, 0, 11), 10, null);
+		high.locked = true;
+		high.ruleProperty = Rules(Rule("Npc.Level", 5, 2, false));
+		GSFStoreItem low = StoreItem(new GSFOID(4, 70, 0, 12), 30, 0);
+		low.locked = true;
+		low.ruleProperty = Rules(Rule("Npc.Level", 3, 2, false));
+		GSFStoreItem open = StoreItem(new GSFOID(4, 70, 0, 13), 50, 40);
+		Handle(store, "ListStoreInventoryResponseHandler", new GSFGetAllStoreItemsSvc.GSFResponse() { storeItems = new List<GSFStoreItem>() { high, low, open } }, null);
+		Assert.Equal(new GSFOID[] { open.oid, low.oid, high.oid }, answers[1].shopProducts.ConvertAll(p => p.ProductId).ToArray());
+		Assert.Equal(new long[] { 40, 30, 10 }, answers[1].shopProducts.ConvertAll(p => p.Price).ToArray());
+
+		// Same relationship level: the cached list comes back at once; a new level asks the server again.
+		store.GetProductItems(null, ShopEnums.ItemSorting.ByLowerPrice, r => answers.Add(r));
+		Assert.Equal(3, answers.Count);
+		Assert.Equal(high.oid, answers[2].shopProducts[0].ProductId);
+		NPCManager.Instance.listRelationships[npc].level = 3;
+		store.GetProductItems(null, ShopEnums.ItemSorting.ByLowerPrice, r => answers.Add(r));
+		Assert.True(GameTestSupport.RunUntil(() => answers.Count == 4));
+		Assert.Empty(answers[3].shopProducts);
+		NPCManager.Instance.listRelationships.Remove(npc);
+		USNPCStoreManager.Instance.currentNPC = null;
+	}
+
+	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
+	{
+		GSFStoreItem item = new GSFStoreItem();
+		item.oid = id;
+		item.price = price;
+		item.salePrice = salePrice;
+		item.currencyID = new GSFOID(4, 89, 0, 1);
+		item.item = new GSFItem();
+		item.item.assetMap = new Dictionary<string, List<GSFAsset>>();
+		return item;
+	}
+
+	/// <summary>Lock rules in the shape LockRulesParser walks: ChildRules, RuleSets, Rules.</summary>
+	private static GSFRuleProperty Rules(params GSFRuleProperty[] rules)
+	{
+		GSFRuleProperty set = Node("Rules", new List<GSFRuleProperty>(rules));
+		GSFRuleProperty child = Node("RuleSets", new List<GSFRuleProperty>() { set });
+		return Node("ChildRules", new List<GSFRuleProperty>() { child });
+	}
+
+	private static GSFRuleProperty Node(string group, List<GSFRuleProperty> children)
+	{
+		GSFRuleProperty node = new GSFRuleProperty();
+		node.properties = new Dictionary<string, string>();
+		node.childrenGroup = new Dictionary<string, List<GSFRuleProperty>>() { { group, children } };
+		return node;
+	}
+
+	private static GSFRuleProperty Rule(string expression, int count, int current, bool satisfied)
+	{
+		GSFRuleProperty rule = new GSFRuleProperty();
+		rule.childrenGroup = new Dictionary<string, List<GSFRuleProperty>>();
+		rule.properties = new Dictionary<string, string>() { { "Expression", expression }, { "Count", count.ToString() }, { "CurrentCount", current.ToString() }, { "Satisfied", satisfied.ToString() }, { "Operator", ">=" } };
+		return rule;
+	}
+
+	/// <summary>Hands an answer built here to a job's own response handler, as the session does.</summary>
+	private static void Handle(object target, string handler, GSFUserService.GSFResponse body, GSFUserService.GSFRequest request)
+	{
+		GSFResponseMessage response = new GSFResponseMessage();
+		response.Body = body;
+		GSFRequestMessage sent = request == null ? null : new GSFRequestMessage(ServiceClass.UserServer, 0, request);
+		target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, new object[] { null, response, sent, new object[0] });
+	}
+}
