@@ -447,7 +447,8 @@ UnityEngine.Debug.LogWarning("callback is null on ConfirmPurchaseOfItem");
         NotificationService<bool>.Notify("PurchaseError", true);
 
         mServerResponded = false;
-        Steamworks.SteamInterface.User.MicroTxnAuthorizationResponse -= SteamConfirmationHandler;
+        if (GameSettings.host == Host.steam)
+            Steamworks.SteamInterface.User.MicroTxnAuthorizationResponse -= SteamConfirmationHandler;
 
         Debugger.LogError("Server error = " + (error.Header.appString != null ? error.Header.appString : "<null>"));
 

@@ -89,6 +89,49 @@ public class Jobs25to36Tests
 		USNPCStoreManager.Instance.currentNPC = null;
 	}
 
+	// Job 27: Home shop
+	[Fact]
+	public void HomeShopListsTheItemsOfTheStoreFoundForItsNpc()
+	{
+		GameTestSupport.Connect();
+		HomeShopManager.Instance.currentNPC = new GSFOID(4, 30, 0, 78);
+		HomeShopServicesManager homeShop = new HomeShopServicesManager();
+		List<ShopProductItem> items = null;
+		homeShop.GetShopItems(l => items = l);
+		// The store for the NPC, handed in through the NPC store's own handler as the server would.
+		GSFStore store = new GSFStore();
+		store.oid = new GSFOID(4, 69, 0, 9);
+		new NPCStoreSVCS().ListStoresHandler(null, new GSFResponseMessage() { Body = new GSFListStoresSvc.GSFResponse() { stores = new List<GSFStore>() { store } } }, null);
+		Assert.True(GameTestSupport.RunUntil(() => items != null));
+		Assert.Empty(items);
+		HomeShopManager.Instance.currentNPC = null;
+	}
+
+	// Job 28: Premium store, membership & Steam purchases
+	[Fact]
+	public void WalletPurchaseIsRefusedAndReportsNoOrder()
+	{
+		GameTestSupport.Connect();
+		SteamStoreServices store = new SteamStoreServices();
+		store.Initialize();
+		bool purchaseError = false;
+		CallbackDelegate<bool> onError = b => purchaseError = b;
+		NotificationService<bool>.AddListener("PurchaseError", onError);
+		List<string> orders = new List<string>();
+		List<string> errors = new List<string>();
+		GSFStoreItem membership = StoreItem(new GSFOID(4, 176, 0, 1), 999, null);
+		store.PurchaseStoreItem(membership, (order, error, data) => { orders.Add(order); errors.Add(error); }, null);
+		// A second purchase while the first is open is turned away at once.
+		store.PurchaseStoreItem(membership, (order, error, data) => { orders.Add(order); errors.Add(error); }, null);
+		Assert.Equal(Localization.Instance.Get("LOC_Steam_ActivePurchase"), errors[0]);
+
+		Assert.True(GameTestSupport.RunUntil(() => orders.Count == 2));
+		NotificationService<bool>.RemoveListener("PurchaseError", onError);
+		Assert.Equal(new string[] { null, null }, orders.ToArray());
+		Assert.Equal(Localization.Instance.Get("LOC_Steam_Connection_Error"), errors[1]);
+		Assert.True(purchaseError);
+	}
+
 	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
 	{
 		GSFStoreItem item = new GSFStoreItem();
