@@ -132,6 +132,49 @@ public class Jobs25to36Tests
 		Assert.True(purchaseError);
 	}
 
+	// Job 29: Tasks & quests (NPC tasks)
+	[Fact]
+	public void CompletingAQuestReachesTheCallerWithItsOwnContext()
+	{
+		GameTestSupport.Connect();
+		QuestServices quests = new QuestServices(QuestManager.Instance);
+		object[] completedWith = null;
+		GSFCompleteQuestSvc.GSFRequest sent = null;
+		quests.CompleteQuest(new GSFOID(4, 41, 0, 3), new GSFOID(4, 40, 0, 3), new GSFOID(4, 16, 0, 2421515),
+			(session, response, request, context) => { completedWith = context; sent = (GSFCompleteQuestSvc.GSFRequest)request.Body; }, null, "task", 7);
+		Assert.True(GameTestSupport.RunUntil(() => completedWith != null));
+		Assert.Equal(new object[] { "task", 7 }, completedWith);
+		Assert.Equal(new GSFOID(4, 41, 0, 3), sent.playerQuestId);
+	}
+
+	// Job 31: Mob quests, group (LFG) & multiplayer quests
+	[Fact]
+	public void GroupQuestJoinsTheInvitedQuestThenAcceptsIt()
+	{
+		GameTestSupport.Connect();
+		ClientLFGManager lfg = new ClientLFGManager();
+		List<object[]> accepted = new List<object[]>();
+		ClientLFGManager.ClientLFGAcceptCallback onAccept = (q, id, isAccepted, canStart, canPlay) => accepted.Add(new object[] { q, id, isAccepted });
+		lfg.AcceptQuest(onAccept);
+		Assert.Equal(new object[] { null, null, false }, accepted[0]);
+
+		List<object[]> joined = new List<object[]>();
+		GSFOID playerQuestId = new GSFOID(4, 41, 0, 9);
+		lfg.SetLFGContext(new GSFOID(4, 1, 1, 2), playerQuestId, (q, id) => joined.Add(new object[] { q, id }));
+		Assert.True(GameTestSupport.RunUntil(() => joined.Count == 1));
+		Assert.Equal(new object[] { null, null }, joined[0]);
+
+		GSFQuest quest = new GSFQuest();
+		quest.oid = new GSFOID(4, 40, 0, 9);
+		GSFPlayerQuest invite = new GSFPlayerQuest();
+		invite.quest = quest;
+		Handle(lfg, "GetInvitedPlayerQuestHandler", new GSFGetInvitedPlayerQuestSvc.GSFResponse() { playerQuest = invite }, null);
+		Assert.Equal(new object[] { quest, playerQuestId }, joined[1]);
+		lfg.AcceptQuest(onAccept);
+		Assert.True(GameTestSupport.RunUntil(() => accepted.Count == 2));
+		Assert.Equal(new object[] { quest, playerQuestId, false }, accepted[1]);
+	}
+
 	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
 	{
 		GSFStoreItem item = new GSFStoreItem();
