@@ -175,6 +175,73 @@ public class Jobs25to36Tests
 		Assert.Equal(new object[] { quest, playerQuestId, false }, accepted[1]);
 	}
 
+	// Job 35: NPC interaction & relationships
+	[Fact]
+	public void TalkingToAnNpcRefreshesTheRelationshipLevels()
+	{
+		GameTestSupport.Connect();
+		NPCManager npcs = NPCManager.Instance;
+		GSFOID zone = npcs.currentZone;
+		npcs.currentZone = new GSFOID(4, 16, 0, 2421515);
+		List<List<GSFNpcRelationship>> events = new List<List<GSFNpcRelationship>>();
+		CallbackDelegate<List<GSFNpcRelationship>> onEvent = r => events.Add(r);
+		NotificationService<List<GSFNpcRelationship>>.AddListener("NPCRelationshipsEvent", onEvent);
+		npcs.NpcInteraction(new GSFOID(4, 30, 0, 81), 1, 5);
+		bool refreshed = GameTestSupport.RunUntil(() => events.Count == 1);
+
+		GSFOID known = new GSFOID(4, 30, 0, 81), met = new GSFOID(4, 30, 0, 82);
+		npcs.listRelationships[known] = new NPCManager.NPCRelationship() { level = 1 };
+		NPCManager.NPCRelationship kept = npcs.listRelationships[known];
+		List<GSFNpcRelationship> levels = new List<GSFNpcRelationship>()
+		{
+			new GSFNpcRelationship() { npcID = known, level = 2, points = 40, minPoints = 30, maxPoints = 60 },
+			new GSFNpcRelationship() { npcID = met, level = 1, points = 5, minPoints = 0, maxPoints = 29 }
+		};
+		Handle(npcs, "GetNPCRelationshipsHandler", new GSFGetNpcRelationshipsSvc.GSFResponse() { relationships = levels }, null);
+		NotificationService<List<GSFNpcRelationship>>.RemoveListener("NPCRelationshipsEvent", onEvent);
+		npcs.currentZone = zone;
+		NPCManager.NPCRelationship first = npcs.listRelationships[met];
+		npcs.listRelationships.Remove(known);
+		npcs.listRelationships.Remove(met);
+
+		Assert.True(refreshed);
+		Assert.Same(levels, events[1]);
+		Assert.Equal(new int[] { 2, 40, 30, 60 }, new int[] { kept.level, kept.points, kept.min, kept.max });
+		Assert.Equal(new int[] { 1, 5, 0, 29 }, new int[] { first.level, first.points, first.min, first.max });
+	}
+
+	// Job 36: Home builder & decorating (house, yard)
+	[Fact]
+	public void BuilderModeButtonsSwitchTheBuilderState()
+	{
+		BuilderOptions builder = BuilderOptions.Instance;
+		builder.CleanUp();
+		List<BuilderOptions.EditMode> changes = new List<BuilderOptions.EditMode>();
+		CallbackDelegate<BuilderOptions.EditMode> onChange = m => changes.Add(m);
+		NotificationService<BuilderOptions.EditMode>.AddListener("BuilderModeChanged", onChange);
+		try
+		{
+			// Play is the start state: its button changes nothing there.
+			EventReceiver.TriggerEvent("PlayMode: Click");
+			Assert.IsType<BuilderPlayMode>(builder.builderState);
+			EventReceiver.TriggerEvent("MoveObjectMode: Click", BuilderOptions.MovementMode.Rotate);
+			EventReceiver.TriggerEvent("MoveObjectMode: Click", "not a mode");
+			Assert.Equal(BuilderOptions.MovementMode.Rotate, builder.movementMode);
+
+			builder.SeamlessEditModeChange(BuilderOptions.EditMode.Decorate);
+			Assert.IsType<BuilderYardEditMode>(builder.builderState);
+			Assert.True(builder.builderState.seamlessTransition);
+			Assert.Equal(BuilderOptions.EditMode.Decorate, builder.editMode);
+			Assert.IsType<BuilderUpdateHomeInvite>(builder.builderUpdateUI);
+			Assert.Equal(new BuilderOptions.EditMode[] { BuilderOptions.EditMode.Decorate }, changes.ToArray());
+		}
+		finally
+		{
+			NotificationService<BuilderOptions.EditMode>.RemoveListener("BuilderModeChanged", onChange);
+			builder.CleanUp();
+		}
+	}
+
 	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
 	{
 		GSFStoreItem item = new GSFStoreItem();
