@@ -242,6 +242,39 @@ public class Jobs25to36Tests
 		}
 	}
 
+	// Job 34: World events (egg hunt)
+	[Fact]
+	public void WorldEventPicksUpTheStartedEventAndItsCollectedEggs()
+	{
+		GameTestSupport.Connect();
+		GSFPlayer player = ClientManager.Instance.player;
+		ClientManager.Instance.player = new GSFPlayer() { oid = new GSFOID(4, 1, 1, 1) };
+		WorldEventController events = new WorldEventController(QuestManager.Instance);
+		QuestBase egghunt = events.GetActiveQuest();
+		egghunt.participants = new Dictionary<GSFOID, QuestParticipant>() { { ClientManager.Instance.player.oid, new QuestParticipant() } };
+		GSFPlayerQuest started = new GSFPlayerQuest();
+		started.oid = new GSFOID(4, 41, 0, 20);
+		started.quest = new GSFQuest() { oid = new GSFOID(4, 40, 0, 20) };
+
+		List<QuestBase> found = new List<QuestBase>();
+		WorldEventController.QuestHandler onFound = q => found.Add(q);
+		Handle(events, "ExistingQuestHandler", new GSFGetPlayerMissionsSvc.GSFResponse() { playerMissions = new List<GSFPlayerQuest>() { started } }, null, onFound);
+		bool answered = GameTestSupport.RunUntil(() => found.Count == 1);
+		QuestBase listed = QuestManager.Instance.GetQuestByInstanceId(started.oid);
+		GSFPlayerQuestObject egg = new GSFPlayerQuestObject() { objectId = new GSFOID(4, 50, 0, 1), quantity = 3 };
+		Handle(events, "QuestItemsHandler", new GSFGetQuestItemsSvc.GSFResponse() { playerQuestObjects = new List<GSFPlayerQuestObject>() { egg } }, null, onFound);
+		QuestManager.Instance.RemoveFromQuestList(started.oid);
+		ClientManager.Instance.player = player;
+
+		Assert.True(answered);
+		Assert.Same(egghunt, found[0]);
+		Assert.Same(egghunt, listed);
+		Assert.Equal(started.quest.oid, egghunt.template.oid);
+		QuestParticipant.QuestItemCollectInfo collected = Assert.Single(egghunt.participants[new GSFOID(4, 1, 1, 1)].collectedItems);
+		Assert.Equal(3, collected.quantity);
+		Assert.Equal(egg.objectId, collected.templateId);
+	}
+
 	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
 	{
 		GSFStoreItem item = new GSFStoreItem();
@@ -279,11 +312,11 @@ public class Jobs25to36Tests
 	}
 
 	/// <summary>Hands an answer built here to a job's own response handler, as the session does.</summary>
-	private static void Handle(object target, string handler, GSFUserService.GSFResponse body, GSFUserService.GSFRequest request)
+	private static void Handle(object target, string handler, GSFUserService.GSFResponse body, GSFUserService.GSFRequest request, params object[] context)
 	{
 		GSFResponseMessage response = new GSFResponseMessage();
 		response.Body = body;
 		GSFRequestMessage sent = request == null ? null : new GSFRequestMessage(ServiceClass.UserServer, 0, request);
-		target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, new object[] { null, response, sent, new object[0] });
+		target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, new object[] { null, response, sent, context });
 	}
 }
