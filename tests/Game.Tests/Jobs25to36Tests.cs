@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class Jobs25to36Tests
+{
+	public Jobs25to36Tests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Job 25: World shop
+	[Fact]
+	public void WorldShopReadsSalePriceLevelAndTierLockFromTheStoreItems()
+	{
+		GameTestSupport.Connect();
+		GetPlayerMoneyResponse money = null;
+		CurrencySVCS.Instance.GetPlayerMoney(r => money = r);
+		Assert.True(GameTestSupport.RunUntil(() => money != null));
+		Assert.Contains(CurrencySVCS.Instance.currencies, c => c.CurrencyId == new GSFOID(4, 89, 0, 1));
+
+		GSFStoreItem onSale = StoreItem(new GSFOID(4, 70, 0, 1), 100, 80);
+		onSale.locked = true;
+		onSale.ruleProperty = Rules(Rule("Player.Level", 5, 2, false), Rule("Player.Tier", 3, 2, false));
+		GSFStoreItem plain = StoreItem(new GSFOID(4, 70, 0, 2), 50, null);
+		plain.ruleProperty = Rules(Rule("Player.Level", 9, 1, false));
+		GSFStoreItem noAssets = StoreItem(new GSFOID(4, 70, 0, 3), 10, null);
+		noAssets.item.assetMap = null;
+
+		WorldShopSVCS shop = new WorldShopSVCS();
+		ShopSubCategory hats = new ShopSubCategory() { SubCategoryId = new GSFOID(4, 71, 0, 1) };
+		GSFGetAllStoreItemsSvc.GSFResponse answer = new GSFGetAllStoreItemsSvc.GSFResponse() { storeItems = new List<GSFStoreItem>() { onSale, plain, noAssets } };
+		GetProductItemsResponse listed = null;
+		int answers = 0;
+		shop.GetProductItems(null, ShopEnums.ItemSorting.ByLowerPrice, hats, r => { answers++; listed = r; });
+		Assert.True(GameTestSupport.RunUntil(() => answers == 1));
+		Assert.Null(listed);
+		Handle(shop, "ListStoreInventoryResponseHandler", answer, new GSFGetAllStoreItemsSvc.GSFRequest(WorldShopSVCS.WORLD_SHOP_STORE_ID, hats.SubCategoryId, 8, null));
+		Assert.Equal(2, listed.shopProducts.Count);
+		ShopProductItem sale = listed.shopProducts.Find(p => p.ProductId == onSale.oid);
+		Assert.True(sale.IsSale && sale.IsLocked && sale.TierLocked);
+		Assert.Equal(80, sale.Price);
+		Assert.Equal(5, sale.RequiredLevel);
+		Assert.Equal(new GSFOID(4, 89, 0, 1), sale.FkCurrency.CurrencyId);
+		ShopProductItem regular = listed.shopProducts.Find(p => p.ProductId == plain.oid);
+		Assert.False(regular.IsSale || regular.IsLocked || regular.TierLocked);
+		Assert.Equal(50, regular.Price);
+		Assert.Equal(0, regular.RequiredLevel);
+	}
+
+	// Job 26: NPC stores
+	[Fact]
+	public void NpcStoreSortsByLockLevelAndReloadsWhenTheRelationshipLevelMoves()
+	{
+		GameTestSupport.Connect();
+		GSFOID npc = new GSFOID(4, 30, 0, 77);
+		USNPCStoreManager.Instance.currentNPC = npc;
+		NPCManager.Instance.listRelationships[npc] = new NPCManager.NPCRelationship() { level = 2 };
+		NPCStoreSVCS store = new NPCStoreSVCS();
+		store.currentNPCStoreID = new GSFOID(4, 69, 0, 5);
+
+		List<GetProductItemsResponse> answers = new List<GetProductItemsResponse>();
+		store.GetProductItems(null, ShopEnums.ItemSorting.ByLockLevel, r => answers.Add(r));
+		Assert.True(GameTestSupport.RunUntil(() => answers.Count == 1));
+		Assert.Empty(answers[0].shopProducts);
+
+		GSFStoreItem high = StoreItem(new GSFOID(4, 70, 0, 11), 10, null);
+		high.locked = true;
+		high.ruleProperty = Rules(Rule("Npc.Level", 5, 2, false));
+		GSFStoreItem low = StoreItem(new GSFOID(4, 70, 0, 12), 30, 0);
+		low.locked = true;
+		low.ruleProperty = Rules(Rule("Npc.Level", 3, 2, false));
+		GSFStoreItem open = StoreItem(new GSFOID(4, 70, 0, 13), 50, 40);
+		Handle(store, "ListStoreInventoryResponseHandler", new GSFGetAllStoreItemsSvc.GSFResponse() { storeItems = new List<GSFStoreItem>() { high, low, open } }, null);
+		Assert.Equal(new GSFOID[] { open.oid, low.oid, high.oid }, answers[1].shopProducts.ConvertAll(p => p.ProductId).ToArray());
+		Assert.Equal(new long[] { 40, 30, 10 }, answers[1].shopProducts.ConvertAll(p => p.Price).ToArray());
+
+		// Same relationship level: the cached list comes back at once; a new level asks the server again.
+		store.GetProductItems(null, ShopEnums.ItemSorting.ByLowerPrice, r => answers.Add(r));
+		Assert.Equal(3, answers.Count);
+		Assert.Equal(high.oid, answers[2].shopProducts[0].ProductId);
+		NPCManager.Instance.listRelationships[npc].level = 3;
+		store.GetProductItems(null, ShopEnums.ItemSorting.ByLowerPrice, r => answers.Add(r));
+		Assert.True(GameTestSupport.RunUntil(() => answers.Count == 4));
+		Assert.Empty(answers[3].shopProducts);
+		NPCManager.Instance.listRelationships.Remove(npc);
+		USNPCStoreManager.Instance.currentNPC = null;
+	}
+
+	// Job 27: Home shop
+	[Fact]
+	public void HomeShopListsTheItemsOfTheStoreFoundForItsNpc()
+	{
+		GameTestSupport.Connect();
+		HomeShopManager.Instance.currentNPC = new GSFOID(4, 30, 0, 78);
+		HomeShopServicesManager homeShop = new HomeShopServicesManager();
+		List<ShopProductItem> items = null;
+		homeShop.GetShopItems(l => items = l);
+		// The store for the NPC, handed in through the NPC store's own handler as the server would.
+		GSFStore store = new GSFStore();
+		store.oid = new GSFOID(4, 69, 0, 9);
+		new NPCStoreSVCS().ListStoresHandler(null, new GSFResponseMessage() { Body = new GSFListStoresSvc.GSFResponse() { stores = new List<GSFStore>() { store } } }, null);
+		Assert.True(GameTestSupport.RunUntil(() => items != null));
+		Assert.Empty(items);
+		HomeShopManager.Instance.currentNPC = null;
+	}
+
+	// Job 28: Premium store, membership & Steam purchases
+	[Fact]
+	public void WalletPurchaseIsRefusedAndReportsNoOrder()
+	{
+		GameTestSupport.Connect();
+		SteamStoreServices store = new SteamStoreServices();
+		store.Initialize();
+		bool purchaseError = false;
+		CallbackDelegate<bool> onError = b => purchaseError = b;
+		NotificationService<bool>.AddListener("PurchaseError", onError);
+		List<string> orders = new List<string>();
+		List<string> errors = new List<string>();
+		GSFStoreItem membership = StoreItem(new GSFOID(4, 176, 0, 1), 999, null);
+		store.PurchaseStoreItem(membership, (order, error, data) => { orders.Add(order); errors.Add(error); }, null);
+		// A second purchase while the first is open is turned away at once.
+		store.PurchaseStoreItem(membership, (order, error, data) => { orders.Add(order); errors.Add(error); }, null);
+		Assert.Equal(Localization.Instance.Get("LOC_Steam_ActivePurchase"), errors[0]);
+
+		Assert.True(GameTestSupport.RunUntil(() => orders.Count == 2));
+		NotificationService<bool>.RemoveListener("PurchaseError", onError);
+		Assert.Equal(new string[] { null, null }, orders.ToArray());
+		Assert.Equal(Localization.Instance.Get("LOC_Steam_Connection_Error"), errors[1]);
+		Assert.True(purchaseError);
+	}
+
+	// Job 29: Tasks & quests (NPC tasks)
+	[Fact]
+	public void CompletingAQuestReachesTheCallerWithItsOwnContext()
+	{
+		GameTestSupport.Connect();
+		QuestServices quests = new QuestServices(QuestManager.Instance);
+		object[] completedWith = null;
+		GSFCompleteQuestSvc.GSFRequest sent = null;
+		quests.CompleteQuest(new GSFOID(4, 41, 0, 3), new GSFOID(4, 40, 0, 3), new GSFOID(4, 16, 0, 2421515),
+			(session, response, request, context) => { completedWith = context; sent = (GSFCompleteQuestSvc.GSFRequest)request.Body; }, null, "task", 7);
+		Assert.True(GameTestSupport.RunUntil(() => completedWith != null));
+		Assert.Equal(new object[] { "task", 7 }, completedWith);
+		Assert.Equal(new GSFOID(4, 41, 0, 3), sent.playerQuestId);
+	}
+
+	// Job 31: Mob quests, group (LFG) & multiplayer quests
+	[Fact]
+	public void GroupQuestJoinsTheInvitedQuestThenAcceptsIt()
+	{
+		GameTestSupport.Connect();
+		ClientLFGManager lfg = new ClientLFGManager();
+		List<object[]> accepted = new List<object[]>();
+		ClientLFGManager.ClientLFGAcceptCallback onAccept = (q, id, isAccepted, canStart, canPlay) => accepted.Add(new object[] { q, id, isAccepted });
+		lfg.AcceptQuest(onAccept);
+		Assert.Equal(new object[] { null, null, false }, accepted[0]);
+
+		List<object[]> joined = new List<object[]>();
+		GSFOID playerQuestId = new GSFOID(4, 41, 0, 9);
+		lfg.SetLFGContext(new GSFOID(4, 1, 1, 2), playerQuestId, (q, id) => joined.Add(new object[] { q, id }));
+		Assert.True(GameTestSupport.RunUntil(() => joined.Count == 1));
+		Assert.Equal(new object[] { null, null }, joined[0]);
+
+		GSFQuest quest = new GSFQuest();
+		quest.oid = new GSFOID(4, 40, 0, 9);
+		GSFPlayerQuest invite = new GSFPlayerQuest();
+		invite.quest = quest;
+		Handle(lfg, "GetInvitedPlayerQuestHandler", new GSFGetInvitedPlayerQuestSvc.GSFResponse() { playerQuest = invite }, null);
+		Assert.Equal(new object[] { quest, playerQuestId }, joined[1]);
+		lfg.AcceptQuest(onAccept);
+		Assert.True(GameTestSupport.RunUntil(() => accepted.Count == 2));
+		Assert.Equal(new object[] { quest, playerQuestId, false }, accepted[1]);
+	}
+
+	// Job 35: NPC interaction & relationships
+	[Fact]
+	public void TalkingToAnNpcRefreshesTheRelationshipLevels()
+	{
+		GameTestSupport.Connect();
+		NPCManager npcs = NPCManager.Instance;
+		GSFOID zone = npcs.currentZone;
+		npcs.currentZone = new GSFOID(4, 16, 0, 2421515);
+		List<List<GSFNpcRelationship>> events = new List<List<GSFNpcRelationship>>();
+		CallbackDelegate<List<GSFNpcRelationship>> onEvent = r => events.Add(r);
+		NotificationService<List<GSFNpcRelationship>>.AddListener("NPCRelationshipsEvent", onEvent);
+		npcs.NpcInteraction(new GSFOID(4, 30, 0, 81), 1, 5);
+		bool refreshed = GameTestSupport.RunUntil(() => events.Count == 1);
+
+		GSFOID known = new GSFOID(4, 30, 0, 81), met = new GSFOID(4, 30, 0, 82);
+		npcs.listRelationships[known] = new NPCManager.NPCRelationship() { level = 1 };
+		NPCManager.NPCRelationship kept = npcs.listRelationships[known];
+		List<GSFNpcRelationship> levels = new List<GSFNpcRelationship>()
+		{
+			new GSFNpcRelationship() { npcID = known, level = 2, points = 40, minPoints = 30, maxPoints = 60 },
+			new GSFNpcRelationship() { npcID = met, level = 1, points = 5, minPoints = 0, maxPoints = 29 }
+		};
+		Handle(npcs, "GetNPCRelationshipsHandler", new GSFGetNpcRelationshipsSvc.GSFResponse() { relationships = levels }, null);
+		NotificationService<List<GSFNpcRelationship>>.RemoveListener("NPCRelationshipsEvent", onEvent);
+		npcs.currentZone = zone;
+		NPCManager.NPCRelationship first = npcs.listRelationships[met];
+		npcs.listRelationships.Remove(known);
+		npcs.listRelationships.Remove(met);
+
+		Assert.True(refreshed);
+		Assert.Same(levels, events[1]);
+		Assert.Equal(new int[] { 2, 40, 30, 60 }, new int[] { kept.level, kept.points, kept.min, kept.max });
+		Assert.Equal(new int[] { 1, 5, 0, 29 }, new int[] { first.level, first.points, first.min, first.max });
+	}
+
+	// Job 36: Home builder & decorating (house, yard)
+	[Fact]
+	public void BuilderModeButtonsSwitchTheBuilderState()
+	{
+		BuilderOptions builder = BuilderOptions.Instance;
+		builder.CleanUp();
+		List<BuilderOptions.EditMode> changes = new List<BuilderOptions.EditMode>();
+		CallbackDelegate<BuilderOptions.EditMode> onChange = m => changes.Add(m);
+		NotificationService<BuilderOptions.EditMode>.AddListener("BuilderModeChanged", onChange);
+		try
+		{
+			// Play is the start state: its button changes nothing there.
+			EventReceiver.TriggerEvent("PlayMode: Click");
+			Assert.IsType<BuilderPlayMode>(builder.builderState);
+			EventReceiver.TriggerEvent("MoveObjectMode: Click", BuilderOptions.MovementMode.Rotate);
+			EventReceiver.TriggerEvent("MoveObjectMode: Click", "not a mode");
+			Assert.Equal(BuilderOptions.MovementMode.Rotate, builder.movementMode);
+
+			builder.SeamlessEditModeChange(BuilderOptions.EditMode.Decorate);
+			Assert.IsType<BuilderYardEditMode>(builder.builderState);
+			Assert.True(builder.builderState.seamlessTransition);
+			Assert.Equal(BuilderOptions.EditMode.Decorate, builder.editMode);
+			Assert.IsType<BuilderUpdateHomeInvite>(builder.builderUpdateUI);
+			Assert.Equal(new BuilderOptions.EditMode[] { BuilderOptions.EditMode.Decorate }, changes.ToArray());
+		}
+		finally
+		{
+			NotificationService<BuilderOptions.EditMode>.RemoveListener("BuilderModeChanged", onChange);
+			builder.CleanUp();
+		}
+	}
+
+	// Job 34: World events (egg hunt)
+	[Fact]
+	public void WorldEventPicksUpTheStartedEventAndItsCollectedEggs()
+	{
+		GameTestSupport.Connect();
+		GSFPlayer player = ClientManager.Instance.player;
+		ClientManager.Instance.player = new GSFPlayer() { oid = new GSFOID(4, 1, 1, 1) };
+		WorldEventController events = new WorldEventController(QuestManager.Instance);
+		QuestBase egghunt = events.GetActiveQuest();
+		egghunt.participants = new Dictionary<GSFOID, QuestParticipant>() { { ClientManager.Instance.player.oid, new QuestParticipant() } };
+		GSFPlayerQuest started = new GSFPlayerQuest();
+		started.oid = new GSFOID(4, 41, 0, 20);
+		started.quest = new GSFQuest() { oid = new GSFOID(4, 40, 0, 20) };
+
+		List<QuestBase> found = new List<QuestBase>();
+		WorldEventController.QuestHandler onFound = q => found.Add(q);
+		Handle(events, "ExistingQuestHandler", new GSFGetPlayerMissionsSvc.GSFResponse() { playerMissions = new List<GSFPlayerQuest>() { started } }, null, onFound);
+		bool answered = GameTestSupport.RunUntil(() => found.Count == 1);
+		QuestBase listed = QuestManager.Instance.GetQuestByInstanceId(started.oid);
+		GSFPlayerQuestObject egg = new GSFPlayerQuestObject() { objectId = new GSFOID(4, 50, 0, 1), quantity = 3 };
+		Handle(events, "QuestItemsHandler", new GSFGetQuestItemsSvc.GSFResponse() { playerQuestObjects = new List<GSFPlayerQuestObject>() { egg } }, null, onFound);
+		QuestManager.Instance.RemoveFromQuestList(started.oid);
+		ClientManager.Instance.player = player;
+
+		Assert.True(answered);
+		Assert.Same(egghunt, found[0]);
+		Assert.Same(egghunt, listed);
+		Assert.Equal(started.quest.oid, egghunt.template.oid);
+		QuestParticipant.QuestItemCollectInfo collected = Assert.Single(egghunt.participants[new GSFOID(4, 1, 1, 1)].collectedItems);
+		Assert.Equal(3, collected.quantity);
+		Assert.Equal(egg.objectId, collected.templateId);
+	}
+
+	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
+	{
+		GSFStoreItem item = new GSFStoreItem();
+		item.oid = id;
+		item.price = price;
+		item.salePrice = salePrice;
+		item.currencyID = new GSFOID(4, 89, 0, 1);
+		item.item = new GSFItem();
+		item.item.assetMap = new Dictionary<string, List<GSFAsset>>();
+		return item;
+	}
+
+	/// <summary>Lock rules in the shape LockRulesParser walks: ChildRules, RuleSets, Rules.</summary>
+	private static GSFRuleProperty Rules(params GSFRuleProperty[] rules)
+	{
+		GSFRuleProperty set = Node("Rules", new List<GSFRuleProperty>(rules));
+		GSFRuleProperty child = Node("RuleSets", new List<GSFRuleProperty>() { set });
+		return Node("ChildRules", new List<GSFRuleProperty>() { child });
+	}
+
+	private static GSFRuleProperty Node(string group, List<GSFRuleProperty> children)
+	{
+		GSFRuleProperty node = new GSFRuleProperty();
+		node.properties = new Dictionary<string, string>();
+		node.childrenGroup = new Dictionary<string, List<GSFRuleProperty>>() { { group, children } };
+		return node;
+	}
+
+	private static GSFRuleProperty Rule(string expression, int count, int current, bool satisfied)
+	{
+		GSFRuleProperty rule = new GSFRuleProperty();
+		rule.childrenGroup = new Dictionary<string, List<GSFRuleProperty>>();
+		rule.properties = new Dictionary<string, string>() { { "Expression", expression }, { "Count", count.ToString() }, { "CurrentCount", current.ToString() }, { "Satisfied", satisfied.ToString() }, { "Operator", ">=" } };
+		return rule;
+	}
+
+	/// <summary>Hands an answer built here to a job's own response handler, as the session does.</summary>
+	private static void Handle(object target, string handler, GSFUserService.GSFResponse body, GSFUserService.GSFRequest request, params object[] context)
+	{
+		GSFResponseMessage response = new GSFResponseMessage();
+		response.Body = body;
+		GSFRequestMessage sent = request == null ? null : new GSFRequestMessage(ServiceClass.UserServer, 0, request);
+		target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, new object[] { null, response, sent, context });
+	}
+}
