@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class Jobs37to48Tests
+{
+	public Jobs37to48Tests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Job 46: Microgame framework
+	[Fact]
+	public void MicroGameStarterReportsWinLoseAndAbortOnceEach()
+	{
+		List<IMicrogameResult> results = new List<IMicrogameResult>();
+		MicroGameStarter<BarMatchGame> won = new MicroGameStarter<BarMatchGame>();
+		won.Start(results.Add);
+		Assert.NotNull(GameObject.Find("Microgame").GetComponent<BarMatchGame>());
+		NotificationService<string>.Notify("WinBarMatchGame", null, NotificationMode.DONT_REQUIRE_LISTENER);
+		// The abort a closing game sends after its outcome is not reported a second time.
+		NotificationService<string>.Notify("AbortMG", null, NotificationMode.DONT_REQUIRE_LISTENER);
+
+		MicroGameStarter<BarMatchGame> lost = new MicroGameStarter<BarMatchGame>();
+		lost.Start(results.Add);
+		NotificationService<string>.Notify("LoseBarMatchGame", null, NotificationMode.DONT_REQUIRE_LISTENER);
+
+		MicroGameStarter<BarMatchGame> aborted = new MicroGameStarter<BarMatchGame>();
+		aborted.Start(results.Add);
+		NotificationService<string>.Notify("AbortMG", null, NotificationMode.DONT_REQUIRE_LISTENER);
+
+		Assert.Equal(3, results.Count);
+		Assert.True(results[0].HasWon && !results[0].WasAborted);
+		Assert.False(results[1].HasWon || results[1].WasAborted);
+		Assert.True(results[2].WasAborted);
+	}
+
+	// Job 47: Microgame: Bar match (timing)
+	[Fact]
+	public void BarMatchMarksAHitInTheZoneAndLosesOnAMiss()
+	{
+		// A still marker centred at x 110 on a bar from 100 to 500.
+		BarMatchGame hitGame = StartBarMatch(0f, null);
+		Press();
+		RunFrames(40);
+		UIWidget point = UIManager.Instance.root.FindWidget("Try 10-5");
+		Assert.True(point.FindWidget("Check Mark").visible);
+		Assert.False(UIManager.Instance.root.FindWidget("Try 10-6").visible);
+		UnityEngine.Object.Destroy(hitGame.gameObject);
+		UIManager.Instance.root.FindWidget("root uiwidget MicroTiming_Layout").DestroySelf();
+		RunFrames(1);
+
+		// The zone at the far end: the press misses and, with no errors allowed, the game is lost.
+		List<IMicrogameResult> results = new List<IMicrogameResult>();
+		StartBarMatch(1f, results.Add);
+		Press();
+		Assert.True(GameTestSupport.RunUntil(() => results.Count > 0, 120));
+		Assert.False(results[0].HasWon);
+	}
+
+	// Job 48: Microgame: Connect the dots
+	[Fact]
+	public void ConnectTheDotsRevealsSegmentsInOrderAndWinsOnTheFinishedPicture()
+	{
+		NeedUI();
+		List<IMicrogameResult> results = new List<IMicrogameResult>();
+		ConnectTheDotsGameConfiguration config = new ConnectTheDotsGameConfiguration();
+		config.configImage = "star";
+		config.imageClosed = false;
+		MicroGameStarter<ConnectTheDotsGame> starter = new MicroGameStarter<ConnectTheDotsGame>();
+		starter.Initialize(config);
+		starter.Start(results.Add);
+		ConnectTheDotsGame game = GameObject.Find("Microgame").GetComponent<ConnectTheDotsGame>();
+		string canvas = Widget("UISubPicture", "FinishedCanvas", 0, 50) + Widget("UITextArea", "NodeCaptionTemplate", 0, 5);
+		for (int i = 0; i < 3; i++)
+		{
+			canvas += Widget("UISubPicture", "Dot" + i, 20 * i, 20 * i + 5) + Widget("UISubPicture", "Segment" + i, 0, 50);
+		}
+		game.ImageLayoutLoaded("CTD_star_Layout.txt", Layout("CTD_star_Layout", "UIWidget = DrawingCanvas\n{\n" + canvas + "}\n"), null);
+		game.LayoutLoaded("MicroConnectTheDots_Layout.txt", Layout("ConnectTheDotsContainer", Widget("UISubPicture", "CTD_Container", 0, 100)), null);
+		UIWidget container = UIManager.Instance.root.FindWidget("CTD_Container");
+		foreach (UIWidget segment in container.children)
+		{
+			segment.visible = false;
+		}
+
+		Click(container, "Dot0");
+		Click(container, "Dot2");
+		Assert.True(container.FindWidget("Segment0").visible);
+		Assert.False(container.FindWidget("Segment2").visible);
+		// A wrong dot's number turns red.
+		Color caption = ((UITextArea)container.FindWidget("Dot2_NodeCaption")).textColor;
+		Assert.True(caption.r >= 1f && caption.g == 0f);
+		Click(container, "Dot1");
+		Click(container, "Dot2");
+		Assert.True(container.FindWidget("Segment2").visible);
+		Assert.True(container.FindWidget("FinishedCanvas").visible);
+		Click(container, "FinishedCanvas");
+		Assert.True(results.Count == 1 && results[0].HasWon);
+	}
+
+	private static void Click(UIWidget container, string name)
+	{
+		UIWidget widget = container.FindWidget(name);
+		widget.GetScript<USEventListener>().onMouseButton(widget, KeyCode.Mouse0, Vector2.zero, false);
+	}
+
+	private static TreeNode Layout(string root, string children)
+	{
+		string text = "Layout\n{\nUIWidget = root uiwidget " + root + "\n{\n" + children + "}\n}\n";
+		return TreeNode.FromBytes(Encoding.UTF8.GetBytes(text));
+	}
+
+	private static void NeedUI()
+	{
+		if (UIManager.Instance == null)
+		{
+			new GameObject("UI").AddComponent<UIManager>();
+		}
+	}
+
+	private static BarMatchGame StartBarMatch(float position, CallbackDelegate<IMicrogameResult> finished)
+	{
+		NeedUI();
+		BarMatchGameConfiguration config = new BarMatchGameConfiguration();
+		config.velocity = 0f;
+		config.positionPercentage = position;
+		config.sizeDynamic = false;
+		MicroGameStarter<BarMatchGame> starter = new MicroGameStarter<BarMatchGame>();
+		starter.Initialize(config);
+		starter.Start(finished ?? delegate(IMicrogameResult r) { });
+		BarMatchGame game = GameObject.Find("Microgame").GetComponent<BarMatchGame>();
+		game.LayoutLoaded("MicroTiming001_Layout.txt", BarMatchLayout(), null);
+		RunFrames(2);
+		return game;
+	}
+
+	private static void Press()
+	{
+		UIWidget button = UIManager.Instance.root.FindWidget("Red Button");
+		button.GetScript<USEvent>().OnMouseDownEvent(button);
+	}
+
+	private static TreeNode BarMatchLayout()
+	{
+		StringBuilder text = new StringBuilder();
+		text.Append("Layout\n{\nUIWidget = root uiwidget MicroTiming_Layout\n{\n");
+		text.Append(Widget("UISubPicture", "Bar", 100, 500));
+		text.Append(Widget("UISubPicture", "Marker", 100, 120));
+		text.Append(Widget("UISubPicture", "HotSpotLeft", 0, 10));
+		text.Append(Widget("UISubPicture", "HotSpot", 10, 20));
+		text.Append(Widget("UISubPicture", "HotSpotRight", 20, 30));
+		text.Append(Widget("UIButton", "Red Button", 520, 560));
+		text.Append("UIWidget = Tries10\n{\n");
+		for (int i = 1; i <= 10; i++)
+		{
+			text.Append("UIWidget = Try 10-" + i + "\n{\n");
+			foreach (string part in new string[] { "Check Mark", "X Mark", "Glowing", "Blank" })
+			{
+				text.Append(Widget("UISubPicture", part, 0, 10));
+			}
+			text.Append("}\n");
+		}
+		text.Append("}\n}\n}\n");
+		return TreeNode.FromBytes(Encoding.UTF8.GetBytes(text.ToString()));
+	}
+
+	private static string Widget(string type, string name, int left, int right)
+	{
+		return type + " = " + name + "\n{\nLeft = 0, " + left + "\nRight = 0, " + right + "\nTop = 0, 100\nBottom = 0, 130\n}\n";
+	}
+
+	private static void RunFrames(int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			PlayerLoop.Frame();
+		}
+	}
+}
