@@ -11,6 +11,76 @@ public class Jobs37to48Tests
 		PlayerLoop.Reset();
 	}
 
+	// Job 37: Maze editor & maze play
+	[Fact]
+	public void SavingAMazeInTheLoadQueueEndsWithTheSavedPieces()
+	{
+		GameTestSupport.Connect();
+		GSFPlayerMaze maze = new GSFPlayerMaze();
+		maze.oid = new GSFOID(4, 40, 0, 3);
+		maze.name = "maze.interior.home";
+		maze.mazePieces = new List<GSFPlayerMazePiece>();
+		for (int i = 0; i < 2; i++)
+		{
+			GSFPlayerMazePiece piece = new GSFPlayerMazePiece();
+			piece.objectId = new GSFOID(4, 41, 0, 10 + i);
+			piece.ordinal = (short)i;
+			maze.mazePieces.Add(piece);
+		}
+		List<GSFPlayerMazePiece> saved = null;
+		bool finished = false;
+		CallbackDelegate<List<GSFPlayerMazePiece>> onSaved = delegate(List<GSFPlayerMazePiece> pieces) { saved = pieces; };
+		NotificationService<List<GSFPlayerMazePiece>>.AddListener("SaveMazeItemEvent", onSaved);
+		// The load queue steps on the updater's frame events.
+		new GameObject("_Config").AddComponent<AWSUpdater>();
+		LoadQueue queue = new LoadQueue("Jobs37to48.SaveMaze");
+		queue.mCallback = delegate(LoadQueue q, bool cancelled, object param) { finished = !cancelled; };
+		queue.AddLoadCommand(new SaveMazeCommand(maze, null, null), true);
+
+		Assert.True(GameTestSupport.RunUntil(() => finished));
+		NotificationService<List<GSFPlayerMazePiece>>.RemoveListener("SaveMazeItemEvent", onSaved);
+		Assert.Equal(new GSFOID(4, 41, 0, 11), saved[1].objectId);
+	}
+
+	// Job 39: Gifting & dynamic surprises
+	[Fact]
+	public void ReceivedGiftsSplitIntoSystemAndPlayerPiles()
+	{
+		GameTestSupport.Connect();
+		List<GSFPlayerGift> playerGifts = null;
+		CallbackDelegate<List<GSFPlayerGift>> onGifts = delegate(List<GSFPlayerGift> gifts) { playerGifts = gifts; };
+		NotificationService<List<GSFPlayerGift>>.AddListener("GetPlayerReceivedGiftsEvent", onGifts);
+		GiftingSvcManager.Instance.GetPlayerReceivedGifts(GSFPlayerGiftAction.UNOPENED, null);
+
+		Assert.True(GameTestSupport.RunUntil(() => playerGifts != null));
+		NotificationService<List<GSFPlayerGift>>.RemoveListener("GetPlayerReceivedGiftsEvent", onGifts);
+		// The gift an NPC gave goes to the system pile; the one a player gave to the player pile.
+		Assert.Equal(new GSFOID(4, 64, 0, 1), playerGifts[0].oid);
+		Assert.Equal(1, GiftingSvcManager.Instance.numPlayerReceivedGifts);
+		Assert.Equal(1, GiftingSvcManager.Instance.numSystemReceivedGifts);
+	}
+
+	// Job 40: Trading
+	[Fact]
+	public void TradingFetchesAndCachesThePartnersItemInTheTradeQuest()
+	{
+		GameTestSupport.Connect();
+		ClientLFGManager lfg = new ClientLFGManager();
+		GSFQuest quest = null;
+		lfg.SetLFGContext(new GSFOID(4, 1, 1, 1), new GSFOID(4, 53, 0, 9), delegate(GSFQuest q, GSFOID id) { quest = q; });
+		Assert.True(GameTestSupport.RunUntil(() => quest != null));
+
+		TradingServicesManager trading = new TradingServicesManager();
+		trading.Initialize(lfg);
+		GSFSynchronizableObject fetched = null;
+		GSFOID item = new GSFOID(4, 55, 0, 300);
+		trading.GetItem(item, delegate(GSFSynchronizableObject o, object data) { fetched = o; }, null);
+		Assert.True(GameTestSupport.RunUntil(() => fetched != null));
+		Assert.Equal(item, fetched.instanceID);
+		Assert.Same(fetched, trading.GetCachedItem(item));
+		Assert.Null(trading.GetCachedItem(new GSFOID(4, 55, 0, 301)));
+	}
+
 	// Job 46: Microgame framework
 	[Fact]
 	public void MicroGameStarterReportsWinLoseAndAbortOnceEach()
