@@ -42,6 +42,31 @@ public class Jobs37to48Tests
 		Assert.Equal(new GSFOID(4, 41, 0, 11), saved[1].objectId);
 	}
 
+	// Job 38: Buildings & building minigames
+	[Fact]
+	public void BuildingLoaderPutsTheStageModelInItsContainer()
+	{
+		BuildingManager.Instance.Reset();
+		BuildingManager.Building building = new BuildingManager.Building();
+		GSFAsset stage = new GSFAsset();
+		stage.resName = "hut_stage1.unity3d";
+		building.completionAssets[0] = stage;
+		building.buildingContainer = new GameObject("Building_7");
+		bool loaded = false;
+		CallbackDelegate<bool> onLoaded = delegate(bool done) { loaded = done; };
+		NotificationService<bool>.AddListener("BuildingsLoaded", onLoaded);
+		GameObject model = new GameObject("HutModel");
+		building.buildingContainer.AddComponent<BuildingLoader>().LoadBuilding(building, "hut_stage1.unity3d", model);
+
+		Assert.True(GameTestSupport.RunUntil(() => loaded, 20));
+		NotificationService<bool>.RemoveListener("BuildingsLoaded", onLoaded);
+		// A copy of the model, renamed after its container, sits under it; the loader is gone.
+		Assert.NotSame(model, building.buildingModel);
+		Assert.Equal("Sub_Building_7", building.buildingModel.name);
+		Assert.Same(building.buildingContainer.transform, building.buildingModel.transform.parent);
+		Assert.Null(building.buildingContainer.GetComponent<BuildingLoader>());
+	}
+
 	// Job 39: Gifting & dynamic surprises
 	[Fact]
 	public void ReceivedGiftsSplitIntoSystemAndPlayerPiles()
@@ -79,6 +104,59 @@ public class Jobs37to48Tests
 		Assert.Equal(item, fetched.instanceID);
 		Assert.Same(fetched, trading.GetCachedItem(item));
 		Assert.Null(trading.GetCachedItem(new GSFOID(4, 55, 0, 301)));
+	}
+
+	// Job 41: Voting
+	[Fact]
+	public void VotingItemShowsTheTotalsAndClosesAfterAVote()
+	{
+		GameTestSupport.Connect();
+		GSFPlayerMaze previous = MazeManager.Instance.playerMaze;
+		GSFPlayerMaze maze = new GSFPlayerMaze();
+		maze.oid = new GSFOID(4, 40, 0, 3);
+		maze.homeTheme = new GSFHomeTheme();
+		maze.homeTheme.oid = new GSFOID(4, 42, 0, 1);
+		MazeManager.Instance.playerMaze = maze;
+		try
+		{
+			GameObject yardItem = new GameObject("VotingYardItem");
+			GameObject icon = new GameObject("votingIcon");
+			icon.transform.parent = yardItem.transform;
+			GameObject counterObject = new GameObject("Counter");
+			counterObject.transform.parent = yardItem.transform;
+			CounterUpdater counter = counterObject.AddComponent<CounterUpdater>();
+			VotingItem voting = yardItem.AddComponent<VotingItem>();
+
+			Assert.True(GameTestSupport.RunUntil(() => counter.publicCount == 7));
+			Assert.True(icon.activeSelf);
+			voting.StartScript();
+			Assert.True(GameTestSupport.RunUntil(() => counter.publicCount == 8));
+			Assert.False(icon.activeSelf);
+			UnityEngine.Object.Destroy(yardItem);
+			PlayerLoop.Frame();
+		}
+		finally
+		{
+			MazeManager.Instance.playerMaze = previous;
+		}
+	}
+
+	// Job 42: Notifications & message center
+	[Fact]
+	public void GlobalAnnouncementsAreKeptInTheirOrder()
+	{
+		GameTestSupport.Connect();
+		new GameObject("_Config").AddComponent<AWSUpdater>();
+		bool finished = false;
+		LoadQueue queue = new LoadQueue("Jobs37to48.Announcements");
+		queue.mCallback = delegate(LoadQueue q, bool cancelled, object param) { finished = !cancelled; };
+		queue.AddLoadCommand(new LoadGlobalAnnouncementsCommand(), true);
+
+		Assert.True(GameTestSupport.RunUntil(() => finished));
+		List<LoginAnnouncement> shown = LoginAnnouncementManager.Instance.globalAnnouncements;
+		Assert.Equal(2, shown.Count);
+		Assert.Equal(new GSFOID(4, 120, 0, 1), shown[0].oid);
+		Assert.Equal(2, shown[1].ordinal);
 	}
 
 	// Job 46: Microgame framework
