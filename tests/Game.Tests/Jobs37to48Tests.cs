@@ -159,6 +159,31 @@ public class Jobs37to48Tests
 		Assert.Equal(2, shown[1].ordinal);
 	}
 
+	// Job 45: Mini-game framework
+	[Fact]
+	public void MiniGameStartsOnTheServerAndEndsOnce()
+	{
+		GameTestSupport.Connect();
+		MiniGameServiceManager games = MiniGameServiceManager.Instance;
+		bool unknownRefused = false;
+		games.StartGame("no such game", delegate(GSFGame g, GSFOID history) { unknownRefused = g == null && history == null; }, null);
+		Assert.True(unknownRefused);
+
+		GSFGame started = null;
+		List<bool?> ends = new List<bool?>();
+		games.StartGame(new GSFOID(4, 30, 0, 5), delegate(GSFGame g, GSFOID history) { started = g; }, ends.Add);
+		Assert.True(GameTestSupport.RunUntil(() => started != null));
+		Assert.Equal(new GSFOID(4, 30, 0, 5), games.currentGameId);
+
+		games.EndGame(true, 10, new List<GSFGameStage>());
+		Assert.True(GameTestSupport.RunUntil(() => ends.Count > 0));
+		Assert.Null(games.currentGameId);
+		// A game that has ended is not ended again.
+		games.EndGame(true, 10, new List<GSFGameStage>());
+		GameTestSupport.RunUntil(() => false, 10);
+		Assert.Equal(new List<bool?> { true }, ends);
+	}
+
 	// Job 46: Microgame framework
 	[Fact]
 	public void MicroGameStarterReportsWinLoseAndAbortOnceEach()
