@@ -1,0 +1,166 @@
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class Jobs49to59Tests
+{
+	public Jobs49to59Tests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	private static TreeNode ConfigNode(string lines)
+	{
+		return TreeNode.FromBytes(Encoding.UTF8.GetBytes("Config\n{\n" + lines + "}\n")).GetChild("Config");
+	}
+
+	private static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) PlayerLoop.Frame();
+	}
+
+	// Job 50: Microgame: Neighbour swap
+	[Fact]
+	public void NeighbourSwapCutsTheScreenIntoTilesWithArrowsBetweenNeighboursAndShufflesThem()
+	{
+		NeighborSwapGameScript swap = new GameObject("swap").AddComponent<NeighborSwapGameScript>();
+		swap.horizontalArrow = new GameObject("HArrow");
+		swap.verticalArrow = new GameObject("VArrow");
+		swap.sx = 2;
+		swap.sy = 2;
+		bool textureReady = false;
+		swap.StartGame(() => textureReady = true);
+
+		Frames(10);
+		Assert.True(textureReady);
+		GameObject board = GameObject.Find("Painting puzzle base");
+		Assert.NotNull(board);
+		NeighborSwapArrowScript[] arrows = board.GetComponentsInChildren<NeighborSwapArrowScript>();
+		Assert.Equal(new[] { "0-1", "0-2", "1-3", "2-3" }, arrows.Select(a => a.n0 + "-" + a.n1).OrderBy(s => s).ToArray());
+
+		// Two shufflers swap tiles for a while; play never starts on the solved order, so some
+		// tile ends up away from its own slot.
+		Frames(120);
+		Vector3[] home = { new Vector3(-0.25f, -0.25f, 0f), new Vector3(0.25f, -0.25f, 0f), new Vector3(-0.25f, 0.25f, 0f), new Vector3(0.25f, 0.25f, 0f) };
+		bool moved = false;
+		for (int i = 0; i < 4; i++)
+		{
+			Vector3 p = board.transform.Find(i.ToString()).localPosition;
+			moved |= Mathf.Abs(p.x - home[i].x) > 0.1f || Mathf.Abs(p.y - home[i].y) > 0.1f;
+		}
+		Assert.True(moved);
+	}
+
+	// Job 52: Microgame: Gesture
+	[Fact]
+	public void GestureGameIsWonBySwipingInTheConfiguredDirection()
+	{
+		GestureGameConfiguration config = new GestureGameConfiguration();
+		config.Serialize(ConfigNode("Direction = TopLeft\n"));
+		MicroGameStarter<GestureGame> starter = new MicroGameStarter<GestureGame>();
+		starter.Initialize(config);
+		IMicrogameResult result = null;
+		starter.Start(r => result = r);
+		GameObject.Find("Microgame").GetComponent<GestureGame>().microgameWidget = new UIWidget();
+		Assert.Equal(135f, GameObject.Find("Microgame").GetComponent<USGestureDetection>().LineAngle, 3);
+
+		// A swipe to the right is not the asked direction; up and to the left is.
+		Swipe(new Vector3(100, 100, 0), new Vector3(300, 100, 0));
+		Assert.Null(result);
+		Swipe(new Vector3(300, 100, 0), new Vector3(200, 200, 0));
+		Assert.NotNull(result);
+		Assert.True(result.HasWon);
+	}
+
+	private static void Swipe(Vector3 from, Vector3 to)
+	{
+		Input.SetMousePosition(from);
+		Input.SetMouseButton(0, true);
+		PlayerLoop.Frame();
+		Input.SetMousePosition(to);
+		Input.SetMouseButton(0, false);
+		PlayerLoop.Frame();
+	}
+
+	// Job 53: Microgame: Item delivery
+	[Fact]
+	public void ItemDeliveryIsWonWhenTheItemReachesTheReceiverAndStartsItsTrigger()
+	{
+		ItemDeliveryGameConfiguration config = new ItemDeliveryGameConfiguration();
+		config.Serialize(ConfigNode("Trigger_Script = OpenGate\nHit_Event = GateHit\n"));
+		MicroGameStarter<ItemDeliveryGame> starter = new MicroGameStarter<ItemDeliveryGame>();
+		starter.Initialize(config);
+		IMicrogameResult result = null;
+		starter.Start(r => result = r);
+		bool hit = false;
+		CallbackDelegate<bool> onHit = b => hit = true;
+		NotificationService<bool>.AddListener("GateHit", onHit);
+
+		GameObject receiver = new GameObject("receiver");
+		LDSimpleTrigger other = receiver.AddComponent<LDSimpleTrigger>();
+		other.scriptName = "Other";
+		LDSimpleTrigger gate = receiver.AddComponent<LDSimpleTrigger>();
+		gate.scriptName = "OpenGate";
+		NotificationService<GameObject>.Notify(ItemDeliveryGame.DeliveryNotification, receiver);
+		NotificationService<bool>.RemoveListener("GateHit", onHit);
+
+		Assert.True(result.HasWon);
+		Assert.True(hit);
+		PlayerLoop.Frame();
+		Assert.Null(GameObject.Find("Microgame"));
+	}
+
+	// Job 58: Minigame: AngryNix (cannon/tower)
+	[Fact]
+	public void AngryNixTowerIsBuiltFromBricksOnItsBaseWithTheAICannonAimedAtThePlayer()
+	{
+		GameObject brick = new GameObject("brick");
+		brick.AddComponent<Rigidbody>().mass = 2f;
+		GameObject cannon = new GameObject("cannon");
+		cannon.AddComponent<AICannonController>().enabled = false;
+		GameObject player = new GameObject("player cannon");
+		GameObject bricks = new GameObject("bricks");
+		GameObject baseObject = new GameObject("tower base");
+		baseObject.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 6f);
+		Tower tower = baseObject.AddComponent<Tower>();
+		tower.sampleBrick = brick;
+		tower.Cannon = cannon;
+		tower.FlagPrefab = new GameObject("flag");
+		tower.PlayerCannonToTarget = player;
+		tower.parentObject = bricks.transform;
+
+		PlayerLoop.Frame();
+
+		// 15 high in 0.5 bricks: 28 wall courses of 4 walls x 5 bricks, 4 platform slabs and the
+		// 20 teeth of an 11 x 11 ring.
+		Rigidbody[] built = bricks.GetComponentsInChildren<Rigidbody>();
+		Assert.Equal(28 * 4 * 5 + 4 + 20, built.Length);
+		Assert.All(built, rb => Assert.True(rb.isKinematic));
+		Assert.Equal(20, built.Count(rb => rb.mass == 1f));
+		AICannonController ai = Object.FindObjectsOfType<AICannonController>().First(c => c.gameObject != cannon);
+		Assert.Same(player, ai.Player);
+	}
+
+	// Job 59: Minigame: Egg drop
+	[Fact]
+	public void EggDropTakesTheTaskLevelsSettingsWithOutOfRangeValuesReplaced()
+	{
+		GameObject miniGame = new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT);
+		EggDropGameSettingsScript settings = miniGame.AddComponent<EggDropGameSettingsScript>();
+		settings.Levels = new[]
+		{
+			new EggDropGameSettingsScript.Level { objectDropRate = 2f, decoyDropRatio = 0.9f, objectFallSpeed = 0.8f, windTimer = 3f, catchesRequired = 20, errorsAllowed = 4 },
+			new EggDropGameSettingsScript.Level { objectDropRate = 3f, decoyDropRatio = 0.3f, objectFallSpeed = 1f, windTimer = 2f, catchesRequired = 30, errorsAllowed = 3 },
+		};
+		PlayerLoop.Frame();
+
+		EggdropGameMiniGame game = new EggdropGameMiniGame();
+		game.EnterGame();
+		// No task: difficulty 1, the first level; its decoy ratio past 0.4 became the easiest 0.1.
+		Assert.Equal(0.8f, EggDropGameDifficultySettings.Instance.objectFallSpeed);
+		Assert.Equal(20, EggDropGameDifficultySettings.Instance.catchesRequired);
+		Assert.Equal(0.1f, EggDropGameDifficultySettings.Instance.decoyDropRatio);
+		game.ExitGame();
+	}
+}
