@@ -20,6 +20,46 @@ public class Jobs49to59Tests
 		for (int i = 0; i < n; i++) PlayerLoop.Frame();
 	}
 
+	// Job 49: Microgame: Match / memo / sequence games
+	[Fact]
+	public void MemoBoardDealsPairsTurnsMismatchesBackAndReportsWhenAllPairsAreFound()
+	{
+		new GameObject("UI").AddComponent<UIManager>();
+		new GameObject("Microgame").AddComponent<MemoGame>();
+		UIWidget root = new UIWidget();
+		root.SerializeFrom(TreeNode.FromBytes(Encoding.UTF8.GetBytes(
+			"MemoBoard = board\n{\nRows = 2\nColumns = 2\nGrid Item\n{\nMemoCell = cell\n{\nUISubPicture = icon\n}\n}\nScript = MemoPupulator\n}\n")));
+		MemoCell[] cells = root.FindWidget("board").children.Cast<MemoCell>().ToArray();
+		// Two pairs of fruit dealt on the 2 x 2 board.
+		Assert.Equal(2, cells.Select(c => c.icon).Distinct().Count());
+		Assert.All(cells.GroupBy(c => c.icon), g => Assert.Equal(2, g.Count()));
+		MemoCell a = cells[0];
+		MemoCell twin = cells.Skip(1).First(c => c.icon == a.icon);
+		MemoCell[] others = cells.Where(c => c.icon != a.icon).ToArray();
+		bool allFound = false;
+		CallbackDelegate<string> onAll = m => allFound = true;
+		NotificationService<string>.AddListener("All Pairs Found", onAll);
+
+		// A wrong second card turns both back over two seconds later.
+		Turn(a);
+		Turn(others[0]);
+		Frames(70);
+		Turn(a);
+		Turn(twin);
+		Turn(others[0]);
+		Turn(others[1]);
+		Assert.False(allFound);
+		Frames(70);
+		NotificationService<string>.RemoveListener("All Pairs Found", onAll);
+		Assert.True(allFound);
+	}
+
+	private static void Turn(MemoCell cell)
+	{
+		cell.OnHover(true);
+		cell.OnMouseClick(KeyCode.Mouse0, Vector2.zero);
+	}
+
 	// Job 50: Microgame: Neighbour swap
 	[Fact]
 	public void NeighbourSwapCutsTheScreenIntoTilesWithArrowsBetweenNeighboursAndShufflesThem()
@@ -50,6 +90,42 @@ public class Jobs49to59Tests
 			moved |= Mathf.Abs(p.x - home[i].x) > 0.1f || Mathf.Abs(p.y - home[i].y) > 0.1f;
 		}
 		Assert.True(moved);
+	}
+
+	// Job 51: Microgame: Puzzles (jigsaw, rotate, swap, doodle box)
+	[Fact]
+	public void SwapPuzzleIsSolvedByClickingTilesIntoTheirOwnCells()
+	{
+		new GameObject("UI").AddComponent<UIManager>();
+		PuzzleGameConfiguration config = new PuzzleGameConfiguration();
+		config.Serialize(ConfigNode("GameClassName = PuzzleSwap\n"));
+		PuzzleGame game = new GameObject("Microgame").AddComponent<PuzzleGame>();
+		game.SetConfiguration(config);
+		PuzzleSwap puzzle = Assert.IsType<PuzzleSwap>(game.mPuzzleGame);
+		puzzle.texture = new Texture2D(64, 64);
+		puzzle.StartGame(new UIWidget());
+		Frames(2);
+
+		// Each tile is clicked, then the cell it belongs in; the two tiles trade places.
+		System.Reflection.FieldInfo field = typeof(PuzzleSwap).GetField("position", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		for (int tile = 0; tile < 4; tile++)
+		{
+			Vector2 shownAt = ((Vector2[][])field.GetValue(puzzle))[tile / 2][tile % 2];
+			if (shownAt == new Vector2(tile / 2, tile % 2)) continue;
+			Assert.False(puzzle.showDone);
+			ClickCell((int)shownAt.x, (int)shownAt.y);
+			ClickCell(tile / 2, tile % 2);
+			Frames(20);
+		}
+		Assert.True(puzzle.showDone);
+	}
+
+	private static void ClickCell(int row, int column)
+	{
+		// 32-pixel cells from the top left of the screen; Input's y counts from the bottom.
+		Input.SetMousePosition(new Vector3(column * 32 + 16, Screen.height - (row * 32 + 16), 0));
+		Input.ClickMouse(0);
+		Frames(2);
 	}
 
 	// Job 52: Microgame: Gesture
