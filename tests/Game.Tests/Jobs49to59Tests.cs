@@ -187,6 +187,48 @@ public class Jobs49to59Tests
 		Assert.Null(GameObject.Find("Microgame"));
 	}
 
+	// Job 54: Minigame: Marbles
+	[Fact]
+	public void MarblesComputerShootsOnItsTurnThenHandsTheRoundBackWithANewSparkMarble()
+	{
+		new GameObject("MiniGameCamera");
+		new GameObject("_WalkAroundCameraTarget");
+		new GameObject("_GameSetting").AddComponent<MarblesGameSettingScript>();
+		GameObject player = new GameObject("Player1", typeof(Rigidbody), typeof(MarblesPlayerScript));
+		GameObject computer = new GameObject("Player2", typeof(Rigidbody), typeof(MarblesAIScript));
+		computer.transform.position = new Vector3(10f, 6f, 0f);
+		GameObject near = new GameObject("M0", typeof(Rigidbody), typeof(MarbleScript));
+		near.transform.position = new Vector3(8f, 6f, 0f);
+		GameObject far = new GameObject("M1", typeof(Rigidbody), typeof(MarbleScript));
+		far.transform.position = new Vector3(-12f, 6f, 0f);
+		new GameObject("Marbles").AddComponent<MarblesMainMonoBehavior>();
+		PlayerLoop.Frame();
+		MarblesGameManager game = MarblesSingleton<MarblesGameManager>.Instance;
+		MarbleManager marbles = MarblesSingleton<MarbleManager>.Instance;
+		try
+		{
+			marbles.marbleNames.AddRange(new[] { "M0", "M1" });
+			MarblesSingleton<MarblesPlayerManager>.Instance.SwitchPlayer();
+			game.gameStatus = MarblesGameManager.GameStatus.Player2Turn;
+
+			Assert.Same(near, computer.GetComponent<MarblesAIScript>().GetNearestMarble());
+			PlayerLoop.Frame();
+			PlayerLoop.Frame();
+			Assert.Equal(MarblesGameManager.GameStatus.Player2Shooting, game.gameStatus);
+			// Nothing rolls, so after the shot's 0.3 seconds the round goes back to player 1.
+			Frames(12);
+			Assert.Equal(MarblesGameManager.GameStatus.Player1Turn, game.gameStatus);
+			Assert.Equal(1, MarblesSingleton<MarblesPlayerManager>.Instance.currentPlayer);
+			Assert.NotNull(player.GetComponent<MarblesArrowScript>());
+			Assert.NotNull(far.GetComponent<MarbleSparkScript>());
+		}
+		finally
+		{
+			marbles.marbleNames.Clear();
+			game.gameStatus = MarblesGameManager.GameStatus.Initial;
+		}
+	}
+
 	// Job 58: Minigame: AngryNix (cannon/tower)
 	[Fact]
 	public void AngryNixTowerIsBuiltFromBricksOnItsBaseWithTheAICannonAimedAtThePlayer()
