@@ -229,6 +229,41 @@ public class Jobs49to59Tests
 		}
 	}
 
+	// Job 55: Minigame: Fishing
+	[Fact]
+	public void FishingAsksTheStoreForTheCaughtFishsSellInformation()
+	{
+		GameTestSupport.Connect();
+		GSFResponseMessage answer = null;
+		new FishingServices().GetStoreItem(new GSFOID(7L), new GSFOID(42L), (session, response, request, context) => answer = response);
+
+		Assert.True(GameTestSupport.RunUntil(() => answer != null));
+		Assert.IsType<GSFSellItemInfoSvc.GSFResponse>(answer.Body);
+	}
+
+	// Job 56: Minigame: Prize wheel
+	[Fact]
+	public void PrizeWheelSpinsSeveralTurnsAndStopsOnTheSlotItReports()
+	{
+		GameObject wheel = new GameObject("wheel");
+		wheel.AddComponent<WheelSpinner>();
+		PlayerLoop.Frame();
+		int slot = 0;
+		CallbackDelegate<int> onStopped = s => slot = s;
+		NotificationService<int>.AddListener("WheelStopped", onStopped);
+
+		NotificationService<WheelGameUIManager.WheelSounds>.Notify("SpinWheel", new WheelGameUIManager.WheelSounds());
+		Frames(5);
+		Assert.Equal(0, slot);
+		Frames(600);
+		NotificationService<int>.RemoveListener("WheelStopped", onStopped);
+
+		// Three turns less the slot's tenth of a turn, plus half a turn.
+		Assert.InRange(slot, 1, 10);
+		float expected = (1260f - (slot - 1) * 36f) % 360f;
+		Assert.InRange(Mathf.DeltaAngle(wheel.transform.rotation.eulerAngles.z, expected), -1f, 1f);
+	}
+
 	// Job 58: Minigame: AngryNix (cannon/tower)
 	[Fact]
 	public void AngryNixTowerIsBuiltFromBricksOnItsBaseWithTheAICannonAimedAtThePlayer()
