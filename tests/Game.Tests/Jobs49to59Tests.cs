@@ -264,6 +264,28 @@ public class Jobs49to59Tests
 		Assert.InRange(Mathf.DeltaAngle(wheel.transform.rotation.eulerAngles.z, expected), -1f, 1f);
 	}
 
+	// Job 57: Minigame: Car driving
+	[Fact]
+	public void CarGameReportsItsRoundsTotalScoreToTheServerWhenLeft()
+	{
+		GameTestSupport.Connect();
+		new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT).AddComponent<CarTimerGameController>();
+		GSFGame started = null;
+		bool? completed = null;
+		bool ended = false;
+		MiniGameServiceManager.Instance.StartGame(new GSFOID(4, 20, 0, 1L), (game, history) => started = game, c => { completed = c; ended = true; });
+		Assert.True(GameTestSupport.RunUntil(() => started != null));
+
+		CarGameMiniGame car = new CarGameMiniGame();
+		car.EnterGame(true, 2);
+		car.EndGame(40);
+		car.EndGame(25);
+		car.ExitGame();
+		Assert.True(GameTestSupport.RunUntil(() => ended));
+		Assert.False(completed);
+		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
+	}
+
 	// Job 58: Minigame: AngryNix (cannon/tower)
 	[Fact]
 	public void AngryNixTowerIsBuiltFromBricksOnItsBaseWithTheAICannonAimedAtThePlayer()
