@@ -152,4 +152,180 @@ public class Jobs60to70Tests : IDisposable
 		Assert.Contains(drawn, d => d.kind == "Button" && d.text == "EXIT GAME");
 		Assert.Contains(drawn, d => d.kind == "Label" && d.text == "8");
 	}
+
+	// Job 64: Level-design scripts (LD*)
+	[Fact]
+	public void LeverTriggerOpensTheDoorThenItsTimedScriptChainsOnToTheNextAndFiresOnce()
+	{
+		GameObject door = new GameObject("Door");
+		door.SetActive(false);
+		GameObject lamp = new GameObject("Lamp");
+		GameObject lever = new GameObject("Lever");
+		LDSimpleTrigger trigger = lever.AddComponent<LDSimpleTrigger>();
+		trigger.triggerActive = true;
+		trigger.triggerEvent = "Jobs64.LeverPulled";
+		trigger.ldScriptList.Add("Open");
+		LDActivate open = lever.AddComponent<LDActivate>();
+		open.scriptName = "Open";
+		open.activate = true;
+		open.effectedGameObjects.Add(door);
+		open.duration = 0.05f;
+		open.nextScript = "Close";
+		LDActivate close = lever.AddComponent<LDActivate>();
+		close.scriptName = "Close";
+		close.effectedGameObjects.Add(lamp);
+		Frames(1);
+
+		NotificationService<bool>.Notify("Jobs64.LeverPulled", true);
+		Assert.True(door.activeSelf);
+		Assert.True(lamp.activeSelf);
+		Assert.Same(trigger, open.triggerParent);
+		Assert.False(trigger.triggerActive);
+
+		// Once Open's duration has run out, EndScript goes on to the next script, "Close".
+		Assert.True(GameTestSupport.RunUntil(() => !lamp.activeSelf, 200));
+
+		door.SetActive(false);
+		NotificationService<bool>.Notify("Jobs64.LeverPulled", true);
+		Assert.False(door.activeSelf);
+	}
+
+	// Job 65: Emotes
+	[Fact]
+	public void NpcEmotePlaysItsAnimationShowsItsPropAndSkipsAnEmoteWhoseClipIsMissing()
+	{
+		GameObject npc = new GameObject("NPC");
+		Animation animation = npc.AddComponent<Animation>();
+		animation.AddClip(new AnimationClip(), "wave");
+		GameObject hat = new GameObject("Hat");
+		hat.transform.parent = npc.transform;
+		hat.SetActive(false);
+		NPCEmotes emotes = npc.AddComponent<NPCEmotes>();
+		emotes.OnInit(npc);
+
+		emotes.SerializeFrom(Tree(
+			"NPCAnimations\n{\n" +
+			"\tNPCAnimation = idle\n\t{\n\t\tPercentage = 100\n\t\tProp = Hat\n\t\tEmote = Wave\n\t\t{\n\t\t\tAnimation = wave\n\t\t}\n\t}\n" +
+			"\tNPCAnimation = dance\n\t{\n\t\tPercentage = 100\n\t\tEmote = Salsa\n\t\t{\n\t\t\tAnimation = salsa\n\t\t}\n\t}\n" +
+			"}\n").children[0]);
+		Assert.True(emotes.ContainsEmote("idle"));
+		Assert.False(emotes.ContainsEmote("dance"));
+
+		emotes.PlayEmote("idle");
+		// The emote's animation reached the NPC, which cross-fades it in on the emote layer.
+		Assert.True(animation["wave"].enabled);
+		Assert.Equal(1, animation["wave"].layer);
+		Assert.True(hat.activeSelf);
+		// The clip has no length here, so the prop is put away on the next frames.
+		Frames(2);
+		Assert.False(hat.activeSelf);
+	}
+
+	// Job 66: Audio & music
+	[Fact]
+	public void LoadedOptionsSetEachAudioSourceByItsChannelAndMuteSilencesThem()
+	{
+		AudioSource music = NewSource("Theme", "BGM_town");
+		AudioSource dialog = NewSource("Guide", "DIAG_hello");
+		AudioSource sound = NewSource("Door", "SFX_creak");
+		music.spatialBlend = 1f;
+		SoundManager sm = SoundManager.Instance;
+		float[] saved = { sm.soundVolume, sm.musicVolume, sm.dialogsVolume, sm.volumeFactor };
+		OptionsLoader.Options savedOptions = OptionsLoader.Instance.options;
+		try
+		{
+			OptionsLoader.Instance.options = new OptionsLoader.Options();
+			OptionsLoader.Options.GameOptions game = OptionsLoader.Instance.options.AllGameOptions;
+			game.sfx = 40;
+			game.music = 80;
+			game.dialogue = -1;
+			sm.volumeFactor = 0.5f;
+
+			sm.onOptionsLoaded();
+			Assert.Equal(0.4f, sound.volume, 3);
+			Assert.Equal(0.4f, music.volume, 3);
+			Assert.Equal(0f, music.spatialBlend);
+			Assert.Equal(0f, dialog.volume);
+			Assert.Equal(0.4f, sm.GetVolumeFromTheClipName("BGM_forest"), 3);
+
+			SoundManager.IsMuted = true;
+			sm.ApplyAudioSettings(false);
+			Assert.Equal(0f, sound.volume);
+			Assert.Equal(0f, music.volume);
+		}
+		finally
+		{
+			SoundManager.IsMuted = false;
+			sm.soundVolume = saved[0];
+			sm.musicVolume = saved[1];
+			sm.dialogsVolume = saved[2];
+			sm.volumeFactor = saved[3];
+			OptionsLoader.Instance.options = savedOptions;
+		}
+	}
+
+	private static AudioSource NewSource(string name, string clip)
+	{
+		AudioSource source = new GameObject(name).AddComponent<AudioSource>();
+		source.clip = new AudioClip();
+		source.clip.name = clip;
+		source.volume = 0.9f;
+		return source;
+	}
+
+	// Job 67: Options & settings
+	[Fact]
+	public void SettingsCheckboxTurnsPlayerNamesOffInTheOptionsAndOnScreenNames()
+	{
+		OptionsLoader.Options savedOptions = OptionsLoader.Instance.options;
+		bool savedNames = ResolutionManager.Instance.playerNames;
+		bool savedFull = ResolutionManager.Instance.isFullScreen;
+		OptionsLoader.Instance.options = new OptionsLoader.Options();
+		ResolutionManager.Instance.playerNames = true;
+		ResolutionManager.Instance.isFullScreen = false;
+		try
+		{
+			GameObject config = new GameObject("_Config");
+			config.AddComponent<Config>();
+			UIManager ui = config.AddComponent<UIManager>();
+			StringBuilder text = new StringBuilder("Layout\n{\nUIFrame = root uiwidget Settings_Layout\n{\n");
+			text.Append("Left = 0, 0\nRight = 1, 0\nTop = 0, 0\nBottom = 1, 0\nReceives Events = Children Only\n");
+			int top = 10;
+			foreach (string option in new[] { "FullScreen", "PlayerNames", "Ads" })
+			{
+				foreach (string name in new[] { "Check " + option, "UnCheck " + option })
+				{
+					text.Append("UIButton = " + name + "\n{\nLeft = 0, 10\nRight = 0, 100\nTop = 0, " + top + "\nBottom = 0, " + (top + 20) + "\nReceives Events = All\n");
+					text.Append("Script = USEventDispatcher\n{\nEvent = Toggle" + option + "Event\n}\n}\n");
+					top += 30;
+				}
+			}
+			text.Append("Script = USSettingsManager\n}\n}\n");
+			ui.SerializeFrom(Tree(text.ToString()));
+			Frames(2);
+
+			// Windowed: the window opens with the full screen box unchecked.
+			Assert.False(ui.root.FindWidget("Check FullScreen").visible);
+			Assert.True(ui.root.FindWidget("UnCheck FullScreen").visible);
+			Assert.True(ui.root.FindWidget("Check PlayerNames").visible);
+
+			// A button takes no click in the half second after the last one (the start counts as one).
+			Frames(20);
+			Assert.True(GameHost.Click("Check PlayerNames"));
+			Frames(3);
+			Assert.False(ui.root.FindWidget("Check PlayerNames").visible);
+			Assert.True(ui.root.FindWidget("UnCheck PlayerNames").visible);
+			Assert.False(ResolutionManager.Instance.playerNames);
+			Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.playerNames);
+			Assert.False(EntityName.ShowAll);
+			ui.root.FindWidget("root uiwidget Settings_Layout").DestroySelf();
+		}
+		finally
+		{
+			OptionsLoader.Instance.options = savedOptions;
+			ResolutionManager.Instance.playerNames = savedNames;
+			ResolutionManager.Instance.isFullScreen = savedFull;
+			EntityName.ShowAll = savedNames;
+		}
+	}
 }
