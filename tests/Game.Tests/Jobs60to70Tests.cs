@@ -328,4 +328,138 @@ public class Jobs60to70Tests : IDisposable
 			EntityName.ShowAll = savedNames;
 		}
 	}
+
+	// Job 68: Web page / browser integration & ads
+	[Fact]
+	public void PageBlurReachesFocusListenersAndAnalyticsCodesGoOutOnceUntilCleared()
+	{
+		// The page tells the game of focus changes through _Config (its Start takes the focus).
+		Config config = new GameObject("_Config").AddComponent<Config>();
+		List<string> seen = new List<string>();
+		object id = BrowserWindow.Instance.AddOnFocus((focus, param, handle) => seen.Add(param + ":" + focus), "map");
+		Input.SetMousePosition(new Vector3(300f, 200f, 0f));
+		Frames(1);
+		config.SendMessage("OnBlur");
+		Assert.False(BrowserWindow.Instance.hasFocus);
+		Assert.True(BrowserWindow.Instance.RemoveOnFocus(id));
+		config.SendMessage("OnFocus");
+		Assert.Equal(new[] { "map:True", "map:False" }, seen);
+		Assert.False(BrowserWindow.Instance.RemoveOnFocus(id));
+
+		Analytics.Tracker saved = Analytics.gua;
+		Analytics.gua = new Analytics.Tracker();
+		try
+		{
+			BIManager.Instance.Clear();
+			BIManager.Instance.SendGoogleAnalyticsIfNeeded("/aw_map_open");
+			BIManager.Instance.SendGoogleAnalyticsIfNeeded("/aw_map_open");
+			BIManager.Instance.Clear();
+			BIManager.Instance.SendGoogleAnalyticsIfNeeded("/aw_map_open");
+			Assert.Equal(new[] { "screen /aw_map_open", "screen /aw_map_open" }, Analytics.gua.hits);
+
+			// An exception hit names the context, the message and the last file of the trace.
+			try { throw new InvalidOperationException("boom"); }
+			catch (Exception e) { BIManager.Instance.SendExceptionGoogleAnalytics("Map", e, true); }
+			Assert.Matches("^exception Map/boom/Jobs60to70Tests.cs:line [0-9]+ True$", Analytics.gua.hits[2]);
+		}
+		finally
+		{
+			Analytics.gua = saved;
+			BIManager.Instance.Clear();
+		}
+	}
+
+	// Job 69: Graphics & environment effects
+	[Fact]
+	public void FogZoneAppliesItsFogWhileThePlayerIsInsideAndRestoresTheSceneFogAfter()
+	{
+		bool fog = RenderSettings.fog;
+		Color color = RenderSettings.fogColor;
+		float density = RenderSettings.fogDensity;
+		try
+		{
+			RenderSettings.fog = false;
+			GameObject player = new GameObject("Player");
+			Collider body = player.AddComponent<CapsuleCollider>();
+			player.AddComponent<PlayerController>();
+			ModifyFog zone = new GameObject("Swamp").AddComponent<ModifyFog>();
+			zone.fogColor = new Color(0.1f, 0.3f, 0.1f, 1f);
+			zone.fogDensity = 0.2f;
+			Frames(1);
+
+			zone.SendMessage("OnTriggerEnter", body);
+			Frames(1);
+			Assert.True(RenderSettings.fog);
+			Assert.Equal(zone.fogColor, RenderSettings.fogColor);
+			Assert.Equal(0.2f, RenderSettings.fogDensity);
+
+			zone.SendMessage("OnTriggerExit", body);
+			Frames(1);
+			Assert.False(RenderSettings.fog);
+			Assert.Equal(color, RenderSettings.fogColor);
+			Assert.Equal(density, RenderSettings.fogDensity);
+		}
+		finally
+		{
+			RenderSettings.fog = fog;
+			RenderSettings.fogColor = color;
+			RenderSettings.fogDensity = density;
+		}
+	}
+
+	// Job 70: QA & debug tools
+	[Fact]
+	public void F2OpensTheQaMainPanelWhoseButtonSwapsItForTheNextPanelOnceClosed()
+	{
+		string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Jobs70-" + Guid.NewGuid().ToString("N"));
+		string layouts = System.IO.Path.Combine(root, "Assets", "Resources", "UI", "Layouts");
+		System.IO.Directory.CreateDirectory(layouts);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(layouts, "QATool_Layout.txt"), Panel("QATool_Layout", "QAToolsMain", "Open QA", "OpenQAPanel"));
+		System.IO.File.WriteAllText(System.IO.Path.Combine(layouts, "QATool_QAMenu_Layout.txt"), Panel("QATool_QAMenu_Layout", "QAToolsUI", "Close", "ClosePanel"));
+		string savedRoot = Resources.RootPath;
+		bool savedDebugger = Debugger.Instance.isEnabled;
+		Resources.RootPath = root;
+		try
+		{
+			new GameObject("_Config").AddComponent<Config>().gameObject.AddComponent<UIManager>();
+			QAToolsManager manager = new GameObject("QATools").AddComponent<QAToolsManager>();
+			Frames(1);
+			// The hot keys answer only with the debugger on (a settings code turns it on).
+			Debugger.Instance.isEnabled = true;
+
+			Input.PressKey(KeyCode.F2);
+			Assert.True(RunWithDownloads(() => manager.activeTool is QAToolsMain));
+			EventReceiver.TriggerEvent("OpenQAPanel: Click");
+			Assert.True(RunWithDownloads(() => manager.activeTool != null && manager.activeTool.GetType() == typeof(QAToolsUI)));
+			Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_Layout"));
+
+			EventReceiver.TriggerEvent("ClosePanel: Click");
+			Assert.True(RunWithDownloads(() => manager.activeTool == null));
+		}
+		finally
+		{
+			Resources.RootPath = savedRoot;
+			Debugger.Instance.isEnabled = savedDebugger;
+			System.IO.Directory.Delete(root, true);
+		}
+	}
+
+	/// <summary>Frames with the download manager's callbacks run each frame, as AWSUpdater does.</summary>
+	private static bool RunWithDownloads(Func<bool> done)
+	{
+		for (int i = 0; i < 60 && !done(); i++)
+		{
+			DownloadManager.Instance.Update();
+			PlayerLoop.Frame();
+		}
+		return done();
+	}
+
+	private static string Panel(string name, string script, string button, string eventName)
+	{
+		return "Layout\n{\nUIFrame = root uiwidget " + name + "\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\nReceives Events = Children Only\n" +
+			"UIButton = " + button + "\n{\nLeft = 0, 10\nRight = 0, 100\nTop = 0, 10\nBottom = 0, 30\nReceives Events = All\n" +
+			"Script = USEventDispatcher\n{\nEvent = " + eventName + "\n}\n}\n" +
+			"Script = " + script + "\n}\n}\n";
+	}
 }
