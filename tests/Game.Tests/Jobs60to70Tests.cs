@@ -1,0 +1,465 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// One test per job 60 to 70 of JOBS.md (jump game to QA tools), each through the job's own entry
+/// class on the engine stand-in, plus the rules those jobs rest on.
+/// </summary>
+public class Jobs60to70Tests : IDisposable
+{
+	public Jobs60to70Tests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	private static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++) PlayerLoop.Frame();
+	}
+
+	private static TreeNode Tree(string text)
+	{
+		return TreeNode.FromBytes(Encoding.UTF8.GetBytes(text));
+	}
+
+	// Job 60: Minigame: Jump game / Treasure hunter
+	[Fact]
+	public void TreasureHuntWinStopsTheRunnerAndSwingsTheCameraToTheWinView()
+	{
+		GameObject player = new GameObject("Player");
+		player.AddComponent<PlayerMovement>();
+		JumpGameCamera cam = new GameObject("Camera").AddComponent<JumpGameCamera>();
+		cam.target = player.transform;
+		cam.startCameraInPosition = true;
+		JumpGameController controller = new GameObject("Level").AddComponent<JumpGameController>();
+		Frames(1);
+		Assert.Equal(-3.5f, cam.transform.position.z, 3);
+
+		Input.SetAxis("Horizontal", 1f);
+		Frames(3);
+		float runX = player.transform.position.x;
+		Assert.True(runX > 0f);
+
+		// The treasure hunt reuses the jump game: its win goes through JumpGameController.
+		new TreasureHunterMinigame().WinGame();
+		Assert.Equal(controller.winCameraOffset, cam.offset);
+		Frames(60);
+		Assert.Equal(runX, player.transform.position.x);
+		Assert.InRange(cam.transform.position.z, -0.6f, -0.4f);
+		Input.SetAxis("Horizontal", null);
+	}
+
+	// Job 61: Minigame: Glider
+	[Fact]
+	public void GliderUpgradePurchasePaysInStarsIsSavedAndRaisesSpeedAndFuelOnLaunch()
+	{
+		UpgradeManager upgrades = new GameObject("Upgrade").AddComponent<UpgradeManager>();
+		GameObject game = new GameObject("GAME");
+		game.SetActive(false);
+		GameLogic logic = game.AddComponent<GameLogic>();
+		logic.glider = new GameObject("Glider").AddComponent<GliderController>();
+		logic.endScene = new GameObject("End");
+		logic.upgradeManager = upgrades;
+		logic.achievementManager = game.AddComponent<AchievementManager>();
+		logic.data = game.AddComponent<PersistentData>();
+		game.SetActive(true);
+		logic.data.Load(new List<string>());
+
+		PowerUpgrade power1 = new PowerUpgrade(2f, "Power 1", 10, 0);
+		PowerUpgrade power2 = new PowerUpgrade(3f, "Power 2", 100, 1);
+		FuelUpgrade fuel1 = new FuelUpgrade(15f, "Fuel 1", 10, 0);
+		upgrades.availableUpgrades.AddRange(new GHUpgrade[] { power1, power2, fuel1 });
+		Assert.Same(power1, upgrades.GetNextUpgrade("Power"));
+
+		logic.starsCollected = 120;
+		power1.Purchase();
+		power2.Purchase();
+		fuel1.Purchase();
+		Assert.Equal(0, logic.starsCollected);
+		Assert.Equal("1", PlayerPrefs.GetString(Configuration.gameNamePrefix + "Power 2"));
+		Assert.Null(upgrades.GetNextUpgrade("Power"));
+
+		// A later purchase replaces the earlier one in its slot: only Power 2 applies.
+		logic.upgradedGliderSpeed = 5f;
+		logic.fuel = 10f;
+		upgrades.ApplyUpgrades();
+		Assert.Equal(8f, logic.glider.maxSpeed);
+		Assert.Equal(25f, logic.fuel);
+		foreach (string key in new[] { "Power 1", "Power 2", "Fuel 1", "stars", "awCoins", "distance", "totalDistance", "numGlides", "awCoinsSent", "totalStars", "gameWins", "perfectLaunches", "GameData" })
+		{
+			PlayerPrefs.DeleteKey(Configuration.gameNamePrefix + key);
+		}
+	}
+
+	// Job 62: Minigame: Throwing
+	[Fact]
+	public void ThrowingGameEntryPutsTheCameraAtTheIntroHidesTheProjectileTemplateAndWinsOnce()
+	{
+		GameObject miniGame = new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT);
+		Camera camera = new GameObject(MiniGameManager.MINIGAME_CAMERA).AddComponent<Camera>();
+		camera.transform.parent = miniGame.transform;
+		GameObject thrower = new GameObject("Thrower");
+		thrower.transform.parent = miniGame.transform;
+		thrower.SetActive(false);
+		ThrowingGameScript script = thrower.AddComponent<ThrowingGameScript>();
+		script.charactersHand = new GameObject("Hand");
+		GameObject intro = new GameObject("CameraInitPosition");
+		intro.transform.parent = thrower.transform;
+		intro.transform.position = new Vector3(4f, 2f, -6f);
+		thrower.SetActive(true);
+		GameObject ball = new GameObject("Ball");
+		ball.AddComponent<ProjectileScript>();
+		ball.transform.parent = miniGame.transform;
+
+		ThrowingGameMiniGame game = new ThrowingGameMiniGame();
+		game.EnterGame();
+		Assert.Equal(new Vector3(4f, 2f, -6f), camera.transform.position);
+		Assert.Equal(ThrowingGameScript.States.LoadPrefabs, script.state);
+
+		// The first start finds the projectile template among the thrower's siblings and parks it.
+		Frames(1);
+		Assert.False(ball.activeSelf);
+		Assert.Equal(new Vector3(0f, 100f, 0f), ball.transform.position);
+
+		game.WinGame();
+		Assert.Equal(ThrowingGameScript.States.Won, script.state);
+		script.state = ThrowingGameScript.States.Done;
+		game.WinGame();
+		Assert.Equal(ThrowingGameScript.States.Done, script.state);
+		game.ExitGame();
+	}
+
+	// Job 63: Minigame: Ice cream (placeholder)
+	[Fact]
+	public void IceCreamShowsItsPointTotalAndAnExitButtonThroughTheMiniGameBehaviour()
+	{
+		IceCreamMiniGame game = new IceCreamMiniGame();
+		new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT).AddComponent<MiniGameBehaviour>().baseMiniGame = game;
+		game.GetPoint(5);
+		game.GetPoint(3);
+
+		Frames(1);
+		List<GUI.Drawn> drawn = GUI.drawn;
+		Assert.Contains(drawn, d => d.kind == "Button" && d.text == "EXIT GAME");
+		Assert.Contains(drawn, d => d.kind == "Label" && d.text == "8");
+	}
+
+	// Job 64: Level-design scripts (LD*)
+	[Fact]
+	public void LeverTriggerOpensTheDoorThenItsTimedScriptChainsOnToTheNextAndFiresOnce()
+	{
+		GameObject door = new GameObject("Door");
+		door.SetActive(false);
+		GameObject lamp = new GameObject("Lamp");
+		GameObject lever = new GameObject("Lever");
+		LDSimpleTrigger trigger = lever.AddComponent<LDSimpleTrigger>();
+		trigger.triggerActive = true;
+		trigger.triggerEvent = "Jobs64.LeverPulled";
+		trigger.ldScriptList.Add("Open");
+		LDActivate open = lever.AddComponent<LDActivate>();
+		open.scriptName = "Open";
+		open.activate = true;
+		open.effectedGameObjects.Add(door);
+		open.duration = 0.05f;
+		open.nextScript = "Close";
+		LDActivate close = lever.AddComponent<LDActivate>();
+		close.scriptName = "Close";
+		close.effectedGameObjects.Add(lamp);
+		Frames(1);
+
+		NotificationService<bool>.Notify("Jobs64.LeverPulled", true);
+		Assert.True(door.activeSelf);
+		Assert.True(lamp.activeSelf);
+		Assert.Same(trigger, open.triggerParent);
+		Assert.False(trigger.triggerActive);
+
+		// Once Open's duration has run out, EndScript goes on to the next script, "Close".
+		Assert.True(GameTestSupport.RunUntil(() => !lamp.activeSelf, 200));
+
+		door.SetActive(false);
+		NotificationService<bool>.Notify("Jobs64.LeverPulled", true);
+		Assert.False(door.activeSelf);
+	}
+
+	// Job 65: Emotes
+	[Fact]
+	public void NpcEmotePlaysItsAnimationShowsItsPropAndSkipsAnEmoteWhoseClipIsMissing()
+	{
+		GameObject npc = new GameObject("NPC");
+		Animation animation = npc.AddComponent<Animation>();
+		animation.AddClip(new AnimationClip(), "wave");
+		GameObject hat = new GameObject("Hat");
+		hat.transform.parent = npc.transform;
+		hat.SetActive(false);
+		NPCEmotes emotes = npc.AddComponent<NPCEmotes>();
+		emotes.OnInit(npc);
+
+		emotes.SerializeFrom(Tree(
+			"NPCAnimations\n{\n" +
+			"\tNPCAnimation = idle\n\t{\n\t\tPercentage = 100\n\t\tProp = Hat\n\t\tEmote = Wave\n\t\t{\n\t\t\tAnimation = wave\n\t\t}\n\t}\n" +
+			"\tNPCAnimation = dance\n\t{\n\t\tPercentage = 100\n\t\tEmote = Salsa\n\t\t{\n\t\t\tAnimation = salsa\n\t\t}\n\t}\n" +
+			"}\n").children[0]);
+		Assert.True(emotes.ContainsEmote("idle"));
+		Assert.False(emotes.ContainsEmote("dance"));
+
+		emotes.PlayEmote("idle");
+		// The emote's animation reached the NPC, which cross-fades it in on the emote layer.
+		Assert.True(animation["wave"].enabled);
+		Assert.Equal(1, animation["wave"].layer);
+		Assert.True(hat.activeSelf);
+		// The clip has no length here, so the prop is put away on the next frames.
+		Frames(2);
+		Assert.False(hat.activeSelf);
+	}
+
+	// Job 66: Audio & music
+	[Fact]
+	public void LoadedOptionsSetEachAudioSourceByItsChannelAndMuteSilencesThem()
+	{
+		AudioSource music = NewSource("Theme", "BGM_town");
+		AudioSource dialog = NewSource("Guide", "DIAG_hello");
+		AudioSource sound = NewSource("Door", "SFX_creak");
+		music.spatialBlend = 1f;
+		SoundManager sm = SoundManager.Instance;
+		float[] saved = { sm.soundVolume, sm.musicVolume, sm.dialogsVolume, sm.volumeFactor };
+		OptionsLoader.Options savedOptions = OptionsLoader.Instance.options;
+		try
+		{
+			OptionsLoader.Instance.options = new OptionsLoader.Options();
+			OptionsLoader.Options.GameOptions game = OptionsLoader.Instance.options.AllGameOptions;
+			game.sfx = 40;
+			game.music = 80;
+			game.dialogue = -1;
+			sm.volumeFactor = 0.5f;
+
+			sm.onOptionsLoaded();
+			Assert.Equal(0.4f, sound.volume, 3);
+			Assert.Equal(0.4f, music.volume, 3);
+			Assert.Equal(0f, music.spatialBlend);
+			Assert.Equal(0f, dialog.volume);
+			Assert.Equal(0.4f, sm.GetVolumeFromTheClipName("BGM_forest"), 3);
+
+			SoundManager.IsMuted = true;
+			sm.ApplyAudioSettings(false);
+			Assert.Equal(0f, sound.volume);
+			Assert.Equal(0f, music.volume);
+		}
+		finally
+		{
+			SoundManager.IsMuted = false;
+			sm.soundVolume = saved[0];
+			sm.musicVolume = saved[1];
+			sm.dialogsVolume = saved[2];
+			sm.volumeFactor = saved[3];
+			OptionsLoader.Instance.options = savedOptions;
+		}
+	}
+
+	private static AudioSource NewSource(string name, string clip)
+	{
+		AudioSource source = new GameObject(name).AddComponent<AudioSource>();
+		source.clip = new AudioClip();
+		source.clip.name = clip;
+		source.volume = 0.9f;
+		return source;
+	}
+
+	// Job 67: Options & settings
+	[Fact]
+	public void SettingsCheckboxTurnsPlayerNamesOffInTheOptionsAndOnScreenNames()
+	{
+		OptionsLoader.Options savedOptions = OptionsLoader.Instance.options;
+		bool savedNames = ResolutionManager.Instance.playerNames;
+		bool savedFull = ResolutionManager.Instance.isFullScreen;
+		OptionsLoader.Instance.options = new OptionsLoader.Options();
+		ResolutionManager.Instance.playerNames = true;
+		ResolutionManager.Instance.isFullScreen = false;
+		try
+		{
+			GameObject config = new GameObject("_Config");
+			config.AddComponent<Config>();
+			UIManager ui = config.AddComponent<UIManager>();
+			StringBuilder text = new StringBuilder("Layout\n{\nUIFrame = root uiwidget Settings_Layout\n{\n");
+			text.Append("Left = 0, 0\nRight = 1, 0\nTop = 0, 0\nBottom = 1, 0\nReceives Events = Children Only\n");
+			int top = 10;
+			foreach (string option in new[] { "FullScreen", "PlayerNames", "Ads" })
+			{
+				foreach (string name in new[] { "Check " + option, "UnCheck " + option })
+				{
+					text.Append("UIButton = " + name + "\n{\nLeft = 0, 10\nRight = 0, 100\nTop = 0, " + top + "\nBottom = 0, " + (top + 20) + "\nReceives Events = All\n");
+					text.Append("Script = USEventDispatcher\n{\nEvent = Toggle" + option + "Event\n}\n}\n");
+					top += 30;
+				}
+			}
+			text.Append("Script = USSettingsManager\n}\n}\n");
+			ui.SerializeFrom(Tree(text.ToString()));
+			Frames(2);
+
+			// Windowed: the window opens with the full screen box unchecked.
+			Assert.False(ui.root.FindWidget("Check FullScreen").visible);
+			Assert.True(ui.root.FindWidget("UnCheck FullScreen").visible);
+			Assert.True(ui.root.FindWidget("Check PlayerNames").visible);
+
+			// A button takes no click in the half second after the last one (the start counts as one).
+			Frames(20);
+			Assert.True(GameHost.Click("Check PlayerNames"));
+			Frames(3);
+			Assert.False(ui.root.FindWidget("Check PlayerNames").visible);
+			Assert.True(ui.root.FindWidget("UnCheck PlayerNames").visible);
+			Assert.False(ResolutionManager.Instance.playerNames);
+			Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.playerNames);
+			Assert.False(EntityName.ShowAll);
+			ui.root.FindWidget("root uiwidget Settings_Layout").DestroySelf();
+		}
+		finally
+		{
+			OptionsLoader.Instance.options = savedOptions;
+			ResolutionManager.Instance.playerNames = savedNames;
+			ResolutionManager.Instance.isFullScreen = savedFull;
+			EntityName.ShowAll = savedNames;
+		}
+	}
+
+	// Job 68: Web page / browser integration & ads
+	[Fact]
+	public void PageBlurReachesFocusListenersAndAnalyticsCodesGoOutOnceUntilCleared()
+	{
+		// The page tells the game of focus changes through _Config (its Start takes the focus).
+		Config config = new GameObject("_Config").AddComponent<Config>();
+		List<string> seen = new List<string>();
+		object id = BrowserWindow.Instance.AddOnFocus((focus, param, handle) => seen.Add(param + ":" + focus), "map");
+		Input.SetMousePosition(new Vector3(300f, 200f, 0f));
+		Frames(1);
+		config.SendMessage("OnBlur");
+		Assert.False(BrowserWindow.Instance.hasFocus);
+		Assert.True(BrowserWindow.Instance.RemoveOnFocus(id));
+		config.SendMessage("OnFocus");
+		Assert.Equal(new[] { "map:True", "map:False" }, seen);
+		Assert.False(BrowserWindow.Instance.RemoveOnFocus(id));
+
+		Analytics.Tracker saved = Analytics.gua;
+		Analytics.gua = new Analytics.Tracker();
+		try
+		{
+			BIManager.Instance.Clear();
+			BIManager.Instance.SendGoogleAnalyticsIfNeeded("/aw_map_open");
+			BIManager.Instance.SendGoogleAnalyticsIfNeeded("/aw_map_open");
+			BIManager.Instance.Clear();
+			BIManager.Instance.SendGoogleAnalyticsIfNeeded("/aw_map_open");
+			Assert.Equal(new[] { "screen /aw_map_open", "screen /aw_map_open" }, Analytics.gua.hits);
+
+			// An exception hit names the context, the message and the last file of the trace.
+			try { throw new InvalidOperationException("boom"); }
+			catch (Exception e) { BIManager.Instance.SendExceptionGoogleAnalytics("Map", e, true); }
+			Assert.Matches("^exception Map/boom/Jobs60to70Tests.cs:line [0-9]+ True$", Analytics.gua.hits[2]);
+		}
+		finally
+		{
+			Analytics.gua = saved;
+			BIManager.Instance.Clear();
+		}
+	}
+
+	// Job 69: Graphics & environment effects
+	[Fact]
+	public void FogZoneAppliesItsFogWhileThePlayerIsInsideAndRestoresTheSceneFogAfter()
+	{
+		bool fog = RenderSettings.fog;
+		Color color = RenderSettings.fogColor;
+		float density = RenderSettings.fogDensity;
+		try
+		{
+			RenderSettings.fog = false;
+			GameObject player = new GameObject("Player");
+			Collider body = player.AddComponent<CapsuleCollider>();
+			player.AddComponent<PlayerController>();
+			ModifyFog zone = new GameObject("Swamp").AddComponent<ModifyFog>();
+			zone.fogColor = new Color(0.1f, 0.3f, 0.1f, 1f);
+			zone.fogDensity = 0.2f;
+			Frames(1);
+
+			zone.SendMessage("OnTriggerEnter", body);
+			Frames(1);
+			Assert.True(RenderSettings.fog);
+			Assert.Equal(zone.fogColor, RenderSettings.fogColor);
+			Assert.Equal(0.2f, RenderSettings.fogDensity);
+
+			zone.SendMessage("OnTriggerExit", body);
+			Frames(1);
+			Assert.False(RenderSettings.fog);
+			Assert.Equal(color, RenderSettings.fogColor);
+			Assert.Equal(density, RenderSettings.fogDensity);
+		}
+		finally
+		{
+			RenderSettings.fog = fog;
+			RenderSettings.fogColor = color;
+			RenderSettings.fogDensity = density;
+		}
+	}
+
+	// Job 70: QA & debug tools
+	[Fact]
+	public void F2OpensTheQaMainPanelWhoseButtonSwapsItForTheNextPanelOnceClosed()
+	{
+		string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Jobs70-" + Guid.NewGuid().ToString("N"));
+		string layouts = System.IO.Path.Combine(root, "Assets", "Resources", "UI", "Layouts");
+		System.IO.Directory.CreateDirectory(layouts);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(layouts, "QATool_Layout.txt"), Panel("QATool_Layout", "QAToolsMain", "Open QA", "OpenQAPanel"));
+		System.IO.File.WriteAllText(System.IO.Path.Combine(layouts, "QATool_QAMenu_Layout.txt"), Panel("QATool_QAMenu_Layout", "QAToolsUI", "Close", "ClosePanel"));
+		string savedRoot = Resources.RootPath;
+		bool savedDebugger = Debugger.Instance.isEnabled;
+		Resources.RootPath = root;
+		try
+		{
+			new GameObject("_Config").AddComponent<Config>().gameObject.AddComponent<UIManager>();
+			QAToolsManager manager = new GameObject("QATools").AddComponent<QAToolsManager>();
+			Frames(1);
+			// The hot keys answer only with the debugger on (a settings code turns it on).
+			Debugger.Instance.isEnabled = true;
+
+			Input.PressKey(KeyCode.F2);
+			Assert.True(RunWithDownloads(() => manager.activeTool is QAToolsMain));
+			EventReceiver.TriggerEvent("OpenQAPanel: Click");
+			Assert.True(RunWithDownloads(() => manager.activeTool != null && manager.activeTool.GetType() == typeof(QAToolsUI)));
+			Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_Layout"));
+
+			EventReceiver.TriggerEvent("ClosePanel: Click");
+			Assert.True(RunWithDownloads(() => manager.activeTool == null));
+		}
+		finally
+		{
+			Resources.RootPath = savedRoot;
+			Debugger.Instance.isEnabled = savedDebugger;
+			System.IO.Directory.Delete(root, true);
+		}
+	}
+
+	/// <summary>Frames with the download manager's callbacks run each frame, as AWSUpdater does.</summary>
+	private static bool RunWithDownloads(Func<bool> done)
+	{
+		for (int i = 0; i < 60 && !done(); i++)
+		{
+			DownloadManager.Instance.Update();
+			PlayerLoop.Frame();
+		}
+		return done();
+	}
+
+	private static string Panel(string name, string script, string button, string eventName)
+	{
+		return "Layout\n{\nUIFrame = root uiwidget " + name + "\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\nReceives Events = Children Only\n" +
+			"UIButton = " + button + "\n{\nLeft = 0, 10\nRight = 0, 100\nTop = 0, 10\nBottom = 0, 30\nReceives Events = All\n" +
+			"Script = USEventDispatcher\n{\nEvent = " + eventName + "\n}\n}\n" +
+			"Script = " + script + "\n}\n}\n";
+	}
+}
