@@ -277,6 +277,15 @@ public class Jobs13to24Tests : IDisposable
 		});
 	}
 
+	/// <summary>A new temporary folder holding one text file (path under it, text); Directory.Delete it when done.</summary>
+	private static string TempFiles(string path, string text)
+	{
+		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs13to24-" + Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.Combine(dir, path)));
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, path), text);
+		return dir;
+	}
+
 	/// <summary>Runs frames, with the downloads' agents, until done holds.</summary>
 	private static bool FramesUntil(Func<bool> done, int frames = 200)
 	{
@@ -288,9 +297,7 @@ public class Jobs13to24Tests : IDisposable
 	[Fact]
 	public void AbilitySnackReadsItsPropertiesAndSpeedsUpThePlayer()
 	{
-		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs13to24-" + Guid.NewGuid().ToString("N"));
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "rocket.txt"), "Property = \"RunSpeed:2.5\"\nProperty = \"JumpConstant:1\"\nProperty = \"Colour:red\"\n");
+		string dir = TempFiles("rocket.txt", "Property = \"RunSpeed:2.5\"\nProperty = \"JumpConstant:1\"\nProperty = \"Colour:red\"\n");
 		string deliveryURL = GameSettings.assetDeliveryURL;
 		GameSettings.assetDeliveryURL = "file://" + dir + "/";
 		try
@@ -325,9 +332,7 @@ public class Jobs13to24Tests : IDisposable
 	[Fact]
 	public void CollectionsFromThePlayersMissionsTakeTheirTitleAndRedeemOnce()
 	{
-		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs13to24-" + Guid.NewGuid().ToString("N"));
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "shells.txt"), "Mission_Title = \"Sea Shells\"\nmission_description = \"Find them all\"\n");
+		string dir = TempFiles("shells.txt", "Mission_Title = \"Sea Shells\"\nmission_description = \"Find them all\"\n");
 		string deliveryURL = GameSettings.assetDeliveryURL;
 		GameSettings.assetDeliveryURL = "file://" + dir + "/";
 		Dictionary<string, string> answers = new Dictionary<string, string>();
@@ -392,9 +397,7 @@ public class Jobs13to24Tests : IDisposable
 	[Fact]
 	public void AchievementsFromThePlayersMissionsCountTheEarnedPointsOfTheClosedOnes()
 	{
-		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs13to24-" + Guid.NewGuid().ToString("N"));
-		System.IO.Directory.CreateDirectory(dir);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "explorer.txt"), "mission_title = \"Explorer\"\nAward_Text = \"Well\\\\ndone\"\n");
+		string dir = TempFiles("explorer.txt", "mission_title = \"Explorer\"\nAward_Text = \"Well\\\\ndone\"\n");
 		string deliveryURL = GameSettings.assetDeliveryURL;
 		GameSettings.assetDeliveryURL = "file://" + dir + "/";
 		Dictionary<string, string> answers = new Dictionary<string, string>();
@@ -468,10 +471,7 @@ public class Jobs13to24Tests : IDisposable
 	[Fact]
 	public void ClickOnAClickableObjectOpensItsRadialMenuFromTheObjectLayout()
 	{
-		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jobs13to24-" + Guid.NewGuid().ToString("N"));
-		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dir, "UI", "Layouts"));
-		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "UI", "Layouts", "RadialMenu_Object_Layout.txt"),
-			"Layout\n{\n\tUIWidget = Object_Radial\n\t{\n\t\tScript = WorldObjectRadialMenu\n\t\tUIButton = AddToInventory\n\t}\n}\n");
+		string dir = TempFiles("UI/Layouts/RadialMenu_Object_Layout.txt", "Layout\n{\n\tUIWidget = Object_Radial\n\t{\n\t\tScript = WorldObjectRadialMenu\n\t\tUIButton = AddToInventory\n\t}\n}\n");
 		string testPath = DownloadManager.testPath;
 		DownloadManager.testPath = dir;
 		try
