@@ -159,6 +159,46 @@ public class Jobs37to48Tests
 		Assert.Equal(2, shown[1].ordinal);
 	}
 
+	// Job 44: Nix creatures
+	[Fact]
+	public void NixSpawnsAtAFreePointWithTheConfiguredTimes()
+	{
+		NixManager nix = NixManager.Instance;
+		nix.SetParameters(TreeNode.FromBytes(Encoding.UTF8.GetBytes(
+			"MinTimeBetweenSpawns = 0\nMaxTimeBetweenSpawns = 0\nMinActiveTime = 4\nMaxActiveTime = 4\nMaxActiveNix = 1\n" +
+			"GameNixProbability = 0.25\nGameSettings\n{\nJobs37to48Game\n{\nNixProbability = 0.5\n}\n}\n")));
+		GameObject points = new GameObject("NixSpawnpoints");
+		GameObject tree = new GameObject("tree");
+		tree.transform.parent = points.transform;
+		for (int i = 0; i < 2; i++)
+		{
+			new GameObject("point").transform.parent = tree.transform;
+		}
+		nix.SetSpawnPoints(points);
+		nix.AddNix(new GameObject("NixPrefab"));
+		nix.bSoundAdded = true;
+		new GameObject("_Config").AddComponent<AWSUpdater>();
+		nix.Start();
+		try
+		{
+			Assert.True(GameTestSupport.RunUntil(() => UnityEngine.Object.FindObjectOfType<NixController>() != null, 10));
+			NixController spawned = UnityEngine.Object.FindObjectOfType<NixController>();
+			Assert.Equal("tree", spawned.type);
+			Assert.Equal(4f, spawned.duration);
+		}
+		finally
+		{
+			nix.Stop();
+		}
+		// A game listed in the settings has its own chance; any other game the global one.
+		float probability, delay, chance;
+		nix.GetGameNixParameters("Jobs37to48Game", out probability, out delay, out chance);
+		Assert.Equal(0.5f, probability);
+		nix.GetGameNixParameters("PuzzleGame", out probability, out delay, out chance);
+		Assert.Equal(0.25f, probability);
+		nix.SetParameters(TreeNode.FromBytes(Encoding.UTF8.GetBytes("MinActiveTime = 0\nMaxActiveTime = 0\nMaxActiveNix = -1\nGameNixProbability = 1\n")));
+	}
+
 	// Job 45: Mini-game framework
 	[Fact]
 	public void MiniGameStartsOnTheServerAndEndsOnce()
