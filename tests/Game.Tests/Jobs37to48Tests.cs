@@ -159,6 +159,32 @@ public class Jobs37to48Tests
 		Assert.Equal(2, shown[1].ordinal);
 	}
 
+	// Job 43: Reward sequences & award pop-ups
+	[Fact]
+	public void RewardScriptPicksTheCaseOfTheLastGameAndRunsItsSteps()
+	{
+		RewardSequenceManager rewards = RewardSequenceManager.Instance;
+		string lastGame = rewards.lastMiniGameType;
+		rewards.lastMiniGameType = "BarMatchGame";
+		rewards.rewardVariables = new Dictionary<string, string>();
+		// The empty case is the fallback, used only when no case names the game.
+		RewardQueueableBase script = new RewardQueueableBase(TreeNode.FromBytes(Encoding.UTF8.GetBytes(
+			"Script = Jobs37to48Reward\n{\nSetVariable = pick\n{\nCase = BarMatchGame\n{\nResult = win\n}\nCase = \n{\nResult = other\n}\n}\n" +
+			"SetVariable = done\n{\nLastInQueue = true\n}\n}\n")).children[0]);
+		Assert.Equal(2, script.mListObjects.Count);
+		Assert.Equal("win", rewards.rewardVariables["Result"]);
+
+		bool? finished = null;
+		CallbackDelegate<bool> onFinished = delegate(bool done) { finished = done; };
+		NotificationService<bool>.AddListener("Jobs37to48Reward", onFinished);
+		new GameObject("_Config").AddComponent<AWSUpdater>();
+		new LoadQueue("Jobs37to48.Reward").AddLoadCommand(script);
+		Assert.True(GameTestSupport.RunUntil(() => finished != null, 20));
+		NotificationService<bool>.RemoveListener("Jobs37to48Reward", onFinished);
+		rewards.rewardVariables = new Dictionary<string, string>();
+		rewards.lastMiniGameType = lastGame;
+	}
+
 	// Job 44: Nix creatures
 	[Fact]
 	public void NixSpawnsAtAFreePointWithTheConfiguredTimes()
