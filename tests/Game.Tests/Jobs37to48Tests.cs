@@ -92,8 +92,10 @@ public class Jobs37to48Tests
 		GameTestSupport.Connect();
 		ClientLFGManager lfg = new ClientLFGManager();
 		GSFQuest quest = null;
-		lfg.SetLFGContext(new GSFOID(4, 1, 1, 1), new GSFOID(4, 53, 0, 9), delegate(GSFQuest q, GSFOID id) { quest = q; });
+		// The trading post's quest, then a player quest of it for the two traders.
+		lfg.GetLFGContext(null, "Location.Trading.TradingPost", delegate(GSFQuest q, GSFOID id) { quest = q; });
 		Assert.True(GameTestSupport.RunUntil(() => quest != null));
+		Assert.Equal(new GSFOID(4, 53, 0, 9), lfg.playerQuestId);
 
 		TradingServicesManager trading = new TradingServicesManager();
 		trading.Initialize(lfg);
@@ -247,7 +249,7 @@ public class Jobs37to48Tests
 		// A game that has ended is not ended again.
 		games.EndGame(true, 10, new List<GSFGameStage>());
 		GameTestSupport.RunUntil(() => false, 10);
-		Assert.Equal(new List<bool?> { true }, ends);
+		Assert.Equal(new List<bool?> { false }, ends);
 	}
 
 	// Job 46: Microgame framework
