@@ -283,13 +283,14 @@ public class Jobs37to48Tests
 	public void BarMatchMarksAHitInTheZoneAndLosesOnAMiss()
 	{
 		// A still marker centred at x 110 on a bar from 100 to 500.
-		BarMatchGame hitGame = StartBarMatch(0f, null);
+		MicroGameStarter<BarMatchGame> hitGame = StartBarMatch(0f, null);
 		Press();
 		RunFrames(40);
 		UIWidget point = UIManager.Instance.root.FindWidget("Try 10-5");
 		Assert.True(point.FindWidget("Check Mark").visible);
 		Assert.False(UIManager.Instance.root.FindWidget("Try 10-6").visible);
-		UnityEngine.Object.Destroy(hitGame.gameObject);
+		UnityEngine.Object.Destroy(GameObject.Find("Microgame"));
+		hitGame.End();
 		UIManager.Instance.root.FindWidget("root uiwidget MicroTiming_Layout").DestroySelf();
 		RunFrames(1);
 
@@ -362,7 +363,7 @@ public class Jobs37to48Tests
 		}
 	}
 
-	private static BarMatchGame StartBarMatch(float position, CallbackDelegate<IMicrogameResult> finished)
+	private static MicroGameStarter<BarMatchGame> StartBarMatch(float position, CallbackDelegate<IMicrogameResult> finished)
 	{
 		NeedUI();
 		BarMatchGameConfiguration config = new BarMatchGameConfiguration();
@@ -375,7 +376,7 @@ public class Jobs37to48Tests
 		BarMatchGame game = GameObject.Find("Microgame").GetComponent<BarMatchGame>();
 		game.LayoutLoaded("MicroTiming001_Layout.txt", BarMatchLayout(), null);
 		RunFrames(2);
-		return game;
+		return starter;
 	}
 
 	private static void Press()
