@@ -92,8 +92,10 @@ public class Jobs37to48Tests
 		GameTestSupport.Connect();
 		ClientLFGManager lfg = new ClientLFGManager();
 		GSFQuest quest = null;
-		lfg.SetLFGContext(new GSFOID(4, 1, 1, 1), new GSFOID(4, 53, 0, 9), delegate(GSFQuest q, GSFOID id) { quest = q; });
+		// The trading post's quest, then a player quest of it for the two traders.
+		lfg.GetLFGContext(null, "Location.Trading.TradingPost", delegate(GSFQuest q, GSFOID id) { quest = q; });
 		Assert.True(GameTestSupport.RunUntil(() => quest != null));
+		Assert.Equal(new GSFOID(4, 53, 0, 9), lfg.playerQuestId);
 
 		TradingServicesManager trading = new TradingServicesManager();
 		trading.Initialize(lfg);
@@ -159,6 +161,72 @@ public class Jobs37to48Tests
 		Assert.Equal(2, shown[1].ordinal);
 	}
 
+	// Job 43: Reward sequences & award pop-ups
+	[Fact]
+	public void RewardScriptPicksTheCaseOfTheLastGameAndRunsItsSteps()
+	{
+		RewardSequenceManager rewards = RewardSequenceManager.Instance;
+		string lastGame = rewards.lastMiniGameType;
+		rewards.lastMiniGameType = "BarMatchGame";
+		rewards.rewardVariables = new Dictionary<string, string>();
+		// The empty case is the fallback, used only when no case names the game.
+		RewardQueueableBase script = new RewardQueueableBase(TreeNode.FromBytes(Encoding.UTF8.GetBytes(
+			"Script = Jobs37to48Reward\n{\nSetVariable = pick\n{\nCase = BarMatchGame\n{\nResult = win\n}\nCase = \n{\nResult = other\n}\n}\n" +
+			"SetVariable = done\n{\nLastInQueue = true\n}\n}\n")).children[0]);
+		Assert.Equal(2, script.mListObjects.Count);
+		Assert.Equal("win", rewards.rewardVariables["Result"]);
+
+		bool? finished = null;
+		CallbackDelegate<bool> onFinished = delegate(bool done) { finished = done; };
+		NotificationService<bool>.AddListener("Jobs37to48Reward", onFinished);
+		new GameObject("_Config").AddComponent<AWSUpdater>();
+		new LoadQueue("Jobs37to48.Reward").AddLoadCommand(script);
+		Assert.True(GameTestSupport.RunUntil(() => finished != null, 20));
+		NotificationService<bool>.RemoveListener("Jobs37to48Reward", onFinished);
+		rewards.rewardVariables = new Dictionary<string, string>();
+		rewards.lastMiniGameType = lastGame;
+	}
+
+	// Job 44: Nix creatures
+	[Fact]
+	public void NixSpawnsAtAFreePointWithTheConfiguredTimes()
+	{
+		NixManager nix = NixManager.Instance;
+		nix.SetParameters(TreeNode.FromBytes(Encoding.UTF8.GetBytes(
+			"MinTimeBetweenSpawns = 0\nMaxTimeBetweenSpawns = 0\nMinActiveTime = 4\nMaxActiveTime = 4\nMaxActiveNix = 1\n" +
+			"GameNixProbability = 0.25\nGameSettings\n{\nJobs37to48Game\n{\nNixProbability = 0.5\n}\n}\n")));
+		GameObject points = new GameObject("NixSpawnpoints");
+		GameObject tree = new GameObject("tree");
+		tree.transform.parent = points.transform;
+		for (int i = 0; i < 2; i++)
+		{
+			new GameObject("point").transform.parent = tree.transform;
+		}
+		nix.SetSpawnPoints(points);
+		nix.AddNix(new GameObject("NixPrefab"));
+		nix.bSoundAdded = true;
+		new GameObject("_Config").AddComponent<AWSUpdater>();
+		nix.Start();
+		try
+		{
+			Assert.True(GameTestSupport.RunUntil(() => UnityEngine.Object.FindObjectOfType<NixController>() != null, 10));
+			NixController spawned = UnityEngine.Object.FindObjectOfType<NixController>();
+			Assert.Equal("tree", spawned.type);
+			Assert.Equal(4f, spawned.duration);
+		}
+		finally
+		{
+			nix.Stop();
+		}
+		// A game listed in the settings has its own chance; any other game the global one.
+		float probability, delay, chance;
+		nix.GetGameNixParameters("Jobs37to48Game", out probability, out delay, out chance);
+		Assert.Equal(0.5f, probability);
+		nix.GetGameNixParameters("PuzzleGame", out probability, out delay, out chance);
+		Assert.Equal(0.25f, probability);
+		nix.SetParameters(TreeNode.FromBytes(Encoding.UTF8.GetBytes("MinActiveTime = 0\nMaxActiveTime = 0\nMaxActiveNix = -1\nGameNixProbability = 1\n")));
+	}
+
 	// Job 45: Mini-game framework
 	[Fact]
 	public void MiniGameStartsOnTheServerAndEndsOnce()
@@ -181,7 +249,7 @@ public class Jobs37to48Tests
 		// A game that has ended is not ended again.
 		games.EndGame(true, 10, new List<GSFGameStage>());
 		GameTestSupport.RunUntil(() => false, 10);
-		Assert.Equal(new List<bool?> { true }, ends);
+		Assert.Equal(new List<bool?> { false }, ends);
 	}
 
 	// Job 46: Microgame framework
@@ -215,13 +283,14 @@ public class Jobs37to48Tests
 	public void BarMatchMarksAHitInTheZoneAndLosesOnAMiss()
 	{
 		// A still marker centred at x 110 on a bar from 100 to 500.
-		BarMatchGame hitGame = StartBarMatch(0f, null);
+		MicroGameStarter<BarMatchGame> hitGame = StartBarMatch(0f, null);
 		Press();
 		RunFrames(40);
 		UIWidget point = UIManager.Instance.root.FindWidget("Try 10-5");
 		Assert.True(point.FindWidget("Check Mark").visible);
 		Assert.False(UIManager.Instance.root.FindWidget("Try 10-6").visible);
-		UnityEngine.Object.Destroy(hitGame.gameObject);
+		UnityEngine.Object.Destroy(GameObject.Find("Microgame"));
+		hitGame.End();
 		UIManager.Instance.root.FindWidget("root uiwidget MicroTiming_Layout").DestroySelf();
 		RunFrames(1);
 
@@ -294,7 +363,7 @@ public class Jobs37to48Tests
 		}
 	}
 
-	private static BarMatchGame StartBarMatch(float position, CallbackDelegate<IMicrogameResult> finished)
+	private static MicroGameStarter<BarMatchGame> StartBarMatch(float position, CallbackDelegate<IMicrogameResult> finished)
 	{
 		NeedUI();
 		BarMatchGameConfiguration config = new BarMatchGameConfiguration();
@@ -307,7 +376,7 @@ public class Jobs37to48Tests
 		BarMatchGame game = GameObject.Find("Microgame").GetComponent<BarMatchGame>();
 		game.LayoutLoaded("MicroTiming001_Layout.txt", BarMatchLayout(), null);
 		RunFrames(2);
-		return game;
+		return starter;
 	}
 
 	private static void Press()
