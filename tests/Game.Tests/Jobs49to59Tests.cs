@@ -266,7 +266,7 @@ public class Jobs49to59Tests
 
 	// Job 57: Minigame: Car driving
 	[Fact]
-	public void CarGameReportsItsRoundsTotalScoreToTheServerWhenLeft()
+	public void CarGameTimesTheRunForItsMedalAndReportsTheRoundToTheServerWhenLeft()
 	{
 		GameTestSupport.Connect();
 		new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT).AddComponent<CarTimerGameController>();
@@ -278,6 +278,12 @@ public class Jobs49to59Tests
 
 		CarGameMiniGame car = new CarGameMiniGame();
 		car.EnterGame(true, 2);
+		// Start lights for four seconds, then a 75-second run: inside silver's 90, past gold's 60.
+		CarTimerGameController.Instance.StartCountDown();
+		Frames(4 * 30 + 75 * 30);
+		car.WinGame();
+		Assert.Equal(1, CarTimerGameController.Instance.medalEarned);
+		Assert.Equal(10, CarTimerGameController.Instance.totalCoinsWithMedals);
 		car.EndGame(40);
 		car.EndGame(25);
 		car.ExitGame();
