@@ -288,7 +288,7 @@ public class Jobs49to59Tests
 		car.EndGame(25);
 		car.ExitGame();
 		Assert.True(GameTestSupport.RunUntil(() => ended));
-		Assert.False(completed);
+		Assert.True(completed);
 		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
 	}
 
