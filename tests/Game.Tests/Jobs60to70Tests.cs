@@ -174,12 +174,21 @@ public class Jobs60to70Tests : IDisposable
 		LDActivate close = lever.AddComponent<LDActivate>();
 		close.scriptName = "Close";
 		close.effectedGameObjects.Add(lamp);
+		// A trigger fired by an event is forced, and a forced trigger skips sit/mount/interact scripts.
+		GameObject bench = new GameObject("Bench");
+		bench.SetActive(false);
+		LDActivate sit = lever.AddComponent<LDActivate>();
+		sit.scriptName = "SitOnBench";
+		sit.activate = true;
+		sit.effectedGameObjects.Add(bench);
+		trigger.ldScriptList.Add("SitOnBench");
 		Frames(1);
 
 		NotificationService<bool>.Notify("Jobs64.LeverPulled", true);
 		Assert.True(door.activeSelf);
 		Assert.True(lamp.activeSelf);
 		Assert.Same(trigger, open.triggerParent);
+		Assert.False(bench.activeSelf);
 		Assert.False(trigger.triggerActive);
 
 		// Once Open's duration has run out, EndScript goes on to the next script, "Close".
@@ -461,5 +470,36 @@ public class Jobs60to70Tests : IDisposable
 			"UIButton = " + button + "\n{\nLeft = 0, 10\nRight = 0, 100\nTop = 0, 10\nBottom = 0, 30\nReceives Events = All\n" +
 			"Script = USEventDispatcher\n{\nEvent = " + eventName + "\n}\n}\n" +
 			"Script = " + script + "\n}\n}\n";
+	}
+
+	// Job 70 rules: the OID convertor panel's three identifier forms
+	[Fact]
+	public void QaOidConvertorTurnsADashedOidIntoItsLongFormAndDbidAndBack()
+	{
+		new GameObject("_Config").AddComponent<Config>().gameObject.AddComponent<UIManager>();
+		StringBuilder text = new StringBuilder("Layout\n{\nUIFrame = root uiwidget QATool_OID_Layout\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\n");
+		foreach (string name in new[] { "InputOID", "InputLongOID", "InputDBID" })
+		{
+			text.Append("UIEditableArea = " + name + "\n{\nLeft = 0, 10\nRight = 0, 200\nTop = 0, 10\nBottom = 0, 30\nReceives Events = All\n}\n");
+		}
+		text.Append("Script = QAOIDConvertor\n}\n}\n");
+		UIManager.Instance.SerializeFrom(Tree(text.ToString()));
+		UIWidget panel = UIManager.Instance.root.FindWidget("root uiwidget QATool_OID_Layout");
+		panel.GetScript<QAOIDConvertor>().PrepareCallBacks();
+		UIEditableArea oid = (UIEditableArea)panel.FindWidget("InputOID");
+		UIEditableArea longOid = (UIEditableArea)panel.FindWidget("InputLongOID");
+		UIEditableArea dbid = (UIEditableArea)panel.FindWidget("InputDBID");
+
+		// Class 4, type 186 (player vote, database type 1331), server 3, object 1000.
+		oid.text = "4-186-3-1000";
+		EventReceiver.TriggerEvent("ConvertOID: Click");
+		Assert.Equal(((4UL << 56) | (186UL << 48) | (3UL << 40) | 1000UL).ToString(), longOid.text);
+		Assert.Equal(((1000UL << 20) | (3UL << 12) | 1331UL).ToString(), dbid.text);
+
+		oid.text = "";
+		longOid.text = "";
+		EventReceiver.TriggerEvent("ConvertDBID: Click");
+		Assert.Equal("4-186-3-1000", oid.text);
+		panel.DestroySelf();
 	}
 }
