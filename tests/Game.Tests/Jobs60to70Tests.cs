@@ -502,4 +502,53 @@ public class Jobs60to70Tests : IDisposable
 		Assert.Equal("4-186-3-1000", oid.text);
 		panel.DestroySelf();
 	}
+
+	// Job 64 rules: "*object:script" reaches a script on any object through the registry, and an
+	// external trigger there passes the call on only while it is armed.
+	[Fact]
+	public void LdGlobalScriptNamesReachOtherObjectsAndAnUnarmedExternalTriggerStopsThere()
+	{
+		GameObject door = new GameObject("Door");
+		door.SetActive(false);
+		GameObject bell = new GameObject("BellLight");
+		bell.SetActive(false);
+		GameObject gate = Asleep("Gate"), alarm = Asleep("Alarm"), lever = Asleep("Lever");
+		LDActivate open = Scripted<LDActivate>(gate, "Open");
+		open.activate = true;
+		open.effectedGameObjects.Add(door);
+		LDSimpleTrigger ring = Scripted<LDSimpleTrigger>(alarm, "Ring");
+		ring.eventType = LDSimpleTrigger.EventType.OnExternalTrigger;
+		ring.ldScriptList.Add("Bell");
+		LDActivate ding = Scripted<LDActivate>(alarm, "Bell");
+		ding.activate = true;
+		ding.effectedGameObjects.Add(bell);
+		LDSimpleTrigger pull = Scripted<LDSimpleTrigger>(lever, "Pull");
+		pull.keepTriggerActive = true;
+		pull.ldScriptList.AddRange(new[] { "*Gate:Open", "*Alarm:Ring" });
+		foreach (GameObject go in new[] { gate, alarm, lever }) go.SetActive(true);
+		Frames(1);
+
+		pull.TriggerScripts();
+		Assert.True(door.activeSelf);
+		Assert.False(bell.activeSelf);
+
+		ring.triggerActive = true;
+		pull.TriggerScripts();
+		Assert.True(bell.activeSelf);
+	}
+
+	/// <summary>Scripts are set up before their object wakes, as a scene's saved fields are.</summary>
+	private static GameObject Asleep(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	private static T Scripted<T>(GameObject go, string scriptName) where T : LDScript
+	{
+		T script = go.AddComponent<T>();
+		script.scriptName = scriptName;
+		return script;
+	}
 }
