@@ -275,6 +275,26 @@ public class Jobs25to36Tests
 		Assert.Equal(egg.objectId, collected.templateId);
 	}
 
+	// Job 30: Missions & seasonal missions
+	[Fact]
+	public void NewMissionStartsItselfAndItsStepsThenReloadsTheMissionList()
+	{
+		GameTestSupport.Connect();
+		MissionController missions = MissionController.Instance;
+		int waiting = missions.WaitingCalls;
+		missions.WaitingCalls = 1;
+		GSFCreatePlayerMissionSvc.GSFResponse created = new GSFCreatePlayerMissionSvc.GSFResponse();
+		created.playerMissionID = new GSFOID(4, 41, 0, 30);
+		created.playerMissionStepIDs = new List<GSFOID>() { new GSFOID(4, 41, 0, 31), new GSFOID(4, 41, 0, 32) };
+		Handle(missions, "CreateMissionResponseHandler", created, null);
+		Assert.Equal(1, missions.WaitingCalls);
+
+		// Mission start, two step starts and the list reload, each answered by the server.
+		bool settled = GameTestSupport.RunUntil(() => missions.WaitingCalls == 0);
+		missions.WaitingCalls = waiting;
+		Assert.True(settled);
+	}
+
 	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
 	{
 		GSFStoreItem item = new GSFStoreItem();
