@@ -295,6 +295,41 @@ public class Jobs25to36Tests
 		Assert.True(settled);
 	}
 
+	// Job 33: Rune / curse adventure (multiplayer minigame)
+	[Fact]
+	public void RuneAdventureSharesItsButtonsAndRaisesTheStartFlagOnce()
+	{
+		GameTestSupport.Connect();
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.template = new GSFQuest() { oid = new GSFOID(4, 40, 0, 33) };
+		quest.playerQuestId = new GSFOID(4, 41, 0, 33);
+		quest.startFlagId = new GSFOID(4, 50, 0, 1);
+		quest.endFlagId = new GSFOID(4, 50, 0, 2);
+		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Nix_Item_Id = 123\nNix_Frequency = 10\nUnfreeze_Time = 4\n"));
+		MultiplayerQuest.Button gate = new MultiplayerQuest.Button() { uniqueName = "RuneGate" };
+		gate.state["open"] = "false";
+		quest.buttons.Add(gate);
+		GameObject game = new GameObject("Runescape");
+		Runescape runes = game.AddComponent<Runescape>();
+		runes.quest = quest;
+		GameTestSupport.RunUntil(() => quest.syncObjects.Count > 0, 5);
+
+		int startFlags = 0;
+		CallbackDelegate<bool> onStart = b => startFlags++;
+		NotificationService<bool>.AddListener("MultiplayerStartFlag", onStart);
+		Notification collected = new Notification(new GSFOID(4, 1, 1, 1));
+		collected.objectId2 = quest.startFlagId;
+		runes.QuestItemCollected(collected);
+		runes.QuestItemCollected(collected);
+		NotificationService<bool>.RemoveListener("MultiplayerStartFlag", onStart);
+		UnityEngine.Object.DestroyImmediate(game);
+
+		GSFSynchronizableObject shared = Assert.Single(quest.syncObjects);
+		Assert.Equal("RuneGate", shared.uniqueName);
+		Assert.Same(gate.state, shared.state);
+		Assert.Equal(1, startFlags);
+	}
+
 	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
 	{
 		GSFStoreItem item = new GSFStoreItem();
