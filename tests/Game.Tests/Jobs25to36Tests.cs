@@ -295,6 +295,35 @@ public class Jobs25to36Tests
 		Assert.True(settled);
 	}
 
+	// Job 32: Space race (multiplayer minigame)
+	[Fact]
+	public void SpaceRaceUnshieldsNewItemsUntilAborted()
+	{
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Unfreeze_Time = 5\n"));
+		GameObject game = new GameObject("SpaceRace");
+		SpaceRace race = game.AddComponent<SpaceRace>();
+		race.quest = quest;
+		GameTestSupport.RunUntil(() => false, 2);
+
+		GameObject crystal = new GameObject("Crystal");
+		crystal.AddComponent<TaskCollectableItem>();
+		GameObject shield = new GameObject("shield");
+		shield.AddComponent<SphereCollider>();
+		shield.transform.parent = crystal.transform;
+		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
+		bool shieldedWhileLive = shield.activeSelf;
+		race.AbortGame();
+		shield.SetActiveRecursively(true);
+		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
+		bool shieldedAfterAbort = shield.activeSelf;
+		UnityEngine.Object.DestroyImmediate(crystal);
+		UnityEngine.Object.DestroyImmediate(game);
+
+		Assert.False(shieldedWhileLive);
+		Assert.True(shieldedAfterAbort);
+	}
+
 	// Job 33: Rune / curse adventure (multiplayer minigame)
 	[Fact]
 	public void RuneAdventureSharesItsButtonsAndRaisesTheStartFlagOnce()
