@@ -1,0 +1,341 @@
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class Jobs49to59Tests
+{
+	public Jobs49to59Tests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	private static TreeNode ConfigNode(string lines)
+	{
+		return TreeNode.FromBytes(Encoding.UTF8.GetBytes("Config\n{\n" + lines + "}\n")).GetChild("Config");
+	}
+
+	private static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) PlayerLoop.Frame();
+	}
+
+	// Job 49: Microgame: Match / memo / sequence games
+	[Fact]
+	public void MemoBoardDealsPairsTurnsMismatchesBackAndReportsWhenAllPairsAreFound()
+	{
+		new GameObject("UI").AddComponent<UIManager>();
+		new GameObject("Microgame").AddComponent<MemoGame>();
+		UIWidget root = new UIWidget();
+		root.SerializeFrom(TreeNode.FromBytes(Encoding.UTF8.GetBytes(
+			"MemoBoard = board\n{\nRows = 2\nColumns = 2\nGrid Item\n{\nMemoCell = cell\n{\nUISubPicture = icon\n}\n}\nScript = MemoPupulator\n}\n")));
+		MemoCell[] cells = root.FindWidget("board").children.Cast<MemoCell>().ToArray();
+		// Two pairs of fruit dealt on the 2 x 2 board.
+		Assert.Equal(2, cells.Select(c => c.icon).Distinct().Count());
+		Assert.All(cells.GroupBy(c => c.icon), g => Assert.Equal(2, g.Count()));
+		MemoCell a = cells[0];
+		MemoCell twin = cells.Skip(1).First(c => c.icon == a.icon);
+		MemoCell[] others = cells.Where(c => c.icon != a.icon).ToArray();
+		bool allFound = false;
+		CallbackDelegate<string> onAll = m => allFound = true;
+		NotificationService<string>.AddListener("All Pairs Found", onAll);
+
+		// A wrong second card turns both back over two seconds later.
+		Turn(a);
+		Turn(others[0]);
+		Frames(70);
+		Turn(a);
+		Turn(twin);
+		Turn(others[0]);
+		Turn(others[1]);
+		Assert.False(allFound);
+		Frames(70);
+		NotificationService<string>.RemoveListener("All Pairs Found", onAll);
+		Assert.True(allFound);
+	}
+
+	private static void Turn(MemoCell cell)
+	{
+		cell.OnHover(true);
+		cell.OnMouseClick(KeyCode.Mouse0, Vector2.zero);
+	}
+
+	// Job 50: Microgame: Neighbour swap
+	[Fact]
+	public void NeighbourSwapCutsTheScreenIntoTilesWithArrowsBetweenNeighboursAndShufflesThem()
+	{
+		NeighborSwapGameScript swap = new GameObject("swap").AddComponent<NeighborSwapGameScript>();
+		swap.horizontalArrow = new GameObject("HArrow");
+		swap.verticalArrow = new GameObject("VArrow");
+		swap.sx = 2;
+		swap.sy = 2;
+		bool textureReady = false;
+		swap.StartGame(() => textureReady = true);
+
+		Frames(10);
+		Assert.True(textureReady);
+		GameObject board = GameObject.Find("Painting puzzle base");
+		Assert.NotNull(board);
+		NeighborSwapArrowScript[] arrows = board.GetComponentsInChildren<NeighborSwapArrowScript>();
+		Assert.Equal(new[] { "0-1", "0-2", "1-3", "2-3" }, arrows.Select(a => a.n0 + "-" + a.n1).OrderBy(s => s).ToArray());
+
+		// Two shufflers swap tiles for a while; play never starts on the solved order, so some
+		// tile ends up away from its own slot.
+		Frames(120);
+		Vector3[] home = { new Vector3(-0.25f, -0.25f, 0f), new Vector3(0.25f, -0.25f, 0f), new Vector3(-0.25f, 0.25f, 0f), new Vector3(0.25f, 0.25f, 0f) };
+		bool moved = false;
+		for (int i = 0; i < 4; i++)
+		{
+			Vector3 p = board.transform.Find(i.ToString()).localPosition;
+			moved |= Mathf.Abs(p.x - home[i].x) > 0.1f || Mathf.Abs(p.y - home[i].y) > 0.1f;
+		}
+		Assert.True(moved);
+	}
+
+	// Job 51: Microgame: Puzzles (jigsaw, rotate, swap, doodle box)
+	[Fact]
+	public void SwapPuzzleIsSolvedByClickingTilesIntoTheirOwnCells()
+	{
+		new GameObject("UI").AddComponent<UIManager>();
+		PuzzleGameConfiguration config = new PuzzleGameConfiguration();
+		config.Serialize(ConfigNode("GameClassName = PuzzleSwap\n"));
+		PuzzleGame game = new GameObject("Microgame").AddComponent<PuzzleGame>();
+		game.SetConfiguration(config);
+		PuzzleSwap puzzle = Assert.IsType<PuzzleSwap>(game.mPuzzleGame);
+		puzzle.texture = new Texture2D(64, 64);
+		puzzle.StartGame(new UIWidget());
+		Frames(2);
+
+		// Each tile is clicked, then the cell it belongs in; the two tiles trade places.
+		System.Reflection.FieldInfo field = typeof(PuzzleSwap).GetField("position", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		for (int tile = 0; tile < 4; tile++)
+		{
+			Vector2 shownAt = ((Vector2[][])field.GetValue(puzzle))[tile / 2][tile % 2];
+			if (shownAt == new Vector2(tile / 2, tile % 2)) continue;
+			Assert.False(puzzle.showDone);
+			ClickCell((int)shownAt.x, (int)shownAt.y);
+			ClickCell(tile / 2, tile % 2);
+			Frames(20);
+		}
+		Assert.True(puzzle.showDone);
+	}
+
+	private static void ClickCell(int row, int column)
+	{
+		// 32-pixel cells from the top left of the screen; Input's y counts from the bottom.
+		Input.SetMousePosition(new Vector3(column * 32 + 16, Screen.height - (row * 32 + 16), 0));
+		Input.ClickMouse(0);
+		Frames(2);
+	}
+
+	// Job 52: Microgame: Gesture
+	[Fact]
+	public void GestureGameIsWonBySwipingInTheConfiguredDirection()
+	{
+		GestureGameConfiguration config = new GestureGameConfiguration();
+		config.Serialize(ConfigNode("Direction = TopLeft\n"));
+		MicroGameStarter<GestureGame> starter = new MicroGameStarter<GestureGame>();
+		starter.Initialize(config);
+		IMicrogameResult result = null;
+		starter.Start(r => result = r);
+		GameObject.Find("Microgame").GetComponent<GestureGame>().microgameWidget = new UIWidget();
+		Assert.Equal(135f, GameObject.Find("Microgame").GetComponent<USGestureDetection>().LineAngle, 3);
+
+		// A swipe to the right is not the asked direction; up and to the left is.
+		Swipe(new Vector3(100, 100, 0), new Vector3(300, 100, 0));
+		Assert.Null(result);
+		Swipe(new Vector3(300, 100, 0), new Vector3(200, 200, 0));
+		Assert.NotNull(result);
+		Assert.True(result.HasWon);
+	}
+
+	private static void Swipe(Vector3 from, Vector3 to)
+	{
+		Input.SetMousePosition(from);
+		Input.SetMouseButton(0, true);
+		PlayerLoop.Frame();
+		Input.SetMousePosition(to);
+		Input.SetMouseButton(0, false);
+		PlayerLoop.Frame();
+	}
+
+	// Job 53: Microgame: Item delivery
+	[Fact]
+	public void ItemDeliveryIsWonWhenTheItemReachesTheReceiverAndStartsItsTrigger()
+	{
+		ItemDeliveryGameConfiguration config = new ItemDeliveryGameConfiguration();
+		config.Serialize(ConfigNode("Trigger_Script = OpenGate\nHit_Event = GateHit\n"));
+		MicroGameStarter<ItemDeliveryGame> starter = new MicroGameStarter<ItemDeliveryGame>();
+		starter.Initialize(config);
+		IMicrogameResult result = null;
+		starter.Start(r => result = r);
+		bool hit = false;
+		CallbackDelegate<bool> onHit = b => hit = true;
+		NotificationService<bool>.AddListener("GateHit", onHit);
+
+		GameObject receiver = new GameObject("receiver");
+		LDSimpleTrigger other = receiver.AddComponent<LDSimpleTrigger>();
+		other.scriptName = "Other";
+		LDSimpleTrigger gate = receiver.AddComponent<LDSimpleTrigger>();
+		gate.scriptName = "OpenGate";
+		NotificationService<GameObject>.Notify(ItemDeliveryGame.DeliveryNotification, receiver);
+		NotificationService<bool>.RemoveListener("GateHit", onHit);
+
+		Assert.True(result.HasWon);
+		Assert.True(hit);
+		PlayerLoop.Frame();
+		Assert.Null(GameObject.Find("Microgame"));
+	}
+
+	// Job 54: Minigame: Marbles
+	[Fact]
+	public void MarblesComputerShootsOnItsTurnThenHandsTheRoundBackWithANewSparkMarble()
+	{
+		new GameObject("MiniGameCamera");
+		new GameObject("_WalkAroundCameraTarget");
+		new GameObject("_GameSetting").AddComponent<MarblesGameSettingScript>();
+		GameObject player = new GameObject("Player1", typeof(Rigidbody), typeof(MarblesPlayerScript));
+		GameObject computer = new GameObject("Player2", typeof(Rigidbody), typeof(MarblesAIScript));
+		computer.transform.position = new Vector3(10f, 6f, 0f);
+		GameObject near = new GameObject("M0", typeof(Rigidbody), typeof(MarbleScript));
+		near.transform.position = new Vector3(8f, 6f, 0f);
+		GameObject far = new GameObject("M1", typeof(Rigidbody), typeof(MarbleScript));
+		far.transform.position = new Vector3(-12f, 6f, 0f);
+		new GameObject("Marbles").AddComponent<MarblesMainMonoBehavior>();
+		PlayerLoop.Frame();
+		MarblesGameManager game = MarblesSingleton<MarblesGameManager>.Instance;
+		MarbleManager marbles = MarblesSingleton<MarbleManager>.Instance;
+		try
+		{
+			marbles.marbleNames.AddRange(new[] { "M0", "M1" });
+			MarblesSingleton<MarblesPlayerManager>.Instance.SwitchPlayer();
+			game.gameStatus = MarblesGameManager.GameStatus.Player2Turn;
+
+			Assert.Same(near, computer.GetComponent<MarblesAIScript>().GetNearestMarble());
+			PlayerLoop.Frame();
+			PlayerLoop.Frame();
+			Assert.Equal(MarblesGameManager.GameStatus.Player2Shooting, game.gameStatus);
+			// Nothing rolls, so after the shot's 0.3 seconds the round goes back to player 1.
+			Frames(12);
+			Assert.Equal(MarblesGameManager.GameStatus.Player1Turn, game.gameStatus);
+			Assert.Equal(1, MarblesSingleton<MarblesPlayerManager>.Instance.currentPlayer);
+			Assert.NotNull(player.GetComponent<MarblesArrowScript>());
+			Assert.NotNull(far.GetComponent<MarbleSparkScript>());
+		}
+		finally
+		{
+			marbles.marbleNames.Clear();
+			game.gameStatus = MarblesGameManager.GameStatus.Initial;
+		}
+	}
+
+	// Job 55: Minigame: Fishing
+	[Fact]
+	public void FishingAsksTheStoreForTheCaughtFishsSellInformation()
+	{
+		GameTestSupport.Connect();
+		GSFResponseMessage answer = null;
+		new FishingServices().GetStoreItem(new GSFOID(7L), new GSFOID(42L), (session, response, request, context) => answer = response);
+
+		Assert.True(GameTestSupport.RunUntil(() => answer != null));
+		Assert.IsType<GSFSellItemInfoSvc.GSFResponse>(answer.Body);
+	}
+
+	// Job 56: Minigame: Prize wheel
+	[Fact]
+	public void PrizeWheelSpinsSeveralTurnsAndStopsOnTheSlotItReports()
+	{
+		GameObject wheel = new GameObject("wheel");
+		wheel.AddComponent<WheelSpinner>();
+		PlayerLoop.Frame();
+		int slot = 0;
+		CallbackDelegate<int> onStopped = s => slot = s;
+		NotificationService<int>.AddListener("WheelStopped", onStopped);
+
+		NotificationService<WheelGameUIManager.WheelSounds>.Notify("SpinWheel", new WheelGameUIManager.WheelSounds());
+		Frames(5);
+		Assert.Equal(0, slot);
+		Frames(600);
+		NotificationService<int>.RemoveListener("WheelStopped", onStopped);
+
+		// Three turns less the slot's tenth of a turn, plus half a turn.
+		Assert.InRange(slot, 1, 10);
+		float expected = (1260f - (slot - 1) * 36f) % 360f;
+		Assert.InRange(Mathf.DeltaAngle(wheel.transform.rotation.eulerAngles.z, expected), -1f, 1f);
+	}
+
+	// Job 57: Minigame: Car driving
+	[Fact]
+	public void CarGameReportsItsRoundsTotalScoreToTheServerWhenLeft()
+	{
+		GameTestSupport.Connect();
+		new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT).AddComponent<CarTimerGameController>();
+		GSFGame started = null;
+		bool? completed = null;
+		bool ended = false;
+		MiniGameServiceManager.Instance.StartGame(new GSFOID(4, 20, 0, 1L), (game, history) => started = game, c => { completed = c; ended = true; });
+		Assert.True(GameTestSupport.RunUntil(() => started != null));
+
+		CarGameMiniGame car = new CarGameMiniGame();
+		car.EnterGame(true, 2);
+		car.EndGame(40);
+		car.EndGame(25);
+		car.ExitGame();
+		Assert.True(GameTestSupport.RunUntil(() => ended));
+		Assert.False(completed);
+		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
+	}
+
+	// Job 58: Minigame: AngryNix (cannon/tower)
+	[Fact]
+	public void AngryNixTowerIsBuiltFromBricksOnItsBaseWithTheAICannonAimedAtThePlayer()
+	{
+		GameObject brick = new GameObject("brick");
+		brick.AddComponent<Rigidbody>().mass = 2f;
+		GameObject cannon = new GameObject("cannon");
+		cannon.AddComponent<AICannonController>().enabled = false;
+		GameObject player = new GameObject("player cannon");
+		GameObject bricks = new GameObject("bricks");
+		GameObject baseObject = new GameObject("tower base");
+		baseObject.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 6f);
+		Tower tower = baseObject.AddComponent<Tower>();
+		tower.sampleBrick = brick;
+		tower.Cannon = cannon;
+		tower.FlagPrefab = new GameObject("flag");
+		tower.PlayerCannonToTarget = player;
+		tower.parentObject = bricks.transform;
+
+		PlayerLoop.Frame();
+
+		// 15 high in 0.5 bricks: 28 wall courses of 4 walls x 5 bricks, 4 platform slabs and the
+		// 20 teeth of an 11 x 11 ring.
+		Rigidbody[] built = bricks.GetComponentsInChildren<Rigidbody>();
+		Assert.Equal(28 * 4 * 5 + 4 + 20, built.Length);
+		Assert.All(built, rb => Assert.True(rb.isKinematic));
+		Assert.Equal(20, built.Count(rb => rb.mass == 1f));
+		AICannonController ai = Object.FindObjectsOfType<AICannonController>().First(c => c.gameObject != cannon);
+		Assert.Same(player, ai.Player);
+	}
+
+	// Job 59: Minigame: Egg drop
+	[Fact]
+	public void EggDropTakesTheTaskLevelsSettingsWithOutOfRangeValuesReplaced()
+	{
+		GameObject miniGame = new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT);
+		EggDropGameSettingsScript settings = miniGame.AddComponent<EggDropGameSettingsScript>();
+		settings.Levels = new[]
+		{
+			new EggDropGameSettingsScript.Level { objectDropRate = 2f, decoyDropRatio = 0.9f, objectFallSpeed = 0.8f, windTimer = 3f, catchesRequired = 20, errorsAllowed = 4 },
+			new EggDropGameSettingsScript.Level { objectDropRate = 3f, decoyDropRatio = 0.3f, objectFallSpeed = 1f, windTimer = 2f, catchesRequired = 30, errorsAllowed = 3 },
+		};
+		PlayerLoop.Frame();
+
+		EggdropGameMiniGame game = new EggdropGameMiniGame();
+		game.EnterGame();
+		// No task: difficulty 1, the first level; its decoy ratio past 0.4 became the easiest 0.1.
+		Assert.Equal(0.8f, EggDropGameDifficultySettings.Instance.objectFallSpeed);
+		Assert.Equal(20, EggDropGameDifficultySettings.Instance.catchesRequired);
+		Assert.Equal(0.1f, EggDropGameDifficultySettings.Instance.decoyDropRatio);
+		game.ExitGame();
+	}
+}
