@@ -159,20 +159,19 @@ public class Jobs25to36Tests
 		Assert.Equal(new object[] { null, null, false }, accepted[0]);
 
 		List<object[]> joined = new List<object[]>();
-		GSFOID playerQuestId = new GSFOID(4, 41, 0, 9);
+		GSFOID playerQuestId = new GSFOID(4, 53, 0, 9);
 		lfg.SetLFGContext(new GSFOID(4, 1, 1, 2), playerQuestId, (q, id) => joined.Add(new object[] { q, id }));
 		Assert.True(GameTestSupport.RunUntil(() => joined.Count == 1));
-		Assert.Equal(new object[] { null, null }, joined[0]);
-
-		GSFQuest quest = new GSFQuest();
-		quest.oid = new GSFOID(4, 40, 0, 9);
-		GSFPlayerQuest invite = new GSFPlayerQuest();
-		invite.quest = quest;
-		Handle(lfg, "GetInvitedPlayerQuestHandler", new GSFGetInvitedPlayerQuestSvc.GSFResponse() { playerQuest = invite }, null);
-		Assert.Equal(new object[] { quest, playerQuestId }, joined[1]);
+		GSFQuest quest = (GSFQuest)joined[0][0];
+		Assert.Equal(new GSFOID(4, 15, 0, 40), quest.oid);
+		Assert.Equal(playerQuestId, joined[0][1]);
 		lfg.AcceptQuest(onAccept);
 		Assert.True(GameTestSupport.RunUntil(() => accepted.Count == 2));
 		Assert.Equal(new object[] { quest, playerQuestId, false }, accepted[1]);
+
+		// An invite whose quest is gone reports nothing to join.
+		Handle(lfg, "GetInvitedPlayerQuestHandler", new GSFGetInvitedPlayerQuestSvc.GSFResponse(), null);
+		Assert.Equal(new object[] { null, null }, joined[1]);
 	}
 
 	// Job 35: NPC interaction & relationships
