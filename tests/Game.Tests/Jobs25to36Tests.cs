@@ -147,6 +147,24 @@ public class Jobs25to36Tests
 		Assert.Equal(new GSFOID(4, 41, 0, 3), sent.playerQuestId);
 	}
 
+	[Fact]
+	public void LockReasonListsTheUnmetRulesOfEachUnmetRuleSet()
+	{
+		GSFRuleProperty unmet = Node("Rules", new List<GSFRuleProperty>() { Rule("Player.Level", 5, 2, false), Rule("Player.Tier@Server:User", 3, 2, false) });
+		GSFRuleProperty met = Node("Rules", new List<GSFRuleProperty>() { Rule("Player.Purchase", 1, 1, true) });
+		GSFRuleProperty rules = Node("ChildRules", new List<GSFRuleProperty>() { Node("RuleSets", new List<GSFRuleProperty>() { unmet, met }) });
+		Localization text = Localization.Instance;
+		string level = string.Format(text.Get("LOC_RequiredLevel"), 5);
+		string tier = string.Format(text.Get("Tier {0}"), 3);
+		string purchase = string.Format(text.Get("Purchase {0}"), 1);
+
+		Assert.Equal(level + text.Get(" and ") + tier, LockRulesParser.Instance.GetLockReasonDescription(rules));
+		Dictionary<string, LockRulesParser.Counts> counts = new Dictionary<string, LockRulesParser.Counts>();
+		Assert.Equal(level + text.Get(" and ") + tier + text.Get(" or ") + purchase, LockRulesParser.Instance.GetLockReasonDescription(rules, true, counts));
+		Assert.Equal(new int[] { 3, 2 }, new int[] { counts["Tier"].required, counts["Tier"].current });
+		Assert.Equal(">=", counts["Purchase"].comparator);
+	}
+
 	// Job 31: Mob quests, group (LFG) & multiplayer quests
 	[Fact]
 	public void GroupQuestJoinsTheInvitedQuestThenAcceptsIt()
