@@ -165,6 +165,26 @@ public class Jobs25to36Tests
 		Assert.Equal(">=", counts["Purchase"].comparator);
 	}
 
+	// Job 30: Missions & seasonal missions
+	[Fact]
+	public void NewMissionStartsItselfAndItsStepsThenReloadsTheMissionList()
+	{
+		GameTestSupport.Connect();
+		MissionController missions = MissionController.Instance;
+		int waiting = missions.WaitingCalls;
+		missions.WaitingCalls = 1;
+		GSFCreatePlayerMissionSvc.GSFResponse created = new GSFCreatePlayerMissionSvc.GSFResponse();
+		created.playerMissionID = new GSFOID(4, 41, 0, 30);
+		created.playerMissionStepIDs = new List<GSFOID>() { new GSFOID(4, 41, 0, 31), new GSFOID(4, 41, 0, 32) };
+		Handle(missions, "CreateMissionResponseHandler", created, null);
+		Assert.Equal(1, missions.WaitingCalls);
+
+		// Mission start, two step starts and the list reload, each answered by the server.
+		bool settled = GameTestSupport.RunUntil(() => missions.WaitingCalls == 0);
+		missions.WaitingCalls = waiting;
+		Assert.True(settled);
+	}
+
 	// Job 31: Mob quests, group (LFG) & multiplayer quests
 	[Fact]
 	public void GroupQuestJoinsTheInvitedQuestThenAcceptsIt()
@@ -190,6 +210,103 @@ public class Jobs25to36Tests
 		// An invite whose quest is gone reports nothing to join.
 		Handle(lfg, "GetInvitedPlayerQuestHandler", new GSFGetInvitedPlayerQuestSvc.GSFResponse(), null);
 		Assert.Equal(new object[] { null, null }, joined[1]);
+	}
+
+	// Job 32: Space race (multiplayer minigame)
+	[Fact]
+	public void SpaceRaceUnshieldsNewItemsUntilAborted()
+	{
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Unfreeze_Time = 5\n"));
+		GameObject game = new GameObject("SpaceRace");
+		SpaceRace race = game.AddComponent<SpaceRace>();
+		race.quest = quest;
+		GameTestSupport.RunUntil(() => false, 2);
+
+		GameObject crystal = new GameObject("Crystal");
+		crystal.AddComponent<TaskCollectableItem>();
+		GameObject shield = new GameObject("shield");
+		shield.AddComponent<SphereCollider>();
+		shield.transform.parent = crystal.transform;
+		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
+		bool shieldedWhileLive = shield.activeSelf;
+		race.AbortGame();
+		shield.SetActiveRecursively(true);
+		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
+		bool shieldedAfterAbort = shield.activeSelf;
+		UnityEngine.Object.DestroyImmediate(crystal);
+		UnityEngine.Object.DestroyImmediate(game);
+
+		Assert.False(shieldedWhileLive);
+		Assert.True(shieldedAfterAbort);
+	}
+
+	// Job 33: Rune / curse adventure (multiplayer minigame)
+	[Fact]
+	public void RuneAdventureSharesItsButtonsAndRaisesTheStartFlagOnce()
+	{
+		GameTestSupport.Connect();
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.template = new GSFQuest() { oid = new GSFOID(4, 40, 0, 33) };
+		quest.playerQuestId = new GSFOID(4, 41, 0, 33);
+		quest.startFlagId = new GSFOID(4, 50, 0, 1);
+		quest.endFlagId = new GSFOID(4, 50, 0, 2);
+		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Nix_Item_Id = 123\nNix_Frequency = 10\nUnfreeze_Time = 4\n"));
+		MultiplayerQuest.Button gate = new MultiplayerQuest.Button() { uniqueName = "RuneGate" };
+		gate.state["open"] = "false";
+		quest.buttons.Add(gate);
+		GameObject game = new GameObject("Runescape");
+		Runescape runes = game.AddComponent<Runescape>();
+		runes.quest = quest;
+		GameTestSupport.RunUntil(() => quest.syncObjects.Count > 0, 5);
+
+		int startFlags = 0;
+		CallbackDelegate<bool> onStart = b => startFlags++;
+		NotificationService<bool>.AddListener("MultiplayerStartFlag", onStart);
+		Notification collected = new Notification(new GSFOID(4, 1, 1, 1));
+		collected.objectId2 = quest.startFlagId;
+		runes.QuestItemCollected(collected);
+		runes.QuestItemCollected(collected);
+		NotificationService<bool>.RemoveListener("MultiplayerStartFlag", onStart);
+		UnityEngine.Object.DestroyImmediate(game);
+
+		GSFSynchronizableObject shared = Assert.Single(quest.syncObjects);
+		Assert.Equal("RuneGate", shared.uniqueName);
+		Assert.Same(gate.state, shared.state);
+		Assert.Equal(1, startFlags);
+	}
+
+	// Job 34: World events (egg hunt)
+	[Fact]
+	public void WorldEventPicksUpTheStartedEventAndItsCollectedEggs()
+	{
+		GameTestSupport.Connect();
+		GSFPlayer player = ClientManager.Instance.player;
+		ClientManager.Instance.player = new GSFPlayer() { oid = new GSFOID(4, 1, 1, 1) };
+		WorldEventController events = new WorldEventController(QuestManager.Instance);
+		QuestBase egghunt = events.GetActiveQuest();
+		egghunt.participants = new Dictionary<GSFOID, QuestParticipant>() { { ClientManager.Instance.player.oid, new QuestParticipant() } };
+		GSFPlayerQuest started = new GSFPlayerQuest();
+		started.oid = new GSFOID(4, 41, 0, 20);
+		started.quest = new GSFQuest() { oid = new GSFOID(4, 40, 0, 20) };
+
+		List<QuestBase> found = new List<QuestBase>();
+		WorldEventController.QuestHandler onFound = q => found.Add(q);
+		Handle(events, "ExistingQuestHandler", new GSFGetPlayerMissionsSvc.GSFResponse() { playerMissions = new List<GSFPlayerQuest>() { started } }, null, onFound);
+		bool answered = GameTestSupport.RunUntil(() => found.Count == 1);
+		QuestBase listed = QuestManager.Instance.GetQuestByInstanceId(started.oid);
+		GSFPlayerQuestObject egg = new GSFPlayerQuestObject() { objectId = new GSFOID(4, 50, 0, 1), quantity = 3 };
+		Handle(events, "QuestItemsHandler", new GSFGetQuestItemsSvc.GSFResponse() { playerQuestObjects = new List<GSFPlayerQuestObject>() { egg } }, null, onFound);
+		QuestManager.Instance.RemoveFromQuestList(started.oid);
+		ClientManager.Instance.player = player;
+
+		Assert.True(answered);
+		Assert.Same(egghunt, found[0]);
+		Assert.Same(egghunt, listed);
+		Assert.Equal(started.quest.oid, egghunt.template.oid);
+		QuestParticipant.QuestItemCollectInfo collected = Assert.Single(egghunt.participants[new GSFOID(4, 1, 1, 1)].collectedItems);
+		Assert.Equal(3, collected.quantity);
+		Assert.Equal(egg.objectId, collected.templateId);
 	}
 
 	// Job 35: NPC interaction & relationships
@@ -257,123 +374,6 @@ public class Jobs25to36Tests
 			NotificationService<BuilderOptions.EditMode>.RemoveListener("BuilderModeChanged", onChange);
 			builder.CleanUp();
 		}
-	}
-
-	// Job 34: World events (egg hunt)
-	[Fact]
-	public void WorldEventPicksUpTheStartedEventAndItsCollectedEggs()
-	{
-		GameTestSupport.Connect();
-		GSFPlayer player = ClientManager.Instance.player;
-		ClientManager.Instance.player = new GSFPlayer() { oid = new GSFOID(4, 1, 1, 1) };
-		WorldEventController events = new WorldEventController(QuestManager.Instance);
-		QuestBase egghunt = events.GetActiveQuest();
-		egghunt.participants = new Dictionary<GSFOID, QuestParticipant>() { { ClientManager.Instance.player.oid, new QuestParticipant() } };
-		GSFPlayerQuest started = new GSFPlayerQuest();
-		started.oid = new GSFOID(4, 41, 0, 20);
-		started.quest = new GSFQuest() { oid = new GSFOID(4, 40, 0, 20) };
-
-		List<QuestBase> found = new List<QuestBase>();
-		WorldEventController.QuestHandler onFound = q => found.Add(q);
-		Handle(events, "ExistingQuestHandler", new GSFGetPlayerMissionsSvc.GSFResponse() { playerMissions = new List<GSFPlayerQuest>() { started } }, null, onFound);
-		bool answered = GameTestSupport.RunUntil(() => found.Count == 1);
-		QuestBase listed = QuestManager.Instance.GetQuestByInstanceId(started.oid);
-		GSFPlayerQuestObject egg = new GSFPlayerQuestObject() { objectId = new GSFOID(4, 50, 0, 1), quantity = 3 };
-		Handle(events, "QuestItemsHandler", new GSFGetQuestItemsSvc.GSFResponse() { playerQuestObjects = new List<GSFPlayerQuestObject>() { egg } }, null, onFound);
-		QuestManager.Instance.RemoveFromQuestList(started.oid);
-		ClientManager.Instance.player = player;
-
-		Assert.True(answered);
-		Assert.Same(egghunt, found[0]);
-		Assert.Same(egghunt, listed);
-		Assert.Equal(started.quest.oid, egghunt.template.oid);
-		QuestParticipant.QuestItemCollectInfo collected = Assert.Single(egghunt.participants[new GSFOID(4, 1, 1, 1)].collectedItems);
-		Assert.Equal(3, collected.quantity);
-		Assert.Equal(egg.objectId, collected.templateId);
-	}
-
-	// Job 30: Missions & seasonal missions
-	[Fact]
-	public void NewMissionStartsItselfAndItsStepsThenReloadsTheMissionList()
-	{
-		GameTestSupport.Connect();
-		MissionController missions = MissionController.Instance;
-		int waiting = missions.WaitingCalls;
-		missions.WaitingCalls = 1;
-		GSFCreatePlayerMissionSvc.GSFResponse created = new GSFCreatePlayerMissionSvc.GSFResponse();
-		created.playerMissionID = new GSFOID(4, 41, 0, 30);
-		created.playerMissionStepIDs = new List<GSFOID>() { new GSFOID(4, 41, 0, 31), new GSFOID(4, 41, 0, 32) };
-		Handle(missions, "CreateMissionResponseHandler", created, null);
-		Assert.Equal(1, missions.WaitingCalls);
-
-		// Mission start, two step starts and the list reload, each answered by the server.
-		bool settled = GameTestSupport.RunUntil(() => missions.WaitingCalls == 0);
-		missions.WaitingCalls = waiting;
-		Assert.True(settled);
-	}
-
-	// Job 32: Space race (multiplayer minigame)
-	[Fact]
-	public void SpaceRaceUnshieldsNewItemsUntilAborted()
-	{
-		MultiplayerQuest quest = new MultiplayerQuest();
-		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Unfreeze_Time = 5\n"));
-		GameObject game = new GameObject("SpaceRace");
-		SpaceRace race = game.AddComponent<SpaceRace>();
-		race.quest = quest;
-		GameTestSupport.RunUntil(() => false, 2);
-
-		GameObject crystal = new GameObject("Crystal");
-		crystal.AddComponent<TaskCollectableItem>();
-		GameObject shield = new GameObject("shield");
-		shield.AddComponent<SphereCollider>();
-		shield.transform.parent = crystal.transform;
-		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
-		bool shieldedWhileLive = shield.activeSelf;
-		race.AbortGame();
-		shield.SetActiveRecursively(true);
-		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
-		bool shieldedAfterAbort = shield.activeSelf;
-		UnityEngine.Object.DestroyImmediate(crystal);
-		UnityEngine.Object.DestroyImmediate(game);
-
-		Assert.False(shieldedWhileLive);
-		Assert.True(shieldedAfterAbort);
-	}
-
-	// Job 33: Rune / curse adventure (multiplayer minigame)
-	[Fact]
-	public void RuneAdventureSharesItsButtonsAndRaisesTheStartFlagOnce()
-	{
-		GameTestSupport.Connect();
-		MultiplayerQuest quest = new MultiplayerQuest();
-		quest.template = new GSFQuest() { oid = new GSFOID(4, 40, 0, 33) };
-		quest.playerQuestId = new GSFOID(4, 41, 0, 33);
-		quest.startFlagId = new GSFOID(4, 50, 0, 1);
-		quest.endFlagId = new GSFOID(4, 50, 0, 2);
-		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Nix_Item_Id = 123\nNix_Frequency = 10\nUnfreeze_Time = 4\n"));
-		MultiplayerQuest.Button gate = new MultiplayerQuest.Button() { uniqueName = "RuneGate" };
-		gate.state["open"] = "false";
-		quest.buttons.Add(gate);
-		GameObject game = new GameObject("Runescape");
-		Runescape runes = game.AddComponent<Runescape>();
-		runes.quest = quest;
-		GameTestSupport.RunUntil(() => quest.syncObjects.Count > 0, 5);
-
-		int startFlags = 0;
-		CallbackDelegate<bool> onStart = b => startFlags++;
-		NotificationService<bool>.AddListener("MultiplayerStartFlag", onStart);
-		Notification collected = new Notification(new GSFOID(4, 1, 1, 1));
-		collected.objectId2 = quest.startFlagId;
-		runes.QuestItemCollected(collected);
-		runes.QuestItemCollected(collected);
-		NotificationService<bool>.RemoveListener("MultiplayerStartFlag", onStart);
-		UnityEngine.Object.DestroyImmediate(game);
-
-		GSFSynchronizableObject shared = Assert.Single(quest.syncObjects);
-		Assert.Equal("RuneGate", shared.uniqueName);
-		Assert.Same(gate.state, shared.state);
-		Assert.Equal(1, startFlags);
 	}
 
 	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
