@@ -24,12 +24,20 @@ public static class GameTestSupport
 		}
 	}
 
+	private static GSFSession sSession;
+
 	/// <summary>Opens ClientManager's session to the stand-in server, as the login does.</summary>
 	public static void Connect()
 	{
+		// A session left by an earlier test may be closed, or lead to a server of that test's own.
+		if (ClientManager.Instance.session != sSession || (sSession != null && !sSession.IsOpen))
+		{
+			ClientManager.Instance.CloseSession();
+		}
 		if (ClientManager.Instance.session == null)
 		{
 			ClientManager.Instance.CreateSession("127.0.0.1", Server.Port, true);
+			sSession = ClientManager.Instance.session;
 		}
 	}
 

@@ -17,6 +17,8 @@ public class Jobs25to36Tests
 	{
 		GameTestSupport.Connect();
 		GetPlayerMoneyResponse money = null;
+		// As at login: the currencies first (a load left pending by an earlier session starts over).
+		CurrencySVCS.Instance.GetCurrencyData();
 		CurrencySVCS.Instance.GetPlayerMoney(r => money = r);
 		Assert.True(GameTestSupport.RunUntil(() => money != null));
 		Assert.Contains(CurrencySVCS.Instance.currencies, c => c.CurrencyId == new GSFOID(4, 89, 0, 1));

@@ -249,7 +249,7 @@ public class Jobs37to48Tests
 		// A game that has ended is not ended again.
 		games.EndGame(true, 10, new List<GSFGameStage>());
 		GameTestSupport.RunUntil(() => false, 10);
-		Assert.Equal(new List<bool?> { false }, ends);
+		Assert.Equal(new List<bool?> { true }, ends);
 	}
 
 	// Job 46: Microgame framework

@@ -278,6 +278,9 @@ public class Jobs49to59Tests
 
 		CarGameMiniGame car = new CarGameMiniGame();
 		car.EnterGame(true, 2);
+		// Thirty frames a game second at the real rate, whatever an earlier test left.
+		Time.timeScale = 1f;
+		PlayerLoop.FrameDelta = 1f / 30f;
 		// Start lights for four seconds, then a 75-second run: inside silver's 90, past gold's 60.
 		CarTimerGameController.Instance.StartCountDown();
 		Frames(4 * 30 + 75 * 30);
