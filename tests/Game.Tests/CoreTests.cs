@@ -70,4 +70,54 @@ public class CoreTests
 		NotificationService<string>.RemoveListener("CoreTests.Event", first);
 		NotificationService<string>.RemoveListener("CoreTests.Event", second);
 	}
+
+	private class Step : QueueableObject
+	{
+		public readonly System.Collections.Generic.List<string> log;
+		public readonly string name;
+		public readonly bool fails;
+
+		public Step(System.Collections.Generic.List<string> log, string name, bool fails)
+		{
+			this.log = log;
+			this.name = name;
+			this.fails = fails;
+		}
+
+		public override void Begin()
+		{
+			log.Add(name);
+			if (fails) Failed(); else End();
+		}
+	}
+
+	[Fact]
+	public void LoadQueueRunsItsStepsInOrderAndStopsAtAFailedOne()
+	{
+		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+		bool? cancelled = null;
+		LoadQueue done = new LoadQueue("CoreTests.Done");
+		done.mCallback = (q, wasCancelled, p) => cancelled = wasCancelled;
+		done.AddLoadCommand(new Step(log, "a", false));
+		done.AddLoadCommand(new Step(log, "b", false), true);
+		FrameUpdates();
+		Assert.Equal(new[] { "a", "b" }, log);
+		Assert.False(cancelled);
+
+		log.Clear();
+		cancelled = null;
+		LoadQueue failing = new LoadQueue("CoreTests.Failing");
+		failing.mCallback = (q, wasCancelled, p) => cancelled = wasCancelled;
+		failing.AddLoadCommand(new Step(log, "a", true));
+		failing.AddLoadCommand(new Step(log, "b", false), true);
+		FrameUpdates();
+		Assert.Equal(new[] { "a" }, log);
+		Assert.True(cancelled);
+	}
+
+	// The frame events AWSUpdater sends, on which the queue starts its next step.
+	private static void FrameUpdates()
+	{
+		for (int i = 0; i < 20; i++) NotificationService<float>.Notify(AWSUpdater.FRAME_UPDATE, 0f);
+	}
 }
