@@ -4,13 +4,19 @@ using UnityEngine;
 /// <summary>
 /// Queue step that places the items of a mob quest at its spawn point sets, once per quest: each set
 /// fills its minimum occupancy (or its spawn amount, or all its points); sets with a timed spawn
-/// sequence are left to the game logic. Items go under the quest's spawned object root.
+/// sequence are left to the game logic. Items go under the quest's spawned object root. The
+/// multiplayer quest and world event steps place theirs the same way.
 /// </summary>
 public class SpawnMobquestItems : QueueableObject
 {
-	private Mobquest mQuest;
+	private QuestBase mQuest;
 
 	public SpawnMobquestItems(Mobquest quest)
+	{
+		mQuest = quest;
+	}
+
+	protected SpawnMobquestItems(QuestBase quest)
 	{
 		mQuest = quest;
 	}
