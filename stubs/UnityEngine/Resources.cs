@@ -93,7 +93,12 @@ namespace UnityEngine
 			GameObject prefab;
 			if (!s_BlankPrefabs.TryGetValue(name, out prefab) || prefab == null)
 			{
+				// A blank model: a root with an animated, skinned, empty mesh under it.
 				prefab = new GameObject(name);
+				GameObject model = new GameObject("Model");
+				model.transform.parent = prefab.transform;
+				model.AddComponent<Animation>();
+				model.AddComponent<SkinnedMeshRenderer>();
 				Object.DontDestroyOnLoad(prefab);
 				s_BlankPrefabs[name] = prefab;
 			}
