@@ -45,6 +45,12 @@ public static class GameHost
 				config.AddComponent<LoadLoginScene>();
 				new GameObject("GetConfigurationFile").AddComponent<GetConfigurationFile>().configGO = config;
 				break;
+			case "LoadingScreen":
+				// The full-screen loading screen that zone transitions load additively.
+				GameObject loading = new GameObject("LoadingScreen");
+				new GameObject("LoadingCamera").AddComponent<Camera>().transform.parent = loading.transform;
+				loading.AddComponent<AWLoadingScreen>().guiLayoutFile = "UI/Layouts/Loading_Layout.txt";
+				break;
 			default:
 				// Zone and minigame scenes come from asset bundles that are not here: an empty scene.
 				break;

@@ -130,6 +130,7 @@ namespace UnityEngine
 			s_QuitCancelled = false;
 			QuitRequested = false;
 			Time.Reset();
+			FrameDelta = 1f / 30f;
 			Input.Reset();
 			Application.ResetLevel();
 		}

@@ -93,12 +93,14 @@ namespace UnityEngine
 			GameObject prefab;
 			if (!s_BlankPrefabs.TryGetValue(name, out prefab) || prefab == null)
 			{
-				// A blank model: a root with an animated, skinned, empty mesh under it.
+				// A blank model: a root with one empty part under it, animated, skinned and with a
+				// silent sound, as a model, a body or a sound bundle has.
 				prefab = new GameObject(name);
-				GameObject model = new GameObject("Model");
-				model.transform.parent = prefab.transform;
-				model.AddComponent<Animation>();
-				model.AddComponent<SkinnedMeshRenderer>();
+				GameObject part = new GameObject("Part");
+				part.transform.parent = prefab.transform;
+				part.AddComponent<Animation>();
+				part.AddComponent<SkinnedMeshRenderer>();
+				part.AddComponent<AudioSource>();
 				Object.DontDestroyOnLoad(prefab);
 				s_BlankPrefabs[name] = prefab;
 			}
@@ -115,9 +117,10 @@ namespace UnityEngine
 			bool wantsTexture = typeof(Texture).IsAssignableFrom(systemTypeInstance);
 			if (file == null)
 			{
-				// Missing art: a blank texture, or a font with nothing in it.
+				// Missing art: a blank texture, font, model or asset bundle.
 				if (systemTypeInstance == typeof(Font)) return new Font { name = name };
 				if (systemTypeInstance == typeof(GameObject)) return BlankPrefab(name);
+				if (systemTypeInstance == typeof(AssetBundle)) return new AssetBundle(name, new byte[0]);
 				return wantsTexture ? NewBlankTexture(name) : null;
 			}
 			if (IsImage(file))
