@@ -20,6 +20,8 @@ public class HostBootTests : IDisposable
 
 	public void Dispose()
 	{
+		// The game is left mid-load, with clicks off until the loading screen goes.
+		Mouse.Instance.clickingEnabled = true;
 		PlayerLoop.Reset();
 		mServer.Stop();
 	}
@@ -54,12 +56,15 @@ public class HostBootTests : IDisposable
 		Assert.True(RunUntil(() => GameSettings.isLoggedIn, 300));
 		Assert.Equal(new GSFOID(4, 1, 1, 1), ClientManager.Instance.player.oid);
 
-		// The location's answer names the sync server: the sync session logs in there and hands
-		// the server's notifies on.
+		// The avatar is assembled (from blank models) and the trip home starts: the loading
+		// screen, the outdoor maze loader's queue, and the location's answer naming the sync
+		// server, where the sync session logs in and hands the server's notifies on.
+		bool synced = false;
+		NotificationService<bool>.AddListener("SyncReadyToContinue", ok => synced = ok);
 		GSFClientNotify handed = null;
 		NotificationService<GSFClientNotify>.AddListener("GSFChatNotify", n => handed = n);
-		ZoneManager.Instance.InitLocationHome(ClientManager.Instance.player.oid);
-		Assert.True(RunUntil(() => SyncManager.Instance.loggedIn, 300));
+		Assert.True(RunUntil(() => synced, 1500));
+		Assert.NotNull(GameObject.Find("LoadingScreen"));
 		mServer.Notify(new GSFChatNotify("hello", new GSFOID(4, 70, 0, 1), null, new GSFOID(4, 1, 1, 2), new System.Collections.Generic.List<string>(), 0));
 		Assert.True(RunUntil(() => handed != null, 300));
 		Assert.Equal("hello", ((GSFChatNotify.GSFRequest)((GSFChatNotify)handed).Body).msg);
