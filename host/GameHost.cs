@@ -19,6 +19,7 @@ public static class GameHost
 		// GetConfigurationFile reads ServerConfig.xml from the working directory first.
 		Directory.SetCurrentDirectory(resources);
 		PlayerLoop.SceneBuilder = BuildScene;
+		Resources.PrefabBuilder = BuildPrefab;
 		Application.LoadLevel(FirstScene);
 	}
 
@@ -52,9 +53,25 @@ public static class GameHost
 				loading.AddComponent<AWLoadingScreen>().guiLayoutFile = "UI/Layouts/Loading_Layout.txt";
 				break;
 			default:
-				// Zone and minigame scenes come from asset bundles that are not here: an empty scene.
+				// Zone and minigame scenes come from asset bundles that are not here: a scene with
+				// the touch sticks the player controller reads.
+				foreach (string stick in new string[] { "LeftJoystick", "RightJoystick" })
+				{
+					GameObject joystick = new GameObject(stick);
+					joystick.AddComponent<GUITexture>();
+					joystick.AddComponent<Joystick>();
+				}
 				break;
 		}
+	}
+
+	/// <summary>
+	/// Models come from asset bundles that are not here: the player's base body gets the
+	/// animation script its prefab carries.
+	/// </summary>
+	public static void BuildPrefab(GameObject prefab)
+	{
+		if (prefab.name == "Player_Base") prefab.AddComponent<CharacterAnimations>();
 	}
 
 	static readonly Queue<Action> sInput = new Queue<Action>();

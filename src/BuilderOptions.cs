@@ -289,7 +289,7 @@ public class BuilderOptions
 	public void CleanUp()
 	{
 		Clear();
-		mBuilderUpdateUI = null;
+		builderUpdateUI = null;
 		builderState = new BuilderPlayMode();
 		editMode = EditMode.Play;
 		movementMode = MovementMode.Move;

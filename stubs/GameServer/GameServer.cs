@@ -234,6 +234,17 @@ public class GameServer
 				return Error(header, GSFResultCode.APP, GSFAppCode.NOT_LOG_IN, "Not logged in");
 			}
 			GSFInitLocationSvc.GSFResponse location = (GSFInitLocationSvc.GSFResponse)mData.Response(header.msgType, responseType);
+			// A player's id asks for that player's home, any other id for the zone's instance.
+			GSFOID asked = ((GSFInitLocationSvc.GSFRequest)request.Body).locID;
+			if (asked != null && asked.ObjectType == MelsaVoObjectTypes.PLAYER && location.home != null)
+			{
+				location.zoneInstance = null;
+				location.home.playerID = asked;
+			}
+			else
+			{
+				location.home = null;
+			}
 			location.syncServerIP = "127.0.0.1";
 			location.syncServerPort = SyncPort;
 			location.syncServerToken = Guid.NewGuid().ToString("N");

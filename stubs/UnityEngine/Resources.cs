@@ -87,6 +87,9 @@ namespace UnityEngine
 
 		static readonly Dictionary<string, GameObject> s_BlankPrefabs = new Dictionary<string, GameObject>();
 
+		/// <summary>Set by the host: adds to a missing model the components its prefab carries.</summary>
+		public static Action<GameObject> PrefabBuilder;
+
 		// A missing model: one empty object a name, kept across scene loads as an asset is.
 		static GameObject BlankPrefab(string name)
 		{
@@ -102,6 +105,7 @@ namespace UnityEngine
 				part.AddComponent<SkinnedMeshRenderer>();
 				part.AddComponent<AudioSource>();
 				Object.DontDestroyOnLoad(prefab);
+				if (PrefabBuilder != null) PrefabBuilder(prefab);
 				s_BlankPrefabs[name] = prefab;
 			}
 			return prefab;

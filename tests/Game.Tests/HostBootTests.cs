@@ -20,7 +20,13 @@ public class HostBootTests : IDisposable
 
 	public void Dispose()
 	{
-		// The game is left mid-load, with clicks off until the loading screen goes.
+		// The user logs out, which clears what the login set up; a test that stops mid-load also
+		// leaves clicks off until the loading screen goes.
+		if (ClientManager.Instance != null && GameSettings.isLoggedIn)
+		{
+			ClientManager.Instance.Logout(false);
+			for (int i = 0; i < 5; i++) GameHost.Step();
+		}
 		Mouse.Instance.clickingEnabled = true;
 		PlayerLoop.Reset();
 		mServer.Stop();
@@ -68,6 +74,17 @@ public class HostBootTests : IDisposable
 		mServer.Notify(new GSFChatNotify("hello", new GSFOID(4, 70, 0, 1), null, new GSFOID(4, 1, 1, 2), new System.Collections.Generic.List<string>(), 0));
 		Assert.True(RunUntil(() => handed != null, 300));
 		Assert.Equal("hello", ((GSFChatNotify.GSFRequest)((GSFChatNotify)handed).Body).msg);
+
+		// The player's home (a player's id asks for it), its yard scene, ENTER_BUILDING, and the
+		// player spawned there, with the loading screen gone and, after the landing, the controls
+		// given back.
+		Assert.True(RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 1500));
+		Assert.Equal(ClientManager.Instance.player.oid, ZoneManager.Instance.yardPlayerId);
+		Assert.Equal(new GSFOID(4, 7, 0, 1), MazeManager.Instance.mazeId);
+		Assert.True(ZoneManager.Instance.isInBuilding);
+		Assert.Same(AvatarManager.Instance.activeAvatarObject, PlayerController.Instance.gameObject);
+		Assert.True(AvatarManager.Instance.activeAvatarObject.activeInHierarchy);
+		Assert.NotNull(GameObject.Find("RightJoystick"));
 	}
 
 	private bool RunUntil(Func<bool> done, int frames)

@@ -286,10 +286,15 @@ public class Jobs13to24Tests : IDisposable
 		return dir;
 	}
 
-	/// <summary>Runs frames, with the downloads' agents, until done holds.</summary>
+	/// <summary>Runs frames, with the downloads' agents, until done holds; files load in the
+	/// background, so each frame waits a little.</summary>
 	private static bool FramesUntil(Func<bool> done, int frames = 200)
 	{
-		for (int i = 0; i < frames && !done(); i++) PlayerLoop.Frame();
+		for (int i = 0; i < frames && !done(); i++)
+		{
+			PlayerLoop.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
 		return done();
 	}
 
