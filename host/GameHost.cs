@@ -126,11 +126,14 @@ public static class GameHost
 		PlayerLoop.Frame();
 	}
 
-	/// <summary>The text of the visible widgets, one a line, in drawing order.</summary>
+	/// <summary>The text of the visible widgets, one a line, in drawing order, then the open message's.</summary>
 	public static string ScreenText()
 	{
 		StringBuilder text = new StringBuilder();
 		if (UIManager.Instance != null && UIManager.Instance.root != null) AppendText(UIManager.Instance.root, text);
+		// A message window's text widgets fill from events that no layout script here takes up.
+		MessageDialog message = MessageDialogManager.Instance != null ? MessageDialogManager.Instance.GetCurrentMessage() : null;
+		if (message != null) text.Append(message.GetMessage()).Append('\n');
 		return text.ToString();
 	}
 

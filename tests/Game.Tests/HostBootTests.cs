@@ -50,7 +50,7 @@ public class HostBootTests : IDisposable
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\twrong");
 		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
-		Assert.Contains("incorrect password", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
+		Assert.Contains("incorrect password", GameHost.ScreenText());
 		Assert.False(GameSettings.isLoggedIn);
 
 		// The user closes the message, clears the password and types the right one.
