@@ -253,8 +253,34 @@ public class GameServer
 				mSyncTokens[connection.playerId.ToLong()] = location.syncServerToken;
 			}
 			return Response(header, location);
+		case GSFUserMessageTypes.SEND_MESSAGE:
+			EchoChat(connection, (GSFSendMessageSvc.GSFRequest)request.Body);
+			break;
 		}
 		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
+	}
+
+	/// <summary>
+	/// A line sent to a channel (not to one player) comes back to the players' sessions as the
+	/// channel's chat notify, from its sender.
+	/// </summary>
+	private void EchoChat(Connection sender, GSFSendMessageSvc.GSFRequest chat)
+	{
+		if (chat.recipientId != null)
+		{
+			return;
+		}
+		GSFChatNotify notify = new GSFChatNotify(chat.message, chat.typeId, chat.playerChatGroupId, sender.playerId, new List<string>(), 0);
+		lock (mConnections)
+		{
+			foreach (Connection connection in mConnections)
+			{
+				if (!connection.sync && connection.playerId != null)
+				{
+					connection.Write(notify);
+				}
+			}
+		}
 	}
 
 	/// <summary>
