@@ -256,8 +256,30 @@ public class GameServer
 		case GSFUserMessageTypes.SEND_MESSAGE:
 			EchoChat(connection, (GSFSendMessageSvc.GSFRequest)request.Body);
 			break;
+		case GSFUserMessageTypes.GET_PLAYER_MISSIONS:
+			GSFGetPlayerMissionsSvc.GSFResponse missions = (GSFGetPlayerMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			missions.playerMissions.RemoveAll(m => !InHierarchies(m.quest, ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).hierarchies));
+			return Response(header, missions);
+		case GSFUserMessageTypes.GET_CMS_MISSIONS:
+			GSFGetCmsMissionsSvc.GSFResponse cms = (GSFGetCmsMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			cms.missions.RemoveAll(m => !InHierarchies(m, ((GSFGetCmsMissionsSvc.GSFRequest)request.Body).hierarchies));
+			return Response(header, cms);
 		}
 		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
+	}
+
+	/// <summary>
+	/// A mission belongs to a hierarchy ("Activity.Achievement") when its rule's components start
+	/// with that path; a request naming no hierarchy takes every mission.
+	/// </summary>
+	private static bool InHierarchies(GSFQuest quest, List<string> hierarchies)
+	{
+		if (hierarchies == null || hierarchies.Count == 0)
+		{
+			return true;
+		}
+		string path = quest != null && quest.ruleProperty != null && quest.ruleProperty.components != null ? string.Join(".", quest.ruleProperty.components) + "." : string.Empty;
+		return hierarchies.Exists(h => path.StartsWith(h + "."));
 	}
 
 	/// <summary>
