@@ -37,6 +37,10 @@ public class USFriend : UIScript
 			{
 				SetData(false);
 			}
+			else
+			{
+				ShowFriend();
+			}
 		}
 	}
 
@@ -73,13 +77,23 @@ public class USFriend : UIScript
 	{
 		if (owner == null || mPlayerFriend == null) return;
 
+		ShowFriend();
+		mAttached = true;
+	}
+
+	/// <summary>
+	/// The friend's name and whether they are online, as the collapsed row shows them too.
+	/// </summary>
+
+	void ShowFriend()
+	{
+		if (owner == null || mPlayerFriend == null) return;
+
 		if (friendName == null) friendName = owner.FindWidget("Friend01") as UITextArea;
 		if (friendName != null) friendName.text = mPlayerFriend.friendName;
 
 		UIWidget online = owner.FindWidget("Online");
 		if (online != null) online.visible = (mPlayerFriend.friendStatus == (int)GSFOnlineStatus.GSFValue.ONLINE);
-
-		mAttached = true;
 	}
 
 	/// <summary>
