@@ -6,11 +6,11 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Loads the game's assets by name. A name is turned into a URL by filenameToURL (the game sets
-/// GameSettings.GetGamePath); a URL (http://, file://) is downloaded by a DownloadAgent and kept in
-/// resourceCache under its URL, grouped by the current scene id; a name that stays a plain path is
-/// read from the game's Resources (Assets/Resources) instead. Callbacks run on success, error
-/// callbacks on failure; delayed callbacks run from Update, at most GameSettings.maxCallbacks a
-/// frame.
+/// GameSettings.GetGamePath; a name starting with %LocalPath% is a file of the game's folder); a
+/// URL (http://, file://) is downloaded by a DownloadAgent and kept in resourceCache under its URL,
+/// grouped by the current scene id; a name that stays a plain path is read from the game's
+/// Resources (Assets/Resources) instead. Callbacks run on success, error callbacks on failure;
+/// delayed callbacks run from Update, at most GameSettings.maxCallbacks a frame.
 /// </summary>
 public class DownloadManager
 {
@@ -149,8 +149,16 @@ public class DownloadManager
 		LoadAsset(file, callback, typeof(AssetBundle), param, false, true);
 	}
 
+	/// <summary>
+	/// Stands at the start of a name for the game's own folder, the one holding Assets (the intro's
+	/// layouts and scenes are named so); such a name is read from there as a file.
+	/// </summary>
+	private const string LocalPath = "%LocalPath%";
+
 	private static string GetURL(string path)
 	{
+		if (path.StartsWith(LocalPath))
+			return "file://" + Path.GetDirectoryName(Application.dataPath).Replace('\\', '/') + path.Substring(LocalPath.Length);
 		if (testPath != null)
 			return "file://" + testPath.Replace('\\', '/').TrimEnd('/') + "/" + path;
 		if (filenameToURL != null)
