@@ -8,7 +8,9 @@ using UnityEngine;
 /// A tagged tree that layouts, skins and config files are read into. Each node has a tag, an
 /// optional value and its children.
 ///
-/// Text form, one node a line (the root read by FromBytes has no tag; its lines are its children):
+/// Text form, one node a line. FromBytes gives the file's top node (a layout's "UI", a language
+/// file's "Root", a zone's "Property"); only a file of several top nodes gives a node without a
+/// tag that holds them:
 ///     Tag = value
 ///     {
 ///         Child Tag = value
@@ -303,7 +305,7 @@ public class TreeNode
 				parents.Peek().children.Add(last);
 			}
 		}
-		return root;
+		return root.children.Count == 1 ? root.children[0] : root;
 	}
 
 	private void ReadValue(string text)
@@ -409,7 +411,8 @@ public class TreeNode
 	}
 
 	/// <summary>
-	/// The node in its text form; a node without a tag (a file's root) writes only its children.
+	/// The node in its text form; a node without a tag (a file's several top nodes) writes only its
+	/// children.
 	/// </summary>
 	public override string ToString()
 	{

@@ -1,5 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Text;
+using System.Threading;
+using UnityEngine;
 using Xunit;
+
+// The engine stand-in keeps one world (objects, time, input) per process, as the engine does:
+// tests that drive it must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class CoreTests
 {
@@ -27,9 +36,11 @@ public class CoreTests
 	{
 		TreeNode root = TreeNode.FromBytes(Encoding.UTF8.GetBytes(Layout));
 
-		TreeNode ui = root.GetChild("UI");
-		Assert.Equal("Login_Texture", ui.GetChild("Default Skin").AsString());
-		Assert.Null(root.GetChild("Layout"));
+		// A file of one top node is read as that node; only several top nodes get an untagged one.
+		Assert.True(root.TagIs("UI"));
+		Assert.Equal("Login_Texture", root.GetChild("Default Skin").AsString());
+		Assert.Null(root.GetChild("UIWidget"));
+		Assert.Null(TreeNode.FromBytes(Encoding.UTF8.GetBytes("A = 1\nB = 2\n")).tag);
 		TreeNode widget = root.FindChild("UIWidget");
 		Assert.Equal("root", widget.AsString());
 		Assert.Equal(120.5f, widget.GetChild("Left").AsVector2().y);
@@ -47,6 +58,49 @@ public class CoreTests
 		Assert.Equal("0042", widget2.GetChild("Name").value);
 		Assert.False(widget2.GetChild("Visible").AsBool());
 		Assert.Equal("Say \"hi\"\nthen go", widget2.GetChild("Tooltip").AsString());
+	}
+
+	// The readers test the tag of the file's top node: a zone's Text file and a language file,
+	// downloaded as their assets are (the zone's from the game's folder, named as the intro names
+	// its files).
+	[Fact]
+	public void ZoneTextGivesTheZoneItsNameAndOrderAndALanguageFileItsTexts()
+	{
+		string savedRoot = Resources.RootPath;
+		Dictionary<string, string> savedTexts = new Dictionary<string, string>(Localization.Instance.Table);
+		string dir = Path.Combine(Path.GetTempPath(), "coretests-" + Guid.NewGuid().ToString("N"));
+		string resources = Path.Combine(dir, "Assets", "Resources");
+		Directory.CreateDirectory(resources);
+		File.WriteAllText(Path.Combine(resources, "Zone_Text.txt"), "Property\n{\n\tName = Spring Bay\n\tOrdinal = 2\n\tIsLocked = false\n}\n");
+		File.WriteAllText(Path.Combine(dir, "English.txt"), "Root\n{\n\tLanguage = English\n\t{\n\t\tWelcome = Hello\\nthere\n\t}\n}\n");
+		Resources.RootPath = dir;
+		string zoneText = "%LocalPath%/Assets/Resources/Zone_Text.txt";
+		string language = new Uri(Path.Combine(dir, "English.txt")).AbsoluteUri;
+		try
+		{
+			GSFZone zone = new GSFZone();
+			DownloadManager.LoadAsset(zoneText, (path, node, param) => zone.SerializeFrom(node as TreeNode), typeof(TreeNode));
+			Localization.Instance.Load(language, -1);
+			for (int i = 0; i < 200 && (zone.ordinal < 0 || Localization.Instance.Get("Welcome") == "Welcome"); i++)
+			{
+				PlayerLoop.Frame();
+				Thread.Sleep(1);
+			}
+
+			Assert.Equal("Spring Bay", zone.name);
+			Assert.Equal(2, zone.ordinal);
+			Assert.False(zone.isLocked);
+			Assert.Equal("Hello\nthere", Localization.Instance.Get("Welcome"));
+		}
+		finally
+		{
+			DownloadManager.Instance.Unload(zoneText, false, true);
+			DownloadManager.Instance.Unload(language, false, true);
+			Resources.RootPath = savedRoot;
+			Localization.Instance.Table.Clear();
+			foreach (KeyValuePair<string, string> text in savedTexts) Localization.Instance.Table[text.Key] = text.Value;
+			Directory.Delete(dir, true);
+		}
 	}
 
 	[Fact]

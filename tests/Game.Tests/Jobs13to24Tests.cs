@@ -26,7 +26,7 @@ public class Jobs13to24Tests : IDisposable
 		GameObject config = new GameObject("_Config");
 		config.AddComponent<Config>();
 		UIManager ui = config.AddComponent<UIManager>();
-		ui.SerializeFrom(TreeNode.FromBytes(Encoding.UTF8.GetBytes(layout)));
+		ui.SerializeFrom(TreeNode.FromBytes(Encoding.UTF8.GetBytes("UI\n{\n" + layout + "}\n")));
 		Frames(2);
 		return ui;
 	}
@@ -476,7 +476,7 @@ public class Jobs13to24Tests : IDisposable
 	[Fact]
 	public void ClickOnAClickableObjectOpensItsRadialMenuFromTheObjectLayout()
 	{
-		string dir = TempFiles("UI/Layouts/RadialMenu_Object_Layout.txt", "Layout\n{\n\tUIWidget = Object_Radial\n\t{\n\t\tScript = WorldObjectRadialMenu\n\t\tUIButton = AddToInventory\n\t}\n}\n");
+		string dir = TempFiles("UI/Layouts/RadialMenu_Object_Layout.txt", "UI\n{\nLayout\n{\n\tUIWidget = Object_Radial\n\t{\n\t\tScript = WorldObjectRadialMenu\n\t\tUIButton = AddToInventory\n\t}\n}\n}\n");
 		string testPath = DownloadManager.testPath;
 		DownloadManager.testPath = dir;
 		try

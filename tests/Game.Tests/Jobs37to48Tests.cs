@@ -172,7 +172,7 @@ public class Jobs37to48Tests
 		// The empty case is the fallback, used only when no case names the game.
 		RewardQueueableBase script = new RewardQueueableBase(TreeNode.FromBytes(Encoding.UTF8.GetBytes(
 			"Script = Jobs37to48Reward\n{\nSetVariable = pick\n{\nCase = BarMatchGame\n{\nResult = win\n}\nCase = \n{\nResult = other\n}\n}\n" +
-			"SetVariable = done\n{\nLastInQueue = true\n}\n}\n")).children[0]);
+			"SetVariable = done\n{\nLastInQueue = true\n}\n}\n")));
 		Assert.Equal(2, script.mListObjects.Count);
 		Assert.Equal("win", rewards.rewardVariables["Result"]);
 
@@ -351,7 +351,7 @@ public class Jobs37to48Tests
 
 	private static TreeNode Layout(string root, string children)
 	{
-		string text = "Layout\n{\nUIWidget = root uiwidget " + root + "\n{\n" + children + "}\n}\n";
+		string text = "UI\n{\nLayout\n{\nUIWidget = root uiwidget " + root + "\n{\n" + children + "}\n}\n}\n";
 		return TreeNode.FromBytes(Encoding.UTF8.GetBytes(text));
 	}
 
@@ -388,7 +388,7 @@ public class Jobs37to48Tests
 	private static TreeNode BarMatchLayout()
 	{
 		StringBuilder text = new StringBuilder();
-		text.Append("Layout\n{\nUIWidget = root uiwidget MicroTiming_Layout\n{\n");
+		text.Append("UI\n{\nLayout\n{\nUIWidget = root uiwidget MicroTiming_Layout\n{\n");
 		text.Append(Widget("UISubPicture", "Bar", 100, 500));
 		text.Append(Widget("UISubPicture", "Marker", 100, 120));
 		text.Append(Widget("UISubPicture", "HotSpotLeft", 0, 10));
@@ -405,7 +405,7 @@ public class Jobs37to48Tests
 			}
 			text.Append("}\n");
 		}
-		text.Append("}\n}\n}\n");
+		text.Append("}\n}\n}\n}\n");
 		return TreeNode.FromBytes(Encoding.UTF8.GetBytes(text.ToString()));
 	}
 

@@ -12,7 +12,7 @@ public class Jobs49to59Tests
 
 	private static TreeNode ConfigNode(string lines)
 	{
-		return TreeNode.FromBytes(Encoding.UTF8.GetBytes("Config\n{\n" + lines + "}\n")).GetChild("Config");
+		return TreeNode.FromBytes(Encoding.UTF8.GetBytes("Config\n{\n" + lines + "}\n"));
 	}
 
 	private static void Frames(int n)
@@ -28,7 +28,7 @@ public class Jobs49to59Tests
 		new GameObject("Microgame").AddComponent<MemoGame>();
 		UIWidget root = new UIWidget();
 		root.SerializeFrom(TreeNode.FromBytes(Encoding.UTF8.GetBytes(
-			"MemoBoard = board\n{\nRows = 2\nColumns = 2\nGrid Item\n{\nMemoCell = cell\n{\nUISubPicture = icon\n}\n}\nScript = MemoPupulator\n}\n")));
+			"Layout\n{\nMemoBoard = board\n{\nRows = 2\nColumns = 2\nGrid Item\n{\nMemoCell = cell\n{\nUISubPicture = icon\n}\n}\nScript = MemoPupulator\n}\n}\n")));
 		MemoCell[] cells = root.FindWidget("board").children.Cast<MemoCell>().ToArray();
 		// Two pairs of fruit dealt on the 2 x 2 board.
 		Assert.Equal(2, cells.Select(c => c.icon).Distinct().Count());
@@ -239,6 +239,34 @@ public class Jobs49to59Tests
 
 		Assert.True(GameTestSupport.RunUntil(() => answer != null));
 		Assert.IsType<GSFSellItemInfoSvc.GSFResponse>(answer.Body);
+	}
+
+	[Fact]
+	public void FishJumpsUpFlipsAndComesBackDownThroughItsTweenCallbacks()
+	{
+		float frame = PlayerLoop.FrameDelta;
+		PlayerLoop.FrameDelta = 0.05f;
+		Fish fish = new GameObject("fish").AddComponent<Fish>();
+		fish.jumpHeightRange = new Vector2(4f, 4f);
+		fish.jumpLength = 0.5f;
+
+		System.Collections.Generic.List<float> heights = new System.Collections.Generic.List<float>();
+		bool upsideDownAtTop = false;
+		for (int i = 0; i < 50; i++)
+		{
+			PlayerLoop.Frame();
+			heights.Add(fish.transform.position.y);
+			upsideDownAtTop |= fish.transform.position.y == 4f && (fish.transform.rotation * Vector3.up).y < -0.99f;
+		}
+		PlayerLoop.FrameDelta = frame;
+
+		// Waits its second, rises over the tween's frames to the top, flips there (JumpUpComplete), then
+		// comes back down (SpinComplete) to where it started.
+		int top = heights.IndexOf(4f);
+		Assert.InRange(top, 20, 35);
+		Assert.InRange(heights[top - 5], 0.5f, 3.9f);
+		Assert.True(upsideDownAtTop);
+		Assert.True(heights.IndexOf(0f, top) > top);
 	}
 
 	// Job 56: Minigame: Prize wheel

@@ -215,7 +215,7 @@ public class Jobs60to70Tests : IDisposable
 			"NPCAnimations\n{\n" +
 			"\tNPCAnimation = idle\n\t{\n\t\tPercentage = 100\n\t\tProp = Hat\n\t\tEmote = Wave\n\t\t{\n\t\t\tAnimation = wave\n\t\t}\n\t}\n" +
 			"\tNPCAnimation = dance\n\t{\n\t\tPercentage = 100\n\t\tEmote = Salsa\n\t\t{\n\t\t\tAnimation = salsa\n\t\t}\n\t}\n" +
-			"}\n").children[0]);
+			"}\n"));
 		Assert.True(emotes.ContainsEmote("idle"));
 		Assert.False(emotes.ContainsEmote("dance"));
 
@@ -296,7 +296,7 @@ public class Jobs60to70Tests : IDisposable
 			GameObject config = new GameObject("_Config");
 			config.AddComponent<Config>();
 			UIManager ui = config.AddComponent<UIManager>();
-			StringBuilder text = new StringBuilder("Layout\n{\nUIFrame = root uiwidget Settings_Layout\n{\n");
+			StringBuilder text = new StringBuilder("UI\n{\nLayout\n{\nUIFrame = root uiwidget Settings_Layout\n{\n");
 			text.Append("Left = 0, 0\nRight = 1, 0\nTop = 0, 0\nBottom = 1, 0\nReceives Events = Children Only\n");
 			int top = 10;
 			foreach (string option in new[] { "FullScreen", "PlayerNames", "Ads" })
@@ -308,7 +308,7 @@ public class Jobs60to70Tests : IDisposable
 					top += 30;
 				}
 			}
-			text.Append("Script = USSettingsManager\n}\n}\n");
+			text.Append("Script = USSettingsManager\n}\n}\n}\n");
 			ui.SerializeFrom(Tree(text.ToString()));
 			Frames(2);
 
@@ -465,10 +465,10 @@ public class Jobs60to70Tests : IDisposable
 
 	private static string Panel(string name, string script, string button, string eventName)
 	{
-		return "Layout\n{\nUIFrame = root uiwidget " + name + "\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\nReceives Events = Children Only\n" +
+		return "UI\n{\nLayout\n{\nUIFrame = root uiwidget " + name + "\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\nReceives Events = Children Only\n" +
 			"UIButton = " + button + "\n{\nLeft = 0, 10\nRight = 0, 100\nTop = 0, 10\nBottom = 0, 30\nReceives Events = All\n" +
 			"Script = USEventDispatcher\n{\nEvent = " + eventName + "\n}\n}\n" +
-			"Script = " + script + "\n}\n}\n";
+			"Script = " + script + "\n}\n}\n}\n";
 	}
 
 	// Job 70 rules: the OID convertor panel's three identifier forms
@@ -476,12 +476,12 @@ public class Jobs60to70Tests : IDisposable
 	public void QaOidConvertorTurnsADashedOidIntoItsLongFormAndDbidAndBack()
 	{
 		new GameObject("_Config").AddComponent<Config>().gameObject.AddComponent<UIManager>();
-		StringBuilder text = new StringBuilder("Layout\n{\nUIFrame = root uiwidget QATool_OID_Layout\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\n");
+		StringBuilder text = new StringBuilder("UI\n{\nLayout\n{\nUIFrame = root uiwidget QATool_OID_Layout\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\n");
 		foreach (string name in new[] { "InputOID", "InputLongOID", "InputDBID" })
 		{
 			text.Append("UIEditableArea = " + name + "\n{\nLeft = 0, 10\nRight = 0, 200\nTop = 0, 10\nBottom = 0, 30\nReceives Events = All\n}\n");
 		}
-		text.Append("Script = QAOIDConvertor\n}\n}\n");
+		text.Append("Script = QAOIDConvertor\n}\n}\n}\n");
 		UIManager.Instance.SerializeFrom(Tree(text.ToString()));
 		UIWidget panel = UIManager.Instance.root.FindWidget("root uiwidget QATool_OID_Layout");
 		panel.GetScript<QAOIDConvertor>().PrepareCallBacks();
