@@ -11,6 +11,9 @@ public class HudWorld : IDisposable
 {
 	public readonly GameServer Server;
 
+	/// <summary>The screen with the first announcement, and after Next.</summary>
+	public readonly string Announcements, NextAnnouncement;
+
 	public HudWorld()
 	{
 		Server = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
@@ -28,6 +31,13 @@ public class HudWorld : IDisposable
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
 		RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000);
+		// The announcements show after the landing; the player reads them and closes them.
+		RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600);
+		Announcements = GameHost.ScreenText();
+		GameHost.Click("Next");
+		RunUntil(() => GameHost.ScreenText().Contains("Page 2 of 2"));
+		NextAnnouncement = GameHost.ScreenText();
+		Click("Red Button", () => USHUDInterface.IsVisible);
 	}
 
 	public void Dispose()
@@ -88,5 +98,16 @@ public class HudScreensTests : IClassFixture<HudWorld>
 		GameHost.TypeLine(string.Empty);
 		HudWorld.RunUntil(() => false, 60);
 		Assert.Equal(lines, ChatManager.Instance.publicChat.chatLog.Count);
+	}
+
+	[Fact]
+	public void EmotesPlayAnEmoteByName()
+	{
+		UIWidget btn = UIManager.Instance.root.FindWidget("EmotesBtn");
+		Vector2 c = btn.region.rect.center * UIManager.Instance.resolutionScale;
+		Console.WriteLine("DBG btn rect " + btn.region.rect + " vis " + btn.visible + " under " + UIManager.Instance.root.FindWidget(btn.region.rect.center)?.name + " eh " + btn.eventHandling + " dock " + btn.parent.region.rect + " state " + ((UIButton)btn).state);
+		for (UIWidget w = btn; w != null; w = w.parent) Console.WriteLine("DBG up " + w.name + " " + w.region.rect + " vis=" + w.visible + " eh=" + w.eventHandling + " contains=" + w.region.Contains(btn.region.rect.center));
+		HudWorld.Click("EmotesBtn", () => UIManager.Instance.root.FindWidget("Wave") != null);
+		HudWorld.Click("Wave", () => GameHost.ScreenText().Contains("Hello!"));
 	}
 }
