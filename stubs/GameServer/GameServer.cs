@@ -270,15 +270,16 @@ public class GameServer
 
 	/// <summary>
 	/// A mission belongs to a hierarchy ("Activity.Achievement") when its rule's components start
-	/// with that path; a request naming no hierarchy takes every mission.
+	/// with that path; a request naming no hierarchy, or a mission whose rule names no path, takes
+	/// every one.
 	/// </summary>
 	private static bool InHierarchies(GSFQuest quest, List<string> hierarchies)
 	{
-		if (hierarchies == null || hierarchies.Count == 0)
+		if (hierarchies == null || hierarchies.Count == 0 || quest == null || quest.ruleProperty == null || quest.ruleProperty.components == null)
 		{
 			return true;
 		}
-		string path = quest != null && quest.ruleProperty != null && quest.ruleProperty.components != null ? string.Join(".", quest.ruleProperty.components) + "." : string.Empty;
+		string path = string.Join(".", quest.ruleProperty.components) + ".";
 		return hierarchies.Exists(h => path.StartsWith(h + "."));
 	}
 

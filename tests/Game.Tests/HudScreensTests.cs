@@ -27,6 +27,8 @@ public class HudWorld : IDisposable
 		File.WriteAllText(Path.Combine(config, "ServerConfig.xml"), File.ReadAllText(Path.Combine(root, "Assets", "Resources", "ServerConfig.xml"))
 			.Replace("8182", Server.Port.ToString()).Replace("8180", Server.StatusPort.ToString()));
 		Directory.SetCurrentDirectory(config);
+		// The settings keep the links (the status page) of a config read before in this process.
+		((System.Collections.IDictionary)typeof(GameSettings).GetField("linkURLs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 		RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Username Text") != null, 600);
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
@@ -47,6 +49,13 @@ public class HudWorld : IDisposable
 			ClientManager.Instance.Logout(false);
 			for (int i = 0; i < 5; i++) GameHost.Step();
 		}
+		// The screen's scripts let go of what they hold (the login screen its key), as its
+		// widgets go with the scene.
+		if (UIManager.Instance != null)
+		{
+			UIManager.Instance.root.DestroyAllWidgets();
+			GameHost.Step();
+		}
 		Mouse.Instance.clickingEnabled = true;
 		PlayerLoop.Reset();
 		Server.Stop();
@@ -64,16 +73,16 @@ public class HudWorld : IDisposable
 	}
 
 	/// <summary>Clicks the widget of that name and runs frames until done holds.</summary>
-	public static bool Click(string name, Func<bool> done, int frames = 300)
+	public static void Click(string name, Func<bool> done, int frames = 300)
 	{
 		Assert.True(GameHost.Click(name), "no widget " + name);
-		return RunUntil(done, frames);
+		Assert.True(RunUntil(done, frames), "after click " + name + ", the screen:\n" + GameHost.ScreenText());
 	}
 }
 
 /// <summary>
 /// The HUD's screens, each opened from its HUD button as the player does, filled from the
-/// stand-in server's data.
+/// stand-in server's data; each test closes what it opened.
 /// </summary>
 public class HudScreensTests : IClassFixture<HudWorld>
 {
@@ -84,13 +93,57 @@ public class HudScreensTests : IClassFixture<HudWorld>
 		mWorld = world;
 	}
 
+	private static bool Shows(string text)
+	{
+		return GameHost.ScreenText().Contains(text);
+	}
+
+	[Fact]
+	public void TheAnnouncementsShowTheirTextsAndPageWithNext()
+	{
+		Assert.Contains("Welcome to the yard\nYour home is ready: decorate it and invite your friends.\nPage 1 of 2", mWorld.Announcements);
+		Assert.Contains("Spring Bay is open\nVisit Spring Bay and meet the neighbours.\nPage 2 of 2", mWorld.NextAnnouncement);
+		Assert.True(USHUDInterface.IsVisible);
+	}
+
+	[Fact]
+	public void TheJournalShowsTheProfileAndTheServersFriendsAchievementsAndCollections()
+	{
+		HudWorld.Click("Journal", () => Shows("Biscuit"));
+		// The pet's name, the player's world name, level and joined date; the HUD is hidden.
+		Assert.True(Shows("Biscuit\nPlayer\n3\nMarch 1, 2026"), GameHost.ScreenText());
+		Assert.False(USHUDInterface.IsVisible);
+
+		HudWorld.Click("MyFriendsBtn", () => Shows("Bud"));
+		HudWorld.Click("AchievementsBtn", () => Shows("Made your first friend.") && Shows("Walked all around your yard."));
+		// Collections are the missions of their own hierarchy: the tier and its two collections.
+		HudWorld.Click("CollectionsBTN", () => Shows("Garden Gnomes"));
+		Assert.Contains("Bronze", GameHost.ScreenText());
+		Assert.Contains("Sea Shells", GameHost.ScreenText());
+		Assert.DoesNotContain("Made your first friend.", GameHost.ScreenText());
+
+		HudWorld.Click("Exit", () => USHUDInterface.IsVisible && Shows("[Journal]"));
+		Assert.DoesNotContain("Biscuit", GameHost.ScreenText());
+	}
+
+	[Fact]
+	public void TheFriendListListsTheFriendsWithTheirStatus()
+	{
+		HudWorld.Click("FriendList", () => Shows("Pip"));
+		// Online friends come first, each with its status.
+		Assert.Contains("Bud\nonline\nPip\n", GameHost.ScreenText());
+		// The panel slides in (1.5 s), then the same button slides it out and hides it.
+		HudWorld.RunUntil(() => false, 60);
+		HudWorld.Click("FriendList", () => !UIManager.Instance.root.FindWidget("root uiwidget FriendsList_Layout").visible, 600);
+	}
+
 	[Fact]
 	public void AChatLineComesBackOnTheLogAndAnEmptyOneSendsNothing()
 	{
 		GameHost.Click("Chat Input");
 		GameHost.TypeLine("hello there");
 		// The server echoes the line to the channel: the log and the bubble over the player show it.
-		Assert.True(HudWorld.RunUntil(() => GameHost.ScreenText().Contains("Player: hello there")));
+		Assert.True(HudWorld.RunUntil(() => Shows("Player: hello there")));
 		Assert.Equal("hello there", ((UILabel)UIManager.Instance.root.FindWidget("Chat Text")).text);
 		int lines = ChatManager.Instance.publicChat.chatLog.Count;
 
@@ -101,13 +154,59 @@ public class HudScreensTests : IClassFixture<HudWorld>
 	}
 
 	[Fact]
+	public void TheMessageCentreListsTheCompletedAchievementAndCountsTheNotifications()
+	{
+		// The achievement the server gives as completed shows its toast, then a message centre entry.
+		UITextArea count = (UITextArea)UIManager.Instance.root.FindWidget("NotificationNumber");
+		Assert.True(HudWorld.RunUntil(() => count.text == "1", 900));
+		HudWorld.Click("NotificationBtn", () => Shows("Achievement Unlocked!\nGood Friend"));
+		Assert.Equal("0", count.text);
+		HudWorld.Click("Red Button", () => !UIManager.Instance.root.FindWidget("root uiwidget MessageCenter_Layout").visible);
+	}
+
+	[Fact]
 	public void EmotesPlayAnEmoteByName()
 	{
-		UIWidget btn = UIManager.Instance.root.FindWidget("EmotesBtn");
-		Vector2 c = btn.region.rect.center * UIManager.Instance.resolutionScale;
-		Console.WriteLine("DBG btn rect " + btn.region.rect + " vis " + btn.visible + " under " + UIManager.Instance.root.FindWidget(btn.region.rect.center)?.name + " eh " + btn.eventHandling + " dock " + btn.parent.region.rect + " state " + ((UIButton)btn).state);
-		for (UIWidget w = btn; w != null; w = w.parent) Console.WriteLine("DBG up " + w.name + " " + w.region.rect + " vis=" + w.visible + " eh=" + w.eventHandling + " contains=" + w.region.Contains(btn.region.rect.center));
 		HudWorld.Click("EmotesBtn", () => UIManager.Instance.root.FindWidget("Wave") != null);
-		HudWorld.Click("Wave", () => GameHost.ScreenText().Contains("Hello!"));
+		HudWorld.Click("Wave", () => Shows("Hello!"));
+		HudWorld.Click("Close Emotes", () => UIManager.Instance.root.FindWidget("Wave") == null);
+	}
+
+	[Fact]
+	public void TheSettingsMuteTheMusicAndSaveIt()
+	{
+		OptionsLoader.Options.GameOptions before = OptionsLoader.Instance.options.AllGameOptions;
+		HudWorld.Click("Settings", () => Shows("[Music Mute]"));
+		HudWorld.Click("Music Mute", () => SoundManager.Instance.musicVolume == 0f);
+		HudWorld.Click("Green Button", () => OptionsLoader.Instance.options.AllGameOptions.music == 0);
+		HudWorld.Click("Close Settings", () => !Shows("[Music Mute]"));
+		OptionsLoader.Instance.options.AllGameOptions = before;
+		OptionsLoader.Instance.Save();
+	}
+
+	[Fact]
+	public void TheOptionsAskAFreePlayerToJoinAndTheHelpGuidePages()
+	{
+		HudWorld.Click("Options", () => Shows("Become a member"));
+		HudWorld.Click("Close Menu", () => !Shows("Become a member"));
+
+		HudWorld.Click("Help", () => Shows("1/3"));
+		HudWorld.Click("Next", () => Shows("2/3"));
+		HudWorld.Click("Exit Button", () => !Shows("2/3"));
+	}
+}
+
+/// <summary>
+/// Logging out from the HUD ends at the login screen.
+/// </summary>
+public class HudLogoutTests : IClassFixture<HudWorld>
+{
+	[Fact]
+	public void LogoutEndsAtTheLoginScreen()
+	{
+		// The player reads the achievement the login brought (its toast goes) and logs out.
+		Assert.True(HudWorld.RunUntil(() => ((UILabel)UIManager.Instance.root.FindWidget("NotificationNumber")).text == "1" && UIManager.Instance.root.FindWidget("root uiwidget Achievement_Layout") == null, 900));
+		HudWorld.Click("Logout", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
+		Assert.Contains("[Play Now]", GameHost.ScreenText());
 	}
 }

@@ -187,7 +187,7 @@ public class Jobs13to24Tests : IDisposable
 		GameTestSupport.Connect();
 		GSFOID bud = new GSFOID(4, 1, 1, 2);
 		List<GSFPlayerFriend> friends = Await<List<GSFPlayerFriend>>("FriendListUpdateEvent", () => FriendManager.Instance.GetActiveFriendList(true));
-		Assert.Single(friends);
+		Assert.Equal(2, friends.Count);
 		Assert.Equal("Bud", FriendManager.Instance.GetFriendName(bud));
 		Assert.True(FriendManager.Instance.IsOnLine(bud));
 
