@@ -194,6 +194,20 @@ public class HudScreensTests : IClassFixture<HudWorld>
 		HudWorld.Click("Next", () => Shows("2/3"));
 		HudWorld.Click("Exit Button", () => !Shows("2/3"));
 	}
+
+	[Fact]
+	public void AConfirmationAsksAndAnswersAndATimedWarningShowsForAWhile()
+	{
+		bool confirmed = false;
+		ConfirmMessage question = (ConfirmMessage)MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Confirmation, "Friends", "Remove Bud?");
+		question.ConfigureConfirmButton(() => confirmed = true, "Yes");
+		Assert.True(HudWorld.RunUntil(() => Shows("Friends\nRemove Bud?\n[Confirm]\nYes")), GameHost.ScreenText());
+		HudWorld.Click("Confirm", () => confirmed && !Shows("Remove Bud?"));
+
+		MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.TimedWarning, null, "Saved");
+		Assert.True(HudWorld.RunUntil(() => Shows("Saved")));
+		Assert.True(HudWorld.RunUntil(() => !Shows("Saved"), 300));
+	}
 }
 
 /// <summary>
