@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -54,24 +55,48 @@ public static class GameHost
 				break;
 			default:
 				// Zone and minigame scenes come from asset bundles that are not here: a scene with
-				// the touch sticks the player controller reads.
+				// the touch sticks the player controller reads (JoystickAndJoystickMobileController.cs:52-57),
+				// each a graphic a thumb can land on in its lower corner of the screen.
 				foreach (string stick in new string[] { "LeftJoystick", "RightJoystick" })
 				{
 					GameObject joystick = new GameObject(stick);
-					joystick.AddComponent<GUITexture>();
+					joystick.transform.position = new Vector3(stick == "LeftJoystick" ? 0f : 1f, 0f, 0f);
+					joystick.AddComponent<GUITexture>().pixelInset = new Rect(stick == "LeftJoystick" ? 20f : -140f, 20f, 120f, 120f);
 					joystick.AddComponent<Joystick>();
 				}
+				// The world's click handler: RadialMenuManager hooks the mouse in OnEnable
+				// (RadialMenuManager.cs:172-180) and no code creates it.
+				new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
+				// The QA tools listen for their keys once added (QAToolsManager.cs:25-37); no code adds them.
+				new GameObject("QAToolsManager").AddComponent<QAToolsManager>();
 				break;
 		}
 	}
 
 	/// <summary>
-	/// Models come from asset bundles that are not here: the player's base body gets the
-	/// animation script its prefab carries.
+	/// Models come from asset bundles that are not here: a blank one gets what its prefab carries
+	/// and no code adds.
 	/// </summary>
 	public static void BuildPrefab(GameObject prefab)
 	{
-		if (prefab.name == "Player_Base") prefab.AddComponent<CharacterAnimations>();
+		switch (prefab.name)
+		{
+			case "Player_Base":
+				// The base body's animation script.
+				prefab.AddComponent<CharacterAnimations>();
+				break;
+			case "PlayerCamera":
+				// LoadSharedPrefabsCommand.cs:21 loads the player camera rig under "_SHARED";
+				// AWLoadingScreen.cs:404-429 activates its PlayerControllerCamera on
+				// "PlayerCamera(Clone)", CameraController.cs:96-113 needs a Camera beside it, and
+				// Camera.main (JoystickAndJoystickMobileController.cs:87, RadialMenuManager.cs:898)
+				// is the camera tagged MainCamera.
+				prefab.tag = "MainCamera";
+				prefab.AddComponent<Camera>();
+				prefab.AddComponent<CameraController>();
+				prefab.AddComponent<PlayerControllerCamera>();
+				break;
+		}
 	}
 
 	static readonly Queue<Action> sInput = new Queue<Action>();
@@ -80,16 +105,70 @@ public static class GameHost
 	public static bool Typing { get { return sInput.Count > 0; } }
 
 	/// <summary>
-	/// Types a line: its text, a Tab press for each tab in it, then Enter; "click NAME" clicks
-	/// the widget of that name instead. Each step goes to its own frame, as a person's keys would.
+	/// Takes a console line: one of the commands below, or else a line to type (its text, a Tab
+	/// press for each tab in it, then Enter). Each step goes to its own frame, as a person's hands
+	/// would.
+	///   click NAME | click A/B       clicks the widget (B inside A)
+	///   click-object NAME            the mouse to the world object's screen point, and a click
+	///   drag NAME to NAME            press on a widget or object, move over some frames, release
+	///   key NAME                     one press of a KeyCode (F2, Escape, Backspace ...)
+	///   hold NAME SECONDS            a key held
+	///   stick left|right X Y SECONDS a touch held on that joystick, pushed by X, Y (-1..1)
+	///   click-gui TEXT               presses the IMGUI button of that text
 	/// </summary>
 	public static void TypeLine(string line)
 	{
-		if (line.StartsWith("click "))
+		string[] words = line.Split(' ');
+		string rest = line.IndexOf(' ') > 0 ? line.Substring(line.IndexOf(' ') + 1) : string.Empty;
+		float seconds;
+		switch (words[0])
 		{
-			string name = line.Substring(6);
-			sInput.Enqueue(delegate() { Click(name); });
-			return;
+			case "click":
+				sInput.Enqueue(delegate() { Click(rest); });
+				return;
+			case "click-object":
+				sInput.Enqueue(delegate() { ClickAt(WorldPoint(rest)); });
+				return;
+			case "click-gui":
+				sInput.Enqueue(delegate() { ClickAt(GuiPoint(rest)); });
+				return;
+			case "drag":
+				int to = rest.IndexOf(" to ");
+				if (to > 0)
+				{
+					Drag(rest.Substring(0, to), rest.Substring(to + 4));
+					return;
+				}
+				break;
+			case "key":
+				KeyCode key;
+				if (Enum.TryParse(rest, true, out key))
+				{
+					sInput.Enqueue(delegate() { Input.PressKey(key); });
+					return;
+				}
+				break;
+			case "hold":
+				KeyCode held;
+				if (words.Length == 3 && Enum.TryParse(words[1], true, out held) && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+				{
+					sInput.Enqueue(delegate() { Input.SetKey(held, true); });
+					Wait(seconds);
+					sInput.Enqueue(delegate() { Input.SetKey(held, false); });
+					return;
+				}
+				break;
+			case "stick":
+				float x, y;
+				if (words.Length == 5 && (words[1] == "left" || words[1] == "right") &&
+					float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out x) &&
+					float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out y) &&
+					float.TryParse(words[4], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+				{
+					Stick(words[1] == "left" ? "LeftJoystick" : "RightJoystick", x, y, seconds);
+					return;
+				}
+				break;
 		}
 		string[] parts = line.Split('\t');
 		for (int i = 0; i < parts.Length; i++)
@@ -103,20 +182,156 @@ public static class GameHost
 		sInput.Enqueue(delegate() { Input.PressKey(KeyCode.Return); });
 	}
 
-	/// <summary>Moves the mouse to the middle of the named widget and clicks it.</summary>
+	static void Wait(float seconds)
+	{
+		for (int i = (int)(seconds / PlayerLoop.FrameDelta); i > 0; i--) sInput.Enqueue(delegate() { });
+	}
+
+	/// <summary>Moves the mouse to the middle of the named widget (or of B inside A for "A/B") and clicks it.</summary>
 	public static bool Click(string name)
 	{
+		return ClickAt(WidgetPoint(name));
+	}
+
+	static bool ClickAt(Vector3? point)
+	{
+		if (point == null) return false;
+		Input.SetMousePosition(point.Value);
+		Input.ClickMouse(0);
+		return true;
+	}
+
+	/// <summary>The middle of the named widget, in the mouse's screen space (y from the bottom).</summary>
+	static Vector3? WidgetPoint(string name)
+	{
 		UIWidget widget = UIManager.Instance != null ? UIManager.Instance.root.FindWidget(name) : null;
+		int slash = name.IndexOf('/');
+		if (widget == null && slash > 0 && UIManager.Instance != null)
+		{
+			UIWidget outer = UIManager.Instance.root.FindWidget(name.Substring(0, slash));
+			widget = outer != null ? outer.FindWidget(name.Substring(slash + 1)) : null;
+		}
 		if (widget == null)
 		{
 			Debug.LogWarning("Host: no widget " + name + " on the screen");
-			return false;
+			return null;
 		}
 		Vector2 centre = widget.region.rect.center * UIManager.Instance.resolutionScale;
 		// The UI counts y from the top of the screen, the mouse from the bottom.
-		Input.SetMousePosition(new Vector3(centre.x, Screen.height - centre.y, 0f));
-		Input.ClickMouse(0);
-		return true;
+		return new Vector3(centre.x, Screen.height - centre.y, 0f);
+	}
+
+	/// <summary>Where the main camera shows the named world object, or the first with a collider whose name starts so (the middle of its collider, else its position).</summary>
+	static Vector3? WorldPoint(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		// Clones carry their prefab's name and more: the first clickable one whose name starts so.
+		foreach (Collider c in go == null ? UnityEngine.Object.FindObjectsOfType<Collider>() : new Collider[0])
+		{
+			if (c.gameObject.name.StartsWith(name))
+			{
+				go = c.gameObject;
+				break;
+			}
+		}
+		Camera camera = Camera.main;
+		if (go == null || camera == null)
+		{
+			Debug.LogWarning(go == null ? "Host: no object " + name + " in the world" : "Host: no main camera");
+			return null;
+		}
+		Collider collider = go.GetComponentInChildren<Collider>();
+		Vector3 point = camera.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
+		if (point.z <= 0f)
+		{
+			Debug.LogWarning("Host: " + name + " is behind the camera");
+			return null;
+		}
+		return new Vector3(point.x, point.y, 0f);
+	}
+
+	/// <summary>The middle of the IMGUI button of that text drawn in the last frame.</summary>
+	static Vector3? GuiPoint(string text)
+	{
+		foreach (GUI.Drawn drawn in GUI.drawn)
+		{
+			if (!IsGuiButton(drawn) || GuiText(drawn) != text) continue;
+			return new Vector3(drawn.rect.center.x, Screen.height - drawn.rect.center.y, 0f);
+		}
+		Debug.LogWarning("Host: no GUI button " + text + " on the screen");
+		return null;
+	}
+
+	static bool IsGuiButton(GUI.Drawn drawn)
+	{
+		return drawn.kind == "Button" || drawn.kind == "RepeatButton" || drawn.kind == "Toggle";
+	}
+
+	// A toggle's record starts with its state ("[x] ").
+	static string GuiText(GUI.Drawn drawn)
+	{
+		return drawn.kind == "Toggle" && drawn.text.Length >= 4 ? drawn.text.Substring(4) : drawn.text;
+	}
+
+	/// <summary>Presses on a widget or world object, moves to the other over some frames, and lets go.</summary>
+	static void Drag(string from, string to)
+	{
+		Vector3? start = null, end = null;
+		sInput.Enqueue(delegate()
+		{
+			start = WidgetOrWorldPoint(from);
+			end = WidgetOrWorldPoint(to);
+			if (start == null || end == null) return;
+			Input.SetMousePosition(start.Value);
+			Input.SetMouseButton(0, true);
+		});
+		const int steps = 10;
+		for (int i = 1; i <= steps; i++)
+		{
+			float t = i / (float)steps;
+			sInput.Enqueue(delegate()
+			{
+				if (start != null && end != null) Input.SetMousePosition(Vector3.Lerp(start.Value, end.Value, t));
+			});
+		}
+		sInput.Enqueue(delegate() { Input.SetMouseButton(0, false); });
+	}
+
+	static Vector3? WidgetOrWorldPoint(string name)
+	{
+		if (UIManager.Instance != null && (UIManager.Instance.root.FindWidget(name) != null || name.IndexOf('/') > 0)) return WidgetPoint(name);
+		return WorldPoint(name);
+	}
+
+	/// <summary>A thumb lands on the joystick's graphic, pushes it by x, y of its half size, holds it for the seconds and lifts.</summary>
+	static void Stick(string name, float x, float y, float seconds)
+	{
+		const int finger = 1;
+		Vector2 centre = Vector2.zero, half = Vector2.zero;
+		Vector3 start = Vector3.zero;
+		sInput.Enqueue(delegate()
+		{
+			GameObject stick = GameObject.Find(name);
+			GUITexture graphic = stick != null ? stick.GetComponent<GUITexture>() : null;
+			if (graphic == null)
+			{
+				Debug.LogWarning("Host: no " + name + " on the screen");
+				return;
+			}
+			Rect inset = graphic.pixelInset;
+			centre = new Vector2(stick.transform.position.x * Screen.width, stick.transform.position.y * Screen.height) + inset.center;
+			half = new Vector2(inset.width * 0.5f, inset.height * 0.5f);
+			Input.SetTouch(finger, centre);
+			if (PlayerController.Instance != null) start = PlayerController.Instance.transform.position;
+		});
+		sInput.Enqueue(delegate() { Input.SetTouch(finger, centre + new Vector2(x * half.x, y * half.y)); });
+		Wait(seconds);
+		sInput.Enqueue(delegate()
+		{
+			Input.EndTouch(finger);
+			// The player sees the avatar move; the console says where it went.
+			if (PlayerController.Instance != null) Debug.Log("Host: " + PlayerController.Instance.name + " from " + start + " to " + PlayerController.Instance.transform.position);
+		});
 	}
 
 	/// <summary>Runs one frame, after the next queued input step.</summary>
@@ -126,7 +341,7 @@ public static class GameHost
 		PlayerLoop.Frame();
 	}
 
-	/// <summary>The text of the visible widgets, one a line, in drawing order, then the open message's.</summary>
+	/// <summary>The text of the visible widgets, one a line, in drawing order, then the open message's, then the IMGUI's.</summary>
 	public static string ScreenText()
 	{
 		StringBuilder text = new StringBuilder();
@@ -134,6 +349,13 @@ public static class GameHost
 		// A message window's text widgets fill from events that no layout script here takes up.
 		MessageDialog message = MessageDialogManager.Instance != null ? MessageDialogManager.Instance.GetCurrentMessage() : null;
 		if (message != null) text.Append(message.GetMessage()).Append('\n');
+		// What OnGUI drew: its text, and its buttons as <TEXT> (click-gui TEXT presses one).
+		foreach (GUI.Drawn drawn in GUI.drawn)
+		{
+			if (string.IsNullOrEmpty(drawn.text) || drawn.kind == "Texture") continue;
+			if (IsGuiButton(drawn)) text.Append('<').Append(GuiText(drawn)).Append(">\n");
+			else text.Append(drawn.text).Append('\n');
+		}
 		return text.ToString();
 	}
 

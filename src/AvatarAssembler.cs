@@ -233,6 +233,7 @@ public class AvatarAssembler
         }
 
         mBaseObject.AddComponent<AvatarPortrait>();
+        mBaseObject.AddComponent<Properties>().clickable = true;
     }
 
     /// <summary>

@@ -11,6 +11,8 @@ namespace UnityEngine
 		bool m_ActiveSelf = true;
 		string m_Tag = "Untagged";
 		internal bool m_DontDestroyOnLoad;
+		// A prefab asset (Resources' blank models): kept inactive; its clones start active.
+		internal bool m_Asset;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)

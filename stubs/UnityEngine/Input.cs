@@ -111,8 +111,7 @@ namespace UnityEngine
 	/// <summary>
 	/// Input as the scripts read it each frame. The host feeds it between frames (from any thread):
 	/// PressKey (down for one frame, up the next), SetKey (held), FeedText (Input.inputString of the
-	/// next frame), SetMousePosition, SetMouseButton / ClickMouse, SetScroll, SetAxis.
-	/// A desktop player: no touch screen.
+	/// next frame), SetMousePosition, SetMouseButton / ClickMouse, SetScroll, SetAxis, SetTouch / EndTouch.
 	/// </summary>
 	public sealed class Input
 	{
@@ -128,6 +127,19 @@ namespace UnityEngine
 		static Vector3 s_Mouse;
 		static Vector3 s_MouseDelta;
 		static float s_Scroll;
+
+		// Fingers on the screen, fed by the host: a new one begins, a moved one moves, a lifted one
+		// ends (for one frame) and is gone.
+		sealed class Finger
+		{
+			public Vector2 position;
+			public Vector2 next;
+			public bool began = true;
+			public bool lifted;
+		}
+
+		static readonly SortedDictionary<int, Finger> s_Fingers = new SortedDictionary<int, Finger>();
+		static readonly List<Touch> s_Touches = new List<Touch>();
 
 		// ---- read by the scripts ----
 
@@ -183,9 +195,14 @@ namespace UnityEngine
 		}
 
 		public static bool touchSupported { get { return false; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static int touchCount { get { return s_Touches.Count; } }
+		public static Touch[] touches { get { return s_Touches.ToArray(); } }
+
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= s_Touches.Count) throw new ArgumentException("Index out of bounds.");
+			return s_Touches[index];
+		}
 
 		// ---- fed by the host ----
 
@@ -230,6 +247,27 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position)
 		{
 			lock (s_Lock) s_PendingMouse = position;
+		}
+
+		/// <summary>Puts the finger down at the screen point (bottom-left origin), or moves it there, from the next frame on.</summary>
+		public static void SetTouch(int fingerId, Vector2 position)
+		{
+			lock (s_Lock)
+			{
+				Finger f;
+				if (!s_Fingers.TryGetValue(fingerId, out f) || f.lifted) s_Fingers[fingerId] = f = new Finger { position = position };
+				f.next = position;
+			}
+		}
+
+		/// <summary>Lifts the finger: its touch ends in the next frame.</summary>
+		public static void EndTouch(int fingerId)
+		{
+			lock (s_Lock)
+			{
+				Finger f;
+				if (s_Fingers.TryGetValue(fingerId, out f)) f.lifted = true;
+			}
 		}
 
 		public static void SetMouseButton(int button, bool held) { SetKey(KeyCode.Mouse0 + button, held); }
@@ -278,6 +316,18 @@ namespace UnityEngine
 				s_Mouse = s_PendingMouse;
 				s_Scroll = s_PendingScroll;
 				s_PendingScroll = 0f;
+				s_Touches.Clear();
+				List<int> gone = new List<int>();
+				foreach (KeyValuePair<int, Finger> p in s_Fingers)
+				{
+					Finger f = p.Value;
+					TouchPhase phase = f.began ? TouchPhase.Began : f.lifted ? TouchPhase.Ended : f.next != f.position ? TouchPhase.Moved : TouchPhase.Stationary;
+					if (phase == TouchPhase.Ended) gone.Add(p.Key);
+					f.began = false;
+					f.position = f.next;
+					s_Touches.Add(new Touch { fingerId = p.Key, position = f.position, phase = phase, tapCount = 1, deltaTime = Time.deltaTime });
+				}
+				foreach (int id in gone) s_Fingers.Remove(id);
 			}
 		}
 
@@ -294,6 +344,8 @@ namespace UnityEngine
 				inputString = "";
 				s_PendingMouse = s_Mouse = s_MouseDelta = Vector3.zero;
 				s_Scroll = s_PendingScroll = 0f;
+				s_Fingers.Clear();
+				s_Touches.Clear();
 			}
 		}
 	}

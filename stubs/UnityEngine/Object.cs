@@ -138,7 +138,7 @@ namespace UnityEngine
 			GameObject clone = new GameObject(source.name);
 			clone.tag = source.tag;
 			clone.layer = source.layer;
-			clone.SetActiveSilently(source.activeSelf);
+			clone.SetActiveSilently(source.activeSelf || source.m_Asset);
 			map[source] = clone;
 			map[source.transform] = clone.transform;
 			if (parent != null) clone.transform.SetParentInternal(parent);

@@ -10,7 +10,8 @@ namespace UnityEngine
 	/// <summary>
 	/// The engine player's main loop. The host calls Frame() once per frame (or RunUntilQuit), fills
 	/// SceneBuilder to build each scene the game loads by name, and sets FrameDelta.
-	/// One frame: pending scene loads, Start of new scripts, FixedUpdate steps, Update, Invoke timers,
+	/// One frame: pending scene loads, Start of new scripts, mouse messages, FixedUpdate steps (each
+	/// followed by the physics step), Update, Invoke timers,
 	/// coroutines, LateUpdate, OnGUI, end-of-frame coroutines, deferred Destroy, input reset, quit.
 	/// Messages are found by name through reflection, private ones too, as the engine does.
 	/// </summary>
@@ -72,10 +73,12 @@ namespace UnityEngine
 				Input.BeginFrame();
 				ProcessPendingLoads();
 				RunStarts();
+				Physics.SendMouseEvents();
 				while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
 				{
 					Time.fixedTime += Time.fixedDeltaTime;
 					CallOnAll("FixedUpdate", true);
+					Physics.Step(Time.fixedDeltaTime);
 				}
 				CallOnAll("Update", true);
 				RunInvokes();
@@ -132,6 +135,7 @@ namespace UnityEngine
 			Time.Reset();
 			FrameDelta = 1f / 30f;
 			Input.Reset();
+			Physics.Reset();
 			Application.ResetLevel();
 		}
 

@@ -99,6 +99,9 @@ namespace UnityEngine
 				// A blank model: a root with one empty part under it, animated, skinned and with a
 				// silent sound, as a model, a body or a sound bundle has.
 				prefab = new GameObject(name);
+				// An asset: its scripts do not run and it is not in the scene; its clones are.
+				prefab.SetActiveSilently(false);
+				prefab.m_Asset = true;
 				GameObject part = new GameObject("Part");
 				part.transform.parent = prefab.transform;
 				part.AddComponent<Animation>();
