@@ -170,14 +170,22 @@ public static class GameHost
 				}
 				break;
 		}
-		string[] parts = line.Split('\t');
-		for (int i = 0; i < parts.Length; i++)
+		// Runs of text typed, with a Tab and a Backspace (or DEL) pressed as a key between them.
+		int from = 0;
+		for (int i = 0; i <= line.Length; i++)
 		{
-			string part = parts[i];
-			if (i > 0) sInput.Enqueue(delegate() { Input.PressKey(KeyCode.Tab); });
+			if (i < line.Length && line[i] != '\t' && line[i] != '\b' && line[i] != '\x7f') continue;
+			string part = line.Substring(from, i - from);
 			if (part.Length > 0) sInput.Enqueue(delegate() { Input.FeedText(part); });
 			// Typed keys go down one a frame: the next step waits until they are all in.
 			for (int wait = 0; wait <= part.Length; wait++) sInput.Enqueue(delegate() { });
+			if (i < line.Length)
+			{
+				KeyCode pressed = line[i] == '\t' ? KeyCode.Tab : KeyCode.Backspace;
+				sInput.Enqueue(delegate() { Input.PressKey(pressed); });
+				sInput.Enqueue(delegate() { });
+			}
+			from = i + 1;
 		}
 		sInput.Enqueue(delegate() { Input.PressKey(KeyCode.Return); });
 	}

@@ -1,0 +1,141 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The host booted as a user runs it, against a stand-in server of its own (free ports), with the
+/// user logged in and the player standing in the yard, the controls given back. Logs out and
+/// leaves the engine as it found it.
+/// </summary>
+public sealed class WorldBoot : IDisposable
+{
+	public readonly GameServer Server;
+	private readonly string mWorkingDirectory = Directory.GetCurrentDirectory();
+	private readonly string mConfigDirectory = Directory.CreateTempSubdirectory("world-boot").FullName;
+
+	public WorldBoot()
+	{
+		Server = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
+		Server.Start(0);
+		PlayerLoop.Reset();
+		string root = FindProjectRoot();
+		GameHost.Boot(root);
+		// The client reads ServerConfig.xml from the working directory: the shipped one, with this
+		// server's game and status ports.
+		string config = File.ReadAllText(Path.Combine(root, "Assets", "Resources", "ServerConfig.xml"));
+		config = Regex.Replace(config, "ServerPort=\"\\d+\"", "ServerPort=\"" + Server.Port + "\"");
+		config = Regex.Replace(config, "127\\.0\\.0\\.1:\\d+", "127.0.0.1:" + Server.StatusPort);
+		File.WriteAllText(Path.Combine(mConfigDirectory, "ServerConfig.xml"), config);
+		Directory.SetCurrentDirectory(mConfigDirectory);
+
+		if (!RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600)) throw new TimeoutException("no login screen");
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\tplayer");
+		if (!RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000)) throw new TimeoutException("no player in the yard");
+	}
+
+	public void Dispose()
+	{
+		if (ClientManager.Instance != null && GameSettings.isLoggedIn)
+		{
+			ClientManager.Instance.Logout(false);
+			for (int i = 0; i < 5; i++) GameHost.Step();
+		}
+		Mouse.Instance.clickingEnabled = true;
+		PlayerLoop.Reset();
+		Server.Stop();
+		Directory.SetCurrentDirectory(mWorkingDirectory);
+		Directory.Delete(mConfigDirectory, true);
+	}
+
+	/// <summary>Runs the host's frames (with its queued input) until done holds.</summary>
+	public bool RunUntil(Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			if (done()) return true;
+			GameHost.Step();
+			System.Threading.Thread.Sleep(2);
+		}
+		return done();
+	}
+
+	/// <summary>Types a host console line and runs the frames its steps take.</summary>
+	public void Type(string line)
+	{
+		GameHost.TypeLine(line);
+		RunUntil(() => !GameHost.Typing, 600);
+		GameHost.Step();
+	}
+
+	private static string FindProjectRoot()
+	{
+		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		{
+			if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return dir.FullName;
+		}
+		throw new DirectoryNotFoundException("Assets/Resources");
+	}
+}
+
+/// <summary>
+/// The player's hands in the world: the touch stick walks the avatar (PlayerController through
+/// JoystickAndJoystickMobileController) and SyncMoveNotifier sends the move; a click on the
+/// avatar goes through Mouse and RadialMenuManager to the player's radial menu.
+/// </summary>
+public class WorldHandsTests : IClassFixture<WorldBoot>
+{
+	private readonly WorldBoot mWorld;
+
+	public WorldHandsTests(WorldBoot world)
+	{
+		mWorld = world;
+	}
+
+	[Fact]
+	public void TheLeftStickWalksThePlayerAndTheMoveIsSent()
+	{
+		Transform player = PlayerController.Instance.transform;
+		Vector3 start = player.position;
+		Vector3 forward = player.forward;
+
+		mWorld.Type("stick left 0 1 2");
+
+		Vector3 walked = player.position - start;
+		Assert.True(Vector3.Dot(walked, forward) > 1f, "walked " + walked);
+		// SyncMoveNotifier keeps the last position it sent to the sync server.
+		Assert.True(SyncManager.Instance.loggedIn);
+		FieldInfo sent = typeof(SyncMoveNotifier).GetField("mPreviousPosition", BindingFlags.Instance | BindingFlags.NonPublic);
+		Vector3 last = (Vector3)sent.GetValue(player.GetComponent<SyncMoveNotifier>());
+		Assert.True((last - start).magnitude > 1f, "last sent " + last);
+		mWorld.RunUntil(() => player.GetComponent<Rigidbody>().velocity.magnitude < 0.1f, 300);
+	}
+
+	[Fact]
+	public void AClickOnThePlayersAvatarOpensItsRadialMenuAndItsButtonsAct()
+	{
+		mWorld.Type("click-object Player_Base");
+		mWorld.RunUntil(() => RadialMenuManager.Instance.activeMenu != null, 100);
+
+		Assert.IsType<PlayerRadialMenu>(RadialMenuManager.Instance.activeMenu);
+		Assert.Same(PlayerController.Instance.gameObject, RadialMenuManager.Instance.selectedObj);
+		string screen = GameHost.ScreenText();
+		foreach (string button in new[] { "[OpenProfile]", "[DressCharacter]", "[SwitchCharacter]", "[OpenEmotes]", "[DoNotDisturb]" }) Assert.Contains(button, screen);
+		// Only the status to switch to shows.
+		Assert.Equal(0f, ((UIButton)UIManager.Instance.root.FindWidget("Player_Radial").FindWidget("Online")).alpha);
+
+		mWorld.Type("click Player_Radial/DressCharacter");
+		Assert.Null(RadialMenuManager.Instance.activeMenu);
+		Assert.Null(UIManager.Instance.root.FindWidget("Player_Radial"));
+
+		// Walking closes an open menu.
+		mWorld.Type("click-object Player_Base");
+		Assert.True(mWorld.RunUntil(() => RadialMenuManager.Instance.activeMenu != null, 100));
+		mWorld.Type("stick left 0 1 1");
+		Assert.Null(RadialMenuManager.Instance.activeMenu);
+		mWorld.RunUntil(() => PlayerController.Instance.GetComponent<Rigidbody>().velocity.magnitude < 0.1f, 300);
+	}
+}
