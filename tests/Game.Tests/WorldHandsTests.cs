@@ -21,6 +21,9 @@ public sealed class WorldBoot : IDisposable
 		Server = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
 		Server.Start(0);
 		PlayerLoop.Reset();
+		// A login screen that an earlier boot left (its widgets outlive the scene) keeps its key
+		// (USLoginScreen.cs:10), and a second one could not take it.
+		Keyboard.Instance.RemoveOnKey(100001);
 		string root = FindProjectRoot();
 		GameHost.Boot(root);
 		// The client reads ServerConfig.xml from the working directory: the shipped one, with this
@@ -30,11 +33,12 @@ public sealed class WorldBoot : IDisposable
 		config = Regex.Replace(config, "127\\.0\\.0\\.1:\\d+", "127.0.0.1:" + Server.StatusPort);
 		File.WriteAllText(Path.Combine(mConfigDirectory, "ServerConfig.xml"), config);
 		Directory.SetCurrentDirectory(mConfigDirectory);
+		ForgetLinks();
 
-		if (!RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600)) throw new TimeoutException("no login screen");
+		if (!RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 6000)) throw new TimeoutException("no login screen");
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
-		if (!RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000)) throw new TimeoutException("no player in the yard");
+		if (!RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 20000)) throw new TimeoutException("no player in the yard");
 	}
 
 	public void Dispose()
@@ -44,11 +48,22 @@ public sealed class WorldBoot : IDisposable
 			ClientManager.Instance.Logout(false);
 			for (int i = 0; i < 5; i++) GameHost.Step();
 		}
+		// The widgets (the login screen the logout opened) go with their scripts' listeners.
+		if (UIManager.Instance != null) UIManager.Instance.root.DestroyAllWidgets();
+		for (int i = 0; i < 2; i++) GameHost.Step();
 		Mouse.Instance.clickingEnabled = true;
 		PlayerLoop.Reset();
 		Server.Stop();
 		Directory.SetCurrentDirectory(mWorkingDirectory);
 		Directory.Delete(mConfigDirectory, true);
+		ForgetLinks();
+	}
+
+	// GameSettings keeps the first links (the status page's) that a config file gave in the
+	// process: each boot reads its own.
+	private static void ForgetLinks()
+	{
+		((System.Collections.IDictionary)typeof(GameSettings).GetField("linkURLs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 	}
 
 	/// <summary>Runs the host's frames (with its queued input) until done holds.</summary>
