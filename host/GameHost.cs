@@ -338,7 +338,8 @@ public static class GameHost
 		{
 			Input.EndTouch(finger);
 			// The player sees the avatar move; the console says where it went.
-			if (PlayerController.Instance != null) Debug.Log("Host: " + PlayerController.Instance.name + " from " + start + " to " + PlayerController.Instance.transform.position);
+			Transform player = PlayerController.Instance != null ? PlayerController.Instance.transform : null;
+			if (player != null) Debug.Log("Host: " + player.name + " from " + start + " to " + player.position + ", facing " + Mathf.RoundToInt(player.eulerAngles.y) + " degrees");
 		});
 	}
 
