@@ -1,66 +1,12 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player in the yard, booted by the host from the shipped layouts against the stand-in
-/// server (as HostBootTests does), logged out again at the end.
+/// The host's frames run until a condition holds, and clicks that wait for what they show.
 /// </summary>
-public class HudWorld : IDisposable
+public static class HudWorld
 {
-	public readonly GameServer Server;
-
-	/// <summary>The screen with the first announcement, and after Next.</summary>
-	public readonly string Announcements, NextAnnouncement;
-
-	public HudWorld()
-	{
-		Server = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
-		Server.Start(0);
-		PlayerLoop.Reset();
-		string root = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(root, "Assets", "Resources"))) root = Path.GetDirectoryName(root);
-		GameHost.Boot(root);
-		// The game reads ServerConfig.xml from the working directory: one naming this server's free ports.
-		string config = Directory.CreateTempSubdirectory("hud").FullName;
-		File.WriteAllText(Path.Combine(config, "ServerConfig.xml"), File.ReadAllText(Path.Combine(root, "Assets", "Resources", "ServerConfig.xml"))
-			.Replace("8182", Server.Port.ToString()).Replace("8180", Server.StatusPort.ToString()));
-		Directory.SetCurrentDirectory(config);
-		// The settings keep the links (the status page) of a config read before in this process.
-		((System.Collections.IDictionary)typeof(GameSettings).GetField("linkURLs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
-		RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Username Text") != null, 600);
-		GameHost.Click("Username Text");
-		GameHost.TypeLine("player\tplayer");
-		RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000);
-		// The announcements show after the landing; the player reads them and closes them.
-		RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600);
-		Announcements = GameHost.ScreenText();
-		GameHost.Click("Next");
-		RunUntil(() => GameHost.ScreenText().Contains("Page 2 of 2"));
-		NextAnnouncement = GameHost.ScreenText();
-		Click("Red Button", () => USHUDInterface.IsVisible);
-	}
-
-	public void Dispose()
-	{
-		if (ClientManager.Instance != null && GameSettings.isLoggedIn)
-		{
-			ClientManager.Instance.Logout(false);
-			for (int i = 0; i < 5; i++) GameHost.Step();
-		}
-		// The screen's scripts let go of what they hold (the login screen its key), as its
-		// widgets go with the scene.
-		if (UIManager.Instance != null)
-		{
-			UIManager.Instance.root.DestroyAllWidgets();
-			GameHost.Step();
-		}
-		Mouse.Instance.clickingEnabled = true;
-		PlayerLoop.Reset();
-		Server.Stop();
-	}
-
 	public static bool RunUntil(Func<bool> done, int frames = 300)
 	{
 		for (int i = 0; i < frames; i++)
@@ -84,11 +30,11 @@ public class HudWorld : IDisposable
 /// The HUD's screens, each opened from its HUD button as the player does, filled from the
 /// stand-in server's data; each test closes what it opened.
 /// </summary>
-public class HudScreensTests : IClassFixture<HudWorld>
+public class HudScreensTests : IClassFixture<WorldBoot>
 {
-	private readonly HudWorld mWorld;
+	private readonly WorldBoot mWorld;
 
-	public HudScreensTests(HudWorld world)
+	public HudScreensTests(WorldBoot world)
 	{
 		mWorld = world;
 	}
@@ -101,9 +47,14 @@ public class HudScreensTests : IClassFixture<HudWorld>
 	[Fact]
 	public void TheAnnouncementsShowTheirTextsAndPageWithNext()
 	{
+		// After the landing, the first of the server's announcements (ordinal 1).
 		Assert.Contains("Welcome to the yard\nYour home is ready: decorate it and invite your friends.\nPage 1 of 2", mWorld.Announcements);
-		Assert.Contains("Spring Bay is open\nVisit Spring Bay and meet the neighbours.\nPage 2 of 2", mWorld.NextAnnouncement);
-		Assert.True(USHUDInterface.IsVisible);
+
+		// The window again, as the zone loaders load it: Next shows the second, Red Button closes.
+		DownloadManager.LoadAsset("UI/Layouts/LoginAnnouncement_Layout.txt", (path, node, param) => UIManager.Instance.SerializeFrom((TreeNode)node), typeof(TreeNode));
+		Assert.True(HudWorld.RunUntil(() => Shows("Page 1 of 2")));
+		HudWorld.Click("Next", () => Shows("Spring Bay is open\nVisit Spring Bay and meet the neighbours.\nPage 2 of 2"));
+		HudWorld.Click("Red Button", () => !Shows("Spring Bay is open"));
 	}
 
 	[Fact]
@@ -119,7 +70,7 @@ public class HudScreensTests : IClassFixture<HudWorld>
 		// Collections are the missions of their own hierarchy: the tier and its two collections.
 		HudWorld.Click("CollectionsBTN", () => Shows("Garden Gnomes"));
 		Assert.Contains("Bronze", GameHost.ScreenText());
-		Assert.Contains("Sea Shells", GameHost.ScreenText());
+		Assert.Contains("Shiny Pebbles", GameHost.ScreenText());
 		Assert.DoesNotContain("Made your first friend.", GameHost.ScreenText());
 
 		HudWorld.Click("Exit", () => USHUDInterface.IsVisible && Shows("[Journal]"));
@@ -159,9 +110,11 @@ public class HudScreensTests : IClassFixture<HudWorld>
 		// The achievement the server gives as completed shows its toast, then a message centre entry.
 		UITextArea count = (UITextArea)UIManager.Instance.root.FindWidget("NotificationNumber");
 		Assert.True(HudWorld.RunUntil(() => count.text == "1", 900));
-		HudWorld.Click("NotificationBtn", () => Shows("Achievement Unlocked!\nGood Friend"));
+		UIWidget centre = UIManager.Instance.root.FindWidget("root uiwidget MessageCenter_Layout");
+		HudWorld.Click("NotificationBtn", () => centre.visible);
+		Assert.True(Shows("Achievement Unlocked!\nGood Friend\n[Red Button]"), GameHost.ScreenText());
 		Assert.Equal("0", count.text);
-		HudWorld.Click("Red Button", () => !UIManager.Instance.root.FindWidget("root uiwidget MessageCenter_Layout").visible);
+		HudWorld.Click("Red Button", () => !centre.visible);
 	}
 
 	[Fact]
@@ -213,7 +166,7 @@ public class HudScreensTests : IClassFixture<HudWorld>
 /// <summary>
 /// Logging out from the HUD ends at the login screen.
 /// </summary>
-public class HudLogoutTests : IClassFixture<HudWorld>
+public class HudLogoutTests : IClassFixture<WorldBoot>
 {
 	[Fact]
 	public void LogoutEndsAtTheLoginScreen()

@@ -39,7 +39,15 @@ public sealed class WorldBoot : IDisposable
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
 		if (!RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 20000)) throw new TimeoutException("no player in the yard");
+		// The announcements show after the landing: the user reads them and closes them.
+		if (!RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600)) throw new TimeoutException("no announcements");
+		Announcements = GameHost.ScreenText();
+		GameHost.Click("Red Button");
+		if (!RunUntil(() => USHUDInterface.IsVisible, 600)) throw new TimeoutException("no HUD");
 	}
+
+	/// <summary>The screen with the announcements after the landing.</summary>
+	public readonly string Announcements;
 
 	public void Dispose()
 	{
