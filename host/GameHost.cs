@@ -64,10 +64,13 @@ public static class GameHost
 					joystick.AddComponent<GUITexture>().pixelInset = new Rect(stick == "LeftJoystick" ? 20f : -140f, 20f, 120f, 120f);
 					joystick.AddComponent<Joystick>();
 				}
-				// The world's click handler: RadialMenuManager hooks the mouse in OnEnable
-				// (RadialMenuManager.cs:172-180) and no code creates it.
+				// The world's click handler, which no code creates: a click on an avatar, NPC or
+				// item reaches its menu only through the mouse hooks it adds in OnEnable
+				// (RadialMenuManager.cs:172-180, 213-217; MouseStateRelease.cs:202).
 				new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
-				// The QA tools listen for their keys once added (QAToolsManager.cs:25-37); no code adds them.
+				// The QA tools, which no code adds: their menus (QADevToolsMenu.cs:71) open on the
+				// keys it listens for once added (QAToolsManager.cs:25-37), behind the game's debug
+				// setting; PlayerController.cs:1373 asks it for the open tool.
 				new GameObject("QAToolsManager").AddComponent<QAToolsManager>();
 				break;
 		}
@@ -87,9 +90,9 @@ public static class GameHost
 				break;
 			case "PlayerCamera":
 				// LoadSharedPrefabsCommand.cs:21 loads the player camera rig under "_SHARED";
-				// AWLoadingScreen.cs:404-429 activates its PlayerControllerCamera on
-				// "PlayerCamera(Clone)", CameraController.cs:96-113 needs a Camera beside it, and
-				// Camera.main (JoystickAndJoystickMobileController.cs:87, RadialMenuManager.cs:898)
+				// AWLoadingScreen.cs:404-430 activates its PlayerControllerCamera on
+				// "PlayerCamera(Clone)", CameraController.cs:109-111 needs a Camera beside it, and
+				// Camera.main (JoystickAndJoystickMobileController.cs:84, RadialMenuManager.cs:819)
 				// is the camera tagged MainCamera.
 				prefab.tag = "MainCamera";
 				prefab.AddComponent<Camera>();
@@ -127,7 +130,14 @@ public static class GameHost
 				sInput.Enqueue(delegate() { Click(rest); });
 				return;
 			case "click-object":
-				sInput.Enqueue(delegate() { ClickAt(WorldPoint(rest)); });
+				// The mouse comes over the object a frame before it presses, as a hand's would.
+				Vector3? target = null;
+				sInput.Enqueue(delegate()
+				{
+					target = WorldPoint(rest);
+					if (target != null) Input.SetMousePosition(target.Value);
+				});
+				sInput.Enqueue(delegate() { ClickAt(target); });
 				return;
 			case "click-gui":
 				sInput.Enqueue(delegate() { ClickAt(GuiPoint(rest)); });

@@ -189,7 +189,7 @@ namespace UnityEngine
 		/// <summary>
 		/// One fixed step: bodies move by their velocity; then a collider of a body that starts,
 		/// keeps or stops overlapping a trigger gets OnTriggerEnter/Stay/Exit, as does the trigger;
-		/// two solid colliders that start to overlap get OnCollisionEnter.
+		/// two solid colliders (one of them a body's) that start to overlap get OnCollisionEnter.
 		/// </summary>
 		internal static void Step(float dt)
 		{

@@ -142,15 +142,15 @@ public class WorldHandsTests : IClassFixture<WorldBoot>
 		// Only the status to switch to shows.
 		Assert.Equal(0f, ((UIButton)UIManager.Instance.root.FindWidget("Player_Radial").FindWidget("Online")).alpha);
 
-		mWorld.Type("click Player_Radial/DressCharacter");
-		Assert.Null(RadialMenuManager.Instance.activeMenu);
-		Assert.Null(UIManager.Instance.root.FindWidget("Player_Radial"));
-
 		// Walking closes an open menu.
-		mWorld.Type("click-object Player_Base");
-		Assert.True(mWorld.RunUntil(() => RadialMenuManager.Instance.activeMenu != null, 100));
 		mWorld.Type("stick left 0 1 1");
 		Assert.Null(RadialMenuManager.Instance.activeMenu);
 		mWorld.RunUntil(() => PlayerController.Instance.GetComponent<Rigidbody>().velocity.magnitude < 0.1f, 300);
+
+		mWorld.Type("click-object Player_Base");
+		Assert.True(mWorld.RunUntil(() => RadialMenuManager.Instance.activeMenu != null, 100));
+		mWorld.Type("click Player_Radial/DressCharacter");
+		Assert.Null(RadialMenuManager.Instance.activeMenu);
+		Assert.Null(UIManager.Instance.root.FindWidget("Player_Radial"));
 	}
 }
