@@ -109,8 +109,8 @@ public static class GameHost
 
 	/// <summary>
 	/// Takes a console line: one of the commands below, or else a line to type (its text, a Tab
-	/// press for each tab in it, then Enter). Each step goes to its own frame, as a person's hands
-	/// would.
+	/// or Backspace press for each tab or backspace in it, then Enter). Each step goes to its own
+	/// frame, as a person's hands would.
 	///   click NAME | click A/B       clicks the widget (B inside A)
 	///   click-object NAME            the mouse to the world object's screen point, and a click
 	///   drag NAME to NAME            press on a widget or object, move over some frames, release
