@@ -56,6 +56,8 @@ public sealed class WorldBoot : IDisposable
 		Server.Stop();
 		Directory.SetCurrentDirectory(mWorkingDirectory);
 		Directory.Delete(mConfigDirectory, true);
+		// StandaloneCache.cs:8 keeps its cache in the working directory's name with \Cache\ added.
+		if (Directory.Exists(mConfigDirectory + "\\Cache\\")) Directory.Delete(mConfigDirectory + "\\Cache\\", true);
 		ForgetLinks();
 	}
 
