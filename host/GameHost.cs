@@ -69,9 +69,19 @@ public static class GameHost
 	/// Models come from asset bundles that are not here: the player's base body gets the
 	/// animation script its prefab carries.
 	/// </summary>
+	static int sSpawnPoints;
+
 	public static void BuildPrefab(GameObject prefab)
 	{
 		if (prefab.name == "Player_Base") prefab.AddComponent<CharacterAnimations>();
+		// A zone NPC's model: the capsule that NPCsDownloader.cs:482 puts the NPCController on and
+		// a click hits (RadialMenuManager.cs:519).
+		if (prefab.name.StartsWith("NPC_")) prefab.AddComponent<CapsuleCollider>();
+		// The task icon over an NPC: the renderer whose texture region NPCController.cs:1338 picks.
+		if (prefab.name == "taskIcon") prefab.AddComponent<MeshRenderer>();
+		// An NPC's spawn point: the place NPCsDownloader.cs:459 stands the NPC at, each three
+		// metres beside the one before, in front of the player.
+		if (prefab.name.StartsWith("SpawnPoint_")) prefab.transform.position = new Vector3(3f * sSpawnPoints++, 0f, 6f);
 	}
 
 	static readonly Queue<Action> sInput = new Queue<Action>();

@@ -183,6 +183,18 @@ public class GameServer
 				if (request != null && request.Header.IsRequest)
 				{
 					connection.Write(Answer(connection, request));
+					// Bud, in the zone, joins a sync session once it has logged in.
+					if (connection.sync && request.Header.msgType == GSFSyncMessageTypes.LOGIN && connection.playerId != null)
+					{
+						foreach (GSFNotifyMsg notify in ZonePeople.AfterSyncLogin(((GSFSyncLoginSvc.GSFRequest)request.Body).token))
+						{
+							connection.Write(notify);
+						}
+					}
+				}
+				else if (request != null && connection.sync && request.Header.msgType == GSFSyncMessageTypes.MOVE_PLAYER)
+				{
+					connection.Write(ZonePeople.NextMove());
 				}
 			}
 		}
@@ -235,6 +247,7 @@ public class GameServer
 			}
 			GSFInitLocationSvc.GSFResponse location = (GSFInitLocationSvc.GSFResponse)mData.Response(header.msgType, responseType);
 			// A player's id asks for that player's home, any other id for the zone's instance.
+			location.syncServerToken = Guid.NewGuid().ToString("N");
 			GSFOID asked = ((GSFInitLocationSvc.GSFRequest)request.Body).locID;
 			if (asked != null && asked.ObjectType == MelsaVoObjectTypes.PLAYER && location.home != null)
 			{
@@ -244,15 +257,17 @@ public class GameServer
 			else
 			{
 				location.home = null;
+				ZonePeople.EnteredZone(location.syncServerToken);
 			}
 			location.syncServerIP = "127.0.0.1";
 			location.syncServerPort = SyncPort;
-			location.syncServerToken = Guid.NewGuid().ToString("N");
 			lock (mSyncTokens)
 			{
 				mSyncTokens[connection.playerId.ToLong()] = location.syncServerToken;
 			}
 			return Response(header, location);
+		case GSFUserMessageTypes.GET_PLAYER_NPCS:
+			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		}
 		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
 	}

@@ -167,7 +167,7 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public PhysicMaterial material { get; set; }
+		public PhysicMaterial material { get; set; } = new PhysicMaterial("Default");
 
 		/// <summary>World bounds: centred on the transform, sized by the collider's shape (scale ignored).</summary>
 		public Bounds bounds
