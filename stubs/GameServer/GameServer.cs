@@ -266,6 +266,10 @@ public class GameServer
 				mSyncTokens[connection.playerId.ToLong()] = location.syncServerToken;
 			}
 			return Response(header, location);
+		case GSFUserMessageTypes.GET_PLAYER_MISSIONS:
+			return Response(header, Fill(ZonePeople.InState((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).action), request.Body));
+		case GSFUserMessageTypes.GET_PLAYER_MISSION_DETAIL:
+			return Response(header, ZonePeople.Detail((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse)), ((GSFGetPlayerMissionDetailSvc.GSFRequest)request.Body).playerMissionID));
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		}

@@ -1,10 +1,12 @@
-// Stand-in game server: the people of the zone, the friend Bud (another player, over the sync session) and the NPCs of the zone asked for.
+// Stand-in game server: the people of the zone, the friend Bud (another player, over the sync session), the NPCs of the zone asked for, the player's missions.
 using System.Collections.Generic;
 
 /// <summary>
 /// Bud is in the zone: a sync login that INIT_LOCATION gave for a zone instance gets, after its
 /// answer, Bud's GSFAddPlayerNotify; each move the client reports there gets Bud's next step
-/// (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request names.
+/// (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request names,
+/// GET_PLAYER_MISSIONS with the missions in the state asked for, GET_PLAYER_MISSION_DETAIL with a
+/// mission of GET_PLAYER_MISSIONS and its steps.
 /// </summary>
 public static class ZonePeople
 {
@@ -49,6 +51,34 @@ public static class ZonePeople
 	{
 		npcs.npcs = npcs.npcs == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => npc.zoneId == zoneId);
 		return npcs;
+	}
+
+	/// <summary>The player's missions in the state the request asks for (ALL: every one).</summary>
+	public static GSFGetPlayerMissionsSvc.GSFResponse InState(GSFGetPlayerMissionsSvc.GSFResponse missions, int action)
+	{
+		string state = ((GSFGetPlayerQuestAction)action).ToString();
+		missions.playerMissions = missions.playerMissions == null ? new List<GSFPlayerQuest>() : missions.playerMissions.FindAll(mission => action == 0 || mission.questStateName == state);
+		return missions;
+	}
+
+	/// <summary>A mission of the player and its steps: the mission quest's children, started.</summary>
+	public static GSFGetPlayerMissionDetailSvc.GSFResponse Detail(GSFGetPlayerMissionsSvc.GSFResponse missions, GSFOID playerMissionId)
+	{
+		GSFGetPlayerMissionDetailSvc.GSFResponse detail = new GSFGetPlayerMissionDetailSvc.GSFResponse();
+		detail.playerMissionSteps = new List<GSFPlayerQuest>();
+		detail.playerMission = missions.playerMissions == null ? null : missions.playerMissions.Find(mission => mission.oid == playerMissionId);
+		if (detail.playerMission != null && detail.playerMission.quest.children != null)
+		{
+			foreach (GSFQuest step in detail.playerMission.quest.children)
+			{
+				GSFPlayerQuest playerStep = new GSFPlayerQuest();
+				playerStep.oid = step.playerQuestId;
+				playerStep.quest = step;
+				playerStep.questStateName = GSFQuestState.GSFValue.STARTED.ToString();
+				detail.playerMissionSteps.Add(playerStep);
+			}
+		}
+		return detail;
 	}
 
 	private static GSFPosition Position(int x, int t)
