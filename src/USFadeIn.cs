@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Fades its widget in from transparent to opaque over duration seconds, then removes itself.
+/// Shows its widget and fades it in from transparent to opaque over duration seconds, then removes
+/// itself.
 /// </summary>
 
 public class USFadeIn : UIScript
@@ -14,6 +15,7 @@ public class USFadeIn : UIScript
 	{
 		mStart = Time.time;
 		owner.alpha = 0f;
+		owner.visible = true;
 	}
 
 	public override void OnUpdate(bool dimensionsChanged)

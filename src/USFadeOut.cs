@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Waits delay seconds, fades its widget out over duration seconds, calls doneFade and removes
+/// Waits delay seconds, fades its widget out over duration seconds, hides it, calls doneFade and removes
 /// itself.
 /// </summary>
 
@@ -30,6 +30,7 @@ public class USFadeOut : UIScript
 		if (a <= 0f)
 		{
 			owner.alpha = 0f;
+			owner.visible = false;
 			OnFadeDone();
 		}
 		else owner.alpha = a;

@@ -131,6 +131,23 @@ public class GameServer
 		}
 	}
 
+	/// <summary>
+	/// Sends a notify on the sync session of a player.
+	/// </summary>
+	private void NotifySync(GSFOID playerId, GSFNotifyMsg notify)
+	{
+		lock (mConnections)
+		{
+			foreach (Connection connection in mConnections)
+			{
+				if (connection.sync && connection.playerId == playerId)
+				{
+					connection.Write(notify);
+				}
+			}
+		}
+	}
+
 	private int Listen(int port, bool sync)
 	{
 		TcpListener listener = new TcpListener(IPAddress.Loopback, port);
@@ -183,12 +200,12 @@ public class GameServer
 				if (request != null && request.Header.IsRequest)
 				{
 					connection.Write(Answer(connection, request));
-					// Bud, in the zone, joins a sync session once it has logged in.
-					if (connection.sync && request.Header.msgType == GSFSyncMessageTypes.LOGIN && connection.playerId != null)
+					// Bud, in the zone, shows on the sync session once the player has entered it.
+					if (!connection.sync && request.Header.msgType == GSFUserMessageTypes.ENTER_BUILDING && connection.playerId != null)
 					{
-						foreach (GSFNotifyMsg notify in ZonePeople.AfterSyncLogin(((GSFSyncLoginSvc.GSFRequest)request.Body).token))
+						foreach (GSFNotifyMsg notify in ZonePeople.Entered(connection.playerId))
 						{
-							connection.Write(notify);
+							NotifySync(connection.playerId, notify);
 						}
 					}
 				}
@@ -247,7 +264,6 @@ public class GameServer
 			}
 			GSFInitLocationSvc.GSFResponse location = (GSFInitLocationSvc.GSFResponse)mData.Response(header.msgType, responseType);
 			// A player's id asks for that player's home, any other id for the zone's instance.
-			location.syncServerToken = Guid.NewGuid().ToString("N");
 			GSFOID asked = ((GSFInitLocationSvc.GSFRequest)request.Body).locID;
 			if (asked != null && asked.ObjectType == MelsaVoObjectTypes.PLAYER && location.home != null)
 			{
@@ -257,19 +273,22 @@ public class GameServer
 			else
 			{
 				location.home = null;
-				ZonePeople.EnteredZone(location.syncServerToken);
 			}
+			ZonePeople.Located(connection.playerId, location.zoneInstance != null);
 			location.syncServerIP = "127.0.0.1";
 			location.syncServerPort = SyncPort;
+			location.syncServerToken = Guid.NewGuid().ToString("N");
 			lock (mSyncTokens)
 			{
 				mSyncTokens[connection.playerId.ToLong()] = location.syncServerToken;
 			}
 			return Response(header, location);
 		case GSFUserMessageTypes.GET_PLAYER_MISSIONS:
-			return Response(header, Fill(ZonePeople.InState((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).action), request.Body));
+			return Response(header, Fill(ZonePeople.InState((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(header.msgType, responseType), (GSFGetPlayerMissionsSvc.GSFRequest)request.Body), request.Body));
 		case GSFUserMessageTypes.GET_PLAYER_MISSION_DETAIL:
 			return Response(header, ZonePeople.Detail((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse)), ((GSFGetPlayerMissionDetailSvc.GSFRequest)request.Body).playerMissionID));
+		case GSFUserMessageTypes.GET_RULE_INSTANCE_INFO_LIST:
+			return Response(header, ZonePeople.ForEach((GSFGetRuleInstanceInfoListSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetRuleInstanceInfoListSvc.GSFRequest)request.Body).objectIDs));
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		}

@@ -2,35 +2,47 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Bud is in the zone: a sync login that INIT_LOCATION gave for a zone instance gets, after its
-/// answer, Bud's GSFAddPlayerNotify; each move the client reports there gets Bud's next step
+/// Bud is in the zone: a player whom INIT_LOCATION gave a zone instance gets, on the sync session,
+/// Bud's GSFAddPlayerNotify once ENTER_BUILDING has entered the zone's location (the client
+/// forgets the players it knew as it enters); each move the client reports there gets Bud's next step
 /// (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request names,
 /// GET_PLAYER_MISSIONS with the missions in the state asked for, GET_PLAYER_MISSION_DETAIL with a
-/// mission of GET_PLAYER_MISSIONS and its steps.
+/// mission of GET_PLAYER_MISSIONS and its steps, GET_RULE_INSTANCE_INFO_LIST with a rule property
+/// for each quest asked about.
 /// </summary>
 public static class ZonePeople
 {
 	public static readonly GSFOID BudId = new GSFOID(4, 1, 1, 2);
 
-	private static readonly HashSet<string> sZoneTokens = new HashSet<string>();
+	private static readonly HashSet<long> sInZone = new HashSet<long>();
 	private static int sStep;
 
-	/// <summary>INIT_LOCATION answered a zone instance with this sync token.</summary>
-	public static void EnteredZone(string syncToken)
+	/// <summary>INIT_LOCATION answered this player with a zone instance (true) or a home.</summary>
+	public static void Located(GSFOID playerId, bool zone)
 	{
-		lock (sZoneTokens)
+		lock (sInZone)
 		{
-			sZoneTokens.Add(syncToken);
+			if (zone)
+			{
+				sInZone.Add(playerId.ToLong());
+			}
+			else
+			{
+				sInZone.Remove(playerId.ToLong());
+			}
 		}
 	}
 
-	/// <summary>What follows the answer to a sync login with this token: Bud, where he stands.</summary>
-	public static List<GSFNotifyMsg> AfterSyncLogin(string syncToken)
+	/// <summary>
+	/// What the player's sync session gets once the player has entered the zone's location
+	/// (ENTER_BUILDING, after the sync login): Bud, where he stands.
+	/// </summary>
+	public static List<GSFNotifyMsg> Entered(GSFOID playerId)
 	{
 		List<GSFNotifyMsg> notifies = new List<GSFNotifyMsg>();
-		lock (sZoneTokens)
+		lock (sInZone)
 		{
-			if (!sZoneTokens.Remove(syncToken))
+			if (!sInZone.Contains(playerId.ToLong()))
 			{
 				return notifies;
 			}
@@ -53,11 +65,16 @@ public static class ZonePeople
 		return npcs;
 	}
 
-	/// <summary>The player's missions in the state the request asks for (ALL: every one).</summary>
-	public static GSFGetPlayerMissionsSvc.GSFResponse InState(GSFGetPlayerMissionsSvc.GSFResponse missions, int action)
+	/// <summary>
+	/// The player's missions in the state the request asks for (ALL: every one) under the
+	/// hierarchies it names (the quest's rule components, "Activity.Goal" for Activity, Goal, ...).
+	/// </summary>
+	public static GSFGetPlayerMissionsSvc.GSFResponse InState(GSFGetPlayerMissionsSvc.GSFResponse missions, GSFGetPlayerMissionsSvc.GSFRequest asked)
 	{
-		string state = ((GSFGetPlayerQuestAction)action).ToString();
-		missions.playerMissions = missions.playerMissions == null ? new List<GSFPlayerQuest>() : missions.playerMissions.FindAll(mission => action == 0 || mission.questStateName == state);
+		string state = ((GSFGetPlayerQuestAction)asked.action).ToString();
+		missions.playerMissions = missions.playerMissions == null ? new List<GSFPlayerQuest>() : missions.playerMissions.FindAll(mission =>
+			(asked.action == 0 || mission.questStateName == state) &&
+			asked.hierarchies.Exists(hierarchy => (string.Join(".", mission.quest.ruleProperty.components) + ".").StartsWith(hierarchy + ".")));
 		return missions;
 	}
 
@@ -79,6 +96,15 @@ public static class ZonePeople
 			}
 		}
 		return detail;
+	}
+
+	/// <summary>The data file's rule property for each quest the request names.</summary>
+	public static GSFGetRuleInstanceInfoListSvc.GSFResponse ForEach(GSFGetRuleInstanceInfoListSvc.GSFResponse rules, List<GSFOID> objectIDs)
+	{
+		GSFRuleProperty property = rules.properties != null && rules.properties.Count > 0 ? rules.properties[0] : null;
+		rules.objectIDs = objectIDs;
+		rules.properties = objectIDs.ConvertAll(id => property);
+		return rules;
 	}
 
 	private static GSFPosition Position(int x, int t)

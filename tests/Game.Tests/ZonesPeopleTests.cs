@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The zones and their people, as a user reaches them from the host: travel to Spring Bay and
+/// back, the friend Bud there, the zone's NPCs and the task one offers, the missions.
+/// </summary>
+public class ZonesPeopleTests : IDisposable
+{
+	private static readonly GSFOID Bud = new GSFOID(4, 1, 1, 2);
+
+	private readonly GameServer mServer;
+
+	public ZonesPeopleTests()
+	{
+		mServer = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
+		mServer.Start(8182);
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		if (ClientManager.Instance != null && GameSettings.isLoggedIn)
+		{
+			ClientManager.Instance.Logout(false);
+			for (int i = 0; i < 5; i++) GameHost.Step();
+		}
+		Mouse.Instance.clickingEnabled = true;
+		PlayerLoop.Reset();
+		mServer.Stop();
+	}
+
+	[Fact]
+	public void ZoneButtonTravelsToSpringBayWhereBudWalksAndTheNpcsStandAndHomeButtonGoesBack()
+	{
+		LogInToTheYard();
+		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
+		Assert.DoesNotContain("[HomeBtn]", GameHost.ScreenText());
+
+		GameHost.Click("ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed(), 1500));
+		Assert.Equal("Spring Bay", ZoneManager.Instance.GetZoneName(ZoneManager.Instance.currentZone.zone.oid));
+		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
+
+		// The zone's NPCs, each at its spawn point, and Bud, who joined the zone's sync session.
+		Assert.True(RunUntil(() => PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 300));
+		List<string> npcs = new List<string>();
+		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>()) npcs.Add(npc.npcEntityName);
+		npcs.Sort();
+		Assert.Equal(new List<string>() { "Mo", "Sandy" }, npcs);
+
+		// A move the player reports gets Bud's next step.
+		GameObject bud = PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong());
+		Vector3 start = bud.transform.position;
+		SyncManager.Instance.SyncServerNotify(new GSFMoveNotify(new List<GSFPosition>() { new GSFPosition(), new GSFPosition() }, new GSFQth(), new GSFQth(), 0, null, null));
+		Assert.True(RunUntil(() => bud.transform.position != start, 300));
+
+		GameHost.Click("HomeBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone == null && ZoneManager.Instance.yardPlayerId != null && Landed(), 1500));
+		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
+	}
+
+	[Fact]
+	public void MissionsButtonListsTheTwoMissionsAndAMissionShowsItsSteps()
+	{
+		LogInToTheYard();
+		RunUntil(() => MissionController.Instance.missions.Count == 2 && MissionController.Instance.WaitingCalls == 0, 300);
+		Assert.Equal(2, MissionController.Instance.missions.Count);
+		Assert.Equal(0, MissionController.Instance.WaitingCalls);
+
+		GameHost.Click("MissionsBtn");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Missions").visible, 100));
+		UIWidget grid = UIManager.Instance.root.FindWidget("Missions Grid");
+		Assert.Equal(2, grid.children.Count);
+
+		GameHost.Click("Grid Item 1");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Mission Details").visible, 100));
+		string screen = GameHost.ScreenText();
+		Assert.Contains("Clean the Bay", screen);
+		Assert.Contains("Pick up shells", screen);
+		Assert.Contains("Feed the fish", screen);
+		Assert.False(UIManager.Instance.root.FindWidget("Task 3").visible);
+	}
+
+	private void LogInToTheYard()
+	{
+		GameHost.Boot(FindProjectRoot());
+		Assert.True(RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\tplayer");
+		Assert.True(RunUntil(() => PlayerController.Instance != null && ZoneManager.Instance.yardPlayerId != null && Landed(), 2500));
+	}
+
+	private static bool Landed()
+	{
+		return GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput;
+	}
+
+	private bool RunUntil(Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			if (done()) return true;
+			GameHost.Step();
+			System.Threading.Thread.Sleep(2);
+		}
+		return done();
+	}
+
+	private static string FindProjectRoot()
+	{
+		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		{
+			if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return dir.FullName;
+		}
+		throw new DirectoryNotFoundException("Assets/Resources");
+	}
+}
