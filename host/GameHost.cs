@@ -79,9 +79,10 @@ public static class GameHost
 		if (prefab.name.StartsWith("NPC_")) prefab.AddComponent<CapsuleCollider>();
 		// The task icon over an NPC: the renderer whose texture region NPCController.cs:1338 picks.
 		if (prefab.name == "taskIcon") prefab.AddComponent<MeshRenderer>();
-		// An NPC's spawn point: the place NPCsDownloader.cs:459 stands the NPC at, each three
-		// metres beside the one before, in front of the player.
-		if (prefab.name.StartsWith("SpawnPoint_")) prefab.transform.position = new Vector3(3f * sSpawnPoints++, 0f, 6f);
+		// An NPC's spawn point: the place NPCsDownloader.cs:459 stands the NPC at, two metres in
+		// front of the zone's spawn and two to one side, the next to the other side: within the
+		// 4 m that NPCController.cs:736 makes an NPC clickable at.
+		if (prefab.name.StartsWith("SpawnPoint_")) prefab.transform.position = new Vector3(2f - 4f * (sSpawnPoints++ % 2), 0f, 2f);
 	}
 
 	static readonly Queue<Action> sInput = new Queue<Action>();

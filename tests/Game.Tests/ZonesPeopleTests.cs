@@ -85,6 +85,48 @@ public class ZonesPeopleTests : IDisposable
 		Assert.False(UIManager.Instance.root.FindWidget("Task 3").visible);
 	}
 
+	[Fact]
+	public void ClickingSandyOffersHerTaskAndAcceptStartsItInTheJobFrame()
+	{
+		LogInToTheYard();
+		GameHost.Click("ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+
+		ClickObject(Npc("Sandy").gameObject);
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		string screen = GameHost.ScreenText();
+		Assert.Contains("Shells for Sandy", screen);
+		Assert.Contains("Collect 3 shells on the beach.", screen);
+
+		GameHost.Click("Accept");
+		Assert.True(RunUntil(() => TaskController.Instance.currentTask != null, 300));
+		Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout"));
+		Assert.True(UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout").visible);
+		Assert.Equal("Shells for Sandy", ((UITextArea)UIManager.Instance.root.FindWidget("TaskHeaderName")).text);
+	}
+
+	private static NPCController Npc(string name)
+	{
+		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
+		{
+			if (npc.npcEntityName == name) return npc;
+		}
+		return null;
+	}
+
+	/// <summary>A click on a world object, as the radial menu manager takes it from the mouse.</summary>
+	private void ClickObject(GameObject target)
+	{
+		RadialMenuManager radial = RadialMenuManager.Instance != null ? RadialMenuManager.Instance : new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
+		Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
+		GameHost.Step();
+		radial.selectedObj = target;
+		radial.TriggerMouseClick(true);
+		GameHost.Step();
+		radial.TriggerMouseClick(false);
+	}
+
 	private void LogInToTheYard()
 	{
 		GameHost.Boot(FindProjectRoot());
