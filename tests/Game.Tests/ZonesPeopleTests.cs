@@ -106,6 +106,39 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Equal("Shells for Sandy", ((UITextArea)UIManager.Instance.root.FindWidget("TaskHeaderName")).text);
 	}
 
+	[Fact]
+	public void ClickingBudOpensHisMenuWhoseReportIsSentOnceAndRefusedTheSecondTime()
+	{
+		LogInToTheYard();
+		GameHost.Click("ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 1500));
+		GameObject bud = PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong());
+
+		ClickObject(bud);
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
+		Assert.IsType<PlayerToPlayerRadialMenu>(RadialMenuManager.Instance.activeMenu);
+		Assert.Contains("[BlockUser]", GameHost.ScreenText());
+
+		GameHost.Click("BlockUser");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
+		Assert.Contains("Report Bud? Choose what happened:", GameHost.ScreenText());
+		GameHost.Click("ButtonSelectHarass");
+		Assert.True(RunUntil(() => ((UITextArea)UIManager.Instance.root.FindWidget("ConfirmText")).text == "Verbal harassment", 100));
+		GameHost.Click("Yes");
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
+		Assert.Contains("We will investigate", GameHost.ScreenText());
+		GameHost.Click("OK");
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
+
+		// A second report on the same player is the code's own refusal.
+		ClickObject(bud);
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
+		GameHost.Click("BlockUser");
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
+		Assert.Contains("only send one report per person", GameHost.ScreenText());
+		PlayerReportManager.Instance.reportedUsers.Clear();
+	}
+
 	private static NPCController Npc(string name)
 	{
 		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
