@@ -47,14 +47,17 @@ public static class ZonePeople
 				return notifies;
 			}
 		}
-		notifies.Add(new GSFAddPlayerNotify(BudId, null, 1, null, false, 0, Position(300, 0), new List<GSFPosition>(), Facing(), Facing(), 0, 0, 0, new List<GSFPlayerActionNotify.GSFRequest>()));
+		notifies.Add(new GSFAddPlayerNotify(BudId, null, 1, null, false, 0, Position(-150, 0), new List<GSFPosition>(), Facing(), Facing(), 0, 0, 0, new List<GSFPlayerActionNotify.GSFRequest>()));
 		return notifies;
 	}
 
-	/// <summary>Bud's next step, from where he stands a metre further, over half a second.</summary>
+	/// <summary>
+	/// Bud's next step, from where he stands a metre to the side, over half a second: he walks to
+	/// and fro across the way, four metres ahead of the zone's spawn.
+	/// </summary>
 	public static GSFNotifyMsg NextMove()
 	{
-		int from = 300 + 100 * (sStep++ % 4);
+		int from = -150 + 100 * (sStep++ % 3);
 		return new GSFPlayerMoveNotify(BudId, null, false, new List<GSFPosition>() { Position(from, 0), Position(from + 100, 500) }, Facing(), Facing(), 0);
 	}
 
@@ -111,7 +114,7 @@ public static class ZonePeople
 	{
 		GSFPosition position = new GSFPosition();
 		position.x = x;
-		position.z = 300;
+		position.z = 400;
 		position.t = t;
 		return position;
 	}

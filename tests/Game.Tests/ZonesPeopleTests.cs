@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,31 +11,16 @@ public class ZonesPeopleTests : IDisposable
 {
 	private static readonly GSFOID Bud = new GSFOID(4, 1, 1, 2);
 
-	private readonly GameServer mServer;
-
-	public ZonesPeopleTests()
-	{
-		mServer = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
-		mServer.Start(8182);
-		PlayerLoop.Reset();
-	}
+	private readonly WorldBoot mBoot = new WorldBoot();
 
 	public void Dispose()
 	{
-		if (ClientManager.Instance != null && GameSettings.isLoggedIn)
-		{
-			ClientManager.Instance.Logout(false);
-			for (int i = 0; i < 5; i++) GameHost.Step();
-		}
-		Mouse.Instance.clickingEnabled = true;
-		PlayerLoop.Reset();
-		mServer.Stop();
+		mBoot.Dispose();
 	}
 
 	[Fact]
 	public void ZoneButtonTravelsToSpringBayWhereBudWalksAndTheNpcsStandAndHomeButtonGoesBack()
 	{
-		LogInToTheYard();
 		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
 		Assert.DoesNotContain("[HomeBtn]", GameHost.ScreenText());
 
@@ -66,7 +50,6 @@ public class ZonesPeopleTests : IDisposable
 	[Fact]
 	public void MissionsButtonListsTheTwoMissionsAndAMissionShowsItsSteps()
 	{
-		LogInToTheYard();
 		RunUntil(() => MissionController.Instance.missions.Count == 2 && MissionController.Instance.WaitingCalls == 0, 300);
 		Assert.Equal(2, MissionController.Instance.missions.Count);
 		Assert.Equal(0, MissionController.Instance.WaitingCalls);
@@ -88,11 +71,10 @@ public class ZonesPeopleTests : IDisposable
 	[Fact]
 	public void ClickingSandyOffersHerTaskAndAcceptStartsItInTheJobFrame()
 	{
-		LogInToTheYard();
 		GameHost.Click("ZoneBtn");
 		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
 
-		ClickObject(Npc("Sandy").gameObject);
+		ClickObject("NPC_Sandy");
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
 		string screen = GameHost.ScreenText();
 		Assert.Contains("Shells for Sandy", screen);
@@ -101,7 +83,7 @@ public class ZonesPeopleTests : IDisposable
 		GameHost.Click("Accept");
 		Assert.True(RunUntil(() => TaskController.Instance.currentTask != null, 300));
 		Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
-		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout"));
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
 		Assert.True(UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout").visible);
 		Assert.Equal("Shells for Sandy", ((UITextArea)UIManager.Instance.root.FindWidget("TaskHeaderName")).text);
 	}
@@ -109,12 +91,11 @@ public class ZonesPeopleTests : IDisposable
 	[Fact]
 	public void ClickingBudOpensHisMenuWhoseReportIsSentOnceAndRefusedTheSecondTime()
 	{
-		LogInToTheYard();
 		GameHost.Click("ZoneBtn");
 		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 1500));
 		GameObject bud = PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong());
 
-		ClickObject(bud);
+		ClickObject("Bud");
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
 		Assert.IsType<PlayerToPlayerRadialMenu>(RadialMenuManager.Instance.activeMenu);
 		Assert.Contains("[BlockUser]", GameHost.ScreenText());
@@ -131,7 +112,7 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
 
 		// A second report on the same player is the code's own refusal.
-		ClickObject(bud);
+		ClickObject("Bud");
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
 		GameHost.Click("BlockUser");
 		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
@@ -148,25 +129,11 @@ public class ZonesPeopleTests : IDisposable
 		return null;
 	}
 
-	/// <summary>A click on a world object, as the radial menu manager takes it from the mouse.</summary>
-	private void ClickObject(GameObject target)
+	/// <summary>The host's click on a world object: the mouse to its screen point, and a click.</summary>
+	private void ClickObject(string name)
 	{
-		RadialMenuManager radial = RadialMenuManager.Instance != null ? RadialMenuManager.Instance : new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
-		Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
-		GameHost.Step();
-		radial.selectedObj = target;
-		radial.TriggerMouseClick(true);
-		GameHost.Step();
-		radial.TriggerMouseClick(false);
-	}
-
-	private void LogInToTheYard()
-	{
-		GameHost.Boot(FindProjectRoot());
-		Assert.True(RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
-		GameHost.Click("Username Text");
-		GameHost.TypeLine("player\tplayer");
-		Assert.True(RunUntil(() => PlayerController.Instance != null && ZoneManager.Instance.yardPlayerId != null && Landed(), 2500));
+		GameHost.TypeLine("click-object " + name);
+		RunUntil(() => !GameHost.Typing, 100);
 	}
 
 	private static bool Landed()
@@ -176,21 +143,6 @@ public class ZonesPeopleTests : IDisposable
 
 	private bool RunUntil(Func<bool> done, int frames)
 	{
-		for (int i = 0; i < frames; i++)
-		{
-			if (done()) return true;
-			GameHost.Step();
-			System.Threading.Thread.Sleep(2);
-		}
-		return done();
-	}
-
-	private static string FindProjectRoot()
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-		{
-			if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return dir.FullName;
-		}
-		throw new DirectoryNotFoundException("Assets/Resources");
+		return mBoot.RunUntil(done, frames);
 	}
 }
