@@ -66,6 +66,12 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Contains("Pick up shells", screen);
 		Assert.Contains("Feed the fish", screen);
 		Assert.False(UIManager.Instance.root.FindWidget("Task 3").visible);
+
+		// A step's Do It hands it over to its task, in Spring Bay.
+		GameHost.Click("Do It 1/Button");
+		Assert.True(RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && Landed(), 1500));
+		Assert.Equal("Pick up shells", TaskController.Instance.currentMission.TaskTitle);
+		Assert.Equal(new GSFOID(4, 53, 0, 211), TaskController.Instance.currentMission.PlayerQuestId);
 	}
 
 	[Fact]
