@@ -80,6 +80,8 @@ public static class GameHost
 	/// Models come from asset bundles that are not here: a blank one gets what its prefab carries
 	/// and no code adds.
 	/// </summary>
+	static int sSpawnPoints;
+
 	public static void BuildPrefab(GameObject prefab)
 	{
 		switch (prefab.name)
@@ -98,6 +100,23 @@ public static class GameHost
 				prefab.AddComponent<Camera>();
 				prefab.AddComponent<CameraController>();
 				prefab.AddComponent<PlayerControllerCamera>();
+				// The camera that swings to an NPC whose task is asked for (RadialMenuManager.cs:856,
+				// from NPCController.cs:2000), whose "AngleViewCameraEnd" opens the task's window; it
+				// moves a transform of its own (AngleViewCamera.cs:242).
+				new GameObject("AngleViewCamera").AddComponent<AngleViewCamera>().transform.parent = prefab.transform;
+				break;
+			case "taskIcon":
+				// The task icon over an NPC: the renderer whose texture region NPCController.cs:1338 picks.
+				prefab.AddComponent<MeshRenderer>();
+				break;
+			default:
+				// A zone NPC's model: the capsule that NPCsDownloader.cs:482 puts the NPCController on
+				// and a click hits (RadialMenuManager.cs:519).
+				if (prefab.name.StartsWith("NPC_")) prefab.AddComponent<CapsuleCollider>();
+				// An NPC's spawn point: the place NPCsDownloader.cs:459 stands the NPC at, two metres in
+				// front of the zone's spawn and two to one side, the next to the other side: within the
+				// 4 m that NPCController.cs:736 makes an NPC clickable at.
+				if (prefab.name.StartsWith("SpawnPoint_")) prefab.transform.position = new Vector3(2f - 4f * (sSpawnPoints++ % 2), 0f, 2f);
 				break;
 		}
 	}

@@ -131,6 +131,23 @@ public class GameServer
 		}
 	}
 
+	/// <summary>
+	/// Sends a notify on the sync session of a player.
+	/// </summary>
+	private void NotifySync(GSFOID playerId, GSFNotifyMsg notify)
+	{
+		lock (mConnections)
+		{
+			foreach (Connection connection in mConnections)
+			{
+				if (connection.sync && connection.playerId == playerId)
+				{
+					connection.Write(notify);
+				}
+			}
+		}
+	}
+
 	private int Listen(int port, bool sync)
 	{
 		TcpListener listener = new TcpListener(IPAddress.Loopback, port);
@@ -183,6 +200,18 @@ public class GameServer
 				if (request != null && request.Header.IsRequest)
 				{
 					connection.Write(Answer(connection, request));
+					// Bud, in the zone, shows on the sync session once the player has entered it.
+					if (!connection.sync && request.Header.msgType == GSFUserMessageTypes.ENTER_BUILDING && connection.playerId != null)
+					{
+						foreach (GSFNotifyMsg notify in ZonePeople.Entered(connection.playerId))
+						{
+							NotifySync(connection.playerId, notify);
+						}
+					}
+				}
+				else if (request != null && connection.sync && request.Header.msgType == GSFSyncMessageTypes.MOVE_PLAYER)
+				{
+					connection.Write(ZonePeople.NextMove());
 				}
 			}
 		}
@@ -245,6 +274,7 @@ public class GameServer
 			{
 				location.home = null;
 			}
+			ZonePeople.Located(connection.playerId, location.zoneInstance != null);
 			location.syncServerIP = "127.0.0.1";
 			location.syncServerPort = SyncPort;
 			location.syncServerToken = Guid.NewGuid().ToString("N");
@@ -257,9 +287,15 @@ public class GameServer
 			EchoChat(connection, (GSFSendMessageSvc.GSFRequest)request.Body);
 			break;
 		case GSFUserMessageTypes.GET_PLAYER_MISSIONS:
-			GSFGetPlayerMissionsSvc.GSFResponse missions = (GSFGetPlayerMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
-			missions.playerMissions.RemoveAll(m => !InHierarchies(m.quest, ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).hierarchies));
-			return Response(header, missions);
+			return Response(header, Fill(ZonePeople.InState((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(header.msgType, responseType), (GSFGetPlayerMissionsSvc.GSFRequest)request.Body), request.Body));
+		case GSFUserMessageTypes.GET_PLAYER_MISSION_DETAIL:
+			return Response(header, ZonePeople.Detail((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse)), ((GSFGetPlayerMissionDetailSvc.GSFRequest)request.Body).playerMissionID));
+		case GSFUserMessageTypes.GET_RULE_INSTANCE_INFO_LIST:
+			return Response(header, ZonePeople.ForEach((GSFGetRuleInstanceInfoListSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetRuleInstanceInfoListSvc.GSFRequest)request.Body).objectIDs));
+		case GSFUserMessageTypes.GET_PLAYER_NPCS:
+			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
+		case GSFUserMessageTypes.GET_NPCS:
+			return Response(header, ZonePeople.Named((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_NPCS, typeof(GSFGetPlayerNpcsSvc.GSFResponse)), ((GSFGetNpcsSvc.GSFRequest)request.Body).npcIDs));
 		case GSFUserMessageTypes.GET_CMS_MISSIONS:
 			GSFGetCmsMissionsSvc.GSFResponse cms = (GSFGetCmsMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
 			cms.missions.RemoveAll(m => !InHierarchies(m, ((GSFGetCmsMissionsSvc.GSFRequest)request.Body).hierarchies));
@@ -273,7 +309,7 @@ public class GameServer
 	/// with that path; a request naming no hierarchy, or a mission whose rule names no path, takes
 	/// every one.
 	/// </summary>
-	private static bool InHierarchies(GSFQuest quest, List<string> hierarchies)
+	internal static bool InHierarchies(GSFQuest quest, List<string> hierarchies)
 	{
 		if (hierarchies == null || hierarchies.Count == 0 || quest == null || quest.ruleProperty == null || quest.ruleProperty.components == null)
 		{

@@ -1,0 +1,136 @@
+// Stand-in game server: the people of the zone, the friend Bud (another player, over the sync session), the NPCs of the zone asked for, the player's missions.
+using System.Collections.Generic;
+
+/// <summary>
+/// Bud is in the zone: a player whom INIT_LOCATION gave a zone instance gets, on the sync session,
+/// Bud's GSFAddPlayerNotify once ENTER_BUILDING has entered the zone's location (the client
+/// forgets the players it knew as it enters); each move the client reports there gets Bud's next step
+/// (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request names,
+/// GET_NPCS with those of them it names by id,
+/// GET_PLAYER_MISSIONS with the missions in the state asked for, GET_PLAYER_MISSION_DETAIL with a
+/// mission of GET_PLAYER_MISSIONS and its steps, GET_RULE_INSTANCE_INFO_LIST with a rule property
+/// for each quest asked about.
+/// </summary>
+public static class ZonePeople
+{
+	public static readonly GSFOID BudId = new GSFOID(4, 1, 1, 2);
+
+	private static readonly HashSet<long> sInZone = new HashSet<long>();
+	private static int sStep;
+
+	/// <summary>INIT_LOCATION answered this player with a zone instance (true) or a home.</summary>
+	public static void Located(GSFOID playerId, bool zone)
+	{
+		lock (sInZone)
+		{
+			if (zone)
+			{
+				sInZone.Add(playerId.ToLong());
+			}
+			else
+			{
+				sInZone.Remove(playerId.ToLong());
+			}
+		}
+	}
+
+	/// <summary>
+	/// What the player's sync session gets once the player has entered the zone's location
+	/// (ENTER_BUILDING, after the sync login): Bud, where he stands.
+	/// </summary>
+	public static List<GSFNotifyMsg> Entered(GSFOID playerId)
+	{
+		List<GSFNotifyMsg> notifies = new List<GSFNotifyMsg>();
+		lock (sInZone)
+		{
+			if (!sInZone.Contains(playerId.ToLong()))
+			{
+				return notifies;
+			}
+		}
+		notifies.Add(new GSFAddPlayerNotify(BudId, null, 1, null, false, 0, Position(-150, 0), new List<GSFPosition>(), Facing(), Facing(), 0, 0, 0, new List<GSFPlayerActionNotify.GSFRequest>()));
+		return notifies;
+	}
+
+	/// <summary>
+	/// Bud's next step, from where he stands a metre to the side, over half a second: he walks to
+	/// and fro across the way, four metres ahead of the zone's spawn.
+	/// </summary>
+	public static GSFNotifyMsg NextMove()
+	{
+		int from = -150 + 100 * (sStep++ % 3);
+		return new GSFPlayerMoveNotify(BudId, null, false, new List<GSFPosition>() { Position(from, 0), Position(from + 100, 500) }, Facing(), Facing(), 0);
+	}
+
+	/// <summary>The NPCs of the answer that stand in the zone asked for.</summary>
+	public static GSFGetPlayerNpcsSvc.GSFResponse InZone(GSFGetPlayerNpcsSvc.GSFResponse npcs, GSFOID zoneId)
+	{
+		npcs.npcs = npcs.npcs == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => npc.zoneId == zoneId);
+		return npcs;
+	}
+
+	/// <summary>The NPCs of the zones' answer (GET_PLAYER_NPCS) that the request names by id.</summary>
+	public static GSFGetNpcsSvc.GSFResponse Named(GSFGetPlayerNpcsSvc.GSFResponse npcs, List<GSFOID> ids)
+	{
+		GSFGetNpcsSvc.GSFResponse named = new GSFGetNpcsSvc.GSFResponse();
+		named.npcs = npcs.npcs == null || ids == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => ids.Contains(npc.oid));
+		return named;
+	}
+
+	/// <summary>
+	/// The player's missions in the state the request asks for (ALL: every one) under the
+	/// hierarchies it names (the quest's rule components, "Activity.Goal" for Activity, Goal, ...).
+	/// </summary>
+	public static GSFGetPlayerMissionsSvc.GSFResponse InState(GSFGetPlayerMissionsSvc.GSFResponse missions, GSFGetPlayerMissionsSvc.GSFRequest asked)
+	{
+		string state = ((GSFGetPlayerQuestAction)asked.action).ToString();
+		missions.playerMissions = missions.playerMissions == null ? new List<GSFPlayerQuest>() : missions.playerMissions.FindAll(mission =>
+			(asked.action == 0 || mission.questStateName == state) && GameServer.InHierarchies(mission.quest, asked.hierarchies));
+		return missions;
+	}
+
+	/// <summary>A mission of the player and its steps: the mission quest's children, started.</summary>
+	public static GSFGetPlayerMissionDetailSvc.GSFResponse Detail(GSFGetPlayerMissionsSvc.GSFResponse missions, GSFOID playerMissionId)
+	{
+		GSFGetPlayerMissionDetailSvc.GSFResponse detail = new GSFGetPlayerMissionDetailSvc.GSFResponse();
+		detail.playerMissionSteps = new List<GSFPlayerQuest>();
+		detail.playerMission = missions.playerMissions == null ? null : missions.playerMissions.Find(mission => mission.oid == playerMissionId);
+		if (detail.playerMission != null && detail.playerMission.quest.children != null)
+		{
+			foreach (GSFQuest step in detail.playerMission.quest.children)
+			{
+				GSFPlayerQuest playerStep = new GSFPlayerQuest();
+				playerStep.oid = step.playerQuestId;
+				playerStep.quest = step;
+				playerStep.questStateName = GSFQuestState.GSFValue.STARTED.ToString();
+				detail.playerMissionSteps.Add(playerStep);
+			}
+		}
+		return detail;
+	}
+
+	/// <summary>The data file's rule property for each quest the request names.</summary>
+	public static GSFGetRuleInstanceInfoListSvc.GSFResponse ForEach(GSFGetRuleInstanceInfoListSvc.GSFResponse rules, List<GSFOID> objectIDs)
+	{
+		GSFRuleProperty property = rules.properties != null && rules.properties.Count > 0 ? rules.properties[0] : null;
+		rules.objectIDs = objectIDs;
+		rules.properties = objectIDs.ConvertAll(id => property);
+		return rules;
+	}
+
+	private static GSFPosition Position(int x, int t)
+	{
+		GSFPosition position = new GSFPosition();
+		position.x = x;
+		position.z = 400;
+		position.t = t;
+		return position;
+	}
+
+	private static GSFQth Facing()
+	{
+		GSFQth facing = new GSFQth();
+		facing.w = 1f;
+		return facing;
+	}
+}

@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The zones and their people, as a user reaches them from the host: travel to Spring Bay and
+/// back, the friend Bud there, the zone's NPCs and the task one offers, the missions.
+/// </summary>
+public class ZonesPeopleTests : IDisposable
+{
+	private static readonly GSFOID Bud = new GSFOID(4, 1, 1, 2);
+
+	private readonly WorldBoot mBoot = new WorldBoot();
+
+	public void Dispose()
+	{
+		// The mission a step's Do It hands over outlives the logout (TaskController.CleanUp keeps
+		// it), and an NPC's task waits while one is current.
+		TaskController.Instance.SetCurrentMission(null);
+		mBoot.Dispose();
+	}
+
+	[Fact]
+	public void ZoneButtonTravelsToSpringBayWhereBudWalksAndTheNpcsStandAndHomeButtonGoesBack()
+	{
+		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
+		Assert.DoesNotContain("[HomeBtn]", GameHost.ScreenText());
+
+		GameHost.Click("ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed(), 1500));
+		Assert.Equal("Spring Bay", ZoneManager.Instance.GetZoneName(ZoneManager.Instance.currentZone.zone.oid));
+		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
+
+		// The zone's NPCs, each at its spawn point, and Bud, who joined the zone's sync session.
+		Assert.True(RunUntil(() => PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 300));
+		List<string> npcs = new List<string>();
+		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>()) npcs.Add(npc.npcEntityName);
+		npcs.Sort();
+		Assert.Equal(new List<string>() { "Mo", "Sandy" }, npcs);
+
+		// A move the player reports gets Bud's next step.
+		GameObject bud = PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong());
+		Vector3 start = bud.transform.position;
+		SyncManager.Instance.SyncServerNotify(new GSFMoveNotify(new List<GSFPosition>() { new GSFPosition(), new GSFPosition() }, new GSFQth(), new GSFQth(), 0, null, null));
+		Assert.True(RunUntil(() => bud.transform.position != start, 300));
+
+		GameHost.Click("HomeBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone == null && ZoneManager.Instance.yardPlayerId != null && Landed(), 1500));
+		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
+	}
+
+	[Fact]
+	public void MissionsButtonListsTheTwoMissionsAndAMissionShowsItsSteps()
+	{
+		RunUntil(() => MissionController.Instance.missions.Count == 2 && MissionController.Instance.WaitingCalls == 0, 300);
+		Assert.Equal(2, MissionController.Instance.missions.Count);
+		Assert.Equal(0, MissionController.Instance.WaitingCalls);
+
+		GameHost.Click("MissionsBtn");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Missions").visible, 100));
+		UIWidget grid = UIManager.Instance.root.FindWidget("Missions Grid");
+		Assert.Equal(2, grid.children.Count);
+
+		GameHost.Click("Grid Item 1");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Mission Details").visible, 100));
+		string screen = GameHost.ScreenText();
+		Assert.Contains("Clean the Bay", screen);
+		Assert.Contains("Pick up shells", screen);
+		Assert.Contains("Feed the fish", screen);
+		Assert.False(UIManager.Instance.root.FindWidget("Task 3").visible);
+
+		// A step's Do It hands it over to its task, in Spring Bay.
+		GameHost.Click("Do It 1/Button");
+		Assert.True(RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && Landed(), 1500));
+		Assert.Equal("Pick up shells", TaskController.Instance.currentMission.TaskTitle);
+		Assert.Equal(new GSFOID(4, 53, 0, 211), TaskController.Instance.currentMission.PlayerQuestId);
+	}
+
+	[Fact]
+	public void ClickingSandyOffersHerTaskAndAcceptStartsItInTheJobFrame()
+	{
+		GameHost.Click("ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		string screen = GameHost.ScreenText();
+		Assert.Contains("Shells for Sandy", screen);
+		Assert.Contains("Collect 3 shells on the beach.", screen);
+
+		GameHost.Click("Accept");
+		Assert.True(RunUntil(() => TaskController.Instance.currentTask != null, 300));
+		Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
+		Assert.True(UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout").visible);
+		Assert.Equal("Shells for Sandy", ((UITextArea)UIManager.Instance.root.FindWidget("TaskHeaderName")).text);
+	}
+
+	[Fact]
+	public void ClickingBudOpensHisMenuWhoseReportIsSentOnceAndRefusedTheSecondTime()
+	{
+		GameHost.Click("ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 1500));
+		GameObject bud = PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong());
+
+		ClickObject("Bud");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
+		Assert.IsType<PlayerToPlayerRadialMenu>(RadialMenuManager.Instance.activeMenu);
+		Assert.Contains("[BlockUser]", GameHost.ScreenText());
+
+		GameHost.Click("BlockUser");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
+		Assert.Contains("Report Bud? Choose what happened:", GameHost.ScreenText());
+		GameHost.Click("ButtonSelectHarass");
+		Assert.True(RunUntil(() => ((UITextArea)UIManager.Instance.root.FindWidget("ConfirmText")).text == "Verbal harassment", 100));
+		GameHost.Click("Yes");
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
+		Assert.Contains("We will investigate", GameHost.ScreenText());
+		GameHost.Click("OK");
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
+
+		// A second report on the same player is the code's own refusal.
+		ClickObject("Bud");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
+		GameHost.Click("BlockUser");
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
+		Assert.Contains("only send one report per person", GameHost.ScreenText());
+		PlayerReportManager.Instance.reportedUsers.Clear();
+	}
+
+	private static NPCController Npc(string name)
+	{
+		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
+		{
+			if (npc.npcEntityName == name) return npc;
+		}
+		return null;
+	}
+
+	/// <summary>The host's click on a world object: the mouse to its screen point, and a click.</summary>
+	private void ClickObject(string name)
+	{
+		GameHost.TypeLine("click-object " + name);
+		RunUntil(() => !GameHost.Typing, 100);
+	}
+
+	private static bool Landed()
+	{
+		return GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput;
+	}
+
+	private bool RunUntil(Func<bool> done, int frames)
+	{
+		return mBoot.RunUntil(done, frames);
+	}
+}
