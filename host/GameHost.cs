@@ -44,6 +44,9 @@ public static class GameHost
 				config.AddComponent<UIManager>().startingLayout = "UI/Layouts/Log_In_Layout.txt";
 				config.AddComponent<AkamaiServerCheck>();
 				config.AddComponent<LoadLoginScene>();
+				// The QA tool's keys (QAToolsManager.cs:68-86) listen from the persistent _Config, which
+				// RemoveOriginalScene keeps (QAToolsUI.cs:145); they open nothing while the debugger is off.
+				config.AddComponent<QAToolsManager>();
 				new GameObject("GetConfigurationFile").AddComponent<GetConfigurationFile>().configGO = config;
 				break;
 			case "LoadingScreen":

@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Home and games as a user reaches them from the host, through the shipped layout files: the
+/// login screen's I'm New and the QA tool behind its debugger gate.
+/// </summary>
+public class HomeGamesTests : IDisposable
+{
+	private readonly GameServer mServer;
+
+	public HomeGamesTests()
+	{
+		mServer = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
+		mServer.Start(8182);
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		if (ClientManager.Instance != null && GameSettings.isLoggedIn)
+		{
+			ClientManager.Instance.Logout(false);
+			for (int i = 0; i < 5; i++) GameHost.Step();
+		}
+		// The screens go, and with them the keys and events their scripts hold (the login's keys).
+		if (UIManager.Instance != null && UIManager.Instance.root.children != null)
+		{
+			for (int i = UIManager.Instance.root.children.Count - 1; i >= 0; i--) UIManager.Instance.root.children[i].DestroySelf();
+			GameHost.Step();
+		}
+		Debugger.Instance.isEnabled = false;
+		GameSettings.isIntro = false;
+		BuilderOptions.Instance.CleanUp();
+		Mouse.Instance.clickingEnabled = true;
+		PlayerLoop.Reset();
+		mServer.Stop();
+	}
+
+	// Job 3: the intro starts from the login screen's I'm New button.
+	[Fact]
+	public void ImNewStartsTheIntroInItsOwnHomeSceneMode()
+	{
+		BootToLogin();
+		Assert.Contains("[I'm New]", GameHost.ScreenText());
+		GameHost.TypeLine("click I'm New");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.homeSceneMode == BuilderOptions.HomeSceneMode.Intro, 300));
+		Assert.True(GameSettings.isIntro);
+		Assert.Equal(0u, UIManager.Instance.root.FindWidget("I'm New").eventHandling);
+	}
+
+	// Job 70: F2 opens the QA tool only with the debugger on; its menus swap on their buttons.
+	[Fact]
+	public void F2OpensTheQaToolOnlyWithTheDebuggerOnAndItsButtonsOpenTheMenus()
+	{
+		BootToLogin();
+		Input.PressKey(KeyCode.F2);
+		RunUntil(() => false, 20);
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_Layout"));
+
+		Debugger.Instance.isEnabled = true;
+		Input.PressKey(KeyCode.F2);
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget QATool_Layout") != null, 100));
+		Assert.Contains("Not logged in", GameHost.ScreenText());
+		Assert.IsType<QAToolsMain>(QAToolsManager.Instance.activeTool);
+
+		GameHost.TypeLine("click OpenQAPanel");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget QATool_QAMenu_Layout") != null, 100));
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_Layout"));
+		GameHost.TypeLine("click MainMenu");
+		Assert.True(RunUntil(() => QAToolsManager.Instance.activeTool is QAToolsMain, 100));
+		GameHost.TypeLine("click OpenJumpPanel");
+		Assert.True(RunUntil(() => QAToolsManager.Instance.activeTool is QAJumpToolsMenu, 100));
+		GameHost.TypeLine("click ClosePanel");
+		Assert.True(RunUntil(() => QAToolsManager.Instance.activeTool == null, 100));
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_JumpMenu_Layout"));
+	}
+
+	private void BootToLogin()
+	{
+		GameHost.Boot(FindProjectRoot());
+		Assert.True(RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
+	}
+
+	private static bool RunUntil(Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			if (done()) return true;
+			GameHost.Step();
+			System.Threading.Thread.Sleep(2);
+		}
+		return done();
+	}
+
+	private static string FindProjectRoot()
+	{
+		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		{
+			if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return dir.FullName;
+		}
+		throw new DirectoryNotFoundException("Assets/Resources");
+	}
+}
