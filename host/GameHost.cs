@@ -64,17 +64,59 @@ public static class GameHost
 					joystick.AddComponent<GUITexture>();
 					joystick.AddComponent<Joystick>();
 				}
+				if (name == "Home_Yard")
+				{
+					// The yard's ground, where the builder looks for the area under the player
+					// (PlayerController.cs:1147, BuilderState.cs:66-77) and centres its camera.
+					GameObject area = new GameObject("Yard Area");
+					BoxCollider ground = area.AddComponent<BoxCollider>();
+					ground.size = new Vector3(40f, 1f, 40f);
+					ground.isTrigger = true;
+					area.AddComponent<ObjectIdentifier>().objectType = ObjectIdentifier.ObjectType.yardMovable;
+				}
 				break;
 		}
 	}
 
 	/// <summary>
-	/// Models come from asset bundles that are not here: the player's base body gets the
-	/// animation script its prefab carries.
+	/// Models come from asset bundles that are not here: each gets what its prefab carries (the
+	/// player's base body its animation script, the house its door, the voting sign its scripts).
 	/// </summary>
 	public static void BuildPrefab(GameObject prefab)
 	{
-		if (prefab.name == "Player_Base") prefab.AddComponent<CharacterAnimations>();
+		switch (prefab.name)
+		{
+			case "Player_Base":
+				prefab.AddComponent<CharacterAnimations>();
+				break;
+			case "House":
+				// The house's door: House.SetDoorTrigger (House.cs:267-270) points its LoadMazeScene
+				// at the interior; a click on its collider reaches it (MouseInteractionObject.cs:27-44).
+				GameObject door = new GameObject("Door");
+				door.transform.parent = prefab.transform;
+				door.transform.localPosition = new Vector3(0f, 0.5f, -1f);
+				door.AddComponent<BoxCollider>();
+				door.AddComponent<LoadMazeScene>();
+				break;
+			case "Front_Door":
+				// The interior's way out: a LoadMazeScene back to the yard (LoadMazeScene.cs:141-160).
+				prefab.AddComponent<BoxCollider>();
+				prefab.AddComponent<LoadMazeScene>().scene = LoadMazeScene.SceneName.Yard;
+				break;
+			case "Voting_Sign":
+				// VotingItem finds its icons, counter and the two triggers by name (votingItem.cs:18-38);
+				// a click on the sign runs the trigger's scripts, the vote (LDSimpleTrigger.cs:232-262).
+				foreach (string icon in new string[] { "votingIcon", "taskIcon" }) new GameObject(icon).transform.parent = prefab.transform;
+				prefab.AddComponent<BoxCollider>();
+				prefab.AddComponent<CounterUpdater>();
+				prefab.AddComponent<VotingItem>().scriptName = "vote";
+				LDSimpleTrigger click = prefab.AddComponent<LDSimpleTrigger>();
+				click.scriptName = "triggeringScript";
+				click.eventType = LDSimpleTrigger.EventType.OnClick;
+				click.ldScriptList.Add("vote");
+				prefab.AddComponent<LDSimpleTrigger>().scriptName = "externalTriggerList";
+				break;
+		}
 	}
 
 	static readonly Queue<Action> sInput = new Queue<Action>();

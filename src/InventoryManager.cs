@@ -986,7 +986,8 @@ public class InventoryManager : BaseCommunicationManager
   	//--------------------------------------------------------------------------
   	public void GetItemCategories(bool isDirty)
   	{
-  		if(itemCategories == null || isDirty)
+  		// The list starts empty, not null: an empty list has not been fetched yet.
+  		if(itemCategories == null || itemCategories.Count == 0 || isDirty)
   		{
   			GetItemCategories();
   		}

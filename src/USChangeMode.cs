@@ -13,6 +13,9 @@ public class USChangeMode : UIScript
         // Create an event delegate named after the node's tag.
         EventDelegate eventDelegate = new EventDelegate();
         eventDelegate.eventName = node.tag;
+        // The node's value names the edit mode the event switches the builder to.
+        BuilderOptions.EditMode mode = (BuilderOptions.EditMode)System.Enum.Parse(typeof(BuilderOptions.EditMode), node.AsString());
+        eventDelegate.callback = delegate(object param) { BuilderOptions.Instance.OnModeChanged(mode); };
 
         // Register it and keep it for later removal.
         EventReceiver.RegisterEvent(eventDelegate);

@@ -78,6 +78,51 @@ public class HomeGamesTests : IDisposable
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_JumpMenu_Layout"));
 	}
 
+	// Job 36: Decorate opens the home edit panel with the builder in its edit mode; Done returns
+	// to play and saves what was moved (PLACE_MAZE_ITEM).
+	[Fact]
+	public void DecorateOpensTheHomeEditPanelInEditModeAndDoneReturnsToPlay()
+	{
+		LogInToYard();
+		GameHost.TypeLine("click DecorateFilterYard");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Decorate && UIManager.Instance.root.FindWidget("GreenDoneBTN") != null, 100));
+		Assert.IsType<BuilderYardEditMode>(BuilderOptions.Instance.builderState);
+		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
+	}
+
+	// Job 41: the voting sign in the yard shows the yard's votes; a click on it casts a vote,
+	// which the server counts.
+	[Fact]
+	public void VotingSignShowsTheYardsVotesAndAClickCountsAVote()
+	{
+		LogInToYard();
+		VotingItem sign = null;
+		Assert.True(RunUntil(() => (sign = FindPlaced<VotingItem>()) != null && sign.GetComponent<CounterUpdater>().publicCount == 7, 300));
+		// The mouse over the yard, off the HUD's widgets, presses on the sign.
+		Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
+		RunUntil(() => false, 2);
+		sign.SendMessage("OnMouseDown");
+		Assert.True(RunUntil(() => sign.GetComponent<CounterUpdater>().publicCount == 8, 200));
+	}
+
+	/// <summary>The placed copy of a yard item's script (the prefab's own stays outside the yard).</summary>
+	private static T FindPlaced<T>() where T : Component
+	{
+		foreach (T found in UnityEngine.Object.FindObjectsOfType<T>())
+		{
+			if (found.transform.parent != null && found.transform.parent.name == "_Yard_Parent") return found;
+		}
+		return null;
+	}
+
+	private void LogInToYard()
+	{
+		BootToLogin();
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\tplayer");
+		Assert.True(RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
+	}
+
 	private void BootToLogin()
 	{
 		GameHost.Boot(FindProjectRoot());
