@@ -50,8 +50,10 @@ public static class GameHost
 				new GameObject("GetConfigurationFile").AddComponent<GetConfigurationFile>().configGO = config;
 				break;
 			case "LoadingScreen":
+			// The trips into a house and out of it load the full-screen art (MazeManager.cs:884, ZoneManager.cs:334).
+			case "LoadingNewFullScreen":
 				// The full-screen loading screen that zone transitions load additively.
-				GameObject loading = new GameObject("LoadingScreen");
+				GameObject loading = new GameObject(name);
 				new GameObject("LoadingCamera").AddComponent<Camera>().transform.parent = loading.transform;
 				loading.AddComponent<AWLoadingScreen>().guiLayoutFile = "UI/Layouts/Loading_Layout.txt";
 				break;

@@ -105,6 +105,49 @@ public class HomeGamesTests : IDisposable
 		Assert.True(RunUntil(() => sign.GetComponent<CounterUpdater>().publicCount == 8, 200));
 	}
 
+	// Job 37: the house's door takes the player into the house's maze, and its front door back
+	// out to the yard.
+	[Fact]
+	public void HouseDoorLeadsIntoTheInteriorMazeAndItsFrontDoorBackToTheYard()
+	{
+		LogInToYard();
+		LoadMazeScene door = null;
+		Assert.True(RunUntil(() => (door = FindDoor(LoadMazeScene.SceneName.House)) != null, 100));
+		ClickDoor(door);
+		Assert.True(RunUntil(() => !TransitionManager.Instance.QueueActive("BuilderTransitionQueue") && InWorld(), 1500));
+		Assert.Equal(new GSFOID(4, 7, 0, 2), MazeManager.Instance.mazeId);
+		Assert.True(BuilderOptions.Instance.isInMaze);
+
+		Assert.True(RunUntil(() => (door = FindDoor(LoadMazeScene.SceneName.Yard)) != null, 100));
+		ClickDoor(door);
+		Assert.True(RunUntil(() => !TransitionManager.Instance.QueueActive("HomeTransitionQueue") && InWorld(), 1500));
+		Assert.Equal(new GSFOID(4, 7, 0, 1), MazeManager.Instance.mazeId);
+		Assert.True(BuilderOptions.Instance.isInYard);
+	}
+
+	private static bool InWorld()
+	{
+		return PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && GameObject.Find("LoadingNewFullScreen") == null && !PlayerController.ignoreInput;
+	}
+
+	private static LoadMazeScene FindDoor(LoadMazeScene.SceneName scene)
+	{
+		foreach (LoadMazeScene door in UnityEngine.Object.FindObjectsOfType<LoadMazeScene>())
+		{
+			if (door.scene == scene && door.transform.root.name == "_Yard_Parent") return door;
+		}
+		return null;
+	}
+
+	/// <summary>The player walks up to the door and clicks it, off the HUD's widgets.</summary>
+	private static void ClickDoor(LoadMazeScene door)
+	{
+		AvatarManager.Instance.activeAvatarObject.transform.position = door.transform.position + Vector3.back;
+		Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
+		RunUntil(() => false, 2);
+		Assert.True(door.OnMouseClick(KeyCode.Mouse0, Vector2.zero));
+	}
+
 	/// <summary>The placed copy of a yard item's script (the prefab's own stays outside the yard).</summary>
 	private static T FindPlaced<T>() where T : Component
 	{
