@@ -57,7 +57,34 @@ public static class GameHost
 				new GameObject("LoadingCamera").AddComponent<Camera>().transform.parent = loading.transform;
 				loading.AddComponent<AWLoadingScreen>().guiLayoutFile = "UI/Layouts/Loading_Layout.txt";
 				break;
+			case "LoadingScreenRandom":
+				// The mini-games' loading screen (TransitionSceneMiniGameAdditive.cs:43-66), its
+				// camera and layout (AWLoadingMiniGame.cs:26-40, 73); the transition removes it by
+				// this name once the game's camera takes over (TransitionSceneMiniGameAdditive.cs:85).
+				GameObject miniGameLoading = new GameObject("loadingScreen");
+				new GameObject("LoadingCamera").AddComponent<Camera>().transform.parent = miniGameLoading.transform;
+				miniGameLoading.AddComponent<AWLoadingMiniGame>().guiLayoutFile = "UI/Layouts/Loading_Layout.txt";
+				break;
+			case "Arcade_Stage1":
+				// A zone building's stage scene: its root is named after the scene (BuildingLoader.cs:44)
+				// and holds the arcade's mini-game trigger (StartMiniGameTrigger.cs:25-56).
+				GameObject stage = new GameObject(name);
+				GameObject trigger = new GameObject("MiniGame Trigger");
+				trigger.transform.parent = stage.transform;
+				trigger.AddComponent<MeshRenderer>();
+				trigger.AddComponent<BoxCollider>();
+				trigger.AddComponent<StartMiniGameTrigger>().gameName = "AngryNix";
+				break;
 			default:
+				if (name.StartsWith("scene_"))
+				{
+					// A mini-game's scene (scene_angrynix, scene_cargame, ... Task.2.cs:1111-1165):
+					// only the framework's root and camera (MiniGameManager.cs:531, 584-593); the
+					// game's own objects are bundle content.
+					GameObject miniGame = new GameObject("_MiniGame");
+					new GameObject("_MiniGameCamera").AddComponent<Camera>().transform.parent = miniGame.transform;
+					break;
+				}
 				// Zone and minigame scenes come from asset bundles that are not here: a scene with
 				// the touch sticks the player controller reads.
 				foreach (string stick in new string[] { "LeftJoystick", "RightJoystick" })

@@ -1,6 +1,7 @@
 /// <summary>
 /// Loading script for going into a mini game zone: loads the zone's games (by zone id, or by
-/// name when no id is given) and then frees the previous scene's assets.
+/// name when no id is given; a named game's scene is then loaded and entered) and then frees the
+/// previous scene's assets.
 /// </summary>
 public class MiniGameLoader : BaseLoadScript
 {
@@ -25,6 +26,7 @@ public class MiniGameLoader : BaseLoadScript
 		else
 		{
 			AddCommand(new LoadZoneGamesCommand(mName));
+			AddCommand(new LoadMiniGameSceneCommand(mName));
 		}
 		AddCommand(new LoadingScreenMiniGameCommand(this), true);
 	}

@@ -499,6 +499,9 @@ public class MiniGameManager
         else
         {
             RegisterListeners();
+            // A stand-alone start has no task to accept it: the game is moved to once the HUD
+            // shows the mini-game menu.
+            MoveToGame();
         }
     }
 
