@@ -52,9 +52,17 @@ public class StartMiniGameTrigger : MonoBehaviour
 
 	private void GetZoneGamesHandler(System.Collections.Generic.List<GSFGame> games)
 	{
+		// The games' texts arrive after their list: each one that comes in looks again.
+		NotificationService<string>.AddListener("MiniGameDataComplete", GameDataHandler);
+		GameDataHandler(null);
+	}
+
+	private void GameDataHandler(string status)
+	{
 		// When the zone lacks this game, mIsLoading stays true and further clicks are ignored.
 		if(MiniGameServiceManager.Instance.GetGame(gameName) != null)
 		{
+			NotificationService<string>.RemoveListener("MiniGameDataComplete", GameDataHandler);
 			DownloadManager.LoadAsset("UI/Layouts/MiniGameStart_Layout.txt", OnLayoutLoaded, typeof(TreeNode));
 		}
 	}

@@ -125,6 +125,34 @@ public class HomeGamesTests : IDisposable
 		Assert.True(BuilderOptions.Instance.isInYard);
 	}
 
+	// Job 45: in Spring Bay the arcade building's mini-game trigger shows its start window; Start
+	// loads the game's scene through the mini-game loading screen, enters it and starts it on the
+	// server.
+	[Fact]
+	public void MiniGameTriggerShowsItsStartWindowAndStartLoadsAndEntersTheGame()
+	{
+		LogInToYard();
+		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
+		StartMiniGameTrigger trigger = null;
+		Assert.True(RunUntil(() => (trigger = UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>()) != null && InWorld(), 1500));
+		AvatarManager.Instance.activeAvatarObject.transform.position = trigger.transform.position + Vector3.back;
+		trigger.SendMessage("OnMouseDown");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget MiniGameStart_Layout") != null, 200));
+		RunUntil(() => false, 2);
+		Assert.Contains("Angry Nix", GameHost.ScreenText());
+		Assert.Contains("Knock the towers down with the cannon.", GameHost.ScreenText());
+
+		GameHost.TypeLine("click Start");
+		Assert.True(RunUntil(() => GameObject.Find("_MiniGame") != null && MiniGameServiceManager.Instance.currentGameId != null, 1500));
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget MiniGameStart_Layout"));
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget microAngryNix_layout") != null, 300));
+		Assert.Equal(new GSFOID(4, 30, 0, 5), MiniGameServiceManager.Instance.currentGameId);
+
+		// The game's end reaches the server, which frees the trigger for the next game.
+		MiniGameServiceManager.Instance.EndGame(true, 10, null);
+		Assert.True(RunUntil(() => MiniGameServiceManager.Instance.currentGameId == null, 200));
+	}
+
 	private static bool InWorld()
 	{
 		return PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && GameObject.Find("LoadingNewFullScreen") == null && !PlayerController.ignoreInput;
