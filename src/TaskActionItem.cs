@@ -100,6 +100,12 @@ public class TaskActionItem : TaskItem
             }
         }
 
+        // The item's microgame is the one its task item configuration names.
+        if (microgame == null && TaskInfo != null)
+        {
+            microgame = CreateMicrogame(TaskInfo.MicroGameType, TaskInfo.MicroGameConfiguration);
+        }
+
         // TaskInfo stays null when no entry's GSFOid matches this item; the log covers items
         // spawned before the task data was loaded.
         if (TaskInfo == null)
@@ -141,6 +147,32 @@ public class TaskActionItem : TaskItem
     }
 
     public static void ResetGameStarted() { microgameStarted = false; }
+
+    /// <summary>
+    /// The starter of the game a parsed microgame type names, with its configuration; null for
+    /// none (or one not yet made).
+    /// </summary>
+    public static IMicrogameBase<IMicrogameResult, IMicrogameConfiguration> CreateMicrogame(MicrogameType type, IMicrogameConfiguration configuration)
+    {
+        IMicrogameBase<IMicrogameResult, IMicrogameConfiguration> starter;
+        switch (type)
+        {
+            case MicrogameType.SequenceMatcher: starter = new MicroGameStarter<SequenceMatchGame>(); break;
+            case MicrogameType.Matcher: starter = new MicroGameStarter<MatchGame>(); break;
+            case MicrogameType.Gesture: starter = new MicroGameStarter<GestureGame>(); break;
+            case MicrogameType.SequenceSwap: starter = new MicroGameStarter<SequenceSwapGame>(); break;
+            case MicrogameType.SequenceSimon: starter = new MicroGameStarter<SequenceSimonGame>(); break;
+            case MicrogameType.BarMatch: starter = new MicroGameStarter<BarMatchGame>(); break;
+            case MicrogameType.Memotest: starter = new MicroGameStarter<MemoGame>(); break;
+            case MicrogameType.ConnectTheDots: starter = new MicroGameStarter<MgConnectTheDots>(); break;
+            case MicrogameType.PuzzleGame: starter = new MicroGameStarter<PuzzleGame>(); break;
+            case MicrogameType.NeighborSwap: starter = new MicroGameStarter<NeighborSwapGame>(); break;
+            case MicrogameType.ItemDelivery: starter = new MicroGameStarter<ItemDeliveryGame>(); break;
+            default: return null;
+        }
+        starter.Initialize(configuration);
+        return starter;
+    }
     
 	public void Update()
 	{
@@ -260,6 +292,7 @@ public class TaskActionItem : TaskItem
         microgameStarted = false;
         mActiveTaskActionItem = null;
         inactiveDuringMicrogame = false;
+        HUDManager.Instance.ToggleMicrogameHUD(false);
         DeactivateMicrogameCamera();
 
         if (microgame.MicrogameConfiguration.triggerType == TriggerType.OnClickObject)
@@ -616,6 +649,8 @@ public class TaskActionItem : TaskItem
     private void StartMicrogameCallback()
     {
         mActiveTaskActionItem = gameObject;
+        // The HUD is in the microgame menu while the game runs (the games' wins wait for it).
+        HUDManager.Instance.ToggleMicrogameHUD(true);
         microgame.Start(OnMicrogameFinished);
     }
 
