@@ -105,6 +105,8 @@ public static class GameHost
 					// (PlayerController.cs:1147, BuilderState.cs:66-77) and centres its camera.
 					GameObject area = new GameObject("Yard Area");
 					BoxCollider ground = area.AddComponent<BoxCollider>();
+					// Its top is the ground the player stands on, so what stands on it is clicked, not it.
+					ground.center = new Vector3(0f, -0.5f, 0f);
 					ground.size = new Vector3(40f, 1f, 40f);
 					ground.isTrigger = true;
 					area.AddComponent<ObjectIdentifier>().objectType = ObjectIdentifier.ObjectType.yardMovable;
