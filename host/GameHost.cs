@@ -72,6 +72,7 @@ public static class GameHost
 				GameObject stage = new GameObject(name);
 				GameObject trigger = new GameObject("MiniGame Trigger");
 				trigger.transform.parent = stage.transform;
+				trigger.transform.localPosition = new Vector3(1.5f, 0.5f, 1f);
 				trigger.AddComponent<MeshRenderer>();
 				trigger.AddComponent<BoxCollider>();
 				trigger.AddComponent<StartMiniGameTrigger>().gameName = "AngryNix";
@@ -144,12 +145,12 @@ public static class GameHost
 				GameObject door = new GameObject("Door");
 				door.transform.parent = prefab.transform;
 				door.transform.localPosition = new Vector3(0f, 0.5f, -1f);
-				door.AddComponent<BoxCollider>();
+				door.AddComponent<BoxCollider>().isTrigger = true;
 				door.AddComponent<LoadMazeScene>();
 				break;
 			case "Front_Door":
 				// The interior's way out: a LoadMazeScene back to the yard (LoadMazeScene.cs:141-160).
-				prefab.AddComponent<BoxCollider>();
+				prefab.AddComponent<BoxCollider>().isTrigger = true;
 				prefab.AddComponent<LoadMazeScene>().scene = LoadMazeScene.SceneName.Yard;
 				break;
 			case "Voting_Sign":

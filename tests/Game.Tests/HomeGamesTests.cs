@@ -78,8 +78,8 @@ public class HomeGamesTests : IDisposable
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_JumpMenu_Layout"));
 	}
 
-	// Job 36: Decorate opens the home edit panel with the builder in its edit mode; Done returns
-	// to play and saves what was moved (PLACE_MAZE_ITEM).
+	// Job 36: Decorate opens the home edit panel with the builder in its edit mode and the
+	// decoration camera on the yard; Done returns to play and the player's camera.
 	[Fact]
 	public void DecorateOpensTheHomeEditPanelInEditModeAndDoneReturnsToPlay()
 	{
@@ -87,7 +87,16 @@ public class HomeGamesTests : IDisposable
 		GameHost.TypeLine("click DecorateFilterYard");
 		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Decorate && UIManager.Instance.root.FindWidget("GreenDoneBTN") != null, 100));
 		Assert.IsType<BuilderYardEditMode>(BuilderOptions.Instance.builderState);
+		// The yard's ground under the player is the area the decoration camera looks at.
+		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);
+		Assert.True(CameraController.Instance.activeCamera is DecorationCamera);
 		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
+
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
+		Assert.IsType<BuilderPlayMode>(BuilderOptions.Instance.builderState);
+		Assert.False(UIManager.Instance.root.FindWidget("root uiwidget HomeEdit_Layout").visible);
+		Assert.True(CameraController.Instance.activeCamera is PlayerControllerCamera);
 	}
 
 	// Job 41: the voting sign in the yard shows the yard's votes; a click on it casts a vote,
@@ -98,10 +107,7 @@ public class HomeGamesTests : IDisposable
 		LogInToYard();
 		VotingItem sign = null;
 		Assert.True(RunUntil(() => (sign = FindPlaced<VotingItem>()) != null && sign.GetComponent<CounterUpdater>().publicCount == 7, 300));
-		// The mouse over the yard, off the HUD's widgets, presses on the sign.
-		Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
-		RunUntil(() => false, 2);
-		sign.SendMessage("OnMouseDown");
+		GameHost.TypeLine("click-object " + sign.name);
 		Assert.True(RunUntil(() => sign.GetComponent<CounterUpdater>().publicCount == 8, 200));
 	}
 
@@ -114,12 +120,14 @@ public class HomeGamesTests : IDisposable
 		LoadMazeScene door = null;
 		Assert.True(RunUntil(() => (door = FindDoor(LoadMazeScene.SceneName.House)) != null, 100));
 		ClickDoor(door);
+		Assert.True(RunUntil(() => TransitionManager.Instance.QueueActive("BuilderTransitionQueue"), 100));
 		Assert.True(RunUntil(() => !TransitionManager.Instance.QueueActive("BuilderTransitionQueue") && InWorld(), 1500));
 		Assert.Equal(new GSFOID(4, 7, 0, 2), MazeManager.Instance.mazeId);
 		Assert.True(BuilderOptions.Instance.isInMaze);
 
 		Assert.True(RunUntil(() => (door = FindDoor(LoadMazeScene.SceneName.Yard)) != null, 100));
 		ClickDoor(door);
+		Assert.True(RunUntil(() => TransitionManager.Instance.QueueActive("HomeTransitionQueue"), 100));
 		Assert.True(RunUntil(() => !TransitionManager.Instance.QueueActive("HomeTransitionQueue") && InWorld(), 1500));
 		Assert.Equal(new GSFOID(4, 7, 0, 1), MazeManager.Instance.mazeId);
 		Assert.True(BuilderOptions.Instance.isInYard);
@@ -135,8 +143,7 @@ public class HomeGamesTests : IDisposable
 		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
 		StartMiniGameTrigger trigger = null;
 		Assert.True(RunUntil(() => (trigger = UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>()) != null && InWorld(), 1500));
-		AvatarManager.Instance.activeAvatarObject.transform.position = trigger.transform.position + Vector3.back;
-		trigger.SendMessage("OnMouseDown");
+		GameHost.TypeLine("click-object MiniGame Trigger");
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget MiniGameStart_Layout") != null, 200));
 		RunUntil(() => false, 2);
 		Assert.Contains("Angry Nix", GameHost.ScreenText());
@@ -167,13 +174,13 @@ public class HomeGamesTests : IDisposable
 		return null;
 	}
 
-	/// <summary>The player walks up to the door and clicks it, off the HUD's widgets.</summary>
+	/// <summary>The player walks up to the door and clicks it.</summary>
 	private static void ClickDoor(LoadMazeScene door)
 	{
-		AvatarManager.Instance.activeAvatarObject.transform.position = door.transform.position + Vector3.back;
-		Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0f));
-		RunUntil(() => false, 2);
-		Assert.True(door.OnMouseClick(KeyCode.Mouse0, Vector2.zero));
+		GameHost.TypeLine("stick left 0 1 0.5");
+		Assert.True(RunUntil(() => !GameHost.Typing, 200));
+		Transform house = door.transform.parent;
+		GameHost.TypeLine("click-object " + (house != null && house.name != "_Yard_Parent" ? house.name + "/" : string.Empty) + door.name);
 	}
 
 	/// <summary>The placed copy of a yard item's script (the prefab's own stays outside the yard).</summary>
