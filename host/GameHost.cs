@@ -45,15 +45,50 @@ public static class GameHost
 				config.AddComponent<UIManager>().startingLayout = "UI/Layouts/Log_In_Layout.txt";
 				config.AddComponent<AkamaiServerCheck>();
 				config.AddComponent<LoadLoginScene>();
+				// The QA tool's keys (QAToolsManager.cs:68-86) listen from the persistent _Config, which
+				// RemoveOriginalScene keeps (QAToolsUI.cs:145); they open nothing while the debugger is off.
+				config.AddComponent<QAToolsManager>();
 				new GameObject("GetConfigurationFile").AddComponent<GetConfigurationFile>().configGO = config;
 				break;
 			case "LoadingScreen":
+			// The trips into a house and out of it load the full-screen art (MazeManager.cs:884, ZoneManager.cs:334).
+			case "LoadingNewFullScreen":
 				// The full-screen loading screen that zone transitions load additively.
-				GameObject loading = new GameObject("LoadingScreen");
+				GameObject loading = new GameObject(name);
 				new GameObject("LoadingCamera").AddComponent<Camera>().transform.parent = loading.transform;
 				loading.AddComponent<AWLoadingScreen>().guiLayoutFile = "UI/Layouts/Loading_Layout.txt";
 				break;
+			case "LoadingScreenRandom":
+				// The mini-games' loading screen (TransitionSceneMiniGameAdditive.cs:43-66), its
+				// camera and layout (AWLoadingMiniGame.cs:26-40, 73); the transition removes it by
+				// this name once the game's camera takes over (TransitionSceneMiniGameAdditive.cs:85).
+				GameObject miniGameLoading = new GameObject("loadingScreen");
+				new GameObject("LoadingCamera").AddComponent<Camera>().transform.parent = miniGameLoading.transform;
+				miniGameLoading.AddComponent<AWLoadingMiniGame>().guiLayoutFile = "UI/Layouts/Loading_Layout.txt";
+				break;
+			case "Arcade_Stage1":
+				// A zone building's stage scene: its root is named after the scene (BuildingLoader.cs:44)
+				// and holds the arcade's mini-game trigger (StartMiniGameTrigger.cs:25-56).
+				GameObject stage = new GameObject(name);
+				GameObject trigger = new GameObject("MiniGame Trigger");
+				trigger.transform.parent = stage.transform;
+				// It hangs over the way ahead of the zone's spawn, within the 2 m it answers at and
+				// above the lines the camera sees the zone's NPCs, their task icons and Bud along.
+				trigger.transform.localPosition = new Vector3(0f, 1.5f, 0.7f);
+				trigger.AddComponent<MeshRenderer>();
+				trigger.AddComponent<BoxCollider>();
+				trigger.AddComponent<StartMiniGameTrigger>().gameName = "AngryNix";
+				break;
 			default:
+				if (name.StartsWith("scene_"))
+				{
+					// A mini-game's scene (scene_angrynix, scene_cargame, ... Task.2.cs:1111-1165):
+					// only the framework's root and camera (MiniGameManager.cs:531, 584-593); the
+					// game's own objects are bundle content.
+					GameObject miniGame = new GameObject("_MiniGame");
+					new GameObject("_MiniGameCamera").AddComponent<Camera>().transform.parent = miniGame.transform;
+					break;
+				}
 				// Zone and minigame scenes come from asset bundles that are not here: a scene with
 				// the touch sticks the player controller reads (JoystickAndJoystickMobileController.cs:52-57),
 				// each a graphic a thumb can land on in its lower corner of the screen.
@@ -68,10 +103,18 @@ public static class GameHost
 				// item reaches its menu only through the mouse hooks it adds in OnEnable
 				// (RadialMenuManager.cs:172-180, 213-217; MouseStateRelease.cs:202).
 				new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
-				// The QA tools, which no code adds: their menus (QADevToolsMenu.cs:71) open on the
-				// keys it listens for once added (QAToolsManager.cs:25-37), behind the game's debug
-				// setting; PlayerController.cs:1373 asks it for the open tool.
-				new GameObject("QAToolsManager").AddComponent<QAToolsManager>();
+				if (name == "Home_Yard")
+				{
+					// The yard's ground, where the builder looks for the area under the player
+					// (PlayerController.cs:1147, BuilderState.cs:66-77) and centres its camera.
+					GameObject area = new GameObject("Yard Area");
+					BoxCollider ground = area.AddComponent<BoxCollider>();
+					// Its top is the ground the player stands on, so what stands on it is clicked, not it.
+					ground.center = new Vector3(0f, -0.5f, 0f);
+					ground.size = new Vector3(40f, 1f, 40f);
+					ground.isTrigger = true;
+					area.AddComponent<ObjectIdentifier>().objectType = ObjectIdentifier.ObjectType.yardMovable;
+				}
 				break;
 		}
 	}
@@ -117,6 +160,33 @@ public static class GameHost
 				// front of the zone's spawn and two to one side, the next to the other side: within the
 				// 4 m that NPCController.cs:736 makes an NPC clickable at.
 				if (prefab.name.StartsWith("SpawnPoint_")) prefab.transform.position = new Vector3(2f - 4f * (sSpawnPoints++ % 2), 0f, 2f);
+				break;
+			case "House":
+				// The house's door: House.SetDoorTrigger (House.cs:267-270) points its LoadMazeScene
+				// at the interior; a click on its collider reaches it (MouseInteractionObject.cs:27-44).
+				GameObject door = new GameObject("Door");
+				door.transform.parent = prefab.transform;
+				door.transform.localPosition = new Vector3(0f, 0.5f, -1f);
+				door.AddComponent<BoxCollider>().isTrigger = true;
+				door.AddComponent<LoadMazeScene>();
+				break;
+			case "Front_Door":
+				// The interior's way out: a LoadMazeScene back to the yard (LoadMazeScene.cs:141-160).
+				prefab.AddComponent<BoxCollider>().isTrigger = true;
+				prefab.AddComponent<LoadMazeScene>().scene = LoadMazeScene.SceneName.Yard;
+				break;
+			case "Voting_Sign":
+				// VotingItem finds its icons, counter and the two triggers by name (votingItem.cs:18-38);
+				// a click on the sign runs the trigger's scripts, the vote (LDSimpleTrigger.cs:232-262).
+				foreach (string icon in new string[] { "votingIcon", "taskIcon" }) new GameObject(icon).transform.parent = prefab.transform;
+				prefab.AddComponent<BoxCollider>();
+				prefab.AddComponent<CounterUpdater>();
+				prefab.AddComponent<VotingItem>().scriptName = "vote";
+				LDSimpleTrigger click = prefab.AddComponent<LDSimpleTrigger>();
+				click.scriptName = "triggeringScript";
+				click.eventType = LDSimpleTrigger.EventType.OnClick;
+				click.ldScriptList.Add("vote");
+				prefab.AddComponent<LDSimpleTrigger>().scriptName = "externalTriggerList";
 				break;
 		}
 	}

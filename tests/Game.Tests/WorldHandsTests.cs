@@ -16,7 +16,12 @@ public sealed class WorldBoot : IDisposable
 	private readonly string mWorkingDirectory = Directory.GetCurrentDirectory();
 	private readonly string mConfigDirectory = Directory.CreateTempSubdirectory("world-boot").FullName;
 
-	public WorldBoot()
+	public WorldBoot() : this(true)
+	{
+	}
+
+	/// <summary>The boot; with logIn false it stops at the login screen.</summary>
+	internal WorldBoot(bool logIn)
 	{
 		Server = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
 		Server.Start(0);
@@ -36,6 +41,7 @@ public sealed class WorldBoot : IDisposable
 		ForgetLinks();
 
 		if (!RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 6000)) throw new TimeoutException("no login screen");
+		if (!logIn) return;
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
 		if (!RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 20000)) throw new TimeoutException("no player in the yard");

@@ -1,0 +1,189 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Home and games as a user reaches them from the host, through the shipped layout files: the
+/// login screen's I'm New and the QA tool behind its debugger gate.
+/// </summary>
+public class HomeGamesTests : IDisposable
+{
+	private WorldBoot mBoot;
+
+	public void Dispose()
+	{
+		Debugger.Instance.isEnabled = false;
+		GameSettings.isIntro = false;
+		BuilderOptions.Instance.CleanUp();
+		if (mBoot != null) mBoot.Dispose();
+	}
+
+	// Job 3: the intro starts from the login screen's I'm New button.
+	[Fact]
+	public void ImNewStartsTheIntroInItsOwnHomeSceneMode()
+	{
+		BootToLogin();
+		Assert.Contains("[I'm New]", GameHost.ScreenText());
+		GameHost.TypeLine("click I'm New");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.homeSceneMode == BuilderOptions.HomeSceneMode.Intro, 300));
+		Assert.True(GameSettings.isIntro);
+		Assert.Equal(0u, UIManager.Instance.root.FindWidget("I'm New").eventHandling);
+	}
+
+	// Job 70: F2 opens the QA tool only with the debugger on; its menus swap on their buttons.
+	[Fact]
+	public void F2OpensTheQaToolOnlyWithTheDebuggerOnAndItsButtonsOpenTheMenus()
+	{
+		BootToLogin();
+		Input.PressKey(KeyCode.F2);
+		RunUntil(() => false, 20);
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_Layout"));
+
+		Debugger.Instance.isEnabled = true;
+		Input.PressKey(KeyCode.F2);
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget QATool_Layout") != null, 100));
+		Assert.Contains("Not logged in", GameHost.ScreenText());
+		Assert.IsType<QAToolsMain>(QAToolsManager.Instance.activeTool);
+
+		GameHost.TypeLine("click OpenQAPanel");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget QATool_QAMenu_Layout") != null, 100));
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_Layout"));
+		GameHost.TypeLine("click MainMenu");
+		Assert.True(RunUntil(() => QAToolsManager.Instance.activeTool is QAToolsMain, 100));
+		GameHost.TypeLine("click OpenJumpPanel");
+		Assert.True(RunUntil(() => QAToolsManager.Instance.activeTool is QAJumpToolsMenu, 100));
+		GameHost.TypeLine("click ClosePanel");
+		Assert.True(RunUntil(() => QAToolsManager.Instance.activeTool == null, 100));
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_JumpMenu_Layout"));
+	}
+
+	// Job 36: Decorate opens the home edit panel with the builder in its edit mode and the
+	// decoration camera on the yard; Done returns to play and the player's camera.
+	[Fact]
+	public void DecorateOpensTheHomeEditPanelInEditModeAndDoneReturnsToPlay()
+	{
+		LogInToYard();
+		GameHost.TypeLine("click DecorateFilterYard");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Decorate && UIManager.Instance.root.FindWidget("GreenDoneBTN") != null, 100));
+		Assert.IsType<BuilderYardEditMode>(BuilderOptions.Instance.builderState);
+		// The yard's ground under the player is the area the decoration camera looks at.
+		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);
+		Assert.True(CameraController.Instance.activeCamera is DecorationCamera);
+		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
+
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
+		Assert.IsType<BuilderPlayMode>(BuilderOptions.Instance.builderState);
+		Assert.False(UIManager.Instance.root.FindWidget("root uiwidget HomeEdit_Layout").visible);
+		Assert.True(CameraController.Instance.activeCamera is PlayerControllerCamera);
+	}
+
+	// Job 41: the voting sign in the yard shows the yard's votes; a click on it casts a vote,
+	// which the server counts.
+	[Fact]
+	public void VotingSignShowsTheYardsVotesAndAClickCountsAVote()
+	{
+		LogInToYard();
+		VotingItem sign = null;
+		Assert.True(RunUntil(() => (sign = FindPlaced<VotingItem>()) != null && sign.GetComponent<CounterUpdater>().publicCount == 7, 300));
+		GameHost.TypeLine("click-object " + sign.name);
+		Assert.True(RunUntil(() => sign.GetComponent<CounterUpdater>().publicCount == 8, 200));
+	}
+
+	// Job 37: the house's door takes the player into the house's maze, and its front door back
+	// out to the yard.
+	[Fact]
+	public void HouseDoorLeadsIntoTheInteriorMazeAndItsFrontDoorBackToTheYard()
+	{
+		LogInToYard();
+		LoadMazeScene door = null;
+		Assert.True(RunUntil(() => (door = FindDoor(LoadMazeScene.SceneName.House)) != null, 100));
+		ClickDoor(door);
+		Assert.True(RunUntil(() => TransitionManager.Instance.QueueActive("BuilderTransitionQueue"), 100));
+		Assert.True(RunUntil(() => !TransitionManager.Instance.QueueActive("BuilderTransitionQueue") && InWorld(), 1500));
+		Assert.Equal(new GSFOID(4, 7, 0, 2), MazeManager.Instance.mazeId);
+		Assert.True(BuilderOptions.Instance.isInMaze);
+
+		Assert.True(RunUntil(() => (door = FindDoor(LoadMazeScene.SceneName.Yard)) != null, 100));
+		ClickDoor(door);
+		Assert.True(RunUntil(() => TransitionManager.Instance.QueueActive("HomeTransitionQueue"), 100));
+		Assert.True(RunUntil(() => !TransitionManager.Instance.QueueActive("HomeTransitionQueue") && InWorld(), 1500));
+		Assert.Equal(new GSFOID(4, 7, 0, 1), MazeManager.Instance.mazeId);
+		Assert.True(BuilderOptions.Instance.isInYard);
+	}
+
+	// Job 45: in Spring Bay the arcade building's mini-game trigger shows its start window; Start
+	// loads the game's scene through the mini-game loading screen, enters it and starts it on the
+	// server.
+	[Fact]
+	public void MiniGameTriggerShowsItsStartWindowAndStartLoadsAndEntersTheGame()
+	{
+		LogInToYard();
+		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
+		StartMiniGameTrigger trigger = null;
+		Assert.True(RunUntil(() => (trigger = UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>()) != null && InWorld(), 1500));
+		GameHost.TypeLine("click-object MiniGame Trigger");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget MiniGameStart_Layout") != null, 200));
+		RunUntil(() => false, 2);
+		Assert.Contains("Angry Nix", GameHost.ScreenText());
+		Assert.Contains("Knock the towers down with the cannon.", GameHost.ScreenText());
+
+		GameHost.TypeLine("click Start");
+		Assert.True(RunUntil(() => GameObject.Find("_MiniGame") != null && MiniGameServiceManager.Instance.currentGameId != null, 1500));
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget MiniGameStart_Layout"));
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget microAngryNix_layout") != null, 300));
+		Assert.Equal(new GSFOID(4, 30, 0, 5), MiniGameServiceManager.Instance.currentGameId);
+
+		// The game's end reaches the server, which frees the trigger for the next game.
+		MiniGameServiceManager.Instance.EndGame(true, 10, null);
+		Assert.True(RunUntil(() => MiniGameServiceManager.Instance.currentGameId == null, 200));
+	}
+
+	private static bool InWorld()
+	{
+		return PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && GameObject.Find("LoadingNewFullScreen") == null && !PlayerController.ignoreInput;
+	}
+
+	private static LoadMazeScene FindDoor(LoadMazeScene.SceneName scene)
+	{
+		foreach (LoadMazeScene door in UnityEngine.Object.FindObjectsOfType<LoadMazeScene>())
+		{
+			if (door.scene == scene && door.transform.root.name == "_Yard_Parent") return door;
+		}
+		return null;
+	}
+
+	/// <summary>The player walks up to the door and clicks it.</summary>
+	private void ClickDoor(LoadMazeScene door)
+	{
+		GameHost.TypeLine("stick left 0 1 0.5");
+		Assert.True(RunUntil(() => !GameHost.Typing, 200));
+		Transform house = door.transform.parent;
+		GameHost.TypeLine("click-object " + (house != null && house.name != "_Yard_Parent" ? house.name + "/" : string.Empty) + door.name);
+	}
+
+	/// <summary>The placed copy of a yard item's script (the prefab's own stays outside the yard).</summary>
+	private static T FindPlaced<T>() where T : Component
+	{
+		foreach (T found in UnityEngine.Object.FindObjectsOfType<T>())
+		{
+			if (found.transform.parent != null && found.transform.parent.name == "_Yard_Parent") return found;
+		}
+		return null;
+	}
+
+	private void LogInToYard()
+	{
+		mBoot = new WorldBoot();
+	}
+
+	private void BootToLogin()
+	{
+		mBoot = new WorldBoot(false);
+	}
+
+	private bool RunUntil(Func<bool> done, int frames)
+	{
+		return mBoot.RunUntil(done, frames);
+	}
+}
