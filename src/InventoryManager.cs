@@ -986,7 +986,7 @@ public class InventoryManager : BaseCommunicationManager
   	//--------------------------------------------------------------------------
   	public void GetItemCategories(bool isDirty)
   	{
-  		if(itemCategories == null || isDirty)
+  		if(itemCategories == null || itemCategories.Count == 0 || isDirty)
   		{
   			GetItemCategories();
   		}

@@ -341,6 +341,8 @@ public class USShopRoot : USMenuScreen
             defaultButton.clickDelay = 0; //This is to prevent the sound from playign on open first category
             defaultButton.SetAsSelected();
             defaultButton.clickDelay = oldClickDelay; 
+            // The selection reaches the subcategory script on the button's picture, which loads its products.
+            mSubcategoryPlaceholders[defaultSelectableIndex].OnMouseClick(KeyCode.Mouse0, Vector2.zero);
 
             mLastSubcategoryButton = defaultButton;
         }

@@ -253,6 +253,27 @@ public class GameServer
 				mSyncTokens[connection.playerId.ToLong()] = location.syncServerToken;
 			}
 			return Response(header, location);
+		case GSFUserMessageTypes.GET_ALL_STORE_ITEMS:
+			// The asked store's items, of the asked theme where one is asked.
+			GSFGetAllStoreItemsSvc.GSFRequest store = (GSFGetAllStoreItemsSvc.GSFRequest)request.Body;
+			GSFGetAllStoreItemsSvc.GSFResponse stock = (GSFGetAllStoreItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			stock.storeItems = stock.storeItems.FindAll(i => i.storeID == store.storeID && (store.categoryID == null || (i.storeTheme != null && i.storeTheme.oid == store.categoryID)));
+			return Response(header, stock);
+		case GSFUserMessageTypes.DRESS_AVATAR:
+			// A worn item (clothing, a snack eaten) is among the avatar's items from then on.
+			connection.worn.Add(((GSFDressAvatarSvc.GSFRequest)request.Body).inventoryID);
+			break;
+		case GSFUserMessageTypes.UNDRESS_AVATAR:
+			connection.worn.RemoveAll(w => ((GSFUndressAvatarSvc.GSFRequest)request.Body).inventoryIDs.Exists(i => i == w));
+			break;
+		case GSFUserMessageTypes.GET_AVATAR_ITEMS:
+			GSFGetAvatarItemsSvc.GSFResponse avatar = (GSFGetAvatarItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			List<GSFPlayerItem> owned = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems;
+			if (owned != null)
+			{
+				avatar.avatarItems.AddRange(owned.FindAll(i => connection.worn.Exists(w => w == i.oid)));
+			}
+			return Response(header, avatar);
 		}
 		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
 	}
@@ -355,6 +376,7 @@ public class GameServer
 		public readonly bool sync;
 		public readonly GSFBitProtocolCodec codec = new GSFBitProtocolCodec(new IncomingFactory());
 		public GSFOID playerId;
+		public readonly List<GSFOID> worn = new List<GSFOID>();
 
 		public Connection(TcpClient client, bool sync)
 		{
