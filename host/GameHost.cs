@@ -52,6 +52,13 @@ public static class GameHost
 				new GameObject("LoadingCamera").AddComponent<Camera>().transform.parent = loading.transform;
 				loading.AddComponent<AWLoadingScreen>().guiLayoutFile = "UI/Layouts/Loading_Layout.txt";
 				break;
+			case "Dress_your_pet":
+				// The dressing room that USDressingArea loads additively: the view it finds by name
+				// (USDressingArea.cs:265), its camera, and the place the mannequin stands.
+				GameObject dressView = new GameObject("DressAvatarView");
+				new GameObject("DressingCamera").AddComponent<Camera>().transform.parent = dressView.transform;
+				new GameObject("Mannequin").transform.parent = dressView.transform;
+				break;
 			default:
 				// Zone and minigame scenes come from asset bundles that are not here: a scene with
 				// the touch sticks the player controller reads.
