@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Items and shops as a user reaches them: the host boots into the yard against the stand-in
+/// server (its data.json), the user logs in, then clicks the HUD's buttons and the shipped layouts'
+/// widgets. Each test leaves the screens as it found them; the world logs out at the end.
+/// </summary>
+public class ItemsShopsTests : IClassFixture<ItemsShopsTests.World>
+{
+	public class World : IDisposable
+	{
+		public readonly GameServer server;
+
+		public World()
+		{
+			// The ports the game's ServerConfig.xml names: the game's, the next one for sync, the status page's.
+			string config = File.ReadAllText(Path.Combine(FindProjectRoot(), "Assets", "Resources", "ServerConfig.xml"));
+			ServerData data = ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
+			int port = int.Parse(System.Text.RegularExpressions.Regex.Match(config, "ServerPort=\"(\\d+)\"").Groups[1].Value);
+			data.syncPort = port + 1;
+			data.statusPort = int.Parse(System.Text.RegularExpressions.Regex.Match(config, "127.0.0.1:(\\d+)/").Groups[1].Value);
+			server = new GameServer(data);
+			server.Start(port);
+			PlayerLoop.Reset();
+			GameHost.Boot(FindProjectRoot());
+			Assert.True(Frames(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
+			GameHost.Click("Username Text");
+			GameHost.TypeLine("player\tplayer");
+			Assert.True(Frames(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
+			// The world's click handler, which the shop hides while it is open.
+			if (RadialMenuManager.Instance == null) new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
+		}
+
+		public void Dispose()
+		{
+			if (ClientManager.Instance != null && GameSettings.isLoggedIn)
+			{
+				ClientManager.Instance.Logout(false);
+				for (int i = 0; i < 5; i++) GameHost.Step();
+			}
+			Mouse.Instance.clickingEnabled = true;
+			PlayerLoop.Reset();
+			server.Stop();
+		}
+	}
+
+	public ItemsShopsTests(World world)
+	{
+	}
+
+	// Job 22: Inventory & items
+	[Fact]
+	public void DockShowsThePlayersItemsAndEachFilterButtonNarrowsThemToItsCategory()
+	{
+		// The clothes (the shirt may be worn by now, which takes it out of the dock).
+		Assert.Contains("Straw Hat", Docked());
+		Assert.DoesNotContain("Speed Snack", Docked());
+		Click("ConsumablesFilterBtn");
+		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Speed Snack"));
+		Assert.Matches("(^|\n)[23]\n", GameHost.ScreenText());	// the snacks stack in one cell, with their count
+		Click("YardFilterBtn");
+		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Garden Bench"));
+		Click("HomeFilterBtn");
+		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Cottage"));
+		Click("PetFilterBtn");
+		Assert.True(Frames(() => Docked().Contains("Straw Hat")));
+	}
+
+	// Job 23: Consumables & abilities; a second snack for the slot the first one holds asks first.
+	[Fact]
+	public void SnackFromTheDockShowsItsWindowThenItsTimerAndASecondOneForTheSameSlotAsksFirst()
+	{
+		Click("ConsumablesFilterBtn");
+		Assert.True(Frames(() => Docked().Count == 1));
+		Click("Grid Item0");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("Speed Snack\nRuns you faster for five minutes.\n05:00\n[UseSnack]")));
+		Click("UseSnack");
+		Assert.True(Frames(() => Widget("Snack1") != null && Widget("Snack1").visible && Widget("Supersnack_Layout") == null, 600));
+		Assert.Matches("0[45]:[0-9][0-9]", ((UILabel)Widget("Snack Time1")).text);
+		Assert.True(Frames(() => GameHost.ScreenText().StartsWith("2\n")));
+
+		Click("Grid Item0");
+		Assert.True(Frames(() => Widget("UseSnack") != null));
+		Click("UseSnack");
+		Assert.True(Frames(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 600));
+		Assert.Equal("This Speed Snack will cancel the Super Snack you are enjoying right now. Do you still want to use it?", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
+		MessageDialogManager.Instance.ClearQueue();
+		Click("PetFilterBtn");
+	}
+
+	// Job 24: Dress-up; a shirt dropped on its slot is worn.
+	[Fact]
+	public void DressButtonOpensTheDressingRoomWhereAShirtDroppedOnItsSlotIsWorn()
+	{
+		Click("DressBtn");
+		Assert.True(Frames(() => Widget("DressYourZing_Layout") != null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.DressZing, 600));
+		Assert.NotNull(GameObject.Find("DressAvatarView"));
+		ItemBase shirt = InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 1));
+		UIWidget slot = Widget("UpperBody Slot");
+		Vector2 centre = slot.region.rect.center * UIManager.Instance.resolutionScale;
+		Input.SetMousePosition(new Vector3(centre.x, Screen.height - centre.y, 0f));
+		PlayerLoop.Frame();
+		Assert.True(shirt.OnItemDropOutside(null));
+		Assert.True(shirt.isWorn);
+		Assert.Same(shirt.playerItem, DressAvatarManager.Instance.CurrentAttire.Clothes[new GSFOID(4, 4, 0, 8)]);
+		Assert.Same(shirt, slot.FindWidget("DressedClothingIcon").GetScript<USInventoryItem>().item);
+		// The room hands the grid back to the HUD's InventoryFrame; a HUD without one keeps it at its root.
+		if (Widget("HUD_Layout").FindWidget("InventoryFrame") == null) USPopulateInventoryGrid.Instance.owner.ChangeParent(Widget("HUD_Layout"));
+		USDressingArea.DestroyDressingArea();
+		Assert.True(Frames(() => Widget("DressYourZing_Layout") == null));
+	}
+
+	// Job 25: World shop; an item above the player's level is locked with the code's reason.
+	[Fact]
+	public void ShopButtonOpensTheShopWhoseCategoriesAndPagesChangeTheItemsAndLockTheRoyalShirt()
+	{
+		Click("ShopBtn");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("Star Shirt\n30\nRed Shirt\n40\nBlue Shirt\n60\nGold Shirt\n500\n1 of 2\n"), 600));
+		Assert.Contains("Shirts\n", GameHost.ScreenText());
+		Assert.Equal(150, USWorldShopManager.Instance.playerNormalMoney);
+		Assert.Equal(20, USWorldShopManager.Instance.playerRealMoney);
+
+		Click("PageNextBTN");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("Royal Shirt\n90\n2 of 2\n")));
+		Assert.Contains("A shirt for the well travelled.\n90\n[BuyBTN]", GameHost.ScreenText());
+		UIButton buy = (UIButton)Widget("BuyBTN");
+		Assert.False(buy.GetState(UIButton.State.Enabled));
+		Assert.Equal(string.Format(Localization.Instance.Get("LOC_WorldShop_ItemLocked"), 5), buy.tooltip);
+
+		Click("Home");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("Yard\n[SubBtn1]\nGarden Bench\n80\n1 of 1\n")));
+		Assert.True(buy.GetState(UIButton.State.Enabled));
+		Click("GreenDoneBTN");
+		Assert.True(Frames(() => !USWorldShopManager.Instance.worldShopOpen && !Widget("WorldShop_Layout").visible));
+	}
+
+	// Job 28: Premium store; its plans end at the store's refusal.
+	[Fact]
+	public void SubscribeOpensTheFreePlayStoreWhosePlanButtonEndsAtTheRefusal()
+	{
+		Click("Subscribe BTN");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("Members chat with their friends in private.\n[Subscribe]\n[CloseEstore]\n")));
+		Click("Subscribe");
+		Assert.True(Frames(() => Widget("PlanBuyButton") != null && Widget("Steam_Layout").visible, 600));
+		Click("PlanBuyButton");
+		Assert.True(Frames(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 600));
+		Click("OK");
+		Click("SteamStoreClose");
+		Assert.True(Frames(() => !Widget("Steam_Layout").visible && MessageDialogManager.Instance.GetCurrentMessage() == null));
+	}
+
+	/// <summary>The names of the dock's items, from the grid's cells.</summary>
+	private static List<string> Docked()
+	{
+		List<string> names = new List<string>();
+		UIWidget grid = Widget("Inventory Grid");
+		if (grid.children == null) return names;
+		foreach (UIWidget cell in grid.children)
+		{
+			USInventoryItem item = cell.GetScript<USInventoryItem>();
+			if (item != null) names.Add(item.item.playerItem.item.localizedName);
+		}
+		names.Sort();
+		return names;
+	}
+
+	private static UIWidget Widget(string name)
+	{
+		return UIManager.Instance.root.FindWidget(name.EndsWith("_Layout") ? "root uiwidget " + name : name);
+	}
+
+	private static void Click(string name)
+	{
+		GameHost.TypeLine("click " + name);
+		Frames(() => !GameHost.Typing, 10);
+		PlayerLoop.Frame();
+	}
+
+	private static bool Frames(Func<bool> done, int frames = 300)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			if (done()) return true;
+			GameHost.Step();
+			System.Threading.Thread.Sleep(2);
+		}
+		if (!done()) Console.WriteLine("ItemsShopsTests screen:\n" + GameHost.ScreenText());
+		return done();
+	}
+
+	private static string FindProjectRoot()
+	{
+		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		{
+			if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return dir.FullName;
+		}
+		throw new DirectoryNotFoundException("Assets/Resources");
+	}
+}
