@@ -79,6 +79,13 @@ public static class GameHost
 				trigger.AddComponent<BoxCollider>();
 				trigger.AddComponent<StartMiniGameTrigger>().gameName = "AngryNix";
 				break;
+			case "Dress_your_pet":
+				// The dressing room that USDressingArea loads additively: the view it finds by name
+				// (USDressingArea.cs:265), its camera, and the place the mannequin stands.
+				GameObject dressView = new GameObject("DressAvatarView");
+				new GameObject("DressingCamera").AddComponent<Camera>().transform.parent = dressView.transform;
+				new GameObject("Mannequin").transform.parent = dressView.transform;
+				break;
 			default:
 				if (name.StartsWith("scene_"))
 				{
