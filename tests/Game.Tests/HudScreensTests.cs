@@ -126,12 +126,15 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 	}
 
 	[Fact]
-	public void TheSettingsMuteTheMusicAndSaveIt()
+	public void TheSettingsMuteTheMusicSaveItAndSwitchThePlayerNames()
 	{
 		OptionsLoader.Options.GameOptions before = OptionsLoader.Instance.options.AllGameOptions;
 		HudClicks.Click("Settings", () => Shows("[Music Mute]"));
 		HudClicks.Click("Music Mute", () => SoundManager.Instance.musicVolume == 0f);
 		HudClicks.Click("Green Button", () => OptionsLoader.Instance.options.AllGameOptions.music == 0);
+		// A checkbox is a checked and an unchecked button: a click swaps them and the setting.
+		HudClicks.Click("Check PlayerNames", () => !ResolutionManager.Instance.playerNames && Shows("[UnCheck PlayerNames]"));
+		HudClicks.Click("UnCheck PlayerNames", () => ResolutionManager.Instance.playerNames && Shows("[Check PlayerNames]"));
 		HudClicks.Click("Close Settings", () => !Shows("[Music Mute]"));
 		OptionsLoader.Instance.options.AllGameOptions = before;
 		OptionsLoader.Instance.Save();
