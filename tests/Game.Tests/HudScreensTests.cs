@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static HudClicks;
 
 /// <summary>
 /// The host's frames run until a condition holds, and clicks that wait for what they show.
@@ -16,6 +17,12 @@ public static class HudClicks
 			System.Threading.Thread.Sleep(1);
 		}
 		return done();
+	}
+
+	/// <summary>Whether the screen's text holds the text.</summary>
+	public static bool Shows(string text)
+	{
+		return GameHost.ScreenText().Contains(text);
 	}
 
 	/// <summary>Clicks the widget of that name and runs frames until done holds.</summary>
@@ -39,10 +46,6 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		mWorld = world;
 	}
 
-	private static bool Shows(string text)
-	{
-		return GameHost.ScreenText().Contains(text);
-	}
 
 	[Fact]
 	public void TheAnnouncementsShowTheirTextsAndPageWithNext()
@@ -176,7 +179,13 @@ public class HudLogoutTests : IClassFixture<WorldBoot>
 	{
 		// The player reads the achievement the login brought (its toast goes) and logs out.
 		Assert.True(HudClicks.RunUntil(() => ((UILabel)UIManager.Instance.root.FindWidget("NotificationNumber")).text == "1" && UIManager.Instance.root.FindWidget("root uiwidget Achievement_Layout") == null, 900));
-		HudClicks.Click("Logout", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
+		// The logout asks first; staying closes the question.
+		HudClicks.Click("Logout", () => Shows("Log out?"));
+		HudClicks.Click("Logout No", () => !Shows("Log out?") && Shows("[Journal]"));
+		// A moment later, as a person's hand, the logout again.
+		HudClicks.RunUntil(() => false, 30);
+		HudClicks.Click("Logout", () => Shows("Log out?"));
+		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
 		Assert.Contains("[Play Now]", GameHost.ScreenText());
 	}
 }
