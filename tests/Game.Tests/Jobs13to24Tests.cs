@@ -194,6 +194,8 @@ public class Jobs13to24Tests : IDisposable
 		FriendManager.Instance.UpdatePlayerList(bud);
 		Assert.Null(FriendManager.Instance.GetFriendName(bud));
 		Assert.Null(FriendManager.Instance.GetFriendName(new GSFOID(4, 1, 1, 9)));
+		// The list it keeps goes, as a logout's does (ClientManager.cs:986).
+		FriendManager.Instance.CleanUp();
 	}
 
 	// Job 24: Dress-up, avatar & outfits
