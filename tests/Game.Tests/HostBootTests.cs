@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,34 +8,17 @@ using Xunit;
 /// </summary>
 public class HostBootTests : IDisposable
 {
-	private readonly GameServer mServer;
-
-	public HostBootTests()
-	{
-		mServer = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
-		mServer.Start(8182);
-		PlayerLoop.Reset();
-	}
+	// The game boots with the game's config on free ports, to the login screen.
+	private readonly WorldBoot mBoot = new WorldBoot(false);
 
 	public void Dispose()
 	{
-		// The user logs out, which clears what the login set up; a test that stops mid-load also
-		// leaves clicks off until the loading screen goes.
-		if (ClientManager.Instance != null && GameSettings.isLoggedIn)
-		{
-			ClientManager.Instance.Logout(false);
-			for (int i = 0; i < 5; i++) GameHost.Step();
-		}
-		Mouse.Instance.clickingEnabled = true;
-		PlayerLoop.Reset();
-		mServer.Stop();
+		mBoot.Dispose();
 	}
 
 	[Fact]
 	public void BootsPastTheServerChecksRefusesAWrongPasswordAndLogsIn()
 	{
-		GameHost.Boot(FindProjectRoot());
-		Assert.True(RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
 		Assert.False(GameSettings.isServerDown);
 		Assert.Contains("[Play Now]", GameHost.ScreenText());
 
@@ -71,7 +53,7 @@ public class HostBootTests : IDisposable
 		NotificationService<GSFClientNotify>.AddListener("GSFChatNotify", n => handed = n);
 		Assert.True(RunUntil(() => synced, 1500));
 		Assert.NotNull(GameObject.Find("LoadingScreen"));
-		mServer.Notify(new GSFChatNotify("hello", new GSFOID(4, 70, 0, 1), null, new GSFOID(4, 1, 1, 2), new System.Collections.Generic.List<string>(), 0));
+		mBoot.Server.Notify(new GSFChatNotify("hello", new GSFOID(4, 70, 0, 1), null, new GSFOID(4, 1, 1, 2), new System.Collections.Generic.List<string>(), 0));
 		Assert.True(RunUntil(() => handed != null, 300));
 		Assert.Equal("hello", ((GSFChatNotify.GSFRequest)((GSFChatNotify)handed).Body).msg);
 
@@ -89,21 +71,6 @@ public class HostBootTests : IDisposable
 
 	private bool RunUntil(Func<bool> done, int frames)
 	{
-		for (int i = 0; i < frames; i++)
-		{
-			if (done()) return true;
-			GameHost.Step();
-			System.Threading.Thread.Sleep(2);
-		}
-		return done();
-	}
-
-	private static string FindProjectRoot()
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-		{
-			if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return dir.FullName;
-		}
-		throw new DirectoryNotFoundException("Assets/Resources");
+		return mBoot.RunUntil(done, frames);
 	}
 }

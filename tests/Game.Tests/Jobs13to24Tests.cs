@@ -194,6 +194,8 @@ public class Jobs13to24Tests : IDisposable
 		FriendManager.Instance.UpdatePlayerList(bud);
 		Assert.Null(FriendManager.Instance.GetFriendName(bud));
 		Assert.Null(FriendManager.Instance.GetFriendName(new GSFOID(4, 1, 1, 9)));
+		// The list it keeps goes, as a logout's does (ClientManager.cs:986).
+		FriendManager.Instance.CleanUp();
 	}
 
 	// Job 24: Dress-up, avatar & outfits
@@ -275,6 +277,8 @@ public class Jobs13to24Tests : IDisposable
 			Assert.NotNull(InventoryManager.Instance.GetItemById(new GSFOID(4, 50, 0, 4)));	// the shirt is owned, only not shown here
 			Assert.Equal(ItemCategory.Clothing, InventoryManager.GetItemType(new GSFOID(4, 20, 0, 2)));
 		});
+		// What a logout clears (ClientManager.cs:978): a later login loads its own categories and items.
+		InventoryManager.Instance.CleanUp();
 	}
 
 	/// <summary>A new temporary folder holding one text file (path under it, text); Directory.Delete it when done.</summary>

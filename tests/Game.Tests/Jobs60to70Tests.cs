@@ -326,7 +326,9 @@ public class Jobs60to70Tests : IDisposable
 			Assert.False(ResolutionManager.Instance.playerNames);
 			Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.playerNames);
 			Assert.False(EntityName.ShowAll);
+			// The window goes with its scripts, which take back the click events they registered.
 			ui.root.FindWidget("root uiwidget Settings_Layout").DestroySelf();
+			Frames(1);
 		}
 		finally
 		{
