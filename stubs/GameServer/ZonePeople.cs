@@ -69,15 +69,17 @@ public static class ZonePeople
 	}
 
 	/// <summary>
-	/// The player's missions in the state the request asks for (ALL: every one) under the
-	/// hierarchies it names (the quest's rule components, "Activity.Goal" for Activity, Goal, ...).
+	/// The player's missions that the request asks for: a mission whose quest names its place in
+	/// the rules (its rule components, "Activity.Goal" for Activity, Goal, ...) is sent when it is
+	/// under a hierarchy the request names and in the state it asks for (ALL: any).
 	/// </summary>
 	public static GSFGetPlayerMissionsSvc.GSFResponse InState(GSFGetPlayerMissionsSvc.GSFResponse missions, GSFGetPlayerMissionsSvc.GSFRequest asked)
 	{
 		string state = ((GSFGetPlayerQuestAction)asked.action).ToString();
 		missions.playerMissions = missions.playerMissions == null ? new List<GSFPlayerQuest>() : missions.playerMissions.FindAll(mission =>
-			(asked.action == 0 || mission.questStateName == state) &&
-			asked.hierarchies.Exists(hierarchy => (string.Join(".", mission.quest.ruleProperty.components) + ".").StartsWith(hierarchy + ".")));
+			mission.quest.ruleProperty == null || mission.quest.ruleProperty.components == null ||
+			((asked.action == 0 || mission.questStateName == state) &&
+			asked.hierarchies.Exists(hierarchy => (string.Join(".", mission.quest.ruleProperty.components) + ".").StartsWith(hierarchy + "."))));
 		return missions;
 	}
 

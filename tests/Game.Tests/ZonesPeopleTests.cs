@@ -72,6 +72,9 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && Landed(), 1500));
 		Assert.Equal("Pick up shells", TaskController.Instance.currentMission.TaskTitle);
 		Assert.Equal(new GSFOID(4, 53, 0, 211), TaskController.Instance.currentMission.PlayerQuestId);
+		// The player quits it (a mission outlives the logout).
+		TaskController.Instance.QuitTask(TaskController.Instance.currentMission);
+		Assert.Null(TaskController.Instance.currentMission);
 	}
 
 	[Fact]
