@@ -102,6 +102,11 @@ public static class GameHost
 				// moves a transform of its own (AngleViewCamera.cs:242).
 				new GameObject("AngleViewCamera").AddComponent<AngleViewCamera>().transform.parent = prefab.transform;
 				break;
+			case "RewardSequence_Package":
+				// A reward sequence's stage: the camera that RewardSequenceManager.cs:365-381 takes
+				// from its children and finds by the name "Camera".
+				new GameObject("Camera").AddComponent<Camera>().transform.parent = prefab.transform;
+				break;
 			case "taskIcon":
 				// The task icon over an NPC: the renderer whose texture region NPCController.cs:1338 picks.
 				prefab.AddComponent<MeshRenderer>();

@@ -78,7 +78,7 @@ public class ZonesPeopleTests : IDisposable
 	}
 
 	[Fact]
-	public void ClickingSandyOffersHerTaskAndAcceptStartsItInTheJobFrame()
+	public void ClickingSandyOffersHerTaskAcceptStartsItAndTheDoneTaskPlaysHerRewardSequence()
 	{
 		GameHost.Click("ZoneBtn");
 		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
@@ -95,6 +95,15 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
 		Assert.True(UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout").visible);
 		Assert.Equal("Shells for Sandy", ((UITextArea)UIManager.Instance.root.FindWidget("TaskHeaderName")).text);
+
+		// The shells collected (the rule's completion), the player goes back to Sandy for the reward.
+		TaskController.Instance.CompleteTask(null);
+		Assert.True(RunUntil(() => TaskController.Instance.currentTask.Status == Task.StatusType.GoToNpc, 300));
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskReward_Layout") != null, 600));
+		// Her reward sequence: the reward screen with her thanks and the task's award.
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Thank you! These are lovely shells."), 600));
+		Assert.Contains("x15", GameHost.ScreenText());
 	}
 
 	[Fact]
