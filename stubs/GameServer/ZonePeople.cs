@@ -61,10 +61,10 @@ public static class ZonePeople
 		return new GSFPlayerMoveNotify(BudId, null, false, new List<GSFPosition>() { Position(from, 0), Position(from + 100, 500) }, Facing(), Facing(), 0);
 	}
 
-	/// <summary>The NPCs of the answer that stand in the zone asked for.</summary>
+	/// <summary>The NPCs of the answer that stand in the zone asked for (no zone: all of them).</summary>
 	public static GSFGetPlayerNpcsSvc.GSFResponse InZone(GSFGetPlayerNpcsSvc.GSFResponse npcs, GSFOID zoneId)
 	{
-		npcs.npcs = npcs.npcs == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => npc.zoneId == zoneId);
+		npcs.npcs = npcs.npcs == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => zoneId == null || npc.zoneId == zoneId);
 		return npcs;
 	}
 

@@ -138,6 +138,17 @@ public class ZonesPeopleTests : IDisposable
 		PlayerReportManager.Instance.reportedUsers.Clear();
 	}
 
+	[Fact]
+	public void RelationshipsButtonListsTheNpcsWithTheirSkillsAndLevels()
+	{
+		GameHost.Click("RelationshipBtn");
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Sandy"), 300));
+		string screen = GameHost.ScreenText();
+		Assert.Contains("Sandy\nFishing\n2\n[GoBTN]", screen);
+		Assert.Contains("Mo\nGardening\n1\n[GoBTN]", screen);
+		Assert.True(USRelationshipPanel.Instance.PanelVisible);
+	}
+
 	private static NPCController Npc(string name)
 	{
 		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
