@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Bud's GSFAddPlayerNotify once ENTER_BUILDING has entered the zone's location (the client
 /// forgets the players it knew as it enters); each move the client reports there gets Bud's next step
 /// (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request names,
-/// GET_PLAYER_MISSIONS with the missions in the state asked for, GET_PLAYER_MISSION_DETAIL with a
+/// GET_PLAYER_MISSIONS with the missions (of the hierarchies asked for) in the state asked for, GET_PLAYER_MISSION_DETAIL with a
 /// mission of GET_PLAYER_MISSIONS and its steps, GET_RULE_INSTANCE_INFO_LIST with a rule property
 /// for each quest asked about.
 /// </summary>
@@ -69,17 +69,13 @@ public static class ZonePeople
 	}
 
 	/// <summary>
-	/// The player's missions that the request asks for: a mission whose quest names its place in
-	/// the rules (its rule components, "Activity.Goal" for Activity, Goal, ...) is sent when it is
-	/// under a hierarchy the request names and in the state it asks for (ALL: any).
+	/// The player's missions in the state the request asks for (ALL: any); a mission whose quest
+	/// names no place in the rules (no rule components) is sent whatever its state.
 	/// </summary>
-	public static GSFGetPlayerMissionsSvc.GSFResponse InState(GSFGetPlayerMissionsSvc.GSFResponse missions, GSFGetPlayerMissionsSvc.GSFRequest asked)
+	public static GSFGetPlayerMissionsSvc.GSFResponse InState(GSFGetPlayerMissionsSvc.GSFResponse missions, int action)
 	{
-		string state = ((GSFGetPlayerQuestAction)asked.action).ToString();
-		missions.playerMissions = missions.playerMissions == null ? new List<GSFPlayerQuest>() : missions.playerMissions.FindAll(mission =>
-			mission.quest.ruleProperty == null || mission.quest.ruleProperty.components == null ||
-			((asked.action == 0 || mission.questStateName == state) &&
-			asked.hierarchies.Exists(hierarchy => (string.Join(".", mission.quest.ruleProperty.components) + ".").StartsWith(hierarchy + "."))));
+		string state = ((GSFGetPlayerQuestAction)action).ToString();
+		missions.playerMissions.RemoveAll(mission => action != 0 && mission.questStateName != state && mission.quest.ruleProperty != null && mission.quest.ruleProperty.components != null);
 		return missions;
 	}
 
