@@ -298,6 +298,8 @@ public class GameServer
 			return Response(header, ZonePeople.Detail((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse)), ((GSFGetPlayerMissionDetailSvc.GSFRequest)request.Body).playerMissionID));
 		case GSFUserMessageTypes.GET_RULE_INSTANCE_INFO_LIST:
 			return Response(header, ZonePeople.ForEach((GSFGetRuleInstanceInfoListSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetRuleInstanceInfoListSvc.GSFRequest)request.Body).objectIDs));
+		case GSFUserMessageTypes.GET_NPCS:
+			return Response(header, ZonePeople.Named((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_NPCS, typeof(GSFGetPlayerNpcsSvc.GSFResponse)), (GSFGetNpcsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body), ((GSFGetNpcsSvc.GSFRequest)request.Body).npcIDs));
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		}

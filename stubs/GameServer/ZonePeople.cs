@@ -4,11 +4,12 @@ using System.Collections.Generic;
 /// <summary>
 /// Bud is in the zone: a player whom INIT_LOCATION gave a zone instance gets, on the sync session,
 /// Bud's GSFAddPlayerNotify once ENTER_BUILDING has entered the zone's location (the client
-/// forgets the players it knew as it enters); each move the client reports there gets Bud's next step
-/// (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request names,
-/// GET_PLAYER_MISSIONS with the missions (of the hierarchies asked for) in the state asked for, GET_PLAYER_MISSION_DETAIL with a
-/// mission of GET_PLAYER_MISSIONS and its steps, GET_RULE_INSTANCE_INFO_LIST with a rule property
-/// for each quest asked about.
+/// forgets the players it knew as it enters); each move the client reports there gets Bud's next
+/// step (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request
+/// names, GET_NPCS with those of them it names, GET_PLAYER_MISSIONS with the missions (of the
+/// hierarchies asked for) in the state asked for, GET_PLAYER_MISSION_DETAIL with a mission of
+/// GET_PLAYER_MISSIONS and its steps, GET_RULE_INSTANCE_INFO_LIST with a rule property for each
+/// quest asked about.
 /// </summary>
 public static class ZonePeople
 {
@@ -66,6 +67,13 @@ public static class ZonePeople
 	{
 		npcs.npcs = npcs.npcs == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => zoneId == null || npc.zoneId == zoneId);
 		return npcs;
+	}
+
+	/// <summary>The NPCs of the player's answer that the request names.</summary>
+	public static GSFGetNpcsSvc.GSFResponse Named(GSFGetPlayerNpcsSvc.GSFResponse npcs, GSFGetNpcsSvc.GSFResponse named, List<GSFOID> npcIDs)
+	{
+		named.npcs = npcs.npcs == null || npcIDs == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => npcIDs.Contains(npc.oid));
+		return named;
 	}
 
 	/// <summary>
