@@ -287,15 +287,9 @@ public class GameServer
 			EchoChat(connection, (GSFSendMessageSvc.GSFRequest)request.Body);
 			break;
 		case GSFUserMessageTypes.GET_PLAYER_MISSIONS:
-			return Response(header, Fill(ZonePeople.InState((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(header.msgType, responseType), (GSFGetPlayerMissionsSvc.GSFRequest)request.Body), request.Body));
-		case GSFUserMessageTypes.GET_PLAYER_MISSION_DETAIL:
-			return Response(header, ZonePeople.Detail((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse)), ((GSFGetPlayerMissionDetailSvc.GSFRequest)request.Body).playerMissionID));
-		case GSFUserMessageTypes.GET_RULE_INSTANCE_INFO_LIST:
-			return Response(header, ZonePeople.ForEach((GSFGetRuleInstanceInfoListSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetRuleInstanceInfoListSvc.GSFRequest)request.Body).objectIDs));
-		case GSFUserMessageTypes.GET_PLAYER_NPCS:
-			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
-		case GSFUserMessageTypes.GET_NPCS:
-			return Response(header, ZonePeople.Named((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_NPCS, typeof(GSFGetPlayerNpcsSvc.GSFResponse)), ((GSFGetNpcsSvc.GSFRequest)request.Body).npcIDs));
+			GSFGetPlayerMissionsSvc.GSFResponse missions = (GSFGetPlayerMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			missions.playerMissions.RemoveAll(m => !InHierarchies(m.quest, ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).hierarchies));
+			return Response(header, ZonePeople.InState(missions, ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).action));
 		case GSFUserMessageTypes.GET_CMS_MISSIONS:
 			GSFGetCmsMissionsSvc.GSFResponse cms = (GSFGetCmsMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
 			cms.missions.RemoveAll(m => !InHierarchies(m, ((GSFGetCmsMissionsSvc.GSFRequest)request.Body).hierarchies));
@@ -321,6 +315,14 @@ public class GameServer
 				avatar.avatarItems.AddRange(owned.FindAll(i => connection.worn.Exists(w => w == i.oid)));
 			}
 			return Response(header, avatar);
+		case GSFUserMessageTypes.GET_PLAYER_MISSION_DETAIL:
+			return Response(header, ZonePeople.Detail((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse)), ((GSFGetPlayerMissionDetailSvc.GSFRequest)request.Body).playerMissionID));
+		case GSFUserMessageTypes.GET_RULE_INSTANCE_INFO_LIST:
+			return Response(header, ZonePeople.ForEach((GSFGetRuleInstanceInfoListSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetRuleInstanceInfoListSvc.GSFRequest)request.Body).objectIDs));
+		case GSFUserMessageTypes.GET_NPCS:
+			return Response(header, ZonePeople.Named((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_NPCS, typeof(GSFGetPlayerNpcsSvc.GSFResponse)), (GSFGetNpcsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body), ((GSFGetNpcsSvc.GSFRequest)request.Body).npcIDs));
+		case GSFUserMessageTypes.GET_PLAYER_NPCS:
+			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		}
 		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
 	}

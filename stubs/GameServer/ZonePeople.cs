@@ -4,12 +4,12 @@ using System.Collections.Generic;
 /// <summary>
 /// Bud is in the zone: a player whom INIT_LOCATION gave a zone instance gets, on the sync session,
 /// Bud's GSFAddPlayerNotify once ENTER_BUILDING has entered the zone's location (the client
-/// forgets the players it knew as it enters); each move the client reports there gets Bud's next step
-/// (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request names,
-/// GET_NPCS with those of them it names by id,
-/// GET_PLAYER_MISSIONS with the missions in the state asked for, GET_PLAYER_MISSION_DETAIL with a
-/// mission of GET_PLAYER_MISSIONS and its steps, GET_RULE_INSTANCE_INFO_LIST with a rule property
-/// for each quest asked about.
+/// forgets the players it knew as it enters); each move the client reports there gets Bud's next
+/// step (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request
+/// names, GET_NPCS with those of them it names, GET_PLAYER_MISSIONS with the missions (of the
+/// hierarchies asked for) in the state asked for, GET_PLAYER_MISSION_DETAIL with a mission of
+/// GET_PLAYER_MISSIONS and its steps, GET_RULE_INSTANCE_INFO_LIST with a rule property for each
+/// quest asked about.
 /// </summary>
 public static class ZonePeople
 {
@@ -62,30 +62,28 @@ public static class ZonePeople
 		return new GSFPlayerMoveNotify(BudId, null, false, new List<GSFPosition>() { Position(from, 0), Position(from + 100, 500) }, Facing(), Facing(), 0);
 	}
 
-	/// <summary>The NPCs of the answer that stand in the zone asked for.</summary>
+	/// <summary>The NPCs of the answer that stand in the zone asked for (no zone: all of them).</summary>
 	public static GSFGetPlayerNpcsSvc.GSFResponse InZone(GSFGetPlayerNpcsSvc.GSFResponse npcs, GSFOID zoneId)
 	{
-		npcs.npcs = npcs.npcs == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => npc.zoneId == zoneId);
+		npcs.npcs = npcs.npcs == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => zoneId == null || npc.zoneId == zoneId);
 		return npcs;
 	}
 
-	/// <summary>The NPCs of the zones' answer (GET_PLAYER_NPCS) that the request names by id.</summary>
-	public static GSFGetNpcsSvc.GSFResponse Named(GSFGetPlayerNpcsSvc.GSFResponse npcs, List<GSFOID> ids)
+	/// <summary>The NPCs of the player's answer that the request names.</summary>
+	public static GSFGetNpcsSvc.GSFResponse Named(GSFGetPlayerNpcsSvc.GSFResponse npcs, GSFGetNpcsSvc.GSFResponse named, List<GSFOID> npcIDs)
 	{
-		GSFGetNpcsSvc.GSFResponse named = new GSFGetNpcsSvc.GSFResponse();
-		named.npcs = npcs.npcs == null || ids == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => ids.Contains(npc.oid));
+		named.npcs = npcs.npcs == null || npcIDs == null ? new List<GSFNPC>() : npcs.npcs.FindAll(npc => npcIDs.Contains(npc.oid));
 		return named;
 	}
 
 	/// <summary>
-	/// The player's missions in the state the request asks for (ALL: every one) under the
-	/// hierarchies it names (the quest's rule components, "Activity.Goal" for Activity, Goal, ...).
+	/// The player's missions in the state the request asks for (ALL: any); a mission whose quest
+	/// names no place in the rules (no rule components) is sent whatever its state.
 	/// </summary>
-	public static GSFGetPlayerMissionsSvc.GSFResponse InState(GSFGetPlayerMissionsSvc.GSFResponse missions, GSFGetPlayerMissionsSvc.GSFRequest asked)
+	public static GSFGetPlayerMissionsSvc.GSFResponse InState(GSFGetPlayerMissionsSvc.GSFResponse missions, int action)
 	{
-		string state = ((GSFGetPlayerQuestAction)asked.action).ToString();
-		missions.playerMissions = missions.playerMissions == null ? new List<GSFPlayerQuest>() : missions.playerMissions.FindAll(mission =>
-			(asked.action == 0 || mission.questStateName == state) && GameServer.InHierarchies(mission.quest, asked.hierarchies));
+		string state = ((GSFGetPlayerQuestAction)action).ToString();
+		missions.playerMissions.RemoveAll(mission => action != 0 && mission.questStateName != state && mission.quest.ruleProperty != null && mission.quest.ruleProperty.components != null);
 		return missions;
 	}
 

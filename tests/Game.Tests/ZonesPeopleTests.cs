@@ -75,10 +75,13 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && Landed(), 1500));
 		Assert.Equal("Pick up shells", TaskController.Instance.currentMission.TaskTitle);
 		Assert.Equal(new GSFOID(4, 53, 0, 211), TaskController.Instance.currentMission.PlayerQuestId);
+		// The player quits it (a mission outlives the logout).
+		TaskController.Instance.QuitTask(TaskController.Instance.currentMission);
+		Assert.Null(TaskController.Instance.currentMission);
 	}
 
 	[Fact]
-	public void ClickingSandyOffersHerTaskAndAcceptStartsItInTheJobFrame()
+	public void ClickingSandyOffersHerTaskAcceptStartsItAndTheDoneTaskPlaysHerRewardSequence()
 	{
 		GameHost.Click("ZoneBtn");
 		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
@@ -95,6 +98,15 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
 		Assert.True(UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout").visible);
 		Assert.Equal("Shells for Sandy", ((UITextArea)UIManager.Instance.root.FindWidget("TaskHeaderName")).text);
+
+		// The shells collected (the rule's completion), the player goes back to Sandy for the reward.
+		TaskController.Instance.CompleteTask(null);
+		Assert.True(RunUntil(() => TaskController.Instance.currentTask.Status == Task.StatusType.GoToNpc, 300));
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskReward_Layout") != null, 600));
+		// Her reward sequence: the reward screen with her thanks and the task's award.
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Thank you! These are lovely shells."), 600));
+		Assert.Contains("x15", GameHost.ScreenText());
 	}
 
 	[Fact]
@@ -127,6 +139,17 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
 		Assert.Contains("only send one report per person", GameHost.ScreenText());
 		PlayerReportManager.Instance.reportedUsers.Clear();
+	}
+
+	[Fact]
+	public void RelationshipsButtonListsTheNpcsWithTheirSkillsAndLevels()
+	{
+		GameHost.Click("RelationshipBtn");
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Sandy"), 300));
+		string screen = GameHost.ScreenText();
+		Assert.Contains("Sandy\nFishing\n2\n[GoBTN]", screen);
+		Assert.Contains("Mo\nGardening\n1\n[GoBTN]", screen);
+		Assert.True(USRelationshipPanel.Instance.PanelVisible);
 	}
 
 	private static NPCController Npc(string name)
