@@ -157,7 +157,7 @@ public static class GameHost
 				// VotingItem finds its icons, counter and the two triggers by name (votingItem.cs:18-38);
 				// a click on the sign runs the trigger's scripts, the vote (LDSimpleTrigger.cs:232-262).
 				foreach (string icon in new string[] { "votingIcon", "taskIcon" }) new GameObject(icon).transform.parent = prefab.transform;
-				prefab.AddComponent<BoxCollider>();
+				prefab.AddComponent<BoxCollider>().isTrigger = true;
 				prefab.AddComponent<CounterUpdater>();
 				prefab.AddComponent<VotingItem>().scriptName = "vote";
 				LDSimpleTrigger click = prefab.AddComponent<LDSimpleTrigger>();

@@ -32,6 +32,8 @@ public class HomeGamesTests : IDisposable
 			GameHost.Step();
 		}
 		Debugger.Instance.isEnabled = false;
+		// A mini-game keeps the player across its scene (MiniGameManager.PostSceneLoad).
+		PlayerController.DontDestroy = false;
 		GameSettings.isIntro = false;
 		BuilderOptions.Instance.CleanUp();
 		Mouse.Instance.clickingEnabled = true;
@@ -153,11 +155,50 @@ public class HomeGamesTests : IDisposable
 		Assert.True(RunUntil(() => GameObject.Find("_MiniGame") != null && MiniGameServiceManager.Instance.currentGameId != null, 1500));
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget MiniGameStart_Layout"));
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget microAngryNix_layout") != null, 300));
+		// The game's screen starts on the next frame (its own sounds are bundle content).
+		RunUntil(() => false, 5);
 		Assert.Equal(new GSFOID(4, 30, 0, 5), MiniGameServiceManager.Instance.currentGameId);
 
 		// The game's end reaches the server, which frees the trigger for the next game.
 		MiniGameServiceManager.Instance.EndGame(true, 10, null);
 		Assert.True(RunUntil(() => MiniGameServiceManager.Instance.currentGameId == null, 200));
+	}
+
+	// Job 46: a task item whose parsed configuration names the memo microgame starts it on a
+	// click, with the HUD in the microgame menu while it runs; its exit ends it and leaves the menu.
+	[Fact]
+	public void ATaskItemsMicrogameStartsOnAClickInTheMicrogameMenuAndItsExitLeavesIt()
+	{
+		LogInToYard();
+		TreeNode items = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Items\n{\nItem\n{\nid = acorn\ngsfoid = 1234\nassetbundle = Acorn.unity3d\ncollectamount = 1\nmicrogame = Memotest\nmicrogame_configuration\n{\ntrigger_type = OnClickObject\ndisable_player = true\n}\n}\n}\n"));
+		TaskObjectInfo info = new TaskItemsParser(items).Items[0];
+		GameObject acorn = new GameObject("Acorn");
+		acorn.transform.position = new Vector3(1.5f, 0.5f, 1f);
+		acorn.AddComponent<BoxCollider>().isTrigger = true;
+		acorn.AddComponent<LDSimpleTrigger>();
+		TaskActionItem item = acorn.AddComponent<TaskActionItem>();
+		item.microgame = TaskActionItem.CreateMicrogame(info.MicroGameType, info.MicroGameConfiguration);
+		try
+		{
+			Assert.IsType<MicroGameStarter<MemoGame>>(item.microgame);
+			GameHost.TypeLine("click-object Acorn");
+			Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("MemoCell 1-1") != null, 100));
+			Assert.Equal(HUDManager.MenuState.Microgame, HUDManager.Instance.GetCurrentMenu());
+			Assert.Same(acorn, TaskActionItem.ActiveTaskActionItem);
+
+			GameHost.TypeLine("click Exit Button");
+			Assert.True(RunUntil(() => TaskActionItem.ActiveTaskActionItem == null, 300));
+			Assert.NotEqual(HUDManager.MenuState.Microgame, HUDManager.Instance.GetCurrentMenu());
+		}
+		finally
+		{
+			// The item goes, and the pause the memo board put on the player and the game.
+			UnityEngine.Object.Destroy(acorn);
+			TaskActionItem.ResetGameStarted();
+			PlayerController.IsUIPaused = false;
+			MiniGameManager.Instance.UnpauseGame();
+			RunUntil(() => false, 5);
+		}
 	}
 
 	private static bool InWorld()
@@ -203,6 +244,8 @@ public class HomeGamesTests : IDisposable
 
 	private void BootToLogin()
 	{
+		// A login screen that an earlier boot left keeps its key (USLoginScreen.cs:10).
+		Keyboard.Instance.RemoveOnKey(100001);
 		GameHost.Boot(FindProjectRoot());
 		Assert.True(RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
 	}
