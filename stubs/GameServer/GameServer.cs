@@ -253,8 +253,57 @@ public class GameServer
 				mSyncTokens[connection.playerId.ToLong()] = location.syncServerToken;
 			}
 			return Response(header, location);
+		case GSFUserMessageTypes.SEND_MESSAGE:
+			EchoChat(connection, (GSFSendMessageSvc.GSFRequest)request.Body);
+			break;
+		case GSFUserMessageTypes.GET_PLAYER_MISSIONS:
+			GSFGetPlayerMissionsSvc.GSFResponse missions = (GSFGetPlayerMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			missions.playerMissions.RemoveAll(m => !InHierarchies(m.quest, ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).hierarchies));
+			return Response(header, missions);
+		case GSFUserMessageTypes.GET_CMS_MISSIONS:
+			GSFGetCmsMissionsSvc.GSFResponse cms = (GSFGetCmsMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			cms.missions.RemoveAll(m => !InHierarchies(m, ((GSFGetCmsMissionsSvc.GSFRequest)request.Body).hierarchies));
+			return Response(header, cms);
 		}
 		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
+	}
+
+	/// <summary>
+	/// A mission belongs to a hierarchy ("Activity.Achievement") when its rule's components start
+	/// with that path; a request naming no hierarchy, or a mission whose rule names no path, takes
+	/// every one.
+	/// </summary>
+	private static bool InHierarchies(GSFQuest quest, List<string> hierarchies)
+	{
+		if (hierarchies == null || hierarchies.Count == 0 || quest == null || quest.ruleProperty == null || quest.ruleProperty.components == null)
+		{
+			return true;
+		}
+		string path = string.Join(".", quest.ruleProperty.components) + ".";
+		return hierarchies.Exists(h => path.StartsWith(h + "."));
+	}
+
+	/// <summary>
+	/// A line sent to a channel (not to one player) comes back to the players' sessions as the
+	/// channel's chat notify, from its sender.
+	/// </summary>
+	private void EchoChat(Connection sender, GSFSendMessageSvc.GSFRequest chat)
+	{
+		if (chat.recipientId != null)
+		{
+			return;
+		}
+		GSFChatNotify notify = new GSFChatNotify(chat.message, chat.typeId, chat.playerChatGroupId, sender.playerId, new List<string>(), 0);
+		lock (mConnections)
+		{
+			foreach (Connection connection in mConnections)
+			{
+				if (!connection.sync && connection.playerId != null)
+				{
+					connection.Write(notify);
+				}
+			}
+		}
 	}
 
 	/// <summary>
