@@ -240,6 +240,10 @@ public class HomeGamesTests : IDisposable
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
 		Assert.True(RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
+		// The announcements that open after the landing are closed first.
+		Assert.True(RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600));
+		GameHost.TypeLine("click Red Button");
+		Assert.True(RunUntil(() => USLoginAnnouncementInterface.Instance == null || !USLoginAnnouncementInterface.Instance.owner.visible, 100));
 	}
 
 	private void BootToLogin()
