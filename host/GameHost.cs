@@ -110,6 +110,10 @@ public static class GameHost
 				// item reaches its menu only through the mouse hooks it adds in OnEnable
 				// (RadialMenuManager.cs:172-180, 213-217; MouseStateRelease.cs:202).
 				new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
+				// The QA tools, which no code adds: their menus (QADevToolsMenu.cs:71) open on the
+				// keys it listens for once added (QAToolsManager.cs:25-37), behind the game's debug
+				// setting; PlayerController.cs:1373 asks it for the open tool.
+				new GameObject("QAToolsManager").AddComponent<QAToolsManager>();
 				if (name == "Home_Yard")
 				{
 					// The yard's ground, where the builder looks for the area under the player
@@ -191,7 +195,7 @@ public static class GameHost
 				// VotingItem finds its icons, counter and the two triggers by name (votingItem.cs:18-38);
 				// a click on the sign runs the trigger's scripts, the vote (LDSimpleTrigger.cs:232-262).
 				foreach (string icon in new string[] { "votingIcon", "taskIcon" }) new GameObject(icon).transform.parent = prefab.transform;
-				prefab.AddComponent<BoxCollider>();
+				prefab.AddComponent<BoxCollider>().isTrigger = true;
 				prefab.AddComponent<CounterUpdater>();
 				prefab.AddComponent<VotingItem>().scriptName = "vote";
 				LDSimpleTrigger click = prefab.AddComponent<LDSimpleTrigger>();
