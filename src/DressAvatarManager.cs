@@ -431,9 +431,10 @@ public class DressAvatarManager : BaseCommunicationManager
 			if (mAvatars == null) {
 				return;
 			}
+			// The cached avatars are kept inactive part by part (AvatarManager.InitAvatarGameObject).
 			for (int i = 0; i < mAvatars.Count; ++i) {
 				if (mAvatars[i] != null && mAvatars[i].avatarGameObj != null) {
-					mAvatars[i].avatarGameObj.SetActive(i == mCurrentAvatar);
+					mAvatars[i].avatarGameObj.SetActiveRecursively(i == mCurrentAvatar);
 				}
 			}
 			AvatarAssets assets = currAvatarAssets;

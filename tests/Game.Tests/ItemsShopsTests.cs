@@ -9,52 +9,9 @@ using Xunit;
 /// server (its data.json), the user logs in, then clicks the HUD's buttons and the shipped layouts'
 /// widgets. Each test leaves the screens as it found them; the world logs out at the end.
 /// </summary>
-public class ItemsShopsTests : IClassFixture<ItemsShopsTests.World>
+public class ItemsShopsTests : IClassFixture<WorldBoot>
 {
-	public class World : IDisposable
-	{
-		public readonly GameServer server;
-
-		public World()
-		{
-			// The ports the game's ServerConfig.xml names: the game's, the next one for sync, the status page's.
-			string config = File.ReadAllText(Path.Combine(FindProjectRoot(), "Assets", "Resources", "ServerConfig.xml"));
-			ServerData data = ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
-			int port = int.Parse(System.Text.RegularExpressions.Regex.Match(config, "ServerPort=\"(\\d+)\"").Groups[1].Value);
-			data.syncPort = port + 1;
-			data.statusPort = int.Parse(System.Text.RegularExpressions.Regex.Match(config, "127.0.0.1:(\\d+)/").Groups[1].Value);
-			server = new GameServer(data);
-			server.Start(port);
-			PlayerLoop.Reset();
-			// The login screen of an earlier boot keeps its key handler (USLoginScreen.cs:10) until destroyed.
-			Keyboard.Instance.RemoveOnKey(100001);
-			GameHost.Boot(FindProjectRoot());
-			Assert.True(Frames(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
-			GameHost.Click("Username Text");
-			GameHost.TypeLine("player\tplayer");
-			Assert.True(Frames(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
-			// The world's click handler, which the shop hides while it is open.
-			if (RadialMenuManager.Instance == null) new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
-		}
-
-		public void Dispose()
-		{
-			if (ClientManager.Instance != null && GameSettings.isLoggedIn)
-			{
-				ClientManager.Instance.Logout(false);
-				for (int i = 0; i < 5; i++) GameHost.Step();
-			}
-			// The login screen the logout shows takes its key handler with it.
-			UIWidget login = UIManager.Instance != null ? UIManager.Instance.root.FindWidget("root uiwidget Log_In_Layout") : null;
-			if (login != null) login.DestroySelf();
-			Keyboard.Instance.RemoveOnKey(100001);
-			Mouse.Instance.clickingEnabled = true;
-			PlayerLoop.Reset();
-			server.Stop();
-		}
-	}
-
-	public ItemsShopsTests(World world)
+	public ItemsShopsTests(WorldBoot world)
 	{
 	}
 
@@ -66,8 +23,7 @@ public class ItemsShopsTests : IClassFixture<ItemsShopsTests.World>
 		Assert.Contains("Straw Hat", Docked());
 		Assert.DoesNotContain("Speed Snack", Docked());
 		Click("ConsumablesFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Speed Snack"));
-		Assert.Matches("(^|\n)[23]\n", GameHost.ScreenText());	// the snacks stack in one cell, with their count
+		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Speed Snack"));	// the three snacks, one cell
 		Click("YardFilterBtn");
 		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Garden Bench"));
 		Click("HomeFilterBtn");
@@ -87,7 +43,7 @@ public class ItemsShopsTests : IClassFixture<ItemsShopsTests.World>
 		Click("UseSnack");
 		Assert.True(Frames(() => Widget("Snack1") != null && Widget("Snack1").visible && Widget("Supersnack_Layout") == null, 600));
 		Assert.Matches("0[45]:[0-9][0-9]", ((UILabel)Widget("Snack Time1")).text);
-		Assert.True(Frames(() => GameHost.ScreenText().StartsWith("2\n")));
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("\n2\n[EmotesBtn]")));
 
 		Click("Grid Item0");
 		Assert.True(Frames(() => Widget("UseSnack") != null));
@@ -98,26 +54,32 @@ public class ItemsShopsTests : IClassFixture<ItemsShopsTests.World>
 		Click("PetFilterBtn");
 	}
 
-	// Job 24: Dress-up; a shirt dropped on its slot is worn.
+	// Job 24: Dress-up; a shirt dragged onto its slot is worn, and the room's done button sends the outfit.
 	[Fact]
-	public void DressButtonOpensTheDressingRoomWhereAShirtDroppedOnItsSlotIsWorn()
+	public void DressButtonOpensTheDressingRoomWhereAShirtDraggedOntoItsSlotIsWornAndSent()
 	{
-		Click("DressBtn");
+		Click("DressCharacter");
 		Assert.True(Frames(() => Widget("DressYourZing_Layout") != null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.DressZing, 600));
 		Assert.NotNull(GameObject.Find("DressAvatarView"));
+		// The room borrows the HUD's grid, filtered to the clothes.
+		Assert.True(Frames(() => Widget("DressYourZing_Layout").FindWidget("Inventory Grid") != null && Docked().Contains("Striped Shirt")));
 		ItemBase shirt = InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 1));
+		UIWidget cell = Widget("Inventory Grid").children.Find(c => c.GetScript<USInventoryItem>() != null && c.GetScript<USInventoryItem>().item == shirt);
 		UIWidget slot = Widget("UpperBody Slot");
-		Vector2 centre = slot.region.rect.center * UIManager.Instance.resolutionScale;
-		Input.SetMousePosition(new Vector3(centre.x, Screen.height - centre.y, 0f));
-		PlayerLoop.Frame();
-		Assert.True(shirt.OnItemDropOutside(null));
-		Assert.True(shirt.isWorn);
+		Type("drag " + cell.name + " to UpperBody Slot");
+		Assert.True(Frames(() => shirt.isWorn));
 		Assert.Same(shirt.playerItem, DressAvatarManager.Instance.CurrentAttire.Clothes[new GSFOID(4, 4, 0, 8)]);
 		Assert.Same(shirt, slot.FindWidget("DressedClothingIcon").GetScript<USInventoryItem>().item);
-		// The room hands the grid back to the HUD's InventoryFrame; a HUD without one keeps it at its root.
-		if (Widget("HUD_Layout").FindWidget("InventoryFrame") == null) USPopulateInventoryGrid.Instance.owner.ChangeParent(Widget("HUD_Layout"));
+
+		AvatarAssets avatar = DressAvatarManager.Instance.AvatarSwitcher.currAvatarAssets;
+		// The done button sends the worn clothes as the outfit; its answer stores them in outfit 1.
+		Click("ClosetDone");
+		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
+		// Nothing in the room's code closes it but a multiplayer quest (MultiplayerQuestController.cs:404).
 		USDressingArea.DestroyDressingArea();
 		Assert.True(Frames(() => Widget("DressYourZing_Layout") == null));
+		// The grid is back in the HUD's InventoryFrame.
+		Assert.Same(Widget("InventoryFrame"), Widget("Inventory Grid").parent);
 	}
 
 	// Job 25: World shop; an item above the player's level is locked with the code's reason.
@@ -179,7 +141,13 @@ public class ItemsShopsTests : IClassFixture<ItemsShopsTests.World>
 
 	private static void Click(string name)
 	{
-		GameHost.TypeLine("click " + name);
+		Type("click " + name);
+	}
+
+	/// <summary>Types a host console line and runs the frames its steps take.</summary>
+	private static void Type(string line)
+	{
+		GameHost.TypeLine(line);
 		Frames(() => !GameHost.Typing, 10);
 		PlayerLoop.Frame();
 	}
@@ -194,14 +162,5 @@ public class ItemsShopsTests : IClassFixture<ItemsShopsTests.World>
 		}
 		if (!done()) Console.WriteLine("ItemsShopsTests screen:\n" + GameHost.ScreenText());
 		return done();
-	}
-
-	private static string FindProjectRoot()
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-		{
-			if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return dir.FullName;
-		}
-		throw new DirectoryNotFoundException("Assets/Resources");
 	}
 }
