@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +12,8 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 {
 	public ItemsShopsTests(WorldBoot world)
 	{
+		// The inventory comes after the HUD shows.
+		world.RunUntil(() => Docked().Count > 0, 600);
 	}
 
 	// Job 22: Inventory & items
