@@ -266,6 +266,12 @@ public class GameServer
 		case GSFUserMessageTypes.UNDRESS_AVATAR:
 			connection.worn.RemoveAll(w => ((GSFUndressAvatarSvc.GSFRequest)request.Body).inventoryIDs.Exists(i => i == w));
 			break;
+		case GSFUserMessageTypes.ADD_OUTFIT:
+			// A new outfit gets the id the avatar's outfits have in the data, by its number.
+			GSFAddOutfitSvc.GSFResponse outfit = new GSFAddOutfitSvc.GSFResponse();
+			outfit.outfitNo = ((GSFAddOutfitSvc.GSFRequest)request.Body).outfitNo;
+			outfit.playerAvatarOutfitId = new GSFOID(4, 112, 0, outfit.outfitNo);
+			return Response(header, outfit);
 		case GSFUserMessageTypes.GET_AVATAR_ITEMS:
 			GSFGetAvatarItemsSvc.GSFResponse avatar = (GSFGetAvatarItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
 			List<GSFPlayerItem> owned = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems;
