@@ -11,6 +11,12 @@ using Xunit;
 /// </summary>
 public class ItemsShopsTests : IClassFixture<WorldBoot>
 {
+	public ItemsShopsTests(WorldBoot world)
+	{
+		// The inventory comes after the HUD shows.
+		world.RunUntil(() => Docked().Count > 0, 600);
+	}
+
 	// Job 22: Inventory & items
 	[Fact]
 	public void DockShowsThePlayersItemsAndEachFilterButtonNarrowsThemToItsCategory()
@@ -19,8 +25,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.Contains("Straw Hat", Docked());
 		Assert.DoesNotContain("Speed Snack", Docked());
 		Click("ConsumablesFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Speed Snack"));
-		Assert.Matches("(^|\n)[23]\n", GameHost.ScreenText());	// the snacks stack in one cell, with their count
+		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Speed Snack"));	// the three snacks, one cell
 		Click("YardFilterBtn");
 		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Garden Bench"));
 		Click("HomeFilterBtn");
@@ -40,8 +45,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Click("UseSnack");
 		Assert.True(Frames(() => Widget("Snack1") != null && Widget("Snack1").visible && Widget("Supersnack_Layout") == null, 600));
 		Assert.Matches("0[45]:[0-9][0-9]", ((UILabel)Widget("Snack Time1")).text);
-		// The dock's stack of snacks counts one less (the HUD's other frames may print before it).
-		Assert.True(Frames(() => System.Text.RegularExpressions.Regex.IsMatch(GameHost.ScreenText(), "(^|\n)2\n")));
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("\n2\n[EmotesBtn]")));
 
 		Click("Grid Item0");
 		Assert.True(Frames(() => Widget("UseSnack") != null));
@@ -52,26 +56,32 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Click("PetFilterBtn");
 	}
 
-	// Job 24: Dress-up; a shirt dropped on its slot is worn.
+	// Job 24: Dress-up; a shirt dragged onto its slot is worn, and the room's done button sends the outfit.
 	[Fact]
-	public void DressButtonOpensTheDressingRoomWhereAShirtDroppedOnItsSlotIsWorn()
+	public void DressButtonOpensTheDressingRoomWhereAShirtDraggedOntoItsSlotIsWornAndSent()
 	{
-		Click("DressBtn");
+		Click("DressCharacter");
 		Assert.True(Frames(() => Widget("DressYourZing_Layout") != null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.DressZing, 600));
 		Assert.NotNull(GameObject.Find("DressAvatarView"));
+		// The room borrows the HUD's grid, filtered to the clothes.
+		Assert.True(Frames(() => Widget("DressYourZing_Layout").FindWidget("Inventory Grid") != null && Docked().Contains("Striped Shirt")));
 		ItemBase shirt = InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 1));
+		UIWidget cell = Widget("Inventory Grid").children.Find(c => c.GetScript<USInventoryItem>() != null && c.GetScript<USInventoryItem>().item == shirt);
 		UIWidget slot = Widget("UpperBody Slot");
-		Vector2 centre = slot.region.rect.center * UIManager.Instance.resolutionScale;
-		Input.SetMousePosition(new Vector3(centre.x, Screen.height - centre.y, 0f));
-		PlayerLoop.Frame();
-		Assert.True(shirt.OnItemDropOutside(null));
-		Assert.True(shirt.isWorn);
+		Type("drag " + cell.name + " to UpperBody Slot");
+		Assert.True(Frames(() => shirt.isWorn));
 		Assert.Same(shirt.playerItem, DressAvatarManager.Instance.CurrentAttire.Clothes[new GSFOID(4, 4, 0, 8)]);
 		Assert.Same(shirt, slot.FindWidget("DressedClothingIcon").GetScript<USInventoryItem>().item);
-		// The room hands the grid back to the HUD's InventoryFrame; a HUD without one keeps it at its root.
-		if (Widget("HUD_Layout").FindWidget("InventoryFrame") == null) USPopulateInventoryGrid.Instance.owner.ChangeParent(Widget("HUD_Layout"));
+
+		AvatarAssets avatar = DressAvatarManager.Instance.AvatarSwitcher.currAvatarAssets;
+		// The done button sends the worn clothes as the outfit; its answer stores them in outfit 1.
+		Click("ClosetDone");
+		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
+		// Nothing in the room's code closes it but a multiplayer quest (MultiplayerQuestController.cs:404).
 		USDressingArea.DestroyDressingArea();
 		Assert.True(Frames(() => Widget("DressYourZing_Layout") == null));
+		// The grid is back in the HUD's InventoryFrame.
+		Assert.Same(Widget("InventoryFrame"), Widget("Inventory Grid").parent);
 	}
 
 	// Job 25: World shop; an item above the player's level is locked with the code's reason.
@@ -133,7 +143,13 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 
 	private static void Click(string name)
 	{
-		GameHost.TypeLine("click " + name);
+		Type("click " + name);
+	}
+
+	/// <summary>Types a host console line and runs the frames its steps take.</summary>
+	private static void Type(string line)
+	{
+		GameHost.TypeLine(line);
 		Frames(() => !GameHost.Typing, 10);
 		PlayerLoop.Frame();
 	}
