@@ -134,7 +134,10 @@ public class Jobs60to70Tests : IDisposable
 		script.state = ThrowingGameScript.States.Done;
 		game.WinGame();
 		Assert.Equal(ThrowingGameScript.States.Done, script.state);
+		// The layout load the entry queued would reach a UI the exit has let go of: it goes too.
+		object ui = typeof(ThrowingGameMiniGame).GetField("mThrowingGameUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(game);
 		game.ExitGame();
+		DownloadManager.Instance.RemoveCallbackFromQueue((DownloadManager.LoadAssetCallback)Delegate.CreateDelegate(typeof(DownloadManager.LoadAssetCallback), ui, "OnLayoutLoaded"));
 	}
 
 	// Job 63: Minigame: Ice cream (placeholder)
