@@ -317,7 +317,10 @@ public class Jobs49to59Tests
 		Assert.Equal(10, CarTimerGameController.Instance.totalCoinsWithMedals);
 		car.EndGame(40);
 		car.EndGame(25);
+		// The layout load the entry queued would reach a UI the exit has let go of: it goes too.
+		object ui = typeof(CarGameMiniGame).GetField("mCarMiniGameUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(car);
 		car.ExitGame();
+		DownloadManager.Instance.RemoveCallbackFromQueue((DownloadManager.LoadAssetCallback)System.Delegate.CreateDelegate(typeof(DownloadManager.LoadAssetCallback), ui, "OnLayoutLoaded"));
 		Assert.True(GameTestSupport.RunUntil(() => ended));
 		Assert.True(completed);
 		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
