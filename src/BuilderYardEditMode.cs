@@ -55,6 +55,7 @@ public class BuilderYardEditMode : BuilderState
 
 		HUDManager.Instance.HidePortraitAndMiniMap();
         HUDManager.Instance.ToggleYardEditHUD( true );
+        USHomeEditInterface.IsVisible = true;
 
 		itemList.Clear();
 

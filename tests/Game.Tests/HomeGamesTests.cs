@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -60,9 +61,10 @@ public class HomeGamesTests : IDisposable
 	}
 
 	// Job 36: Decorate opens the home edit panel with the builder in its edit mode and the
-	// decoration camera on the yard; Done returns to play and the player's camera.
+	// decoration camera on the yard; a yard item from the dock is placed and saved; Done returns
+	// to play and the player's camera.
 	[Fact]
-	public void DecorateOpensTheHomeEditPanelInEditModeAndDoneReturnsToPlay()
+	public void DecorateOpensTheHomeEditPanelADockItemIsPlacedAndDoneReturnsToPlay()
 	{
 		LogInToYard();
 		GameHost.TypeLine("click DecorateFilterYard");
@@ -71,6 +73,19 @@ public class HomeGamesTests : IDisposable
 		// The yard's ground under the player is the area the decoration camera looks at.
 		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);
 		Assert.True(CameraController.Instance.activeCamera is DecorationCamera);
+		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
+
+		// A yard item dragged from the dock into the yard is placed there and saved
+		// (PLACE_MAZE_ITEM goes out with the item's id, MazeManager.PlaceMazeItem); the panel stays.
+		GameHost.TypeLine("click YardFilterBtn");
+		// The dock's grid shows the yard items on the next frame.
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Grid Item0").GetScript<USInventoryItem>().item is YardItems, 100));
+		List<GSFOID> before = new List<GSFOID>(BuilderOptions.Instance.yardItems);
+		GameHost.TypeLine("drag Grid Item0 to Yard Area");
+		GSFOID placed = null;
+		Assert.True(RunUntil(() => (placed = BuilderOptions.Instance.yardItems.Find(id => !before.Contains(id))) != null, 100));
+		Assert.Contains(placed, BuilderOptions.Instance.builderState.itemList);
+		Assert.Equal("_Yard_Parent", InventoryManager.Instance.GetItemById(placed).placeableObject.transform.parent.name);
 		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
 
 		GameHost.TypeLine("click GreenDoneBTN");
