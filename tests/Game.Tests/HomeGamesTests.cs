@@ -195,6 +195,45 @@ public class HomeGamesTests : IDisposable
 		}
 	}
 
+	// Job 46: a won microgame celebrates in the job frame's boundary, ends, and its win fires the
+	// task item's trigger (in a task, LDSimpleTriggerForTask's addCollectableItem then collects the
+	// item: TaskActionItem.Action).
+	[Fact]
+	public void AWonMicrogameCelebratesInTheJobFrameAndItsWinFiresTheItemsTrigger()
+	{
+		LogInToYard();
+		TreeNode items = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Items\n{\nItem\n{\nid = bell\ngsfoid = 1235\nassetbundle = Bell.unity3d\ncollectamount = 1\nmicrogame = SequenceSimon\nmicrogame_configuration\n{\ntrigger_type = OnClickObject\ndisable_player = true\n}\n}\n}\n"));
+		TaskObjectInfo info = new TaskItemsParser(items).Items[0];
+		GameObject bell = new GameObject("Bell");
+		bell.transform.position = new Vector3(1.5f, 0.5f, 1f);
+		bell.AddComponent<BoxCollider>().isTrigger = true;
+		LDSimpleTriggerForTask trigger = bell.AddComponent<LDSimpleTriggerForTask>();
+		TaskActionItem item = bell.AddComponent<TaskActionItem>();
+		item.microgame = TaskActionItem.CreateMicrogame(info.MicroGameType, info.MicroGameConfiguration);
+		try
+		{
+			GameHost.TypeLine("click-object Bell");
+			SequenceSimonGame game = null;
+			Assert.True(RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<SequenceSimonGame>()) != null && UIManager.Instance.root.FindWidget("root uiwidget GoodJob_Layout") != null, 100));
+			Assert.Equal("Microgame UI Boundary", UIManager.Instance.root.FindWidget("root uiwidget GoodJob_Layout").parent.name);
+
+			// The last hit's celebration; at its end the game reports its win.
+			game.StartGoodJobSequence();
+			Assert.True(RunUntil(() => TaskActionItem.ActiveTaskActionItem == null, 300));
+			Assert.NotEqual(HUDManager.MenuState.Microgame, HUDManager.Instance.GetCurrentMenu());
+			// The win set the trigger active and forced it, which spent its one shot.
+			Assert.False(trigger.triggerActive);
+		}
+		finally
+		{
+			UnityEngine.Object.Destroy(bell);
+			TaskActionItem.ResetGameStarted();
+			PlayerController.IsUIPaused = false;
+			MiniGameManager.Instance.UnpauseGame();
+			RunUntil(() => false, 5);
+		}
+	}
+
 	private static bool InWorld()
 	{
 		return PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && GameObject.Find("LoadingNewFullScreen") == null && !PlayerController.ignoreInput;
