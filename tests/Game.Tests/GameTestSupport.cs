@@ -41,6 +41,15 @@ public static class GameTestSupport
 		}
 	}
 
+	/// <summary>
+	/// Drops the loads earlier tests queued and never ran (DownloadManager runs them from its Update,
+	/// which only a booted game's frames call): they would reach this test's screens.
+	/// </summary>
+	public static void DropQueuedLoads()
+	{
+		((System.Collections.IList)typeof(DownloadManager).GetField("mPendingCallbacks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(DownloadManager.Instance)).Clear();
+	}
+
 	/// <summary>Runs frames (the session's messages, then the player loop) until done holds.</summary>
 	public static bool RunUntil(Func<bool> done, int frames = 300)
 	{

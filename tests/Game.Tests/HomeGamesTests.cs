@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -60,9 +61,10 @@ public class HomeGamesTests : IDisposable
 	}
 
 	// Job 36: Decorate opens the home edit panel with the builder in its edit mode and the
-	// decoration camera on the yard; Done returns to play and the player's camera.
+	// decoration camera on the yard; a yard item from the dock is placed and saved; Done returns
+	// to play and the player's camera.
 	[Fact]
-	public void DecorateOpensTheHomeEditPanelInEditModeAndDoneReturnsToPlay()
+	public void DecorateOpensTheHomeEditPanelADockItemIsPlacedAndDoneReturnsToPlay()
 	{
 		LogInToYard();
 		GameHost.TypeLine("click DecorateFilterYard");
@@ -71,6 +73,19 @@ public class HomeGamesTests : IDisposable
 		// The yard's ground under the player is the area the decoration camera looks at.
 		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);
 		Assert.True(CameraController.Instance.activeCamera is DecorationCamera);
+		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
+
+		// A yard item dragged from the dock into the yard is placed there and saved
+		// (PLACE_MAZE_ITEM goes out with the item's id, MazeManager.PlaceMazeItem); the panel stays.
+		GameHost.TypeLine("click YardFilterBtn");
+		// The dock's grid shows the yard items on the next frame.
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Grid Item0").GetScript<USInventoryItem>().item is YardItems, 100));
+		List<GSFOID> before = new List<GSFOID>(BuilderOptions.Instance.yardItems);
+		GameHost.TypeLine("drag Grid Item0 to Yard Area");
+		GSFOID placed = null;
+		Assert.True(RunUntil(() => (placed = BuilderOptions.Instance.yardItems.Find(id => !before.Contains(id))) != null, 100));
+		Assert.Contains(placed, BuilderOptions.Instance.builderState.itemList);
+		Assert.Equal("_Yard_Parent", InventoryManager.Instance.GetItemById(placed).placeableObject.transform.parent.name);
 		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
 
 		GameHost.TypeLine("click GreenDoneBTN");
@@ -173,6 +188,45 @@ public class HomeGamesTests : IDisposable
 		{
 			// The item goes, and the pause the memo board put on the player and the game.
 			UnityEngine.Object.Destroy(acorn);
+			TaskActionItem.ResetGameStarted();
+			PlayerController.IsUIPaused = false;
+			MiniGameManager.Instance.UnpauseGame();
+			RunUntil(() => false, 5);
+		}
+	}
+
+	// Job 46: a won microgame celebrates in the job frame's boundary, ends, and its win fires the
+	// task item's trigger (in a task, LDSimpleTriggerForTask's addCollectableItem then collects the
+	// item: TaskActionItem.Action).
+	[Fact]
+	public void AWonMicrogameCelebratesInTheJobFrameAndItsWinFiresTheItemsTrigger()
+	{
+		LogInToYard();
+		TreeNode items = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Items\n{\nItem\n{\nid = bell\ngsfoid = 1235\nassetbundle = Bell.unity3d\ncollectamount = 1\nmicrogame = SequenceSimon\nmicrogame_configuration\n{\ntrigger_type = OnClickObject\ndisable_player = true\n}\n}\n}\n"));
+		TaskObjectInfo info = new TaskItemsParser(items).Items[0];
+		GameObject bell = new GameObject("Bell");
+		bell.transform.position = new Vector3(1.5f, 0.5f, 1f);
+		bell.AddComponent<BoxCollider>().isTrigger = true;
+		LDSimpleTriggerForTask trigger = bell.AddComponent<LDSimpleTriggerForTask>();
+		TaskActionItem item = bell.AddComponent<TaskActionItem>();
+		item.microgame = TaskActionItem.CreateMicrogame(info.MicroGameType, info.MicroGameConfiguration);
+		try
+		{
+			GameHost.TypeLine("click-object Bell");
+			SequenceSimonGame game = null;
+			Assert.True(RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<SequenceSimonGame>()) != null && UIManager.Instance.root.FindWidget("root uiwidget GoodJob_Layout") != null, 100));
+			Assert.Equal("Microgame UI Boundary", UIManager.Instance.root.FindWidget("root uiwidget GoodJob_Layout").parent.name);
+
+			// The last hit's celebration; at its end the game reports its win.
+			game.StartGoodJobSequence();
+			Assert.True(RunUntil(() => TaskActionItem.ActiveTaskActionItem == null, 300));
+			Assert.NotEqual(HUDManager.MenuState.Microgame, HUDManager.Instance.GetCurrentMenu());
+			// The win set the trigger active and forced it, which spent its one shot.
+			Assert.False(trigger.triggerActive);
+		}
+		finally
+		{
+			UnityEngine.Object.Destroy(bell);
 			TaskActionItem.ResetGameStarted();
 			PlayerController.IsUIPaused = false;
 			MiniGameManager.Instance.UnpauseGame();

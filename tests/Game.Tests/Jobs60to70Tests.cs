@@ -134,10 +134,7 @@ public class Jobs60to70Tests : IDisposable
 		script.state = ThrowingGameScript.States.Done;
 		game.WinGame();
 		Assert.Equal(ThrowingGameScript.States.Done, script.state);
-		// The layout load the entry queued would reach a UI the exit has let go of: it goes too.
-		object ui = typeof(ThrowingGameMiniGame).GetField("mThrowingGameUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(game);
 		game.ExitGame();
-		DownloadManager.Instance.RemoveCallbackFromQueue((DownloadManager.LoadAssetCallback)Delegate.CreateDelegate(typeof(DownloadManager.LoadAssetCallback), ui, "OnLayoutLoaded"));
 	}
 
 	// Job 63: Minigame: Ice cream (placeholder)
@@ -432,6 +429,8 @@ public class Jobs60to70Tests : IDisposable
 		string savedRoot = Resources.RootPath;
 		bool savedDebugger = Debugger.Instance.isEnabled;
 		Resources.RootPath = root;
+		// This test runs the downloads' callbacks: only its own.
+		GameTestSupport.DropQueuedLoads();
 		try
 		{
 			new GameObject("_Config").AddComponent<Config>().gameObject.AddComponent<UIManager>();

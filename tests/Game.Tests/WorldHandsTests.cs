@@ -29,6 +29,8 @@ public sealed class WorldBoot : IDisposable
 		// A login screen that an earlier boot left (its widgets outlive the scene) keeps its key
 		// (USLoginScreen.cs:10), and a second one could not take it.
 		Keyboard.Instance.RemoveOnKey(100001);
+		// The booted game runs the downloads' callbacks (AWSUpdater.cs:92): not those earlier tests queued.
+		GameTestSupport.DropQueuedLoads();
 		string root = FindProjectRoot();
 		GameHost.Boot(root);
 		// The client reads ServerConfig.xml from the working directory: the shipped one, with this
