@@ -14,8 +14,9 @@ public class USFadeIn : UIScript
 	public override void OnInit()
 	{
 		mStart = Time.time;
-		owner.alpha = 0f;
+		// Shown first (which sets it opaque and tells its scripts), then made transparent to fade in.
 		owner.visible = true;
+		owner.alpha = 0f;
 	}
 
 	public override void OnUpdate(bool dimensionsChanged)
