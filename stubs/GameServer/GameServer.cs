@@ -122,25 +122,19 @@ public class GameServer
 	/// </summary>
 	public void Notify(GSFNotifyMsg notify)
 	{
-		lock (mConnections)
-		{
-			foreach (Connection connection in mConnections)
-			{
-				connection.Write(notify);
-			}
-		}
+		Notify(notify, connection => true);
 	}
 
 	/// <summary>
-	/// Sends a notify on the sync session of a player.
+	/// Sends a notify to the connected clients that to takes.
 	/// </summary>
-	private void NotifySync(GSFOID playerId, GSFNotifyMsg notify)
+	private void Notify(GSFNotifyMsg notify, Func<Connection, bool> to)
 	{
 		lock (mConnections)
 		{
 			foreach (Connection connection in mConnections)
 			{
-				if (connection.sync && connection.playerId == playerId)
+				if (to(connection))
 				{
 					connection.Write(notify);
 				}
@@ -205,7 +199,8 @@ public class GameServer
 					{
 						foreach (GSFNotifyMsg notify in ZonePeople.Entered(connection.playerId))
 						{
-							NotifySync(connection.playerId, notify);
+							// On the sync session of the player.
+							Notify(notify, c => c.sync && c.playerId == connection.playerId);
 						}
 					}
 				}
@@ -359,16 +354,7 @@ public class GameServer
 			return;
 		}
 		GSFChatNotify notify = new GSFChatNotify(chat.message, chat.typeId, chat.playerChatGroupId, sender.playerId, new List<string>(), 0);
-		lock (mConnections)
-		{
-			foreach (Connection connection in mConnections)
-			{
-				if (!connection.sync && connection.playerId != null)
-				{
-					connection.Write(notify);
-				}
-			}
-		}
+		Notify(notify, connection => !connection.sync && connection.playerId != null);
 	}
 
 	/// <summary>
