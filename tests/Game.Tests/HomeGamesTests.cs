@@ -164,14 +164,9 @@ public class HomeGamesTests : IDisposable
 	public void ATaskItemsMicrogameStartsOnAClickInTheMicrogameMenuAndItsExitLeavesIt()
 	{
 		LogInToYard();
-		TreeNode items = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Items\n{\nItem\n{\nid = acorn\ngsfoid = 1234\nassetbundle = Acorn.unity3d\ncollectamount = 1\nmicrogame = Memotest\nmicrogame_configuration\n{\ntrigger_type = OnClickObject\ndisable_player = true\n}\n}\n}\n"));
-		TaskObjectInfo info = new TaskItemsParser(items).Items[0];
-		GameObject acorn = new GameObject("Acorn");
-		acorn.transform.position = new Vector3(1.5f, 0.5f, 1f);
-		acorn.AddComponent<BoxCollider>().isTrigger = true;
-		acorn.AddComponent<LDSimpleTrigger>();
-		TaskActionItem item = acorn.AddComponent<TaskActionItem>();
-		item.microgame = TaskActionItem.CreateMicrogame(info.MicroGameType, info.MicroGameConfiguration);
+		LDSimpleTrigger trigger;
+		TaskActionItem item = MicrogameItem("Acorn", 1234, "Memotest", out trigger);
+		GameObject acorn = item.gameObject;
 		try
 		{
 			Assert.IsType<MicroGameStarter<MemoGame>>(item.microgame);
@@ -186,12 +181,7 @@ public class HomeGamesTests : IDisposable
 		}
 		finally
 		{
-			// The item goes, and the pause the memo board put on the player and the game.
-			UnityEngine.Object.Destroy(acorn);
-			TaskActionItem.ResetGameStarted();
-			PlayerController.IsUIPaused = false;
-			MiniGameManager.Instance.UnpauseGame();
-			RunUntil(() => false, 5);
+			RemoveMicrogameItem(acorn);
 		}
 	}
 
@@ -202,14 +192,9 @@ public class HomeGamesTests : IDisposable
 	public void AWonMicrogameCelebratesInTheJobFrameAndItsWinFiresTheItemsTrigger()
 	{
 		LogInToYard();
-		TreeNode items = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Items\n{\nItem\n{\nid = bell\ngsfoid = 1235\nassetbundle = Bell.unity3d\ncollectamount = 1\nmicrogame = SequenceSimon\nmicrogame_configuration\n{\ntrigger_type = OnClickObject\ndisable_player = true\n}\n}\n}\n"));
-		TaskObjectInfo info = new TaskItemsParser(items).Items[0];
-		GameObject bell = new GameObject("Bell");
-		bell.transform.position = new Vector3(1.5f, 0.5f, 1f);
-		bell.AddComponent<BoxCollider>().isTrigger = true;
-		LDSimpleTriggerForTask trigger = bell.AddComponent<LDSimpleTriggerForTask>();
-		TaskActionItem item = bell.AddComponent<TaskActionItem>();
-		item.microgame = TaskActionItem.CreateMicrogame(info.MicroGameType, info.MicroGameConfiguration);
+		LDSimpleTriggerForTask trigger;
+		TaskActionItem item = MicrogameItem("Bell", 1235, "SequenceSimon", out trigger);
+		GameObject bell = item.gameObject;
 		try
 		{
 			GameHost.TypeLine("click-object Bell");
@@ -226,12 +211,35 @@ public class HomeGamesTests : IDisposable
 		}
 		finally
 		{
-			UnityEngine.Object.Destroy(bell);
-			TaskActionItem.ResetGameStarted();
-			PlayerController.IsUIPaused = false;
-			MiniGameManager.Instance.UnpauseGame();
-			RunUntil(() => false, 5);
+			RemoveMicrogameItem(bell);
 		}
+	}
+
+	/// <summary>
+	/// A task item in front of the player, clickable, with the microgame that its parsed
+	/// configuration names (TaskItemsParser, TaskActionItem.CreateMicrogame) and a trigger of type T.
+	/// </summary>
+	private static TaskActionItem MicrogameItem<T>(string name, int gsfoid, string microgame, out T trigger) where T : LDSimpleTrigger
+	{
+		TreeNode items = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Items\n{\nItem\n{\nid = " + name.ToLower() + "\ngsfoid = " + gsfoid + "\nassetbundle = " + name + ".unity3d\ncollectamount = 1\nmicrogame = " + microgame + "\nmicrogame_configuration\n{\ntrigger_type = OnClickObject\ndisable_player = true\n}\n}\n}\n"));
+		TaskObjectInfo info = new TaskItemsParser(items).Items[0];
+		GameObject gameObject = new GameObject(name);
+		gameObject.transform.position = new Vector3(1.5f, 0.5f, 1f);
+		gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		trigger = gameObject.AddComponent<T>();
+		TaskActionItem item = gameObject.AddComponent<TaskActionItem>();
+		item.microgame = TaskActionItem.CreateMicrogame(info.MicroGameType, info.MicroGameConfiguration);
+		return item;
+	}
+
+	/// <summary>The item goes, and the pause its microgame put on the player and the game.</summary>
+	private void RemoveMicrogameItem(GameObject item)
+	{
+		UnityEngine.Object.Destroy(item);
+		TaskActionItem.ResetGameStarted();
+		PlayerController.IsUIPaused = false;
+		MiniGameManager.Instance.UnpauseGame();
+		RunUntil(() => false, 5);
 	}
 
 	private static bool InWorld()
