@@ -110,10 +110,6 @@ public static class GameHost
 				// item reaches its menu only through the mouse hooks it adds in OnEnable
 				// (RadialMenuManager.cs:172-180, 213-217; MouseStateRelease.cs:202).
 				new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
-				// The QA tools, which no code adds: their menus (QADevToolsMenu.cs:71) open on the
-				// keys it listens for once added (QAToolsManager.cs:25-37), behind the game's debug
-				// setting; PlayerController.cs:1373 asks it for the open tool.
-				new GameObject("QAToolsManager").AddComponent<QAToolsManager>();
 				if (name == "Home_Yard")
 				{
 					// The yard's ground, where the builder looks for the area under the player
@@ -168,15 +164,6 @@ public static class GameHost
 				// The task icon over an NPC: the renderer whose texture region NPCController.cs:1338 picks.
 				prefab.AddComponent<MeshRenderer>();
 				break;
-			default:
-				// A zone NPC's model: the capsule that NPCsDownloader.cs:482 puts the NPCController on
-				// and a click hits (RadialMenuManager.cs:519).
-				if (prefab.name.StartsWith("NPC_")) prefab.AddComponent<CapsuleCollider>();
-				// An NPC's spawn point: the place NPCsDownloader.cs:459 stands the NPC at, two metres in
-				// front of the zone's spawn and two to one side, the next to the other side: within the
-				// 4 m that NPCController.cs:736 makes an NPC clickable at.
-				if (prefab.name.StartsWith("SpawnPoint_")) prefab.transform.position = new Vector3(2f - 4f * (sSpawnPoints++ % 2), 0f, 2f);
-				break;
 			case "House":
 				// The house's door: House.SetDoorTrigger (House.cs:267-270) points its LoadMazeScene
 				// at the interior; a click on its collider reaches it (MouseInteractionObject.cs:27-44).
@@ -203,6 +190,15 @@ public static class GameHost
 				click.eventType = LDSimpleTrigger.EventType.OnClick;
 				click.ldScriptList.Add("vote");
 				prefab.AddComponent<LDSimpleTrigger>().scriptName = "externalTriggerList";
+				break;
+			default:
+				// A zone NPC's model: the capsule that NPCsDownloader.cs:482 puts the NPCController on
+				// and a click hits (RadialMenuManager.cs:519).
+				if (prefab.name.StartsWith("NPC_")) prefab.AddComponent<CapsuleCollider>();
+				// An NPC's spawn point: the place NPCsDownloader.cs:459 stands the NPC at, two metres in
+				// front of the zone's spawn and two to one side, the next to the other side: within the
+				// 4 m that NPCController.cs:736 makes an NPC clickable at.
+				if (prefab.name.StartsWith("SpawnPoint_")) prefab.transform.position = new Vector3(2f - 4f * (sSpawnPoints++ % 2), 0f, 2f);
 				break;
 		}
 	}
