@@ -103,10 +103,11 @@ public class UIGrid : UIWidget
 	public float widgetWidth { get { return mWidgetWidth; } }
 
 	/// <summary>
-	/// Size of the grid widget itself.
+	/// Size of the grid widget itself, as its rect gives it: its own size already while the layout
+	/// is read, before the first update lays it out (MemoBoard.InitGrid, from its script's OnInit).
 	/// </summary>
 
-	protected Vector2 widgetSize { get { return new Vector2(region.calculatedWidth, region.calculatedHeight); } }
+	protected Vector2 widgetSize { get { return new Vector2(relativeRect.width, relativeRect.height); } }
 
 	/// <summary>
 	/// Layout node that each grid item is read from.

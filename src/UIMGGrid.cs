@@ -12,7 +12,8 @@ public class UIMGGrid : UIGrid
 	float mGridOffset = 0f;
 
 	/// <summary>
-	/// Distance the items slide on the next update; positive moves them right.
+	/// Distance the items slide on the next update; positive moves them left (MatchGame.Reset: a
+	/// positive rate for MovingDirection.Left).
 	/// </summary>
 
 	public float GridOffset
@@ -118,17 +119,18 @@ public class UIMGGrid : UIGrid
 			foreach (UIWidget child in mChildren)
 			{
 				Rect r = child.relativeRect;
-				child.relativeRect = new Rect(r.x + mGridOffset, r.y, r.width, r.height);
+				child.relativeRect = new Rect(r.x - mGridOffset, r.y, r.width, r.height);
 			}
 
 			// An item that has slid out of the strip goes round to the other end
 			float width = region.calculatedWidth;
-			if ((mGridOffset > 0f && mChildren[mChildren.Count - 1].relativeRect.x > width) ||
-				(mGridOffset < 0f && mChildren[0].relativeRect.xMax < 0f))
+			if ((mGridOffset < 0f && mChildren[mChildren.Count - 1].relativeRect.x > width) ||
+				(mGridOffset > 0f && mChildren[0].relativeRect.xMax < 0f))
 			{
 				OnValueChange();
 			}
-			changed = true;
+			// The items slid; the strip's own size is unchanged (its script rebuilds the items on
+			// a size change: USMatchGameGridScript.OnUpdate).
 		}
 		return changed;
 	}

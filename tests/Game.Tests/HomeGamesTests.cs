@@ -73,6 +73,8 @@ public class HomeGamesTests : IDisposable
 		// The yard's ground under the player is the area the decoration camera looks at.
 		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);
 		Assert.True(CameraController.Instance.activeCamera is DecorationCamera);
+		// The QA tools' one manager is the login's, on the _Config that stays into the yard.
+		Assert.Same(GameObject.Find("_Config"), QAToolsManager.Instance.gameObject);
 		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
 
 		// A yard item dragged from the dock into the yard is placed there and saved
@@ -172,6 +174,9 @@ public class HomeGamesTests : IDisposable
 			Assert.IsType<MicroGameStarter<MemoGame>>(item.microgame);
 			GameHost.TypeLine("click-object Acorn");
 			Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("MemoCell 1-1") != null, 100));
+			// The cards lie on the board, centred by its own size.
+			RunUntil(() => false, 2);
+			Assert.True(UIManager.Instance.root.FindWidget("Board").region.rect.Contains(UIManager.Instance.root.FindWidget("MemoCell 0-0").region.rect.center));
 			Assert.Equal(HUDManager.MenuState.Microgame, HUDManager.Instance.GetCurrentMenu());
 			Assert.Same(acorn, TaskActionItem.ActiveTaskActionItem);
 
@@ -215,13 +220,114 @@ public class HomeGamesTests : IDisposable
 		}
 	}
 
+	// Job 49: the matching game through its shipped layout, in a task whose quest gives the icons:
+	// the stop button on an icon other than the target counts a miss, on the target a hit; enough
+	// hits win (GoodJob, the item's trigger).
+	[Fact]
+	public void TheMatchingGameCountsAMissOnAnotherIconAndWinsOnTheTarget()
+	{
+		LogInToYard();
+		LDSimpleTriggerForTask trigger;
+		GameObject basket = MatchingItem("num_hits_to_win = 1\nnum_errors_allowed = 2\n", out trigger);
+		try
+		{
+			StartMatching();
+			UIWidget tries = UIManager.Instance.root.FindWidget("Tries10");
+			StopOn("Pear.png");
+			Assert.True(RunUntil(() => tries.FindWidget("Try 10-6").FindWidget("X Mark").visible, 20));
+			Assert.NotNull(UIManager.Instance.root.FindWidget("root uiwidget MicroMatching_Layout"));
+
+			// After the second's pause the strip moves again; a stop on the target is the hit that wins.
+			RunUntil(() => false, 35);
+			StopOn("Apple.png");
+			Assert.True(RunUntil(() => tries.FindWidget("Try 10-5").FindWidget("Check Mark").visible, 20));
+			Assert.True(RunUntil(() => TaskActionItem.ActiveTaskActionItem == null, 400));
+			Assert.False(trigger.triggerActive);
+		}
+		finally
+		{
+			RemoveMicrogameItem(basket);
+			TaskController.Instance.SetCurrentTask(null);
+		}
+	}
+
+	// Job 49: a miss past the errors allowed loses: the game closes and the item's trigger stays unfired.
+	[Fact]
+	public void TheMatchingGameIsLostWhenTheMissesReachTheErrorsAllowed()
+	{
+		LogInToYard();
+		LDSimpleTriggerForTask trigger;
+		GameObject basket = MatchingItem("num_hits_to_win = 2\nnum_errors_allowed = 1\n", out trigger);
+		try
+		{
+			StartMatching();
+			bool armed = trigger.triggerActive;
+			StopOn("Pear.png");
+			Assert.True(RunUntil(() => TaskActionItem.ActiveTaskActionItem == null, 100));
+			Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget MicroMatching_Layout_Grid_Frame"));
+			Assert.Equal(armed, trigger.triggerActive);
+		}
+		finally
+		{
+			RemoveMicrogameItem(basket);
+			TaskController.Instance.SetCurrentTask(null);
+		}
+	}
+
+	/// <summary>
+	/// The matching game's task item, its target the apple, in a task whose quest gives an apple
+	/// and a pear as the icons.
+	/// </summary>
+	private static GameObject MatchingItem(string configuration, out LDSimpleTriggerForTask trigger)
+	{
+		GSFQuest quest = new GSFQuest();
+		quest.assetMap = new Dictionary<string, List<GSFAsset>> { { "Icon", new List<GSFAsset>() } };
+		foreach (string icon in new string[] { "Apple.png", "Pear.png" })
+		{
+			GSFAsset asset = new GSFAsset();
+			asset.cdnId = icon;
+			asset.resName = icon;
+			quest.assetMap["Icon"].Add(asset);
+		}
+		TaskController.Instance.SetCurrentTask(new Task(quest));
+		return MicrogameItem("Basket", 1236, "Matcher", out trigger, configuration + "target_icon = Apple.png\nmoving_speed = 60\n").gameObject;
+	}
+
+	/// <summary>A click on the basket starts its game; runs until the strip shows the icons.</summary>
+	private void StartMatching()
+	{
+		GameHost.TypeLine("click-object Basket");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("icon Holder") is UIPicture icon && icon.texture != null, 200));
+	}
+
+	/// <summary>
+	/// Waits for the icon to slide to the middle of the strip (2 px a frame: it stays there for
+	/// the frames the click takes), then presses the stop button.
+	/// </summary>
+	private void StopOn(string icon)
+	{
+		UIMGGrid grid = (UIMGGrid)UIManager.Instance.root.FindWidget("mg grid");
+		Assert.True(RunUntil(() => MiddleIcon(grid) == icon, 200));
+		GameHost.TypeLine("click Red Button");
+		Assert.True(RunUntil(() => !GameHost.Typing, 50));
+	}
+
+	/// <summary>The name of the icon whose item is centred in the strip, within 10 px.</summary>
+	private static string MiddleIcon(UIMGGrid grid)
+	{
+		UIWidget item = grid.GetMiddleItem();
+		UIPicture icon = item.FindWidget("icon Holder") as UIPicture;
+		float off = item.region.rect.center.x - grid.region.rect.center.x;
+		return icon.texture != null && Math.Abs(off) < 10f ? icon.texture.name : null;
+	}
+
 	/// <summary>
 	/// A task item in front of the player, clickable, with the microgame that its parsed
 	/// configuration names (TaskItemsParser, TaskActionItem.CreateMicrogame) and a trigger of type T.
 	/// </summary>
-	private static TaskActionItem MicrogameItem<T>(string name, int gsfoid, string microgame, out T trigger) where T : LDSimpleTrigger
+	private static TaskActionItem MicrogameItem<T>(string name, int gsfoid, string microgame, out T trigger, string configuration = "") where T : LDSimpleTrigger
 	{
-		TreeNode items = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Items\n{\nItem\n{\nid = " + name.ToLower() + "\ngsfoid = " + gsfoid + "\nassetbundle = " + name + ".unity3d\ncollectamount = 1\nmicrogame = " + microgame + "\nmicrogame_configuration\n{\ntrigger_type = OnClickObject\ndisable_player = true\n}\n}\n}\n"));
+		TreeNode items = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Items\n{\nItem\n{\nid = " + name.ToLower() + "\ngsfoid = " + gsfoid + "\nassetbundle = " + name + ".unity3d\ncollectamount = 1\nmicrogame = " + microgame + "\nmicrogame_configuration\n{\ntrigger_type = OnClickObject\ndisable_player = true\n" + configuration + "}\n}\n}\n"));
 		TaskObjectInfo info = new TaskItemsParser(items).Items[0];
 		GameObject gameObject = new GameObject(name);
 		gameObject.transform.position = new Vector3(1.5f, 0.5f, 1f);
