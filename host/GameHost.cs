@@ -191,6 +191,23 @@ public static class GameHost
 				click.ldScriptList.Add("vote");
 				prefab.AddComponent<LDSimpleTrigger>().scriptName = "externalTriggerList";
 				break;
+			case "Nix_Blue":
+				// A zone's wandering nix (NixConfig.txt): the animation NixController plays on its root
+				// (NixController.cs:86-87) and the collider a click hits (NixController.cs:258-261).
+				prefab.AddComponent<Animation>();
+				prefab.AddComponent<BoxCollider>().isTrigger = true;
+				break;
+			case "NixSpawnpoints":
+				// A zone's nix places (ZoneLoader.cs:70): each child is a kind of place and its children
+				// the points (NixManager.cs:203-229); the model's one part gets two, ahead of the
+				// zone's spawn, within the 30 m a nix answers a click at.
+				foreach (float x in new float[] { -1.5f, 1.5f })
+				{
+					GameObject point = new GameObject("Point");
+					point.transform.parent = prefab.transform.GetChild(0);
+					point.transform.localPosition = new Vector3(x, 0f, 4f);
+				}
+				break;
 			default:
 				// A zone NPC's model: the capsule that NPCsDownloader.cs:482 puts the NPCController on
 				// and a click hits (RadialMenuManager.cs:519).

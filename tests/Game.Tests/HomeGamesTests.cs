@@ -160,6 +160,23 @@ public class HomeGamesTests : IDisposable
 		Assert.True(RunUntil(() => MiniGameServiceManager.Instance.currentGameId == null, 200));
 	}
 
+	// Job 44: in Spring Bay a nix comes out at one of the zone's nix places; a click on it (within
+	// its distance of the player) makes it react and go.
+	[Fact]
+	public void ANixComesOutInTheZoneAndAClickSendsItAway()
+	{
+		LogInToYard();
+		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
+		NixController nix = null;
+		Assert.True(RunUntil(() => (nix = UnityEngine.Object.FindObjectOfType<NixController>()) != null && InWorld(), 1500));
+		Assert.Equal(4f, nix.transform.position.z);
+		Assert.Equal(1.5f, Math.Abs(nix.transform.position.x));
+
+		GameHost.TypeLine("click-object Nix_Blue");
+		// It reacts at once and is gone 3 s later, well before its 10 s or more would run out.
+		Assert.True(RunUntil(() => nix == null, 150));
+	}
+
 	// Job 46: a task item whose parsed configuration names the memo microgame starts it on a
 	// click, with the HUD in the microgame menu while it runs; its exit ends it and leaves the menu.
 	[Fact]
