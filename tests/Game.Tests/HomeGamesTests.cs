@@ -259,16 +259,18 @@ public class HomeGamesTests : IDisposable
 			StopOn("Apple.png");
 			Assert.True(RunUntil(() => tries.FindWidget("Try 10-5").FindWidget("Check Mark").visible, 20));
 			Assert.True(RunUntil(() => TaskActionItem.ActiveTaskActionItem == null, 400));
-			Assert.False(trigger.triggerActive);
+			Assert.Equal("won", mEnd);
 		}
 		finally
 		{
 			RemoveMicrogameItem(basket);
 			TaskController.Instance.SetCurrentTask(null);
+			NotificationService<string>.RemoveListener("WinMatchGame", OnWin);
+			NotificationService<string>.RemoveListener("LoseMatchGame", OnLose);
 		}
 	}
 
-	// Job 49: a miss past the errors allowed loses: the game closes and the item's trigger stays unfired.
+	// Job 49: a miss that reaches the errors allowed loses: the game closes at once, without GoodJob.
 	[Fact]
 	public void TheMatchingGameIsLostWhenTheMissesReachTheErrorsAllowed()
 	{
@@ -278,16 +280,17 @@ public class HomeGamesTests : IDisposable
 		try
 		{
 			StartMatching();
-			bool armed = trigger.triggerActive;
 			StopOn("Pear.png");
 			Assert.True(RunUntil(() => TaskActionItem.ActiveTaskActionItem == null, 100));
+			Assert.Equal("lost", mEnd);
 			Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget MicroMatching_Layout_Grid_Frame"));
-			Assert.Equal(armed, trigger.triggerActive);
 		}
 		finally
 		{
 			RemoveMicrogameItem(basket);
 			TaskController.Instance.SetCurrentTask(null);
+			NotificationService<string>.RemoveListener("WinMatchGame", OnWin);
+			NotificationService<string>.RemoveListener("LoseMatchGame", OnLose);
 		}
 	}
 
@@ -310,9 +313,14 @@ public class HomeGamesTests : IDisposable
 		return MicrogameItem("Basket", 1236, "Matcher", out trigger, configuration + "target_icon = Apple.png\nmoving_speed = 60\n").gameObject;
 	}
 
-	/// <summary>A click on the basket starts its game; runs until the strip shows the icons.</summary>
+	/// <summary>
+	/// A click on the basket starts its game, whose end (won or lost) is kept; runs until the
+	/// strip shows the icons.
+	/// </summary>
 	private void StartMatching()
 	{
+		NotificationService<string>.AddListener("WinMatchGame", OnWin);
+		NotificationService<string>.AddListener("LoseMatchGame", OnLose);
 		GameHost.TypeLine("click-object Basket");
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("icon Holder") is UIPicture icon && icon.texture != null, 200));
 	}
@@ -327,6 +335,18 @@ public class HomeGamesTests : IDisposable
 		Assert.True(RunUntil(() => MiddleIcon(grid) == icon, 200));
 		GameHost.TypeLine("click Red Button");
 		Assert.True(RunUntil(() => !GameHost.Typing, 50));
+	}
+
+	private string mEnd;
+
+	private void OnWin(string message)
+	{
+		mEnd = "won";
+	}
+
+	private void OnLose(string message)
+	{
+		mEnd = "lost";
 	}
 
 	/// <summary>The name of the icon whose item is centred in the strip, within 10 px.</summary>
