@@ -143,6 +143,9 @@ public static class GameHost
 			case "Player_Base":
 				// The base body's animation script.
 				prefab.AddComponent<CharacterAnimations>();
+				// The model's animation under it, which the dressing room plays (USRefreshOutfitBtns.cs:159,
+				// USSetDressAvatarMode.cs:14) and whose parent holds CharacterAnimations (MannequinAnimations.cs:55).
+				new GameObject("Model").AddComponent<Animation>().transform.parent = prefab.transform;
 				break;
 			case "PlayerCamera":
 				// LoadSharedPrefabsCommand.cs:21 loads the player camera rig under "_SHARED";

@@ -33,11 +33,12 @@ public class Mouse
 	// A second click of the same button within this time (in seconds) is a double click
 	private const float cDoubleClickTime = 0.3f;
 
-	private SortedList<int, OnMouseButton> mOnButton = new SortedList<int, OnMouseButton>();
-	private SortedList<int, OnMouseClick> mOnClick = new SortedList<int, OnMouseClick>();
-	private SortedList<int, OnMouseDoubleClick> mOnDoubleClick = new SortedList<int, OnMouseDoubleClick>();
-	private SortedList<int, OnMouseMove> mOnMove = new SortedList<int, OnMouseMove>();
-	private SortedList<int, OnMouseScroll> mOnScroll = new SortedList<int, OnMouseScroll>();
+	// Each layer holds all listeners added on it (UIManager and USDressingAdvertizing share 1000)
+	private SortedList<int, List<OnMouseButton>> mOnButton = new SortedList<int, List<OnMouseButton>>();
+	private SortedList<int, List<OnMouseClick>> mOnClick = new SortedList<int, List<OnMouseClick>>();
+	private SortedList<int, List<OnMouseDoubleClick>> mOnDoubleClick = new SortedList<int, List<OnMouseDoubleClick>>();
+	private SortedList<int, List<OnMouseMove>> mOnMove = new SortedList<int, List<OnMouseMove>>();
+	private SortedList<int, List<OnMouseScroll>> mOnScroll = new SortedList<int, List<OnMouseScroll>>();
 
 	private Vector2 mPosition;
 	private Vector2 mDelta;
@@ -110,37 +111,51 @@ public class Mouse
 
 	#region Listeners
 
-	public void AddOnButton(int layer, OnMouseButton callback) { mOnButton[layer] = callback; }
+	public void AddOnButton(int layer, OnMouseButton callback) { AddValue(mOnButton, layer, callback); }
 	public void RemoveOnButton(int layer) { mOnButton.Remove(layer); }
 	public void RemoveOnButton(OnMouseButton callback) { RemoveValue(mOnButton, callback); }
 
-	public void AddOnClick(int layer, OnMouseClick callback) { mOnClick[layer] = callback; }
+	public void AddOnClick(int layer, OnMouseClick callback) { AddValue(mOnClick, layer, callback); }
 	public void RemoveOnClick(int layer) { mOnClick.Remove(layer); }
 	public void RemoveOnClick(OnMouseClick callback) { RemoveValue(mOnClick, callback); }
 
-	public void AddOnDoubleClick(int layer, OnMouseDoubleClick callback) { mOnDoubleClick[layer] = callback; }
+	public void AddOnDoubleClick(int layer, OnMouseDoubleClick callback) { AddValue(mOnDoubleClick, layer, callback); }
 	public void RemoveOnDoubleClick(int layer) { mOnDoubleClick.Remove(layer); }
 
-	public void AddOnMove(int layer, OnMouseMove callback) { mOnMove[layer] = callback; }
+	public void AddOnMove(int layer, OnMouseMove callback) { AddValue(mOnMove, layer, callback); }
 	public void RemoveOnMove(int layer) { mOnMove.Remove(layer); }
 	public void RemoveOnMove(OnMouseMove callback) { RemoveValue(mOnMove, callback); }
 
-	public void AddOnScroll(int layer, OnMouseScroll callback) { mOnScroll[layer] = callback; }
+	public void AddOnScroll(int layer, OnMouseScroll callback) { AddValue(mOnScroll, layer, callback); }
 	public void RemoveOnScroll(int layer) { mOnScroll.Remove(layer); }
 	public void RemoveOnScroll(OnMouseScroll callback) { RemoveValue(mOnScroll, callback); }
 
-	private static void RemoveValue<T>(SortedList<int, T> list, T callback) where T : class
+	// A listener already on the layer is not added twice
+	private static void AddValue<T>(SortedList<int, List<T>> list, int layer, T callback) where T : class
+	{
+		List<T> listeners;
+		if (!list.TryGetValue(layer, out listeners)) list[layer] = listeners = new List<T>();
+		if (!listeners.Contains(callback)) listeners.Add(callback);
+	}
+
+	private static void RemoveValue<T>(SortedList<int, List<T>> list, T callback) where T : class
 	{
 		for (int i = list.Count - 1; i >= 0; i--)
 		{
-			if (list.Values[i].Equals(callback)) list.RemoveAt(i);
+			list.Values[i].Remove(callback);
+			if (list.Values[i].Count == 0) list.RemoveAt(i);
 		}
 	}
 
-	// Layers from the highest down; a copy, so listeners may add or remove listeners
-	private static List<KeyValuePair<int, T>> Descending<T>(SortedList<int, T> list)
+	// Layers from the highest down, on a layer the last added first (so a later listener may claim
+	// a press before UIManager's); a copy, so listeners may add or remove listeners
+	private static List<KeyValuePair<int, T>> Descending<T>(SortedList<int, List<T>> list)
 	{
-		List<KeyValuePair<int, T>> result = new List<KeyValuePair<int, T>>(list);
+		List<KeyValuePair<int, T>> result = new List<KeyValuePair<int, T>>();
+		foreach (KeyValuePair<int, List<T>> layer in list)
+		{
+			foreach (T callback in layer.Value) result.Add(new KeyValuePair<int, T>(layer.Key, callback));
+		}
 		result.Reverse();
 		return result;
 	}

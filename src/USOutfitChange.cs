@@ -162,14 +162,14 @@ public class USOutfitChange : UIScript
 
 
     /// <summary>
-    /// Registers the new outfit id under its number before resuming, because the suspended step
-    /// looks the outfit up by that number.
+    /// Registers the new outfit id under its number, with the new outfit empty, before resuming,
+    /// because the suspended step looks the outfit up by that number.
     /// </summary>
     private void OnCreateOutfit(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
         // we successfully create the outfit
         var body = (GSFAddOutfitSvc.GSFResponse)response.Body;
-        mCurrAvAsset.outfits.SetOutfit(body.outfitNo, body.playerAvatarOutfitId);
+        mCurrAvAsset.outfits.SetOutfit(body.outfitNo, body.playerAvatarOutfitId, (Outfit)null);
 
         // continue the previously suspended operation
         if (mNextStep != null) mNextStep();

@@ -102,6 +102,9 @@ namespace UnityEngine
 				Debug.LogError("AddComponent of " + type + " failed: " + (e.InnerException ?? e).Message);
 				return null;
 			}
+			// As the engine's serializer does, a script's public arrays start empty, not null
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+				if (f.FieldType.IsArray && !f.IsInitOnly && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 			c.gameObject = this;
 			m_Components.Add(c);
 			PlayerLoop.ComponentAdded(c);

@@ -74,6 +74,15 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.Same(shirt, slot.FindWidget("DressedClothingIcon").GetScript<USInventoryItem>().item);
 
 		AvatarAssets avatar = DressAvatarManager.Instance.AvatarSwitcher.currAvatarAssets;
+		// A free player's second outfit is the members' (USDressingAdvertizing); the first one's
+		// button makes it, stores the worn shirt in it and wears it.
+		Click("EmptySlot2");
+		Assert.True(Frames(() => BillboardAdvertizingUIManager.Instance.visible && Widget("Collection").visible, 600));
+		Click("CloseEstore");
+		Assert.Null(avatar.outfits.GetOutfit(1));
+		Click("EmptySlot1");
+		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
+		Assert.True(Frames(() => avatar.currentlyWorn.Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem && avatar.gsfPlayerAvatar.outfitNo == 1));
 		// The done button sends the worn clothes as the outfit; its answer stores them in outfit 1.
 		Click("ClosetDone");
 		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
