@@ -145,25 +145,25 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		return names;
 	}
 
-	private static UIWidget Widget(string name)
+	internal static UIWidget Widget(string name)
 	{
 		return UIManager.Instance.root.FindWidget(name.EndsWith("_Layout") ? "root uiwidget " + name : name);
 	}
 
-	private static void Click(string name)
+	internal static void Click(string name)
 	{
 		Type("click " + name);
 	}
 
 	/// <summary>Types a host console line and runs the frames its steps take.</summary>
-	private static void Type(string line)
+	internal static void Type(string line)
 	{
 		GameHost.TypeLine(line);
-		Frames(() => !GameHost.Typing, 10);
+		Frames(() => !GameHost.Typing, 100);
 		PlayerLoop.Frame();
 	}
 
-	private static bool Frames(Func<bool> done, int frames = 300)
+	internal static bool Frames(Func<bool> done, int frames = 300)
 	{
 		for (int i = 0; i < frames; i++)
 		{
@@ -173,5 +173,51 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		}
 		if (!done()) Console.WriteLine("ItemsShopsTests screen:\n" + GameHost.ScreenText());
 		return done();
+	}
+}
+
+/// <summary>
+/// Trading, from a boot of its own: the world's other player is met in Spring Bay (after the
+/// dressing room of the tests above, the zone's player has no PlayerController and Bud is never
+/// made; see the notes).
+/// </summary>
+public class ItemsShopsTradingTests : IDisposable
+{
+	private readonly WorldBoot mBoot = new WorldBoot();
+
+	public void Dispose()
+	{
+		mBoot.Dispose();
+	}
+
+	// Job 28 (trading): a free player's Trade on Bud's menu is the members' advert; behind that
+	// gate, the session it would start invites Bud, whose joining opens the trading window.
+	[Fact]
+	public void TradeOnBudsMenuIsTheMembersAdvertAndBehindItTheSessionOpensTheTradingWindow()
+	{
+		GSFOID bud = new GSFOID(4, 1, 1, 2);
+		ItemsShopsTests.Click("ZoneBtn");
+		Assert.True(ItemsShopsTests.Frames(() => ZoneManager.Instance.currentZone != null && !PlayerController.ignoreInput && GameObject.Find("LoadingScreen") == null && PlayerInstancesManager.Instance.GetSyncPlayer(bud.ToLong()) != null, 1500));
+		ItemsShopsTests.Type("click-object Bud");
+		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("Trade") != null));
+		ItemsShopsTests.Click("Trade");
+		Assert.True(ItemsShopsTests.Frames(() => BillboardAdvertizingUIManager.Instance.visible && ItemsShopsTests.Widget("TradingRocks").visible));
+		ItemsShopsTests.Click("CloseEstore");
+		Assert.Null(ItemsShopsTests.Widget("Trading_Layout"));
+
+		// What PlayerToPlayerRadialMenu.Trade calls for a member with a member: the trading post's
+		// player quest, Bud invited to it.
+		TradingManager.Instance.StartTradingSession(bud);
+		ClientLFGManager lfg = (ClientLFGManager)typeof(TradingManager).GetField("mLfgManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TradingManager.Instance);
+		Assert.True(ItemsShopsTests.Frames(() => lfg.playerQuestId != null));
+		// Bud's joining, as NotifyManager hands it on (no code here receives the server's push of it).
+		Notification joined = new Notification(ClientManager.Instance.player.oid);
+		joined.fromPlayerId = bud;
+		joined.objectId = lfg.playerQuestId;
+		NotificationService<Notification>.Notify("MinPlayersToStartEvent", joined);
+		Assert.True(ItemsShopsTests.Frames(() => TradingManager.Instance.uiOpen && ItemsShopsTests.Widget("Trading_Layout") != null, 600));
+		Assert.Contains("Player\nBud\nDrop an item here\n", GameHost.ScreenText());
+		ItemsShopsTests.Click("TradingCancelled");
+		Assert.True(ItemsShopsTests.Frames(() => !TradingManager.Instance.uiOpen, 600));
 	}
 }
