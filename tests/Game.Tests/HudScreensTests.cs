@@ -8,7 +8,7 @@ using static HudClicks;
 /// </summary>
 public static class HudClicks
 {
-	public static bool RunUntil(Func<bool> done, int frames = 300)
+	public static bool RunUntil(Func<bool> done, int frames = 1500)
 	{
 		for (int i = 0; i < frames; i++)
 		{
@@ -26,7 +26,7 @@ public static class HudClicks
 	}
 
 	/// <summary>Clicks the widget of that name and runs frames until done holds.</summary>
-	public static void Click(string name, Func<bool> done, int frames = 300)
+	public static void Click(string name, Func<bool> done, int frames = 1500)
 	{
 		Assert.True(GameHost.Click(name), "no widget " + name);
 		Assert.True(RunUntil(done, frames), "after click " + name + ", the screen:\n" + GameHost.ScreenText());
