@@ -114,6 +114,10 @@ public static class GameHost
 				// keys it listens for once added (QAToolsManager.cs:25-37), behind the game's debug
 				// setting; PlayerController.cs:1373 asks it for the open tool.
 				new GameObject("QAToolsManager").AddComponent<QAToolsManager>();
+				// The scene's own camera, which a task's arrow hangs its state check under
+				// (ArrowManager.cs:71-73) and the reward sequence takes the culling mask of
+				// (RewardSequenceObjectCamera.cs:130-135).
+				new GameObject("Main Camera").AddComponent<Camera>();
 				if (name == "Home_Yard")
 				{
 					// The yard's ground, where the builder looks for the area under the player
@@ -167,6 +171,37 @@ public static class GameHost
 			case "taskIcon":
 				// The task icon over an NPC: the renderer whose texture region NPCController.cs:1338 picks.
 				prefab.AddComponent<MeshRenderer>();
+				break;
+			case "Shells_Points":
+				// A task's spawn point set: its children are the points (SpawnPointSet.cs:52-56), four
+				// in a row, three and a half metres ahead of the zone's spawn and to its left, where
+				// neither the player nor an NPC stands in the camera's way.
+				prefab.transform.position = new Vector3(0f, 0f, 3.5f);
+				for (int i = 1; i <= 3; i++)
+				{
+					GameObject point = new GameObject("Point");
+					point.transform.parent = prefab.transform;
+					point.transform.localPosition = new Vector3(-0.7f * i, 0f, 0f);
+				}
+				break;
+			case "Shell":
+			case "Pearl":
+				// A task's pickup: the TaskActionItem that CollectItemsTaskAction.cs:172 finds and the
+				// click trigger that collects it (LDSimpleTriggerForTask.cs:37-43), with a collider a
+				// click hits; the trigger's script takes the collected item away (LDDestroy.cs:24-37).
+				// The pearl's trigger waits for its microgame's win (TaskActionItem.cs:323-335).
+				BoxCollider box = prefab.AddComponent<BoxCollider>();
+				box.isTrigger = true;
+				box.size = new Vector3(0.4f, 0.4f, 0.4f);
+				prefab.AddComponent<TaskActionItem>();
+				LDDestroy gone = prefab.AddComponent<LDDestroy>();
+				gone.scriptName = "collected";
+				gone.fadeTime = 0f;
+				LDSimpleTriggerForTask pick = prefab.AddComponent<LDSimpleTriggerForTask>();
+				pick.eventType = LDSimpleTrigger.EventType.OnClick;
+				pick.addCollectableItem = true;
+				pick.triggerActive = prefab.name == "Shell";
+				pick.ldScriptList.Add("collected");
 				break;
 			default:
 				// A zone NPC's model: the capsule that NPCsDownloader.cs:482 puts the NPCController on

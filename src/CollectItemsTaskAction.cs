@@ -5,9 +5,9 @@ using UnityEngine;
 /// Task step "collect these items": on Accept each item kind (TaskObjectInfo) is placed in the
 /// world, loading its spawn point sets (SetPoints) in the task's zone and its prefab
 /// (AssetBundle, from the quest's asset map), as many as are still to be spawned (SpawnAmount
-/// minus those collected before), one per free spawn point. Each copy carries a TaskItem naming
-/// the item (Id, GSFOid) and this action; once everything is placed the base Accept wires the
-/// items, the task areas and the arrow up. CheckRespawns puts a collected item's kind back while
+/// minus those collected before), one per free spawn point, shown once the action starts. Each
+/// copy carries a TaskItem naming the item (Id, GSFOid) and this action; once everything is
+/// placed the base Accept wires the items, the task areas and the arrow up. CheckRespawns puts a collected item's kind back while
 /// fewer copies are out than still have to be collected.
 /// </summary>
 public class CollectItemsTaskAction : TaskAction
@@ -75,6 +75,24 @@ public class CollectItemsTaskAction : TaskAction
 			}
 		}
 		LoadDone();
+	}
+
+	/// <summary>
+	/// The copies placed while the task was being accepted come out as it starts.
+	/// </summary>
+	public override void Start(List<GSFSpawnedItem> spawnedItems)
+	{
+		foreach (TaskObject taskObject in taskObjects)
+		{
+			foreach (GameObject go in taskObject.objects)
+			{
+				if (go != null)
+				{
+					go.SetActive(true);
+				}
+			}
+		}
+		base.Start(spawnedItems);
 	}
 
 	private void OnSetLoaded(SpawnPointSet set, object param)
@@ -178,6 +196,9 @@ public class CollectItemsTaskAction : TaskAction
 		item.itemId = taskObject.info.Id;
 		item.gsfoid = taskObject.info.GSFOid;
 		item.TaskAction = this;
+		// A copy waits until the action starts: its TaskActionItem looks its item up in the
+		// player's task as it starts (TaskActionItem.cs:67-102), which is set just before.
+		go.SetActive(Status == StatusType.Active);
 		point.attachedObjects.Add(go);
 		taskObject.objects.Add(go);
 		ActionObjects.Add(go);

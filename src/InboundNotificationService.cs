@@ -56,7 +56,8 @@ public class InboundNotificationService
 	}
 
 	/// <summary>
-	/// A type nobody registered for is logged and dropped.
+	/// A type nobody registered for is logged. Each notification is also sent under its type's
+	/// name, where the game's managers listen for it (TaskController, MissionController, ...).
 	/// </summary>
 	private void Dispatch(Notification notification)
 	{
@@ -65,5 +66,6 @@ public class InboundNotificationService
 			handler(notification);
 		else
 			Debugger.LogWarning("No handler for notification " + notification.notificationType);
+		NotificationService<Notification>.Notify(notification.notificationType.ToString(), notification);
 	}
 }

@@ -322,6 +322,14 @@ public class GameServer
 			return Response(header, ZonePeople.ForEach((GSFGetRuleInstanceInfoListSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetRuleInstanceInfoListSvc.GSFRequest)request.Body).objectIDs));
 		case GSFUserMessageTypes.GET_NPCS:
 			return Response(header, ZonePeople.Named((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_NPCS, typeof(GSFGetPlayerNpcsSvc.GSFResponse)), (GSFGetNpcsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body), ((GSFGetNpcsSvc.GSFRequest)request.Body).npcIDs));
+		case GSFUserMessageTypes.ACCEPT_QUEST:
+			ZonePeople.Accepted(((GSFAcceptQuestSvc.GSFRequest)request.Body).playerQuestID);
+			break;
+		case GSFUserMessageTypes.ADD_QUEST_ITEM:
+			ZonePeople.Collected(connection.playerId, ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property, (GSFAddQuestItemSvc.GSFRequest)request.Body);
+			break;
+		case GSFUserMessageTypes.HEARTBEAT:
+			return Response(header, ZonePeople.Beat(connection.playerId, (GSFHeartbeatSvc.GSFResponse)mData.Response(header.msgType, responseType)));
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		}

@@ -1,4 +1,4 @@
-// Stand-in game server: the people of the zone, the friend Bud (another player, over the sync session), the NPCs of the zone asked for, the player's missions.
+// Stand-in game server: the people of the zone, the friend Bud (another player, over the sync session), the NPCs of the zone asked for, the player's missions, the tasks' collected items.
 using System.Collections.Generic;
 
 /// <summary>
@@ -9,7 +9,8 @@ using System.Collections.Generic;
 /// names, GET_NPCS with those of them it names, GET_PLAYER_MISSIONS with the missions (of the
 /// hierarchies asked for) in the state asked for, GET_PLAYER_MISSION_DETAIL with a mission of
 /// GET_PLAYER_MISSIONS and its steps, GET_RULE_INSTANCE_INFO_LIST with a rule property for each
-/// quest asked about.
+/// quest asked about. ADD_QUEST_ITEM counts a player quest's items, and completes the quest (a
+/// QuestCompleted notification with the player's next HEARTBEAT) once its rules are met.
 /// </summary>
 public static class ZonePeople
 {
@@ -17,6 +18,8 @@ public static class ZonePeople
 
 	private static readonly HashSet<long> sInZone = new HashSet<long>();
 	private static int sStep;
+	private static readonly Dictionary<string, int> sCollected = new Dictionary<string, int>();
+	private static readonly Dictionary<long, List<GSFPlayerNotify>> sQueued = new Dictionary<long, List<GSFPlayerNotify>>();
 
 	/// <summary>INIT_LOCATION answered this player with a zone instance (true) or a home.</summary>
 	public static void Located(GSFOID playerId, bool zone)
@@ -114,6 +117,72 @@ public static class ZonePeople
 		rules.objectIDs = objectIDs;
 		rules.properties = objectIDs.ConvertAll(id => property);
 		return rules;
+	}
+
+	/// <summary>ACCEPT_QUEST: the player quest starts with nothing collected.</summary>
+	public static void Accepted(GSFOID playerQuestId)
+	{
+		lock (sCollected)
+		{
+			foreach (string key in new List<string>(sCollected.Keys))
+			{
+				if (key.StartsWith(playerQuestId + " ")) sCollected.Remove(key);
+			}
+		}
+	}
+
+	/// <summary>
+	/// ADD_QUEST_ITEM: the item counts toward its player quest. Once each rule of the quest's rule
+	/// instance (GET_RULE_INSTANCE_INFO: the items' OIDS and the Count to collect) is met, the
+	/// quest is completed, and the player's next heartbeat brings its QuestCompleted notification.
+	/// </summary>
+	public static void Collected(GSFOID playerId, GSFRuleProperty instance, GSFAddQuestItemSvc.GSFRequest item)
+	{
+		lock (sCollected)
+		{
+			string key = item.playerQuestId + " " + item.itemId.ToLong();
+			int count;
+			sCollected.TryGetValue(key, out count);
+			sCollected[key] = count + item.count;
+			List<GSFRuleProperty> rules = new List<GSFRuleProperty>();
+			foreach (GSFRuleProperty map in instance.childrenGroup["Maps"])
+			{
+				foreach (GSFRuleProperty set in map.childrenGroup["RuleSets"]) rules.AddRange(set.childrenGroup["Rules"]);
+			}
+			if (rules.TrueForAll(rule => sCollected.TryGetValue(item.playerQuestId + " " + rule.properties["OIDS"].Trim('[', ']'), out count) && count >= int.Parse(rule.properties["Count"])))
+			{
+				GSFPlayerNotify completed = new GSFPlayerNotify();
+				completed.toPlayerID = playerId;
+				completed.notificationID = new GSFOID(4, 0, 0, 21);
+				completed.objectID = item.playerQuestId;
+				Queue(playerId).Add(completed);
+			}
+		}
+	}
+
+	/// <summary>The heartbeat's answer with the notifications queued for the player since the last one.</summary>
+	public static GSFHeartbeatSvc.GSFResponse Beat(GSFOID playerId, GSFHeartbeatSvc.GSFResponse beat)
+	{
+		if (playerId == null)
+		{
+			return beat;
+		}
+		lock (sCollected)
+		{
+			beat.queueNotify = new List<GSFPlayerNotify>(Queue(playerId));
+			Queue(playerId).Clear();
+		}
+		return beat;
+	}
+
+	private static List<GSFPlayerNotify> Queue(GSFOID playerId)
+	{
+		List<GSFPlayerNotify> queue;
+		if (!sQueued.TryGetValue(playerId.ToLong(), out queue))
+		{
+			queue = sQueued[playerId.ToLong()] = new List<GSFPlayerNotify>();
+		}
+		return queue;
 	}
 
 	private static GSFPosition Position(int x, int t)

@@ -81,7 +81,7 @@ public class ZonesPeopleTests : IDisposable
 	}
 
 	[Fact]
-	public void ClickingSandyOffersHerTaskAcceptStartsItAndTheDoneTaskPlaysHerRewardSequence()
+	public void SandysTaskStartsOnAcceptItsItemsAreCollectedByClicksAndAMicrogameAndTheDoneTaskPlaysHerRewardSequence()
 	{
 		GameHost.Click("ZoneBtn");
 		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
@@ -99,9 +99,24 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout").visible);
 		Assert.Equal("Shells for Sandy", ((UITextArea)UIManager.Instance.root.FindWidget("TaskHeaderName")).text);
 
-		// The shells collected (the rule's completion), the player goes back to Sandy for the reward.
-		TaskController.Instance.CompleteTask(null);
-		Assert.True(RunUntil(() => TaskController.Instance.currentTask.Status == Task.StatusType.GoToNpc, 300));
+		// Her three shells and the pearl lie ahead. The pearl's microgame: its win (the last hit's
+		// celebration) collects the pearl, a step of the task's collect action.
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 4, 300));
+		ClickObject("Pearl");
+		SequenceSimonGame game = null;
+		Assert.True(RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<SequenceSimonGame>()) != null, 300));
+		game.StartGoodJobSequence();
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
+		Assert.Equal(0, TaskController.Instance.currentTask.CurrentActions[0].FinishCondition.itemsLeftForType["Pearl"]);
+		// A click on a shell collects it; with the third the server completes the task (its rule,
+		// with the next heartbeat).
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
+			ClickObject("Shell");
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 2 - i, 300));
+		}
+		Assert.True(RunUntil(() => TaskController.Instance.currentTask.Status == Task.StatusType.GoToNpc, 2400));
 		ClickObject("NPC_Sandy");
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskReward_Layout") != null, 600));
 		// Her reward sequence: the reward screen with her thanks and the task's award.
