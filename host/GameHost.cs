@@ -238,12 +238,13 @@ public static class GameHost
 			case "NixSpawnpoints":
 				// A zone's nix places (ZoneLoader.cs:70): each child is a kind of place and its children
 				// the points (NixManager.cs:203-229); the model's one part gets two, ahead of the
-				// zone's spawn, within the 30 m a nix answers a click at.
-				foreach (float x in new float[] { -1.5f, 1.5f })
+				// zone's spawn, within the 30 m a nix answers a click at, and to the right of the
+				// NPCs, Bud and the task's pickups, so that a nix stands in no click's way to them.
+				foreach (float x in new float[] { 4f, 5f })
 				{
 					GameObject point = new GameObject("Point");
 					point.transform.parent = prefab.transform.GetChild(0);
-					point.transform.localPosition = new Vector3(x, 0f, 4f);
+					point.transform.localPosition = new Vector3(x, 0f, x - 1f);
 				}
 				break;
 			default:

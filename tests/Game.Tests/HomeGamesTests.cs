@@ -169,8 +169,9 @@ public class HomeGamesTests : IDisposable
 		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
 		NixController nix = null;
 		Assert.True(RunUntil(() => (nix = UnityEngine.Object.FindObjectOfType<NixController>()) != null && InWorld(), 1500));
-		Assert.Equal(4f, nix.transform.position.z);
-		Assert.Equal(1.5f, Math.Abs(nix.transform.position.x));
+		// On one of the zone's two nix places: (4, 3) or (5, 4).
+		Assert.Contains(nix.transform.position.x, new float[] { 4f, 5f });
+		Assert.Equal(nix.transform.position.x - 1f, nix.transform.position.z);
 
 		GameHost.TypeLine("click-object Nix_Blue");
 		// It reacts at once and is gone 3 s later, well before its 10 s or more would run out.

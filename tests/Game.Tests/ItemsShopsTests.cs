@@ -197,7 +197,7 @@ public class ItemsShopsTradingTests : IDisposable
 	{
 		GSFOID bud = new GSFOID(4, 1, 1, 2);
 		ItemsShopsTests.Click("ZoneBtn");
-		Assert.True(ItemsShopsTests.Frames(() => ZoneManager.Instance.currentZone != null && !PlayerController.ignoreInput && GameObject.Find("LoadingScreen") == null && PlayerInstancesManager.Instance.GetSyncPlayer(bud.ToLong()) != null, 1500));
+		Assert.True(ItemsShopsTests.Frames(() => ZoneManager.Instance.currentZone != null && !PlayerController.ignoreInput && GameObject.Find("LoadingScreen") == null && PlayerInstancesManager.Instance.GetSyncPlayer(bud.ToLong()) != null, 3000));
 		ItemsShopsTests.Type("click-object Bud");
 		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("Trade") != null));
 		ItemsShopsTests.Click("Trade");

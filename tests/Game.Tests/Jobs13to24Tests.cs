@@ -449,6 +449,7 @@ public class Jobs13to24Tests : IDisposable
 		GameTestSupport.Connect();
 		GSFPlayer before = ClientManager.Instance.player;
 		float frame = PlayerLoop.FrameDelta;
+		bool beating = HeartBeat.Instance.active;
 		GSFPlayer player = new GSFPlayer();
 		player.activePlayerAvatar = new GSFPlayerAvatar();
 		player.activePlayerAvatar.oid = new GSFOID(4, 11, 0, 1);
@@ -468,7 +469,7 @@ public class Jobs13to24Tests : IDisposable
 		}
 		finally
 		{
-			HeartBeat.Instance.active = false;
+			HeartBeat.Instance.active = beating;
 			HeartBeat.Instance.UnSubscribe(count);
 			playTime.CleanUp();
 			PlayerLoop.FrameDelta = frame;
