@@ -195,9 +195,9 @@ public class ItemsShopsTradingTests : IDisposable
 	[Fact]
 	public void TradeOnBudsMenuIsTheMembersAdvertAndBehindItTheSessionOpensTheTradingWindow()
 	{
-		GSFOID bud = new GSFOID(4, 1, 1, 2);
+		GSFOID bud = ZonesPeopleTests.Bud;
 		ItemsShopsTests.Click("ZoneBtn");
-		Assert.True(ItemsShopsTests.Frames(() => ZoneManager.Instance.currentZone != null && !PlayerController.ignoreInput && GameObject.Find("LoadingScreen") == null && PlayerInstancesManager.Instance.GetSyncPlayer(bud.ToLong()) != null, 3000));
+		Assert.True(ItemsShopsTests.Frames(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(bud.ToLong()) != null, 3000));
 		ItemsShopsTests.Type("click-object Bud");
 		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("Trade") != null));
 		ItemsShopsTests.Click("Trade");

@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class ZonesPeopleTests : IDisposable
 {
-	private static readonly GSFOID Bud = new GSFOID(4, 1, 1, 2);
+	internal static readonly GSFOID Bud = new GSFOID(4, 1, 1, 2);
 
 	private readonly WorldBoot mBoot = new WorldBoot();
 
@@ -183,7 +183,7 @@ public class ZonesPeopleTests : IDisposable
 		RunUntil(() => !GameHost.Typing, 100);
 	}
 
-	private static bool Landed()
+	internal static bool Landed()
 	{
 		return GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput;
 	}
