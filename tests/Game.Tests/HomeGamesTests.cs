@@ -16,6 +16,9 @@ public class HomeGamesTests : IDisposable
 		Debugger.Instance.isEnabled = false;
 		// A mini-game keeps the player across its scene (MiniGameManager.PostSceneLoad).
 		PlayerController.DontDestroy = false;
+		// The intro's manager outlives the scenes until the intro ends; left, it would send its
+		// heartbeats (IntroManager.cs:241) in the later tests' sessions.
+		if (!IntroManager.destroyed) IntroManager.Instance.DestroyIntroObjects();
 		GameSettings.isIntro = false;
 		BuilderOptions.Instance.CleanUp();
 		if (mBoot != null) mBoot.Dispose();
