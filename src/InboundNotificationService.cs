@@ -2,7 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Hands the notifications the server queues for the player (they come with each heartbeat
-/// response) to the handlers registered for their type, while started.
+/// response) to the handlers registered for their type, while started: NotifyManager's, which
+/// it registers as it starts, and any other.
 /// </summary>
 public class InboundNotificationService
 {
@@ -36,11 +37,13 @@ public class InboundNotificationService
 	{
 		if (mStarted) return;
 		mStarted = true;
+		NotifyManager.Instance.InitListener();
 		HeartBeat.Instance.Subscribe(HeartBeatHandler);
 	}
 
 	public void Stop()
 	{
+		if (mStarted) NotifyManager.Instance.RemoveListener();
 		mStarted = false;
 		HeartBeat.Instance.UnSubscribe(HeartBeatHandler);
 	}
