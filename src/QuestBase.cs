@@ -23,7 +23,7 @@ public abstract class QuestBase
 	/// <summary>
 	/// Keyed by player id; entries remain after a player leaves and are marked with playerLeft.
 	/// </summary>
-	public Dictionary<GSFOID, QuestParticipant>		participants;
+	public Dictionary<GSFOID, QuestParticipant>		participants = new Dictionary<GSFOID, QuestParticipant>();
 
 	public Dictionary<GSFOID, SpawnItemSet>			spawnPoints;
 	public Dictionary<GSFOID, List<GSFSpawnedItem>>	spawnItems;
