@@ -53,6 +53,8 @@ public static class GameHost
 			case "LoadingScreen":
 			// The trips into a house and out of it load the full-screen art (MazeManager.cs:884, ZoneManager.cs:334).
 			case "LoadingNewFullScreen":
+			// And the trip into a multiplayer quest's instance (MultiplayerQuestController.cs:313).
+			case "LoadingCustomFullScreen":
 				// The full-screen loading screen that zone transitions load additively.
 				GameObject loading = new GameObject(name);
 				new GameObject("LoadingCamera").AddComponent<Camera>().transform.parent = loading.transform;
@@ -78,6 +80,22 @@ public static class GameHost
 				trigger.AddComponent<MeshRenderer>();
 				trigger.AddComponent<BoxCollider>();
 				trigger.AddComponent<StartMiniGameTrigger>().gameName = "AngryNix";
+				break;
+			case "TeamGames_Stage1":
+				// The team games' building stage scene: its root named after the scene (BuildingLoader.cs:44)
+				// holds the multiplayer quests' trigger, which BuildingLoader.cs:100-106 gives the building's
+				// texts, with the three quest hierarchies it asks for (MultiplayerQuestTrigger.cs:80-82).
+				GameObject teamStage = new GameObject(name);
+				GameObject teamTrigger = new GameObject("TeamGames Trigger");
+				teamTrigger.transform.parent = teamStage.transform;
+				// To the left, beyond the NPC there and the task's pickups, above the lines to them and Bud.
+				teamTrigger.transform.localPosition = new Vector3(-3f, 2f, 3f);
+				teamTrigger.AddComponent<MeshRenderer>();
+				teamTrigger.AddComponent<BoxCollider>();
+				MultiplayerQuestTrigger team = teamTrigger.AddComponent<MultiplayerQuestTrigger>();
+				team.hierarchy1 = "Activity.TeamPlay.Crystals";
+				team.hierarchy2 = "Activity.TeamPlay.Runes";
+				team.hierarchy3 = "Activity.TeamPlay.RockMonster";
 				break;
 			case "Dress_your_pet":
 				// The dressing room that USDressingArea loads additively: the view it finds by name

@@ -324,7 +324,29 @@ public class GameServer
 			return Response(header, ZonePeople.Named((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_NPCS, typeof(GSFGetPlayerNpcsSvc.GSFResponse)), (GSFGetNpcsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body), ((GSFGetNpcsSvc.GSFRequest)request.Body).npcIDs));
 		case GSFUserMessageTypes.ACCEPT_QUEST:
 			ZonePeople.Accepted(((GSFAcceptQuestSvc.GSFRequest)request.Body).playerQuestID);
+			// A team quest's accept is accepted (its group's start, MultiplayerQuestController.cs:458);
+			// other accepts keep the empty answer.
+			if (!TeamQuests().Exists(q => q.oid == ((GSFAcceptQuestSvc.GSFRequest)request.Body).questID))
+			{
+				return Response(header, Fill(new GSFAcceptQuestSvc.GSFResponse(), request.Body));
+			}
 			break;
+		case GSFUserMessageTypes.GET_QUEST_FROM_PARENT:
+			// A team quest's hierarchy asks for the first team quest in it (a building's trigger,
+			// MultiplayerQuestTrigger.cs:80-82); any other parent for the quest of the data file.
+			string hierarchy = ((GSFGetQuestFromParentSvc.GSFRequest)request.Body).parentHierarchy;
+			GSFGetQuestFromParentSvc.GSFResponse team = new GSFGetQuestFromParentSvc.GSFResponse();
+			team.quest = string.IsNullOrEmpty(hierarchy) ? null : TeamQuests().Find(q => InHierarchies(q, new List<string>() { hierarchy }));
+			if (team.quest != null)
+			{
+				return Response(header, team);
+			}
+			break;
+		case GSFUserMessageTypes.GET_ASSETS_BY_OIDS:
+			// The asked containers (a team quest's instance, LoadMultiplayerInstance.cs:21).
+			GSFGetAssetsByOIDsSvc.GSFResponse assets = (GSFGetAssetsByOIDsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			assets.assets.RemoveAll(a => !((GSFGetAssetsByOIDsSvc.GSFRequest)request.Body).oids.Exists(o => o == a.oid));
+			return Response(header, assets);
 		case GSFUserMessageTypes.ADD_QUEST_ITEM:
 			ZonePeople.Collected(connection.playerId, ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property, (GSFAddQuestItemSvc.GSFRequest)request.Body);
 			break;
@@ -349,6 +371,14 @@ public class GameServer
 		}
 		string path = string.Join(".", quest.ruleProperty.components) + ".";
 		return hierarchies.Exists(h => path.StartsWith(h + "."));
+	}
+
+	/// <summary>
+	/// The team (multiplayer) quests: the data file's GET_QUEST_ALL_FROM_PARENT.
+	/// </summary>
+	private List<GSFQuest> TeamQuests()
+	{
+		return ((GSFGetQuestAllFromParentSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_QUEST_ALL_FROM_PARENT, typeof(GSFGetQuestAllFromParentSvc.GSFResponse))).quests;
 	}
 
 	/// <summary>
