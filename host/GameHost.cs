@@ -114,6 +114,13 @@ public static class GameHost
 				// (ArrowManager.cs:71-73) and the reward sequence takes the culling mask of
 				// (RewardSequenceObjectCamera.cs:130-135).
 				new GameObject("Main Camera").AddComponent<Camera>();
+				if (name == "Spring_Bay")
+				{
+					// The zone's minimap holder: the zone map hangs the loaded minimap under it as
+					// map_home001 (ZoneMapUIManager.cs:501-505), the map its camera looks down on and
+					// lays out its view by (ZoneMapCam.cs:99-112, 280).
+					new GameObject("minimap_springtime");
+				}
 				if (name == "Home_Yard")
 				{
 					// The yard's ground, where the builder looks for the area under the player
