@@ -434,7 +434,8 @@ public static class GameHost
 				break;
 			}
 		}
-		Camera camera = Camera.main;
+		// The zone map's camera takes over from the main one while the map is open (ZoneMap.cs:184).
+		Camera camera = Camera.main != null ? Camera.main : CameraManager.Instance.activeCamera;
 		if (go == null || camera == null)
 		{
 			Debug.LogWarning(go == null ? "Host: no object " + name + " in the world" : "Host: no main camera");

@@ -7,7 +7,8 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// Local position, rotation and scale under a parent; world values are worked out through the
-	/// parent chain (point = parent(localPosition + localRotation * (localScale * p))).
+	/// parent chain (point = parent(localPosition + localRotation * (localScale * p))). A rotation set
+	/// is scaled to unit length, as the engine keeps it.
 	/// </summary>
 	public class Transform : Component, IEnumerable
 	{
@@ -22,7 +23,7 @@ namespace UnityEngine
 		// ---- local values ----
 
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = Quaternion.Normalize(value); } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 		public Vector3 localEulerAngles
 		{
@@ -41,7 +42,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return m_Parent != null ? m_Parent.rotation * m_LocalRotation : m_LocalRotation; }
-			set { m_LocalRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
+			set { m_LocalRotation = Quaternion.Normalize(m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value); }
 		}
 
 		public Vector3 eulerAngles

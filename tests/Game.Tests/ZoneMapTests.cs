@@ -15,7 +15,7 @@ public class ZoneMapTests : IDisposable
 	}
 
 	[Fact]
-	public void MiniMapButtonOpensTheMapOverSpringBaysMinimapWithThePlayersMarkerAndDoneClosesIt()
+	public void MiniMapButtonOpensTheMapOverSpringBaysMinimapWithThePlayersMarkerAndAnNpcsCardAndDoneClosesIt()
 	{
 		GameHost.Click("ZoneBtn");
 		Assert.True(mBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
@@ -30,6 +30,16 @@ public class ZoneMapTests : IDisposable
 		Assert.Equal("minimap_springtime", GameObject.Find("map_home001").transform.parent.name);
 		Assert.True(UnityEngine.Object.FindObjectOfType<ZoneMapCam>().InitLocation());
 		Assert.True(UIManager.Instance.root.FindWidget("Zone Marker User Marker Icon").visible);
+
+		// A click on the map over an NPC shows her card.
+		GameHost.TypeLine("click-object NPC_Sandy");
+		Assert.True(mBoot.RunUntil(() => GameHost.ScreenText().Contains("Sandy\nFishing\n2"), 300), GameHost.ScreenText());
+		// The pointer leaves Sandy over the map (the map keeps the NPC last pointed at for the next
+		// click that no widget takes), then Close.
+		Input.SetMousePosition(new Vector3(Screen.width / 2, 20f, 0f));
+		mBoot.RunUntil(() => false, 2);
+		GameHost.Click("root uiwidget ZoneMapNPCCard_Layout/Close");
+		Assert.True(mBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget ZoneMapNPCCard_Layout") == null, 300));
 
 		GameHost.Click("GreenDoneBTN");
 		Assert.True(mBoot.RunUntil(() => !ZoneMap.Instance.enabled && GameHost.ScreenText().Contains("[HomeBtn]"), 300));
