@@ -330,6 +330,8 @@ public class GameServer
 			break;
 		case GSFUserMessageTypes.HEARTBEAT:
 			return Response(header, ZonePeople.Beat(connection.playerId, (GSFHeartbeatSvc.GSFResponse)mData.Response(header.msgType, responseType)));
+		case GSFUserMessageTypes.GET_OTHER_PLAYER_DETAILS:
+			return Response(header, ZonePeople.Details((GSFGetOtherPlayerDetailsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetOtherPlayerDetailsSvc.GSFRequest)request.Body).playerID));
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		}

@@ -1,13 +1,14 @@
-// Stand-in game server: the people of the zone, the friend Bud (another player, over the sync session), the NPCs of the zone asked for, the player's missions, the tasks' collected items.
+// Stand-in game server: the people of the zone, the friend Bud and Kit, who is none (other players, over the sync session), the NPCs of the zone asked for, the player's missions, the tasks' collected items.
 using System.Collections.Generic;
 
 /// <summary>
-/// Bud is in the zone: a player whom INIT_LOCATION gave a zone instance gets, on the sync session,
-/// Bud's GSFAddPlayerNotify once ENTER_BUILDING has entered the zone's location (the client
-/// forgets the players it knew as it enters); each move the client reports there gets Bud's next
-/// step (a GSFPlayerMoveNotify). GET_PLAYER_NPCS answers with the NPCs of the zone the request
-/// names, GET_NPCS with those of them it names, GET_PLAYER_MISSIONS with the missions (of the
-/// hierarchies asked for) in the state asked for, GET_PLAYER_MISSION_DETAIL with a mission of
+/// Bud and Kit are in the zone: a player whom INIT_LOCATION gave a zone instance gets, on the sync
+/// session, their GSFAddPlayerNotify once ENTER_BUILDING has entered the zone's location (the
+/// client forgets the players it knew as it enters), and GET_OTHER_PLAYER_DETAILS answers for
+/// each; each move the client reports there gets Bud's next step (a GSFPlayerMoveNotify).
+/// GET_PLAYER_NPCS answers with the NPCs of the zone the request names, GET_NPCS with those of
+/// them it names, GET_PLAYER_MISSIONS with the missions (of the hierarchies asked for) in the
+/// state asked for, GET_PLAYER_MISSION_DETAIL with a mission of
 /// GET_PLAYER_MISSIONS and its steps, GET_RULE_INSTANCE_INFO_LIST with a rule property for each
 /// quest asked about. ADD_QUEST_ITEM counts a player quest's items, and completes the quest (a
 /// QuestCompleted notification with the player's next HEARTBEAT) once its rules are met.
@@ -15,6 +16,8 @@ using System.Collections.Generic;
 public static class ZonePeople
 {
 	public static readonly GSFOID BudId = new GSFOID(4, 1, 1, 2);
+	/// <summary>Kit, another player in the zone, who is not a friend.</summary>
+	public static readonly GSFOID KitId = new GSFOID(4, 1, 1, 4);
 
 	private static readonly HashSet<long> sInZone = new HashSet<long>();
 	private static int sStep;
@@ -39,7 +42,9 @@ public static class ZonePeople
 
 	/// <summary>
 	/// What the player's sync session gets once the player has entered the zone's location
-	/// (ENTER_BUILDING, after the sync login): Bud, where he stands.
+	/// (ENTER_BUILDING, after the sync login): Bud, where he stands, and Kit, who stands still a
+	/// metre ahead and two to the left, nearer than the NPC there (Mo, at (-2, 2), whom a click on
+	/// Kit would take otherwise) and clear of the way to him, to Bud and to the task's pickups.
 	/// </summary>
 	public static List<GSFNotifyMsg> Entered(GSFOID playerId)
 	{
@@ -52,7 +57,26 @@ public static class ZonePeople
 			}
 		}
 		notifies.Add(new GSFAddPlayerNotify(BudId, null, 1, null, false, 0, Position(-150, 0), new List<GSFPosition>(), Facing(), Facing(), 0, 0, 0, new List<GSFPlayerActionNotify.GSFRequest>()));
+		GSFPosition kit = Position(-190, 0);
+		kit.z = 100;
+		notifies.Add(new GSFAddPlayerNotify(KitId, null, 1, null, false, 0, kit, new List<GSFPosition>(), Facing(), Facing(), 0, 0, 0, new List<GSFPlayerActionNotify.GSFRequest>()));
 		return notifies;
+	}
+
+	/// <summary>
+	/// GET_OTHER_PLAYER_DETAILS: the data file's details (Bud's) for any player but Kit, and for
+	/// Kit the same with his name and ids.
+	/// </summary>
+	public static GSFGetOtherPlayerDetailsSvc.GSFResponse Details(GSFGetOtherPlayerDetailsSvc.GSFResponse details, GSFOID playerId)
+	{
+		if (playerId == KitId && details.otherPlayerDetails != null)
+		{
+			GSFOtherPlayerDetails kit = details.otherPlayerDetails;
+			kit.playerName = kit.worldName = kit.playerAvatar.name = "Kit";
+			kit.playerAvatar.playerID = KitId;
+			kit.playerAvatar.oid = new GSFOID(4, 11, 0, 4);
+		}
+		return details;
 	}
 
 	/// <summary>

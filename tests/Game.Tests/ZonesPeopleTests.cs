@@ -10,6 +10,7 @@ using Xunit;
 public class ZonesPeopleTests : IDisposable
 {
 	internal static readonly GSFOID Bud = new GSFOID(4, 1, 1, 2);
+	private static readonly GSFOID Kit = new GSFOID(4, 1, 1, 4);
 
 	private readonly WorldBoot mBoot = new WorldBoot();
 
@@ -154,6 +155,30 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
 		Assert.Contains("only send one report per person", GameHost.ScreenText());
 		PlayerReportManager.Instance.reportedUsers.Clear();
+	}
+
+	[Fact]
+	public void ClickingKitWhoIsNoFriendOffersAddFriendWhichSendsTheRequest()
+	{
+		GameHost.Click("ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Kit.ToLong()) != null, 1500));
+
+		ClickObject("Kit");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
+		Assert.Contains("[AddFriend]", GameHost.ScreenText());
+		Assert.DoesNotContain("[RemoveFriend]", GameHost.ScreenText());
+
+		// The server's answer to the request brings the code's own entry in the message centre.
+		UITextArea count = (UITextArea)UIManager.Instance.root.FindWidget("NotificationNumber");
+		string before = count.text;
+		GameHost.Click("AddFriend");
+		Assert.True(RunUntil(() => count.text != before, 300));
+		GameHost.Click("NotificationBtn");
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("LOC_MessageCenterNotificationFriendRequestSendOut"), 300));
+		// Closed as a user closes it: HUDManager.PopUntil (from Dispose's SetCurrentMission) would
+		// wait for ever on a message centre still on the menu stack, which its grid's OnUpdate pops.
+		GameHost.Click("Red Button");
+		Assert.True(RunUntil(() => USHUDInterface.IsVisible, 100));
 	}
 
 	[Fact]
