@@ -327,9 +327,52 @@ public class GameServer
 			break;
 		case GSFUserMessageTypes.ADD_QUEST_ITEM:
 			ZonePeople.Collected(connection.playerId, ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property, (GSFAddQuestItemSvc.GSFRequest)request.Body);
+			Redeemed(connection, (GSFAddQuestItemSvc.GSFRequest)request.Body);
 			break;
 		case GSFUserMessageTypes.HEARTBEAT:
-			return Response(header, ZonePeople.Beat(connection.playerId, (GSFHeartbeatSvc.GSFResponse)mData.Response(header.msgType, responseType)));
+			GSFHeartbeatSvc.GSFResponse beat = ZonePeople.Beat(connection.playerId, (GSFHeartbeatSvc.GSFResponse)mData.Response(header.msgType, responseType));
+			if (connection.awards.Count > 0)
+			{
+				beat.queueNotify.AddRange(connection.awards);
+				connection.awards.Clear();
+			}
+			return Response(header, beat);
+		case GSFUserMessageTypes.GET_QUEST_ITEMS:
+			// The items collected in the player quest asked about.
+			GSFGetQuestItemsSvc.GSFResponse items = (GSFGetQuestItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			items.playerQuestObjects.RemoveAll(o => o.playerQuestId != ((GSFGetQuestItemsSvc.GSFRequest)request.Body).playerQuestId);
+			return Response(header, items);
+		case GSFUserMessageTypes.ENTER_BUILDING:
+			// Entering a zone's instance with no building named enters the open zone, whose
+			// building is the instance itself (USWorldEventRoot.cs:96 waits for that).
+			GSFEnterBuildingSvc.GSFResponse entered = (GSFEnterBuildingSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			if (entered.buildingID == null)
+			{
+				entered.buildingID = ((GSFEnterBuildingSvc.GSFRequest)request.Body).locID;
+			}
+			return Response(header, entered);
+		case GSFUserMessageTypes.GET_RULE_INFO:
+			// A CMS mission's rule info is its own rule property: the egg hunt's redeem awards
+			// (WorldEventController.cs:125-140).
+			GSFQuest ruled = CmsMission(((GSFGetRuleInfoSvc.GSFRequest)request.Body).objectID);
+			if (ruled != null)
+			{
+				GSFGetRuleInfoSvc.GSFResponse info = new GSFGetRuleInfoSvc.GSFResponse();
+				info.objectID = ruled.oid;
+				info.property = ruled.ruleProperty;
+				return Response(header, info);
+			}
+			break;
+		case GSFUserMessageTypes.GET_ASSETS_BY_OIDS:
+			// The data's assets of the ids asked for, in the order asked (LoadMobQuestAssets.cs:170-174 reads the first).
+			List<GSFAssetContainer> known = ((GSFGetAssetsByOIDsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body)).assets;
+			GSFGetAssetsByOIDsSvc.GSFResponse assets = new GSFGetAssetsByOIDsSvc.GSFResponse();
+			assets.assets = new List<GSFAssetContainer>();
+			foreach (GSFOID id in ((GSFGetAssetsByOIDsSvc.GSFRequest)request.Body).oids ?? new List<GSFOID>())
+			{
+				assets.assets.AddRange(known.FindAll(a => a.oid == id));
+			}
+			return Response(header, assets);
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		}
@@ -349,6 +392,40 @@ public class GameServer
 		}
 		string path = string.Join(".", quest.ruleProperty.components) + ".";
 		return hierarchies.Exists(h => path.StartsWith(h + "."));
+	}
+
+	/// <summary>The data's CMS mission (GET_CMS_MISSIONS) of that id, or null.</summary>
+	private GSFQuest CmsMission(GSFOID id)
+	{
+		return ((GSFGetCmsMissionsSvc.GSFResponse)Fill(mData.Response(GSFUserMessageTypes.GET_CMS_MISSIONS, typeof(GSFGetCmsMissionsSvc.GSFResponse)), new object())).missions.Find(m => m.oid == id);
+	}
+
+	/// <summary>
+	/// A redeem of the egg hunt (an ADD_QUEST_ITEM taking eggs away, USWorldEventRedeemDlg.cs:217)
+	/// gets the first award of its row ("AR Redeem N EasterEggs" in the mission's rule property), as
+	/// an AwardOffered notification from the player quest with the player's next heartbeat.
+	/// </summary>
+	private void Redeemed(Connection connection, GSFAddQuestItemSvc.GSFRequest item)
+	{
+		GSFQuest mission = CmsMission(item.questId);
+		if (mission == null || item.count >= 0)
+		{
+			return;
+		}
+		GSFRuleProperty row = RulePropertyParser.FindRulePropertyByPropertyName(mission.ruleProperty, "Name", "AR Redeem " + -item.count + " EasterEggs");
+		List<RulePropertyParser.RuledAsset> awards = RulePropertyParser.GetAwards(row, mission.oid);
+		if (awards.Count == 0)
+		{
+			return;
+		}
+		GSFPlayerNotify award = new GSFPlayerNotify();
+		award.toPlayerID = connection.playerId;
+		award.notificationID = new GSFOID(4, 0, 0, (long)NotificationTypes.AwardOffered);
+		award.sendingObjectID = item.playerQuestId;
+		award.objectID = awards[0].oid;
+		award.objectID2 = awards[0].oid;
+		award.quantity = awards[0].amount;
+		connection.awards.Add(award);
 	}
 
 	/// <summary>
@@ -464,6 +541,7 @@ public class GameServer
 		public readonly GSFBitProtocolCodec codec = new GSFBitProtocolCodec(new IncomingFactory());
 		public GSFOID playerId;
 		public readonly List<GSFOID> worn = new List<GSFOID>();
+		public readonly List<GSFPlayerNotify> awards = new List<GSFPlayerNotify>();
 
 		public Connection(TcpClient client, bool sync)
 		{
