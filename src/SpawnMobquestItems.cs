@@ -5,11 +5,14 @@ using UnityEngine;
 /// Queue step that places the items of a mob quest at its spawn point sets, once per quest: each set
 /// fills its minimum occupancy (or its spawn amount, or all its points); sets with a timed spawn
 /// sequence are left to the game logic. Items go under the quest's spawned object root. The
-/// multiplayer quest and world event steps place theirs the same way.
+/// multiplayer quest and world event steps place theirs the same way. The items' models (each
+/// item's Prefab_Unity3D, by its id) are loaded first into the quest's itemAssets, where
+/// SpawnPoint.SpawnNext and PlayerInstancesManager.SpawnWorldEventQuestItem take them.
 /// </summary>
 public class SpawnMobquestItems : QueueableObject
 {
 	private QuestBase mQuest;
+	private int mLoading;
 
 	public SpawnMobquestItems(Mobquest quest)
 	{
@@ -28,6 +31,48 @@ public class SpawnMobquestItems : QueueableObject
 			End();
 			return;
 		}
+		List<GSFOID> missing = new List<GSFOID>(mQuest.spawnPoints.Keys).FindAll(id => !mQuest.itemAssets.ContainsKey(id));
+		if (missing.Count > 0)
+		{
+			QuestManager.Instance.GetAssetsByOIDs(missing, OnItemAssets, OnItemAssetsError);
+			return;
+		}
+		Place();
+	}
+
+	private void OnItemAssets(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
+	{
+		foreach (GSFAssetContainer item in ((GSFGetAssetsByOIDsSvc.GSFResponse)response.Body).assets)
+		{
+			List<GSFAsset> prefabs;
+			if (item.assetMap.TryGetValue("Prefab_Unity3D", out prefabs) && prefabs.Count > 0)
+			{
+				mLoading++;
+				DownloadManager.LoadAsset(prefabs[0], OnItemLoaded, typeof(GameObject), item.oid, false, false, OnItemLoaded);
+			}
+		}
+		if (mLoading == 0)
+		{
+			Place();
+		}
+	}
+
+	private void OnItemAssetsError(GSFSession session, GSFErrorMessage error, GSFRequestMessage request, params object[] viewContext)
+	{
+		Place();
+	}
+
+	private void OnItemLoaded(string path, object asset, object param)
+	{
+		mQuest.itemAssets[(GSFOID)param] = asset as GameObject;
+		if (--mLoading == 0)
+		{
+			Place();
+		}
+	}
+
+	private void Place()
+	{
 		if (mQuest.spawnedObjectRoot == null)
 		{
 			mQuest.spawnedObjectRoot = new GameObject("QUEST ITEMS " + mQuest.playerQuestId);
