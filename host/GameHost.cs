@@ -202,6 +202,37 @@ public static class GameHost
 				pick.triggerActive = prefab.name == "Shell";
 				pick.ldScriptList.Add("collected");
 				break;
+			case "Eggs_Points":
+				// The egg hunt's spawn point set (its quest's Item Set, LoadSpawnItems.cs:317-337): its
+				// children are the points (SpawnItemSet.cs:224-230), the blank model's part and two
+				// more, in a line ahead of the zone's spawn and to its left, short of Mo, the shells
+				// and Bud, so that none of them stands in the camera's way to an egg nor an egg in
+				// its way to them.
+				for (int i = 0; i < 3; i++)
+				{
+					Transform point = i == 0 ? prefab.transform.GetChild(0) : new GameObject("Point").transform;
+					point.parent = prefab.transform;
+					point.localPosition = new Vector3(-0.5f - 0.45f * i, 0f, 1f + 0.45f * i);
+				}
+				break;
+			case "Egg":
+				// An egg of the hunt: a click on its collider (LDSimpleTrigger.cs:232-262) counts it for
+				// the world event (LDItemBehaviour.cs:253-268) and takes it away (LDDestroy.cs:24-37).
+				BoxCollider shell = prefab.AddComponent<BoxCollider>();
+				shell.isTrigger = true;
+				shell.size = new Vector3(0.3f, 0.3f, 0.3f);
+				LDItemBehaviour count = prefab.AddComponent<LDItemBehaviour>();
+				count.behaviourType = LDItemBehaviour.BehaviourType.WorldEventCollection;
+				count.scriptName = "count";
+				LDDestroy taken = prefab.AddComponent<LDDestroy>();
+				taken.scriptName = "taken";
+				taken.fadeTime = 0f;
+				LDSimpleTrigger egg = prefab.AddComponent<LDSimpleTrigger>();
+				egg.eventType = LDSimpleTrigger.EventType.OnClick;
+				egg.triggerActive = true;
+				egg.ldScriptList.Add("count");
+				egg.ldScriptList.Add("taken");
+				break;
 			case "House":
 				// The house's door: House.SetDoorTrigger (House.cs:267-270) points its LoadMazeScene
 				// at the interior; a click on its collider reaches it (MouseInteractionObject.cs:27-44).
