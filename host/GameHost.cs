@@ -88,8 +88,10 @@ public static class GameHost
 				GameObject teamStage = new GameObject(name);
 				GameObject teamTrigger = new GameObject("TeamGames Trigger");
 				teamTrigger.transform.parent = teamStage.transform;
-				// To the left, beyond the NPC there and the task's pickups, above the lines to them and Bud.
-				teamTrigger.transform.localPosition = new Vector3(-3f, 2f, 3f);
+				// Up to the left, beyond the NPC there and the task's pickups, above the lines to them and
+				// Bud, and between the HUD's buttons on the screen: the engine sends a click on a button to
+				// the trigger behind it too (OnMouseUpAsButton), and its menu would open with it.
+				teamTrigger.transform.localPosition = new Vector3(-3f, 2f, 6f);
 				teamTrigger.AddComponent<MeshRenderer>();
 				teamTrigger.AddComponent<BoxCollider>();
 				MultiplayerQuestTrigger team = teamTrigger.AddComponent<MultiplayerQuestTrigger>();
