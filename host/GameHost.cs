@@ -78,7 +78,9 @@ public static class GameHost
 				// above the lines the camera sees the zone's NPCs, their task icons and Bud along.
 				trigger.transform.localPosition = new Vector3(0f, 1.5f, 0.7f);
 				trigger.AddComponent<MeshRenderer>();
-				trigger.AddComponent<BoxCollider>();
+				// Small enough that on the screen it stays between the HUD's buttons at the top: the
+				// engine sends a click on a button to the trigger behind it too (OnMouseUpAsButton).
+				trigger.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
 				trigger.AddComponent<StartMiniGameTrigger>().gameName = "AngryNix";
 				break;
 			case "TeamGames_Stage1":
