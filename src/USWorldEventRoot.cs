@@ -311,8 +311,9 @@ public class USWorldEventRoot : UIScript
 
     private void ShowEventHUD(bool show)
     {
-        // The frame and icon only exist while a timer runs.
-        if(mTimer != null)
+        // The frame and icon only exist while a timer runs, once its layout has loaded
+        // (OnWorldEventONControlLoaded).
+        if(mTimer != null && mWorldEventFrame != null)
         {
             // Toggle the World Event's frame and icon.
             mWorldEventFrame.visible = show;
