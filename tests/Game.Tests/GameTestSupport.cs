@@ -43,11 +43,14 @@ public static class GameTestSupport
 
 	/// <summary>
 	/// Drops the loads earlier tests queued and never ran (DownloadManager runs them from its Update,
-	/// which only a booted game's frames call): they would reach this test's screens.
+	/// which only a booted game's frames call): they would reach this test's screens. The downloads
+	/// their torn-down agents left marked as running go too: a later load of the same file would
+	/// wait for them for ever (DownloadAgent.cs:83).
 	/// </summary>
 	public static void DropQueuedLoads()
 	{
 		((System.Collections.IList)typeof(DownloadManager).GetField("mPendingCallbacks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(DownloadManager.Instance)).Clear();
+		DownloadManager.activeDownloadUrls.Clear();
 	}
 
 	/// <summary>Runs frames (the session's messages, then the player loop) until done holds.</summary>

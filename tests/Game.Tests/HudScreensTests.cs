@@ -71,8 +71,7 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		HudClicks.Click("MyFriendsBtn", () => Shows("Bud"));
 		HudClicks.Click("AchievementsBtn", () => Shows("Made your first friend.") && Shows("Walked all around your yard."));
 		// Collections are the missions of their own hierarchy: the tier and its two collections.
-		// Their texts load on the download threads: a busy machine may take a while.
-		HudClicks.Click("CollectionsBTN", () => Shows("Garden Gnomes"), 6000);
+		HudClicks.Click("CollectionsBTN", () => Shows("Garden Gnomes"));
 		Assert.Contains("Bronze", GameHost.ScreenText());
 		Assert.Contains("Shiny Pebbles", GameHost.ScreenText());
 		Assert.DoesNotContain("Made your first friend.", GameHost.ScreenText());
