@@ -347,13 +347,7 @@ public class GameServer
 			Redeemed(connection, (GSFAddQuestItemSvc.GSFRequest)request.Body);
 			break;
 		case GSFUserMessageTypes.HEARTBEAT:
-			GSFHeartbeatSvc.GSFResponse beat = ZonePeople.Beat(connection.playerId, (GSFHeartbeatSvc.GSFResponse)mData.Response(header.msgType, responseType));
-			if (connection.awards.Count > 0)
-			{
-				beat.queueNotify.AddRange(connection.awards);
-				connection.awards.Clear();
-			}
-			return Response(header, beat);
+			return Response(header, ZonePeople.Beat(connection.playerId, (GSFHeartbeatSvc.GSFResponse)mData.Response(header.msgType, responseType)));
 		case GSFUserMessageTypes.GET_QUEST_ITEMS:
 			// The items collected in the player quest asked about.
 			GSFGetQuestItemsSvc.GSFResponse items = (GSFGetQuestItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
@@ -445,7 +439,7 @@ public class GameServer
 		award.objectID = awards[0].oid;
 		award.objectID2 = awards[0].oid;
 		award.quantity = awards[0].amount;
-		connection.awards.Add(award);
+		ZonePeople.Push(connection.playerId, award);
 	}
 
 	/// <summary>
@@ -569,7 +563,6 @@ public class GameServer
 		public readonly GSFBitProtocolCodec codec = new GSFBitProtocolCodec(new IncomingFactory());
 		public GSFOID playerId;
 		public readonly List<GSFOID> worn = new List<GSFOID>();
-		public readonly List<GSFPlayerNotify> awards = new List<GSFPlayerNotify>();
 
 		public Connection(TcpClient client, bool sync)
 		{

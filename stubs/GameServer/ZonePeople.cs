@@ -184,6 +184,15 @@ public static class ZonePeople
 		}
 	}
 
+	/// <summary>A notification for the player's next heartbeat.</summary>
+	public static void Push(GSFOID playerId, GSFPlayerNotify notify)
+	{
+		lock (sCollected)
+		{
+			Queue(playerId).Add(notify);
+		}
+	}
+
 	/// <summary>The heartbeat's answer with the notifications queued for the player since the last one.</summary>
 	public static GSFHeartbeatSvc.GSFResponse Beat(GSFOID playerId, GSFHeartbeatSvc.GSFResponse beat)
 	{
