@@ -218,13 +218,8 @@ public static class GameHost
 				// click trigger that collects it (LDSimpleTriggerForTask.cs:37-43), with a collider a
 				// click hits; the trigger's script takes the collected item away (LDDestroy.cs:24-37).
 				// The pearl's trigger waits for its microgame's win (TaskActionItem.cs:323-335).
-				BoxCollider box = prefab.AddComponent<BoxCollider>();
-				box.isTrigger = true;
-				box.size = new Vector3(0.4f, 0.4f, 0.4f);
+				Takeable(prefab, 0.4f, "collected");
 				prefab.AddComponent<TaskActionItem>();
-				LDDestroy gone = prefab.AddComponent<LDDestroy>();
-				gone.scriptName = "collected";
-				gone.fadeTime = 0f;
 				LDSimpleTriggerForTask pick = prefab.AddComponent<LDSimpleTriggerForTask>();
 				pick.eventType = LDSimpleTrigger.EventType.OnClick;
 				pick.addCollectableItem = true;
@@ -247,15 +242,10 @@ public static class GameHost
 			case "Egg":
 				// An egg of the hunt: a click on its collider (LDSimpleTrigger.cs:232-262) counts it for
 				// the world event (LDItemBehaviour.cs:253-268) and takes it away (LDDestroy.cs:24-37).
-				BoxCollider shell = prefab.AddComponent<BoxCollider>();
-				shell.isTrigger = true;
-				shell.size = new Vector3(0.3f, 0.3f, 0.3f);
+				Takeable(prefab, 0.3f, "taken");
 				LDItemBehaviour count = prefab.AddComponent<LDItemBehaviour>();
 				count.behaviourType = LDItemBehaviour.BehaviourType.WorldEventCollection;
 				count.scriptName = "count";
-				LDDestroy taken = prefab.AddComponent<LDDestroy>();
-				taken.scriptName = "taken";
-				taken.fadeTime = 0f;
 				LDSimpleTrigger egg = prefab.AddComponent<LDSimpleTrigger>();
 				egg.eventType = LDSimpleTrigger.EventType.OnClick;
 				egg.triggerActive = true;
@@ -454,6 +444,20 @@ public static class GameHost
 		Vector2 centre = widget.region.rect.center * UIManager.Instance.resolutionScale;
 		// The UI counts y from the top of the screen, the mouse from the bottom.
 		return new Vector3(centre.x, Screen.height - centre.y, 0f);
+	}
+
+	/// <summary>
+	/// A pickup's trigger collider of that size, which a click hits, and the LDDestroy that the named
+	/// script of its click trigger runs to take it away at once (LDDestroy.cs:24-37).
+	/// </summary>
+	static void Takeable(GameObject prefab, float size, string script)
+	{
+		BoxCollider box = prefab.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(size, size, size);
+		LDDestroy gone = prefab.AddComponent<LDDestroy>();
+		gone.scriptName = script;
+		gone.fadeTime = 0f;
 	}
 
 	/// <summary>Where the main camera shows the named world object, or the first with a collider whose name starts so (the middle of its collider, else its position).</summary>
