@@ -21,6 +21,8 @@ public class GameServer
 	private readonly List<TcpListener> mListeners = new List<TcpListener>();
 	private readonly List<Connection> mConnections = new List<Connection>();
 	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
+	/// <summary>The quests each player has completed, by the player's id.</summary>
+	private readonly Dictionary<long, HashSet<long>> mCompleted = new Dictionary<long, HashSet<long>>();
 	private volatile bool mRunning;
 	private long mNextSession = 1;
 
@@ -333,18 +335,45 @@ public class GameServer
 			break;
 		case GSFUserMessageTypes.GET_QUEST_FROM_PARENT:
 			// A team quest's hierarchy asks for the first team quest in it (a building's trigger,
-			// MultiplayerQuestTrigger.cs:80-82); any other parent for the quest of the data file.
+			// MultiplayerQuestTrigger.cs:80-82); any other hierarchy (the trading post's) for the quest of the data file.
 			string hierarchy = ((GSFGetQuestFromParentSvc.GSFRequest)request.Body).parentHierarchy;
 			GSFGetQuestFromParentSvc.GSFResponse team = new GSFGetQuestFromParentSvc.GSFResponse();
 			team.quest = string.IsNullOrEmpty(hierarchy) ? null : TeamQuests().Find(q => InHierarchies(q, new List<string>() { hierarchy }));
+			if (team.quest == null && string.IsNullOrEmpty(hierarchy))
+			{
+				// An NPC offers the first of its quests that the player has not completed; a quest
+				// with no id says it offers none (NPCController.cs:1671).
+				team.quest = NpcQuests(((GSFGetQuestFromParentSvc.GSFRequest)request.Body).parentId).Find(q => !Completed(connection.playerId).Contains(q.oid.ToLong())) ?? new GSFQuest();
+			}
 			if (team.quest != null)
 			{
 				return Response(header, team);
 			}
 			break;
+		case GSFUserMessageTypes.CREATE_QUEST:
+			// An NPC's quest becomes a player quest of its own number, so that two run side by side.
+			GSFOID created = ((GSFCreateQuestSvc.GSFRequest)request.Body).questID;
+			if (created != null && NpcQuest(created) != null)
+			{
+				GSFCreateQuestSvc.GSFResponse playerQuest = new GSFCreateQuestSvc.GSFResponse();
+				playerQuest.playerQuestId = new GSFOID(4, 53, 0, created.ObjectNumber);
+				return Response(header, playerQuest);
+			}
+			break;
+		case GSFUserMessageTypes.GET_RULE_INSTANCE_INFO:
+			GSFGetRuleInstanceInfoSvc.GSFResponse rules = (GSFGetRuleInstanceInfoSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			rules.property = Rules(((GSFGetRuleInstanceInfoSvc.GSFRequest)request.Body).templateID);
+			return Response(header, rules);
 		case GSFUserMessageTypes.ADD_QUEST_ITEM:
-			ZonePeople.Collected(connection.playerId, ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property, (GSFAddQuestItemSvc.GSFRequest)request.Body);
-			Redeemed(connection, (GSFAddQuestItemSvc.GSFRequest)request.Body);
+			GSFAddQuestItemSvc.GSFRequest collected = (GSFAddQuestItemSvc.GSFRequest)request.Body;
+			if (ZonePeople.Collected(connection.playerId, Rules(collected.questId), collected) && collected.questId != null)
+			{
+				lock (mCompleted)
+				{
+					Completed(connection.playerId).Add(collected.questId.ToLong());
+				}
+			}
+			Redeemed(connection, collected);
 			break;
 		case GSFUserMessageTypes.HEARTBEAT:
 			return Response(header, ZonePeople.Beat(connection.playerId, (GSFHeartbeatSvc.GSFResponse)mData.Response(header.msgType, responseType)));
@@ -440,6 +469,46 @@ public class GameServer
 		award.objectID2 = awards[0].oid;
 		award.quantity = awards[0].amount;
 		ZonePeople.Push(connection.playerId, award);
+	}
+
+	/// <summary>The quests of the NPC of that id, in the order it offers them.</summary>
+	private List<GSFQuest> NpcQuests(GSFOID npcId)
+	{
+		List<GSFQuest> quests;
+		return npcId != null && mData.npcQuests.TryGetValue(npcId.ToLong(), out quests) ? quests : new List<GSFQuest>();
+	}
+
+	private GSFQuest NpcQuest(GSFOID questId)
+	{
+		foreach (List<GSFQuest> quests in mData.npcQuests.Values)
+		{
+			GSFQuest quest = quests.Find(q => q.oid == questId);
+			if (quest != null)
+			{
+				return quest;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>The rule property of the quest of that id: its own, or the data file's GET_RULE_INSTANCE_INFO.</summary>
+	private GSFRuleProperty Rules(GSFOID questId)
+	{
+		GSFRuleProperty rules;
+		return questId != null && mData.questRules.TryGetValue(questId.ToLong(), out rules) ? rules : ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property;
+	}
+
+	private HashSet<long> Completed(GSFOID playerId)
+	{
+		lock (mCompleted)
+		{
+			HashSet<long> done;
+			if (!mCompleted.TryGetValue(playerId.ToLong(), out done))
+			{
+				done = mCompleted[playerId.ToLong()] = new HashSet<long>();
+			}
+			return done;
+		}
 	}
 
 	/// <summary>

@@ -10,7 +10,8 @@ using System.Text.Json;
 
 /// <summary>
 /// The data file: "syncPort", "statusPort" and "statusPage" (the status page's text), "accounts" (name, password and the "login" answer) and "responses"
-/// (answers keyed by GSFUserMessageTypes name). An answer is a JSON object whose members are the
+/// (answers keyed by GSFUserMessageTypes name), "npcQuests" (an NPC's quests, by the NPC's id, in
+/// the order it offers them) and "questRules" (a quest's rule property, by the quest's id). An answer is a JSON object whose members are the
 /// public fields of the service's GSFResponse; ids are written "class,type,server,number".
 /// </summary>
 public class ServerData
@@ -27,6 +28,8 @@ public class ServerData
 	public string statusPage = string.Empty;
 	public List<Account> accounts = new List<Account>();
 	public Dictionary<string, JsonElement> responses = new Dictionary<string, JsonElement>();
+	public Dictionary<long, List<GSFQuest>> npcQuests = new Dictionary<long, List<GSFQuest>>();
+	public Dictionary<long, GSFRuleProperty> questRules = new Dictionary<long, GSFRuleProperty>();
 
 	public static ServerData Load(string file)
 	{
@@ -48,6 +51,14 @@ public class ServerData
 			foreach (JsonProperty p in root.GetProperty("responses").EnumerateObject())
 			{
 				data.responses[p.Name] = p.Value.Clone();
+			}
+			foreach (JsonProperty p in root.GetProperty("npcQuests").EnumerateObject())
+			{
+				data.npcQuests[Oid(p.Name).ToLong()] = (List<GSFQuest>)ToObject(p.Value, typeof(List<GSFQuest>));
+			}
+			foreach (JsonProperty p in root.GetProperty("questRules").EnumerateObject())
+			{
+				data.questRules[Oid(p.Name).ToLong()] = (GSFRuleProperty)ToObject(p.Value, typeof(GSFRuleProperty));
 			}
 		}
 		return data;
@@ -91,8 +102,7 @@ public class ServerData
 			{
 				return new GSFOID(json.GetInt64());
 			}
-			string[] parts = json.GetString().Split(',');
-			return new GSFOID(byte.Parse(parts[0]), byte.Parse(parts[1]), byte.Parse(parts[2]), long.Parse(parts[3]));
+			return Oid(json.GetString());
 		}
 		if (type == typeof(string))
 		{
@@ -139,6 +149,13 @@ public class ServerData
 			field.SetValue(obj, ToObject(p.Value, field.FieldType));
 		}
 		return obj;
+	}
+
+	/// <summary>An id written "class,type,server,number".</summary>
+	public static GSFOID Oid(string text)
+	{
+		string[] parts = text.Split(',');
+		return new GSFOID(byte.Parse(parts[0]), byte.Parse(parts[1]), byte.Parse(parts[2]), long.Parse(parts[3]));
 	}
 
 	/// <summary>

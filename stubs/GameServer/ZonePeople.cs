@@ -158,9 +158,9 @@ public static class ZonePeople
 	/// <summary>
 	/// ADD_QUEST_ITEM: the item counts toward its player quest. Once each rule of the quest's rule
 	/// instance (GET_RULE_INSTANCE_INFO: the items' OIDS and the Count to collect) is met, the
-	/// quest is completed, and the player's next heartbeat brings its QuestCompleted notification.
+	/// quest is completed (true), and the player's next heartbeat brings its QuestCompleted notification.
 	/// </summary>
-	public static void Collected(GSFOID playerId, GSFRuleProperty instance, GSFAddQuestItemSvc.GSFRequest item)
+	public static bool Collected(GSFOID playerId, GSFRuleProperty instance, GSFAddQuestItemSvc.GSFRequest item)
 	{
 		lock (sCollected)
 		{
@@ -180,8 +180,10 @@ public static class ZonePeople
 				completed.notificationID = new GSFOID(4, 0, 0, 21);
 				completed.objectID = item.playerQuestId;
 				Queue(playerId).Add(completed);
+				return true;
 			}
 		}
+		return false;
 	}
 
 	/// <summary>A notification for the player's next heartbeat.</summary>
