@@ -197,6 +197,9 @@ public class Mouse
 			mDown[button] = down;
 
 			KeyCode key = KeyCode.Mouse0 + button;
+			// A release's click goes to the listeners there before it that still listen: one that a
+			// button's listener adds during it (a click that turns a mode on) hears the next clicks
+			List<KeyValuePair<int, OnMouseClick>> clicks = Descending(mOnClick);
 			if (down)
 			{
 				mPressPosition = mPosition;
@@ -215,8 +218,10 @@ public class Mouse
 
 			if (!down && !mDragging && clickingEnabled)
 			{
-				foreach (KeyValuePair<int, OnMouseClick> l in Descending(mOnClick))
+				foreach (KeyValuePair<int, OnMouseClick> l in clicks)
 				{
+					List<OnMouseClick> listening;
+					if (!mOnClick.TryGetValue(l.Key, out listening) || !listening.Contains(l.Value)) continue;
 					if (l.Value(key, mPosition)) break;
 				}
 

@@ -104,7 +104,8 @@ public class ShopManager
 	}
 
 	/// <summary>
-	/// Selling info for an item chosen from the inventory: a null product means it can't be sold.
+	/// Selling info for an item chosen from the inventory: a null product means it can't be sold;
+	/// else the player is asked, and a yes sells it.
 	/// </summary>
 	public void ObtainSellingItemInfo(ProductItemInfoResponse response)
 	{
@@ -113,6 +114,12 @@ public class ShopManager
 		{
 			mItemToSell = null;
 			MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Warning, " ", Localization.Instance.Get("LOC_Sell_Warning"));
+		}
+		else
+		{
+			ConfirmMessage message = MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Confirmation, "Recycle", "Recycle " + mProductToSell.Name + " for " + mProductToSell.Price + "?") as ConfirmMessage;
+			message.ConfigureConfirmButton(delegate { SellCurrentItem(true); }, "Yes");
+			message.ConfigureCancelButton(null, "No");
 		}
 	}
 

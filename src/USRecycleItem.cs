@@ -66,7 +66,7 @@ public class USRecycleItem : UIScript
     /// </summary>
     public bool OnMouseClickInRecycleMode(KeyCode key, Vector2 pos)
     {
-        UIWidget widget = UIManager.Instance.root.FindWidget(pos);
+        UIWidget widget = UIManager.Instance.root.FindWidget(pos / UIManager.Instance.resolutionScale);
         if (widget != null)
         {
             USInventoryItem inventoryItem = widget.GetScript<USInventoryItem>();
@@ -92,7 +92,7 @@ public class USRecycleItem : UIScript
             return false;
         }
 
-        UIWidget widget = UIManager.Instance.root.FindWidget(pos);
+        UIWidget widget = UIManager.Instance.root.FindWidget(pos / UIManager.Instance.resolutionScale);
         if (widget != null)
         {
             USAWCursor script = UIManager.Instance.cursor.GetScript<USAWCursor>();

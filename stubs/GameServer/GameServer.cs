@@ -13,7 +13,7 @@ using System.Threading;
 /// Listens on 127.0.0.1 for the client's user session and, on the sync port, for its sync session.
 /// LOGIN checks name and password against the data file; every other service the client calls gets
 /// its own response type, filled from the data file where it holds one and otherwise empty but for
-/// what the request names; an unknown message type, a purchase or a product code gets an error. Start(0) picks free ports (for tests).
+/// what the request names; an unknown message type, a purchase (a store's is refused in its answer) or a product code gets an error. Start(0) picks free ports (for tests).
 /// </summary>
 public class GameServer
 {
@@ -29,11 +29,12 @@ public class GameServer
 	public int StatusPort { get; private set; }
 
 	/// <summary>
-	/// Message types answered with an error: purchases and product codes are refused.
+	/// Message types answered with an error: purchases and product codes are refused (a store's
+	/// purchase, PURCHASE_ITEMS, is refused in its answer, as the client reads a refusal).
 	/// </summary>
 	private static readonly HashSet<int> sRefused = new HashSet<int>()
 	{
-		GSFUserMessageTypes.PURCHASE_ITEMS, GSFUserMessageTypes.PURCHASE_QUEST, GSFUserMessageTypes.PURCHASE_UNLOCK,
+		GSFUserMessageTypes.PURCHASE_QUEST, GSFUserMessageTypes.PURCHASE_UNLOCK,
 		GSFUserMessageTypes.PURCHASE_USER_STORE_ITEMS, GSFUserMessageTypes.PURCHASE_WALLET_ITEM,
 		GSFUserMessageTypes.VALIDATE_AND_REDEEM_MOBILE_PRODUCT_PURCHASE, GSFUserMessageTypes.CLAIM_MEMBERSHIP_SUBSCRIPTION,
 		GSFUserMessageTypes.REDEEM_FEATURE_CODE, GSFUserMessageTypes.REGISTER_FCSS_CODE
@@ -293,8 +294,29 @@ public class GameServer
 			// The asked store's items, of the asked theme where one is asked.
 			GSFGetAllStoreItemsSvc.GSFRequest store = (GSFGetAllStoreItemsSvc.GSFRequest)request.Body;
 			GSFGetAllStoreItemsSvc.GSFResponse stock = (GSFGetAllStoreItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
-			stock.storeItems = stock.storeItems.FindAll(i => i.storeID == store.storeID && (store.categoryID == null || (i.storeTheme != null && i.storeTheme.oid == store.categoryID)));
+			stock.storeItems = stock.storeItems.FindAll(i => i.storeID == store.storeID && !i.isBuyBack && (store.categoryID == null || (i.storeTheme != null && i.storeTheme.oid == store.categoryID)));
 			return Response(header, stock);
+		case GSFUserMessageTypes.GET_STORE_ITEMS_FOR_ITEMS:
+			// What the store gives for an item of the player's: its buy-back store item of that item.
+			GSFSellItemInfoSvc.GSFRequest selling = (GSFSellItemInfoSvc.GSFRequest)request.Body;
+			GSFSellItemInfoSvc.GSFResponse offer = new GSFSellItemInfoSvc.GSFResponse();
+			offer.storeItem = StoreItems().Find(i => i.storeID == selling.storeID && i.isBuyBack && i.item != null && i.item.oid == selling.itemID);
+			return Response(header, offer);
+		case GSFUserMessageTypes.PURCHASE_ITEMS:
+			// A sale (each store item one of the store's buy-backs, asked for -1) returns the player's
+			// items of them; anything else is a purchase, refused (WorldShopSVCS.cs:1319-1346).
+			GSFPurchaseItemsSvc.GSFRequest purchase = (GSFPurchaseItemsSvc.GSFRequest)request.Body;
+			GSFPurchaseItemsSvc.GSFResponse sale = (GSFPurchaseItemsSvc.GSFResponse)Fill(new GSFPurchaseItemsSvc.GSFResponse(), request.Body);
+			List<GSFStoreItem> buyBacks = purchase.items.ConvertAll(asked => StoreItems().Find(i => i.oid == asked.oid && i.storeID == purchase.storeID && i.isBuyBack && asked.requestedQuantity < 0));
+			if (buyBacks.Exists(i => i == null))
+			{
+				sale.purchaseResponse = GSFUserAC.INVALID_PURCHASES;
+			}
+			else
+			{
+				sale.returnedPlayerItems = buyBacks.ConvertAll(i => Owned().Find(p => p.item.oid == i.item.oid));
+			}
+			return Response(header, sale);
 		case GSFUserMessageTypes.DRESS_AVATAR:
 			// A worn item (clothing, a snack eaten) is among the avatar's items from then on.
 			connection.worn.Add(((GSFDressAvatarSvc.GSFRequest)request.Body).inventoryID);
@@ -440,6 +462,18 @@ public class GameServer
 		award.objectID2 = awards[0].oid;
 		award.quantity = awards[0].amount;
 		ZonePeople.Push(connection.playerId, award);
+	}
+
+	/// <summary>The player's items: the data file's GET_INVENTORY_OBJECTS.</summary>
+	private List<GSFPlayerItem> Owned()
+	{
+		return ((GSFGetInventoryObjectsSvc.GSFResponse)Fill(mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse)), new object())).playerItems;
+	}
+
+	/// <summary>The stores' items: the data file's GET_ALL_STORE_ITEMS.</summary>
+	private List<GSFStoreItem> StoreItems()
+	{
+		return ((GSFGetAllStoreItemsSvc.GSFResponse)Fill(mData.Response(GSFUserMessageTypes.GET_ALL_STORE_ITEMS, typeof(GSFGetAllStoreItemsSvc.GSFResponse)), new object())).storeItems;
 	}
 
 	/// <summary>

@@ -131,7 +131,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 	}
 
 	/// <summary>The names of the dock's items, from the grid's cells.</summary>
-	private static List<string> Docked()
+	internal static List<string> Docked()
 	{
 		List<string> names = new List<string>();
 		UIWidget grid = Widget("Inventory Grid");
@@ -219,5 +219,32 @@ public class ItemsShopsTradingTests : IDisposable
 		Assert.Contains("Player\nBud\nDrop an item here\n", GameHost.ScreenText());
 		ItemsShopsTests.Click("TradingCancelled");
 		Assert.True(ItemsShopsTests.Frames(() => !TradingManager.Instance.uiOpen, 600));
+	}
+}
+
+/// <summary>
+/// Recycling, from a boot of its own: the clothes it sells back are gone from the dock for the
+/// yard's tests above.
+/// </summary>
+public class ItemsShopsRecycleTests : IClassFixture<WorldBoot>
+{
+	// Job 22: the recycle button's mode lasts until a click off the dock's items; an item clicked in
+	// it is asked about at the server's price, and a yes sells it back and takes it off the dock.
+	[Fact]
+	public void SellingThenAnItemAsksAtTheServersPriceAndAYesTakesItOffTheDock()
+	{
+		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("Grid Item0") != null, 600));
+		foreach (string name in new string[] { "Striped Shirt", "Straw Hat" })
+		{
+			ItemsShopsTests.Click("Selling");
+			Assert.True(USRecycleItem.IsInRecycleMode);
+			ItemsShopsTests.Click("Grid Item0");
+			Assert.True(ItemsShopsTests.Frames(() => GameHost.ScreenText().Contains("Recycle " + name + " for " + (name == "Striped Shirt" ? 10 : 5) + "?\n[Confirm]\nYes\n"), 600));
+			Assert.True(USRecycleItem.IsInRecycleMode);
+			ItemsShopsTests.Click("Confirm");
+			Assert.True(ItemsShopsTests.Frames(() => !ItemsShopsTests.Docked().Contains(name), 600));
+			Assert.False(USRecycleItem.IsInRecycleMode);
+		}
+		Assert.Null(ItemsShopsTests.Widget("Grid Item0"));
 	}
 }
