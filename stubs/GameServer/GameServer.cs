@@ -317,6 +317,20 @@ public class GameServer
 				sale.returnedPlayerItems = buyBacks.ConvertAll(i => Owned().Find(p => p.item.oid == i.item.oid));
 			}
 			return Response(header, sale);
+		case GSFUserMessageTypes.ADD_EVENT:
+			// A snack's cancel is an event about the player's item (InventoryManager.cs:1105-1111): it
+			// is no longer worn, which the player hears as its unplacing with the next heartbeat
+			// (NotifyManager.cs:204-210).
+			GSFOID cancelled = ((GSFAddEventSvc.GSFRequest)request.Body).targetObjectID;
+			if (connection.worn.RemoveAll(w => w == cancelled) > 0)
+			{
+				GSFPlayerNotify unplaced = new GSFPlayerNotify();
+				unplaced.toPlayerID = connection.playerId;
+				unplaced.notificationID = new GSFOID(4, 0, 0, (long)NotificationTypes.ObjectUnplaced);
+				unplaced.objectID = cancelled;
+				ZonePeople.Push(connection.playerId, unplaced);
+			}
+			break;
 		case GSFUserMessageTypes.DRESS_AVATAR:
 			// A worn item (clothing, a snack eaten) is among the avatar's items from then on.
 			connection.worn.Add(((GSFDressAvatarSvc.GSFRequest)request.Body).inventoryID);

@@ -25,7 +25,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.Contains("Straw Hat", Docked());
 		Assert.DoesNotContain("Speed Snack", Docked());
 		Click("ConsumablesFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Speed Snack"));	// the three snacks, one cell
+		Assert.True(Frames(() => Docked().Count == 2 && Docked()[1] == "Speed Snack"));	// its three snacks, one cell
 		Click("YardFilterBtn");
 		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Garden Bench"));
 		Click("HomeFilterBtn");
@@ -34,12 +34,13 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.True(Frames(() => Docked().Contains("Straw Hat")));
 	}
 
-	// Job 23: Consumables & abilities; a second snack for the slot the first one holds asks first.
+	// Job 23: Consumables & abilities; the other snack for the slot the first one holds asks first,
+	// then takes its place, and the snack bar's cancel takes it off.
 	[Fact]
 	public void SnackFromTheDockShowsItsWindowThenItsTimerAndASecondOneForTheSameSlotAsksFirst()
 	{
 		Click("ConsumablesFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 1));
+		Assert.True(Frames(() => Docked().Count == 2));
 		Click("Grid Item0");
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("Speed Snack\nRuns you faster for five minutes.\n05:00\n[UseSnack]")));
 		Click("UseSnack");
@@ -47,12 +48,19 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.Matches("0[45]:[0-9][0-9]", ((UILabel)Widget("Snack Time1")).text);
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("\n2\n[EmotesBtn]")));
 
-		Click("Grid Item0");
-		Assert.True(Frames(() => Widget("UseSnack") != null));
+		Click("Grid Item1");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("Jump Snack\nHops you higher for five minutes.\n05:00\n[UseSnack]")));
 		Click("UseSnack");
 		Assert.True(Frames(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 600));
-		Assert.Equal("This Speed Snack will cancel the Super Snack you are enjoying right now. Do you still want to use it?", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
-		MessageDialogManager.Instance.ClearQueue();
+		Assert.Equal("This Jump Snack will cancel the Super Snack you are enjoying right now. Do you still want to use it?", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
+		Click("Confirm");
+		// The jump snack is worn (one of its two left) once the question's window has faded out.
+		Assert.True(Frames(() => Widget("root widget UI_Confirmation_Window") == null && InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 27)).playerItem.quantity == 1, 600));
+		Click("Snack1");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("Jump Snack\nHops you higher for five minutes.\n") && Widget("CancelSnack") != null, 600));
+		// The cancel goes to the server, whose word that the snack is off comes with the next heartbeat.
+		Click("CancelSnack");
+		Assert.True(Frames(() => !Widget("Snack1").visible, 2400));
 		Click("PetFilterBtn");
 	}
 
