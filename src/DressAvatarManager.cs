@@ -397,13 +397,17 @@ public class DressAvatarManager : BaseCommunicationManager
 		}
 
 		/// <summary>
-		/// Leaves only the chosen avatar shown.
+		/// Leaves only the chosen avatar shown and closes the room if it is still open (its close
+		/// comes back here once it has let go of its dock).
 		/// </summary>
 		public void OnClose()
 		{
 			ShowCurrent();
 			mAvatars = null;
 			mCheering = false;
+			if (USDressingArea.dressingDock != null) {
+				USDressingArea.DestroyDressingArea();
+			}
 		}
 
 		private void Step(int direction)

@@ -133,6 +133,7 @@ public class USHUDInterface : UIScript
 		if (apply && USPopulateInventoryGrid.Instance != null)
 		{
 			USPopulateInventoryGrid.Instance.SetCategory(filter);
+			USPopulateInventoryGrid.Instance.RepopulateGrid();
 		}
 	}
 

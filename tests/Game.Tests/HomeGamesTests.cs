@@ -71,7 +71,7 @@ public class HomeGamesTests : IDisposable
 	{
 		LogInToYard();
 		GameHost.TypeLine("click DecorateFilterYard");
-		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Decorate && UIManager.Instance.root.FindWidget("GreenDoneBTN") != null, 100));
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Decorate && GameHost.ScreenText().Contains("[GreenDoneBTN]"), 100));
 		Assert.IsType<BuilderYardEditMode>(BuilderOptions.Instance.builderState);
 		// The yard's ground under the player is the area the decoration camera looks at.
 		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);

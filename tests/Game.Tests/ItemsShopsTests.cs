@@ -64,15 +64,18 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Click("PetFilterBtn");
 	}
 
-	// Job 24: Dress-up; a shirt dragged onto its slot is worn, and the room's done button sends the outfit.
+	// Job 24: Dress-up; a shirt dragged onto its slot is worn, and the room's done button sends the
+	// outfit and closes the room.
 	[Fact]
 	public void DressButtonOpensTheDressingRoomWhereAShirtDraggedOntoItsSlotIsWornAndSent()
 	{
+		Click("ConsumablesFilterBtn");
+		Assert.True(Frames(() => Docked().Contains("Speed Snack")));
 		Click("DressCharacter");
 		Assert.True(Frames(() => Widget("DressYourZing_Layout") != null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.DressZing, 600));
 		Assert.NotNull(GameObject.Find("DressAvatarView"));
-		// The room borrows the HUD's grid, filtered to the clothes.
-		Assert.True(Frames(() => Widget("DressYourZing_Layout").FindWidget("Inventory Grid") != null && Docked().Contains("Striped Shirt")));
+		// The room borrows the HUD's grid, filtered to the clothes whatever the HUD's filter was.
+		Assert.True(Frames(() => Widget("DressYourZing_Layout").FindWidget("Inventory Grid") != null && Docked().Contains("Striped Shirt") && !Docked().Contains("Speed Snack")));
 		ItemBase shirt = InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 1));
 		UIWidget cell = Widget("Inventory Grid").children.Find(c => c.GetScript<USInventoryItem>() != null && c.GetScript<USInventoryItem>().item == shirt);
 		UIWidget slot = Widget("UpperBody Slot");
@@ -91,12 +94,13 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Click("EmptySlot1");
 		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
 		Assert.True(Frames(() => avatar.currentlyWorn.Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem && avatar.gsfPlayerAvatar.outfitNo == 1));
-		// The done button sends the worn clothes as the outfit; its answer stores them in outfit 1.
+		// The done button sends the worn clothes as the outfit; its answer stores them in outfit 1,
+		// and the room closes: the HUD and the player take input again.
 		Click("ClosetDone");
 		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
-		// Nothing in the room's code closes it but a multiplayer quest (MultiplayerQuestController.cs:404).
-		USDressingArea.DestroyDressingArea();
-		Assert.True(Frames(() => Widget("DressYourZing_Layout") == null));
+		Assert.True(Frames(() => Widget("DressYourZing_Layout") == null, 600));
+		Assert.NotEqual((uint)UIWidget.EventHandling.None, USHUDInterface.Instance.owner.eventHandling);
+		Assert.False(PlayerController.ignoreInput);
 		// The grid is back in the HUD's InventoryFrame.
 		Assert.Same(Widget("InventoryFrame"), Widget("Inventory Grid").parent);
 	}
