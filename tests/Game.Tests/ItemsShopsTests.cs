@@ -105,13 +105,20 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.Same(Widget("InventoryFrame"), Widget("Inventory Grid").parent);
 	}
 
-	// Job 25: World shop; an item above the player's level is locked with the code's reason.
+	// Job 25: World shop; it knows the player's coins and points, a buy is refused with the code's
+	// message, and an item above the player's level is locked with the code's reason.
 	[Fact]
 	public void ShopButtonOpensTheShopWhoseCategoriesAndPagesChangeTheItemsAndLockTheRoyalShirt()
 	{
 		Click("ShopBtn");
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("Star Shirt\n30\nRed Shirt\n40\nBlue Shirt\n60\nGold Shirt\n500\n1 of 2\n"), 600));
 		Assert.Contains("Shirts\n", GameHost.ScreenText());
+		Assert.True(Frames(() => USWorldShopManager.Instance.playerNormalMoney == 150 && USWorldShopManager.Instance.playerRealMoney == 20));
+
+		Click("MerchandiseGrid/Item 2");
+		Click("BuyBTN");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("The product you want to buy is not enabled for purchase. Please try again later.\n"), 600));
+		Assert.True(Frames(() => Widget("root widget UI_Timed_Warning_Window") == null, 600));
 
 		Click("PageNextBTN");
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("Royal Shirt\n90\n2 of 2\n")));

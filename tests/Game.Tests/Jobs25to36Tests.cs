@@ -20,7 +20,8 @@ public class Jobs25to36Tests
 		// As at login: the currencies first (a load left pending by an earlier session starts over).
 		CurrencySVCS.Instance.GetCurrencyData();
 		CurrencySVCS.Instance.GetPlayerMoney(r => money = r);
-		Assert.True(GameTestSupport.RunUntil(() => money != null));
+		// Their names come from their text files, which the download manager's callbacks read.
+		Assert.True(GameTestSupport.RunUntil(() => { DownloadManager.Instance.Update(); return money != null; }));
 		Assert.Contains(CurrencySVCS.Instance.currencies, c => c.CurrencyId == new GSFOID(4, 89, 0, 1));
 
 		GSFStoreItem onSale = StoreItem(new GSFOID(4, 70, 0, 1), 100, 80);
