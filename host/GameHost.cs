@@ -297,6 +297,26 @@ public static class GameHost
 					point.transform.localPosition = new Vector3(x, 0f, x - 1f);
 				}
 				break;
+			case "NPC_Sandy":
+				// Her model as the default below makes it, with the controller NPCsDownloader.cs:477 takes
+				// from it, and the store object whose click trigger runs her store through that controller
+				// (LDNPCStoreObject.cs:12-18): over her head, which she turns under, so that on the screen
+				// it stays clear of what else is clicked in the zone and between the HUD's buttons.
+				prefab.AddComponent<CapsuleCollider>();
+				GameObject stall = new GameObject("Sandy Store");
+				stall.transform.parent = prefab.transform;
+				stall.transform.localPosition = new Vector3(0f, 1.75f, 0f);
+				BoxCollider counter = stall.AddComponent<BoxCollider>();
+				counter.isTrigger = true;
+				counter.size = new Vector3(0.6f, 0.2f, 0.6f);
+				LDNPCStoreObject store = stall.AddComponent<LDNPCStoreObject>();
+				store.scriptName = "store";
+				store.controller = prefab.AddComponent<NPCController>();
+				LDSimpleTrigger open = stall.AddComponent<LDSimpleTrigger>();
+				open.eventType = LDSimpleTrigger.EventType.OnClick;
+				open.triggerActive = true;
+				open.ldScriptList.Add("store");
+				break;
 			default:
 				// A zone NPC's model: the capsule that NPCsDownloader.cs:482 puts the NPCController on
 				// and a click hits (RadialMenuManager.cs:519).

@@ -242,6 +242,30 @@ public class ItemsShopsTradingTests : IDisposable
 }
 
 /// <summary>
+/// Sandy's store, from a boot of its own: it stands in Spring Bay, and the trip there would leave
+/// the yard's tests above elsewhere.
+/// </summary>
+public class ItemsShopsNPCStoreTests : IClassFixture<WorldBoot>
+{
+	// Job 26: NPC stores; her stall opens her store with its items and prices, and a buy there is
+	// refused with the code's message.
+	[Fact]
+	public void SandysStallOpensHerStoreWithItsItemsAndABuyThereIsRefused()
+	{
+		ItemsShopsTests.Click("ZoneBtn");
+		Assert.True(ItemsShopsTests.Frames(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed() && GameObject.Find("Sandy Store") != null, 3000));
+		ItemsShopsTests.Type("click-object Sandy Store");
+		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("NPCStore_Layout") != null && ItemsShopsTests.Widget("NPCStore_Layout").visible, 600));
+		Assert.True(ItemsShopsTests.Frames(() => GameHost.ScreenText().Contains("Fresh from the bay. Have a look!\n") && GameHost.ScreenText().Contains("Cake\n15\nLantern\n35\n1 of 1\n"), 600));
+		ItemsShopsTests.Click("MerchandiseGrid/Item 2");
+		ItemsShopsTests.Click("BuyBTN");
+		Assert.True(ItemsShopsTests.Frames(() => GameHost.ScreenText().Contains("Thank you!\n") && GameHost.ScreenText().Contains("The product you want to buy is not enabled for purchase. Please try again later.\n"), 600));
+		ItemsShopsTests.Click("GreenDoneBTN");
+		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("NPCStore_Layout") == null, 600));
+	}
+}
+
+/// <summary>
 /// Recycling, from a boot of its own: the clothes it sells back are gone from the dock for the
 /// yard's tests above.
 /// </summary>
