@@ -106,7 +106,8 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 	}
 
 	// Job 25: World shop; it knows the player's coins and points, a buy is refused with the code's
-	// message, and an item above the player's level is locked with the code's reason.
+	// message, an item priced in points the player lacks opens the Estore link (job 68), and an item
+	// above the player's level is locked with the code's reason.
 	[Fact]
 	public void ShopButtonOpensTheShopWhoseCategoriesAndPagesChangeTheItemsAndLockTheRoyalShirt()
 	{
@@ -114,11 +115,19 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("Star Shirt\n30\nRed Shirt\n40\nBlue Shirt\n60\nGold Shirt\n500\n1 of 2\n"), 600));
 		Assert.Contains("Shirts\n", GameHost.ScreenText());
 		Assert.True(Frames(() => USWorldShopManager.Instance.playerNormalMoney == 150 && USWorldShopManager.Instance.playerRealMoney == 20));
+		Assert.Contains("screen /OpenUI/WorldShop", Analytics.gua.hits);
 
 		Click("MerchandiseGrid/Item 2");
 		Click("BuyBTN");
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("The product you want to buy is not enabled for purchase. Please try again later.\n"), 600));
 		Assert.True(Frames(() => Widget("root widget UI_Timed_Warning_Window") == null, 600));
+		string opened = null;
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("Application.OpenURL ")) opened = text; });
+		Click("MerchandiseGrid/Item 1");
+		Click("BuyBTN");
+		Application.RegisterLogCallback(null);
+		Assert.StartsWith("Application.OpenURL http://127.0.0.1:", opened);
+		Assert.Contains("/estore.html?", opened);
 
 		Click("PageNextBTN");
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("Royal Shirt\n90\n2 of 2\n")));
