@@ -48,6 +48,9 @@ public static class GameHost
 				// The QA tool's keys (QAToolsManager.cs:68-86) listen from the persistent _Config, which
 				// RemoveOriginalScene keeps (QAToolsUI.cs:145); they open nothing while the debugger is off.
 				config.AddComponent<QAToolsManager>();
+				// The analytics plug-in, whose tracker takes the game's hits from the login on
+				// (BIManager.cs:38-44), with the settings GameSettings.cs:273-281 gives it.
+				config.AddComponent<Analytics>();
 				new GameObject("GetConfigurationFile").AddComponent<GetConfigurationFile>().configGO = config;
 				break;
 			case "LoadingScreen":
@@ -296,6 +299,26 @@ public static class GameHost
 					point.transform.parent = prefab.transform.GetChild(0);
 					point.transform.localPosition = new Vector3(x, 0f, x - 1f);
 				}
+				break;
+			case "NPC_Sandy":
+				// Her model as the default below makes it, with the controller NPCsDownloader.cs:477 takes
+				// from it, and the store object whose click trigger runs her store through that controller
+				// (LDNPCStoreObject.cs:12-18): over her head, which she turns under, so that on the screen
+				// it stays clear of what else is clicked in the zone and between the HUD's buttons.
+				prefab.AddComponent<CapsuleCollider>();
+				GameObject stall = new GameObject("Sandy Store");
+				stall.transform.parent = prefab.transform;
+				stall.transform.localPosition = new Vector3(0f, 1.75f, 0f);
+				BoxCollider counter = stall.AddComponent<BoxCollider>();
+				counter.isTrigger = true;
+				counter.size = new Vector3(0.6f, 0.2f, 0.6f);
+				LDNPCStoreObject store = stall.AddComponent<LDNPCStoreObject>();
+				store.scriptName = "store";
+				store.controller = prefab.AddComponent<NPCController>();
+				LDSimpleTrigger open = stall.AddComponent<LDSimpleTrigger>();
+				open.eventType = LDSimpleTrigger.EventType.OnClick;
+				open.triggerActive = true;
+				open.ldScriptList.Add("store");
 				break;
 			default:
 				// A zone NPC's model: the capsule that NPCsDownloader.cs:482 puts the NPCController on

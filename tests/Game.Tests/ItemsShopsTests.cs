@@ -25,7 +25,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.Contains("Straw Hat", Docked());
 		Assert.DoesNotContain("Speed Snack", Docked());
 		Click("ConsumablesFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Speed Snack"));	// the three snacks, one cell
+		Assert.True(Frames(() => Docked().Count == 2 && Docked()[1] == "Speed Snack"));	// its three snacks, one cell
 		Click("YardFilterBtn");
 		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Garden Bench"));
 		Click("HomeFilterBtn");
@@ -34,12 +34,13 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.True(Frames(() => Docked().Contains("Straw Hat")));
 	}
 
-	// Job 23: Consumables & abilities; a second snack for the slot the first one holds asks first.
+	// Job 23: Consumables & abilities; the other snack for the slot the first one holds asks first,
+	// then takes its place, and the snack bar's cancel takes it off.
 	[Fact]
 	public void SnackFromTheDockShowsItsWindowThenItsTimerAndASecondOneForTheSameSlotAsksFirst()
 	{
 		Click("ConsumablesFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 1));
+		Assert.True(Frames(() => Docked().Count == 2));
 		Click("Grid Item0");
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("Speed Snack\nRuns you faster for five minutes.\n05:00\n[UseSnack]")));
 		Click("UseSnack");
@@ -47,24 +48,34 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.Matches("0[45]:[0-9][0-9]", ((UILabel)Widget("Snack Time1")).text);
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("\n2\n[EmotesBtn]")));
 
-		Click("Grid Item0");
-		Assert.True(Frames(() => Widget("UseSnack") != null));
+		Click("Grid Item1");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("Jump Snack\nHops you higher for five minutes.\n05:00\n[UseSnack]")));
 		Click("UseSnack");
 		Assert.True(Frames(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 600));
-		Assert.Equal("This Speed Snack will cancel the Super Snack you are enjoying right now. Do you still want to use it?", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
-		MessageDialogManager.Instance.ClearQueue();
+		Assert.Equal("This Jump Snack will cancel the Super Snack you are enjoying right now. Do you still want to use it?", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
+		Click("Confirm");
+		// The jump snack is worn (one of its two left) once the question's window has faded out.
+		Assert.True(Frames(() => Widget("root widget UI_Confirmation_Window") == null && InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 27)).playerItem.quantity == 1, 600));
+		Click("Snack1");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("Jump Snack\nHops you higher for five minutes.\n") && Widget("CancelSnack") != null, 600));
+		// The cancel goes to the server, whose word that the snack is off comes with the next heartbeat.
+		Click("CancelSnack");
+		Assert.True(Frames(() => !Widget("Snack1").visible, 2400));
 		Click("PetFilterBtn");
 	}
 
-	// Job 24: Dress-up; a shirt dragged onto its slot is worn, and the room's done button sends the outfit.
+	// Job 24: Dress-up; a shirt dragged onto its slot is worn, and the room's done button sends the
+	// outfit and closes the room.
 	[Fact]
 	public void DressButtonOpensTheDressingRoomWhereAShirtDraggedOntoItsSlotIsWornAndSent()
 	{
+		Click("ConsumablesFilterBtn");
+		Assert.True(Frames(() => Docked().Contains("Speed Snack")));
 		Click("DressCharacter");
 		Assert.True(Frames(() => Widget("DressYourZing_Layout") != null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.DressZing, 600));
 		Assert.NotNull(GameObject.Find("DressAvatarView"));
-		// The room borrows the HUD's grid, filtered to the clothes.
-		Assert.True(Frames(() => Widget("DressYourZing_Layout").FindWidget("Inventory Grid") != null && Docked().Contains("Striped Shirt")));
+		// The room borrows the HUD's grid, filtered to the clothes whatever the HUD's filter was.
+		Assert.True(Frames(() => Widget("DressYourZing_Layout").FindWidget("Inventory Grid") != null && Docked().Contains("Striped Shirt") && !Docked().Contains("Speed Snack")));
 		ItemBase shirt = InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 1));
 		UIWidget cell = Widget("Inventory Grid").children.Find(c => c.GetScript<USInventoryItem>() != null && c.GetScript<USInventoryItem>().item == shirt);
 		UIWidget slot = Widget("UpperBody Slot");
@@ -83,23 +94,40 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Click("EmptySlot1");
 		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
 		Assert.True(Frames(() => avatar.currentlyWorn.Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem && avatar.gsfPlayerAvatar.outfitNo == 1));
-		// The done button sends the worn clothes as the outfit; its answer stores them in outfit 1.
+		// The done button sends the worn clothes as the outfit; its answer stores them in outfit 1,
+		// and the room closes: the HUD and the player take input again.
 		Click("ClosetDone");
 		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
-		// Nothing in the room's code closes it but a multiplayer quest (MultiplayerQuestController.cs:404).
-		USDressingArea.DestroyDressingArea();
-		Assert.True(Frames(() => Widget("DressYourZing_Layout") == null));
+		Assert.True(Frames(() => Widget("DressYourZing_Layout") == null, 600));
+		Assert.NotEqual((uint)UIWidget.EventHandling.None, USHUDInterface.Instance.owner.eventHandling);
+		Assert.False(PlayerController.ignoreInput);
 		// The grid is back in the HUD's InventoryFrame.
 		Assert.Same(Widget("InventoryFrame"), Widget("Inventory Grid").parent);
 	}
 
-	// Job 25: World shop; an item above the player's level is locked with the code's reason.
+	// Job 25: World shop; it knows the player's coins and points, a buy is refused with the code's
+	// message, an item priced in points the player lacks opens the Estore link (job 68), and an item
+	// above the player's level is locked with the code's reason.
 	[Fact]
 	public void ShopButtonOpensTheShopWhoseCategoriesAndPagesChangeTheItemsAndLockTheRoyalShirt()
 	{
 		Click("ShopBtn");
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("Star Shirt\n30\nRed Shirt\n40\nBlue Shirt\n60\nGold Shirt\n500\n1 of 2\n"), 600));
 		Assert.Contains("Shirts\n", GameHost.ScreenText());
+		Assert.True(Frames(() => USWorldShopManager.Instance.playerNormalMoney == 150 && USWorldShopManager.Instance.playerRealMoney == 20));
+		Assert.Contains("screen /OpenUI/WorldShop", Analytics.gua.hits);
+
+		Click("MerchandiseGrid/Item 2");
+		Click("BuyBTN");
+		Assert.True(Frames(() => GameHost.ScreenText().Contains("The product you want to buy is not enabled for purchase. Please try again later.\n"), 600));
+		Assert.True(Frames(() => Widget("root widget UI_Timed_Warning_Window") == null, 600));
+		string opened = null;
+		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("Application.OpenURL ")) opened = text; });
+		Click("MerchandiseGrid/Item 1");
+		Click("BuyBTN");
+		Application.RegisterLogCallback(null);
+		Assert.StartsWith("Application.OpenURL http://127.0.0.1:", opened);
+		Assert.Contains("/estore.html?", opened);
 
 		Click("PageNextBTN");
 		Assert.True(Frames(() => GameHost.ScreenText().Contains("Royal Shirt\n90\n2 of 2\n")));
@@ -131,7 +159,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 	}
 
 	/// <summary>The names of the dock's items, from the grid's cells.</summary>
-	private static List<string> Docked()
+	internal static List<string> Docked()
 	{
 		List<string> names = new List<string>();
 		UIWidget grid = Widget("Inventory Grid");
@@ -219,5 +247,56 @@ public class ItemsShopsTradingTests : IDisposable
 		Assert.Contains("Player\nBud\nDrop an item here\n", GameHost.ScreenText());
 		ItemsShopsTests.Click("TradingCancelled");
 		Assert.True(ItemsShopsTests.Frames(() => !TradingManager.Instance.uiOpen, 600));
+	}
+}
+
+/// <summary>
+/// Sandy's store, from a boot of its own: it stands in Spring Bay, and the trip there would leave
+/// the yard's tests above elsewhere.
+/// </summary>
+public class ItemsShopsNPCStoreTests : IClassFixture<WorldBoot>
+{
+	// Job 26: NPC stores; her stall opens her store with its items and prices, and a buy there is
+	// refused with the code's message.
+	[Fact]
+	public void SandysStallOpensHerStoreWithItsItemsAndABuyThereIsRefused()
+	{
+		ItemsShopsTests.Click("ZoneBtn");
+		Assert.True(ItemsShopsTests.Frames(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed() && GameObject.Find("Sandy Store") != null, 3000));
+		ItemsShopsTests.Type("click-object Sandy Store");
+		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("NPCStore_Layout") != null && ItemsShopsTests.Widget("NPCStore_Layout").visible, 600));
+		Assert.True(ItemsShopsTests.Frames(() => GameHost.ScreenText().Contains("Fresh from the bay. Have a look!\n") && GameHost.ScreenText().Contains("Cake\n15\nLantern\n35\n1 of 1\n"), 600));
+		ItemsShopsTests.Click("MerchandiseGrid/Item 2");
+		ItemsShopsTests.Click("BuyBTN");
+		Assert.True(ItemsShopsTests.Frames(() => GameHost.ScreenText().Contains("Thank you!\n") && GameHost.ScreenText().Contains("The product you want to buy is not enabled for purchase. Please try again later.\n"), 600));
+		ItemsShopsTests.Click("GreenDoneBTN");
+		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("NPCStore_Layout") == null, 600));
+	}
+}
+
+/// <summary>
+/// Recycling, from a boot of its own: the clothes it sells back are gone from the dock for the
+/// yard's tests above.
+/// </summary>
+public class ItemsShopsRecycleTests : IClassFixture<WorldBoot>
+{
+	// Job 22: the recycle button's mode lasts until a click off the dock's items; an item clicked in
+	// it is asked about at the server's price, and a yes sells it back and takes it off the dock.
+	[Fact]
+	public void SellingThenAnItemAsksAtTheServersPriceAndAYesTakesItOffTheDock()
+	{
+		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("Grid Item0") != null, 600));
+		foreach (string name in new string[] { "Striped Shirt", "Straw Hat" })
+		{
+			ItemsShopsTests.Click("Selling");
+			Assert.True(USRecycleItem.IsInRecycleMode);
+			ItemsShopsTests.Click("Grid Item0");
+			Assert.True(ItemsShopsTests.Frames(() => GameHost.ScreenText().Contains("Recycle " + name + " for " + (name == "Striped Shirt" ? 10 : 5) + "?\n[Confirm]\nYes\n"), 600));
+			Assert.True(USRecycleItem.IsInRecycleMode);
+			ItemsShopsTests.Click("Confirm");
+			Assert.True(ItemsShopsTests.Frames(() => !ItemsShopsTests.Docked().Contains(name), 600));
+			Assert.False(USRecycleItem.IsInRecycleMode);
+		}
+		Assert.Null(ItemsShopsTests.Widget("Grid Item0"));
 	}
 }
