@@ -429,12 +429,12 @@ public static class GameHost
 	/// <summary>The middle of the named widget, in the mouse's screen space (y from the bottom).</summary>
 	static Vector3? WidgetPoint(string name)
 	{
-		UIWidget widget = UIManager.Instance != null ? UIManager.Instance.root.FindWidget(name) : null;
+		UIWidget widget = UIManager.Instance != null ? OnScreen(UIManager.Instance.root, name) : null;
 		int slash = name.IndexOf('/');
 		if (widget == null && slash > 0 && UIManager.Instance != null)
 		{
-			UIWidget outer = UIManager.Instance.root.FindWidget(name.Substring(0, slash));
-			widget = outer != null ? outer.FindWidget(name.Substring(slash + 1)) : null;
+			UIWidget outer = OnScreen(UIManager.Instance.root, name.Substring(0, slash));
+			widget = outer != null ? OnScreen(outer, name.Substring(slash + 1)) : null;
 		}
 		if (widget == null)
 		{
@@ -444,6 +444,26 @@ public static class GameHost
 		Vector2 centre = widget.region.rect.center * UIManager.Instance.resolutionScale;
 		// The UI counts y from the top of the screen, the mouse from the bottom.
 		return new Vector3(centre.x, Screen.height - centre.y, 0f);
+	}
+
+	/// <summary>The widget of that name that shows (it and its parents visible), else the first of that name.</summary>
+	static UIWidget OnScreen(UIWidget root, string name)
+	{
+		UIWidget shown = Shown(root, name);
+		return shown != null ? shown : root.FindWidget(name);
+	}
+
+	static UIWidget Shown(UIWidget widget, string name)
+	{
+		if (!widget.visible) return null;
+		if (widget.name == name) return widget;
+		// The last children are drawn on top, as FindWidget looks.
+		for (int i = widget.children == null ? 0 : widget.children.Count; i > 0; i--)
+		{
+			UIWidget found = Shown(widget.children[i - 1], name);
+			if (found != null) return found;
+		}
+		return null;
 	}
 
 	/// <summary>
