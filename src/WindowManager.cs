@@ -2,9 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The HUD's window state: whether the dock is hidden (flipped by every "HideDock: Click"), whether
-/// the portrait and minimap panels are shown, and closing the windows of a group (the children of
-/// the widget named after the group, such as "HUDIconGroup"), all or all but one.
+/// The HUD's window state: whether the dock is hidden (flipped by every "HideDock: Click", which
+/// slides it away or back), whether the portrait and minimap panels are shown, and closing the
+/// windows of a group (the children of the widget named after the group, such as "HUDIconGroup"),
+/// all or all but one.
 /// </summary>
 public class WindowManager
 {
@@ -92,5 +93,31 @@ public class WindowManager
 	private void OnHideDock(object param)
 	{
 		mDockHidden = !mDockHidden;
+		SlideDock(mDockHidden);
+	}
+
+	/// <summary>
+	/// The dock slides below the screen's edge and hides, or shows and slides back, then says so
+	/// as its callers wait for ("HideShowDock Complete": SpringZoneTutorial.cs:132,
+	/// USMerchandiseBoughtSequence.cs:66).
+	/// </summary>
+	private void SlideDock(bool hide)
+	{
+		UIWidget dock = UIManager.Instance != null && UIManager.Instance.root != null ? UIManager.Instance.root.FindWidget(UIWidgetName.Inventory_MainUI_Frame) : null;
+		if (dock == null) {
+			return;
+		}
+		USTween tween = dock.GetScript<USTween>();
+		if (tween == null) {
+			tween = dock.AddScript<USTween>();
+			tween.tweenEdge.Set((int)USTween.TweenEdge.All);
+		}
+		Vector2 down = new Vector2(0f, dock.region.calculatedHeight);
+		dock.visible = true;
+		tween.Start(hide ? Vector2.zero : down, hide ? down : Vector2.zero, 0.5f, TweenInterpolation.Linear, 0f, delegate() {
+			dock.visible = !hide;
+			EventReceiver.TriggerEvent("HideShowDock Complete", null);
+			NotificationService<string>.Notify("OnTweenComplete", "HideShowDock Complete");
+		});
 	}
 }
