@@ -387,6 +387,20 @@ public class GameServer
 			return Response(header, assets);
 		case GSFUserMessageTypes.GET_OTHER_PLAYER_DETAILS:
 			return Response(header, ZonePeople.Details((GSFGetOtherPlayerDetailsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetOtherPlayerDetailsSvc.GSFRequest)request.Body).playerID));
+		case GSFUserMessageTypes.FIND_PLAYER_BY_NICKNAME:
+			// The data's players whose world name (in their details) is the name asked, each with
+			// its online status.
+			GSFFindPlayerByNicknameSvc.GSFResponse found = (GSFFindPlayerByNicknameSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			for (int i = found.players.Count - 1; i >= 0; i--)
+			{
+				GSFOtherPlayerDetails details = ZonePeople.Details((GSFGetOtherPlayerDetailsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_OTHER_PLAYER_DETAILS, typeof(GSFGetOtherPlayerDetailsSvc.GSFResponse)), found.players[i].oid).otherPlayerDetails;
+				if (details == null || !string.Equals(details.worldName, ((GSFFindPlayerByNicknameSvc.GSFRequest)request.Body).nickname, StringComparison.OrdinalIgnoreCase))
+				{
+					found.players.RemoveAt(i);
+					found.onlineStatuses.RemoveAt(i);
+				}
+			}
+			return Response(header, found);
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		}
