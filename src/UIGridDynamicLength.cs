@@ -23,10 +23,11 @@ public class UIGridDynamicLength : UIGrid
 	int mLastExpandedRow = -1;
 
 	/// <summary>
-	/// Size of all the rows together.
+	/// Size of all the rows together, as they stand: rows just added are laid out first (the
+	/// scripts read it right after populating, USPopulateDynamicGrid.cs:96).
 	/// </summary>
 
-	public Vector2 dynamicSize { get { return mDynamicSize; } }
+	public Vector2 dynamicSize { get { if (mIsDirty) AdjustGrid(); return mDynamicSize; } }
 
 	/// <summary>
 	/// Scroll position as a fraction of dynamicSize (or, with inverseUpdate, of the part that
