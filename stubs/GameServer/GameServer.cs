@@ -387,6 +387,24 @@ public class GameServer
 			return Response(header, assets);
 		case GSFUserMessageTypes.GET_OTHER_PLAYER_DETAILS:
 			return Response(header, ZonePeople.Details((GSFGetOtherPlayerDetailsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetOtherPlayerDetailsSvc.GSFRequest)request.Body).playerID));
+		case GSFUserMessageTypes.COMPLETE_QUEST:
+			// A collection's redeem (CollectionsManager.cs:403) completes it with its gifts, the
+			// awards of its rule.
+			GSFPlayerQuest collection = ((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse))).playerMissions.Find(m => m.oid == ((GSFCompleteQuestSvc.GSFRequest)request.Body).playerQuestId);
+			if (collection != null && InHierarchies(collection.quest, new List<string>() { "Activity.Collection" }))
+			{
+				GSFCompleteQuestSvc.GSFResponse redeemed = new GSFCompleteQuestSvc.GSFResponse();
+				redeemed.isCompleted = true;
+				redeemed.awardSet = RulePropertyParser.GetAwards(collection.quest.ruleProperty, collection.quest.oid).ConvertAll(gift =>
+				{
+					GSFQuestAwardElement award = new GSFQuestAwardElement();
+					award.oid = gift.oid;
+					award.delta = gift.amount;
+					return award;
+				});
+				return Response(header, redeemed);
+			}
+			break;
 		case GSFUserMessageTypes.FIND_PLAYER_BY_NICKNAME:
 			// The data's players whose world name (in their details) is the name asked, each with
 			// its online status.
