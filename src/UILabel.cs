@@ -8,7 +8,9 @@ using UnityEngine;
 public class UILabel : UIWidget
 {
 	protected string mText = string.Empty;
-	protected UIFont mFont;
+	// The default font from the start: editable areas fill and mark their text by this field
+	// (UIEditableArea.cs:48,57).
+	protected UIFont mFont = UIManager.Instance != null ? UIManager.Instance.defaultFont : null;
 	protected Color mTextColor = Color.white;
 	protected Color mShadowColor = Color.black;
 	protected bool mShadow = false;
