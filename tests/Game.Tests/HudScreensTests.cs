@@ -25,11 +25,12 @@ public static class HudClicks
 		return GameHost.ScreenText().Contains(text);
 	}
 
-	/// <summary>Clicks the widget of that name and runs frames until done holds.</summary>
+	/// <summary>Clicks the widget of that name and runs frames until done holds, and a few more, so that a next click is one of its own.</summary>
 	public static void Click(string name, Func<bool> done, int frames = 1500)
 	{
 		Assert.True(GameHost.Click(name), "no widget " + name);
 		Assert.True(RunUntil(done, frames), "after click " + name + ", the screen:\n" + GameHost.ScreenText());
+		RunUntil(() => false, 5);
 	}
 }
 
@@ -94,6 +95,8 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 	[Fact]
 	public void AChatLineComesBackOnTheLogAndAnEmptyOneSendsNothing()
 	{
+		UIWidget log = UIManager.Instance.root.FindWidget("ChatWindow");
+		HudClicks.Click("ChatExpandBtn", () => log.visible);
 		GameHost.Click("Chat Input");
 		GameHost.TypeLine("hello there");
 		// The server echoes the line to the channel: the log and the bubble over the player show it.
@@ -105,6 +108,7 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		GameHost.TypeLine(string.Empty);
 		HudClicks.RunUntil(() => false, 60);
 		Assert.Equal(lines, ChatManager.Instance.publicChat.chatLog.Count);
+		HudClicks.Click("ChatExpandBtn", () => !log.visible && !Shows("Player: hello there"));
 	}
 
 	[Fact]
@@ -118,6 +122,36 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		Assert.True(Shows("Achievement Unlocked!\nGood Friend\n[Red Button]"), GameHost.ScreenText());
 		Assert.Equal("0", count.text);
 		HudClicks.Click("Red Button", () => !centre.visible);
+	}
+
+	[Fact]
+	public void TheDockFoldsAwayAndBack()
+	{
+		UIWidget dock = UIManager.Instance.root.FindWidget("Dock");
+		Rect home = dock.region.rect;
+		HudClicks.Click("BtnMinDock", () => !dock.visible && !Shows("[PetFilterBtn]"));
+		Assert.True(WindowManager.Instance.DockHidden);
+		// It slides back to where it was.
+		HudClicks.Click("BtnMinDock", () => dock.visible && dock.region.rect == home);
+		Assert.Contains("[PetFilterBtn]", GameHost.ScreenText());
+	}
+
+	[Fact]
+	public void ClosingAMissionsDetailsStartsItsTutorialWhoseArrowShows()
+	{
+		// Clean the Bay's tutorial points at the travel button, Mo's Garden's (in the yard) at the
+		// decorate button.
+		UIWidget details = UIManager.Instance.root.FindWidget("Mission Details");
+		foreach (string[] mission in new[] { new[] { "Grid Item 1", "Pick up shells", "ZoneBtnDummy" }, new[] { "Grid Item 2", "Plant seeds", "DecorateFilterDummy" } })
+		{
+			HudClicks.Click("MissionsBtn", () => UIManager.Instance.root.FindWidget("Missions").visible);
+			HudClicks.Click(mission[0], () => Shows(mission[1]) && details.GetScript<USFadeIn>() == null);
+			Assert.False(USHUDInterface.IsVisible);
+			HudClicks.Click("Red Button", () => USHUDInterface.IsVisible && !Shows(mission[1]));
+			Assert.True(TutorialBase.arrow != null && TutorialBase.arrow.visible, mission[0]);
+			Assert.Equal(mission[2], TutorialBase.arrow.parent.name);
+			TutorialBase.CleanUp();
+		}
 	}
 
 	[Fact]
@@ -187,5 +221,164 @@ public class HudLogoutTests : IClassFixture<WorldBoot>
 		HudClicks.Click("Logout", () => Shows("Log out?"));
 		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
 		Assert.Contains("[Play Now]", GameHost.ScreenText());
+	}
+}
+
+/// <summary>
+/// The toast of the achievement the login completes opens the journal's achievements, where a
+/// category opens its list.
+/// </summary>
+public class HudAchievementToastTests : IClassFixture<WorldBoot>
+{
+	[Fact]
+	public void TheToastOpensTheAchievementsWhereACategoryOpensItsList()
+	{
+		// It slides in, then stays for a while.
+		Assert.True(HudClicks.RunUntil(() => UIManager.Instance.root.FindWidget("ToastPan") != null && UIManager.Instance.root.FindWidget("root uiwidget Achievement_Layout").GetScript<USTween>().tweener == null, 300));
+		HudClicks.Click("ToastPan", () => Shows("[BtnCat]") && Shows("Made your first friend."));
+		Assert.False(USHUDInterface.IsVisible);
+
+		// The category rows lie one under another (the grid's size counts the rows just added).
+		UIWidget grid = UIManager.Instance.root.FindWidget("AchievementCategoryGrid");
+		Assert.True(grid.children.Count >= 2);
+		for (int i = 0; i < grid.children.Count; i++)
+		{
+			Assert.Equal(i * grid.children[0].relativeRect.height, grid.children[i].relativeRect.y);
+		}
+		Assert.Equal(0f, ((UIGridDynamicLength)grid).rowOffsetPosition);
+
+		// A category shows its achievements only.
+		HudClicks.Click("BtnCat", () => Shows("Made your first friend.") != Shows("Walked all around your yard."));
+		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
+	}
+}
+
+/// <summary>
+/// The friend finder: a search by world name, and Add Friend on the player found.
+/// </summary>
+public class HudFriendFinderTests : IClassFixture<WorldBoot>
+{
+	private readonly WorldBoot mWorld;
+
+	public HudFriendFinderTests(WorldBoot world)
+	{
+		mWorld = world;
+	}
+
+	[Fact]
+	public void TheFriendFinderFindsKitByNameAndAddFriendSendsTheRequest()
+	{
+		// The list slides in (1.5 s).
+		HudClicks.Click("FriendList", () => Shows("[Friend Finder Tab]"));
+		HudClicks.RunUntil(() => false, 60);
+		HudClicks.Click("Friend Finder Tab", () => !Shows("Pip"));
+		UIWidget found = UIManager.Instance.root.FindWidget("Status Panel");
+
+		// An empty search sends nothing; a name no one has shows the code's not found.
+		// A button takes one click in half a second: each search a moment later, as a person's hand.
+		HudClicks.Click("Friend Finder/Send Chat", () => true);
+		HudClicks.RunUntil(() => false, 30);
+		Assert.True(UIManager.Instance.root.FindWidget("FindYourFriendGraphic").visible);
+		UIMultilineInput search = (UIMultilineInput)UIManager.Instance.root.FindWidget("Search Text").FindWidget("Text");
+		GameHost.Click("Search Text/Text");
+		mWorld.Type("Nobody");
+		Assert.True(search.text == "Nobody");
+		HudClicks.Click("Friend Finder/Send Chat", () => UIManager.Instance.root.FindWidget("NoPet Graphic").visible);
+		Assert.False(found.visible);
+
+		HudClicks.RunUntil(() => false, 30);
+		GameHost.Click("Search Text/Text");
+		mWorld.Type("Kit");
+		Assert.True(search.text == "Kit");
+		HudClicks.Click("Friend Finder/Send Chat", () => found.visible && Shows("Kit\n3\n[Green Button]\nAdd Friend"));
+
+		// The server's answer to the request brings the code's own entry in the message centre.
+		UITextArea count = (UITextArea)UIManager.Instance.root.FindWidget("NotificationNumber");
+		string before = count.text;
+		HudClicks.Click("Green Button", () => count.text != before);
+		Assert.DoesNotContain("[Green Button]", GameHost.ScreenText());
+	}
+}
+
+/// <summary>
+/// The journal's pet renamed, the NPCs' cards among the friends', and a collection redeemed.
+/// </summary>
+public class HudJournalChangesTests : IClassFixture<WorldBoot>
+{
+	private readonly WorldBoot mWorld;
+
+	public HudJournalChangesTests(WorldBoot world)
+	{
+		mWorld = world;
+	}
+
+	[Fact]
+	public void TheJournalRenamesThePetButNotToAnEmptyName()
+	{
+		HudClicks.Click("Journal", () => Shows("Biscuit"));
+		HudClicks.Click("RenameAvatarBtn", () => Shows("[NameButton]"));
+		UILabel name = (UILabel)UIManager.Instance.root.FindWidget("NameInput");
+		GameHost.Click("NameInput");
+		mWorld.Type("\b\b\b\b\b\b\b");
+		Assert.True(name.text == string.Empty);
+		HudClicks.Click("NameButton", () => Shows("LOC_WorldShop_InvalidZingName"));
+
+		// A moment later, as a person's hand (a button takes one click in half a second).
+		HudClicks.RunUntil(() => false, 30);
+		GameHost.Click("NameInput");
+		mWorld.Type("Rex");
+		Assert.True(name.text == "Rex");
+		HudClicks.Click("NameButton", () => !Shows("[NameButton]") && Shows("Rex\nPlayer"));
+		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
+	}
+
+	[Fact]
+	public void TheJournalsFriendsTabShowsTheNpcsCards()
+	{
+		HudClicks.Click("Journal", () => Shows("Player"));
+		HudClicks.Click("MyFriendsBtn", () => Shows("Sandy\n2") && Shows("Mo\n1"));
+		Assert.Contains("Bud", GameHost.ScreenText());
+		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
+	}
+
+	[Fact]
+	public void ACollectionShowsItsTwoItemsAndRedeemsTheCompleteOne()
+	{
+		HudClicks.Click("Journal", () => Shows("Player"));
+		HudClicks.Click("CollectionsBTN", () => Shows("Garden Gnomes\n2/2\n[RedeemButton1]"));
+		// Garden Gnomes is complete; Shiny Pebbles was redeemed before.
+		Assert.Contains("Shiny Pebbles\n2/2\n", GameHost.ScreenText());
+		Assert.DoesNotContain("[RedeemButton2]", GameHost.ScreenText());
+
+		HudClicks.Click("CollectionPanel1", () => Shows("Complete this collection to win a Gnome Statue!"));
+		Assert.Contains("Garden Gnomes\ncollected\ncollected\n", GameHost.ScreenText());
+		HudClicks.Click("CollectionItem2", () => Shows("Behind the garden shed."));
+
+		// The server completes it with its gift: redeemed, and no second redeem.
+		HudClicks.Click("RedeemBtn", () => Shows("Redeemed") && !Shows("[RedeemBtn]"));
+		Assert.True(CollectionsManager.Instance.collections[new GSFOID(4, 15, 0, 311)].redeemed);
+		HudClicks.Click("BackBtn", () => Shows("Shiny Pebbles") && !Shows("[RedeemButton1]"));
+		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
+	}
+
+	[Fact]
+	public void ACollectionIsRedeemedOneAtATimeAndOnlyOneThePlayerHas()
+	{
+		GSFOID pebbles = new GSFOID(4, 15, 0, 312);
+		Assert.True(HudClicks.RunUntil(() => CollectionsManager.Instance.collections.ContainsKey(pebbles)));
+		bool answered = false, refused = false;
+		GSFQuestAwardElement gift = null;
+		CollectionsManager.Instance.CompleteCollection(pebbles, award => { gift = award; answered = true; });
+		// A second redeem while the first waits for the server gets nothing, at once.
+		CollectionsManager.Instance.CompleteCollection(pebbles, award => refused = award == null);
+		Assert.True(refused);
+		Assert.True(HudClicks.RunUntil(() => answered, 300));
+		Assert.Equal(new GSFOID(4, 6, 0, 323), gift.oid);
+		Assert.True(CollectionsManager.Instance.collections[pebbles].redeemed);
+
+		// So does a collection the player does not have.
+		refused = false;
+		CollectionsManager.Instance.CompleteCollection(new GSFOID(4, 15, 0, 399), award => refused = award == null);
+		Assert.True(refused);
 	}
 }
