@@ -252,7 +252,14 @@ public static class GameHost
 				egg.ldScriptList.Add("count");
 				egg.ldScriptList.Add("taken");
 				break;
+			case "Bench":
+			case "Planter":
+			case "Armchair":
+				// The yard and house items the dock places (YardItems.cs:39-64).
+				Placeable(prefab, new Vector3(1.2f, 0.6f, 0.5f));
+				break;
 			case "House":
+				Footprint(prefab, new Vector3(3f, 0.1f, 2f));
 				// The house's door: House.SetDoorTrigger (House.cs:267-270) points its LoadMazeScene
 				// at the interior; a click on its collider reaches it (MouseInteractionObject.cs:27-44).
 				GameObject door = new GameObject("Door");
@@ -270,7 +277,7 @@ public static class GameHost
 				// VotingItem finds its icons, counter and the two triggers by name (votingItem.cs:18-38);
 				// a click on the sign runs the trigger's scripts, the vote (LDSimpleTrigger.cs:232-262).
 				foreach (string icon in new string[] { "votingIcon", "taskIcon" }) new GameObject(icon).transform.parent = prefab.transform;
-				prefab.AddComponent<BoxCollider>().isTrigger = true;
+				Placeable(prefab, new Vector3(0.8f, 0.6f, 0.3f)).isTrigger = true;
 				prefab.AddComponent<CounterUpdater>();
 				prefab.AddComponent<VotingItem>().scriptName = "vote";
 				LDSimpleTrigger click = prefab.AddComponent<LDSimpleTrigger>();
@@ -458,6 +465,33 @@ public static class GameHost
 		LDDestroy gone = prefab.AddComponent<LDDestroy>();
 		gone.scriptName = script;
 		gone.fadeTime = 0f;
+	}
+
+	/// <summary>
+	/// A yard or house item's model: the collider that a click and the builder's casts hit
+	/// (MouseStateClick.cs:44-50, MouseStateDrag.cs:34), around its FOOTPRINT.
+	/// </summary>
+	static BoxCollider Placeable(GameObject prefab, Vector3 size)
+	{
+		BoxCollider box = prefab.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, size.y * 0.5f, 0f);
+		box.size = size;
+		Footprint(prefab, new Vector3(size.x * 0.9f, 0.1f, size.z * 0.9f));
+		return box;
+	}
+
+	/// <summary>
+	/// The FOOTPRINT child whose box is an item's ground plan: the builder measures the item's place
+	/// and what it stands on by it (CollisionDetectionItem.cs:64-81, FootPrint.cs:224-231), and
+	/// other items' footprints collide with it.
+	/// </summary>
+	static void Footprint(GameObject prefab, Vector3 size)
+	{
+		GameObject footprint = new GameObject("FOOTPRINT");
+		footprint.transform.parent = prefab.transform;
+		BoxCollider plan = footprint.AddComponent<BoxCollider>();
+		plan.center = new Vector3(0f, size.y * 0.5f, 0f);
+		plan.size = size;
 	}
 
 	/// <summary>Where the main camera shows the named world object, or the first with a collider whose name starts so (the middle of its collider, else its position).</summary>

@@ -3,7 +3,8 @@ using System;
 /// <summary>
 /// Object id: class, type and server in the three high bytes of a long and the object number in
 /// the low 40 bits, e.g. (4, 16, 0, 2421515) is 292733975781503755. Ids with the same long are
-/// equal, so an id can key a dictionary.
+/// equal, so an id can key a dictionary. Its text is "OID=4-16-0-2421515": a placed item's object
+/// is named so, and the builder finds the whole item by that prefix (MouseState.cs:79, FootPrint.cs:757).
 /// </summary>
 public class GSFOID
 {
@@ -100,6 +101,6 @@ public class GSFOID
 
 	public override string ToString()
 	{
-		return ToLong().ToString();
+		return "OID=" + mObjectClass + "-" + mObjectType + "-" + mServer + "-" + mObjectNumber;
 	}
 }
