@@ -27,9 +27,9 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Click("ConsumablesFilterBtn");
 		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Speed Snack"));	// the three snacks, one cell
 		Click("YardFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Garden Bench"));
+		Assert.True(Frames(() => Docked().Count == 2 && Docked()[0] == "Garden Bench" && Docked()[1] == "Planter"));
 		Click("HomeFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 1 && Docked()[0] == "Cottage"));
+		Assert.True(Frames(() => Docked().Count == 2 && Docked()[0] == "Armchair" && Docked()[1] == "Cottage"));
 		Click("PetFilterBtn");
 		Assert.True(Frames(() => Docked().Contains("Straw Hat")));
 	}
