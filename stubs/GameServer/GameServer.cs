@@ -18,6 +18,7 @@ using System.Threading;
 public class GameServer
 {
 	private readonly ServerData mData;
+	private readonly PlayerHomes mHomes;
 	private readonly List<TcpListener> mListeners = new List<TcpListener>();
 	private readonly List<Connection> mConnections = new List<Connection>();
 	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
@@ -42,6 +43,7 @@ public class GameServer
 	public GameServer(ServerData data)
 	{
 		mData = data;
+		mHomes = new PlayerHomes(data);
 	}
 
 	/// <summary>
@@ -389,6 +391,24 @@ public class GameServer
 			return Response(header, ZonePeople.Details((GSFGetOtherPlayerDetailsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetOtherPlayerDetailsSvc.GSFRequest)request.Body).playerID));
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
+		// The player's home: its placed items and its inventory (PlayerHomes).
+		case GSFUserMessageTypes.GET_MAZE_ITEMS:
+			GSFGetMazeItemsSvc.GSFRequest maze = (GSFGetMazeItemsSvc.GSFRequest)request.Body;
+			return Response(header, mHomes.MazeItems(maze.playerID ?? connection.playerId, maze.playerMazeID));
+		case GSFUserMessageTypes.GET_INVENTORY_OBJECTS:
+			return Response(header, mHomes.Inventory(connection.playerId));
+		case GSFUserMessageTypes.PLACE_MAZE_ITEM:
+			GSFPlaceMazeItemSvc.GSFResponse placed = new GSFPlaceMazeItemSvc.GSFResponse();
+			placed.isUpdated = mHomes.Place(connection.playerId, (GSFPlaceMazeItemSvc.GSFRequest)request.Body);
+			return Response(header, placed);
+		case GSFUserMessageTypes.REMOVE_MAZE_ITEM:
+			GSFRemoveMazeItemSvc.GSFResponse removed = new GSFRemoveMazeItemSvc.GSFResponse();
+			removed.isUpdated = mHomes.Remove(connection.playerId, ((GSFRemoveMazeItemSvc.GSFRequest)request.Body).inventoryID);
+			return Response(header, removed);
+		case GSFUserMessageTypes.REMOVE_AND_DETACH_MAZE_ITEM:
+			GSFRemoveAndDetachMazeItemSvc.GSFResponse detached = new GSFRemoveAndDetachMazeItemSvc.GSFResponse();
+			detached.isUpdated = mHomes.Remove(connection.playerId, ((GSFRemoveAndDetachMazeItemSvc.GSFRequest)request.Body).inventoryID);
+			return Response(header, detached);
 		}
 		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
 	}

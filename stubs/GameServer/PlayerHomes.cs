@@ -1,0 +1,109 @@
+// Stand-in game server: each player's home, the items placed in its mazes (the yard and the house) and the rest of the inventory.
+using System.Collections.Generic;
+
+/// <summary>
+/// A player's items start as the data file's: GET_MAZE_ITEMS's placed in the mazes, the rest
+/// GET_INVENTORY_OBJECTS's. PLACE_MAZE_ITEM puts an inventory item into the maze it names, at
+/// its position and rotation, or moves a placed one there; REMOVE_MAZE_ITEM and
+/// REMOVE_AND_DETACH_MAZE_ITEM take it back to the inventory. GET_MAZE_ITEMS answers the items
+/// placed in the maze asked for, GET_INVENTORY_OBJECTS the others.
+/// </summary>
+public class PlayerHomes
+{
+	private class Home
+	{
+		public List<GSFPlayerItem> placed;
+		public List<GSFPlayerItem> inventory;
+	}
+
+	private readonly ServerData mData;
+	private readonly Dictionary<long, Home> mHomes = new Dictionary<long, Home>();
+
+	public PlayerHomes(ServerData data)
+	{
+		mData = data;
+	}
+
+	/// <summary>A player's key; a session that has not logged in is 0.</summary>
+	private static long Key(GSFOID id)
+	{
+		return id == null ? 0 : id.ToLong();
+	}
+
+	private Home Of(GSFOID playerId)
+	{
+		Home home;
+		if (!mHomes.TryGetValue(Key(playerId), out home))
+		{
+			home = new Home();
+			home.placed = ((GSFGetMazeItemsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_MAZE_ITEMS, typeof(GSFGetMazeItemsSvc.GSFResponse))).mazeItems ?? new List<GSFPlayerItem>();
+			home.inventory = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems ?? new List<GSFPlayerItem>();
+			mHomes[Key(playerId)] = home;
+		}
+		return home;
+	}
+
+	public GSFGetMazeItemsSvc.GSFResponse MazeItems(GSFOID playerId, GSFOID mazeId)
+	{
+		GSFGetMazeItemsSvc.GSFResponse items = new GSFGetMazeItemsSvc.GSFResponse();
+		lock (mHomes)
+		{
+			items.mazeItems = Of(playerId).placed.FindAll(i => mazeId == null || i.playerMazeId == mazeId);
+		}
+		return items;
+	}
+
+	public GSFGetInventoryObjectsSvc.GSFResponse Inventory(GSFOID playerId)
+	{
+		GSFGetInventoryObjectsSvc.GSFResponse items = new GSFGetInventoryObjectsSvc.GSFResponse();
+		lock (mHomes)
+		{
+			items.playerItems = new List<GSFPlayerItem>(Of(playerId).inventory);
+		}
+		return items;
+	}
+
+	/// <summary>An item of the inventory or of a maze goes to the maze at the place asked; false for an item the player does not have.</summary>
+	public bool Place(GSFOID playerId, GSFPlaceMazeItemSvc.GSFRequest place)
+	{
+		lock (mHomes)
+		{
+			Home home = Of(playerId);
+			GSFPlayerItem item = home.placed.Find(i => i.oid == place.inventoryID);
+			if (item == null)
+			{
+				item = home.inventory.Find(i => i.oid == place.inventoryID);
+				if (item == null)
+				{
+					return false;
+				}
+				home.inventory.Remove(item);
+				home.placed.Add(item);
+			}
+			item.playerMazeId = place.playerMazeID;
+			item.inventoryPosition = new GSFInventoryPosition();
+			item.inventoryPosition.objectPosition = place.objectPosition;
+			item.inventoryPosition.rotation = place.rotation;
+			return true;
+		}
+	}
+
+	/// <summary>A placed item goes back to the inventory; false for one that is not placed.</summary>
+	public bool Remove(GSFOID playerId, GSFOID itemId)
+	{
+		lock (mHomes)
+		{
+			Home home = Of(playerId);
+			GSFPlayerItem item = home.placed.Find(i => i.oid == itemId);
+			if (item == null)
+			{
+				return false;
+			}
+			home.placed.Remove(item);
+			item.playerMazeId = null;
+			item.inventoryPosition = null;
+			home.inventory.Add(item);
+			return true;
+		}
+	}
+}
