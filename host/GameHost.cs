@@ -278,6 +278,9 @@ public static class GameHost
 				// a click on the sign runs the trigger's scripts, the vote (LDSimpleTrigger.cs:232-262).
 				foreach (string icon in new string[] { "votingIcon", "taskIcon" }) new GameObject(icon).transform.parent = prefab.transform;
 				Placeable(prefab, new Vector3(0.8f, 0.6f, 0.3f)).isTrigger = true;
+				// The counter shows the votes on six digits it finds by name, each a renderer whose
+				// texture it slides to the digit (CounterUpdater.cs:29-63, 119).
+				for (int digit = 1; digit <= 6; digit++) new GameObject("Digit0" + digit).AddComponent<MeshRenderer>().transform.parent = prefab.transform;
 				prefab.AddComponent<CounterUpdater>();
 				prefab.AddComponent<VotingItem>().scriptName = "vote";
 				LDSimpleTrigger click = prefab.AddComponent<LDSimpleTrigger>();

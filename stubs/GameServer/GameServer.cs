@@ -391,7 +391,7 @@ public class GameServer
 			return Response(header, ZonePeople.Details((GSFGetOtherPlayerDetailsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetOtherPlayerDetailsSvc.GSFRequest)request.Body).playerID));
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
-		// The player's home: its placed items and its inventory (PlayerHomes).
+		// The player's home: its placed items, its inventory and its votes (PlayerHomes).
 		case GSFUserMessageTypes.GET_MAZE_ITEMS:
 			GSFGetMazeItemsSvc.GSFRequest maze = (GSFGetMazeItemsSvc.GSFRequest)request.Body;
 			return Response(header, mHomes.MazeItems(maze.playerID ?? connection.playerId, maze.playerMazeID));
@@ -409,6 +409,14 @@ public class GameServer
 			GSFRemoveAndDetachMazeItemSvc.GSFResponse detached = new GSFRemoveAndDetachMazeItemSvc.GSFResponse();
 			detached.isUpdated = mHomes.Remove(connection.playerId, ((GSFRemoveAndDetachMazeItemSvc.GSFRequest)request.Body).inventoryID);
 			return Response(header, detached);
+		case GSFUserMessageTypes.CREATE_PLAYER_VOTED:
+			GSFCreatePlayerVotedSvc.GSFResponse home = new GSFCreatePlayerVotedSvc.GSFResponse();
+			home.playerVoted = mHomes.Votes(connection.playerId, ((GSFCreatePlayerVotedSvc.GSFRequest)request.Body).instanceID, false, out home.canVote);
+			return Response(header, home);
+		case GSFUserMessageTypes.VOTE_ON_PLAYER_VOTED:
+			GSFVoteOnPlayerVotedSvc.GSFResponse vote = new GSFVoteOnPlayerVotedSvc.GSFResponse();
+			vote.playerVoted = mHomes.Votes(connection.playerId, ((GSFVoteOnPlayerVotedSvc.GSFRequest)request.Body).instanceID, true, out vote.canVote);
+			return Response(header, vote);
 		}
 		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
 	}

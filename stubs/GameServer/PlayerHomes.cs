@@ -1,4 +1,4 @@
-// Stand-in game server: each player's home, the items placed in its mazes (the yard and the house) and the rest of the inventory.
+// Stand-in game server: each player's home, the items placed in its mazes (the yard and the house) and the rest of the inventory, and the votes cast on a home.
 using System.Collections.Generic;
 
 /// <summary>
@@ -6,7 +6,9 @@ using System.Collections.Generic;
 /// GET_INVENTORY_OBJECTS's. PLACE_MAZE_ITEM puts an inventory item into the maze it names, at
 /// its position and rotation, or moves a placed one there; REMOVE_MAZE_ITEM and
 /// REMOVE_AND_DETACH_MAZE_ITEM take it back to the inventory. GET_MAZE_ITEMS answers the items
-/// placed in the maze asked for, GET_INVENTORY_OBJECTS the others.
+/// placed in the maze asked for, GET_INVENTORY_OBJECTS the others. CREATE_PLAYER_VOTED answers
+/// a home's votes (the data file's count and those cast here) and whether the player may still
+/// vote on it; VOTE_ON_PLAYER_VOTED counts a player's first vote on a home only.
 /// </summary>
 public class PlayerHomes
 {
@@ -18,13 +20,14 @@ public class PlayerHomes
 
 	private readonly ServerData mData;
 	private readonly Dictionary<long, Home> mHomes = new Dictionary<long, Home>();
+	private readonly Dictionary<long, HashSet<long>> mVoters = new Dictionary<long, HashSet<long>>();
 
 	public PlayerHomes(ServerData data)
 	{
 		mData = data;
 	}
 
-	/// <summary>A player's key; a session that has not logged in is 0.</summary>
+	/// <summary>A player's (or an instance's) key; a session that has not logged in is 0.</summary>
 	private static long Key(GSFOID id)
 	{
 		return id == null ? 0 : id.ToLong();
@@ -105,5 +108,32 @@ public class PlayerHomes
 			home.inventory.Add(item);
 			return true;
 		}
+	}
+
+	/// <summary>
+	/// The home's votes: the data file's count (CREATE_PLAYER_VOTED's) and one for each player
+	/// who voted here; a vote counts only the player's first (vote false asks without voting).
+	/// </summary>
+	public GSFPlayerVoted Votes(GSFOID playerId, GSFOID instanceId, bool vote, out bool canVote)
+	{
+		GSFCreatePlayerVotedSvc.GSFResponse data = (GSFCreatePlayerVotedSvc.GSFResponse)mData.Response(GSFUserMessageTypes.CREATE_PLAYER_VOTED, typeof(GSFCreatePlayerVotedSvc.GSFResponse));
+		GSFPlayerVoted voted = data.playerVoted ?? new GSFPlayerVoted();
+		voted.instanceID = instanceId;
+		lock (mVoters)
+		{
+			HashSet<long> voters;
+			if (!mVoters.TryGetValue(Key(instanceId), out voters))
+			{
+				voters = new HashSet<long>();
+				mVoters[Key(instanceId)] = voters;
+			}
+			if (vote)
+			{
+				voters.Add(Key(playerId));
+			}
+			voted.totalVotes += voters.Count;
+			canVote = !voters.Contains(Key(playerId));
+		}
+		return voted;
 	}
 }
