@@ -160,6 +160,12 @@ public class BuilderOptions
 
 	private void OnMoveObjectModeClicked(object param)
 	{
+		// The home edit panel's buttons name the mode (their dispatcher's Parameter).
+		MovementMode named;
+		if (param is string && System.Enum.TryParse((string)param, out named))
+		{
+			param = named;
+		}
 		if (param is MovementMode)
 		{
 			movementMode = (MovementMode)param;
