@@ -1,6 +1,7 @@
 /// <summary>
 /// The home editing panel of the HUD. IsVisible shows or hides it, and is remembered for a
-/// panel loaded later.
+/// panel loaded later; it shows only while the builder edits (the HUD's restores ask for it in
+/// play too).
 /// </summary>
 
 public class USHomeEditInterface : UIScript
@@ -13,8 +14,8 @@ public class USHomeEditInterface : UIScript
 		get { return mVisible; }
 		set
 		{
-			mVisible = value;
-			if (mInstance != null && mInstance.owner != null) mInstance.owner.visible = value;
+			mVisible = value && BuilderOptions.Instance.builderState is BuilderYardEditMode;
+			if (mInstance != null && mInstance.owner != null) mInstance.owner.visible = mVisible;
 		}
 	}
 
