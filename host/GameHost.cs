@@ -268,6 +268,20 @@ public static class GameHost
 				door.AddComponent<BoxCollider>().isTrigger = true;
 				door.AddComponent<LoadMazeScene>();
 				break;
+			case "Home_Room":
+				// The house's room, which the interior theme's asset package brings into the maze
+				// (LoadMazeCommand.cs:290-313): a maze piece (:320-333, DecorationCamera.cs:274) whose
+				// floor is the area under the player that the builder edits in and its camera looks
+				// at (BuilderState.cs:60-80).
+				prefab.AddComponent<BuilderPiece>();
+				GameObject floor = new GameObject("Floor");
+				floor.transform.parent = prefab.transform;
+				BoxCollider boards = floor.AddComponent<BoxCollider>();
+				boards.center = new Vector3(0f, -0.5f, 0f);
+				boards.size = new Vector3(10f, 1f, 10f);
+				boards.isTrigger = true;
+				floor.AddComponent<ObjectIdentifier>().objectType = ObjectIdentifier.ObjectType.yardMovable;
+				break;
 			case "Front_Door":
 				// The interior's way out: a LoadMazeScene back to the yard (LoadMazeScene.cs:141-160).
 				prefab.AddComponent<BoxCollider>().isTrigger = true;
