@@ -100,22 +100,120 @@ public class HomeGamesTests : IDisposable
 		Assert.True(CameraController.Instance.activeCamera is PlayerControllerCamera);
 	}
 
-	// Job 41: the voting sign in the yard shows the yard's votes; a click on it casts a vote,
-	// which the server counts.
+	// Job 36: two yard items placed from the dock; the bench moved to where the pet stands and
+	// turned with the panel's rotate tool, the planter put back in the dock with its pick-up tool;
+	// after Done and a trip away and back the bench stands where it was left, turned, and the
+	// panel stays hidden.
 	[Fact]
-	public void VotingSignShowsTheYardsVotesAndAClickCountsAVote()
+	public void PlacedItemsAreMovedTurnedAndPutBackAndTheYardKeepsThemAfterATrip()
+	{
+		LogInToYard();
+		GameHost.TypeLine("stick left 0 -1 0.5");
+		Assert.True(RunUntil(() => !GameHost.Typing, 200));
+		Vector3 spot = PlayerController.Instance.transform.position;
+		Decorate();
+		GameObject bench = Place(Bench);
+		GameHost.TypeLine("drag " + Bench + " to Player_Base");
+		Assert.True(RunUntil(() => !GameHost.Typing && Vector3.Distance(new Vector3(bench.transform.position.x, 0f, bench.transform.position.z), spot) < 0.5f, 100));
+		Place(Planter);
+
+		float facing = bench.transform.eulerAngles.y;
+		GameHost.TypeLine("click RotateBTN");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.movementMode == BuilderOptions.MovementMode.Rotate, 10));
+		GameHost.TypeLine("click-object " + Bench);
+		Assert.True(RunUntil(() => Mathf.Abs(Mathf.DeltaAngle(bench.transform.eulerAngles.y, facing - 45f)) < 1f, 100));
+		GameHost.TypeLine("click PickupBTN");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.movementMode == BuilderOptions.MovementMode.Pickup, 10));
+		GameHost.TypeLine("click-object " + Planter);
+		Assert.True(RunUntil(() => GameObject.Find(Planter) == null, 100));
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
+
+		TripAwayAndBack();
+		Assert.True(RunUntil(() => (bench = GameObject.Find(Bench)) != null, 300));
+		Assert.True(Vector3.Distance(new Vector3(bench.transform.position.x, 0f, bench.transform.position.z), spot) < 0.5f);
+		Assert.True(Mathf.Abs(Mathf.DeltaAngle(bench.transform.eulerAngles.y, facing - 45f)) < 1f);
+		Assert.Null(GameObject.Find(Planter));
+		Assert.False(Panel().visible);
+		Assert.DoesNotContain("[GreenDoneBTN]", GameHost.ScreenText());
+	}
+
+	// Job 36: a move that ends on another item is refused: the item goes back to where it stood.
+	[Fact]
+	public void AMoveOntoAnotherItemIsRefusedAndTheItemStaysWhereItWas()
+	{
+		LogInToYard();
+		GameHost.TypeLine("stick left 0 -1 0.5");
+		Assert.True(RunUntil(() => !GameHost.Typing, 200));
+		Decorate();
+		GameObject bench = Place(Bench);
+		GameHost.TypeLine("drag " + Bench + " to Player_Base");
+		Assert.True(RunUntil(() => !GameHost.Typing, 100));
+		Place(Planter);
+		Vector3 before = bench.transform.position;
+
+		// The bench follows the mouse over to the planter, and on the release goes back.
+		GameHost.TypeLine("drag " + Bench + " to " + Planter);
+		bool carried = false;
+		Assert.True(RunUntil(() => (carried |= Vector3.Distance(bench.transform.position, before) > 0.5f) && !GameHost.Typing && bench.GetComponent<BuilderMovableObject>() == null, 100));
+		RunUntil(() => false, 5);
+		Assert.Equal(new Vector2(before.x, before.z), new Vector2(bench.transform.position.x, bench.transform.position.z));
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
+	}
+
+	// Jobs 36, 37: the home edit panel shows only while the builder edits: after Done the end of a
+	// loading screen, which asks for the panel with the HUD, leaves it hidden; Build opens it too,
+	// and its Done returns to play.
+	[Fact]
+	public void TheHomeEditPanelShowsOnlyWhileTheBuilderEdits()
+	{
+		LogInToYard();
+		Decorate();
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play && !Panel().visible, 100));
+		HUDManager.Instance.ShowLoadingScreenHUD();
+		HUDManager.Instance.HideLoadingScreenHUD();
+		Assert.False(Panel().visible);
+
+		GameHost.TypeLine("click BuildFilter");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Builder && Panel().visible, 100));
+		Assert.IsType<BuilderYardEditMode>(BuilderOptions.Instance.builderState);
+		// A button takes one click in half a second (UIButton.cs:416-420): Done's second.
+		RunUntil(() => false, 20);
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play && !Panel().visible, 100));
+		Assert.IsType<BuilderPlayMode>(BuilderOptions.Instance.builderState);
+		Assert.True(CameraController.Instance.activeCamera is PlayerControllerCamera);
+	}
+
+	// Job 41: the voting sign in the yard shows the yard's votes on its digits; a click on it
+	// casts a vote, which the server counts once: a second click, and the sign after a trip away
+	// and back, take no more.
+	[Fact]
+	public void VotingSignShowsTheYardsVotesAndAClickCountsAVoteOnce()
 	{
 		LogInToYard();
 		VotingItem sign = null;
 		Assert.True(RunUntil(() => (sign = FindPlaced<VotingItem>()) != null && sign.GetComponent<CounterUpdater>().publicCount == 7, 300));
 		GameHost.TypeLine("click-object " + sign.name);
 		Assert.True(RunUntil(() => sign.GetComponent<CounterUpdater>().publicCount == 8, 200));
+		// Digit01 shows the units: 8 is its texture slid by 8 steps of 0.09.
+		Assert.Equal(0.72f, sign.transform.Find("Digit01").GetComponent<Renderer>().material.mainTextureOffset.x, 3);
+		GameHost.TypeLine("click-object " + sign.name);
+		RunUntil(() => false, 60);
+		Assert.Equal(8, sign.GetComponent<CounterUpdater>().publicCount);
+
+		TripAwayAndBack();
+		LDSimpleTrigger vote = null;
+		Assert.True(RunUntil(() => (sign = FindPlaced<VotingItem>()) != null && sign.GetComponent<CounterUpdater>().publicCount == 8, 300));
+		Assert.True(RunUntil(() => (vote = Array.Find(sign.GetComponents<LDSimpleTrigger>(), t => t.scriptName == "triggeringScript")) != null && !vote.triggerActive, 100));
 	}
 
-	// Job 37: the house's door takes the player into the house's maze, and its front door back
-	// out to the yard.
+	// Jobs 36, 37: the house's door takes the player into the house's maze, where the armchair is
+	// placed on the room's floor, and its front door back out to the yard.
 	[Fact]
-	public void HouseDoorLeadsIntoTheInteriorMazeAndItsFrontDoorBackToTheYard()
+	public void HouseDoorLeadsIntoTheInteriorMazeWhereAnItemIsPlacedAndItsFrontDoorBackToTheYard()
 	{
 		LogInToYard();
 		LoadMazeScene door = null;
@@ -125,6 +223,19 @@ public class HomeGamesTests : IDisposable
 		Assert.True(RunUntil(() => !TransitionManager.Instance.QueueActive("BuilderTransitionQueue") && InWorld(), 1500));
 		Assert.Equal(new GSFOID(4, 7, 0, 2), MazeManager.Instance.mazeId);
 		Assert.True(BuilderOptions.Instance.isInMaze);
+
+		// Decorating there edits the room's floor, and the dock's home items give the armchair.
+		GameHost.TypeLine("click DecorateFilterHome");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Decorate && BuilderState.mPlayerArea != null, 100));
+		Assert.Equal("Floor", BuilderState.mPlayerArea.name);
+		GameHost.TypeLine("click HomeFilterBtn");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Grid Item0").GetScript<USInventoryItem>().item.name == "Armchair", 100));
+		GameHost.TypeLine("drag Grid Item0 to Floor");
+		GameObject chair = null;
+		Assert.True(RunUntil(() => (chair = GameObject.Find(Armchair)) != null && BuilderOptions.Instance.yardItems.Contains(new GSFOID(4, 24, 0, 7)), 100));
+		Assert.Contains(new GSFOID(4, 24, 0, 7), BuilderOptions.Instance.builderState.itemList);
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
 
 		Assert.True(RunUntil(() => (door = FindDoor(LoadMazeScene.SceneName.Yard)) != null, 100));
 		ClickDoor(door);
@@ -410,6 +521,46 @@ public class HomeGamesTests : IDisposable
 		Assert.True(RunUntil(() => !GameHost.Typing, 200));
 		Transform house = door.transform.parent;
 		GameHost.TypeLine("click-object " + (house != null && house.name != "_Yard_Parent" ? house.name + "/" : string.Empty) + door.name);
+	}
+
+	private const string Bench = "OID=4-24-0-4";
+	private const string Planter = "OID=4-24-0-6";
+	private const string Armchair = "OID=4-24-0-7";
+
+	private static UIWidget Panel()
+	{
+		return UIManager.Instance.root.FindWidget("root uiwidget HomeEdit_Layout");
+	}
+
+	/// <summary>Decorate in the yard, with the dock's yard items.</summary>
+	private void Decorate()
+	{
+		GameHost.TypeLine("click DecorateFilterYard");
+		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Decorate && UIManager.Instance.root.FindWidget("GreenDoneBTN") != null, 100));
+		GameHost.TypeLine("click YardFilterBtn");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Grid Item0").GetScript<USInventoryItem>().item is YardItems, 100));
+	}
+
+	/// <summary>The dock's first item (the one named) dragged to the middle of the yard, once it stands there.</summary>
+	private GameObject Place(string name)
+	{
+		GameHost.TypeLine("drag Grid Item0 to Yard Area");
+		GameObject placed = null;
+		Assert.True(RunUntil(() => !GameHost.Typing && (placed = GameObject.Find(name)) != null && placed.GetComponent<BuilderMovableObject>() == null, 100));
+		return placed;
+	}
+
+	/// <summary>
+	/// To Spring Bay and home again with the HUD's buttons; the egg hunt's timer shows before the
+	/// way back (leaving before it has loaded throws, USWorldEventRoot.cs:159).
+	/// </summary>
+	private void TripAwayAndBack()
+	{
+		GameHost.TypeLine("click ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.isInZone && InWorld() && UIManager.Instance.root.FindWidget("WorldEventTimer") != null, 2000));
+		GameHost.TypeLine("click HomeBtn");
+		Assert.True(RunUntil(() => TransitionManager.Instance.QueueActive("HomeTransitionQueue"), 100));
+		Assert.True(RunUntil(() => !TransitionManager.Instance.QueueActive("HomeTransitionQueue") && InWorld(), 2000));
 	}
 
 	/// <summary>The placed copy of a yard item's script (the prefab's own stays outside the yard).</summary>
