@@ -255,7 +255,14 @@ public static class GameHost
 				egg.ldScriptList.Add("count");
 				egg.ldScriptList.Add("taken");
 				break;
+			case "Bench":
+			case "Planter":
+			case "Armchair":
+				// The yard and house items the dock places (YardItems.cs:39-64).
+				Placeable(prefab, new Vector3(1.2f, 0.6f, 0.5f));
+				break;
 			case "House":
+				Footprint(prefab, new Vector3(3f, 0.1f, 2f));
 				// The house's door: House.SetDoorTrigger (House.cs:267-270) points its LoadMazeScene
 				// at the interior; a click on its collider reaches it (MouseInteractionObject.cs:27-44).
 				GameObject door = new GameObject("Door");
@@ -263,6 +270,20 @@ public static class GameHost
 				door.transform.localPosition = new Vector3(0f, 0.5f, -1f);
 				door.AddComponent<BoxCollider>().isTrigger = true;
 				door.AddComponent<LoadMazeScene>();
+				break;
+			case "Home_Room":
+				// The house's room, which the interior theme's asset package brings into the maze
+				// (LoadMazeCommand.cs:290-313): a maze piece (:320-333, DecorationCamera.cs:274) whose
+				// floor is the area under the player that the builder edits in and its camera looks
+				// at (BuilderState.cs:60-80).
+				prefab.AddComponent<BuilderPiece>();
+				GameObject floor = new GameObject("Floor");
+				floor.transform.parent = prefab.transform;
+				BoxCollider boards = floor.AddComponent<BoxCollider>();
+				boards.center = new Vector3(0f, -0.5f, 0f);
+				boards.size = new Vector3(10f, 1f, 10f);
+				boards.isTrigger = true;
+				floor.AddComponent<ObjectIdentifier>().objectType = ObjectIdentifier.ObjectType.yardMovable;
 				break;
 			case "Front_Door":
 				// The interior's way out: a LoadMazeScene back to the yard (LoadMazeScene.cs:141-160).
@@ -273,7 +294,10 @@ public static class GameHost
 				// VotingItem finds its icons, counter and the two triggers by name (votingItem.cs:18-38);
 				// a click on the sign runs the trigger's scripts, the vote (LDSimpleTrigger.cs:232-262).
 				foreach (string icon in new string[] { "votingIcon", "taskIcon" }) new GameObject(icon).transform.parent = prefab.transform;
-				prefab.AddComponent<BoxCollider>().isTrigger = true;
+				Placeable(prefab, new Vector3(0.8f, 0.6f, 0.3f)).isTrigger = true;
+				// The counter shows the votes on six digits it finds by name, each a renderer whose
+				// texture it slides to the digit (CounterUpdater.cs:29-63, 119).
+				for (int digit = 1; digit <= 6; digit++) new GameObject("Digit0" + digit).AddComponent<MeshRenderer>().transform.parent = prefab.transform;
 				prefab.AddComponent<CounterUpdater>();
 				prefab.AddComponent<VotingItem>().scriptName = "vote";
 				LDSimpleTrigger click = prefab.AddComponent<LDSimpleTrigger>();
@@ -501,6 +525,33 @@ public static class GameHost
 		LDDestroy gone = prefab.AddComponent<LDDestroy>();
 		gone.scriptName = script;
 		gone.fadeTime = 0f;
+	}
+
+	/// <summary>
+	/// A yard or house item's model: the collider that a click and the builder's casts hit
+	/// (MouseStateClick.cs:44-50, MouseStateDrag.cs:34), around its FOOTPRINT.
+	/// </summary>
+	static BoxCollider Placeable(GameObject prefab, Vector3 size)
+	{
+		BoxCollider box = prefab.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, size.y * 0.5f, 0f);
+		box.size = size;
+		Footprint(prefab, new Vector3(size.x * 0.9f, 0.1f, size.z * 0.9f));
+		return box;
+	}
+
+	/// <summary>
+	/// The FOOTPRINT child whose box is an item's ground plan: the builder measures the item's place
+	/// and what it stands on by it (CollisionDetectionItem.cs:64-81, FootPrint.cs:224-231), and
+	/// other items' footprints collide with it.
+	/// </summary>
+	static void Footprint(GameObject prefab, Vector3 size)
+	{
+		GameObject footprint = new GameObject("FOOTPRINT");
+		footprint.transform.parent = prefab.transform;
+		BoxCollider plan = footprint.AddComponent<BoxCollider>();
+		plan.center = new Vector3(0f, size.y * 0.5f, 0f);
+		plan.size = size;
 	}
 
 	/// <summary>Where the main camera shows the named world object, or the first with a collider whose name starts so (the middle of its collider, else its position).</summary>

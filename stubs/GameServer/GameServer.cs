@@ -18,6 +18,7 @@ using System.Threading;
 public class GameServer
 {
 	private readonly ServerData mData;
+	private readonly PlayerHomes mHomes;
 	private readonly List<TcpListener> mListeners = new List<TcpListener>();
 	private readonly List<Connection> mConnections = new List<Connection>();
 	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
@@ -45,6 +46,7 @@ public class GameServer
 	public GameServer(ServerData data)
 	{
 		mData = data;
+		mHomes = new PlayerHomes(data);
 	}
 
 	/// <summary>
@@ -486,6 +488,32 @@ public class GameServer
 			return Response(header, found);
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
+		// The player's home: its placed items, its inventory and its votes (PlayerHomes).
+		case GSFUserMessageTypes.GET_MAZE_ITEMS:
+			GSFGetMazeItemsSvc.GSFRequest maze = (GSFGetMazeItemsSvc.GSFRequest)request.Body;
+			return Response(header, mHomes.MazeItems(maze.playerID ?? connection.playerId, maze.playerMazeID));
+		case GSFUserMessageTypes.GET_INVENTORY_OBJECTS:
+			return Response(header, mHomes.Inventory(connection.playerId));
+		case GSFUserMessageTypes.PLACE_MAZE_ITEM:
+			GSFPlaceMazeItemSvc.GSFResponse placed = new GSFPlaceMazeItemSvc.GSFResponse();
+			placed.isUpdated = mHomes.Place(connection.playerId, (GSFPlaceMazeItemSvc.GSFRequest)request.Body);
+			return Response(header, placed);
+		case GSFUserMessageTypes.REMOVE_MAZE_ITEM:
+			GSFRemoveMazeItemSvc.GSFResponse removed = new GSFRemoveMazeItemSvc.GSFResponse();
+			removed.isUpdated = mHomes.Remove(connection.playerId, ((GSFRemoveMazeItemSvc.GSFRequest)request.Body).inventoryID);
+			return Response(header, removed);
+		case GSFUserMessageTypes.REMOVE_AND_DETACH_MAZE_ITEM:
+			GSFRemoveAndDetachMazeItemSvc.GSFResponse detached = new GSFRemoveAndDetachMazeItemSvc.GSFResponse();
+			detached.isUpdated = mHomes.Remove(connection.playerId, ((GSFRemoveAndDetachMazeItemSvc.GSFRequest)request.Body).inventoryID);
+			return Response(header, detached);
+		case GSFUserMessageTypes.CREATE_PLAYER_VOTED:
+			GSFCreatePlayerVotedSvc.GSFResponse home = new GSFCreatePlayerVotedSvc.GSFResponse();
+			home.playerVoted = mHomes.Votes(connection.playerId, ((GSFCreatePlayerVotedSvc.GSFRequest)request.Body).instanceID, false, out home.canVote);
+			return Response(header, home);
+		case GSFUserMessageTypes.VOTE_ON_PLAYER_VOTED:
+			GSFVoteOnPlayerVotedSvc.GSFResponse vote = new GSFVoteOnPlayerVotedSvc.GSFResponse();
+			vote.playerVoted = mHomes.Votes(connection.playerId, ((GSFVoteOnPlayerVotedSvc.GSFRequest)request.Body).instanceID, true, out vote.canVote);
+			return Response(header, vote);
 		}
 		return Response(header, Fill(mData.Response(header.msgType, responseType), request.Body));
 	}
