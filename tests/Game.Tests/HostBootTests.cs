@@ -69,6 +69,26 @@ public class HostBootTests : IDisposable
 		Assert.NotNull(GameObject.Find("RightJoystick"));
 	}
 
+	[Fact]
+	public void ADisconnectsMessageOKLogsOut()
+	{
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\tplayer");
+		Assert.True(RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 20000));
+
+		mBoot.Server.Stop();
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() is WarningMessage, 600));
+		Assert.Contains("lost connection", GameHost.ScreenText());
+
+		// OK runs the message's callback (ClientManager.cs:265), which logs out to the login screen.
+		GameHost.Click("OK");
+		Assert.True(RunUntil(() => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
+		Assert.Null(MessageDialogManager.Instance.GetCurrentMessage());
+		// The login screen found the stopped server down (AkamaiServerCheck.cs:66-69): later boots have theirs up.
+		RunUntil(() => GameSettings.isServerDown, 300);
+		GameSettings.isServerDown = false;
+	}
+
 	private bool RunUntil(Func<bool> done, int frames)
 	{
 		return mBoot.RunUntil(done, frames);
