@@ -48,7 +48,8 @@ namespace UnityEngine
 				{
 					string path = uri.LocalPath;
 					if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
-					else m_Error = "Couldn't open file " + path;
+					// Missing art: a bundle not on disk downloads blank, as Resources gives one.
+					else if (!path.EndsWith(".unity3d", StringComparison.OrdinalIgnoreCase)) m_Error = "Couldn't open file " + path;
 				}
 				else if (uri.Scheme == "http" || uri.Scheme == "https")
 				{

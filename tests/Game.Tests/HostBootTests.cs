@@ -13,6 +13,9 @@ public class HostBootTests : IDisposable
 
 	public void Dispose()
 	{
+		// The intro's manager outlives the scenes until the intro ends (IntroManager.cs:35).
+		if (!IntroManager.destroyed) IntroManager.Instance.DestroyIntroObjects();
+		BuilderOptions.Instance.CleanUp();
 		mBoot.Dispose();
 	}
 
@@ -67,6 +70,16 @@ public class HostBootTests : IDisposable
 		Assert.Same(AvatarManager.Instance.activeAvatarObject, PlayerController.Instance.gameObject);
 		Assert.True(AvatarManager.Instance.activeAvatarObject.activeInHierarchy);
 		Assert.NotNull(GameObject.Find("RightJoystick"));
+	}
+
+	[Fact]
+	public void ImNewLoadsTheIntrosLoadingSceneFromItsMissingBundle()
+	{
+		GameHost.TypeLine("click I'm New");
+		// The bundle (IntroManager.cs:124, 158) is not here and loads blank, and its scene starts.
+		Assert.True(RunUntil(() => !IntroManager.destroyed && IntroManager.Instance.currentScene == "loadingscreen", 600));
+		Assert.True(GameSettings.isIntro);
+		Assert.Equal(0u, UIManager.Instance.root.FindWidget("I'm New").eventHandling);
 	}
 
 	[Fact]
