@@ -126,7 +126,15 @@ public static class GameHost
 					GameObject joystick = new GameObject(stick);
 					joystick.transform.position = new Vector3(stick == "LeftJoystick" ? 0f : 1f, 0f, 0f);
 					joystick.AddComponent<GUITexture>().pixelInset = new Rect(stick == "LeftJoystick" ? 20f : -140f, 20f, 120f, 120f);
-					joystick.AddComponent<Joystick>();
+					Joystick control = joystick.AddComponent<Joystick>();
+					if (stick == "RightJoystick")
+					{
+						// A touch pad: the avatar turns a degree for each pixel the thumb moves
+						// (JoystickAndJoystickMobileController.cs:104-108, Joystick.cs:252-256) over its
+						// graphic, the pad's touch zone (Joystick.cs:84-89).
+						control.touchPad = true;
+						joystick.GetComponent<GUITexture>().texture = new Texture2D(2, 2);
+					}
 				}
 				// The world's click handler, which no code creates: a click on an avatar, NPC or
 				// item reaches its menu only through the mouse hooks it adds in OnEnable

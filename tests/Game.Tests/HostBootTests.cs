@@ -107,3 +107,29 @@ public class HostBootTests : IDisposable
 		return mBoot.RunUntil(done, frames);
 	}
 }
+
+/// <summary>
+/// The player's controls in the yard, as the host's hands give them: the right stick.
+/// </summary>
+public class HostWorldTests : IClassFixture<WorldBoot>
+{
+	private readonly WorldBoot mWorld;
+
+	public HostWorldTests(WorldBoot world)
+	{
+		mWorld = world;
+	}
+
+	[Fact]
+	public void TheRightStickTurnsTheAvatarADegreeForEachPixelTheThumbMoves()
+	{
+		Transform player = PlayerController.Instance.transform;
+		float start = player.eulerAngles.y;
+
+		// The thumb moves half the pad's width, its pixels on the screen.
+		mWorld.Type("stick right 1 0 1");
+
+		float half = GameObject.Find("RightJoystick").GetComponent<GUITexture>().pixelInset.width * 0.5f;
+		Assert.Equal(Mathf.Floor(half), Mathf.DeltaAngle(start, player.eulerAngles.y), 0);
+	}
+}
