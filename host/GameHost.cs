@@ -332,6 +332,7 @@ public static class GameHost
 	///   key NAME                     one press of a KeyCode (F2, Escape, Backspace ...)
 	///   hold NAME SECONDS            a key held
 	///   stick left|right X Y SECONDS a touch held on that joystick, pushed by X, Y (-1..1)
+	///   scroll N                     the mouse wheel turned by N notches (up: N > 0)
 	///   click-gui TEXT               presses the IMGUI button of that text
 	/// </summary>
 	public static void TypeLine(string line)
@@ -380,6 +381,14 @@ public static class GameHost
 					sInput.Enqueue(delegate() { Input.SetKey(held, true); });
 					Wait(seconds);
 					sInput.Enqueue(delegate() { Input.SetKey(held, false); });
+					return;
+				}
+				break;
+			case "scroll":
+				float notches;
+				if (words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out notches))
+				{
+					Scroll(notches);
 					return;
 				}
 				break;
@@ -581,6 +590,25 @@ public static class GameHost
 			Transform player = PlayerController.Instance != null ? PlayerController.Instance.transform : null;
 			if (player != null) Debug.Log("Host: " + player.name + " from " + start + " to " + player.position + ", facing " + Mathf.RoundToInt(player.eulerAngles.y) + " degrees");
 		});
+	}
+
+	/// <summary>The mouse wheel turned by the notches; a second later the console says how far the camera then is from the player.</summary>
+	static void Scroll(float notches)
+	{
+		float before = 0f;
+		sInput.Enqueue(delegate()
+		{
+			before = CameraDistance();
+			Input.SetScroll(notches);
+		});
+		Wait(1f);
+		sInput.Enqueue(delegate() { Debug.Log("Host: the camera from " + before.ToString("0.0") + " to " + CameraDistance().ToString("0.0") + " m from the player"); });
+	}
+
+	static float CameraDistance()
+	{
+		Camera camera = CameraManager.Instance.activeCamera;
+		return camera != null && PlayerController.Instance != null ? Vector3.Distance(camera.transform.position, PlayerController.Instance.transform.position) : 0f;
 	}
 
 	/// <summary>Runs one frame, after the next queued input step.</summary>

@@ -8,7 +8,7 @@ using UnityEngine;
 /// <summary>
 /// dotnet run --project host [-- --frames N]: runs the game from its first scene until it quits.
 /// A line typed on the console is typed into the game and ends with Enter; a Tab in it presses
-/// Tab; the host's commands (click, click-object, drag, key, hold, stick, click-gui: see
+/// Tab; the host's commands (click, click-object, drag, key, hold, stick, scroll, click-gui: see
 /// GameHost.TypeLine) act as the player's hands. What the screen shows is printed as it changes.
 /// </summary>
 public static class Program

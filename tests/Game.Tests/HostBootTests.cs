@@ -109,7 +109,8 @@ public class HostBootTests : IDisposable
 }
 
 /// <summary>
-/// The player's controls in the yard, as the host's hands give them: the right stick.
+/// The player's controls in the yard, as the host's hands give them: the right stick and the mouse
+/// wheel.
 /// </summary>
 public class HostWorldTests : IClassFixture<WorldBoot>
 {
@@ -131,5 +132,21 @@ public class HostWorldTests : IClassFixture<WorldBoot>
 
 		float half = GameObject.Find("RightJoystick").GetComponent<GUITexture>().pixelInset.width * 0.5f;
 		Assert.Equal(Mathf.Floor(half), Mathf.DeltaAngle(start, player.eulerAngles.y), 0);
+	}
+
+	[Fact]
+	public void TheMouseWheelZoomsThePlayersCameraWithinItsRange()
+	{
+		PlayerControllerCamera camera = (PlayerControllerCamera)CameraController.Instance.activeCamera;
+		Transform player = PlayerController.Instance.transform;
+
+		mWorld.Type("scroll -1");
+		Assert.Equal(camera.dollyMaxRange, camera.IdleDollyDistance);
+		float far = Vector3.Distance(Camera.main.transform.position, player.position);
+		mWorld.Type("scroll 1");
+		Assert.True(Vector3.Distance(Camera.main.transform.position, player.position) < far - 1f);
+		mWorld.Type("scroll 1");
+		Assert.Equal(camera.dollyMinRange, camera.IdleDollyDistance);
+		mWorld.Type("scroll 1");
 	}
 }
