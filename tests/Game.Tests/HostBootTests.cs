@@ -109,8 +109,8 @@ public class HostBootTests : IDisposable
 }
 
 /// <summary>
-/// The player's controls in the yard, as the host's hands give them: the right stick and the mouse
-/// wheel.
+/// The player's controls in the yard, as the host's hands give them: the right stick, the mouse
+/// wheel and the decorate panel's zoom buttons.
 /// </summary>
 public class HostWorldTests : IClassFixture<WorldBoot>
 {
@@ -148,5 +148,25 @@ public class HostWorldTests : IClassFixture<WorldBoot>
 		mWorld.Type("scroll 1");
 		Assert.Equal(camera.dollyMinRange, camera.IdleDollyDistance);
 		mWorld.Type("scroll 1");
+	}
+
+	[Fact]
+	public void TheDecoratePanelsZoomButtonsMoveItsCameraInAndOut()
+	{
+		mWorld.Type("click DecorateFilterYard");
+		Assert.True(mWorld.RunUntil(() => CameraController.Instance.activeCamera is DecorationCamera, 300));
+		DecorationCamera camera = (DecorationCamera)CameraController.Instance.activeCamera;
+		mWorld.RunUntil(() => false, 10);
+		float start = camera.dolly;
+
+		mWorld.Type("click Zoom In");
+		mWorld.RunUntil(() => false, 10);
+		Assert.Equal(start - 0.5f, camera.dolly, 3);
+		mWorld.Type("click Zoom Out");
+		mWorld.RunUntil(() => false, 10);
+		Assert.Equal(start, camera.dolly, 3);
+
+		mWorld.Type("click GreenDoneBTN");
+		Assert.True(mWorld.RunUntil(() => CameraController.Instance.activeCamera is PlayerControllerCamera, 300));
 	}
 }
