@@ -105,7 +105,13 @@ public static class GameHost
 				// The dressing room that USDressingArea loads additively: the view it finds by name
 				// (USDressingArea.cs:265), its camera, and the place the mannequin stands.
 				GameObject dressView = new GameObject("DressAvatarView");
-				new GameObject("DressingCamera").AddComponent<Camera>().transform.parent = dressView.transform;
+				GameObject dressingCamera = new GameObject("DressingCamera");
+				dressingCamera.AddComponent<Camera>().transform.parent = dressView.transform;
+				// The room's view of the mannequin: the camera a press on it goes through
+				// (JoystickAndJoystickMobileController.cs:84), in front of it and turned to it.
+				dressingCamera.tag = "MainCamera";
+				dressingCamera.transform.localPosition = new Vector3(0f, 1f, 2.5f);
+				dressingCamera.transform.localRotation = Quaternion.Euler(10f, 180f, 0f);
 				new GameObject("Mannequin").transform.parent = dressView.transform;
 				break;
 			default:
@@ -115,7 +121,10 @@ public static class GameHost
 					// only the framework's root and camera (MiniGameManager.cs:531, 584-593); the
 					// game's own objects are bundle content.
 					GameObject miniGame = new GameObject("_MiniGame");
-					new GameObject("_MiniGameCamera").AddComponent<Camera>().transform.parent = miniGame.transform;
+					GameObject miniGameCamera = new GameObject("_MiniGameCamera");
+					miniGameCamera.AddComponent<Camera>().transform.parent = miniGame.transform;
+					// The game's view, the camera a press on the world goes through (JoystickAndJoystickMobileController.cs:84).
+					miniGameCamera.tag = "MainCamera";
 					break;
 				}
 				// Zone and minigame scenes come from asset bundles that are not here: a scene with
@@ -150,6 +159,18 @@ public static class GameHost
 					// map_home001 (ZoneMapUIManager.cs:501-505), the map its camera looks down on and
 					// lays out its view by (ZoneMapCam.cs:99-112, 280).
 					new GameObject("minimap_springtime");
+				}
+				if (name.EndsWith("_Instance"))
+				{
+					// A team quest's instance, which the shared player camera does not follow into:
+					// its own rig, which the loading screen hands to the camera controller
+					// (AWLoadingScreen.cs:404-430), the camera a press on the world goes through
+					// (JoystickAndJoystickMobileController.cs:84).
+					GameObject rig = new GameObject("Player Camera");
+					rig.tag = "MainCamera";
+					rig.AddComponent<Camera>();
+					rig.AddComponent<CameraController>();
+					rig.AddComponent<PlayerControllerCamera>();
 				}
 				if (name == "Home_Yard")
 				{

@@ -170,3 +170,62 @@ public class HostWorldTests : IClassFixture<WorldBoot>
 		Assert.True(mWorld.RunUntil(() => CameraController.Instance.activeCamera is PlayerControllerCamera, 300));
 	}
 }
+
+/// <summary>
+/// The cameras of the scenes the host builds: with the one each shows on, a press on the world goes
+/// through it (Camera.main, JoystickAndJoystickMobileController.cs:84).
+/// </summary>
+public class HostSceneCameraTests : IDisposable
+{
+	private readonly WorldBoot mBoot = new WorldBoot();
+
+	public void Dispose()
+	{
+		// A mini-game keeps the player across its scene (MiniGameManager.PostSceneLoad).
+		PlayerController.DontDestroy = false;
+		mBoot.Dispose();
+	}
+
+	[Fact]
+	public void TheDressingRoomShowsThePetThroughItsCamera()
+	{
+		mBoot.Type("click DressCharacter");
+		Camera room = null;
+		Assert.True(mBoot.RunUntil(() => GameObject.Find("DressingCamera") != null && (room = GameObject.Find("DressingCamera").GetComponent<Camera>()) == CameraManager.Instance.activeCamera, 600));
+
+		Assert.Same(room, Camera.main);
+		Assert.True(room.WorldToScreenPoint(PlayerController.Instance.transform.position).z > 0f);
+	}
+
+	[Fact]
+	public void AMiniGamesSceneShowsItThroughItsCamera()
+	{
+		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
+		Assert.True(mBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
+		mBoot.Type("click-object MiniGame Trigger");
+		Assert.True(mBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Start") != null, 200));
+		mBoot.Type("click Start");
+		Assert.True(mBoot.RunUntil(() => CameraManager.Instance.activeCamera != null && CameraManager.Instance.activeCamera.name == "_MiniGameCamera", 1500));
+		Assert.Same(CameraManager.Instance.activeCamera, Camera.main);
+		MiniGameServiceManager.Instance.EndGame(true, 10, null);
+	}
+
+	[Fact]
+	public void ATeamQuestsInstanceShowsItThroughItsOwnPlayerCamera()
+	{
+		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
+		Assert.True(mBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
+		mBoot.Type("click-object TeamGames Trigger");
+		UIWidget menu = null;
+		Assert.True(mBoot.RunUntil(() => (menu = UIManager.Instance.root.FindWidget("Npc Menu")) != null && menu.visible && menu.FindWidget("Game3").visible, 600));
+		mBoot.RunUntil(() => false, 2);
+		mBoot.Type("click Greenbutton1");
+		Assert.True(mBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Group Members").visible, 600));
+		mBoot.Type("click Group Members/Greenbutton");
+		Assert.True(mBoot.RunUntil(() => Application.loadedLevelName == "CosmicCrystals_Instance" && !AWLoadingScreen.isActive, 1500));
+
+		// The loading screen hands the scene's rig to the camera controller (AWLoadingScreen.cs:404-430).
+		Assert.Same(GameObject.Find("Player Camera").GetComponent<PlayerControllerCamera>(), CameraController.Instance.activeCamera);
+		Assert.Same(GameObject.Find("Player Camera").GetComponent<Camera>(), Camera.main);
+	}
+}
