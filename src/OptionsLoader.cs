@@ -12,12 +12,16 @@ public class OptionsLoader : BaseCommunicationManager
 	{
 		public class GameOptions
 		{
-			public int sfx				= DEFAULT_VOLUME;
-			public int music			= DEFAULT_VOLUME;
-			public int dialogue			= DEFAULT_VOLUME;
+			// The volumes SoundManager starts with (0.22, 0.09, 0.5), each within its slider's
+			// range (USVolumeControl.cs:53-66).
+			public int sfx				= 22;
+			public int music			= 9;
+			public int dialogue			= 50;
 			public int isFullScreen		= 0;
-			public int resWidth			= 0;
-			public int resHeight		= 0;
+			// Until a size is chosen, the window's: full screen goes to the saved size
+			// (USSettingsManager.cs:137).
+			public int resWidth			= Screen.width;
+			public int resHeight		= Screen.height;
 			public int playerNames		= 1;
 		}
 
@@ -35,7 +39,6 @@ public class OptionsLoader : BaseCommunicationManager
 
 	public static readonly OptionsLoader Instance	= new OptionsLoader();
 
-	private const int DEFAULT_VOLUME				= 75;
 	private const string PREFS_PREFIX				= "Options.";
 	private const string RESOLUTION_USER			= "Resolution";
 

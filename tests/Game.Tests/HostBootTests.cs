@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -227,5 +229,58 @@ public class HostSceneCameraTests : IDisposable
 		// The loading screen hands the scene's rig to the camera controller (AWLoadingScreen.cs:404-430).
 		Assert.Same(GameObject.Find("Player Camera").GetComponent<PlayerControllerCamera>(), CameraController.Instance.activeCamera);
 		Assert.Same(GameObject.Find("Player Camera").GetComponent<Camera>(), Camera.main);
+	}
+}
+
+/// <summary>
+/// The settings window: its volumes, full screen and the window's size.
+/// </summary>
+public class HostSettingsTests : IDisposable
+{
+	private readonly string mPrefs = Directory.CreateTempSubdirectory("settings").FullName;
+	private readonly WorldBoot mBoot;
+
+	public HostSettingsTests()
+	{
+		// The options kept on this machine (PlayerPrefs), which every later boot reads, are this test's own.
+		PlayerPrefs.FilePath = Path.Combine(mPrefs, "PlayerPrefs.txt");
+		mBoot = new WorldBoot();
+	}
+
+	public void Dispose()
+	{
+		mBoot.Dispose();
+		PlayerPrefs.FilePath = null;
+		Directory.Delete(mPrefs, true);
+		ResolutionManager.Instance.isFullScreen = false;
+		ResolutionManager.Instance.playerNames = true;
+		Screen.SetResolution(1024, 768, false);
+		OptionsLoader.Instance.options = new OptionsLoader.Options();
+	}
+
+	[Fact]
+	public void FullScreenKeepsTheSavedSizeAndTheSizeListSetsIt()
+	{
+		List<string> errors = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => errors.Add(text));
+		HudClicks.Click("Settings", () => HudClicks.Shows("[Music Mute]"));
+		Application.RegisterLogCallback(null);
+		// The sliders take the volumes the game starts with, each within its range.
+		Assert.DoesNotContain(errors, e => e.StartsWith("Volume value out of range"));
+
+		// No size saved yet: full screen keeps the window's, and the next click still reaches its box.
+		HudClicks.Click("UnCheck FullScreen", () => Screen.fullScreen && HudClicks.Shows("[Check FullScreen]"));
+		Assert.Equal(new Vector2(1024, 768), new Vector2(Screen.width, Screen.height));
+		HudClicks.Click("Check FullScreen", () => !Screen.fullScreen && HudClicks.Shows("[UnCheck FullScreen]"));
+
+		HudClicks.Click("ResolutionClosed", () => HudClicks.Shows("800x600\n1024x768"));
+		HudClicks.Click("800x600", () => Screen.width == 800 && !UIManager.Instance.root.FindWidget("ResolutionOpen").visible);
+		// The UI lays itself out for the new size over the next frames (UIManager.cs:1734-1782, ResolutionManager.Stop).
+		mBoot.RunUntil(() => false, 10);
+		Assert.Equal("800x600", ((UILabel)UIManager.Instance.root.FindWidget("Resolution")).text);
+		Assert.Equal(600, OptionsLoader.Instance.options.AllGameOptions.resHeight);
+		HudClicks.Click("UnCheck FullScreen", () => Screen.fullScreen);
+		Assert.Equal(new Vector2(800, 600), new Vector2(Screen.width, Screen.height));
+		HudClicks.Click("Check FullScreen", () => !Screen.fullScreen);
 	}
 }
