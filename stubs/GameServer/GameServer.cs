@@ -21,6 +21,8 @@ public class GameServer
 	private readonly List<TcpListener> mListeners = new List<TcpListener>();
 	private readonly List<Connection> mConnections = new List<Connection>();
 	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
+	// Each player's saved settings (SAVE_PLAYER_SETTINGS), by name, given back at the next login.
+	private readonly Dictionary<long, Dictionary<string, string>> mSettings = new Dictionary<long, Dictionary<string, string>>();
 	private volatile bool mRunning;
 	private long mNextSession = 1;
 
@@ -295,6 +297,17 @@ public class GameServer
 			GSFGetAllStoreItemsSvc.GSFResponse stock = (GSFGetAllStoreItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
 			stock.storeItems = stock.storeItems.FindAll(i => i.storeID == store.storeID && (store.categoryID == null || (i.storeTheme != null && i.storeTheme.oid == store.categoryID)));
 			return Response(header, stock);
+		case GSFUserMessageTypes.SAVE_PLAYER_SETTINGS:
+			GSFSavePlayerSettingsSvc.GSFRequest setting = (GSFSavePlayerSettingsSvc.GSFRequest)request.Body;
+			lock (mSettings)
+			{
+				if (!mSettings.ContainsKey(connection.playerId.ToLong()))
+				{
+					mSettings[connection.playerId.ToLong()] = new Dictionary<string, string>();
+				}
+				mSettings[connection.playerId.ToLong()][setting.settingName] = setting.value;
+			}
+			break;
 		case GSFUserMessageTypes.DRESS_AVATAR:
 			// A worn item (clothing, a snack eaten) is among the avatar's items from then on.
 			connection.worn.Add(((GSFDressAvatarSvc.GSFRequest)request.Body).inventoryID);
@@ -505,6 +518,23 @@ public class GameServer
 		response.currentServerTime = DateTime.UtcNow;
 		response.cnl = login.cnl;
 		connection.playerId = response.player.oid;
+		// The settings the player saved come back with the player's info (OptionsLoader.cs:59-70).
+		lock (mSettings)
+		{
+			Dictionary<string, string> saved;
+			if (response.playerInfoTO != null && mSettings.TryGetValue(connection.playerId.ToLong(), out saved))
+			{
+				response.playerInfoTO.playerSettings = new List<GSFPlayerSetting>();
+				foreach (KeyValuePair<string, string> s in saved)
+				{
+					GSFPlayerSetting kept = new GSFPlayerSetting();
+					kept.playerID = connection.playerId;
+					kept.settingName = s.Key;
+					kept.value = s.Value;
+					response.playerInfoTO.playerSettings.Add(kept);
+				}
+			}
+		}
 		return Response(header, response);
 	}
 

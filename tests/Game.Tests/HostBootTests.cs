@@ -233,7 +233,8 @@ public class HostSceneCameraTests : IDisposable
 }
 
 /// <summary>
-/// The settings window: its volumes, full screen and the window's size.
+/// The settings window: its volumes, full screen and the window's size, and the settings saved
+/// on the server coming back with the next login.
 /// </summary>
 public class HostSettingsTests : IDisposable
 {
@@ -282,5 +283,26 @@ public class HostSettingsTests : IDisposable
 		HudClicks.Click("UnCheck FullScreen", () => Screen.fullScreen);
 		Assert.Equal(new Vector2(800, 600), new Vector2(Screen.width, Screen.height));
 		HudClicks.Click("Check FullScreen", () => !Screen.fullScreen);
+	}
+
+	[Fact]
+	public void TheSettingsSavedComeBackWithTheNextLogin()
+	{
+		HudClicks.Click("Settings", () => HudClicks.Shows("[Music Mute]"));
+		HudClicks.Click("Music Mute", () => SoundManager.Instance.musicVolume == 0f);
+		HudClicks.Click("Check PlayerNames", () => !ResolutionManager.Instance.playerNames);
+		HudClicks.Click("Green Button", () => OptionsLoader.Instance.options.AllGameOptions.music == 0);
+		HudClicks.Click("Close Settings", () => !HudClicks.Shows("[Music Mute]"));
+		HudClicks.Click("Logout", () => HudClicks.Shows("Log out?"));
+		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
+
+		// On another machine: none kept there; the login's answer brings them.
+		PlayerPrefs.DeleteKey("Options.player.music");
+		PlayerPrefs.DeleteKey("Options.player.playerNames");
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\tplayer");
+		Assert.True(mBoot.RunUntil(() => GameSettings.isLoggedIn && PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
+		Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.music);
+		Assert.False(ResolutionManager.Instance.playerNames);
 	}
 }
