@@ -40,6 +40,17 @@ public class UIEditableArea : UILabel
 	public float cursorFlashSpeed { get { return mCursorFlashSpeed; } set { if (mCursorFlashSpeed != value) { mCursorFlashSpeed = value; } } }
 
 	/// <summary>
+	/// The control id the UI manager gives the keyboard to while the field has the focus, and the
+	/// font it draws with (mFont itself, in OnFill and SetDirty): the label's, the default until set.
+	/// </summary>
+
+	protected override void OnInit()
+	{
+		controlID = UIManager.Instance.nextControlId;
+		mFont = font;
+	}
+
+	/// <summary>
 	/// Mark the cached draw buffers as dirty.
 	/// </summary>
 

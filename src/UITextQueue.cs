@@ -87,6 +87,15 @@ public class UITextQueue
 				UILabel label = (UILabel)e.widget;
 				mStyle.normal.textColor = e.textColor;
 				string text = GUI.TextArea(e.rect, e.text ?? string.Empty, e.characterLimit, mStyle);
+				// The field whose control id has the keyboard (UIManager.cs:1812-1842) takes the keys typed.
+				if (label.controlID != 0 && label.controlID == GUIUtility.keyboardControl)
+				{
+					foreach (char c in Input.inputString)
+					{
+						if (c == '\b') text = text.Length > 0 ? text.Substring(0, text.Length - 1) : text;
+						else if (c != '\n' && c != '\r' && (e.characterLimit <= 0 || text.Length < e.characterLimit)) text += c;
+					}
+				}
 				if (text != e.text) label.text = text;
 				continue;
 			}
