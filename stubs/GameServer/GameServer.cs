@@ -21,6 +21,8 @@ public class GameServer
 	private readonly List<TcpListener> mListeners = new List<TcpListener>();
 	private readonly List<Connection> mConnections = new List<Connection>();
 	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
+	// Each player's links to other sites (SET_PLAYER_EXTERNAL_SITE_MAP).
+	private readonly Dictionary<long, List<GSFPlayerExternalSite>> mSites = new Dictionary<long, List<GSFPlayerExternalSite>>();
 	// Each player's saved settings (SAVE_PLAYER_SETTINGS), by name, given back at the next login.
 	private readonly Dictionary<long, Dictionary<string, string>> mSettings = new Dictionary<long, Dictionary<string, string>>();
 	private volatile bool mRunning;
@@ -60,7 +62,8 @@ public class GameServer
 	}
 
 	/// <summary>
-	/// The status page the client reads before it connects (plain HTTP/1.0 GET; any path).
+	/// The status page the client reads before it connects (plain HTTP/1.0 GET; any path), and a POST
+	/// to /auth, the linked site's sign-in (Authenticate).
 	/// </summary>
 	private int ListenStatus(int port)
 	{
@@ -77,10 +80,27 @@ public class GameServer
 					{
 						NetworkStream stream = client.GetStream();
 						StreamReader reader = new StreamReader(stream, Encoding.ASCII);
-						while (!string.IsNullOrEmpty(reader.ReadLine()))
+						string request = reader.ReadLine() ?? string.Empty;
+						int length = 0;
+						string line;
+						while (!string.IsNullOrEmpty(line = reader.ReadLine()))
 						{
+							if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+							{
+								length = int.Parse(line.Substring(15).Trim());
+							}
 						}
-						byte[] body = Encoding.UTF8.GetBytes(mData.statusPage);
+						char[] form = new char[length];
+						for (int read = 0; read < length; )
+						{
+							int n = reader.Read(form, read, length - read);
+							if (n <= 0)
+							{
+								break;
+							}
+							read += n;
+						}
+						byte[] body = Encoding.UTF8.GetBytes(request.StartsWith("POST ") && request.Contains("/auth") ? Authenticate(new string(form)) : mData.statusPage);
 						byte[] head = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: text/html\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
 						stream.Write(head, 0, head.Length);
 						stream.Write(body, 0, body.Length);
@@ -100,6 +120,29 @@ public class GameServer
 		accept.IsBackground = true;
 		accept.Start();
 		return ((IPEndPoint)listener.LocalEndpoint).Port;
+	}
+
+	/// <summary>
+	/// The linked site's sign-in (ServerConfig's AlvotoAuth link, WKLinkCommunication.cs:39), on the
+	/// status page's port: a name and password of the data file's accounts get a token, others
+	/// AUTH_ERROR, in the answer's "token" (WKLinkCommunication.cs:76-78, 119-141).
+	/// </summary>
+	private string Authenticate(string form)
+	{
+		Dictionary<string, string> fields = new Dictionary<string, string>();
+		foreach (string pair in form.Split('&'))
+		{
+			int equals = pair.IndexOf('=');
+			if (equals > 0)
+			{
+				fields[WebUtility.UrlDecode(pair.Substring(0, equals))] = WebUtility.UrlDecode(pair.Substring(equals + 1));
+			}
+		}
+		string name, password;
+		fields.TryGetValue("login_name", out name);
+		fields.TryGetValue("user_password", out password);
+		ServerData.Account account = name != null ? mData.FindAccount(name) : null;
+		return "{\"token\":\"" + (account != null && account.password == password ? Guid.NewGuid().ToString("N") : "AUTH_ERROR") + "\"}";
 	}
 
 	public void Stop()
@@ -297,6 +340,41 @@ public class GameServer
 			GSFGetAllStoreItemsSvc.GSFResponse stock = (GSFGetAllStoreItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
 			stock.storeItems = stock.storeItems.FindAll(i => i.storeID == store.storeID && (store.categoryID == null || (i.storeTheme != null && i.storeTheme.oid == store.categoryID)));
 			return Response(header, stock);
+		case GSFUserMessageTypes.SET_PLAYER_EXTERNAL_SITE_MAP:
+			GSFSetPlayerExternalSiteMapSvc.GSFRequest link = (GSFSetPlayerExternalSiteMapSvc.GSFRequest)request.Body;
+			GSFPlayerExternalSite site = new GSFPlayerExternalSite();
+			site.playerId = connection.playerId;
+			site.siteName = link.siteName;
+			site.sitePlayerId = link.sitePlayerId;
+			site.token = link.token;
+			site.createDate = DateTime.UtcNow;
+			lock (mSites)
+			{
+				if (!mSites.ContainsKey(connection.playerId.ToLong()))
+				{
+					mSites[connection.playerId.ToLong()] = new List<GSFPlayerExternalSite>();
+				}
+				mSites[connection.playerId.ToLong()].Add(site);
+			}
+			GSFSetPlayerExternalSiteMapSvc.GSFResponse linked = new GSFSetPlayerExternalSiteMapSvc.GSFResponse();
+			linked.success = true;
+			return Response(header, linked);
+		case GSFUserMessageTypes.GET_PLAYER_EXTERNAL_SITE_MAP:
+			GSFGetPlayerExternalSiteMapSvc.GSFResponse sites = new GSFGetPlayerExternalSiteMapSvc.GSFResponse();
+			lock (mSites)
+			{
+				List<GSFPlayerExternalSite> kept;
+				sites.playerExternalSiteList = mSites.TryGetValue(connection.playerId.ToLong(), out kept) ? new List<GSFPlayerExternalSite>(kept) : new List<GSFPlayerExternalSite>();
+			}
+			return Response(header, sites);
+		case GSFUserMessageTypes.CHECK_CAPTCHA:
+			// The answer typed matches the text of the data file's captcha (NEXT_CAPTCHA, a text/plain
+			// picture) that it is given for.
+			GSFCheckCaptchaSvc.GSFRequest typed = (GSFCheckCaptchaSvc.GSFRequest)request.Body;
+			GSFCaptcha issued = ((GSFNextCaptchaSvc.GSFResponse)mData.Response(GSFUserMessageTypes.NEXT_CAPTCHA, typeof(GSFNextCaptchaSvc.GSFResponse))).captcha;
+			GSFCheckCaptchaSvc.GSFResponse check = new GSFCheckCaptchaSvc.GSFResponse();
+			check.success = issued != null && issued.oid == typed.captchaId && typed.responseText != null && string.Equals(typed.responseText.Trim(), Encoding.UTF8.GetString(issued.imageData), StringComparison.OrdinalIgnoreCase);
+			return Response(header, check);
 		case GSFUserMessageTypes.SAVE_PLAYER_SETTINGS:
 			GSFSavePlayerSettingsSvc.GSFRequest setting = (GSFSavePlayerSettingsSvc.GSFRequest)request.Body;
 			lock (mSettings)

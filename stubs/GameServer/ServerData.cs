@@ -11,7 +11,7 @@ using System.Text.Json;
 /// <summary>
 /// The data file: "syncPort", "statusPort" and "statusPage" (the status page's text), "accounts" (name, password and the "login" answer) and "responses"
 /// (answers keyed by GSFUserMessageTypes name). An answer is a JSON object whose members are the
-/// public fields of the service's GSFResponse; ids are written "class,type,server,number".
+/// public fields of the service's GSFResponse; ids are written "class,type,server,number", bytes in base64.
 /// </summary>
 public class ServerData
 {
@@ -97,6 +97,10 @@ public class ServerData
 		if (type == typeof(string))
 		{
 			return json.GetString();
+		}
+		if (type == typeof(byte[]))
+		{
+			return json.GetBytesFromBase64();
 		}
 		if (type.IsEnum)
 		{

@@ -112,7 +112,7 @@ public class HostBootTests : IDisposable
 
 /// <summary>
 /// The player's controls in the yard, as the host's hands give them: the right stick, the mouse
-/// wheel and the decorate panel's zoom buttons.
+/// wheel and the decorate panel's zoom buttons; the journal's forms.
 /// </summary>
 public class HostWorldTests : IClassFixture<WorldBoot>
 {
@@ -170,6 +170,47 @@ public class HostWorldTests : IClassFixture<WorldBoot>
 
 		mWorld.Type("click GreenDoneBTN");
 		Assert.True(mWorld.RunUntil(() => CameraController.Instance.activeCamera is PlayerControllerCamera, 300));
+	}
+
+	[Fact]
+	public void TheJournalsAccountLinkingSignsInOnTheLinkedSiteAndLinksTheAccount()
+	{
+		HudClicks.Click("Journal", () => HudClicks.Shows("[LinkedBtn]"));
+		HudClicks.Click("LinkedBtn", () => HudClicks.Shows("[LinkAccounts]"));
+		mWorld.Type("click UsernameTextField");
+		mWorld.Type("player\twrong");
+		HudClicks.Click("LinkAccounts", () => HudClicks.Shows("LOC_Linking_Authentication_Error"));
+
+		mWorld.Type("click PasswordTextField");
+		mWorld.Type("\b\b\b\b\bplayer");
+		HudClicks.Click("LinkAccounts", () => HudClicks.Shows("Your accounts are linked.") && !HudClicks.Shows("[LinkAccounts]"));
+		HudClicks.Click("Exit", () => !HudClicks.Shows("[LinkedBtn]"));
+	}
+
+	[Fact]
+	public void TheJournalsRegisterTabChecksTheCaptchaAndTheServerRefusesTheCode()
+	{
+		HudClicks.Click("Journal", () => HudClicks.Shows("[RegisterBtn]"));
+		HudClicks.Click("RegisterBtn", () => HudClicks.Shows("[ButtonGreenRF]"));
+		mWorld.Type("click YourSecretCode");
+		mWorld.Type("ABC123");
+		mWorld.Type("click CaptchCodeText");
+		mWorld.Type("NOPE");
+		HudClicks.Click("SubmitBtn/ButtonGreenRF", () => HudClicks.Shows("LOC_CaptchaFailed"));
+		HudClicks.Click("OK", () => !HudClicks.Shows("LOC_CaptchaFailed"));
+
+		// The captcha's text (the stand-in's picture of it is blank) passes; the code is refused.
+		mWorld.Type("click CaptchCodeText");
+		mWorld.Type("\b\b\b\bZINGS");
+		HudClicks.Click("SubmitBtn/ButtonGreenRF", () => HudClicks.Shows("LOC_InvalidCode"));
+		// The code sends a refused call again three times and shows each refusal (ServiceCallObject.cs:48-66).
+		for (int i = 0; i < 4; i++)
+		{
+			mWorld.RunUntil(() => false, 20);
+			HudClicks.Click("OK", () => true);
+		}
+		Assert.True(HudClicks.RunUntil(() => !HudClicks.Shows("LOC_InvalidCode")));
+		HudClicks.Click("Exit", () => !HudClicks.Shows("[RegisterBtn]"));
 	}
 }
 
