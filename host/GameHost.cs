@@ -108,7 +108,13 @@ public static class GameHost
 				// The dressing room that USDressingArea loads additively: the view it finds by name
 				// (USDressingArea.cs:265), its camera, and the place the mannequin stands.
 				GameObject dressView = new GameObject("DressAvatarView");
-				new GameObject("DressingCamera").AddComponent<Camera>().transform.parent = dressView.transform;
+				GameObject dressingCamera = new GameObject("DressingCamera");
+				dressingCamera.AddComponent<Camera>().transform.parent = dressView.transform;
+				// The room's view of the mannequin: the camera a press on it goes through
+				// (JoystickAndJoystickMobileController.cs:84), in front of it and turned to it.
+				dressingCamera.tag = "MainCamera";
+				dressingCamera.transform.localPosition = new Vector3(0f, 1f, 2.5f);
+				dressingCamera.transform.localRotation = Quaternion.Euler(10f, 180f, 0f);
 				new GameObject("Mannequin").transform.parent = dressView.transform;
 				break;
 			default:
@@ -118,7 +124,10 @@ public static class GameHost
 					// only the framework's root and camera (MiniGameManager.cs:531, 584-593); the
 					// game's own objects are bundle content.
 					GameObject miniGame = new GameObject("_MiniGame");
-					new GameObject("_MiniGameCamera").AddComponent<Camera>().transform.parent = miniGame.transform;
+					GameObject miniGameCamera = new GameObject("_MiniGameCamera");
+					miniGameCamera.AddComponent<Camera>().transform.parent = miniGame.transform;
+					// The game's view, the camera a press on the world goes through (JoystickAndJoystickMobileController.cs:84).
+					miniGameCamera.tag = "MainCamera";
 					break;
 				}
 				// Zone and minigame scenes come from asset bundles that are not here: a scene with
@@ -129,7 +138,15 @@ public static class GameHost
 					GameObject joystick = new GameObject(stick);
 					joystick.transform.position = new Vector3(stick == "LeftJoystick" ? 0f : 1f, 0f, 0f);
 					joystick.AddComponent<GUITexture>().pixelInset = new Rect(stick == "LeftJoystick" ? 20f : -140f, 20f, 120f, 120f);
-					joystick.AddComponent<Joystick>();
+					Joystick control = joystick.AddComponent<Joystick>();
+					if (stick == "RightJoystick")
+					{
+						// A touch pad: the avatar turns a degree for each pixel the thumb moves
+						// (JoystickAndJoystickMobileController.cs:104-108, Joystick.cs:252-256) over its
+						// graphic, the pad's touch zone (Joystick.cs:84-89).
+						control.touchPad = true;
+						joystick.GetComponent<GUITexture>().texture = new Texture2D(2, 2);
+					}
 				}
 				// The world's click handler, which no code creates: a click on an avatar, NPC or
 				// item reaches its menu only through the mouse hooks it adds in OnEnable
@@ -145,6 +162,18 @@ public static class GameHost
 					// map_home001 (ZoneMapUIManager.cs:501-505), the map its camera looks down on and
 					// lays out its view by (ZoneMapCam.cs:99-112, 280).
 					new GameObject("minimap_springtime");
+				}
+				if (name.EndsWith("_Instance"))
+				{
+					// A team quest's instance, which the shared player camera does not follow into:
+					// its own rig, which the loading screen hands to the camera controller
+					// (AWLoadingScreen.cs:404-430), the camera a press on the world goes through
+					// (JoystickAndJoystickMobileController.cs:84).
+					GameObject rig = new GameObject("Player Camera");
+					rig.tag = "MainCamera";
+					rig.AddComponent<Camera>();
+					rig.AddComponent<CameraController>();
+					rig.AddComponent<PlayerControllerCamera>();
 				}
 				if (name == "Home_Yard")
 				{
@@ -371,6 +400,7 @@ public static class GameHost
 	///   key NAME                     one press of a KeyCode (F2, Escape, Backspace ...)
 	///   hold NAME SECONDS            a key held
 	///   stick left|right X Y SECONDS a touch held on that joystick, pushed by X, Y (-1..1)
+	///   scroll N                     the mouse wheel turned by N notches (up: N > 0)
 	///   click-gui TEXT               presses the IMGUI button of that text
 	/// </summary>
 	public static void TypeLine(string line)
@@ -419,6 +449,14 @@ public static class GameHost
 					sInput.Enqueue(delegate() { Input.SetKey(held, true); });
 					Wait(seconds);
 					sInput.Enqueue(delegate() { Input.SetKey(held, false); });
+					return;
+				}
+				break;
+			case "scroll":
+				float notches;
+				if (words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out notches))
+				{
+					Scroll(notches);
 					return;
 				}
 				break;
@@ -667,6 +705,25 @@ public static class GameHost
 			Transform player = PlayerController.Instance != null ? PlayerController.Instance.transform : null;
 			if (player != null) Debug.Log("Host: " + player.name + " from " + start + " to " + player.position + ", facing " + Mathf.RoundToInt(player.eulerAngles.y) + " degrees");
 		});
+	}
+
+	/// <summary>The mouse wheel turned by the notches; a second later the console says how far the camera then is from the player.</summary>
+	static void Scroll(float notches)
+	{
+		float before = 0f;
+		sInput.Enqueue(delegate()
+		{
+			before = CameraDistance();
+			Input.SetScroll(notches);
+		});
+		Wait(1f);
+		sInput.Enqueue(delegate() { Debug.Log("Host: the camera from " + before.ToString("0.0") + " to " + CameraDistance().ToString("0.0") + " m from the player"); });
+	}
+
+	static float CameraDistance()
+	{
+		Camera camera = CameraManager.Instance.activeCamera;
+		return camera != null && PlayerController.Instance != null ? Vector3.Distance(camera.transform.position, PlayerController.Instance.transform.position) : 0f;
 	}
 
 	/// <summary>Runs one frame, after the next queued input step.</summary>

@@ -12,7 +12,7 @@ using System.Text.Json;
 /// The data file: "syncPort", "statusPort" and "statusPage" (the status page's text), "accounts" (name, password and the "login" answer) and "responses"
 /// (answers keyed by GSFUserMessageTypes name), "npcQuests" (an NPC's quests, by the NPC's id, in
 /// the order it offers them) and "questRules" (a quest's rule property, by the quest's id). An answer is a JSON object whose members are the
-/// public fields of the service's GSFResponse; ids are written "class,type,server,number".
+/// public fields of the service's GSFResponse; ids are written "class,type,server,number", bytes in base64.
 /// </summary>
 public class ServerData
 {
@@ -107,6 +107,10 @@ public class ServerData
 		if (type == typeof(string))
 		{
 			return json.GetString();
+		}
+		if (type == typeof(byte[]))
+		{
+			return json.GetBytesFromBase64();
 		}
 		if (type.IsEnum)
 		{

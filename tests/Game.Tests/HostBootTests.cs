@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +15,9 @@ public class HostBootTests : IDisposable
 
 	public void Dispose()
 	{
+		// The intro's manager outlives the scenes until the intro ends (IntroManager.cs:35).
+		if (!IntroManager.destroyed) IntroManager.Instance.DestroyIntroObjects();
+		BuilderOptions.Instance.CleanUp();
 		mBoot.Dispose();
 	}
 
@@ -69,8 +74,276 @@ public class HostBootTests : IDisposable
 		Assert.NotNull(GameObject.Find("RightJoystick"));
 	}
 
+	[Fact]
+	public void ImNewLoadsTheIntrosLoadingSceneFromItsMissingBundle()
+	{
+		GameHost.TypeLine("click I'm New");
+		// The bundle (IntroManager.cs:124, 158) is not here and loads blank, and its scene starts.
+		Assert.True(RunUntil(() => !IntroManager.destroyed && IntroManager.Instance.currentScene == "loadingscreen", 600));
+		Assert.True(GameSettings.isIntro);
+		Assert.Equal(0u, UIManager.Instance.root.FindWidget("I'm New").eventHandling);
+	}
+
+	[Fact]
+	public void ADisconnectsMessageOKLogsOut()
+	{
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\tplayer");
+		Assert.True(RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 20000));
+
+		mBoot.Server.Stop();
+		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() is WarningMessage, 600));
+		Assert.Contains("lost connection", GameHost.ScreenText());
+
+		// OK runs the message's callback (ClientManager.cs:265), which logs out to the login screen.
+		GameHost.Click("OK");
+		Assert.True(RunUntil(() => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
+		Assert.Null(MessageDialogManager.Instance.GetCurrentMessage());
+		// The login screen found the stopped server down (AkamaiServerCheck.cs:66-69): later boots have theirs up.
+		RunUntil(() => GameSettings.isServerDown, 300);
+		GameSettings.isServerDown = false;
+	}
+
 	private bool RunUntil(Func<bool> done, int frames)
 	{
 		return mBoot.RunUntil(done, frames);
+	}
+}
+
+/// <summary>
+/// The player's controls in the yard, as the host's hands give them: the right stick, the mouse
+/// wheel and the decorate panel's zoom buttons; the journal's forms.
+/// </summary>
+public class HostWorldTests : IClassFixture<WorldBoot>
+{
+	private readonly WorldBoot mWorld;
+
+	public HostWorldTests(WorldBoot world)
+	{
+		mWorld = world;
+	}
+
+	[Fact]
+	public void TheRightStickTurnsTheAvatarADegreeForEachPixelTheThumbMoves()
+	{
+		Transform player = PlayerController.Instance.transform;
+		float start = player.eulerAngles.y;
+
+		// The thumb moves half the pad's width, its pixels on the screen.
+		mWorld.Type("stick right 1 0 1");
+
+		float half = GameObject.Find("RightJoystick").GetComponent<GUITexture>().pixelInset.width * 0.5f;
+		Assert.Equal(Mathf.Floor(half), Mathf.DeltaAngle(start, player.eulerAngles.y), 0);
+	}
+
+	[Fact]
+	public void TheMouseWheelZoomsThePlayersCameraWithinItsRange()
+	{
+		PlayerControllerCamera camera = (PlayerControllerCamera)CameraController.Instance.activeCamera;
+		Transform player = PlayerController.Instance.transform;
+
+		mWorld.Type("scroll -1");
+		Assert.Equal(camera.dollyMaxRange, camera.IdleDollyDistance);
+		float far = Vector3.Distance(Camera.main.transform.position, player.position);
+		mWorld.Type("scroll 1");
+		Assert.True(Vector3.Distance(Camera.main.transform.position, player.position) < far - 1f);
+		mWorld.Type("scroll 1");
+		Assert.Equal(camera.dollyMinRange, camera.IdleDollyDistance);
+		mWorld.Type("scroll 1");
+	}
+
+	[Fact]
+	public void TheDecoratePanelsZoomButtonsMoveItsCameraInAndOut()
+	{
+		mWorld.Type("click DecorateFilterYard");
+		Assert.True(mWorld.RunUntil(() => CameraController.Instance.activeCamera is DecorationCamera, 300));
+		DecorationCamera camera = (DecorationCamera)CameraController.Instance.activeCamera;
+		mWorld.RunUntil(() => false, 10);
+		float start = camera.dolly;
+
+		mWorld.Type("click Zoom In");
+		mWorld.RunUntil(() => false, 10);
+		Assert.Equal(start - 0.5f, camera.dolly, 3);
+		mWorld.Type("click Zoom Out");
+		mWorld.RunUntil(() => false, 10);
+		Assert.Equal(start, camera.dolly, 3);
+
+		mWorld.Type("click GreenDoneBTN");
+		Assert.True(mWorld.RunUntil(() => CameraController.Instance.activeCamera is PlayerControllerCamera, 300));
+	}
+
+	[Fact]
+	public void TheJournalsAccountLinkingSignsInOnTheLinkedSiteAndLinksTheAccount()
+	{
+		HudClicks.Click("Journal", () => HudClicks.Shows("[LinkedBtn]"));
+		HudClicks.Click("LinkedBtn", () => HudClicks.Shows("[LinkAccounts]"));
+		mWorld.Type("click UsernameTextField");
+		mWorld.Type("player\twrong");
+		HudClicks.Click("LinkAccounts", () => HudClicks.Shows("LOC_Linking_Authentication_Error"));
+
+		mWorld.Type("click PasswordTextField");
+		mWorld.Type("\b\b\b\b\bplayer");
+		HudClicks.Click("LinkAccounts", () => HudClicks.Shows("Your accounts are linked.") && !HudClicks.Shows("[LinkAccounts]"));
+		HudClicks.Click("Exit", () => !HudClicks.Shows("[LinkedBtn]"));
+	}
+
+	[Fact]
+	public void TheJournalsRegisterTabChecksTheCaptchaAndTheServerRefusesTheCode()
+	{
+		HudClicks.Click("Journal", () => HudClicks.Shows("[RegisterBtn]"));
+		HudClicks.Click("RegisterBtn", () => HudClicks.Shows("[ButtonGreenRF]"));
+		mWorld.Type("click YourSecretCode");
+		mWorld.Type("ABC123");
+		mWorld.Type("click CaptchCodeText");
+		mWorld.Type("NOPE");
+		HudClicks.Click("SubmitBtn/ButtonGreenRF", () => HudClicks.Shows("LOC_CaptchaFailed"));
+		HudClicks.Click("OK", () => !HudClicks.Shows("LOC_CaptchaFailed"));
+
+		// The captcha's text (the stand-in's picture of it is blank) passes; the code is refused.
+		mWorld.Type("click CaptchCodeText");
+		mWorld.Type("\b\b\b\bZINGS");
+		HudClicks.Click("SubmitBtn/ButtonGreenRF", () => HudClicks.Shows("LOC_InvalidCode"));
+		// The code sends a refused call again three times and shows each refusal (ServiceCallObject.cs:48-66).
+		for (int i = 0; i < 4; i++)
+		{
+			mWorld.RunUntil(() => false, 20);
+			HudClicks.Click("OK", () => true);
+		}
+		Assert.True(HudClicks.RunUntil(() => !HudClicks.Shows("LOC_InvalidCode")));
+		HudClicks.Click("Exit", () => !HudClicks.Shows("[RegisterBtn]"));
+	}
+}
+
+/// <summary>
+/// The cameras of the scenes the host builds: with the one each shows on, a press on the world goes
+/// through it (Camera.main, JoystickAndJoystickMobileController.cs:84).
+/// </summary>
+public class HostSceneCameraTests : IDisposable
+{
+	private readonly WorldBoot mBoot = new WorldBoot();
+
+	public void Dispose()
+	{
+		// A mini-game keeps the player across its scene (MiniGameManager.PostSceneLoad).
+		PlayerController.DontDestroy = false;
+		mBoot.Dispose();
+	}
+
+	[Fact]
+	public void TheDressingRoomShowsThePetThroughItsCamera()
+	{
+		mBoot.Type("click DressCharacter");
+		Camera room = null;
+		Assert.True(mBoot.RunUntil(() => GameObject.Find("DressingCamera") != null && (room = GameObject.Find("DressingCamera").GetComponent<Camera>()) == CameraManager.Instance.activeCamera, 600));
+
+		Assert.Same(room, Camera.main);
+		Assert.True(room.WorldToScreenPoint(PlayerController.Instance.transform.position).z > 0f);
+	}
+
+	[Fact]
+	public void AMiniGamesSceneShowsItThroughItsCamera()
+	{
+		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
+		Assert.True(mBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
+		mBoot.Type("click-object MiniGame Trigger");
+		Assert.True(mBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Start") != null, 200));
+		mBoot.Type("click Start");
+		Assert.True(mBoot.RunUntil(() => CameraManager.Instance.activeCamera != null && CameraManager.Instance.activeCamera.name == "_MiniGameCamera", 1500));
+		Assert.Same(CameraManager.Instance.activeCamera, Camera.main);
+		MiniGameServiceManager.Instance.EndGame(true, 10, null);
+	}
+
+	[Fact]
+	public void ATeamQuestsInstanceShowsItThroughItsOwnPlayerCamera()
+	{
+		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
+		Assert.True(mBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
+		mBoot.Type("click-object TeamGames Trigger");
+		UIWidget menu = null;
+		Assert.True(mBoot.RunUntil(() => (menu = UIManager.Instance.root.FindWidget("Npc Menu")) != null && menu.visible && menu.FindWidget("Game3").visible, 600));
+		mBoot.RunUntil(() => false, 2);
+		mBoot.Type("click Greenbutton1");
+		Assert.True(mBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Group Members").visible, 600));
+		mBoot.Type("click Group Members/Greenbutton");
+		Assert.True(mBoot.RunUntil(() => Application.loadedLevelName == "CosmicCrystals_Instance" && !AWLoadingScreen.isActive, 1500));
+
+		// The loading screen hands the scene's rig to the camera controller (AWLoadingScreen.cs:404-430).
+		Assert.Same(GameObject.Find("Player Camera").GetComponent<PlayerControllerCamera>(), CameraController.Instance.activeCamera);
+		Assert.Same(GameObject.Find("Player Camera").GetComponent<Camera>(), Camera.main);
+	}
+}
+
+/// <summary>
+/// The settings window: its volumes, full screen and the window's size, and the settings saved
+/// on the server coming back with the next login.
+/// </summary>
+public class HostSettingsTests : IDisposable
+{
+	private readonly string mPrefs = Directory.CreateTempSubdirectory("settings").FullName;
+	private readonly WorldBoot mBoot;
+
+	public HostSettingsTests()
+	{
+		// The options kept on this machine (PlayerPrefs), which every later boot reads, are this test's own.
+		PlayerPrefs.FilePath = Path.Combine(mPrefs, "PlayerPrefs.txt");
+		mBoot = new WorldBoot();
+	}
+
+	public void Dispose()
+	{
+		mBoot.Dispose();
+		PlayerPrefs.FilePath = null;
+		Directory.Delete(mPrefs, true);
+		ResolutionManager.Instance.isFullScreen = false;
+		ResolutionManager.Instance.playerNames = true;
+		Screen.SetResolution(1024, 768, false);
+		OptionsLoader.Instance.options = new OptionsLoader.Options();
+	}
+
+	[Fact]
+	public void FullScreenKeepsTheSavedSizeAndTheSizeListSetsIt()
+	{
+		List<string> errors = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => errors.Add(text));
+		HudClicks.Click("Settings", () => HudClicks.Shows("[Music Mute]"));
+		Application.RegisterLogCallback(null);
+		// The sliders take the volumes the game starts with, each within its range.
+		Assert.DoesNotContain(errors, e => e.StartsWith("Volume value out of range"));
+
+		// No size saved yet: full screen keeps the window's, and the next click still reaches its box.
+		HudClicks.Click("UnCheck FullScreen", () => Screen.fullScreen && HudClicks.Shows("[Check FullScreen]"));
+		Assert.Equal(new Vector2(1024, 768), new Vector2(Screen.width, Screen.height));
+		HudClicks.Click("Check FullScreen", () => !Screen.fullScreen && HudClicks.Shows("[UnCheck FullScreen]"));
+
+		HudClicks.Click("ResolutionClosed", () => HudClicks.Shows("800x600\n1024x768"));
+		HudClicks.Click("800x600", () => Screen.width == 800 && !UIManager.Instance.root.FindWidget("ResolutionOpen").visible);
+		// The UI lays itself out for the new size over the next frames (UIManager.cs:1734-1782, ResolutionManager.Stop).
+		mBoot.RunUntil(() => false, 10);
+		Assert.Equal("800x600", ((UILabel)UIManager.Instance.root.FindWidget("Resolution")).text);
+		Assert.Equal(600, OptionsLoader.Instance.options.AllGameOptions.resHeight);
+		HudClicks.Click("UnCheck FullScreen", () => Screen.fullScreen);
+		Assert.Equal(new Vector2(800, 600), new Vector2(Screen.width, Screen.height));
+		HudClicks.Click("Check FullScreen", () => !Screen.fullScreen);
+	}
+
+	[Fact]
+	public void TheSettingsSavedComeBackWithTheNextLogin()
+	{
+		HudClicks.Click("Settings", () => HudClicks.Shows("[Music Mute]"));
+		HudClicks.Click("Music Mute", () => SoundManager.Instance.musicVolume == 0f);
+		HudClicks.Click("Check PlayerNames", () => !ResolutionManager.Instance.playerNames);
+		HudClicks.Click("Green Button", () => OptionsLoader.Instance.options.AllGameOptions.music == 0);
+		HudClicks.Click("Close Settings", () => !HudClicks.Shows("[Music Mute]"));
+		HudClicks.Click("Logout", () => HudClicks.Shows("Log out?"));
+		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
+
+		// On another machine: none kept there; the login's answer brings them.
+		PlayerPrefs.DeleteKey("Options.player.music");
+		PlayerPrefs.DeleteKey("Options.player.playerNames");
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\tplayer");
+		Assert.True(mBoot.RunUntil(() => GameSettings.isLoggedIn && PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
+		Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.music);
+		Assert.False(ResolutionManager.Instance.playerNames);
 	}
 }
