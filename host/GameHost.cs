@@ -134,8 +134,9 @@ public static class GameHost
 				new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
 				// The scene's own camera, which a task's arrow hangs its state check under
 				// (ArrowManager.cs:71-73) and the reward sequence takes the culling mask of
-				// (RewardSequenceObjectCamera.cs:130-135).
-				new GameObject("Main Camera").AddComponent<Camera>();
+				// (RewardSequenceObjectCamera.cs:130-135), in the rig whose child a nix over a
+				// microgame gets its camera as (NixManager.cs:512).
+				new GameObject("Main Camera").AddComponent<Camera>().transform.parent = new GameObject("Main Camera Rig").transform;
 				if (name == "Spring_Bay")
 				{
 					// The zone's minimap holder: the zone map hangs the loaded minimap under it as
