@@ -213,12 +213,37 @@ public static class GameHost
 					point.transform.localPosition = new Vector3(-0.7f * i, 0f, 0f);
 				}
 				break;
+			case "Mo_Points":
+				// Mo's task's spawn point set: a point for each of its twelve pickups (the blank model's
+				// part and eleven more), in two rows ahead of the zone's spawn and to the right, short
+				// of Sandy and the nix's places.
+				prefab.transform.position = new Vector3(0.1f, 0f, 4.5f);
+				for (int i = 0; i < 12; i++)
+				{
+					Transform point = i == 0 ? prefab.transform.GetChild(0) : new GameObject("Point").transform;
+					point.parent = prefab.transform;
+					point.localPosition = new Vector3(0.5f * (i % 6), 0.7f * (i / 6), 1f * (i / 6));
+				}
+				break;
 			case "Shell":
 			case "Pearl":
+			// Mo's task's pickups, each won in its microgame (World/Quest_Mo.txt).
+			case "Rake":
+			case "Starchart":
+			case "Basket":
+			case "Acorn":
+			case "FruitBowl":
+			case "Flowerpot":
+			case "Mirror":
+			case "Painting":
+			case "Sundial":
+			case "Mosaic":
+			case "Toybox":
+			case "Windmill":
 				// A task's pickup: the TaskActionItem that CollectItemsTaskAction.cs:172 finds and the
 				// click trigger that collects it (LDSimpleTriggerForTask.cs:37-43), with a collider a
 				// click hits; the trigger's script takes the collected item away (LDDestroy.cs:24-37).
-				// The pearl's trigger waits for its microgame's win (TaskActionItem.cs:323-335).
+				// A microgame's pickup's trigger waits for its win (TaskActionItem.cs:323-335).
 				Takeable(prefab, 0.4f, "collected");
 				prefab.AddComponent<TaskActionItem>();
 				LDSimpleTriggerForTask pick = prefab.AddComponent<LDSimpleTriggerForTask>();
