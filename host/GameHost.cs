@@ -311,6 +311,15 @@ public static class GameHost
 				prefab.AddComponent<Animation>();
 				prefab.AddComponent<BoxCollider>().isTrigger = true;
 				break;
+			case "GameNix_Blue":
+			case "GameNix_Green":
+				// A nix over a microgame (NixConfig.txt): the animation on its root and on the model
+				// under "theNix" that GameNixController.cs:61-71 plays; without them it never acts nor goes.
+				prefab.AddComponent<Animation>();
+				GameObject theNix = new GameObject("theNix");
+				theNix.transform.parent = prefab.transform;
+				prefab.transform.GetChild(0).parent = theNix.transform;
+				break;
 			case "NixSpawnpoints":
 				// A zone's nix places (ZoneLoader.cs:70): each child is a kind of place and its children
 				// the points (NixManager.cs:203-229); the model's one part gets two, ahead of the
