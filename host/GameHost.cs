@@ -621,7 +621,8 @@ public static class GameHost
 	public static string ScreenText()
 	{
 		StringBuilder text = new StringBuilder();
-		if (UIManager.Instance != null && UIManager.Instance.root != null) AppendText(UIManager.Instance.root, text);
+		MicroGameBehaviour game = UnityEngine.Object.FindObjectOfType<MicroGameBehaviour>();
+		if (UIManager.Instance != null && UIManager.Instance.root != null) AppendText(UIManager.Instance.root, text, game != null ? game.microgameWidget : null, false);
 		// A message window's text widgets fill from events that no layout script here takes up.
 		MessageDialog message = MessageDialogManager.Instance != null ? MessageDialogManager.Instance.GetCurrentMessage() : null;
 		if (message != null) text.Append(message.GetMessage()).Append('\n');
@@ -635,13 +636,25 @@ public static class GameHost
 		return text.ToString();
 	}
 
-	static void AppendText(UIWidget widget, StringBuilder text)
+	/// <summary>
+	/// A microgame's state is mostly in pictures: in its layout each shown picture prints like a
+	/// button, by its parent's name and its own (as click takes it), with the face or texture it shows.
+	/// </summary>
+	static void AppendText(UIWidget widget, StringBuilder text, UIWidget game, bool inGame)
 	{
 		if (!widget.visible) return;
+		inGame = inGame || widget == game;
 		UILabel label = widget as UILabel;
+		UISubPicture sub = widget as UISubPicture;
+		UIPicture picture = widget as UIPicture;
 		if (label != null && !string.IsNullOrEmpty(label.text)) text.Append(label.text).Append('\n');
 		else if (widget is UIButton) text.Append('[').Append(widget.name).Append("]\n");
+		else if (inGame && (picture != null || sub != null) && !(widget is UIBitmapFont))
+		{
+			string shows = sub != null ? (sub.face != null ? sub.face.name : null) : (picture.texture != null ? picture.texture.name : null);
+			text.Append('[').Append(widget.parent.name).Append('/').Append(widget.name).Append(shows != null ? " " + shows : "").Append("]\n");
+		}
 		if (widget.children == null) return;
-		foreach (UIWidget child in widget.children) AppendText(child, text);
+		foreach (UIWidget child in widget.children) AppendText(child, text, game, inGame);
 	}
 }
