@@ -643,7 +643,7 @@ public static class GameHost
 	static void AppendText(UIWidget widget, StringBuilder text, UIWidget game, bool inGame)
 	{
 		if (!widget.visible) return;
-		inGame = inGame || widget == game;
+		inGame = inGame || (game != null && widget.name.StartsWith(game.name));
 		UILabel label = widget as UILabel;
 		UISubPicture sub = widget as UISubPicture;
 		UIPicture picture = widget as UIPicture;
