@@ -54,6 +54,14 @@ public class MemoGame : MicroGameBehaviour {
 		NotificationService<string>.AddListener("All Pairs Found", new CallbackDelegate<string>(Win));
 	}
 
+	/// <summary>
+	/// The player that LayoutLoaded paused moves again as the game goes, won or left.
+	/// </summary>
+	private void OnDestroy()
+	{
+		USResumePlayer.ResumePlayer(true);
+	}
+
 	public void End()
 	{
 		NotificationService<string>.Notify(abortMessage, NotificationMode.DONT_REQUIRE_LISTENER.ToString());
