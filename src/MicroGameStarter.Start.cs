@@ -10,8 +10,10 @@ public partial class MicroGameStarter<T>
 	{
 		mFinishCallback = pOnMicrogameFinished;
 
-		// The game sets its messages in Awake, which runs when the component is added.
-		game = new GameObject("Microgame").AddComponent<T>();
+		// The game sets its messages in Awake, which runs when the component is added; the HUD, the
+		// player's resume and a mob quest find it by its name (HUDManager.cs:2627, USResumePlayer.cs:101,
+		// MobquestController.cs:835).
+		game = new GameObject("microGame").AddComponent<T>();
 		game.SendMessage("SetConfiguration", config, SendMessageOptions.DontRequireReceiver);
 
 		NotificationService<string>.AddListener(game.winMessage, Win);

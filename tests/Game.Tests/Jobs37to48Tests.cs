@@ -259,7 +259,7 @@ public class Jobs37to48Tests
 		List<IMicrogameResult> results = new List<IMicrogameResult>();
 		MicroGameStarter<BarMatchGame> won = new MicroGameStarter<BarMatchGame>();
 		won.Start(results.Add);
-		Assert.NotNull(GameObject.Find("Microgame").GetComponent<BarMatchGame>());
+		Assert.NotNull(GameObject.Find("microGame").GetComponent<BarMatchGame>());
 		NotificationService<string>.Notify("WinBarMatchGame", null, NotificationMode.DONT_REQUIRE_LISTENER);
 		// The abort a closing game sends after its outcome is not reported a second time.
 		NotificationService<string>.Notify("AbortMG", null, NotificationMode.DONT_REQUIRE_LISTENER);
@@ -289,7 +289,7 @@ public class Jobs37to48Tests
 		UIWidget point = UIManager.Instance.root.FindWidget("Try 10-5");
 		Assert.True(point.FindWidget("Check Mark").visible);
 		Assert.False(UIManager.Instance.root.FindWidget("Try 10-6").visible);
-		UnityEngine.Object.Destroy(GameObject.Find("Microgame"));
+		UnityEngine.Object.Destroy(GameObject.Find("microGame"));
 		hitGame.End();
 		UIManager.Instance.root.FindWidget("root uiwidget MicroTiming_Layout").DestroySelf();
 		RunFrames(1);
@@ -314,7 +314,7 @@ public class Jobs37to48Tests
 		MicroGameStarter<ConnectTheDotsGame> starter = new MicroGameStarter<ConnectTheDotsGame>();
 		starter.Initialize(config);
 		starter.Start(results.Add);
-		ConnectTheDotsGame game = GameObject.Find("Microgame").GetComponent<ConnectTheDotsGame>();
+		ConnectTheDotsGame game = GameObject.Find("microGame").GetComponent<ConnectTheDotsGame>();
 		string canvas = Widget("UISubPicture", "FinishedCanvas", 0, 50) + Widget("UITextArea", "NodeCaptionTemplate", 0, 5);
 		for (int i = 0; i < 3; i++)
 		{
@@ -373,7 +373,7 @@ public class Jobs37to48Tests
 		MicroGameStarter<BarMatchGame> starter = new MicroGameStarter<BarMatchGame>();
 		starter.Initialize(config);
 		starter.Start(finished ?? delegate(IMicrogameResult r) { });
-		BarMatchGame game = GameObject.Find("Microgame").GetComponent<BarMatchGame>();
+		BarMatchGame game = GameObject.Find("microGame").GetComponent<BarMatchGame>();
 		game.LayoutLoaded("MicroTiming001_Layout.txt", BarMatchLayout(), null);
 		RunFrames(2);
 		return starter;

@@ -138,8 +138,8 @@ public class Jobs49to59Tests
 		starter.Initialize(config);
 		IMicrogameResult result = null;
 		starter.Start(r => result = r);
-		GameObject.Find("Microgame").GetComponent<GestureGame>().microgameWidget = new UIWidget();
-		Assert.Equal(135f, GameObject.Find("Microgame").GetComponent<USGestureDetection>().LineAngle, 3);
+		GameObject.Find("microGame").GetComponent<GestureGame>().microgameWidget = new UIWidget();
+		Assert.Equal(135f, GameObject.Find("microGame").GetComponent<USGestureDetection>().LineAngle, 3);
 
 		// A swipe to the right is not the asked direction; up and to the left is.
 		Swipe(new Vector3(100, 100, 0), new Vector3(300, 100, 0));
@@ -184,7 +184,7 @@ public class Jobs49to59Tests
 		Assert.True(result.HasWon);
 		Assert.True(hit);
 		PlayerLoop.Frame();
-		Assert.Null(GameObject.Find("Microgame"));
+		Assert.Null(GameObject.Find("microGame"));
 	}
 
 	// Job 54: Minigame: Marbles
