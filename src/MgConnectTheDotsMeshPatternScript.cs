@@ -281,7 +281,7 @@ public class MgConnectTheDotsMeshPatternScript : MonoBehaviour
 		}
 		else
 		{
-			Debugger.LogError(string.Format("MgConnectTheDots: [{0}} not found", mPrefixStartName));	
+			Debugger.LogError(string.Format("MgConnectTheDots: [{0}] not found", mPrefixStartName));	
 		}
 
 		mFinishGameObject					= FindSubGameObject(mPrefixFinishName);
@@ -300,7 +300,7 @@ public class MgConnectTheDotsMeshPatternScript : MonoBehaviour
 		}
 		else
 		{
-			Debugger.LogError(string.Format("MgConnectTheDots: [{0}} not found", mPrefixFinishName));	
+			Debugger.LogError(string.Format("MgConnectTheDots: [{0}] not found", mPrefixFinishName));	
 		}
 	}
 
