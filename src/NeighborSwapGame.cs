@@ -11,6 +11,11 @@ public class NeighborSwapGame : MicroGameBehaviour {
 	public RenderTexture output;
 	private Camera cameo;
 
+	void Awake() {
+		winMessage = "WinNeighborSwapGame";
+		loseMessage = "LoseNeighborSwapGame";
+	}
+
 	public void SetConfiguration(IMicrogameConfiguration pconfig) {
 		config = pconfig as NeighborSwapGameConfiguration;
 
