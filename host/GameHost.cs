@@ -369,6 +369,13 @@ public static class GameHost
 		switch (words[0])
 		{
 			case "click":
+				// The mouse comes over the widget a frame before it presses, as a hand's would: a game
+				// may act on the widget it saw hovered (SequenceSwapGame.cs:48-54).
+				sInput.Enqueue(delegate()
+				{
+					Vector3? over = WidgetPoint(rest);
+					if (over != null) Input.SetMousePosition(over.Value);
+				});
 				sInput.Enqueue(delegate() { Click(rest); });
 				return;
 			case "click-object":
