@@ -257,12 +257,12 @@ public static class GameHost
 				// children are the points (SpawnItemSet.cs:224-230), the blank model's part and two
 				// more, in a line ahead of the zone's spawn and to its left, short of Mo, the shells
 				// and Bud, so that none of them stands in the camera's way to an egg nor an egg in
-				// its way to them.
+				// its way to them, nor Mo behind an egg (a click on it would reach him too).
 				for (int i = 0; i < 3; i++)
 				{
 					Transform point = i == 0 ? prefab.transform.GetChild(0) : new GameObject("Point").transform;
 					point.parent = prefab.transform;
-					point.localPosition = new Vector3(-0.5f - 0.45f * i, 0f, 1f + 0.45f * i);
+					point.localPosition = new Vector3(-0.5f - 0.3f * i, 0f, 1f + 0.28f * i);
 				}
 				break;
 			case "Egg":
