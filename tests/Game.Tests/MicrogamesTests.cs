@@ -195,8 +195,10 @@ public class MicrogamesTests : IDisposable
 		Assert.Equal("Main Camera Rig", GameObject.Find("NixCamera").transform.parent.name);
 		Assert.True(RunUntil(() => GameObject.Find("NixCamera") == null, 300));
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<BarMatchGame>());
-		// The game is played to its end (its nix listener goes with it, not to the next test's game).
-		for (int i = 0; i < 3 && UnityEngine.Object.FindObjectOfType<BarMatchGame>() != null; i++)
+		// The game is played to its end, after the three seconds of the nix's effect (its nix
+		// listener goes with it, not to the next test's game).
+		RunUntil(() => false, 100);
+		for (int i = 0; i < 5 && UnityEngine.Object.FindObjectOfType<BarMatchGame>() != null; i++)
 		{
 			Press("click Red Button");
 			RunUntil(() => UnityEngine.Object.FindObjectOfType<BarMatchGame>() == null, 60);
