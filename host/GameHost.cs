@@ -154,8 +154,9 @@ public static class GameHost
 				new GameObject("RadialMenuManager").AddComponent<RadialMenuManager>();
 				// The scene's own camera, which a task's arrow hangs its state check under
 				// (ArrowManager.cs:71-73) and the reward sequence takes the culling mask of
-				// (RewardSequenceObjectCamera.cs:130-135).
-				new GameObject("Main Camera").AddComponent<Camera>();
+				// (RewardSequenceObjectCamera.cs:130-135), in the rig whose child a nix over a
+				// microgame gets its camera as (NixManager.cs:512).
+				new GameObject("Main Camera").AddComponent<Camera>().transform.parent = new GameObject("Main Camera Rig").transform;
 				if (name == "Spring_Bay")
 				{
 					// The zone's minimap holder: the zone map hangs the loaded minimap under it as
@@ -244,12 +245,37 @@ public static class GameHost
 					point.transform.localPosition = new Vector3(-0.7f * i, 0f, 0f);
 				}
 				break;
+			case "Mo_Points":
+				// Mo's task's spawn point set: a point for each of its twelve pickups (the blank model's
+				// part and eleven more), in two rows ahead of the zone's spawn and to the right, short
+				// of Sandy and the nix's places.
+				prefab.transform.position = new Vector3(0.1f, 0f, 4.5f);
+				for (int i = 0; i < 12; i++)
+				{
+					Transform point = i == 0 ? prefab.transform.GetChild(0) : new GameObject("Point").transform;
+					point.parent = prefab.transform;
+					point.localPosition = new Vector3(0.5f * (i % 6), 0.7f * (i / 6), 1f * (i / 6));
+				}
+				break;
 			case "Shell":
 			case "Pearl":
+			// Mo's task's pickups, each won in its microgame (World/Quest_Mo.txt).
+			case "Rake":
+			case "Starchart":
+			case "Basket":
+			case "Acorn":
+			case "FruitBowl":
+			case "Flowerpot":
+			case "Mirror":
+			case "Painting":
+			case "Sundial":
+			case "Mosaic":
+			case "Toybox":
+			case "Windmill":
 				// A task's pickup: the TaskActionItem that CollectItemsTaskAction.cs:172 finds and the
 				// click trigger that collects it (LDSimpleTriggerForTask.cs:37-43), with a collider a
 				// click hits; the trigger's script takes the collected item away (LDDestroy.cs:24-37).
-				// The pearl's trigger waits for its microgame's win (TaskActionItem.cs:323-335).
+				// A microgame's pickup's trigger waits for its win (TaskActionItem.cs:323-335).
 				Takeable(prefab, 0.4f, "collected");
 				prefab.AddComponent<TaskActionItem>();
 				LDSimpleTriggerForTask pick = prefab.AddComponent<LDSimpleTriggerForTask>();
@@ -263,12 +289,12 @@ public static class GameHost
 				// children are the points (SpawnItemSet.cs:224-230), the blank model's part and two
 				// more, in a line ahead of the zone's spawn and to its left, short of Mo, the shells
 				// and Bud, so that none of them stands in the camera's way to an egg nor an egg in
-				// its way to them.
+				// its way to them, nor Mo behind an egg (a click on it would reach him too).
 				for (int i = 0; i < 3; i++)
 				{
 					Transform point = i == 0 ? prefab.transform.GetChild(0) : new GameObject("Point").transform;
 					point.parent = prefab.transform;
-					point.localPosition = new Vector3(-0.5f - 0.45f * i, 0f, 1f + 0.45f * i);
+					point.localPosition = new Vector3(-0.5f - 0.3f * i, 0f, 1f + 0.28f * i);
 				}
 				break;
 			case "Egg":
@@ -341,6 +367,15 @@ public static class GameHost
 				prefab.AddComponent<Animation>();
 				prefab.AddComponent<BoxCollider>().isTrigger = true;
 				break;
+			case "GameNix_Blue":
+			case "GameNix_Green":
+				// A nix over a microgame (NixConfig.txt): the animation on its root and on the model
+				// under "theNix" that GameNixController.cs:61-71 plays; without them it never acts nor goes.
+				prefab.AddComponent<Animation>();
+				GameObject theNix = new GameObject("theNix");
+				theNix.transform.parent = prefab.transform;
+				prefab.transform.GetChild(0).parent = theNix.transform;
+				break;
 			case "NixSpawnpoints":
 				// A zone's nix places (ZoneLoader.cs:70): each child is a kind of place and its children
 				// the points (NixManager.cs:203-229); the model's one part gets two, ahead of the
@@ -411,6 +446,13 @@ public static class GameHost
 		switch (words[0])
 		{
 			case "click":
+				// The mouse comes over the widget a frame before it presses, as a hand's would: a game
+				// may act on the widget it saw hovered (SequenceSwapGame.cs:48-54).
+				sInput.Enqueue(delegate()
+				{
+					Vector3? over = WidgetPoint(rest);
+					if (over != null) Input.SetMousePosition(over.Value);
+				});
 				sInput.Enqueue(delegate() { Click(rest); });
 				return;
 			case "click-object":
@@ -649,13 +691,16 @@ public static class GameHost
 	static void Drag(string from, string to)
 	{
 		Vector3? start = null, end = null;
+		// The mouse comes over the start a frame before it presses, as a click's does.
 		sInput.Enqueue(delegate()
 		{
 			start = WidgetOrWorldPoint(from);
 			end = WidgetOrWorldPoint(to);
-			if (start == null || end == null) return;
-			Input.SetMousePosition(start.Value);
-			Input.SetMouseButton(0, true);
+			if (start != null && end != null) Input.SetMousePosition(start.Value);
+		});
+		sInput.Enqueue(delegate()
+		{
+			if (start != null && end != null) Input.SetMouseButton(0, true);
 		});
 		const int steps = 10;
 		for (int i = 1; i <= steps; i++)
@@ -737,7 +782,8 @@ public static class GameHost
 	public static string ScreenText()
 	{
 		StringBuilder text = new StringBuilder();
-		if (UIManager.Instance != null && UIManager.Instance.root != null) AppendText(UIManager.Instance.root, text);
+		MicroGameBehaviour game = UnityEngine.Object.FindObjectOfType<MicroGameBehaviour>();
+		if (UIManager.Instance != null && UIManager.Instance.root != null) AppendText(UIManager.Instance.root, text, game != null ? game.microgameWidget : null, false);
 		// A message window's text widgets fill from events that no layout script here takes up.
 		MessageDialog message = MessageDialogManager.Instance != null ? MessageDialogManager.Instance.GetCurrentMessage() : null;
 		if (message != null) text.Append(message.GetMessage()).Append('\n');
@@ -751,13 +797,25 @@ public static class GameHost
 		return text.ToString();
 	}
 
-	static void AppendText(UIWidget widget, StringBuilder text)
+	/// <summary>
+	/// A microgame's state is mostly in pictures: in its layout each shown picture prints like a
+	/// button, by its parent's name and its own (as click takes it), with the face or texture it shows.
+	/// </summary>
+	static void AppendText(UIWidget widget, StringBuilder text, UIWidget game, bool inGame)
 	{
 		if (!widget.visible) return;
+		inGame = inGame || (game != null && widget.name.StartsWith(game.name));
 		UILabel label = widget as UILabel;
+		UISubPicture sub = widget as UISubPicture;
+		UIPicture picture = widget as UIPicture;
 		if (label != null && !string.IsNullOrEmpty(label.text)) text.Append(label.text).Append('\n');
 		else if (widget is UIButton) text.Append('[').Append(widget.name).Append("]\n");
+		else if (inGame && (picture != null || sub != null) && !(widget is UIBitmapFont))
+		{
+			string shows = sub != null ? (sub.face != null ? sub.face.name : null) : (picture.texture != null ? picture.texture.name : null);
+			text.Append('[').Append(widget.parent.name).Append('/').Append(widget.name).Append(shows != null ? " " + shows : "").Append("]\n");
+		}
 		if (widget.children == null) return;
-		foreach (UIWidget child in widget.children) AppendText(child, text);
+		foreach (UIWidget child in widget.children) AppendText(child, text, game, inGame);
 	}
 }

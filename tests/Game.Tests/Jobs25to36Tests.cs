@@ -16,6 +16,7 @@ public class Jobs25to36Tests
 	public void WorldShopReadsSalePriceLevelAndTierLockFromTheStoreItems()
 	{
 		GameTestSupport.Connect();
+		GameTestSupport.DropQueuedLoads();
 		GetPlayerMoneyResponse money = null;
 		// As at login: the currencies first (a load left pending by an earlier session starts over).
 		CurrencySVCS.Instance.GetCurrencyData();
