@@ -116,6 +116,9 @@ public static class GameHost
 					// game's own objects are bundle content.
 					GameObject miniGame = new GameObject("_MiniGame");
 					new GameObject("_MiniGameCamera").AddComponent<Camera>().transform.parent = miniGame.transform;
+					// The game's music, whose sounds the game plays (BaseMiniGameUI.cs:242): it takes over
+					// from the zone's while the game's root stands (MusicController.cs:148, 282).
+					Music(MusicController.BGMTheme.MiniGame).transform.parent = miniGame.transform;
 					break;
 				}
 				// Zone and minigame scenes come from asset bundles that are not here: a scene with
@@ -136,6 +139,9 @@ public static class GameHost
 				// (ArrowManager.cs:71-73) and the reward sequence takes the culling mask of
 				// (RewardSequenceObjectCamera.cs:130-135).
 				new GameObject("Main Camera").AddComponent<Camera>();
+				// The zone's music, which SoundManager.GetActiveMusicController finds by type for the
+				// sounds of games and microgames (SoundManager.cs:952-969, MicroGameBehaviour.cs:344).
+				Music(name == "Spring_Bay" ? MusicController.BGMTheme.SpringZone : MusicController.BGMTheme.Home);
 				if (name == "Spring_Bay")
 				{
 					// The zone's minimap holder: the zone map hangs the loaded minimap under it as
@@ -157,6 +163,21 @@ public static class GameHost
 				}
 				break;
 		}
+	}
+
+	/// <summary>
+	/// A scene's music controller; its music is art that is not here, so it plays a blank clip, named
+	/// as music is (SoundManager.cs:128; with none it logs that it has none every frame,
+	/// MusicController.cs:728).
+	/// </summary>
+	static MusicController Music(MusicController.BGMTheme theme)
+	{
+		MusicController music = new GameObject("MusicController").AddComponent<MusicController>();
+		music.BGMtheme = theme;
+		AudioClip clip = new AudioClip();
+		clip.name = "BGM_" + theme;
+		music.backgroundAudioClips.Add(clip);
+		return music;
 	}
 
 	/// <summary>
