@@ -91,6 +91,7 @@ public class MiniGameManager
 	public void CleanUp() {
 		if(listenerRegistered) {
 			NotificationService<string>.RemoveListener("MiniGameLogicTransition", OnGameTransition);
+			NotificationService<string>.RemoveListener(MicroGameBehaviour.quitMessage, OnQuitGame);
 			listenerRegistered = false;
 		}
 		
@@ -177,6 +178,7 @@ public class MiniGameManager
         if (!listenerRegistered)
         {
             NotificationService<string>.AddListener("MiniGameLogicTransition", OnGameTransition);
+            NotificationService<string>.AddListener(MicroGameBehaviour.quitMessage, OnQuitGame);
             listenerRegistered = true;
         }
     }
@@ -186,7 +188,20 @@ public class MiniGameManager
         if (listenerRegistered)
         {
             NotificationService<string>.RemoveListener("MiniGameLogicTransition", OnGameTransition);
+            NotificationService<string>.RemoveListener(MicroGameBehaviour.quitMessage, OnQuitGame);
             listenerRegistered = false;
+        }
+    }
+
+    // The job frame's close button (TaskController.QuitTask) quits a stand-alone game, which has no
+    // task whose transition ends it; the job frame then goes, as TaskMiniGameBehaviour.cs:22-25 hides it.
+    private void OnQuitGame(string message)
+    {
+        if (isStandAlone)
+        {
+            mQuitted = true;
+            ExitGame(null);
+            TaskGUI.Instance.HideUI();
         }
     }
 
@@ -263,6 +278,8 @@ public class MiniGameManager
         }
         else
         {
+            // Where ExitGame puts the player back (and MiniGameEnd checks against).
+            savedPosition = prevSavedPosition = PlayerController.Instance.position;
             LoadFadeScene();
             HUDManager.Instance.ToggleMiniGameHUD(true, showMissions);
             USUserTogglePortrait.HidePortrait();
@@ -773,9 +790,9 @@ public class MiniGameManager
     {
         ChatManager.Instance.StartChatNotifications ();
 
-        // A zero savedPosition means no player position was saved. In that case the exit teardown
-        // is skipped entirely, and only chat notifications are restarted.
-        if (null == mMiniGameObject || savedPosition.Equals(Vector3.zero))
+        // With no game entered the exit teardown is skipped entirely, and only chat notifications
+        // are restarted. (The saved position may be the zone's origin: it is no sign of a game.)
+        if (null == mMiniGameObject)
         {
             return;
         }
@@ -795,13 +812,15 @@ public class MiniGameManager
         {
             mBaseMiniGameState.ExitGame(args);
         }
+        // The server hears the end of the game it started (LoadMiniGameSceneCommand) unless the
+        // game has told it already, with its score (CarGameMiniGame.cs:139).
+        MiniGameServiceManager.Instance.EndGame(isMission, 0, null);
 
         SyncMoveNotifier.readyToSync = true;
         if (PlayerController.Instance != null)
         {
             PlayerController.Instance.enabled = true;
-            // Puts the player back at the spot saved before entry. savedPosition is then cleared,
-            // so a second ExitGame returns early at the check above.
+            // Puts the player back at the spot saved before entry. savedPosition is then cleared.
             PlayerController.Instance.position = savedPosition;
             PlayerControllerCamera myCam = UnityEngine.Object.FindObjectOfType(typeof(PlayerControllerCamera)) as PlayerControllerCamera;
             if (myCam != null)

@@ -107,7 +107,7 @@ public class MiniGameServiceManager : BaseCommunicationManager
 
 	public void EndGame(bool isComplete, short score, List<GSFGameStage> gameStages)
 	{
-		// Does nothing unless a game was started; the id is cleared by either end handler, so only
+		// Does nothing unless a game was started; the id is cleared as the end is sent, so only
 		// the first EndGame per start reaches the server.
 		if(mCurrentGameId != null)
 		{
@@ -115,6 +115,7 @@ public class MiniGameServiceManager : BaseCommunicationManager
 				new GSFEndGameSvc.GSFRequest(mCurrentGameId, isComplete, score, gameStages),
 				EndGameResponseHandler,
 				EndGameErrorHandler);
+			mCurrentGameId = null;
 		}
 	}
 
