@@ -247,6 +247,12 @@ public static class GameHost
 				pick.triggerActive = prefab.name == "Shell";
 				pick.ldScriptList.Add("collected");
 				break;
+			case "SpawnPoint_Skye":
+				// The mini-game tasks' NPC: ahead and a little to the right, beyond the arcade's
+				// triggers, short of the nixes and away from the pickups, Bud and Kit on the left,
+				// within the 4 m that NPCController.cs:736 makes an NPC clickable at.
+				prefab.transform.position = new Vector3(1.2f, 0f, 3.5f);
+				break;
 			case "Eggs_Points":
 				// The egg hunt's spawn point set (its quest's Item Set, LoadSpawnItems.cs:317-337): its
 				// children are the points (SpawnItemSet.cs:224-230), the blank model's part and two

@@ -822,6 +822,9 @@ public class MiniGameManager
             PlayerController.Instance.enabled = true;
             // Puts the player back at the spot saved before entry. savedPosition is then cleared.
             PlayerController.Instance.position = savedPosition;
+            // The NPC's camera that a task's Accept keeps for the game (USActiveCamera's Check) goes
+            // here too when the game stopped before its PostSceneLoad dropped it.
+            RadialMenuManager.Instance.DeactivateCamera();
             PlayerControllerCamera myCam = UnityEngine.Object.FindObjectOfType(typeof(PlayerControllerCamera)) as PlayerControllerCamera;
             if (myCam != null)
             {

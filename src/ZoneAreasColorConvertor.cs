@@ -31,6 +31,9 @@ public class ZoneAreasColorConvertor
 			{
 				mCaption = UIManager.Instance.root.AddWidget<UITextArea>(cCaptionName, true);
 				mCaption.visible = false;
+				// It spans the screen: shown (HUDManager.ToggleMiniGameHUD shows it after a
+				// mini-game), it would take every click meant for the world.
+				mCaption.eventHandling = (uint)UIWidget.EventHandling.None;
 			}
 			return mCaption;
 		}

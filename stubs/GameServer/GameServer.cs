@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -23,6 +24,8 @@ public class GameServer
 	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
 	/// <summary>The quests each player has completed, by the player's id.</summary>
 	private readonly Dictionary<long, HashSet<long>> mCompleted = new Dictionary<long, HashSet<long>>();
+	/// <summary>The quests each player has abandoned, once for each abandon, by the player's id.</summary>
+	private readonly Dictionary<long, List<long>> mAbandoned = new Dictionary<long, List<long>>();
 	private volatile bool mRunning;
 	private long mNextSession = 1;
 
@@ -341,13 +344,26 @@ public class GameServer
 			team.quest = string.IsNullOrEmpty(hierarchy) ? null : TeamQuests().Find(q => InHierarchies(q, new List<string>() { hierarchy }));
 			if (team.quest == null && string.IsNullOrEmpty(hierarchy))
 			{
-				// An NPC offers the first of its quests that the player has not completed; a quest
-				// with no id says it offers none (NPCController.cs:1671).
-				team.quest = NpcQuests(((GSFGetQuestFromParentSvc.GSFRequest)request.Body).parentId).Find(q => !Completed(connection.playerId).Contains(q.oid.ToLong())) ?? new GSFQuest();
+				// An NPC offers the first of its quests that the player has not completed and has
+				// abandoned the fewest times, so that a quit task (NPCController.cs:831 asks again)
+				// moves on to the next; a quest with no id says it offers none (NPCController.cs:1671).
+				List<long> abandoned = Abandoned(connection.playerId);
+				team.quest = NpcQuests(((GSFGetQuestFromParentSvc.GSFRequest)request.Body).parentId).FindAll(q => !Completed(connection.playerId).Contains(q.oid.ToLong()))
+					.OrderBy(q => abandoned.FindAll(id => id == q.oid.ToLong()).Count).FirstOrDefault() ?? new GSFQuest();
 			}
 			if (team.quest != null)
 			{
 				return Response(header, team);
+			}
+			break;
+		case GSFUserMessageTypes.ABANDON_QUEST:
+			GSFOID quit = ((GSFAbandonQuestSvc.GSFRequest)request.Body).questID;
+			if (quit != null)
+			{
+				lock (mAbandoned)
+				{
+					Abandoned(connection.playerId).Add(quit.ToLong());
+				}
 			}
 			break;
 		case GSFUserMessageTypes.CREATE_QUEST:
@@ -496,6 +512,19 @@ public class GameServer
 	{
 		GSFRuleProperty rules;
 		return questId != null && mData.questRules.TryGetValue(questId.ToLong(), out rules) ? rules : ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property;
+	}
+
+	private List<long> Abandoned(GSFOID playerId)
+	{
+		lock (mAbandoned)
+		{
+			List<long> quit;
+			if (!mAbandoned.TryGetValue(playerId.ToLong(), out quit))
+			{
+				quit = mAbandoned[playerId.ToLong()] = new List<long>();
+			}
+			return quit;
+		}
 	}
 
 	private HashSet<long> Completed(GSFOID playerId)

@@ -26,10 +26,8 @@ public class MiniGamesTests : IDisposable
 		mBoot.Type("click-object MiniGame Trigger");
 		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Knock the towers down with the cannon."), 200));
 		mBoot.Type("click Start");
-		Assert.True(RunUntil(() => MiniGameManager.Instance.mLoadingMiniGameDone && GameObject.Find("loadingScreen") == null, 1500));
-		Assert.NotNull(MiniGameServiceManager.Instance.currentGameId);
-		Assert.NotNull(UIManager.Instance.root.FindWidget("root uiwidget microAngryNix_layout"));
-		Assert.IsType<AngryNixGameMiniGame>(MiniGameManager.Instance.miniGameState);
+		Assert.True(RunUntil(() => MiniGameManager.Instance.miniGameState is AngryNixGameMiniGame && MiniGameServiceManager.Instance.currentGameId != null && GameObject.Find("loadingScreen") == null, 1500));
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget microAngryNix_layout") != null && MiniGameManager.Instance.mLoadingMiniGameDone, 300));
 		Assert.False(PlayerController.Instance.enabled);
 		Assert.Contains("[CloseBTN]", GameHost.ScreenText());
 
@@ -58,6 +56,49 @@ public class MiniGamesTests : IDisposable
 		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
 		Assert.Null(GameObject.Find("loadingScreen"));
 		Assert.True(USHUDInterface.IsVisible);
+	}
+
+	// Jobs 45, 54, 59, 60, 62: Skye offers a task for each of her games; its mini-game type names
+	// the game class the manager enters in the game's scene (MiniGameManager.ClassFactory), and
+	// quitting the task leaves the game back to the zone, ends it on the server, and she offers her
+	// next task.
+	[Fact]
+	public void SkyesTasksEachEnterTheirGameAndAQuitTaskLeavesItForHerNextTask()
+	{
+		ToSpringBay();
+		NPCController skye = null;
+		Assert.True(RunUntil(() => (skye = Npc("Skye")) != null, 600));
+		Type[] games = { typeof(EggdropGameMiniGame), typeof(JumpGameMiniGame), typeof(TreasureHunterMinigame), typeof(ThrowingGameMiniGame), typeof(MarblesGameMiniGame) };
+		for (int i = 0; i < games.Length; i++)
+		{
+			GSFOID quest = new GSFOID(4, 15, 0, 41 + i);
+			Assert.True(RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == quest && !PlayerController.ignoreInput, 600));
+			// What a click on her asks (NPCController.cs:842; the click's way, walked in the README).
+			TaskController.Instance.AskTask(skye.quest);
+			Assert.True(RunUntil(() => GameHost.ScreenText().Contains("[Accept]"), 300));
+			mBoot.Type("click Accept");
+			Assert.True(RunUntil(() => MiniGameManager.Instance.miniGameState != null && GameObject.Find("loadingScreen") == null && MiniGameServiceManager.Instance.currentGameId != null, 1500));
+			Assert.IsType(games[i], MiniGameManager.Instance.miniGameState);
+			Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
+
+			// What the job frame's close calls (TaskGUI.OnQuitTask).
+			TaskController.Instance.QuitTask(TaskController.Instance.currentTask);
+			Assert.True(RunUntil(() => GameObject.Find("_MiniGame") == null && TaskController.Instance.currentTask == null, 300));
+			Assert.Null(MiniGameManager.Instance.miniGameState);
+			Assert.Null(MiniGameServiceManager.Instance.currentGameId);
+			Assert.True(PlayerController.Instance.enabled);
+		}
+		// Each quit once, she offers her first again.
+		Assert.True(RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == new GSFOID(4, 15, 0, 41), 600));
+	}
+
+	private static NPCController Npc(string name)
+	{
+		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
+		{
+			if (npc.npcEntityName == name) return npc;
+		}
+		return null;
 	}
 
 	private void ToSpringBay()

@@ -38,7 +38,7 @@ public class ZonesPeopleTests : IDisposable
 		List<string> npcs = new List<string>();
 		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>()) npcs.Add(npc.npcEntityName);
 		npcs.Sort();
-		Assert.Equal(new List<string>() { "Mo", "Sandy" }, npcs);
+		Assert.Equal(new List<string>() { "Mo", "Sandy", "Skye" }, npcs);
 
 		// A move the player reports gets Bud's next step.
 		GameObject bud = PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong());
