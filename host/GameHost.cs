@@ -82,6 +82,14 @@ public static class GameHost
 				// engine sends a click on a button to the trigger behind it too (OnMouseUpAsButton).
 				trigger.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
 				trigger.AddComponent<StartMiniGameTrigger>().gameName = "AngryNix";
+				// The car game's trigger beside it on the left, the zone's other game: on the right it
+				// stood behind the HUD's Announcements on the screen.
+				GameObject car = new GameObject("Car Game Trigger");
+				car.transform.parent = stage.transform;
+				car.transform.localPosition = new Vector3(-0.6f, 1.5f, 0.7f);
+				car.AddComponent<MeshRenderer>();
+				car.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+				car.AddComponent<StartMiniGameTrigger>().gameName = "Driving";
 				break;
 			case "TeamGames_Stage1":
 				// The team games' building stage scene: its root named after the scene (BuildingLoader.cs:44)
@@ -119,6 +127,8 @@ public static class GameHost
 					// The game's music, whose sounds the game plays (BaseMiniGameUI.cs:242): it takes over
 					// from the zone's while the game's root stands (MusicController.cs:148, 282).
 					Music(MusicController.BGMTheme.MiniGame).transform.parent = miniGame.transform;
+					// The car game's clock, which CarGameMiniGame.cs:56 reaches through its Instance.
+					if (name == "scene_cargame") miniGame.AddComponent<CarTimerGameController>();
 					break;
 				}
 				// Zone and minigame scenes come from asset bundles that are not here: a scene with

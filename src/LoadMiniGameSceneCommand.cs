@@ -27,7 +27,9 @@ public class LoadMiniGameSceneCommand : QueueableObject
 	{
 		// Ended first: a game whose own scene objects are missing stops in Enter with its own log.
 		End();
-		MiniGameManager.Instance.Enter(MiniGameManager.Instance.isStandAlone);
+		// The car game reads the plays left today after the stand-alone flag (CarGameMiniGame.cs:52-60).
+		GSFGame game = MiniGameServiceManager.Instance.GetGame(mName).game;
+		MiniGameManager.Instance.Enter(MiniGameManager.Instance.isStandAlone, game.dailyLimit - game.currentPlays);
 		MiniGameServiceManager.Instance.StartGame(mName, null, null);
 	}
 }

@@ -92,6 +92,28 @@ public class MiniGamesTests : IDisposable
 		Assert.True(RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == new GSFOID(4, 15, 0, 41), 600));
 	}
 
+	// Job 57: the car game from its trigger beside the arcade's: its game enters with the plays
+	// left today, and the close sends its score as its end.
+	[Fact]
+	public void TheCarGameStartsFromItsTriggerWithThePlaysLeftAndItsCloseSendsItsEnd()
+	{
+		ToSpringBay();
+		mBoot.Type("click-object Car Game Trigger");
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Drive the track before the time runs out."), 200));
+		mBoot.Type("click Start");
+		Assert.True(RunUntil(() => MiniGameManager.Instance.miniGameState is CarGameMiniGame && MiniGameServiceManager.Instance.currentGameId != null && GameObject.Find("loadingScreen") == null, 1500));
+		CarGameMiniGame car = (CarGameMiniGame)MiniGameManager.Instance.miniGameState;
+		Assert.True(car.isStandAloneMode);
+		Assert.NotNull(UIManager.Instance.root.FindWidget("root uiwidget Driving_Layout"));
+		Assert.NotNull(MiniGameServiceManager.Instance.currentGameId);
+
+		mBoot.Type("click CloseBTN");
+		mBoot.Type("click CloseBTN");
+		Assert.True(RunUntil(() => GameObject.Find("_MiniGame") == null && USHUDInterface.IsVisible, 300));
+		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget Driving_Layout"));
+	}
+
 	private static NPCController Npc(string name)
 	{
 		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
