@@ -114,6 +114,16 @@ public class MiniGamesTests : IDisposable
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget Driving_Layout"));
 	}
 
+	// Job 55: the fishing rod from the dock, put on the player, turns the fishing mode on.
+	[Fact]
+	public void TheFishingRodPutOnThePlayerTurnsFishingOn()
+	{
+		ToSpringBay();
+		Assert.False(FishingGameState.IsFishingGOEnabled());
+		mBoot.Type("drag Grid Item2 to Player_Base");
+		Assert.True(RunUntil(() => FishingGameState.IsFishingGOEnabled() && FishingGameState.FishingLoadingCountLeft() == 0, 300));
+	}
+
 	private static NPCController Npc(string name)
 	{
 		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
