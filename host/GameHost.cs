@@ -158,6 +158,24 @@ public static class GameHost
 					// map_home001 (ZoneMapUIManager.cs:501-505), the map its camera looks down on and
 					// lays out its view by (ZoneMapCam.cs:99-112, 280).
 					new GameObject("minimap_springtime");
+					// The prize wheel's stand: a click on its trigger runs the wheel's LDItemBehaviour
+					// (LDSimpleTrigger.cs:232-262, LDItemBehaviour.cs:248-250), which zooms to the
+					// stand's CameraPosition (WheelGameUIManager.cs:85-95). Ahead on the right, where on
+					// the screen it stands above Sandy and Skye and below the message centre's pop-up.
+					GameObject stand = new GameObject("Wheel Stand");
+					stand.transform.position = new Vector3(3f, 1.6f, 6f);
+					new GameObject("CameraPosition").transform.parent = stand.transform;
+					GameObject wheel = new GameObject("Wheel Trigger");
+					wheel.transform.parent = stand.transform;
+					wheel.transform.localPosition = Vector3.zero;
+					wheel.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.6f);
+					LDItemBehaviour spin = wheel.AddComponent<LDItemBehaviour>();
+					spin.behaviourType = LDItemBehaviour.BehaviourType.WheelGame;
+					spin.scriptName = "spin";
+					LDSimpleTrigger wheelClick = wheel.AddComponent<LDSimpleTrigger>();
+					wheelClick.eventType = LDSimpleTrigger.EventType.OnClick;
+					wheelClick.triggerActive = true;
+					wheelClick.ldScriptList.Add("spin");
 				}
 				if (name == "Home_Yard")
 				{

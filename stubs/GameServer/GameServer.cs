@@ -356,6 +356,26 @@ public class GameServer
 				return Response(header, team);
 			}
 			break;
+		case GSFUserMessageTypes.GET_STORE_ITEMS:
+			// The asked store's items (the world shop's spin of the prize wheel, WheelGameManager.cs:336).
+			GSFGetStoreItemsSvc.GSFResponse shelf = (GSFGetStoreItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			shelf.storeItems = shelf.storeItems.FindAll(i => i.storeID == ((GSFGetStoreItemsSvc.GSFRequest)request.Body).storeID);
+			return Response(header, shelf);
+		case GSFUserMessageTypes.GET_PLAYER_QUESTS_BY_QUEST_IDS:
+			// The player quests of the asked NPC quests, of the number CREATE_QUEST gives them.
+			GSFGetPlayerQuestsByQuestIdsSvc.GSFResponse byIds = (GSFGetPlayerQuestsByQuestIdsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			foreach (GSFOID questId in ((GSFGetPlayerQuestsByQuestIdsSvc.GSFRequest)request.Body).questIds)
+			{
+				if (questId != null && NpcQuest(questId) != null)
+				{
+					GSFPlayerQuest playerQuest = new GSFPlayerQuest();
+					playerQuest.oid = new GSFOID(4, 53, 0, questId.ObjectNumber);
+					playerQuest.playerId = connection.playerId;
+					playerQuest.quest = NpcQuest(questId);
+					byIds.playerQuests.Add(playerQuest);
+				}
+			}
+			return Response(header, byIds);
 		case GSFUserMessageTypes.ABANDON_QUEST:
 			GSFOID quit = ((GSFAbandonQuestSvc.GSFRequest)request.Body).questID;
 			if (quit != null)

@@ -114,6 +114,23 @@ public class MiniGamesTests : IDisposable
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget Driving_Layout"));
 	}
 
+	// Job 56: the prize wheel's stand in Spring Bay opens the wheel with the spin's price from the
+	// world shop's store item; Close gives the player back the controls.
+	[Fact]
+	public void ThePrizeWheelsStandOpensTheWheelAndCloseGivesTheControlsBack()
+	{
+		ToSpringBay();
+		RunUntil(() => false, 200);
+		mBoot.Type("click-object Wheel Trigger");
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("[Buy Spin]"), 300));
+		Assert.Equal(10L, WheelGameManager.Instance.spinCost);
+		Assert.True(PlayerController.isPaused);
+
+		mBoot.Type("click Close");
+		Assert.True(RunUntil(() => !PlayerController.isPaused, 300));
+		Assert.DoesNotContain("[Buy Spin]", GameHost.ScreenText());
+	}
+
 	// Job 55: the fishing rod from the dock, put on the player, turns the fishing mode on.
 	[Fact]
 	public void TheFishingRodPutOnThePlayerTurnsFishingOn()
