@@ -82,8 +82,8 @@ public static class GameHost
 				// engine sends a click on a button to the trigger behind it too (OnMouseUpAsButton).
 				trigger.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
 				trigger.AddComponent<StartMiniGameTrigger>().gameName = "AngryNix";
-				// The car game's trigger beside it on the left, the zone's other game: on the right it
-				// stood behind the HUD's Announcements on the screen.
+				// The car game's trigger, the zone's other game, beside it to the left: to the right it
+				// would stand behind the HUD's Announcements on the screen.
 				GameObject car = new GameObject("Car Game Trigger");
 				car.transform.parent = stage.transform;
 				car.transform.localPosition = new Vector3(-0.6f, 1.5f, 0.7f);
@@ -167,7 +167,6 @@ public static class GameHost
 					new GameObject("CameraPosition").transform.parent = stand.transform;
 					GameObject wheel = new GameObject("Wheel Trigger");
 					wheel.transform.parent = stand.transform;
-					wheel.transform.localPosition = Vector3.zero;
 					wheel.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.6f);
 					LDItemBehaviour spin = wheel.AddComponent<LDItemBehaviour>();
 					spin.behaviourType = LDItemBehaviour.BehaviourType.WheelGame;
