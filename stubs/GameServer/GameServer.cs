@@ -377,6 +377,7 @@ public class GameServer
 			}
 			return Response(header, byIds);
 		case GSFUserMessageTypes.ABANDON_QUEST:
+			// A quit quest goes behind its NPC's others in the offer above.
 			GSFOID quit = ((GSFAbandonQuestSvc.GSFRequest)request.Body).questID;
 			if (quit != null)
 			{
