@@ -164,9 +164,13 @@ public static class GameHost
 					// the screen it stands above Sandy and Skye and below the message centre's pop-up.
 					GameObject stand = new GameObject("Wheel Stand");
 					stand.transform.position = new Vector3(3f, 1.6f, 6f);
-					new GameObject("CameraPosition").transform.parent = stand.transform;
+					// The camera's place, in front of the wheel, looking at it.
+					Transform view = new GameObject("CameraPosition").transform;
+					view.parent = stand.transform;
+					view.localPosition = new Vector3(0f, 0f, -2.5f);
 					GameObject wheel = new GameObject("Wheel Trigger");
 					wheel.transform.parent = stand.transform;
+					wheel.transform.localPosition = Vector3.zero;
 					wheel.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.6f);
 					LDItemBehaviour spin = wheel.AddComponent<LDItemBehaviour>();
 					spin.behaviourType = LDItemBehaviour.BehaviourType.WheelGame;
