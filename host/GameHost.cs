@@ -85,6 +85,14 @@ public static class GameHost
 				// engine sends a click on a button to the trigger behind it too (OnMouseUpAsButton).
 				trigger.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
 				trigger.AddComponent<StartMiniGameTrigger>().gameName = "AngryNix";
+				// The car game's trigger, the zone's other game, beside it to the left: to the right it
+				// would stand behind the HUD's Announcements on the screen.
+				GameObject car = new GameObject("Car Game Trigger");
+				car.transform.parent = stage.transform;
+				car.transform.localPosition = new Vector3(-0.6f, 1.5f, 0.7f);
+				car.AddComponent<MeshRenderer>();
+				car.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+				car.AddComponent<StartMiniGameTrigger>().gameName = "Driving";
 				break;
 			case "TeamGames_Stage1":
 				// The team games' building stage scene: its root named after the scene (BuildingLoader.cs:44)
@@ -128,6 +136,11 @@ public static class GameHost
 					miniGameCamera.AddComponent<Camera>().transform.parent = miniGame.transform;
 					// The game's view, the camera a press on the world goes through (JoystickAndJoystickMobileController.cs:84).
 					miniGameCamera.tag = "MainCamera";
+					// The game's music, whose sounds the game plays (BaseMiniGameUI.cs:242): it takes over
+					// from the zone's while the game's root stands (MusicController.cs:148, 282).
+					Music(MusicController.BGMTheme.MiniGame).transform.parent = miniGame.transform;
+					// The car game's clock, which CarGameMiniGame.cs:56 reaches through its Instance.
+					if (name == "scene_cargame") miniGame.AddComponent<CarTimerGameController>();
 					break;
 				}
 				// Zone and minigame scenes come from asset bundles that are not here: a scene with
@@ -157,12 +170,36 @@ public static class GameHost
 				// (RewardSequenceObjectCamera.cs:130-135), in the rig whose child a nix over a
 				// microgame gets its camera as (NixManager.cs:512).
 				new GameObject("Main Camera").AddComponent<Camera>().transform.parent = new GameObject("Main Camera Rig").transform;
+				// The zone's music, which SoundManager.GetActiveMusicController finds by type for the
+				// sounds of games and microgames (SoundManager.cs:952-969, MicroGameBehaviour.cs:344).
+				Music(name == "Spring_Bay" ? MusicController.BGMTheme.SpringZone : MusicController.BGMTheme.Home);
 				if (name == "Spring_Bay")
 				{
 					// The zone's minimap holder: the zone map hangs the loaded minimap under it as
 					// map_home001 (ZoneMapUIManager.cs:501-505), the map its camera looks down on and
 					// lays out its view by (ZoneMapCam.cs:99-112, 280).
 					new GameObject("minimap_springtime");
+					// The prize wheel's stand: a click on its trigger runs the wheel's LDItemBehaviour
+					// (LDSimpleTrigger.cs:232-262, LDItemBehaviour.cs:248-250), which zooms to the
+					// stand's CameraPosition (WheelGameUIManager.cs:85-95). Ahead on the right, where on
+					// the screen it stands above Sandy and Skye and below the message centre's pop-up.
+					GameObject stand = new GameObject("Wheel Stand");
+					stand.transform.position = new Vector3(3f, 1.6f, 6f);
+					// The camera's place, in front of the wheel, looking at it.
+					Transform view = new GameObject("CameraPosition").transform;
+					view.parent = stand.transform;
+					view.localPosition = new Vector3(0f, 0f, -2.5f);
+					GameObject wheel = new GameObject("Wheel Trigger");
+					wheel.transform.parent = stand.transform;
+					wheel.transform.localPosition = Vector3.zero;
+					wheel.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.6f);
+					LDItemBehaviour spin = wheel.AddComponent<LDItemBehaviour>();
+					spin.behaviourType = LDItemBehaviour.BehaviourType.WheelGame;
+					spin.scriptName = "spin";
+					LDSimpleTrigger wheelClick = wheel.AddComponent<LDSimpleTrigger>();
+					wheelClick.eventType = LDSimpleTrigger.EventType.OnClick;
+					wheelClick.triggerActive = true;
+					wheelClick.ldScriptList.Add("spin");
 				}
 				if (name.EndsWith("_Instance"))
 				{
@@ -190,6 +227,21 @@ public static class GameHost
 				}
 				break;
 		}
+	}
+
+	/// <summary>
+	/// A scene's music controller; its music is art that is not here, so it plays a blank clip, named
+	/// as music is (SoundManager.cs:128; with none it logs that it has none every frame,
+	/// MusicController.cs:728).
+	/// </summary>
+	static MusicController Music(MusicController.BGMTheme theme)
+	{
+		MusicController music = new GameObject("MusicController").AddComponent<MusicController>();
+		music.BGMtheme = theme;
+		AudioClip clip = new AudioClip();
+		clip.name = "BGM_" + theme;
+		music.backgroundAudioClips.Add(clip);
+		return music;
 	}
 
 	/// <summary>
@@ -283,6 +335,12 @@ public static class GameHost
 				pick.addCollectableItem = true;
 				pick.triggerActive = prefab.name == "Shell";
 				pick.ldScriptList.Add("collected");
+				break;
+			case "SpawnPoint_Skye":
+				// The mini-game tasks' NPC: to the right of the zone's spawn, out of the view ahead, whose
+				// NPCs, pickups and triggers leave her no place clear on the screen (a turn to the right
+				// shows her), within the 4 m that NPCController.cs:736 makes an NPC clickable at.
+				prefab.transform.position = new Vector3(3.8f, 0f, -0.5f);
 				break;
 			case "Eggs_Points":
 				// The egg hunt's spawn point set (its quest's Item Set, LoadSpawnItems.cs:317-337): its

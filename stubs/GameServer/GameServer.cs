@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -28,6 +29,8 @@ public class GameServer
 	private readonly Dictionary<long, List<GSFPlayerExternalSite>> mSites = new Dictionary<long, List<GSFPlayerExternalSite>>();
 	// Each player's saved settings (SAVE_PLAYER_SETTINGS), by name, given back at the next login.
 	private readonly Dictionary<long, Dictionary<string, string>> mSettings = new Dictionary<long, Dictionary<string, string>>();
+	/// <summary>The quests each player has abandoned, once for each abandon, by the player's id.</summary>
+	private readonly Dictionary<long, List<long>> mAbandoned = new Dictionary<long, List<long>>();
 	private volatile bool mRunning;
 	private long mNextSession = 1;
 
@@ -470,13 +473,47 @@ public class GameServer
 			team.quest = string.IsNullOrEmpty(hierarchy) ? null : TeamQuests().Find(q => InHierarchies(q, new List<string>() { hierarchy }));
 			if (team.quest == null && string.IsNullOrEmpty(hierarchy))
 			{
-				// An NPC offers the first of its quests that the player has not completed; a quest
-				// with no id says it offers none (NPCController.cs:1671).
-				team.quest = NpcQuests(((GSFGetQuestFromParentSvc.GSFRequest)request.Body).parentId).Find(q => !Completed(connection.playerId).Contains(q.oid.ToLong())) ?? new GSFQuest();
+				// An NPC offers the first of its quests that the player has not completed and has
+				// abandoned the fewest times, so that a quit task (NPCController.cs:831 asks again)
+				// moves on to the next; a quest with no id says it offers none (NPCController.cs:1671).
+				List<long> abandoned = Abandoned(connection.playerId);
+				team.quest = NpcQuests(((GSFGetQuestFromParentSvc.GSFRequest)request.Body).parentId).FindAll(q => !Completed(connection.playerId).Contains(q.oid.ToLong()))
+					.OrderBy(q => abandoned.FindAll(id => id == q.oid.ToLong()).Count).FirstOrDefault() ?? new GSFQuest();
 			}
 			if (team.quest != null)
 			{
 				return Response(header, team);
+			}
+			break;
+		case GSFUserMessageTypes.GET_STORE_ITEMS:
+			// The asked store's items (the world shop's spin of the prize wheel, WheelGameManager.cs:336).
+			GSFGetStoreItemsSvc.GSFResponse shelf = (GSFGetStoreItemsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			shelf.storeItems = shelf.storeItems.FindAll(i => i.storeID == ((GSFGetStoreItemsSvc.GSFRequest)request.Body).storeID);
+			return Response(header, shelf);
+		case GSFUserMessageTypes.GET_PLAYER_QUESTS_BY_QUEST_IDS:
+			// The player quests of the asked NPC quests, of the number CREATE_QUEST gives them.
+			GSFGetPlayerQuestsByQuestIdsSvc.GSFResponse byIds = (GSFGetPlayerQuestsByQuestIdsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			foreach (GSFOID questId in ((GSFGetPlayerQuestsByQuestIdsSvc.GSFRequest)request.Body).questIds)
+			{
+				if (questId != null && NpcQuest(questId) != null)
+				{
+					GSFPlayerQuest playerQuest = new GSFPlayerQuest();
+					playerQuest.oid = new GSFOID(4, 53, 0, questId.ObjectNumber);
+					playerQuest.playerId = connection.playerId;
+					playerQuest.quest = NpcQuest(questId);
+					byIds.playerQuests.Add(playerQuest);
+				}
+			}
+			return Response(header, byIds);
+		case GSFUserMessageTypes.ABANDON_QUEST:
+			// A quit quest goes behind its NPC's others in the offer above.
+			GSFOID quit = ((GSFAbandonQuestSvc.GSFRequest)request.Body).questID;
+			if (quit != null)
+			{
+				lock (mAbandoned)
+				{
+					Abandoned(connection.playerId).Add(quit.ToLong());
+				}
 			}
 			break;
 		case GSFUserMessageTypes.CREATE_QUEST:
@@ -683,6 +720,19 @@ public class GameServer
 	{
 		GSFRuleProperty rules;
 		return questId != null && mData.questRules.TryGetValue(questId.ToLong(), out rules) ? rules : ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property;
+	}
+
+	private List<long> Abandoned(GSFOID playerId)
+	{
+		lock (mAbandoned)
+		{
+			List<long> quit;
+			if (!mAbandoned.TryGetValue(playerId.ToLong(), out quit))
+			{
+				quit = mAbandoned[playerId.ToLong()] = new List<long>();
+			}
+			return quit;
+		}
 	}
 
 	private HashSet<long> Completed(GSFOID playerId)

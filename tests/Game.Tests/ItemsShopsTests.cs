@@ -297,6 +297,6 @@ public class ItemsShopsRecycleTests : IClassFixture<WorldBoot>
 			Assert.True(ItemsShopsTests.Frames(() => !ItemsShopsTests.Docked().Contains(name), 600));
 			Assert.False(USRecycleItem.IsInRecycleMode);
 		}
-		Assert.Null(ItemsShopsTests.Widget("Grid Item0"));
+		Assert.Equal(new List<string>() { "Fishing Rod" }, ItemsShopsTests.Docked());
 	}
 }
