@@ -193,8 +193,12 @@ public static class GameHost
 				break;
 			case "RewardSequence_Package":
 				// A reward sequence's stage: the camera that RewardSequenceManager.cs:365-381 takes
-				// from its children and finds by the name "Camera".
+				// from its children and finds by the name "Camera", and the point its layout names
+				// where the player stands meanwhile, before the NPC (RewardSequenceManager.cs:443-466).
 				new GameObject("Camera").AddComponent<Camera>().transform.parent = prefab.transform;
+				GameObject spawn = new GameObject("PlayerSpawn");
+				spawn.transform.parent = prefab.transform;
+				spawn.transform.localPosition = new Vector3(0f, 0f, 2f);
 				break;
 			case "taskIcon":
 				// The task icon over an NPC: the renderer whose texture region NPCController.cs:1338 picks.
