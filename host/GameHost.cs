@@ -193,12 +193,19 @@ public static class GameHost
 				break;
 			case "RewardSequence_Package":
 				// A reward sequence's stage: the camera that RewardSequenceManager.cs:365-381 takes
-				// from its children and finds by the name "Camera", and the point its layout names
-				// where the player stands meanwhile, before the NPC (RewardSequenceManager.cs:443-466).
-				new GameObject("Camera").AddComponent<Camera>().transform.parent = prefab.transform;
+				// from its children, under the holder it finds by the name "Camera" and turns on,
+				// so that the camera itself is still off when the first camera step looks
+				// (RewardSequenceObjectCamera.cs:121), behind the player and facing the NPC; and the
+				// point its layout names where the player stands meanwhile, before the NPC and to one side
+				// (RewardSequenceManager.cs:443-466).
+				GameObject holder = new GameObject("Camera");
+				holder.transform.parent = prefab.transform;
+				holder.transform.localPosition = new Vector3(0f, 1.5f, 5f);
+				holder.transform.localRotation = Quaternion.Euler(10f, 180f, 0f);
+				new GameObject("RewardCamera").AddComponent<Camera>().transform.SetParent(holder.transform, false);
 				GameObject spawn = new GameObject("PlayerSpawn");
 				spawn.transform.parent = prefab.transform;
-				spawn.transform.localPosition = new Vector3(0f, 0f, 2f);
+				spawn.transform.localPosition = new Vector3(1.5f, 0f, 1.5f);
 				break;
 			case "taskIcon":
 				// The task icon over an NPC: the renderer whose texture region NPCController.cs:1338 picks.

@@ -123,6 +123,20 @@ public class ZonesPeopleTests : IDisposable
 		// Her reward sequence: the reward screen with her thanks and the task's award.
 		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Thank you! These are lovely shells."), 600));
 		Assert.Contains("x15", GameHost.ScreenText());
+
+		// Its Accept (once the screen has come in) ends the sequence: the camera goes back to the
+		// player, the task is gone, the HUD and the player's hands are back, and Sandy, with no task
+		// left for the player, chats.
+		RunUntil(() => false, 90);
+		GameHost.Click("root uiwidget TaskReward_Layout/Button");
+		Assert.True(RunUntil(() => !RewardSequenceManager.Instance.isActive, 600));
+		Assert.True(RunUntil(() => !RewardSequenceAsyncManager.Instance.isActive, 600));
+		Assert.Null(TaskController.Instance.currentTask);
+		Assert.True(USHUDInterface.IsVisible);
+		Assert.False(PlayerController.ignoreInput);
+		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Lovely day at the bay"), 300));
 	}
 
 	[Fact]
