@@ -111,11 +111,15 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Equal(0, TaskController.Instance.currentTask.CurrentActions[0].FinishCondition.itemsLeftForType["Pearl"]);
 		// A click on a shell collects it; with the third the server completes the task (its rule,
 		// with the next heartbeat).
+		// The job frame counts them, once a pickup's pop-up has played.
+		UITextArea shells = (UITextArea)UIManager.Instance.root.FindWidget("Collection Slot 1").FindWidget("Collection Amount");
+		Assert.Equal("0/3", shells.text);
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
 			ClickObject("Shell");
 			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 2 - i, 300));
+			Assert.True(RunUntil(() => shells.text == (i + 1) + "/3", 600));
 		}
 		Assert.True(RunUntil(() => TaskController.Instance.currentTask.Status == Task.StatusType.GoToNpc, 2400));
 		ClickObject("NPC_Sandy");
