@@ -200,7 +200,7 @@ public class ZonesPeopleTests : IDisposable
 	}
 
 	[Fact]
-	public void RelationshipsButtonListsTheNpcsWithTheirSkillsAndLevels()
+	public void RelationshipsButtonListsTheNpcsWithTheirSkillsAndLevelsAndAGoButtonTravelsToTheNpc()
 	{
 		GameHost.Click("RelationshipBtn");
 		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Sandy"), 300));
@@ -208,6 +208,20 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Contains("Sandy\nFishing\n2\n[GoBTN]", screen);
 		Assert.Contains("Mo\nGardening\n1\n[GoBTN]", screen);
 		Assert.True(USRelationshipPanel.Instance.PanelVisible);
+
+		// Once the panel has slid up, Sandy's Go closes it (its slide back down) and takes the player
+		// to her, in Spring Bay, where the map opens again.
+		UIWidget panel = UIManager.Instance.root.FindWidget("Relationships");
+		Assert.True(RunUntil(() => panel.region.rect.yMax <= panel.parent.region.rect.yMax - 100, 300));
+		GameHost.Click("Grid Item 2/GoBTN");
+		Assert.True(RunUntil(() => USRelationshipPanel.Instance == null, 300));
+		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.RPTracker));
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null, 1500));
+		Assert.True(Vector3.Distance(PlayerController.Instance.transform.position, Npc("Sandy").transform.position) < 4f);
+		GameHost.Click("MiniMapBtn");
+		Assert.True(RunUntil(() => ZoneMap.Instance.enabled, 300));
+		GameHost.Click("GreenDoneBTN");
+		Assert.True(RunUntil(() => !ZoneMap.Instance.enabled, 300));
 	}
 
 	private static NPCController Npc(string name)
