@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The zone map, as a user opens it from the HUD in Spring Bay.
+/// The zone map, as a user opens it from the HUD in Spring Bay, and an NPC's card on it.
 /// </summary>
 public class ZoneMapTests : IDisposable
 {
@@ -44,5 +44,23 @@ public class ZoneMapTests : IDisposable
 		GameHost.Click("GreenDoneBTN");
 		Assert.True(mBoot.RunUntil(() => !ZoneMap.Instance.enabled && GameHost.ScreenText().Contains("[HomeBtn]"), 300));
 		Assert.Null(GameObject.Find("map_home001"));
+	}
+
+	[Fact]
+	public void VisitOnAnNpcsCardClosesTheMapAndTakesThePlayerToHer()
+	{
+		GameHost.Click("ZoneBtn");
+		Assert.True(mBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
+		mBoot.Type("stick left 0 -1 2");
+		Transform sandy = GameObject.Find("NPC_Sandy(Clone)").transform;
+		Assert.True(Vector3.Distance(PlayerController.Instance.transform.position, sandy.position) > 4f);
+
+		GameHost.Click("MiniMapBtn");
+		Assert.True(mBoot.RunUntil(() => ZoneMap.Instance.enabled, 300));
+		GameHost.TypeLine("click-object NPC_Sandy");
+		Assert.True(mBoot.RunUntil(() => GameHost.ScreenText().Contains("[Visit]"), 300));
+		GameHost.Click("root uiwidget ZoneMapNPCCard_Layout/Visit");
+		Assert.True(mBoot.RunUntil(() => !ZoneMap.Instance.enabled && Vector3.Distance(PlayerController.Instance.transform.position, sandy.position) < 4f, 600));
+		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
 	}
 }
