@@ -19,6 +19,7 @@ public class PlayerReportManager : BaseCommunicationManager
     private EventDelegate mReportEventHarassment;
     private EventDelegate mReportEventInappropriate;
     private EventDelegate mReportSend;
+    private EventDelegate mReportCancel;
     private ReportType mCurrentReportType;
     /// <summary>
     /// Every report sent through the confirm button uses this fixed infraction id; the chosen
@@ -75,6 +76,15 @@ public class PlayerReportManager : BaseCommunicationManager
             mReportEventInappropriate.callback = HandleSelectReport;
             mReportEventInappropriate.param = ReportType.Inappropriate;
             EventReceiver.RegisterEvent(mReportEventInappropriate);
+        }
+        
+        // Cancel, like Yes, closes the window and the menu state it pushed
+        if (mReportCancel == null)
+        {
+            mReportCancel = new EventDelegate();
+            mReportCancel.eventName = "ReportCancel: Click";
+            mReportCancel.callback = HandleCloseReport;
+            EventReceiver.RegisterEvent(mReportCancel);
         }
         
         // The layout is loaded on every call; name substitution happens in
@@ -137,6 +147,12 @@ public class PlayerReportManager : BaseCommunicationManager
         // Uses the user stored by the most recent DisplayReportUI call; opening the dialog for
         // another player replaces it.
         Report(mDefaultInfraction, mReasonSelected, mReportComment, mReportedUser, true);
+        HandleCloseReport(param);
+    }
+    
+    private void HandleCloseReport(object param)
+    {
+        HUDManager.Instance.ToggleReportPlayerHUD(false);
     }
     
     private void HandleReportLayoutLoaded(string path, object node, object param)

@@ -144,7 +144,7 @@ public class ZonesPeopleTests : IDisposable
 	}
 
 	[Fact]
-	public void ClickingBudOpensHisMenuWhoseReportIsSentOnceAndRefusedTheSecondTime()
+	public void ClickingBudOpensHisMenuWhoseReportIsCancelledOrSentOnceAndRefusedTheSecondTime()
 	{
 		GameHost.Click("ZoneBtn");
 		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 1500));
@@ -155,6 +155,16 @@ public class ZonesPeopleTests : IDisposable
 		Assert.IsType<PlayerToPlayerRadialMenu>(RadialMenuManager.Instance.activeMenu);
 		Assert.Contains("[BlockUser]", GameHost.ScreenText());
 
+		// Cancel closes the report's window and its menu state.
+		GameHost.Click("BlockUser");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
+		Assert.True(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
+		GameHost.Click("root uiwidget Report_Layout/Cancel");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") == null, 300));
+		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
+
+		ClickObject("Bud");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
 		GameHost.Click("BlockUser");
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
 		Assert.Contains("Report Bud? Choose what happened:", GameHost.ScreenText());
@@ -165,6 +175,13 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Contains("We will investigate", GameHost.ScreenText());
 		GameHost.Click("OK");
 		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
+		// Yes closed the window and its menu state too: Sandy's task window opens at once.
+		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
+		Assert.True(RunUntil(() => Npc("Sandy") != null && Npc("Sandy").quest != null, 300));
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		GameHost.Click("root uiwidget TaskV2_Layout/Close");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
 
 		// A second report on the same player is the code's own refusal.
 		ClickObject("Bud");
