@@ -76,9 +76,12 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && Landed(), 1500));
 		Assert.Equal("Pick up shells", TaskController.Instance.currentMission.TaskTitle);
 		Assert.Equal(new GSFOID(4, 53, 0, 211), TaskController.Instance.currentMission.PlayerQuestId);
-		// The player quits it (a mission outlives the logout).
-		TaskController.Instance.QuitTask(TaskController.Instance.currentMission);
-		Assert.Null(TaskController.Instance.currentMission);
+		// Its three shells lie in the zone, and the job frame counts them.
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
+		Assert.Equal("0/3", ((UITextArea)UIManager.Instance.root.FindWidget("Collection Slot 1").FindWidget("Collection Amount")).text);
+		// The player quits it with the job frame's close (a mission outlives the logout).
+		GameHost.Click("CloseBTN");
+		Assert.True(RunUntil(() => TaskController.Instance.currentMission == null, 300));
 	}
 
 	[Fact]
