@@ -31,6 +31,14 @@ public class USToggleWorldEventRedeem : UIScript
             return;
         }
 
+        // Toggled again (the window's Close), it hides the window and gives the HUD back.
+        if (win.visible)
+        {
+            win.visible = false;
+            HUDManager.Instance.ToggleMainHUD(true);
+            return;
+        }
+
         win.visible = true;
 
         PausePlayer();

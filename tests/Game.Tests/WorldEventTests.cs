@@ -21,7 +21,7 @@ public class WorldEventTests : IDisposable
 	}
 
 	[Fact]
-	public void InSpringBayTheEggHuntShowsItsTimerAClickedEggCountsAndTheEggsAreRedeemed()
+	public void InSpringBayTheEggHuntShowsItsTimerAClickedEggCountsAndTheEggsAreRedeemedInAWindowThatClosesBackToTheHud()
 	{
 		Assert.True(RunUntil(() => Text("EventCounter") == "44", 600));
 		// A hunt that an earlier session of this process spawned outlives its logout (the
@@ -52,6 +52,12 @@ public class WorldEventTests : IDisposable
 		GameHost.Click("RedeemBtn1");
 		Assert.True(RunUntil(() => Text("EggsCollected") == "0" && Text("EventCounter") == "0", 300));
 		Assert.False(((UIButton)Widget("RedeemBtn1")).GetState(UIButton.State.Enabled));
+
+		// Close hides the window and gives the HUD back.
+		Assert.False(USHUDInterface.IsVisible);
+		GameHost.Click("root WorldEventRedeemWindow_Layout/Close");
+		Assert.True(RunUntil(() => !Widget("root WorldEventRedeemWindow_Layout").visible && USHUDInterface.IsVisible, 300));
+		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
 	}
 
 	private static int Eggs()
