@@ -195,7 +195,18 @@ public class GameServer
 				IncomingMessage request = (IncomingMessage)connection.codec.ReadMessage(new BinaryReader(new MemoryStream(payload)));
 				if (request != null && request.Header.IsRequest)
 				{
-					connection.Write(Answer(connection, request));
+					GSFMessage answer;
+					try
+					{
+						answer = Answer(connection, request);
+					}
+					catch (Exception e)
+					{
+						// A request its data cannot answer (an id it needs left null) gets an error,
+						// and the connection stays.
+						answer = Error(request.Header, GSFResultCode.APP, GSFAppCode.INPUT, "Bad request: " + e.Message);
+					}
+					connection.Write(answer);
 					// Bud, in the zone, shows on the sync session once the player has entered it.
 					if (!connection.sync && request.Header.msgType == GSFUserMessageTypes.ENTER_BUILDING && connection.playerId != null)
 					{
