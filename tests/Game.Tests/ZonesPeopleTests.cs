@@ -112,6 +112,7 @@ public class ZonesPeopleTests : IDisposable
 		game.StartGoodJobSequence();
 		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
 		Assert.Equal(0, TaskController.Instance.currentTask.CurrentActions[0].FinishCondition.itemsLeftForType["Pearl"]);
+
 		// A click on a shell collects it; with the third the server completes the task (its rule,
 		// with the next heartbeat).
 		// The job frame counts them, once a pickup's pop-up has played.
@@ -144,6 +145,32 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
 		ClickObject("NPC_Sandy");
 		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Lovely day at the bay"), 300));
+	}
+
+	[Fact]
+	public void ClickingSandyWhileHerTaskRunsShowsHerBubbleWhoseClickGivesTheCameraAndTheHandsBack()
+	{
+		GameHost.Click("ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		GameHost.Click("Accept");
+		Assert.True(RunUntil(() => TaskController.Instance.currentTask != null && UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
+
+		// Her answer for a task in progress, in her chat bubble, with the camera on her.
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskChatLayout") != null, 300));
+		Assert.True(PlayerController.ignoreInput);
+		GameHost.Click("Chat Scene");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskChatLayout") == null && !PlayerController.ignoreInput, 300));
+		Assert.True(CameraManager.Instance.activeCamera == Camera.main);
+		Vector3 start = PlayerController.Instance.transform.position;
+		mBoot.Type("stick left 0 -1 1");
+		Assert.True(Vector3.Distance(start, PlayerController.Instance.transform.position) > 0.5f);
+
+		// The job frame's close quits the task.
+		GameHost.Click("CloseBTN");
+		Assert.True(RunUntil(() => TaskController.Instance.currentTask == null, 300));
 	}
 
 	[Fact]
