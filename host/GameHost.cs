@@ -193,11 +193,11 @@ public static class GameHost
 				break;
 			case "RewardSequence_Package":
 				// A reward sequence's stage: the camera that RewardSequenceManager.cs:365-381 takes
-				// from its children, under the holder it finds by the name "Camera" and turns on,
-				// so that the camera itself is still off when the first camera step looks
+				// from its children, under the holder it finds by the name "Camera" and turns on, so
+				// the camera itself is still off when the first camera step looks
 				// (RewardSequenceObjectCamera.cs:121), behind the player and facing the NPC; and the
-				// point its layout names where the player stands meanwhile, before the NPC and to one side
-				// (RewardSequenceManager.cs:443-466).
+				// point its layout names where the player stands meanwhile, before the NPC and to
+				// one side (RewardSequenceManager.cs:443-466).
 				GameObject holder = new GameObject("Camera");
 				holder.transform.parent = prefab.transform;
 				holder.transform.localPosition = new Vector3(0f, 1.5f, 5f);
