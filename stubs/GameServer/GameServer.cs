@@ -370,6 +370,14 @@ public class GameServer
 				playerQuest.playerQuestId = new GSFOID(4, 53, 0, created.ObjectNumber);
 				return Response(header, playerQuest);
 			}
+			if (TeamQuests().Exists(q => q.oid == created))
+			{
+				// A team quest is played in its own instance, a location the loader enters with the
+				// player quest as its building (MultiplayerGameLoader.cs:43-46).
+				GSFCreateQuestSvc.GSFResponse teamQuest = (GSFCreateQuestSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+				teamQuest.isLocation = true;
+				return Response(header, teamQuest);
+			}
 			break;
 		case GSFUserMessageTypes.GET_RULE_INSTANCE_INFO:
 			GSFGetRuleInstanceInfoSvc.GSFResponse rules = (GSFGetRuleInstanceInfoSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
