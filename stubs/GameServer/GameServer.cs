@@ -246,7 +246,18 @@ public class GameServer
 				IncomingMessage request = (IncomingMessage)connection.codec.ReadMessage(new BinaryReader(new MemoryStream(payload)));
 				if (request != null && request.Header.IsRequest)
 				{
-					connection.Write(Answer(connection, request));
+					GSFMessage answer;
+					try
+					{
+						answer = Answer(connection, request);
+					}
+					catch (Exception e)
+					{
+						// A request its data cannot answer (an id it needs left null) gets an error,
+						// and the connection stays.
+						answer = Error(request.Header, GSFResultCode.APP, GSFAppCode.INPUT, "Bad request: " + e.Message);
+					}
+					connection.Write(answer);
 					// Bud, in the zone, shows on the sync session once the player has entered it.
 					if (!connection.sync && request.Header.msgType == GSFUserMessageTypes.ENTER_BUILDING && connection.playerId != null)
 					{
@@ -524,6 +535,14 @@ public class GameServer
 				GSFCreateQuestSvc.GSFResponse playerQuest = new GSFCreateQuestSvc.GSFResponse();
 				playerQuest.playerQuestId = new GSFOID(4, 53, 0, created.ObjectNumber);
 				return Response(header, playerQuest);
+			}
+			if (TeamQuests().Exists(q => q.oid == created))
+			{
+				// A team quest is played in its own instance, a location the loader enters with the
+				// player quest as its building (MultiplayerGameLoader.cs:43-46).
+				GSFCreateQuestSvc.GSFResponse teamQuest = (GSFCreateQuestSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+				teamQuest.isLocation = true;
+				return Response(header, teamQuest);
 			}
 			break;
 		case GSFUserMessageTypes.GET_RULE_INSTANCE_INFO:

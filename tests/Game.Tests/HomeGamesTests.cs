@@ -234,6 +234,7 @@ public class HomeGamesTests : IDisposable
 		GameObject chair = null;
 		Assert.True(RunUntil(() => (chair = GameObject.Find(Armchair)) != null && BuilderOptions.Instance.yardItems.Contains(new GSFOID(4, 24, 0, 7)), 100));
 		Assert.Contains(new GSFOID(4, 24, 0, 7), BuilderOptions.Instance.builderState.itemList);
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("[GreenDoneBTN]"), 100));
 		GameHost.TypeLine("click GreenDoneBTN");
 		Assert.True(RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
 

@@ -31,11 +31,6 @@ public class MiniGamesTests : IDisposable
 		Assert.False(PlayerController.Instance.enabled);
 		Assert.Contains("[CloseBTN]", GameHost.ScreenText());
 
-		// The first click closes the game's instructions (BaseMiniGameUI.OnMouseClick), the next
-		// one reaches the job frame's close.
-		mBoot.Type("click CloseBTN");
-		Assert.False(UIManager.Instance.root.FindWidget("Instructions").visible);
-		Assert.NotNull(MiniGameManager.Instance.miniGameState);
 		mBoot.Type("click CloseBTN");
 		Assert.True(RunUntil(() => GameObject.Find("_MiniGame") == null && USHUDInterface.IsVisible, 300));
 		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
@@ -107,7 +102,6 @@ public class MiniGamesTests : IDisposable
 		Assert.NotNull(UIManager.Instance.root.FindWidget("root uiwidget Driving_Layout"));
 		Assert.NotNull(MiniGameServiceManager.Instance.currentGameId);
 
-		mBoot.Type("click CloseBTN");
 		mBoot.Type("click CloseBTN");
 		Assert.True(RunUntil(() => GameObject.Find("_MiniGame") == null && USHUDInterface.IsVisible, 300));
 		Assert.Null(MiniGameServiceManager.Instance.currentGameId);

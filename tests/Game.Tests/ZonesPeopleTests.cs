@@ -76,9 +76,12 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && Landed(), 1500));
 		Assert.Equal("Pick up shells", TaskController.Instance.currentMission.TaskTitle);
 		Assert.Equal(new GSFOID(4, 53, 0, 211), TaskController.Instance.currentMission.PlayerQuestId);
-		// The player quits it (a mission outlives the logout).
-		TaskController.Instance.QuitTask(TaskController.Instance.currentMission);
-		Assert.Null(TaskController.Instance.currentMission);
+		// Its three shells lie in the zone, and the job frame counts them.
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
+		Assert.Equal("0/3", ((UITextArea)UIManager.Instance.root.FindWidget("Collection Slot 1").FindWidget("Collection Amount")).text);
+		// The player quits it with the job frame's close (a mission outlives the logout).
+		GameHost.Click("CloseBTN");
+		Assert.True(RunUntil(() => TaskController.Instance.currentMission == null, 300));
 	}
 
 	[Fact]
@@ -109,13 +112,18 @@ public class ZonesPeopleTests : IDisposable
 		game.StartGoodJobSequence();
 		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
 		Assert.Equal(0, TaskController.Instance.currentTask.CurrentActions[0].FinishCondition.itemsLeftForType["Pearl"]);
+
 		// A click on a shell collects it; with the third the server completes the task (its rule,
 		// with the next heartbeat).
+		// The job frame counts them, once a pickup's pop-up has played.
+		UITextArea shells = (UITextArea)UIManager.Instance.root.FindWidget("Collection Slot 1").FindWidget("Collection Amount");
+		Assert.Equal("0/3", shells.text);
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
 			ClickObject("Shell");
 			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 2 - i, 300));
+			Assert.True(RunUntil(() => shells.text == (i + 1) + "/3", 600));
 		}
 		Assert.True(RunUntil(() => TaskController.Instance.currentTask.Status == Task.StatusType.GoToNpc, 2400));
 		ClickObject("NPC_Sandy");
@@ -123,10 +131,50 @@ public class ZonesPeopleTests : IDisposable
 		// Her reward sequence: the reward screen with her thanks and the task's award.
 		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Thank you! These are lovely shells."), 600));
 		Assert.Contains("x15", GameHost.ScreenText());
+
+		// Its Accept (once the screen has come in) ends the sequence: the camera goes back to the
+		// player, the task is gone, the HUD and the player's hands are back, and Sandy, with no task
+		// left for the player, chats.
+		RunUntil(() => false, 90);
+		GameHost.Click("root uiwidget TaskReward_Layout/Button");
+		Assert.True(RunUntil(() => !RewardSequenceManager.Instance.isActive, 600));
+		Assert.True(RunUntil(() => !RewardSequenceAsyncManager.Instance.isActive, 600));
+		Assert.Null(TaskController.Instance.currentTask);
+		Assert.True(USHUDInterface.IsVisible);
+		Assert.False(PlayerController.ignoreInput);
+		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Lovely day at the bay"), 300));
 	}
 
 	[Fact]
-	public void ClickingBudOpensHisMenuWhoseReportIsSentOnceAndRefusedTheSecondTime()
+	public void ClickingSandyWhileHerTaskRunsShowsHerBubbleWhoseClickGivesTheCameraAndTheHandsBack()
+	{
+		GameHost.Click("ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		GameHost.Click("Accept");
+		Assert.True(RunUntil(() => TaskController.Instance.currentTask != null && UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
+
+		// Her answer for a task in progress, in her chat bubble, with the camera on her.
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskChatLayout") != null, 300));
+		Assert.True(PlayerController.ignoreInput);
+		GameHost.Click("Chat Scene");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskChatLayout") == null && !PlayerController.ignoreInput, 300));
+		Assert.True(CameraManager.Instance.activeCamera == Camera.main);
+		Vector3 start = PlayerController.Instance.transform.position;
+		mBoot.Type("stick left 0 -1 1");
+		Assert.True(Vector3.Distance(start, PlayerController.Instance.transform.position) > 0.5f);
+
+		// The job frame's close quits the task.
+		GameHost.Click("CloseBTN");
+		Assert.True(RunUntil(() => TaskController.Instance.currentTask == null, 300));
+	}
+
+	[Fact]
+	public void ClickingBudOpensHisMenuWhoseReportIsCancelledOrSentOnceAndRefusedTheSecondTime()
 	{
 		GameHost.Click("ZoneBtn");
 		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 1500));
@@ -137,6 +185,16 @@ public class ZonesPeopleTests : IDisposable
 		Assert.IsType<PlayerToPlayerRadialMenu>(RadialMenuManager.Instance.activeMenu);
 		Assert.Contains("[BlockUser]", GameHost.ScreenText());
 
+		// Cancel closes the report's window and its menu state.
+		GameHost.Click("BlockUser");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
+		Assert.True(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
+		GameHost.Click("root uiwidget Report_Layout/Cancel");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") == null, 300));
+		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
+
+		ClickObject("Bud");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
 		GameHost.Click("BlockUser");
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
 		Assert.Contains("Report Bud? Choose what happened:", GameHost.ScreenText());
@@ -147,6 +205,13 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Contains("We will investigate", GameHost.ScreenText());
 		GameHost.Click("OK");
 		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
+		// Yes closed the window and its menu state too: Sandy's task window opens at once.
+		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
+		Assert.True(RunUntil(() => Npc("Sandy") != null && Npc("Sandy").quest != null, 300));
+		ClickObject("NPC_Sandy");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		GameHost.Click("root uiwidget TaskV2_Layout/Close");
+		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
 
 		// A second report on the same player is the code's own refusal.
 		ClickObject("Bud");
@@ -182,7 +247,7 @@ public class ZonesPeopleTests : IDisposable
 	}
 
 	[Fact]
-	public void RelationshipsButtonListsTheNpcsWithTheirSkillsAndLevels()
+	public void RelationshipsButtonListsTheNpcsWithTheirSkillsAndLevelsAndAGoButtonTravelsToTheNpc()
 	{
 		GameHost.Click("RelationshipBtn");
 		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Sandy"), 300));
@@ -190,6 +255,20 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Contains("Sandy\nFishing\n2\n[GoBTN]", screen);
 		Assert.Contains("Mo\nGardening\n1\n[GoBTN]", screen);
 		Assert.True(USRelationshipPanel.Instance.PanelVisible);
+
+		// Once the panel has slid up, Sandy's Go closes it (its slide back down) and takes the player
+		// to her, in Spring Bay, where the map opens again.
+		UIWidget panel = UIManager.Instance.root.FindWidget("Relationships");
+		Assert.True(RunUntil(() => panel.region.rect.yMax <= panel.parent.region.rect.yMax - 100, 300));
+		GameHost.Click("Grid Item 2/GoBTN");
+		Assert.True(RunUntil(() => USRelationshipPanel.Instance == null, 300));
+		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.RPTracker));
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null, 1500));
+		Assert.True(Vector3.Distance(PlayerController.Instance.transform.position, Npc("Sandy").transform.position) < 4f);
+		GameHost.Click("MiniMapBtn");
+		Assert.True(RunUntil(() => ZoneMap.Instance.enabled, 300));
+		GameHost.Click("GreenDoneBTN");
+		Assert.True(RunUntil(() => !ZoneMap.Instance.enabled, 300));
 	}
 
 	private static NPCController Npc(string name)
