@@ -369,7 +369,7 @@ public class GiftingSvcManager : BaseCommunicationManager
 
     public void ExpiredGift(Notification msg)
     {
-        GameObject.Destroy(PlayerController.Instance.gameObject.GetComponent<AcceptGiftWindow>());
+        Destroy(PlayerController.Instance.gameObject.GetComponent<AcceptGiftWindow>());
     }
 
     #region Svc Call

@@ -1049,7 +1049,7 @@ public class House : ItemBehaviour
 		// Particle effect
 		if (mUpgradeObj != null)
 		{
-			GameObject upgradeFX = GameObject.Instantiate(mUpgradeObj, placeableObject.transform.position, Quaternion.identity) as GameObject;
+			GameObject upgradeFX = Instantiate(mUpgradeObj, placeableObject.transform.position, Quaternion.identity) as GameObject;
 			
 			if (upgradeFX != null)
 			{
@@ -1081,7 +1081,7 @@ public class House : ItemBehaviour
 	/// </summary>
 	private void ApplyNextStage(TimeLineAction action)
 	{
-		GameObject clone = GameObject.Instantiate(itemTemplate);
+		GameObject clone = Instantiate(itemTemplate);
 		Queue<GameObject> queue = new Queue<GameObject>();
 			
 		// collect the children first, destroying them while iterating the transform is unsafe
@@ -1096,7 +1096,7 @@ public class House : ItemBehaviour
 
 		while (queue.Count > 0)
 		{
-			GameObject.DestroyImmediate(queue.Dequeue());
+			DestroyImmediate(queue.Dequeue());
 		}
 		ChangeLayer(clone, RaycastLayer.Spawned);
 
@@ -1115,7 +1115,7 @@ public class House : ItemBehaviour
 		{
 			childTransform.parent = placeableObject.transform;
 		}
-		GameObject.Destroy(clone);
+		Destroy(clone);
 
 		//Reposition attachedItems
 		RepositionAttachedItems();

@@ -220,7 +220,7 @@ public class RewardSequenceObjectAnimateUI : RewardSequenceBaseObject
 	        }
 		}
 		
-		if (mAnimObject != null) GameObject.Destroy(mAnimObject);
+		if (mAnimObject != null) Destroy(mAnimObject);
 		mAnimObject = null;
 		
 		removeAnims(w);

@@ -216,7 +216,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
             // mResetTime is a 0..1 fraction; with mResetLength 1 it fills in one second of
             // deltaTime.
             mResetTime += deltaTime / mResetLength;
-            PlayerControllerCamera camControlCam = (PlayerControllerCamera)GameObject.FindObjectOfType(typeof(PlayerControllerCamera));
+            PlayerControllerCamera camControlCam = (PlayerControllerCamera)FindObjectOfType(typeof(PlayerControllerCamera));
             Camera[] array = RewardSequenceManager.Instance.package.GetComponentsInChildren<Camera>(true);
             Camera RScam = null;
             if (array.Length > 0)
@@ -232,7 +232,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
         }else if (mResetTime < 1)
         {
             mResetTime += deltaTime / mResetLength;
-            PlayerControllerCamera camControlCam = (PlayerControllerCamera)GameObject.FindObjectOfType(typeof(PlayerControllerCamera));
+            PlayerControllerCamera camControlCam = (PlayerControllerCamera)FindObjectOfType(typeof(PlayerControllerCamera));
             Camera[] array = RewardSequenceManager.Instance.package.GetComponentsInChildren<Camera>(true);
             Camera RScam = null;
             if (array.Length > 0)
@@ -242,7 +242,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
             RScam.transform.rotation.SetLookRotation(RScam.transform.position);
 
         }else{
-            PlayerControllerCamera camControlCam = (PlayerControllerCamera)GameObject.FindObjectOfType(typeof(PlayerControllerCamera));
+            PlayerControllerCamera camControlCam = (PlayerControllerCamera)FindObjectOfType(typeof(PlayerControllerCamera));
             Camera[] array = RewardSequenceManager.Instance.package.GetComponentsInChildren<Camera>(true);
             Camera RScam = null;
             if (array.Length > 0)
@@ -303,7 +303,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
             }
 			
 			if(mCamera != null && mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>() != null){
-				GameObject.Destroy(mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>());
+				Destroy(mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>());
 			}
         }
     }
@@ -322,7 +322,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
         } 
 		else{
 			if(mCamera != null && mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>() != null){
-				GameObject.Destroy(mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>());
+				Destroy(mCamera.gameObject.GetComponent<RewardSequenceMonoAnim>());
 			}
 			if(closed == false && mWaitToFinish == true){
             	End();

@@ -14,7 +14,7 @@ class UIBlendSubPicture : UISubPicture
 	
 	protected override void OnDestroy ()
 	{
-		Object.DestroyImmediate(UiShader);
+		DestroyImmediate(UiShader);
 		base.OnDestroy ();
 	}
 }

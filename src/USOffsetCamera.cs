@@ -42,7 +42,7 @@ public class USOffsetCamera : UIScript
         {
             // Any orbit target on the selected piece is removed, so that manual panning or
             // rotating is not overridden by it.
-            Object.Destroy(BuilderOptions.selectedMazePiece.GetComponent<OrbitCameraTarget>());
+            Destroy(BuilderOptions.selectedMazePiece.GetComponent<OrbitCameraTarget>());
         }
 		
         if( BuilderOptions.Instance.cameraControlMode == BuilderOptions.CameraControlMode.Pan )

@@ -13,10 +13,10 @@ public class USResetCamera : UIScript
             {
 
                 //destroy any builder movable object
-                BuilderMovableObject movableObject = Object.FindObjectOfType( typeof( BuilderMovableObject ) ) as BuilderMovableObject;
+                BuilderMovableObject movableObject = FindObjectOfType( typeof( BuilderMovableObject ) ) as BuilderMovableObject;
                 if ( movableObject != null )
                 {
-                    Object.Destroy( movableObject );
+                    Destroy( movableObject );
                 }
 
                 //clear radial menu wheelies

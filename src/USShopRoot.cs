@@ -583,7 +583,7 @@ public class USShopRoot : USMenuScreen
         
         if(mPreviewObj != null)
         {
-            Object.Destroy(mPreviewObj);
+            Destroy(mPreviewObj);
             mPreviewObj = null;
         }
         
@@ -597,7 +597,7 @@ public class USShopRoot : USMenuScreen
             // subcategory it is kept and dressed again.
             if(merchandise.FkSubCategoryId == null || mAvatarSubcategory != merchandise.FkSubCategoryId)
             {
-                Object.Destroy(mAvatar); //reset each pkg anim plays properly
+                Destroy(mAvatar); //reset each pkg anim plays properly
                 mAvatar = null;
             }
         }
@@ -629,7 +629,7 @@ public class USShopRoot : USMenuScreen
                 // Character models are used as they arrive. Any other downloaded asset is copied,
                 // so the preview can later destroy its copy without touching the asset it came
                 // from.
-                mPreviewObj = Object.Instantiate(loadedGameObject) as GameObject; //must instantiate so that system doesnt have two pointers
+                mPreviewObj = Instantiate(loadedGameObject) as GameObject; //must instantiate so that system doesnt have two pointers
                                                                            //to same object
             }
             mPreviewObj.name = "Merchandise Preview";
@@ -672,7 +672,7 @@ public class USShopRoot : USMenuScreen
                             if(currAvatar.gsfPlayerAvatar.oid.ToLong() == ClientManager.Instance.player.activePlayerAvatar.oid.ToLong())
                             //activePlayerAvatar is cached "always" on first avatar actually spawned
                             {
-                                mAvatar = Object.Instantiate(currAvatar.avatarGameObj) as GameObject;
+                                mAvatar = Instantiate(currAvatar.avatarGameObj) as GameObject;
                                 break;
                             }
                         }
@@ -681,7 +681,7 @@ public class USShopRoot : USMenuScreen
                             Animation anim = PlayerController.Instance.gameObject.GetComponentInChildren<Animation>();
                             if(anim != null)
                             {
-                                mAvatar = Object.Instantiate(anim.gameObject) as GameObject; //gets only player as object
+                                mAvatar = Instantiate(anim.gameObject) as GameObject; //gets only player as object
                             }
                         }
                         // If neither the active avatar nor the player's Animation object was
@@ -1107,7 +1107,7 @@ public class USShopRoot : USMenuScreen
         // checks below cover objects made while no root existed.
         if (_mMerchPreview != null)
         {
-            Object.Destroy(_mMerchPreview);
+            Destroy(_mMerchPreview);
             _mMerchPreview = null;
             mPreviewObj = null;
             mPreviewCamera = null;
@@ -1116,17 +1116,17 @@ public class USShopRoot : USMenuScreen
         }
         if (mPreviewObj != null)
         {
-            Object.Destroy(mPreviewObj);
+            Destroy(mPreviewObj);
             mPreviewObj = null;
         }
         if (mPreviewCamera != null)
         {
-            Object.Destroy(mPreviewCamera);
+            Destroy(mPreviewCamera);
             mPreviewCamera = null;
         }
         if (mPreviewLighting != null)
         {
-            Object.Destroy(mPreviewLighting);
+            Destroy(mPreviewLighting);
             mPreviewLighting = null;
         }
 
@@ -1153,7 +1153,7 @@ public class USShopRoot : USMenuScreen
 
         UIRenderTexture _mPreviewTexture = owner.FindWidget ("Merchandise Preview") as UIRenderTexture;
         if (_mPreviewTexture != null && _mPreviewTexture.texture != null) {
-            Object.Destroy (_mPreviewTexture.texture);
+            Destroy (_mPreviewTexture.texture);
             _mPreviewTexture.texture = null;
         }
         
