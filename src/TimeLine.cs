@@ -52,11 +52,6 @@ public class TimeLine
         _timer.Initialize(Tick, _timeStep, -1);
     }
 
-    public void Add(float time, CallbackDelegate<TimeLineAction> onExec)
-    {
-        Add(time, new TimeLineAction(onExec));
-    }
-
     public void Add(float time, TimeLineAction action)
     {
         if (action == null)
