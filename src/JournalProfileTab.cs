@@ -849,7 +849,7 @@ internal class JournalProfileTab : JournalTab
             // The switch button is disabled with the text "Active" for the avatar already active.
             // For any other avatar it reads "Make Active".
             bool isActiveAvatar = ClientManager.Instance.player.activePlayerAvatar.oid == pInfo.avatar.oid;
-            switchAvatar.SetState(isActiveAvatar ? (uint)UIButton.State.Enabled : (uint)UIButton.State.Enabled, !isActiveAvatar);
+            switchAvatar.SetState((uint)UIButton.State.Enabled, !isActiveAvatar);
             UITextArea switchText = mRootWidget.FindWidget(Layout.SwitchAvatarText) as UITextArea;
             if (switchText != null)
             {
