@@ -83,7 +83,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
     public void GetStoreId(GSFOID ZoneId, GSFOID npcId )
     {
         UserServiceCall(
-            GameSVCS.LIST_STORES,
+            (byte)GameSVCS.LIST_STORES,
             new GSFListStoresSvc.GSFRequest(
                 ZoneId,
                 npcId
@@ -413,7 +413,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         // empties it again.
         if (null == mLstCategory || mLstCategory.Count == 0)
         {
-            UserServiceCall(GameSVCS.LIST_STORE_THEMES,
+            UserServiceCall((byte)GameSVCS.LIST_STORE_THEMES,
                 new GSFGetStoreThemesSvc.GSFRequest(WORLD_SHOP_STORE_ID),
                 new GSFSession.CallResponseHandler(this.ListStoreCategoriesResponseHandler),
                 new GSFSession.CallErrorHandler(this.ErrorHandler)
@@ -1239,7 +1239,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         // and the callback is never invoked.
         if (lstItems.Count > 0 && pProduct.IsBuyBack)
         {
-            UserServiceCall(GameSVCS.PURCHASE_ITEMS,
+            UserServiceCall((byte)GameSVCS.PURCHASE_ITEMS,
                         new GSFPurchaseItemsSvc.GSFRequest(WORLD_SHOP_STORE_ID, lstItems),
                         new GSFSession.CallResponseHandler(this.ProductItemTransactionResponseHandler),
                         new GSFSession.CallErrorHandler(this.SellErrorHandler));
@@ -1304,7 +1304,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         // invoked.
         if (pProduct.ProductId != null)
         {
-            UserServiceCall(GameSVCS.PURCHASE_ITEMS,
+            UserServiceCall((byte)GameSVCS.PURCHASE_ITEMS,
                         new GSFPurchaseItemsSvc.GSFRequest(WORLD_SHOP_STORE_ID, lstItems),
                         new GSFSession.CallResponseHandler(this.ProductItemTransactionResponseHandler),
                         new GSFSession.CallErrorHandler(this.ErrorHandler));
@@ -1373,7 +1373,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
                     AvatarManager.Instance.AddAvatar(avatar, null);
                     AvatarManager.Instance.LoadAvatarAssets(avatar, AvatarAssetsHandler, null);
                     if (mAvatarName != null)
-                        UserServiceCall(GameSVCS.SET_AVATAR_NAME,
+                        UserServiceCall((byte)GameSVCS.SET_AVATAR_NAME,
                             new GSFUpdateAvatarNameSvc.GSFRequest(mAvatarName, avatar.oid),
                             null,
                             new GSFSession.CallErrorHandler(this.ErrorHandler), 0);
