@@ -794,8 +794,7 @@ public class MicroGameBehaviour : MonoBehaviour {
     }
     
     virtual protected bool OnMiss() {
-        // A game that allows no errors has no penalty markers.
-        int penaltyWidgetCount = mPenaltyImages == null ? 0 : mPenaltyImages.Count;
+        int penaltyWidgetCount = mPenaltyImages.Count;
         // With mErrorsAllowed 0, the first miss already returns true, meaning defeat.
         if (penaltyWidgetCount >= ++errorsEarned) {
             UIWidget penaltyWidget = mPenaltyImages[errorsEarned - 1];
