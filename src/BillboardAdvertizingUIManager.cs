@@ -29,24 +29,30 @@ public class BillboardAdvertizingUIManager
 	private EventDelegate mCloseEvent	= null;
 	private EventDelegate mSubscribeEvent	= null;
 
-	public static BillboardAdvertizingUIManager Instance {
-		get {
-			if (mInstance == null) {
+	public static BillboardAdvertizingUIManager Instance
+	{
+		get
+		{
+			if (mInstance == null)
+			{
 				mInstance = new BillboardAdvertizingUIManager();
 			}
 			return mInstance;
 		}
 	}
 
-	public bool visible {
-		get {
+	public bool visible
+	{
+		get
+		{
 			return mVisible;
 		}
 	}
 
 	public static void CleanUp()
 	{
-		if (mInstance != null) {
+		if (mInstance != null)
+		{
 			mInstance.Close();
 			mInstance = null;
 		}
@@ -62,15 +68,19 @@ public class BillboardAdvertizingUIManager
 		mBanner = banner;
 		mSource = source;
 		mVisible = true;
-		if (banner == Banner.LevelUp.ToString()) {
+		if (banner == Banner.LevelUp.ToString())
+		{
 			FreePlayModeManager.Instance.RewardBillBoardShown = true;
 		}
 		BIManager.Instance.SendGoogleAnalytics("/billboard/" + banner + "/" + source);
 
 		UIWidget layout = UIManager.Instance.root.FindWidget(cLayoutRoot);
-		if (layout != null) {
+		if (layout != null)
+		{
 			OnLayoutReady(layout);
-		} else {
+		}
+		else
+		{
 			DownloadManager.LoadAsset(cLayout, OnLayoutLoaded, typeof(TreeNode));
 		}
 	}
@@ -78,17 +88,21 @@ public class BillboardAdvertizingUIManager
 	public void Close()
 	{
 		mVisible = false;
-		if (mCloseEvent != null) {
+		if (mCloseEvent != null)
+		{
 			EventReceiver.UnregisterEvent(mCloseEvent);
 			mCloseEvent = null;
 		}
-		if (mSubscribeEvent != null) {
+		if (mSubscribeEvent != null)
+		{
 			EventReceiver.UnregisterEvent(mSubscribeEvent);
 			mSubscribeEvent = null;
 		}
-		if (UIManager.Instance != null && UIManager.Instance.root != null) {
+		if (UIManager.Instance != null && UIManager.Instance.root != null)
+		{
 			UIWidget layout = UIManager.Instance.root.FindWidget(cLayoutRoot);
-			if (layout != null) {
+			if (layout != null)
+			{
 				layout.visible = false;
 			}
 		}
@@ -96,12 +110,14 @@ public class BillboardAdvertizingUIManager
 
 	private void OnLayoutLoaded(string path, object node, object param)
 	{
-		if (node == null || !mVisible) {
+		if (node == null || !mVisible)
+		{
 			return;
 		}
 		UIManager.Instance.SerializeFrom(node as TreeNode);
 		UIWidget layout = UIManager.Instance.root.FindWidget(cLayoutRoot);
-		if (layout != null) {
+		if (layout != null)
+		{
 			OnLayoutReady(layout);
 		}
 	}
@@ -112,20 +128,25 @@ public class BillboardAdvertizingUIManager
 	private void OnLayoutReady(UIWidget layout)
 	{
 		layout.visible = true;
-		if (layout.children != null) {
-			foreach (UIWidget child in layout.children) {
-				if (System.Enum.IsDefined(typeof(Banner), child.name)) {
+		if (layout.children != null)
+		{
+			foreach (UIWidget child in layout.children)
+			{
+				if (System.Enum.IsDefined(typeof(Banner), child.name))
+				{
 					child.visible = child.name == mBanner;
 				}
 			}
 		}
-		if (mCloseEvent == null) {
+		if (mCloseEvent == null)
+		{
 			mCloseEvent = new EventDelegate();
 			mCloseEvent.eventName = "CloseEstore: Click";
 			mCloseEvent.callback = OnClose;
 			EventReceiver.RegisterEvent(mCloseEvent);
 		}
-		if (mSubscribeEvent == null) {
+		if (mSubscribeEvent == null)
+		{
 			mSubscribeEvent = new EventDelegate();
 			mSubscribeEvent.eventName = "Subscribe: Click";
 			mSubscribeEvent.callback = OnSubscribe;

@@ -75,13 +75,16 @@ public class BuildingManager
 	public void LoadBuildings()
 	{
 		GSFZoneInstance zone = ZoneManager.Instance.currentZone;
-		if (zone == null || zone.zone == null || zone.zone.buildings == null || zone.zone.buildings.Count == 0) {
+		if (zone == null || zone.zone == null || zone.zone.buildings == null || zone.zone.buildings.Count == 0)
+		{
 			NotificationService<bool>.Notify("BuildingsLoaded", true);
 			return;
 		}
-		foreach (GSFBuilding data in zone.zone.buildings) {
+		foreach (GSFBuilding data in zone.zone.buildings)
+		{
 			Building building = GetBuilding(data);
-			if (building.completionAssets.Count > 0) {
+			if (building.completionAssets.Count > 0)
+			{
 				Enqueue(building);
 			}
 		}
@@ -94,7 +97,8 @@ public class BuildingManager
 	public void LoadSpecifiedBuilding(GSFOID oid, long stage)
 	{
 		Building building;
-		if (!buildings.TryGetValue(oid, out building) || !building.completionAssets.ContainsKey(stage)) {
+		if (!buildings.TryGetValue(oid, out building) || !building.completionAssets.ContainsKey(stage))
+		{
 			NotificationService<bool>.Notify("BuildingsLoaded", true);
 			return;
 		}
@@ -108,8 +112,10 @@ public class BuildingManager
 	/// </summary>
 	public void StartFadeOut()
 	{
-		foreach (GameObject model in mOldModels) {
-			if (model != null) {
+		foreach (GameObject model in mOldModels)
+		{
+			if (model != null)
+			{
 				UnityEngine.Object.Destroy(model);
 			}
 		}
@@ -121,20 +127,24 @@ public class BuildingManager
 	/// </summary>
 	public void LoadNextBuilding()
 	{
-		if (mLoadQueue.Count == 0) {
+		if (mLoadQueue.Count == 0)
+		{
 			mLoading = false;
 			NotificationService<bool>.Notify("BuildingsLoaded", true);
 			return;
 		}
 		Building building = mLoadQueue.Dequeue();
 		building.last = mLoadQueue.Count == 0;
-		if (building.buildingContainer == null) {
+		if (building.buildingContainer == null)
+		{
 			building.buildingContainer = new GameObject("Building_" + building.building.oid.ToLong());
-			if (building.building.position != null) {
+			if (building.building.position != null)
+			{
 				building.buildingContainer.transform.position = AffinityConversion.ToUnityVector3(building.building.position);
 			}
 		}
-		if (building.buildingModel != null) {
+		if (building.buildingModel != null)
+		{
 			mOldModels.Add(building.buildingModel);
 			building.buildingModel = null;
 		}
@@ -147,7 +157,8 @@ public class BuildingManager
 
 	private void StartLoading()
 	{
-		if (!mLoading) {
+		if (!mLoading)
+		{
 			mLoading = true;
 			LoadNextBuilding();
 		}
@@ -155,7 +166,8 @@ public class BuildingManager
 
 	private void Enqueue(Building building)
 	{
-		if (!mLoadQueue.Contains(building)) {
+		if (!mLoadQueue.Contains(building))
+		{
 			mLoadQueue.Enqueue(building);
 		}
 	}
@@ -166,8 +178,10 @@ public class BuildingManager
 	/// </summary>
 	private Building GetBuilding(GSFBuilding data)
 	{
-		foreach (Building known in buildings.Values) {
-			if (known.building.oid.ToLong() == data.oid.ToLong()) {
+		foreach (Building known in buildings.Values)
+		{
+			if (known.building.oid.ToLong() == data.oid.ToLong())
+			{
 				known.building = data;
 				return known;
 			}
@@ -175,20 +189,25 @@ public class BuildingManager
 		Building building = new Building();
 		building.building = data;
 		List<GSFAsset> assets;
-		if (data.assetMap != null && data.assetMap.TryGetValue(cStageAssets, out assets)) {
-			for (int i = 0; i < assets.Count; ++i) {
+		if (data.assetMap != null && data.assetMap.TryGetValue(cStageAssets, out assets))
+		{
+			for (int i = 0; i < assets.Count; ++i)
+			{
 				long key;
-				if (!long.TryParse(assets[i].groupName, out key)) {
+				if (!long.TryParse(assets[i].groupName, out key))
+				{
 					key = i;
 				}
 				building.completionAssets[key] = assets[i];
 			}
 		}
-		foreach (long key in building.completionAssets.Keys) {
+		foreach (long key in building.completionAssets.Keys)
+		{
 			building.completionAmount = key;
 			break;
 		}
-		if (data.assetMap != null && data.assetMap.TryGetValue("Text", out assets) && assets.Count > 0) {
+		if (data.assetMap != null && data.assetMap.TryGetValue("Text", out assets) && assets.Count > 0)
+		{
 			DownloadManager.LoadAsset(assets[0], OnTextLoaded, typeof(TreeNode), building, false);
 		}
 		buildings[data.oid] = building;
@@ -199,12 +218,16 @@ public class BuildingManager
 	{
 		Building building = param as Building;
 		TreeNode root = node as TreeNode;
-		if (building == null || root == null || root.children == null) {
+		if (building == null || root == null || root.children == null)
+		{
 			return;
 		}
-		foreach (TreeNode child in root.children) {
-			foreach (BuildingJsonEntities entity in Enum.GetValues(typeof(BuildingJsonEntities))) {
-				if (child.TagIs(entity.ToString())) {
+		foreach (TreeNode child in root.children)
+		{
+			foreach (BuildingJsonEntities entity in Enum.GetValues(typeof(BuildingJsonEntities)))
+			{
+				if (child.TagIs(entity.ToString()))
+				{
 					building.UIEntities[entity] = child.AsString();
 				}
 			}

@@ -38,29 +38,38 @@ public class DressAvatarManager : BaseCommunicationManager
 	/// </summary>
 	public int originalAvatar						= 0;
 
-	public Dictionary<GSFOID, ItemType> SlotKeys {
-		get {
+	public Dictionary<GSFOID, ItemType> SlotKeys
+	{
+		get
+		{
 			return mSlotKeys;
 		}
 	}
 
-	public Dictionary<ItemType, GSFOID> SlotOIDs {
-		get {
+	public Dictionary<ItemType, GSFOID> SlotOIDs
+	{
+		get
+		{
 			return mSlotOIDs;
 		}
 	}
 
-	public Outfit CurrentAttire {
-		get {
+	public Outfit CurrentAttire
+	{
+		get
+		{
 			return mCurrentAttire;
 		}
-		set {
+		set
+		{
 			mCurrentAttire = value;
 		}
 	}
 
-	public Switcher AvatarSwitcher {
-		get {
+	public Switcher AvatarSwitcher
+	{
+		get
+		{
 			return mSwitcher;
 		}
 	}
@@ -85,7 +94,8 @@ public class DressAvatarManager : BaseCommunicationManager
 	/// </summary>
 	public void LoadSlotIds(bool isDirty)
 	{
-		if (mSlotsLoaded && !isDirty) {
+		if (mSlotsLoaded && !isDirty)
+		{
 			NotificationService<bool>.Notify("AvatarSlotsEvent", true);
 			return;
 		}
@@ -97,8 +107,10 @@ public class DressAvatarManager : BaseCommunicationManager
 		GSFGetSlotsSvc.GSFResponse resp = (GSFGetSlotsSvc.GSFResponse)response.Body;
 		mSlotKeys.Clear();
 		mSlotOIDs.Clear();
-		if (resp.slots != null) {
-			for (int i = 0; i < resp.slots.Count && i < mSlotOrder.Length; ++i) {
+		if (resp.slots != null)
+		{
+			for (int i = 0; i < resp.slots.Count && i < mSlotOrder.Length; ++i)
+			{
 				mSlotKeys[resp.slots[i].oid] = mSlotOrder[i];
 				mSlotOIDs[mSlotOrder[i]] = resp.slots[i].oid;
 			}
@@ -120,7 +132,8 @@ public class DressAvatarManager : BaseCommunicationManager
 	{
 		GSFPlayer player = ClientManager.Instance.player;
 		GSFPlayerAvatar avatar = player != null ? player.activePlayerAvatar : null;
-		if (avatar == null || avatar.playerAvatarOutfitId == null) {
+		if (avatar == null || avatar.playerAvatarOutfitId == null)
+		{
 			mCurrentAttire = new Outfit();
 			mCurrentAttire.Init();
 			NotificationService<Outfit>.Notify("CurrentOutfitItemEvent", mCurrentAttire);
@@ -139,8 +152,10 @@ public class DressAvatarManager : BaseCommunicationManager
 		GSFGetOutfitItemsSvc.GSFResponse resp = (GSFGetOutfitItemsSvc.GSFResponse)response.Body;
 		Outfit outfit = new Outfit();
 		outfit.Init();
-		if (resp.outfitItems != null) {
-			foreach (GSFPlayerItem item in resp.outfitItems) {
+		if (resp.outfitItems != null)
+		{
+			foreach (GSFPlayerItem item in resp.outfitItems)
+			{
 				outfit.SetClothing(item.slotId, item);
 			}
 		}
@@ -177,14 +192,19 @@ public class DressAvatarManager : BaseCommunicationManager
 
 	public void DressAttire(GameObject avatar, Dictionary<GSFOID, GSFPlayerItem> clothes, bool overwrite, GSFOID playerId)
 	{
-		if (avatar == null || clothes == null) {
+		if (avatar == null || clothes == null)
+		{
 			return;
 		}
 		List<GSFPlayerItem> items = new List<GSFPlayerItem>();
-		foreach (KeyValuePair<GSFOID, GSFPlayerItem> pair in clothes) {
-			if (pair.Value != null) {
+		foreach (KeyValuePair<GSFOID, GSFPlayerItem> pair in clothes)
+		{
+			if (pair.Value != null)
+			{
 				items.Add(pair.Value);
-			} else if (overwrite && pair.Key != null && mSlotKeys.ContainsKey(pair.Key)) {
+			}
+			else if (overwrite && pair.Key != null && mSlotKeys.ContainsKey(pair.Key))
+			{
 				RemoveDressedItem(mSlotKeys[pair.Key], avatar);
 			}
 		}
@@ -198,17 +218,21 @@ public class DressAvatarManager : BaseCommunicationManager
 
 	public void DressAttire(GameObject avatar, List<GSFPlayerItem> items, bool overwrite, GSFOID playerId)
 	{
-		if (avatar == null || items == null) {
+		if (avatar == null || items == null)
+		{
 			return;
 		}
-		foreach (GSFPlayerItem item in items) {
-			if (item == null || item.prefab == null) {
+		foreach (GSFPlayerItem item in items)
+		{
+			if (item == null || item.prefab == null)
+			{
 				continue;
 			}
 			DownloadManager.LoadAsset(item.prefab, delegate(string path, object obj, object param) {
 				GameObject model = obj as GameObject;
 				// The avatar may be gone by the time the model arrives.
-				if (model != null && avatar != null) {
+				if (model != null && avatar != null)
+				{
 					DressUpItem(model, avatar);
 				}
 			}, typeof(GameObject), null, true, false);
@@ -220,17 +244,23 @@ public class DressAvatarManager : BaseCommunicationManager
 	/// </summary>
 	public void UnloadAttire(GameObject avatar, bool destroy)
 	{
-		if (avatar == null) {
+		if (avatar == null)
+		{
 			return;
 		}
-		foreach (AvatarSlot slot in avatar.GetComponentsInChildren<AvatarSlot>(true)) {
-			if (slot.isBase) {
+		foreach (AvatarSlot slot in avatar.GetComponentsInChildren<AvatarSlot>(true))
+		{
+			if (slot.isBase)
+			{
 				continue;
 			}
 			slot.transform.parent = null;
-			if (destroy) {
+			if (destroy)
+			{
 				GameObject.Destroy(slot.gameObject);
-			} else {
+			}
+			else
+			{
 				slot.gameObject.SetActive(false);
 			}
 		}
@@ -243,21 +273,25 @@ public class DressAvatarManager : BaseCommunicationManager
 	/// </summary>
 	public void DressUpItem(GameObject item, GameObject avatar, bool firstAttachment = false)
 	{
-		if (item == null || avatar == null) {
+		if (item == null || avatar == null)
+		{
 			return;
 		}
 		AvatarSlot[] slots = item.GetComponentsInChildren<AvatarSlot>(true);
 		AvatarSlot slot = slots.Length > 0 ? slots[0] : null;
-		if (slot == null) {
+		if (slot == null)
+		{
 			Debugger.LogError("Dress item " + item.name + " has no AvatarSlot");
 			return;
 		}
 		GameObject worn = GetDressItem(slot.category, avatar);
-		if (worn != null && worn != slot.gameObject) {
+		if (worn != null && worn != slot.gameObject)
+		{
 			RemoveDressedItem(slot.category, avatar);
 		}
 		Transform mount = AvatarManager.FindTransformInChildren(avatar.transform, slot.mountPoint.ToString());
-		if (mount == null) {
+		if (mount == null)
+		{
 			mount = avatar.transform;
 		}
 		slot.gameObject.SetActive(true);
@@ -271,11 +305,14 @@ public class DressAvatarManager : BaseCommunicationManager
 	/// </summary>
 	public GameObject GetDressItem(ItemType category, GameObject avatar)
 	{
-		if (avatar == null) {
+		if (avatar == null)
+		{
 			return null;
 		}
-		foreach (AvatarSlot slot in avatar.GetComponentsInChildren<AvatarSlot>(true)) {
-			if (!slot.isBase && slot.category == category) {
+		foreach (AvatarSlot slot in avatar.GetComponentsInChildren<AvatarSlot>(true))
+		{
+			if (!slot.isBase && slot.category == category)
+			{
 				return slot.gameObject;
 			}
 		}
@@ -285,7 +322,8 @@ public class DressAvatarManager : BaseCommunicationManager
 	public void RemoveDressedItem(ItemType category, GameObject avatar)
 	{
 		GameObject worn = GetDressItem(category, avatar);
-		while (worn != null) {
+		while (worn != null)
+		{
 			worn.transform.parent = null;
 			GameObject.Destroy(worn);
 			worn = GetDressItem(category, avatar);
@@ -299,7 +337,8 @@ public class DressAvatarManager : BaseCommunicationManager
 	public void Setup(SetupCallback callback)
 	{
 		originalAvatar = AvatarManager.Instance.FindGSFPlayerAvatarIndex(ClientManager.Instance.player.activePlayerAvatar.oid);
-		if (originalAvatar < 0) {
+		if (originalAvatar < 0)
+		{
 			originalAvatar = 0;
 		}
 		mSwitcher.Load(originalAvatar, callback);
@@ -320,21 +359,28 @@ public class DressAvatarManager : BaseCommunicationManager
 		private int mCurrentAvatar			= 0;
 		private bool mCheering				= false;
 
-		public List<AvatarAssets> Avatars {
-			get {
+		public List<AvatarAssets> Avatars
+		{
+			get
+			{
 				return mAvatars;
 			}
 		}
 
-		public int CurrentAvatar {
-			get {
+		public int CurrentAvatar
+		{
+			get
+			{
 				return mCurrentAvatar;
 			}
 		}
 
-		public AvatarAssets currAvatarAssets {
-			get {
-				if (mAvatars == null || mCurrentAvatar < 0 || mCurrentAvatar >= mAvatars.Count) {
+		public AvatarAssets currAvatarAssets
+		{
+			get
+			{
+				if (mAvatars == null || mCurrentAvatar < 0 || mCurrentAvatar >= mAvatars.Count)
+				{
 					return null;
 				}
 				return mAvatars[mCurrentAvatar];
@@ -347,15 +393,18 @@ public class DressAvatarManager : BaseCommunicationManager
 			int last = AvatarManager.Instance.NumPlayerAvatars - 1;
 			AvatarManager.Instance.GetAvatarAssetsInRange(delegate(List<AvatarAssets> avatars, object param) {
 				mAvatars = avatars;
-				if (mCurrentAvatar >= mAvatars.Count) {
+				if (mCurrentAvatar >= mAvatars.Count)
+				{
 					mCurrentAvatar = 0;
 				}
 				ShowCurrent();
 				AvatarAssets assets = currAvatarAssets;
-				if (assets != null && assets.currentlyWorn != null) {
+				if (assets != null && assets.currentlyWorn != null)
+				{
 					Instance.CurrentAttire = assets.currentlyWorn;
 				}
-				if (callback != null) {
+				if (callback != null)
+				{
 					callback();
 				}
 			}, 0, last, null);
@@ -369,12 +418,14 @@ public class DressAvatarManager : BaseCommunicationManager
 
 		public void AddAvatars(int count)
 		{
-			if (mAvatars == null || count <= 0) {
+			if (mAvatars == null || count <= 0)
+			{
 				return;
 			}
 			int start = mAvatars.Count;
 			AvatarManager.Instance.GetAvatarAssetsInRange(delegate(List<AvatarAssets> avatars, object param) {
-				if (mAvatars != null) {
+				if (mAvatars != null)
+				{
 					mAvatars.AddRange(avatars);
 					ShowCurrent();
 				}
@@ -405,25 +456,30 @@ public class DressAvatarManager : BaseCommunicationManager
 			ShowCurrent();
 			mAvatars = null;
 			mCheering = false;
-			if (USDressingArea.dressingDock != null) {
+			if (USDressingArea.dressingDock != null)
+			{
 				USDressingArea.DestroyDressingArea();
 			}
 		}
 
 		private void Step(int direction)
 		{
-			if (mAvatars == null || mAvatars.Count < 2 || mCheering) {
+			if (mAvatars == null || mAvatars.Count < 2 || mCheering)
+			{
 				return;
 			}
 			mCurrentAvatar = (mCurrentAvatar + direction + mAvatars.Count) % mAvatars.Count;
 			ShowCurrent();
 			AvatarAssets assets = currAvatarAssets;
-			if (assets != null) {
+			if (assets != null)
+			{
 				ClientManager.Instance.player.activePlayerAvatar = assets.gsfPlayerAvatar;
-				if (assets.currentlyWorn != null) {
+				if (assets.currentlyWorn != null)
+				{
 					Instance.CurrentAttire = assets.currentlyWorn;
 				}
-				if (assets.avatarGameObj != null && assets.avatarGameObj.GetComponent<AvatarChosenAnim>() == null) {
+				if (assets.avatarGameObj != null && assets.avatarGameObj.GetComponent<AvatarChosenAnim>() == null)
+				{
 					mCheering = true;
 					assets.avatarGameObj.AddComponent<AvatarChosenAnim>();
 				}
@@ -432,17 +488,21 @@ public class DressAvatarManager : BaseCommunicationManager
 
 		private void ShowCurrent()
 		{
-			if (mAvatars == null) {
+			if (mAvatars == null)
+			{
 				return;
 			}
 			// The cached avatars are kept inactive part by part (AvatarManager.InitAvatarGameObject).
-			for (int i = 0; i < mAvatars.Count; ++i) {
-				if (mAvatars[i] != null && mAvatars[i].avatarGameObj != null) {
+			for (int i = 0; i < mAvatars.Count; ++i)
+			{
+				if (mAvatars[i] != null && mAvatars[i].avatarGameObj != null)
+				{
 					mAvatars[i].avatarGameObj.SetActiveRecursively(i == mCurrentAvatar);
 				}
 			}
 			AvatarAssets assets = currAvatarAssets;
-			if (assets != null && assets.avatarGameObj != null) {
+			if (assets != null && assets.avatarGameObj != null)
+			{
 				AvatarManager.Instance.activeAvatarObject = assets.avatarGameObj;
 			}
 		}

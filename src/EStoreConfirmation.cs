@@ -13,7 +13,8 @@ public class EStoreConfirmation
 
 	public static void LoadeStoreCoins(string path, object node, object param)
 	{
-		if (node == null) {
+		if (node == null)
+		{
 			Debugger.LogError("Failed to load " + path);
 			return;
 		}
@@ -40,18 +41,21 @@ public class EStoreConfirmation
 	{
 		Unregister();
 		UIWidget layout = UIManager.Instance.root.FindWidget(cLayoutRoot);
-		if (layout != null) {
+		if (layout != null)
+		{
 			layout.DestroySelf();
 		}
 	}
 
 	private static void Unregister()
 	{
-		if (mBuyEvent != null) {
+		if (mBuyEvent != null)
+		{
 			EventReceiver.UnregisterEvent(mBuyEvent);
 			mBuyEvent = null;
 		}
-		if (mCloseEvent != null) {
+		if (mCloseEvent != null)
+		{
 			EventReceiver.UnregisterEvent(mCloseEvent);
 			mCloseEvent = null;
 		}

@@ -15,14 +15,18 @@ public class EStoreLaunchUIManager
 	public void Start(string bumper, string source, string item)
 	{
 		BIManager.Instance.SendGoogleAnalytics("/estore_launch/" + source + (string.IsNullOrEmpty(item) ? string.Empty : "/" + item));
-		if (GameSettings.host == Host.steam || GameSettings.host == Host.facebook || GameSettings.host == Host.google || GameSettings.host == Host.apple) {
+		if (GameSettings.host == Host.steam || GameSettings.host == Host.facebook || GameSettings.host == Host.google || GameSettings.host == Host.apple)
+		{
 			SteamStoreManager.Instance.OpenStore(SteamStoreUIManager.StoreType.Subscription, bumper, source);
 			return;
 		}
 		string url = GameSettings.GetUrl("Subscribe");
-		if (!string.IsNullOrEmpty(url)) {
+		if (!string.IsNullOrEmpty(url))
+		{
 			GameSettings.OpenUrl(url);
-		} else {
+		}
+		else
+		{
 			Debugger.LogError("No subscription page configured");
 		}
 	}

@@ -27,11 +27,14 @@ public class OptionsLoader : BaseCommunicationManager
 
 		private GameOptions mGameOptions = new GameOptions();
 
-		public GameOptions AllGameOptions {
-			get {
+		public GameOptions AllGameOptions
+		{
+			get
+			{
 				return mGameOptions;
 			}
-			set {
+			set
+			{
 				mGameOptions = value;
 			}
 		}
@@ -64,10 +67,13 @@ public class OptionsLoader : BaseCommunicationManager
 	public void GetGameOptions(GSFPlayerInfoTO playerInfo)
 	{
 		GetOfflineGameOptions(playerInfo.playerName);
-		if (playerInfo.playerSettings != null) {
-			foreach (GSFPlayerSetting setting in playerInfo.playerSettings) {
+		if (playerInfo.playerSettings != null)
+		{
+			foreach (GSFPlayerSetting setting in playerInfo.playerSettings)
+			{
 				int value;
-				if (setting.settingName != null && int.TryParse(setting.value, out value)) {
+				if (setting.settingName != null && int.TryParse(setting.value, out value))
+				{
 					SetValue(options.AllGameOptions, setting.settingName, value);
 				}
 			}
@@ -83,9 +89,11 @@ public class OptionsLoader : BaseCommunicationManager
 	{
 		mUserName = userName != null ? userName : string.Empty;
 		Options loaded = new Options();
-		foreach (string name in mNames) {
+		foreach (string name in mNames)
+		{
 			string key = PREFS_PREFIX + mUserName + "." + name;
-			if (PlayerPrefs.HasKey(key)) {
+			if (PlayerPrefs.HasKey(key))
+			{
 				SetValue(loaded.AllGameOptions, name, PlayerPrefs.GetInt(key));
 			}
 		}
@@ -98,12 +106,15 @@ public class OptionsLoader : BaseCommunicationManager
 	/// </summary>
 	public void GetOfflineResolutionInfo()
 	{
-		if (options == null) {
+		if (options == null)
+		{
 			options = new Options();
 		}
-		foreach (string name in new string[] { "isFullScreen", "resWidth", "resHeight", "playerNames" }) {
+		foreach (string name in new string[] { "isFullScreen", "resWidth", "resHeight", "playerNames" })
+		{
 			string key = PREFS_PREFIX + RESOLUTION_USER + "." + name;
-			if (PlayerPrefs.HasKey(key)) {
+			if (PlayerPrefs.HasKey(key))
+			{
 				SetValue(options.AllGameOptions, name, PlayerPrefs.GetInt(key));
 			}
 		}
@@ -115,17 +126,21 @@ public class OptionsLoader : BaseCommunicationManager
 	/// </summary>
 	public void Save()
 	{
-		if (options == null || !saveOptions) {
+		if (options == null || !saveOptions)
+		{
 			return;
 		}
 		Options.GameOptions game = options.AllGameOptions;
-		foreach (string name in mNames) {
+		foreach (string name in mNames)
+		{
 			int value = GetValue(game, name);
 			PlayerPrefs.SetInt(PREFS_PREFIX + mUserName + "." + name, value);
-			if (name != "sfx" && name != "music" && name != "dialogue") {
+			if (name != "sfx" && name != "music" && name != "dialogue")
+			{
 				PlayerPrefs.SetInt(PREFS_PREFIX + RESOLUTION_USER + "." + name, value);
 			}
-			if (GameSettings.isLoggedIn && ClientManager.Instance.session != null) {
+			if (GameSettings.isLoggedIn && ClientManager.Instance.session != null)
+			{
 				UserServiceCall(GSFUserMessageTypes.SAVE_PLAYER_SETTINGS, new GSFSavePlayerSettingsSvc.GSFRequest(name, value.ToString()), null, ErrorHandler);
 			}
 		}
@@ -148,7 +163,8 @@ public class OptionsLoader : BaseCommunicationManager
 
 	private static void SetValue(Options.GameOptions game, string name, int value)
 	{
-		switch (name) {
+		switch (name)
+		{
 		case "sfx": game.sfx = value; break;
 		case "music": game.music = value; break;
 		case "dialogue": game.dialogue = value; break;
@@ -161,7 +177,8 @@ public class OptionsLoader : BaseCommunicationManager
 
 	private static int GetValue(Options.GameOptions game, string name)
 	{
-		switch (name) {
+		switch (name)
+		{
 		case "sfx": return game.sfx;
 		case "music": return game.music;
 		case "dialogue": return game.dialogue;

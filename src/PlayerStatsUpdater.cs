@@ -26,7 +26,8 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 
 	public void Start()
 	{
-		if (mStarted) {
+		if (mStarted)
+		{
 			return;
 		}
 		mStarted = true;
@@ -50,7 +51,8 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 
 	public void HeartBeatPlayerStatsHandler(GSFHeartbeatSvc.GSFResponse response)
 	{
-		if (response != null && response.playerStats != null) {
+		if (response != null && response.playerStats != null)
+		{
 			SetStats(response.playerStats);
 		}
 	}
@@ -60,7 +62,8 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 	/// </summary>
 	public void HandleAwardOffered(Notification msg)
 	{
-		if (GetStatTypeFromOID(msg.objectId) != null) {
+		if (GetStatTypeFromOID(msg.objectId) != null)
+		{
 			GetPlayerStats();
 		}
 	}
@@ -72,17 +75,21 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 	{
 		GSFOID avatarId = null;
 		GSFPlayer player = ClientManager.Instance.player;
-		if (player != null && player.activePlayerAvatar != null) {
+		if (player != null && player.activePlayerAvatar != null)
+		{
 			avatarId = player.activePlayerAvatar.oid;
 		}
 
 		int value = 0;
-		foreach (GSFPlayerStats stats in mStats) {
+		foreach (GSFPlayerStats stats in mStats)
+		{
 			GSFPlayerStatsType type = GetStatType(stats.statsTypeId);
-			if (type == null || type.v != statType) {
+			if (type == null || type.v != statType)
+			{
 				continue;
 			}
-			if (type.isAvatar && stats.playerAvatarId != null && avatarId != null && !stats.playerAvatarId.Equals(avatarId)) {
+			if (type.isAvatar && stats.playerAvatarId != null && avatarId != null && !stats.playerAvatarId.Equals(avatarId))
+			{
 				continue;
 			}
 			value = stats.level;
@@ -96,7 +103,8 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 	public GSFPlayerStatsType.GSFValue? GetStatTypeFromOID(GSFOID oid)
 	{
 		GSFPlayerStatsType type = GetStatType(oid);
-		if (type == null) {
+		if (type == null)
+		{
 			return null;
 		}
 		return type.v;
@@ -104,8 +112,10 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 
 	public GSFOID GetStatTypeOIDFromStatType(GSFPlayerStatsType.GSFValue statType)
 	{
-		foreach (GSFPlayerStatsType type in mStatTypes.Values) {
-			if (type.v == statType) {
+		foreach (GSFPlayerStatsType type in mStatTypes.Values)
+		{
+			if (type.v == statType)
+			{
 				return type.oid;
 			}
 		}
@@ -115,7 +125,8 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 	private GSFPlayerStatsType GetStatType(GSFOID oid)
 	{
 		GSFPlayerStatsType type;
-		if (oid != null && mStatTypes.TryGetValue(oid.ToLong(), out type)) {
+		if (oid != null && mStatTypes.TryGetValue(oid.ToLong(), out type))
+		{
 			return type;
 		}
 		return null;
@@ -126,7 +137,8 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 		int oldLevel = GetPlayerStatValue(GSFPlayerStatsType.GSFValue.LEVEL);
 		mStats = new List<GSFPlayerStats>(stats);
 		int newLevel = GetPlayerStatValue(GSFPlayerStatsType.GSFValue.LEVEL);
-		if (newLevel != oldLevel && mStatTypes.Count > 0) {
+		if (newLevel != oldLevel && mStatTypes.Count > 0)
+		{
 			NotificationService<int>.Notify("LevelUpValue", newLevel);
 		}
 	}
@@ -135,9 +147,12 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 	{
 		GSFGetStatsTypeSvc.GSFResponse resp = (GSFGetStatsTypeSvc.GSFResponse)response.Body;
 		mStatTypes.Clear();
-		if (resp.playerStatsTypes != null) {
-			foreach (GSFPlayerStatsType type in resp.playerStatsTypes) {
-				if (type.oid != null) {
+		if (resp.playerStatsTypes != null)
+		{
+			foreach (GSFPlayerStatsType type in resp.playerStatsTypes)
+			{
+				if (type.oid != null)
+				{
 					mStatTypes[type.oid.ToLong()] = type;
 				}
 			}
@@ -147,7 +162,8 @@ public class PlayerStatsUpdater : BaseCommunicationManager
 	private void GetPlayerStatsResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
 	{
 		GSFGetPlayerStatsSvc.GSFResponse resp = (GSFGetPlayerStatsSvc.GSFResponse)response.Body;
-		if (resp.playerStats != null) {
+		if (resp.playerStats != null)
+		{
 			SetStats(resp.playerStats);
 		}
 		NotificationService<bool>.Notify("GetPlayerStats", true);

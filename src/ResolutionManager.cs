@@ -43,8 +43,10 @@ public class ResolutionManager
 		resolutions.Clear();
 		int maxWidth = Screen.currentResolution.width;
 		int maxHeight = Screen.currentResolution.height;
-		for (int i = 0; i < mSizes.GetLength(0); ++i) {
-			if (maxWidth <= 0 || (mSizes[i, 0] <= maxWidth && mSizes[i, 1] <= maxHeight)) {
+		for (int i = 0; i < mSizes.GetLength(0); ++i)
+		{
+			if (maxWidth <= 0 || (mSizes[i, 0] <= maxWidth && mSizes[i, 1] <= maxHeight))
+			{
 				resolutions.Add(mSizes[i, 0] + "x" + mSizes[i, 1]);
 			}
 		}
@@ -56,7 +58,8 @@ public class ResolutionManager
 	/// </summary>
 	public void Stop()
 	{
-		if (UIUpdated) {
+		if (UIUpdated)
+		{
 			UIUpdated = false;
 			currentResolution = resolutions.IndexOf(Screen.width + "x" + Screen.height);
 			NotificationService<bool>.Notify("ResizeDone", true);
@@ -76,7 +79,8 @@ public class ResolutionManager
 		int width = DEFAULT_WIDTH;
 		int height = DEFAULT_HEIGHT;
 		OptionsLoader.Options options = OptionsLoader.Instance.options;
-		if (options != null && options.AllGameOptions != null && options.AllGameOptions.resWidth > 0 && options.AllGameOptions.resHeight > 0) {
+		if (options != null && options.AllGameOptions != null && options.AllGameOptions.resWidth > 0 && options.AllGameOptions.resHeight > 0)
+		{
 			width = options.AllGameOptions.resWidth;
 			height = options.AllGameOptions.resHeight;
 		}
@@ -88,7 +92,8 @@ public class ResolutionManager
 	{
 		isFullScreen = !isFullScreen;
 		OptionsLoader.Options options = OptionsLoader.Instance.options;
-		if (options != null && options.AllGameOptions != null) {
+		if (options != null && options.AllGameOptions != null)
+		{
 			options.AllGameOptions.isFullScreen = isFullScreen ? 1 : 0;
 		}
 		SetResolution(true);

@@ -69,7 +69,8 @@ public class SteamStoreManager
 	{
 		isActive = true;
 		mSource = source;
-		if (storeType == SteamStoreUIManager.StoreType.Awards) {
+		if (storeType == SteamStoreUIManager.StoreType.Awards)
+		{
 			awardsShown = true;
 		}
 		mUI.Open(storeType, bumper);
@@ -93,7 +94,8 @@ public class SteamStoreManager
 	{
 		mServices.GetStoreItems(delegate(List<GSFStoreItem> storeItems, object callData) {
 			WalletStoreItem item = FindItem(storeItems, type, index);
-			if (item == null) {
+			if (item == null)
+			{
 				ShowError(Localization.Instance.Get("LOC_Steam_Purchase_Error"));
 				return;
 			}
@@ -108,7 +110,8 @@ public class SteamStoreManager
 	/// </summary>
 	public void ConfirmExternalSitePurchase()
 	{
-		if (mPendingItem == null) {
+		if (mPendingItem == null)
+		{
 			return;
 		}
 		mServices.ConfirmPurchaseOfItem(mPendingOrderId, mPendingItem.storeItem, OnPurchaseConfirmed, mPendingItem);
@@ -116,14 +119,18 @@ public class SteamStoreManager
 
 	private WalletStoreItem FindItem(List<GSFStoreItem> storeItems, WalletStoreItem.ItemType type, int index)
 	{
-		if (storeItems == null || index < 0) {
+		if (storeItems == null || index < 0)
+		{
 			return null;
 		}
 		int count = 0;
-		foreach (GSFStoreItem storeItem in storeItems) {
+		foreach (GSFStoreItem storeItem in storeItems)
+		{
 			bool isSubscription = storeItem.subscription != null;
-			if ((type == WalletStoreItem.ItemType.Subscription) == isSubscription) {
-				if (count == index) {
+			if ((type == WalletStoreItem.ItemType.Subscription) == isSubscription)
+			{
+				if (count == index)
+				{
 					return new WalletStoreItem(type, storeItem);
 				}
 				++count;
@@ -134,13 +141,15 @@ public class SteamStoreManager
 
 	private void OnPurchaseStarted(string orderId, string errorText, object callData)
 	{
-		if (string.IsNullOrEmpty(orderId)) {
+		if (string.IsNullOrEmpty(orderId))
+		{
 			mPendingItem = null;
 			ShowError(string.IsNullOrEmpty(errorText) ? Localization.Instance.Get("LOC_Steam_Purchase_Error") : errorText);
 			return;
 		}
 		mPendingOrderId = orderId;
-		if (GameSettings.host == Host.steam) {
+		if (GameSettings.host == Host.steam)
+		{
 			ConfirmExternalSitePurchase();
 		}
 	}
@@ -150,7 +159,8 @@ public class SteamStoreManager
 		WalletStoreItem item = callData as WalletStoreItem;
 		mPendingItem = null;
 		mPendingOrderId = null;
-		if (string.IsNullOrEmpty(orderId)) {
+		if (string.IsNullOrEmpty(orderId))
+		{
 			ShowError(string.IsNullOrEmpty(errorText) ? Localization.Instance.Get("LOC_Steam_Purchase_Error") : errorText);
 			return;
 		}

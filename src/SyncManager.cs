@@ -79,8 +79,10 @@ public class SyncManager : BaseCommunicationManager
 
 	private Queue<GSFClientNotify> mNotifyQueue		= new Queue<GSFClientNotify>();
 
-	public bool IsLoggingOut {
-		get {
+	public bool IsLoggingOut
+	{
+		get
+		{
 			return this.mLoggingOut;
 		}
 	}
@@ -89,8 +91,10 @@ public class SyncManager : BaseCommunicationManager
 	/// True while the session is being moved to another sync server, so its closing is not taken
 	/// for a lost connection.
 	/// </summary>
-	public bool IsSwitching {
-		get {
+	public bool IsSwitching
+	{
+		get
+		{
 			return this.mSwitching;
 		}
 	}
@@ -98,8 +102,10 @@ public class SyncManager : BaseCommunicationManager
 	/// <summary>
 	/// True once the sync login for the current location has an outcome; loggedIn tells which.
 	/// </summary>
-	public bool ReadyToContinue {
-		get {
+	public bool ReadyToContinue
+	{
+		get
+		{
 			return this.mReadyToContinue;
 		}
 	}
@@ -115,7 +121,8 @@ public class SyncManager : BaseCommunicationManager
 
 	public void Start()
 	{
-		if (mStarted) {
+		if (mStarted)
+		{
 			return;
 		}
 		mStarted = true;
@@ -145,23 +152,27 @@ public class SyncManager : BaseCommunicationManager
 
 	public void Update()
 	{
-		if (mSession != null) {
+		if (mSession != null)
+		{
 			mSession.Update();
 		}
 
-		if (mWaitingForLogin && Time.time - mLoginStartTime > LOGIN_TIMEOUT) {
+		if (mWaitingForLogin && Time.time - mLoginStartTime > LOGIN_TIMEOUT)
+		{
 			Debugger.LogError("Sync login timed out" + (mSession != null ? mSession.ToString() : string.Empty));
 			LoginFinished(false);
 		}
 
-		if (loggedIn && mSession != null && mSession.IsOpen && Time.time - mLastHeartbeatTime > HEARTBEAT_INTERVAL) {
+		if (loggedIn && mSession != null && mSession.IsOpen && Time.time - mLastHeartbeatTime > HEARTBEAT_INTERVAL)
+		{
 			mLastHeartbeatTime = Time.time;
 			SyncServerNotify(new GSFHeartbeatNotify(ClientManager.Instance.player.oid));
 		}
 
 		// Notifies are handed on here, one frame's worth at a time, in the order they came.
 		int count = mNotifyQueue.Count;
-		while (count-- > 0 && mNotifyQueue.Count > 0) {
+		while (count-- > 0 && mNotifyQueue.Count > 0)
+		{
 			GSFClientNotify notify = mNotifyQueue.Dequeue();
 			NotificationService<GSFClientNotify>.Notify(notify.GetType().Name, notify);
 		}
@@ -182,7 +193,8 @@ public class SyncManager : BaseCommunicationManager
 
 	public void RestoreNotifierState(SyncNotifierState state)
 	{
-		if (state == null) {
+		if (state == null)
+		{
 			return;
 		}
 		jumpUpdateValue = state.jumpUpdateVal;
@@ -195,7 +207,8 @@ public class SyncManager : BaseCommunicationManager
 	/// </summary>
 	public void SyncServerNotify(GSFNotifyMsg notify)
 	{
-		if (mSession == null || !loggedIn) {
+		if (mSession == null || !loggedIn)
+		{
 			return;
 		}
 		mSession.SendMessage(notify);
@@ -206,7 +219,8 @@ public class SyncManager : BaseCommunicationManager
 		GSFOID uid = null, GSFOID vid = null)
 	{
 		ActionNotifyType actionType;
-		if (!Enum.TryParse<ActionNotifyType>(action, out actionType)) {
+		if (!Enum.TryParse<ActionNotifyType>(action, out actionType))
+		{
 			Debugger.LogError("Unknown sync action " + action);
 			return;
 		}
@@ -226,11 +240,14 @@ public class SyncManager : BaseCommunicationManager
 	{
 		mWaitingForLogin = false;
 		mReadyToContinue = false;
-		if (mSession != null && mSession.IsOpen && loggedIn) {
+		if (mSession != null && mSession.IsOpen && loggedIn)
+		{
 			loggedIn = false;
 			mLoggingOut = true;
 			mSession.SendMessage(ServiceClass.SyncServer, GSFSyncMessageTypes.LOGOUT, new GSFSyncLogoutSvc.GSFRequest(GSFExitType.LOGOUT), LogoutResponseHandler, LogoutErrorHandler);
-		} else {
+		}
+		else
+		{
 			CloseSession();
 		}
 	}
@@ -239,10 +256,12 @@ public class SyncManager : BaseCommunicationManager
 	{
 		loggedIn = false;
 		mWaitingForLogin = false;
-		if (mSession != null) {
+		if (mSession != null)
+		{
 			GSFSession session = mSession;
 			mSession = null;
-			if (session.IsOpen) {
+			if (session.IsOpen)
+			{
 				session.Close();
 			}
 		}
@@ -269,20 +288,24 @@ public class SyncManager : BaseCommunicationManager
 		int port = GameSettings.syncServerPort;
 		string token = GameSettings.syncServerToken;
 
-		if (string.IsNullOrEmpty(ip)) {
+		if (string.IsNullOrEmpty(ip))
+		{
 			Debugger.LogError("No sync server for this location");
 			LoginFinished(false);
 			return;
 		}
 
-		if (mSession != null && (mSession.IsOpen || mWaitingForLogin) && ip == mServerIP && port == mServerPort && token == mServerToken) {
-			if (loggedIn) {
+		if (mSession != null && (mSession.IsOpen || mWaitingForLogin) && ip == mServerIP && port == mServerPort && token == mServerToken)
+		{
+			if (loggedIn)
+			{
 				LoginFinished(true);
 			}
 			return;
 		}
 
-		if (mSession != null) {
+		if (mSession != null)
+		{
 			mSwitching = true;
 			CloseSession();
 		}
@@ -302,7 +325,8 @@ public class SyncManager : BaseCommunicationManager
 		mSession = session;
 		Debug.Log("OpenSyncSession " + ip + ":" + port);
 		ConnectionResult result = session.Open(ip, port);
-		if (result.Status == ConnectionResultStatus.FailedToConnect) {
+		if (result.Status == ConnectionResultStatus.FailedToConnect)
+		{
 			Debugger.LogError("SYNC SERVER CONNECTION FAILED WITH ERROR:" + result.Error);
 			BIManager.Instance.SendGoogleAnalytics("/failed_to_connect_sync_server/" + result.Error);
 			mSession = null;
@@ -314,7 +338,8 @@ public class SyncManager : BaseCommunicationManager
 
 	private void SessionOpenHandler(GSFSession session)
 	{
-		if (session != mSession) {
+		if (session != mSession)
+		{
 			return;
 		}
 		session.SendMessage(ServiceClass.SyncServer, GSFSyncMessageTypes.LOGIN,
@@ -334,23 +359,27 @@ public class SyncManager : BaseCommunicationManager
 	/// </summary>
 	private void SessionDisconnectedHandler(GSFSession session)
 	{
-		if (session != mSession) {
+		if (session != mSession)
+		{
 			return;
 		}
 		Debugger.LogError("SyncSessionDisconnectedHandler");
 		bool wasWaiting = mWaitingForLogin;
 		loggedIn = false;
-		if (!mLoggingOut && !mSwitching) {
+		if (!mLoggingOut && !mSwitching)
+		{
 			ClientManager.Instance.isSyncDisconnected = true;
 		}
-		if (wasWaiting) {
+		if (wasWaiting)
+		{
 			LoginFinished(false);
 		}
 	}
 
 	private void LoginResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
 	{
-		if (session != mSession) {
+		if (session != mSession)
+		{
 			return;
 		}
 		Debugger.Log("Sync logged in" + session, Color.green);
@@ -360,7 +389,8 @@ public class SyncManager : BaseCommunicationManager
 
 	private void LoginErrorHandler(GSFSession session, GSFErrorMessage response, GSFRequestMessage request, params object[] viewContext)
 	{
-		if (session != mSession) {
+		if (session != mSession)
+		{
 			return;
 		}
 		ErrorHandler(session, response, request);
@@ -378,14 +408,16 @@ public class SyncManager : BaseCommunicationManager
 
 	private void LogoutResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
 	{
-		if (session == mSession) {
+		if (session == mSession)
+		{
 			CloseSession();
 		}
 	}
 
 	private void LogoutErrorHandler(GSFSession session, GSFErrorMessage response, GSFRequestMessage request, params object[] viewContext)
 	{
-		if (session == mSession) {
+		if (session == mSession)
+		{
 			CloseSession();
 		}
 	}

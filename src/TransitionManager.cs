@@ -21,13 +21,15 @@ public class TransitionManager
 	/// </summary>
 	public void ProcessQueue(List<QueueableObject> commands, string queueName)
 	{
-		if (commands == null || commands.Count == 0) {
+		if (commands == null || commands.Count == 0)
+		{
 			return;
 		}
 		LoadQueue queue = new LoadQueue(queueName);
 		queue.mCallback = OnQueueFinished;
 		mQueues.Add(queue);
-		for (int i = 0; i < commands.Count; ++i) {
+		for (int i = 0; i < commands.Count; ++i)
+		{
 			queue.AddLoadCommand(commands[i], i == commands.Count - 1);
 		}
 	}
@@ -37,8 +39,10 @@ public class TransitionManager
 	/// </summary>
 	public bool QueueActive(string queueName)
 	{
-		foreach (LoadQueue queue in mQueues) {
-			if (queue.queueName.Contains(queueName) && queue.activeCommands > 0) {
+		foreach (LoadQueue queue in mQueues)
+		{
+			if (queue.queueName.Contains(queueName) && queue.activeCommands > 0)
+			{
 				return true;
 			}
 		}
@@ -52,7 +56,8 @@ public class TransitionManager
 	{
 		List<LoadQueue> queues = new List<LoadQueue>(mQueues);
 		mQueues.Clear();
-		foreach (LoadQueue queue in queues) {
+		foreach (LoadQueue queue in queues)
+		{
 			queue.mCallback = null;
 			queue.CancelQueue();
 		}

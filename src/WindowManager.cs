@@ -14,20 +14,26 @@ public class WindowManager
 	private bool mDockHidden						= false;
 	private EventDelegate mHideDockEvent			= null;
 
-	public bool PortraitVisible {
-		get {
+	public bool PortraitVisible
+	{
+		get
+		{
 			return IsShown(UIWidgetName.Portrait_MainUI);
 		}
 	}
 
-	public bool MiniMapVisible {
-		get {
+	public bool MiniMapVisible
+	{
+		get
+		{
 			return IsShown(UIWidgetName.MiniMap_Panel);
 		}
 	}
 
-	public bool DockHidden {
-		get {
+	public bool DockHidden
+	{
+		get
+		{
 			Register();
 			return mDockHidden;
 		}
@@ -43,15 +49,19 @@ public class WindowManager
 	public void CloseOthers(string windowName, string groupName)
 	{
 		Register();
-		if (UIManager.Instance == null || UIManager.Instance.root == null) {
+		if (UIManager.Instance == null || UIManager.Instance.root == null)
+		{
 			return;
 		}
 		UIWidget group = UIManager.Instance.root.FindWidget(groupName);
-		if (group == null || group.children == null) {
+		if (group == null || group.children == null)
+		{
 			return;
 		}
-		foreach (UIWidget window in group.children) {
-			if (window != null && window.name != windowName) {
+		foreach (UIWidget window in group.children)
+		{
+			if (window != null && window.name != windowName)
+			{
 				window.visible = false;
 			}
 		}
@@ -64,7 +74,8 @@ public class WindowManager
 
 	public void CleanUp()
 	{
-		if (mHideDockEvent != null) {
+		if (mHideDockEvent != null)
+		{
 			EventReceiver.UnregisterEvent(mHideDockEvent);
 			mHideDockEvent = null;
 		}
@@ -73,7 +84,8 @@ public class WindowManager
 
 	private void Register()
 	{
-		if (mHideDockEvent == null) {
+		if (mHideDockEvent == null)
+		{
 			mHideDockEvent = new EventDelegate();
 			mHideDockEvent.eventName = "HideDock: Click";
 			mHideDockEvent.callback = OnHideDock;
@@ -83,7 +95,8 @@ public class WindowManager
 
 	private bool IsShown(string widgetName)
 	{
-		if (UIManager.Instance == null || UIManager.Instance.root == null) {
+		if (UIManager.Instance == null || UIManager.Instance.root == null)
+		{
 			return false;
 		}
 		UIWidget widget = UIManager.Instance.root.FindWidget(widgetName);
@@ -104,11 +117,13 @@ public class WindowManager
 	private void SlideDock(bool hide)
 	{
 		UIWidget dock = UIManager.Instance != null && UIManager.Instance.root != null ? UIManager.Instance.root.FindWidget(UIWidgetName.Inventory_MainUI_Frame) : null;
-		if (dock == null) {
+		if (dock == null)
+		{
 			return;
 		}
 		USTween tween = dock.GetScript<USTween>();
-		if (tween == null) {
+		if (tween == null)
+		{
 			tween = dock.AddScript<USTween>();
 			tween.tweenEdge.Set((int)USTween.TweenEdge.All);
 		}
