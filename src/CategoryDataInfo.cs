@@ -6,22 +6,15 @@ using UnityEngine;
 /// </summary>
 public class CategoryDataInfo : MonoBehaviour
 {
-	private ShopCategory mCategory;
 	private int mCategoryId = -1;
 
 	public void SetCategoryInfo(ShopCategory category, int categoryId)
 	{
-		mCategory = category;
 		mCategoryId = categoryId;
 	}
 
 	public int GetCategoryId()
 	{
 		return mCategoryId;
-	}
-
-	public ShopCategory GetCategoryInfo()
-	{
-		return mCategory;
 	}
 }

@@ -15,11 +15,6 @@ public class MarblesPlayerManager : MarblesSingleton<MarblesPlayerManager>
 	{
 	}
 
-	public int currentPlayer
-	{
-		get { return mCurrentPlayer; }
-	}
-
 	/// <summary>
 	/// Finds the two players in the scene; player 1 starts.
 	/// </summary>

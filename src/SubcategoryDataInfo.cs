@@ -6,22 +6,15 @@ using UnityEngine;
 /// </summary>
 public class SubcategoryDataInfo : MonoBehaviour
 {
-	private ShopSubCategory mSubCategory;
 	private int mSubCategoryId = -1;
 
 	public void SetSubCategoryInfo(ShopSubCategory subCategory, int subCategoryId)
 	{
-		mSubCategory = subCategory;
 		mSubCategoryId = subCategoryId;
 	}
 
 	public int GetSubCategoryId()
 	{
 		return mSubCategoryId;
-	}
-
-	public ShopSubCategory GetSubCategoryInfo()
-	{
-		return mSubCategory;
 	}
 }
