@@ -131,7 +131,7 @@ public class DressAvatarManager : BaseCommunicationManager
 	public void GetCurrentAvatarOutfitItems()
 	{
 		GSFPlayer player = ClientManager.Instance.player;
-		GSFPlayerAvatar avatar = player != null ? player.activePlayerAvatar : null;
+		GSFPlayerAvatar avatar = player.activePlayerAvatar;
 		if (avatar == null || avatar.playerAvatarOutfitId == null)
 		{
 			mCurrentAttire = new Outfit();
@@ -203,7 +203,7 @@ public class DressAvatarManager : BaseCommunicationManager
 			{
 				items.Add(pair.Value);
 			}
-			else if (overwrite && pair.Key != null && mSlotKeys.ContainsKey(pair.Key))
+			else if (overwrite && mSlotKeys.ContainsKey(pair.Key))
 			{
 				RemoveDressedItem(mSlotKeys[pair.Key], avatar);
 			}
@@ -218,13 +218,9 @@ public class DressAvatarManager : BaseCommunicationManager
 
 	public void DressAttire(GameObject avatar, List<GSFPlayerItem> items, bool overwrite, GSFOID playerId)
 	{
-		if (avatar == null || items == null)
-		{
-			return;
-		}
 		foreach (GSFPlayerItem item in items)
 		{
-			if (item == null || item.prefab == null)
+			if (item.prefab == null)
 			{
 				continue;
 			}
@@ -305,10 +301,6 @@ public class DressAvatarManager : BaseCommunicationManager
 	/// </summary>
 	public GameObject GetDressItem(ItemType category, GameObject avatar)
 	{
-		if (avatar == null)
-		{
-			return null;
-		}
 		foreach (AvatarSlot slot in avatar.GetComponentsInChildren<AvatarSlot>(true))
 		{
 			if (!slot.isBase && slot.category == category)
@@ -403,10 +395,7 @@ public class DressAvatarManager : BaseCommunicationManager
 				{
 					Instance.CurrentAttire = assets.currentlyWorn;
 				}
-				if (callback != null)
-				{
-					callback();
-				}
+				callback();
 			}, 0, last, null);
 		}
 
