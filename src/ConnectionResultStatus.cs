@@ -1,7 +1,4 @@
 #if RELEASE
-/// <summary>
-/// Outcome of opening a session.
-/// </summary>
 public enum ConnectionResultStatus
 {
 	OK,

@@ -221,9 +221,6 @@ public class DownloadManager
 		return dot > slash ? path.Substring(0, dot) : path;
 	}
 
-	/// <summary>
-	/// Loads a scene in place of the current one.
-	/// </summary>
 	public static void LoadNewScene(string sceneName)
 	{
 		Application.LoadLevelAsync(sceneName);

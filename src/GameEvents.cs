@@ -9,10 +9,6 @@ public class GameEvents : UIScript
 	// Name of the event this script listens for
 	public string eventName;
 
-	/// <summary>
-	/// Called when the event is triggered.
-	/// </summary>
-
 	public virtual void FireEvent(object param)
 	{
 	}

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Log of the message classes.
-/// </summary>
 public static class GsLog
 {
 	public static void AddLog(string text)

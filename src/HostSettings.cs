@@ -1,6 +1,3 @@
-/// <summary>
-/// Settings of the build the client runs in.
-/// </summary>
 public static class HostSettings
 {
 #if RELEASE

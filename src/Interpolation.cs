@@ -1,6 +1,3 @@
-/// <summary>
-/// Interpolation between two values.
-/// </summary>
 public static class Interpolation
 {
 	/// <summary>

@@ -1,6 +1,3 @@
-/// <summary>
-/// The two players' scores in a Marbles game.
-/// </summary>
 public class MarblesScoreManager : MarblesSingleton<MarblesScoreManager>
 {
 	public int scorePlayer1 = 0;

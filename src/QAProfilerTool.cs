@@ -14,9 +14,6 @@ public class QAProfilerTool
 	{
 	}
 
-	/// <summary>
-	/// Toggles profiling.
-	/// </summary>
 	public void EnableProfiler()
 	{
 		EnableProfiler(!profilingEnable);

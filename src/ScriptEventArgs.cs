@@ -1,8 +1,5 @@
 using System;
 
-/// <summary>
-/// Event arguments carrying one value.
-/// </summary>
 public class ScriptEventArgs<T> : EventArgs
 {
 	public T value;

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Changes to the pixels of textures.
-/// </summary>
 public static class TextureUtils
 {
 	/// <summary>

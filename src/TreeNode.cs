@@ -153,9 +153,6 @@ public class TreeNode
 		}
 	}
 
-	/// <summary>
-	/// The direct children with the given tag.
-	/// </summary>
 	public List<TreeNode> GetChildsByTagName(string tag)
 	{
 		List<TreeNode> list = new List<TreeNode>();

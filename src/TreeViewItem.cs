@@ -50,10 +50,6 @@ public class TreeViewItem
 		}
 	}
 
-	/// <summary>
-	/// Add a child node.
-	/// </summary>
-
 	public TreeViewItem AddItem(string header, bool isExpanded, bool isChecked)
 	{
 		TreeViewItem item = new TreeViewItem(this);

@@ -27,10 +27,6 @@ public class UICreator : MonoBehaviour
 			UIManager.Instance.SerializeFrom(PreloadIntroAssets.introUI);
 	}
 
-	/// <summary>
-	/// Remove the intro layout.
-	/// </summary>
-
 	public static void CleanUp()
 	{
 		if (UIManager.Instance == null) return;

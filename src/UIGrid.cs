@@ -121,10 +121,6 @@ public class UIGrid : UIWidget
 
 	public TreeNode emptyGridItemTemplate { get { return mEmptyGridItemTemplate; } }
 
-	/// <summary>
-	/// Mark the layout for rebuilding on the next update.
-	/// </summary>
-
 	public override void SetDirty()
 	{
 		mIsDirty = true;

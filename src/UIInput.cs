@@ -24,10 +24,6 @@ public class UIInput : UIWidget
 		mLabel.alignment = TextAnchor.MiddleLeft;
 	}
 
-	/// <summary>
-	/// Text typed into the input.
-	/// </summary>
-
 	public virtual string text
 	{
 		get { return mLabel.text; }

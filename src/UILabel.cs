@@ -23,10 +23,6 @@ public class UILabel : UIWidget
 	protected Vector2 mContentOffset = Vector2.zero;
 	protected bool mHideOverflow = false;
 
-	/// <summary>
-	/// Text shown by the label.
-	/// </summary>
-
 	public virtual string text
 	{
 		get { return (mAllowTrim && mText != null) ? mText.Trim() : mText; }

@@ -17,10 +17,6 @@ public class UILayer
 	Dictionary<Texture, UIQueue> mQueues = new Dictionary<Texture, UIQueue>();
 	Dictionary<UIFont, UITextQueue> mTextQueues = new Dictionary<UIFont, UITextQueue>();
 
-	/// <summary>
-	/// Mark every queue of this layer as dirty.
-	/// </summary>
-
 	public void SetDirty()
 	{
 		if (mUntextured != null) mUntextured.SetDirty();

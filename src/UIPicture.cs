@@ -31,10 +31,6 @@ public class UIPicture : UIWidget
 	protected string mPath;
 	protected Rect mTextureRect = new Rect(0f, 0f, 1f, 1f);
 
-	/// <summary>
-	/// Texture drawn by this picture.
-	/// </summary>
-
 	public Texture2D texture
 	{
 		get { return mTexture; }

@@ -14,9 +14,6 @@ public static class Utils
 		return node.FindChild<T>(tag);
 	}
 
-	/// <summary>
-	/// The mean of the points.
-	/// </summary>
 	public static Vector3 GetCenter(List<Vector3> points)
 	{
 		Vector3 sum = Vector3.zero;
