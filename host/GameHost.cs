@@ -1,3 +1,4 @@
+// Host, the engine player's part: points the engine stand-in at Assets/Resources, builds each scene the game loads by name as the GameObjects and components its scripts look up, and runs frames with the player's hands (the console's commands).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -5,10 +6,6 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 
-/// <summary>
-/// Plays the engine player's part: points the engine stand-in at Assets/Resources, builds each scene
-/// the game loads by name as the GameObjects and components its scripts look up, and runs frames.
-/// </summary>
 public static class GameHost
 {
 	public const string FirstScene = "Splash";

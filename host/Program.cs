@@ -1,3 +1,4 @@
+// Host: the console start, `dotnet run --project host [-- --frames N]`, which runs the game from its first scene until it quits.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -6,7 +7,6 @@ using System.Threading;
 using UnityEngine;
 
 /// <summary>
-/// dotnet run --project host [-- --frames N]: runs the game from its first scene until it quits.
 /// A line typed on the console is typed into the game and ends with Enter; a Tab in it presses
 /// Tab; the host's commands (click, click-object, drag, key, hold, stick, scroll, click-gui: see
 /// GameHost.TypeLine) act as the player's hands. What the screen shows is printed as it changes.
