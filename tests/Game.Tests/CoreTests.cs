@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -81,11 +80,7 @@ public class CoreTests
 			GSFZone zone = new GSFZone();
 			DownloadManager.LoadAsset(zoneText, (path, node, param) => zone.SerializeFrom(node as TreeNode), typeof(TreeNode));
 			Localization.Instance.Load(language, -1);
-			for (int i = 0; i < 200 && (zone.ordinal < 0 || Localization.Instance.Get("Welcome") == "Welcome"); i++)
-			{
-				PlayerLoop.Frame();
-				Thread.Sleep(1);
-			}
+			Assert.True(GameTestSupport.RunUntil(() => zone.ordinal >= 0 && Localization.Instance.Get("Welcome") != "Welcome", 200));
 
 			Assert.Equal("Spring Bay", zone.name);
 			Assert.Equal(2, zone.ordinal);
@@ -150,13 +145,16 @@ public class CoreTests
 	{
 		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
 		bool? cancelled = null;
+		object handed = null;
 		LoadQueue done = new LoadQueue("CoreTests.Done");
-		done.mCallback = (q, wasCancelled, p) => cancelled = wasCancelled;
+		done.mCallback = (q, wasCancelled, p) => { cancelled = wasCancelled; handed = p; };
+		done.mCallbackParam = "zone";
 		done.AddLoadCommand(new Step(log, "a", false));
 		done.AddLoadCommand(new Step(log, "b", false), true);
 		FrameUpdates();
 		Assert.Equal(new[] { "a", "b" }, log);
 		Assert.False(cancelled);
+		Assert.Equal("zone", handed);
 
 		log.Clear();
 		cancelled = null;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.Json;
 using System.Threading;
 using UnityEngine;
 
@@ -38,6 +39,29 @@ public static class GameTestSupport
 		{
 			ClientManager.Instance.CreateSession("127.0.0.1", Server.Port, true);
 			sSession = ClientManager.Instance.session;
+		}
+	}
+
+	/// <summary>
+	/// Runs call on ClientManager's session to a stand-in server of its own, whose answer to one
+	/// service (its message type's name) is the given JSON.
+	/// </summary>
+	public static void WithServerAnswering(string messageType, string json, Action call)
+	{
+		ServerData data = ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
+		data.responses[messageType] = JsonDocument.Parse(json).RootElement.Clone();
+		GameServer server = new GameServer(data);
+		server.Start(0);
+		ClientManager.Instance.CloseSession();
+		ClientManager.Instance.CreateSession("127.0.0.1", server.Port, true);
+		try
+		{
+			call();
+		}
+		finally
+		{
+			ClientManager.Instance.CloseSession();
+			server.Stop();
 		}
 	}
 

@@ -29,24 +29,24 @@ public class HostBootTests : IDisposable
 
 		// Enter on empty fields: the login screen asks for a name and sends nothing.
 		GameHost.TypeLine(string.Empty);
-		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 100));
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 100));
 		Assert.Contains("user name", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
 		GameHost.Click("OK");
-		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
 
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\twrong");
-		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
 		Assert.Contains("incorrect password", GameHost.ScreenText());
 		Assert.False(GameSettings.isLoggedIn);
 
 		// The user closes the message, clears the password and types the right one.
 		GameHost.Click("OK");
-		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
 		((UIInput)UIManager.Instance.root.FindWidget("Password Text")).text = string.Empty;
 		GameHost.Click("Password Text");
 		GameHost.TypeLine("player");
-		Assert.True(RunUntil(() => GameSettings.isLoggedIn, 300));
+		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn, 300));
 		Assert.Equal(new GSFOID(4, 1, 1, 1), ClientManager.Instance.player.oid);
 
 		// The avatar is assembled (from blank models) and the trip home starts: the loading
@@ -56,16 +56,16 @@ public class HostBootTests : IDisposable
 		NotificationService<bool>.AddListener("SyncReadyToContinue", ok => synced = ok);
 		GSFClientNotify handed = null;
 		NotificationService<GSFClientNotify>.AddListener("GSFChatNotify", n => handed = n);
-		Assert.True(RunUntil(() => synced, 1500));
+		Assert.True(WorldBoot.RunUntil(() => synced, 1500));
 		Assert.NotNull(GameObject.Find("LoadingScreen"));
 		mBoot.Server.Notify(new GSFChatNotify("hello", new GSFOID(4, 70, 0, 1), null, new GSFOID(4, 1, 1, 2), new System.Collections.Generic.List<string>(), 0));
-		Assert.True(RunUntil(() => handed != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => handed != null, 300));
 		Assert.Equal("hello", ((GSFChatNotify.GSFRequest)((GSFChatNotify)handed).Body).msg);
 
 		// The player's home (a player's id asks for it), its yard scene, ENTER_BUILDING, and the
 		// player spawned there, with the loading screen gone and, after the landing, the controls
 		// given back.
-		Assert.True(RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 1500));
+		Assert.True(WorldBoot.RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 1500));
 		Assert.Equal(ClientManager.Instance.player.oid, ZoneManager.Instance.yardPlayerId);
 		Assert.Equal(new GSFOID(4, 7, 0, 1), MazeManager.Instance.mazeId);
 		Assert.True(ZoneManager.Instance.isInBuilding);
@@ -78,8 +78,10 @@ public class HostBootTests : IDisposable
 	public void ImNewLoadsTheIntrosLoadingSceneFromItsMissingBundle()
 	{
 		GameHost.TypeLine("click I'm New");
-		// The bundle (IntroManager.cs:124, 158) is not here and loads blank, and its scene starts.
-		Assert.True(RunUntil(() => !IntroManager.destroyed && IntroManager.Instance.currentScene == "loadingscreen", 600));
+		// The bundle (IntroManager.cs:124, 158) is not here and loads blank, and its scene starts, the
+		// builder in the intro's home mode.
+		Assert.True(WorldBoot.RunUntil(() => !IntroManager.destroyed && IntroManager.Instance.currentScene == "loadingscreen", 600));
+		Assert.Equal(BuilderOptions.HomeSceneMode.Intro, BuilderOptions.Instance.homeSceneMode);
 		Assert.True(GameSettings.isIntro);
 		Assert.Equal(0u, UIManager.Instance.root.FindWidget("I'm New").eventHandling);
 	}
@@ -89,24 +91,19 @@ public class HostBootTests : IDisposable
 	{
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
-		Assert.True(RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 20000));
+		Assert.True(WorldBoot.RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 20000));
 
 		mBoot.Server.Stop();
-		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() is WarningMessage, 600));
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() is WarningMessage, 600));
 		Assert.Contains("lost connection", GameHost.ScreenText());
 
 		// OK runs the message's callback (ClientManager.cs:265), which logs out to the login screen.
 		GameHost.Click("OK");
-		Assert.True(RunUntil(() => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
+		Assert.True(WorldBoot.RunUntil(() => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 600));
 		Assert.Null(MessageDialogManager.Instance.GetCurrentMessage());
 		// The login screen found the stopped server down (AkamaiServerCheck.cs:66-69): later boots have theirs up.
-		RunUntil(() => GameSettings.isServerDown, 300);
+		WorldBoot.RunUntil(() => GameSettings.isServerDown, 300);
 		GameSettings.isServerDown = false;
-	}
-
-	private bool RunUntil(Func<bool> done, int frames)
-	{
-		return mBoot.RunUntil(done, frames);
 	}
 }
 
@@ -116,13 +113,6 @@ public class HostBootTests : IDisposable
 /// </summary>
 public class HostWorldTests : IClassFixture<WorldBoot>
 {
-	private readonly WorldBoot mWorld;
-
-	public HostWorldTests(WorldBoot world)
-	{
-		mWorld = world;
-	}
-
 	[Fact]
 	public void TheRightStickTurnsTheAvatarADegreeForEachPixelTheThumbMoves()
 	{
@@ -130,7 +120,7 @@ public class HostWorldTests : IClassFixture<WorldBoot>
 		float start = player.eulerAngles.y;
 
 		// The thumb moves half the pad's width, its pixels on the screen.
-		mWorld.Type("stick right 1 0 1");
+		WorldBoot.Type("stick right 1 0 1");
 
 		float half = GameObject.Find("RightJoystick").GetComponent<GUITexture>().pixelInset.width * 0.5f;
 		Assert.Equal(Mathf.Floor(half), Mathf.DeltaAngle(start, player.eulerAngles.y), 0);
@@ -142,34 +132,34 @@ public class HostWorldTests : IClassFixture<WorldBoot>
 		PlayerControllerCamera camera = (PlayerControllerCamera)CameraController.Instance.activeCamera;
 		Transform player = PlayerController.Instance.transform;
 
-		mWorld.Type("scroll -1");
+		WorldBoot.Type("scroll -1");
 		Assert.Equal(camera.dollyMaxRange, camera.IdleDollyDistance);
 		float far = Vector3.Distance(Camera.main.transform.position, player.position);
-		mWorld.Type("scroll 1");
+		WorldBoot.Type("scroll 1");
 		Assert.True(Vector3.Distance(Camera.main.transform.position, player.position) < far - 1f);
-		mWorld.Type("scroll 1");
+		WorldBoot.Type("scroll 1");
 		Assert.Equal(camera.dollyMinRange, camera.IdleDollyDistance);
-		mWorld.Type("scroll 1");
+		WorldBoot.Type("scroll 1");
 	}
 
 	[Fact]
 	public void TheDecoratePanelsZoomButtonsMoveItsCameraInAndOut()
 	{
-		mWorld.Type("click DecorateFilterYard");
-		Assert.True(mWorld.RunUntil(() => CameraController.Instance.activeCamera is DecorationCamera, 300));
+		WorldBoot.Type("click DecorateFilterYard");
+		Assert.True(WorldBoot.RunUntil(() => CameraController.Instance.activeCamera is DecorationCamera, 300));
 		DecorationCamera camera = (DecorationCamera)CameraController.Instance.activeCamera;
-		mWorld.RunUntil(() => false, 10);
+		WorldBoot.RunUntil(() => false, 10);
 		float start = camera.dolly;
 
-		mWorld.Type("click Zoom In");
-		mWorld.RunUntil(() => false, 10);
+		WorldBoot.Type("click Zoom In");
+		WorldBoot.RunUntil(() => false, 10);
 		Assert.Equal(start - 0.5f, camera.dolly, 3);
-		mWorld.Type("click Zoom Out");
-		mWorld.RunUntil(() => false, 10);
+		WorldBoot.Type("click Zoom Out");
+		WorldBoot.RunUntil(() => false, 10);
 		Assert.Equal(start, camera.dolly, 3);
 
-		mWorld.Type("click GreenDoneBTN");
-		Assert.True(mWorld.RunUntil(() => CameraController.Instance.activeCamera is PlayerControllerCamera, 300));
+		WorldBoot.Type("click GreenDoneBTN");
+		Assert.True(WorldBoot.RunUntil(() => CameraController.Instance.activeCamera is PlayerControllerCamera, 300));
 	}
 
 	[Fact]
@@ -177,12 +167,12 @@ public class HostWorldTests : IClassFixture<WorldBoot>
 	{
 		HudClicks.Click("Journal", () => HudClicks.Shows("[LinkedBtn]"));
 		HudClicks.Click("LinkedBtn", () => HudClicks.Shows("[LinkAccounts]"));
-		mWorld.Type("click UsernameTextField");
-		mWorld.Type("player\twrong");
+		WorldBoot.Type("click UsernameTextField");
+		WorldBoot.Type("player\twrong");
 		HudClicks.Click("LinkAccounts", () => HudClicks.Shows("LOC_Linking_Authentication_Error"));
 
-		mWorld.Type("click PasswordTextField");
-		mWorld.Type("\b\b\b\b\bplayer");
+		WorldBoot.Type("click PasswordTextField");
+		WorldBoot.Type("\b\b\b\b\bplayer");
 		HudClicks.Click("LinkAccounts", () => HudClicks.Shows("Your accounts are linked.") && !HudClicks.Shows("[LinkAccounts]"));
 		HudClicks.Click("Exit", () => !HudClicks.Shows("[LinkedBtn]"));
 	}
@@ -192,24 +182,24 @@ public class HostWorldTests : IClassFixture<WorldBoot>
 	{
 		HudClicks.Click("Journal", () => HudClicks.Shows("[RegisterBtn]"));
 		HudClicks.Click("RegisterBtn", () => HudClicks.Shows("[ButtonGreenRF]"));
-		mWorld.Type("click YourSecretCode");
-		mWorld.Type("ABC123");
-		mWorld.Type("click CaptchCodeText");
-		mWorld.Type("NOPE");
+		WorldBoot.Type("click YourSecretCode");
+		WorldBoot.Type("ABC123");
+		WorldBoot.Type("click CaptchCodeText");
+		WorldBoot.Type("NOPE");
 		HudClicks.Click("SubmitBtn/ButtonGreenRF", () => HudClicks.Shows("LOC_CaptchaFailed"));
 		HudClicks.Click("OK", () => !HudClicks.Shows("LOC_CaptchaFailed"));
 
 		// The captcha's text (the stand-in's picture of it is blank) passes; the code is refused.
-		mWorld.Type("click CaptchCodeText");
-		mWorld.Type("\b\b\b\bZINGS");
+		WorldBoot.Type("click CaptchCodeText");
+		WorldBoot.Type("\b\b\b\bZINGS");
 		HudClicks.Click("SubmitBtn/ButtonGreenRF", () => HudClicks.Shows("LOC_InvalidCode"));
 		// The code sends a refused call again three times and shows each refusal (ServiceCallObject.cs:48-66).
 		for (int i = 0; i < 4; i++)
 		{
-			mWorld.RunUntil(() => false, 20);
+			WorldBoot.RunUntil(() => false, 20);
 			HudClicks.Click("OK", () => true);
 		}
-		Assert.True(HudClicks.RunUntil(() => !HudClicks.Shows("LOC_InvalidCode")));
+		Assert.True(WorldBoot.RunUntil(() => !HudClicks.Shows("LOC_InvalidCode")));
 		HudClicks.Click("Exit", () => !HudClicks.Shows("[RegisterBtn]"));
 	}
 }
@@ -232,9 +222,9 @@ public class HostSceneCameraTests : IDisposable
 	[Fact]
 	public void TheDressingRoomShowsThePetThroughItsCamera()
 	{
-		mBoot.Type("click DressCharacter");
+		WorldBoot.Type("click DressCharacter");
 		Camera room = null;
-		Assert.True(mBoot.RunUntil(() => GameObject.Find("DressingCamera") != null && (room = GameObject.Find("DressingCamera").GetComponent<Camera>()) == CameraManager.Instance.activeCamera, 600));
+		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("DressingCamera") != null && (room = GameObject.Find("DressingCamera").GetComponent<Camera>()) == CameraManager.Instance.activeCamera, 600));
 
 		Assert.Same(room, Camera.main);
 		Assert.True(room.WorldToScreenPoint(PlayerController.Instance.transform.position).z > 0f);
@@ -244,11 +234,11 @@ public class HostSceneCameraTests : IDisposable
 	public void AMiniGamesSceneShowsItThroughItsCamera()
 	{
 		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
-		Assert.True(mBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
-		mBoot.Type("click-object MiniGame Trigger");
-		Assert.True(mBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Start") != null, 200));
-		mBoot.Type("click Start");
-		Assert.True(mBoot.RunUntil(() => CameraManager.Instance.activeCamera != null && CameraManager.Instance.activeCamera.name == "_MiniGameCamera", 1500));
+		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
+		WorldBoot.Type("click-object MiniGame Trigger");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Start") != null, 200));
+		WorldBoot.Type("click Start");
+		Assert.True(WorldBoot.RunUntil(() => CameraManager.Instance.activeCamera != null && CameraManager.Instance.activeCamera.name == "_MiniGameCamera", 1500));
 		Assert.Same(CameraManager.Instance.activeCamera, Camera.main);
 		MiniGameServiceManager.Instance.EndGame(true, 10, null);
 	}
@@ -257,15 +247,15 @@ public class HostSceneCameraTests : IDisposable
 	public void ATeamQuestsInstanceShowsItThroughItsOwnPlayerCamera()
 	{
 		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
-		Assert.True(mBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
-		mBoot.Type("click-object TeamGames Trigger");
+		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
+		WorldBoot.Type("click-object TeamGames Trigger");
 		UIWidget menu = null;
-		Assert.True(mBoot.RunUntil(() => (menu = UIManager.Instance.root.FindWidget("Npc Menu")) != null && menu.visible && menu.FindWidget("Game3").visible, 600));
-		mBoot.RunUntil(() => false, 2);
-		mBoot.Type("click Greenbutton1");
-		Assert.True(mBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Group Members").visible, 600));
-		mBoot.Type("click Group Members/Greenbutton");
-		Assert.True(mBoot.RunUntil(() => Application.loadedLevelName == "CosmicCrystals_Instance" && !AWLoadingScreen.isActive, 1500));
+		Assert.True(WorldBoot.RunUntil(() => (menu = UIManager.Instance.root.FindWidget("Npc Menu")) != null && menu.visible && menu.FindWidget("Game3").visible, 600));
+		WorldBoot.RunUntil(() => false, 2);
+		WorldBoot.Type("click Greenbutton1");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Group Members").visible, 600));
+		WorldBoot.Type("click Group Members/Greenbutton");
+		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "CosmicCrystals_Instance" && !AWLoadingScreen.isActive, 1500));
 
 		// The loading screen hands the scene's rig to the camera controller (AWLoadingScreen.cs:404-430).
 		Assert.Same(GameObject.Find("Player Camera").GetComponent<PlayerControllerCamera>(), CameraController.Instance.activeCamera);
@@ -318,7 +308,7 @@ public class HostSettingsTests : IDisposable
 		HudClicks.Click("ResolutionClosed", () => HudClicks.Shows("800x600\n1024x768"));
 		HudClicks.Click("800x600", () => Screen.width == 800 && !UIManager.Instance.root.FindWidget("ResolutionOpen").visible);
 		// The UI lays itself out for the new size over the next frames (UIManager.cs:1734-1782, ResolutionManager.Stop).
-		mBoot.RunUntil(() => false, 10);
+		WorldBoot.RunUntil(() => false, 10);
 		Assert.Equal("800x600", ((UILabel)UIManager.Instance.root.FindWidget("Resolution")).text);
 		Assert.Equal(600, OptionsLoader.Instance.options.AllGameOptions.resHeight);
 		HudClicks.Click("UnCheck FullScreen", () => Screen.fullScreen);
@@ -342,7 +332,7 @@ public class HostSettingsTests : IDisposable
 		PlayerPrefs.DeleteKey("Options.player.playerNames");
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
-		Assert.True(mBoot.RunUntil(() => GameSettings.isLoggedIn && PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
+		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
 		Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.music);
 		Assert.False(ResolutionManager.Instance.playerNames);
 	}

@@ -4,21 +4,10 @@ using Xunit;
 using static HudClicks;
 
 /// <summary>
-/// The host's frames run until a condition holds, and clicks that wait for what they show.
+/// Clicks that wait for what they show.
 /// </summary>
 public static class HudClicks
 {
-	public static bool RunUntil(Func<bool> done, int frames = 1500)
-	{
-		for (int i = 0; i < frames; i++)
-		{
-			if (done()) return true;
-			GameHost.Step();
-			System.Threading.Thread.Sleep(1);
-		}
-		return done();
-	}
-
 	/// <summary>Whether the screen's text holds the text.</summary>
 	public static bool Shows(string text)
 	{
@@ -29,8 +18,8 @@ public static class HudClicks
 	public static void Click(string name, Func<bool> done, int frames = 1500)
 	{
 		Assert.True(GameHost.Click(name), "no widget " + name);
-		Assert.True(RunUntil(done, frames), "after click " + name + ", the screen:\n" + GameHost.ScreenText());
-		RunUntil(() => false, 5);
+		Assert.True(WorldBoot.RunUntil(done, frames), "after click " + name + ", the screen:\n" + GameHost.ScreenText());
+		WorldBoot.RunUntil(() => false, 5);
 	}
 }
 
@@ -47,7 +36,6 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		mWorld = world;
 	}
 
-
 	[Fact]
 	public void TheAnnouncementsShowTheirTextsAndPageWithNext()
 	{
@@ -56,7 +44,7 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 
 		// The window again, as the zone loaders load it: Next shows the second, Red Button closes.
 		DownloadManager.LoadAsset("UI/Layouts/LoginAnnouncement_Layout.txt", (path, node, param) => UIManager.Instance.SerializeFrom((TreeNode)node), typeof(TreeNode));
-		Assert.True(HudClicks.RunUntil(() => Shows("Page 1 of 2")));
+		Assert.True(WorldBoot.RunUntil(() => Shows("Page 1 of 2")));
 		HudClicks.Click("Next", () => Shows("Spring Bay is open\nVisit Spring Bay and meet the neighbours.\nPage 2 of 2"));
 		HudClicks.Click("Red Button", () => !Shows("Spring Bay is open"));
 	}
@@ -88,7 +76,7 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		// Online friends come first, each with its status.
 		Assert.Contains("Bud\nonline\nPip\n", GameHost.ScreenText());
 		// The panel slides in (1.5 s), then the same button slides it out and hides it.
-		HudClicks.RunUntil(() => false, 60);
+		WorldBoot.RunUntil(() => false, 60);
 		HudClicks.Click("FriendList", () => !UIManager.Instance.root.FindWidget("root uiwidget FriendsList_Layout").visible, 600);
 	}
 
@@ -100,13 +88,13 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		GameHost.Click("Chat Input");
 		GameHost.TypeLine("hello there");
 		// The server echoes the line to the channel: the log and the bubble over the player show it.
-		Assert.True(HudClicks.RunUntil(() => Shows("Player: hello there")));
+		Assert.True(WorldBoot.RunUntil(() => Shows("Player: hello there")));
 		Assert.Equal("hello there", ((UILabel)UIManager.Instance.root.FindWidget("Chat Text")).text);
 		int lines = ChatManager.Instance.publicChat.chatLog.Count;
 
 		GameHost.Click("Chat Input");
 		GameHost.TypeLine(string.Empty);
-		HudClicks.RunUntil(() => false, 60);
+		WorldBoot.RunUntil(() => false, 60);
 		Assert.Equal(lines, ChatManager.Instance.publicChat.chatLog.Count);
 		HudClicks.Click("ChatExpandBtn", () => !log.visible && !Shows("Player: hello there"));
 	}
@@ -116,7 +104,7 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 	{
 		// The achievement the server gives as completed shows its toast, then a message centre entry.
 		UITextArea count = (UITextArea)UIManager.Instance.root.FindWidget("NotificationNumber");
-		Assert.True(HudClicks.RunUntil(() => count.text == "1", 900));
+		Assert.True(WorldBoot.RunUntil(() => count.text == "1", 900));
 		UIWidget centre = UIManager.Instance.root.FindWidget("root uiwidget MessageCenter_Layout");
 		HudClicks.Click("NotificationBtn", () => centre.visible);
 		Assert.True(Shows("Achievement Unlocked!\nGood Friend\n[Red Button]"), GameHost.ScreenText());
@@ -171,7 +159,9 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		HudClicks.Click("Green Button", () => OptionsLoader.Instance.options.AllGameOptions.music == 0);
 		// A checkbox is a checked and an unchecked button: a click swaps them and the setting.
 		HudClicks.Click("Check PlayerNames", () => !ResolutionManager.Instance.playerNames && Shows("[UnCheck PlayerNames]"));
+		Assert.False(EntityName.ShowAll);
 		HudClicks.Click("UnCheck PlayerNames", () => ResolutionManager.Instance.playerNames && Shows("[Check PlayerNames]"));
+		Assert.True(EntityName.ShowAll);
 		HudClicks.Click("Close Settings", () => !Shows("[Music Mute]"));
 		OptionsLoader.Instance.options.AllGameOptions = before;
 		OptionsLoader.Instance.Save();
@@ -194,12 +184,12 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		bool confirmed = false;
 		ConfirmMessage question = (ConfirmMessage)MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Confirmation, "Friends", "Remove Bud?");
 		question.ConfigureConfirmButton(() => confirmed = true, "Yes");
-		Assert.True(HudClicks.RunUntil(() => Shows("Friends\nRemove Bud?\n[Confirm]\nYes")), GameHost.ScreenText());
+		Assert.True(WorldBoot.RunUntil(() => Shows("Friends\nRemove Bud?\n[Confirm]\nYes")), GameHost.ScreenText());
 		HudClicks.Click("Confirm", () => confirmed && !Shows("Remove Bud?"));
 
 		MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.TimedWarning, null, "Saved");
-		Assert.True(HudClicks.RunUntil(() => Shows("Saved")));
-		Assert.True(HudClicks.RunUntil(() => !Shows("Saved"), 300));
+		Assert.True(WorldBoot.RunUntil(() => Shows("Saved")));
+		Assert.True(WorldBoot.RunUntil(() => !Shows("Saved"), 300));
 	}
 }
 
@@ -212,12 +202,12 @@ public class HudLogoutTests : IClassFixture<WorldBoot>
 	public void LogoutEndsAtTheLoginScreen()
 	{
 		// The player reads the achievement the login brought (its toast goes) and logs out.
-		Assert.True(HudClicks.RunUntil(() => ((UILabel)UIManager.Instance.root.FindWidget("NotificationNumber")).text == "1" && UIManager.Instance.root.FindWidget("root uiwidget Achievement_Layout") == null, 900));
+		Assert.True(WorldBoot.RunUntil(() => ((UILabel)UIManager.Instance.root.FindWidget("NotificationNumber")).text == "1" && UIManager.Instance.root.FindWidget("root uiwidget Achievement_Layout") == null, 900));
 		// The logout asks first; staying closes the question.
 		HudClicks.Click("Logout", () => Shows("Log out?"));
 		HudClicks.Click("Logout No", () => !Shows("Log out?") && Shows("[Journal]"));
 		// A moment later, as a person's hand, the logout again.
-		HudClicks.RunUntil(() => false, 30);
+		WorldBoot.RunUntil(() => false, 30);
 		HudClicks.Click("Logout", () => Shows("Log out?"));
 		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
 		Assert.Contains("[Play Now]", GameHost.ScreenText());
@@ -234,7 +224,7 @@ public class HudAchievementToastTests : IClassFixture<WorldBoot>
 	public void TheToastOpensTheAchievementsWhereACategoryOpensItsList()
 	{
 		// It slides in, then stays for a while.
-		Assert.True(HudClicks.RunUntil(() => UIManager.Instance.root.FindWidget("ToastPan") != null && UIManager.Instance.root.FindWidget("root uiwidget Achievement_Layout").GetScript<USTween>().tweener == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("ToastPan") != null && UIManager.Instance.root.FindWidget("root uiwidget Achievement_Layout").GetScript<USTween>().tweener == null, 300));
 		HudClicks.Click("ToastPan", () => Shows("[BtnCat]") && Shows("Made your first friend."));
 		Assert.False(USHUDInterface.IsVisible);
 
@@ -258,37 +248,30 @@ public class HudAchievementToastTests : IClassFixture<WorldBoot>
 /// </summary>
 public class HudFriendFinderTests : IClassFixture<WorldBoot>
 {
-	private readonly WorldBoot mWorld;
-
-	public HudFriendFinderTests(WorldBoot world)
-	{
-		mWorld = world;
-	}
-
 	[Fact]
 	public void TheFriendFinderFindsKitByNameAndAddFriendSendsTheRequest()
 	{
 		// The list slides in (1.5 s).
 		HudClicks.Click("FriendList", () => Shows("[Friend Finder Tab]"));
-		HudClicks.RunUntil(() => false, 60);
+		WorldBoot.RunUntil(() => false, 60);
 		HudClicks.Click("Friend Finder Tab", () => !Shows("Pip"));
 		UIWidget found = UIManager.Instance.root.FindWidget("Status Panel");
 
 		// An empty search sends nothing; a name no one has shows the code's not found.
 		// A button takes one click in half a second: each search a moment later, as a person's hand.
 		HudClicks.Click("Friend Finder/Send Chat", () => true);
-		HudClicks.RunUntil(() => false, 30);
+		WorldBoot.RunUntil(() => false, 30);
 		Assert.True(UIManager.Instance.root.FindWidget("FindYourFriendGraphic").visible);
 		UIMultilineInput search = (UIMultilineInput)UIManager.Instance.root.FindWidget("Search Text").FindWidget("Text");
 		GameHost.Click("Search Text/Text");
-		mWorld.Type("Nobody");
+		WorldBoot.Type("Nobody");
 		Assert.True(search.text == "Nobody");
 		HudClicks.Click("Friend Finder/Send Chat", () => UIManager.Instance.root.FindWidget("NoPet Graphic").visible);
 		Assert.False(found.visible);
 
-		HudClicks.RunUntil(() => false, 30);
+		WorldBoot.RunUntil(() => false, 30);
 		GameHost.Click("Search Text/Text");
-		mWorld.Type("Kit");
+		WorldBoot.Type("Kit");
 		Assert.True(search.text == "Kit");
 		HudClicks.Click("Friend Finder/Send Chat", () => found.visible && Shows("Kit\n3\n[Green Button]\nAdd Friend"));
 
@@ -305,13 +288,6 @@ public class HudFriendFinderTests : IClassFixture<WorldBoot>
 /// </summary>
 public class HudJournalChangesTests : IClassFixture<WorldBoot>
 {
-	private readonly WorldBoot mWorld;
-
-	public HudJournalChangesTests(WorldBoot world)
-	{
-		mWorld = world;
-	}
-
 	[Fact]
 	public void TheJournalRenamesThePetButNotToAnEmptyName()
 	{
@@ -319,14 +295,14 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		HudClicks.Click("RenameAvatarBtn", () => Shows("[NameButton]"));
 		UILabel name = (UILabel)UIManager.Instance.root.FindWidget("NameInput");
 		GameHost.Click("NameInput");
-		mWorld.Type("\b\b\b\b\b\b\b");
+		WorldBoot.Type("\b\b\b\b\b\b\b");
 		Assert.True(name.text == string.Empty);
 		HudClicks.Click("NameButton", () => Shows("LOC_WorldShop_InvalidZingName"));
 
 		// A moment later, as a person's hand (a button takes one click in half a second).
-		HudClicks.RunUntil(() => false, 30);
+		WorldBoot.RunUntil(() => false, 30);
 		GameHost.Click("NameInput");
-		mWorld.Type("Rex");
+		WorldBoot.Type("Rex");
 		Assert.True(name.text == "Rex");
 		HudClicks.Click("NameButton", () => !Shows("[NameButton]") && Shows("Rex\nPlayer"));
 		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
@@ -365,14 +341,14 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 	public void ACollectionIsRedeemedOneAtATimeAndOnlyOneThePlayerHas()
 	{
 		GSFOID pebbles = new GSFOID(4, 15, 0, 312);
-		Assert.True(HudClicks.RunUntil(() => CollectionsManager.Instance.collections.ContainsKey(pebbles)));
+		Assert.True(WorldBoot.RunUntil(() => CollectionsManager.Instance.collections.ContainsKey(pebbles)));
 		bool answered = false, refused = false;
 		GSFQuestAwardElement gift = null;
 		CollectionsManager.Instance.CompleteCollection(pebbles, award => { gift = award; answered = true; });
 		// A second redeem while the first waits for the server gets nothing, at once.
 		CollectionsManager.Instance.CompleteCollection(pebbles, award => refused = award == null);
 		Assert.True(refused);
-		Assert.True(HudClicks.RunUntil(() => answered, 300));
+		Assert.True(WorldBoot.RunUntil(() => answered, 300));
 		Assert.Equal(new GSFOID(4, 6, 0, 323), gift.oid);
 		Assert.True(CollectionsManager.Instance.collections[pebbles].redeemed);
 

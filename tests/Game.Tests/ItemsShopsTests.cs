@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -14,7 +13,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 	public ItemsShopsTests(WorldBoot world)
 	{
 		// The inventory comes after the HUD shows.
-		world.RunUntil(() => Docked().Count > 0, 600);
+		WorldBoot.RunUntil(() => Docked().Count > 0, 600);
 	}
 
 	// Job 22: Inventory & items
@@ -24,14 +23,14 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		// The clothes (the shirt may be worn by now, which takes it out of the dock).
 		Assert.Contains("Straw Hat", Docked());
 		Assert.DoesNotContain("Speed Snack", Docked());
-		Click("ConsumablesFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 2 && Docked()[1] == "Speed Snack"));	// its three snacks, one cell
-		Click("YardFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 2 && Docked()[0] == "Garden Bench" && Docked()[1] == "Planter"));
-		Click("HomeFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 2 && Docked()[0] == "Armchair" && Docked()[1] == "Cottage"));
-		Click("PetFilterBtn");
-		Assert.True(Frames(() => Docked().Contains("Straw Hat")));
+		WorldBoot.Type("click ConsumablesFilterBtn");
+		Assert.True(WorldBoot.RunUntil(() => Docked().Count == 2 && Docked()[1] == "Speed Snack"));	// its three snacks, one cell
+		WorldBoot.Type("click YardFilterBtn");
+		Assert.True(WorldBoot.RunUntil(() => Docked().Count == 2 && Docked()[0] == "Garden Bench" && Docked()[1] == "Planter"));
+		WorldBoot.Type("click HomeFilterBtn");
+		Assert.True(WorldBoot.RunUntil(() => Docked().Count == 2 && Docked()[0] == "Armchair" && Docked()[1] == "Cottage"));
+		WorldBoot.Type("click PetFilterBtn");
+		Assert.True(WorldBoot.RunUntil(() => Docked().Contains("Straw Hat")));
 	}
 
 	// Job 23: Consumables & abilities; the other snack for the slot the first one holds asks first,
@@ -39,29 +38,29 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 	[Fact]
 	public void SnackFromTheDockShowsItsWindowThenItsTimerAndASecondOneForTheSameSlotAsksFirst()
 	{
-		Click("ConsumablesFilterBtn");
-		Assert.True(Frames(() => Docked().Count == 2));
-		Click("Grid Item0");
-		Assert.True(Frames(() => GameHost.ScreenText().Contains("Speed Snack\nRuns you faster for five minutes.\n05:00\n[UseSnack]")));
-		Click("UseSnack");
-		Assert.True(Frames(() => Widget("Snack1") != null && Widget("Snack1").visible && Widget("Supersnack_Layout") == null, 600));
+		WorldBoot.Type("click ConsumablesFilterBtn");
+		Assert.True(WorldBoot.RunUntil(() => Docked().Count == 2));
+		WorldBoot.Type("click Grid Item0");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Speed Snack\nRuns you faster for five minutes.\n05:00\n[UseSnack]")));
+		WorldBoot.Type("click UseSnack");
+		Assert.True(WorldBoot.RunUntil(() => Widget("Snack1") != null && Widget("Snack1").visible && Widget("Supersnack_Layout") == null, 600));
 		Assert.Matches("0[45]:[0-9][0-9]", ((UILabel)Widget("Snack Time1")).text);
-		Assert.True(Frames(() => GameHost.ScreenText().Contains("\n2\n[EmotesBtn]")));
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("\n2\n[EmotesBtn]")));
 
-		Click("Grid Item1");
-		Assert.True(Frames(() => GameHost.ScreenText().Contains("Jump Snack\nHops you higher for five minutes.\n05:00\n[UseSnack]")));
-		Click("UseSnack");
-		Assert.True(Frames(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 600));
+		WorldBoot.Type("click Grid Item1");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Jump Snack\nHops you higher for five minutes.\n05:00\n[UseSnack]")));
+		WorldBoot.Type("click UseSnack");
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 600));
 		Assert.Equal("This Jump Snack will cancel the Super Snack you are enjoying right now. Do you still want to use it?", MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
-		Click("Confirm");
+		WorldBoot.Type("click Confirm");
 		// The jump snack is worn (one of its two left) once the question's window has faded out.
-		Assert.True(Frames(() => Widget("root widget UI_Confirmation_Window") == null && InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 27)).playerItem.quantity == 1, 600));
-		Click("Snack1");
-		Assert.True(Frames(() => GameHost.ScreenText().Contains("Jump Snack\nHops you higher for five minutes.\n") && Widget("CancelSnack") != null, 600));
+		Assert.True(WorldBoot.RunUntil(() => Widget("root widget UI_Confirmation_Window") == null && InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 27)).playerItem.quantity == 1, 600));
+		WorldBoot.Type("click Snack1");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Jump Snack\nHops you higher for five minutes.\n") && Widget("CancelSnack") != null, 600));
 		// The cancel goes to the server, whose word that the snack is off comes with the next heartbeat.
-		Click("CancelSnack");
-		Assert.True(Frames(() => !Widget("Snack1").visible, 2400));
-		Click("PetFilterBtn");
+		WorldBoot.Type("click CancelSnack");
+		Assert.True(WorldBoot.RunUntil(() => !Widget("Snack1").visible, 2400));
+		WorldBoot.Type("click PetFilterBtn");
 	}
 
 	// Job 24: Dress-up; a shirt dragged onto its slot is worn, and the room's done button sends the
@@ -69,36 +68,36 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 	[Fact]
 	public void DressButtonOpensTheDressingRoomWhereAShirtDraggedOntoItsSlotIsWornAndSent()
 	{
-		Click("ConsumablesFilterBtn");
-		Assert.True(Frames(() => Docked().Contains("Speed Snack")));
-		Click("DressCharacter");
-		Assert.True(Frames(() => Widget("DressYourZing_Layout") != null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.DressZing, 600));
+		WorldBoot.Type("click ConsumablesFilterBtn");
+		Assert.True(WorldBoot.RunUntil(() => Docked().Contains("Speed Snack")));
+		WorldBoot.Type("click DressCharacter");
+		Assert.True(WorldBoot.RunUntil(() => Widget("DressYourZing_Layout") != null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.DressZing, 600));
 		Assert.NotNull(GameObject.Find("DressAvatarView"));
 		// The room borrows the HUD's grid, filtered to the clothes whatever the HUD's filter was.
-		Assert.True(Frames(() => Widget("DressYourZing_Layout").FindWidget("Inventory Grid") != null && Docked().Contains("Striped Shirt") && !Docked().Contains("Speed Snack")));
+		Assert.True(WorldBoot.RunUntil(() => Widget("DressYourZing_Layout").FindWidget("Inventory Grid") != null && Docked().Contains("Striped Shirt") && !Docked().Contains("Speed Snack")));
 		ItemBase shirt = InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 1));
 		UIWidget cell = Widget("Inventory Grid").children.Find(c => c.GetScript<USInventoryItem>() != null && c.GetScript<USInventoryItem>().item == shirt);
 		UIWidget slot = Widget("UpperBody Slot");
-		Type("drag " + cell.name + " to UpperBody Slot");
-		Assert.True(Frames(() => shirt.isWorn));
+		WorldBoot.Type("drag " + cell.name + " to UpperBody Slot");
+		Assert.True(WorldBoot.RunUntil(() => shirt.isWorn));
 		Assert.Same(shirt.playerItem, DressAvatarManager.Instance.CurrentAttire.Clothes[new GSFOID(4, 4, 0, 8)]);
 		Assert.Same(shirt, slot.FindWidget("DressedClothingIcon").GetScript<USInventoryItem>().item);
 
 		AvatarAssets avatar = DressAvatarManager.Instance.AvatarSwitcher.currAvatarAssets;
 		// A free player's second outfit is the members' (USDressingAdvertizing); the first one's
 		// button makes it, stores the worn shirt in it and wears it.
-		Click("EmptySlot2");
-		Assert.True(Frames(() => BillboardAdvertizingUIManager.Instance.visible && Widget("Collection").visible, 600));
-		Click("CloseEstore");
+		WorldBoot.Type("click EmptySlot2");
+		Assert.True(WorldBoot.RunUntil(() => BillboardAdvertizingUIManager.Instance.visible && Widget("Collection").visible, 600));
+		WorldBoot.Type("click CloseEstore");
 		Assert.Null(avatar.outfits.GetOutfit(1));
-		Click("EmptySlot1");
-		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
-		Assert.True(Frames(() => avatar.currentlyWorn.Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem && avatar.gsfPlayerAvatar.outfitNo == 1));
+		WorldBoot.Type("click EmptySlot1");
+		Assert.True(WorldBoot.RunUntil(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
+		Assert.True(WorldBoot.RunUntil(() => avatar.currentlyWorn.Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem && avatar.gsfPlayerAvatar.outfitNo == 1));
 		// The done button sends the worn clothes as the outfit; its answer stores them in outfit 1,
 		// and the room closes: the HUD and the player take input again.
-		Click("ClosetDone");
-		Assert.True(Frames(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
-		Assert.True(Frames(() => Widget("DressYourZing_Layout") == null, 600));
+		WorldBoot.Type("click ClosetDone");
+		Assert.True(WorldBoot.RunUntil(() => avatar.outfits.GetOutfit(1) != null && avatar.outfits.GetOutfit(1).Clothes[new GSFOID(4, 4, 0, 8)] == shirt.playerItem, 600));
+		Assert.True(WorldBoot.RunUntil(() => Widget("DressYourZing_Layout") == null, 600));
 		Assert.NotEqual((uint)UIWidget.EventHandling.None, USHUDInterface.Instance.owner.eventHandling);
 		Assert.False(PlayerController.ignoreInput);
 		// The grid is back in the HUD's InventoryFrame.
@@ -111,51 +110,53 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 	[Fact]
 	public void ShopButtonOpensTheShopWhoseCategoriesAndPagesChangeTheItemsAndLockTheRoyalShirt()
 	{
-		Click("ShopBtn");
-		Assert.True(Frames(() => GameHost.ScreenText().Contains("Star Shirt\n30\nRed Shirt\n40\nBlue Shirt\n60\nGold Shirt\n500\n1 of 2\n"), 600));
+		WorldBoot.Type("click ShopBtn");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Star Shirt\n30\nRed Shirt\n40\nBlue Shirt\n60\nGold Shirt\n500\n1 of 2\n"), 600));
 		Assert.Contains("Shirts\n", GameHost.ScreenText());
-		Assert.True(Frames(() => USWorldShopManager.Instance.playerNormalMoney == 150 && USWorldShopManager.Instance.playerRealMoney == 20));
+		Assert.True(WorldBoot.RunUntil(() => USWorldShopManager.Instance.playerNormalMoney == 150 && USWorldShopManager.Instance.playerRealMoney == 20));
 		Assert.Contains("screen /OpenUI/WorldShop", Analytics.gua.hits);
 
-		Click("MerchandiseGrid/Item 2");
-		Click("BuyBTN");
-		Assert.True(Frames(() => GameHost.ScreenText().Contains("The product you want to buy is not enabled for purchase. Please try again later.\n"), 600));
-		Assert.True(Frames(() => Widget("root widget UI_Timed_Warning_Window") == null, 600));
+		WorldBoot.Type("click MerchandiseGrid/Item 2");
+		WorldBoot.Type("click BuyBTN");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("The product you want to buy is not enabled for purchase. Please try again later.\n"), 600));
+		Assert.True(WorldBoot.RunUntil(() => Widget("root widget UI_Timed_Warning_Window") == null, 600));
 		string opened = null;
 		Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("Application.OpenURL ")) opened = text; });
-		Click("MerchandiseGrid/Item 1");
-		Click("BuyBTN");
+		WorldBoot.Type("click MerchandiseGrid/Item 1");
+		WorldBoot.Type("click BuyBTN");
 		Application.RegisterLogCallback(null);
 		Assert.StartsWith("Application.OpenURL http://127.0.0.1:", opened);
 		Assert.Contains("/estore.html?", opened);
 
-		Click("PageNextBTN");
-		Assert.True(Frames(() => GameHost.ScreenText().Contains("Royal Shirt\n90\n2 of 2\n")));
+		WorldBoot.Type("click PageNextBTN");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Royal Shirt\n90\n2 of 2\n")));
 		Assert.Contains("A shirt for the well travelled.\n90\n[BuyBTN]", GameHost.ScreenText());
 		UIButton buy = (UIButton)Widget("BuyBTN");
 		Assert.False(buy.GetState(UIButton.State.Enabled));
 		Assert.Equal(string.Format(Localization.Instance.Get("LOC_WorldShop_ItemLocked"), 5), buy.tooltip);
 
-		Click("Home");
-		Assert.True(Frames(() => GameHost.ScreenText().Contains("Yard\n[SubBtn1]\nGarden Bench\n80\n1 of 1\n")));
+		WorldBoot.Type("click Home");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Yard\n[SubBtn1]\nGarden Bench\n80\n1 of 1\n")));
 		Assert.True(buy.GetState(UIButton.State.Enabled));
-		Click("GreenDoneBTN");
-		Assert.True(Frames(() => !USWorldShopManager.Instance.worldShopOpen && !Widget("WorldShop_Layout").visible));
+		WorldBoot.Type("click GreenDoneBTN");
+		Assert.True(WorldBoot.RunUntil(() => !USWorldShopManager.Instance.worldShopOpen && !Widget("WorldShop_Layout").visible));
 	}
 
 	// Job 28: Premium store; its plans end at the store's refusal.
 	[Fact]
 	public void SubscribeOpensTheFreePlayStoreWhosePlanButtonEndsAtTheRefusal()
 	{
-		Click("Subscribe BTN");
-		Assert.True(Frames(() => GameHost.ScreenText().Contains("Members chat with their friends in private.\n[Subscribe]\n[CloseEstore]\n")));
-		Click("Subscribe");
-		Assert.True(Frames(() => Widget("PlanBuyButton") != null && Widget("Steam_Layout").visible, 600));
-		Click("PlanBuyButton");
-		Assert.True(Frames(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 600));
-		Click("OK");
-		Click("SteamStoreClose");
-		Assert.True(Frames(() => !Widget("Steam_Layout").visible && MessageDialogManager.Instance.GetCurrentMessage() == null));
+		WorldBoot.Type("click Subscribe BTN");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Members chat with their friends in private.\n[Subscribe]\n[CloseEstore]\n")));
+		WorldBoot.Type("click Subscribe");
+		Assert.True(WorldBoot.RunUntil(() => Widget("PlanBuyButton") != null && Widget("Steam_Layout").visible, 600));
+		WorldBoot.Type("click PlanBuyButton");
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 600));
+		// The purchase the server refuses reports no order and the store's connection error.
+		Assert.Equal(Localization.Instance.Get("LOC_Steam_Connection_Error"), MessageDialogManager.Instance.GetCurrentMessage().GetMessage());
+		WorldBoot.Type("click OK");
+		WorldBoot.Type("click SteamStoreClose");
+		Assert.True(WorldBoot.RunUntil(() => !Widget("Steam_Layout").visible && MessageDialogManager.Instance.GetCurrentMessage() == null));
 	}
 
 	/// <summary>The names of the dock's items, from the grid's cells.</summary>
@@ -177,76 +178,44 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 	{
 		return UIManager.Instance.root.FindWidget(name.EndsWith("_Layout") ? "root uiwidget " + name : name);
 	}
-
-	internal static void Click(string name)
-	{
-		Type("click " + name);
-	}
-
-	/// <summary>Types a host console line and runs the frames its steps take.</summary>
-	internal static void Type(string line)
-	{
-		GameHost.TypeLine(line);
-		Frames(() => !GameHost.Typing, 100);
-		PlayerLoop.Frame();
-	}
-
-	internal static bool Frames(Func<bool> done, int frames = 300)
-	{
-		for (int i = 0; i < frames; i++)
-		{
-			if (done()) return true;
-			GameHost.Step();
-			System.Threading.Thread.Sleep(2);
-		}
-		if (!done()) Console.WriteLine("ItemsShopsTests screen:\n" + GameHost.ScreenText());
-		return done();
-	}
 }
 
 /// <summary>
 /// Trading, from a boot of its own: the world's other player is met in Spring Bay (after the
 /// dressing room of the tests above, the zone's player has no PlayerController and Bud is never
-/// made; see the notes).
+/// made).
 /// </summary>
-public class ItemsShopsTradingTests : IDisposable
+public class ItemsShopsTradingTests : IClassFixture<WorldBoot>
 {
-	private readonly WorldBoot mBoot = new WorldBoot();
-
-	public void Dispose()
-	{
-		mBoot.Dispose();
-	}
-
 	// Job 28 (trading): a free player's Trade on Bud's menu is the members' advert; behind that
 	// gate, the session it would start invites Bud, whose joining opens the trading window.
 	[Fact]
 	public void TradeOnBudsMenuIsTheMembersAdvertAndBehindItTheSessionOpensTheTradingWindow()
 	{
 		GSFOID bud = ZonesPeopleTests.Bud;
-		ItemsShopsTests.Click("ZoneBtn");
-		Assert.True(ItemsShopsTests.Frames(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(bud.ToLong()) != null, 3000));
-		ItemsShopsTests.Type("click-object Bud");
-		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("Trade") != null));
-		ItemsShopsTests.Click("Trade");
-		Assert.True(ItemsShopsTests.Frames(() => BillboardAdvertizingUIManager.Instance.visible && ItemsShopsTests.Widget("TradingRocks").visible));
-		ItemsShopsTests.Click("CloseEstore");
+		WorldBoot.Type("click ZoneBtn");
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(bud.ToLong()) != null, 3000));
+		WorldBoot.Type("click-object Bud");
+		Assert.True(WorldBoot.RunUntil(() => ItemsShopsTests.Widget("Trade") != null));
+		WorldBoot.Type("click Trade");
+		Assert.True(WorldBoot.RunUntil(() => BillboardAdvertizingUIManager.Instance.visible && ItemsShopsTests.Widget("TradingRocks").visible));
+		WorldBoot.Type("click CloseEstore");
 		Assert.Null(ItemsShopsTests.Widget("Trading_Layout"));
 
 		// What PlayerToPlayerRadialMenu.Trade calls for a member with a member: the trading post's
 		// player quest, Bud invited to it.
 		TradingManager.Instance.StartTradingSession(bud);
 		ClientLFGManager lfg = (ClientLFGManager)typeof(TradingManager).GetField("mLfgManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TradingManager.Instance);
-		Assert.True(ItemsShopsTests.Frames(() => lfg.playerQuestId != null));
+		Assert.True(WorldBoot.RunUntil(() => lfg.playerQuestId != null));
 		// Bud's joining, as NotifyManager hands it on (no code here receives the server's push of it).
 		Notification joined = new Notification(ClientManager.Instance.player.oid);
 		joined.fromPlayerId = bud;
 		joined.objectId = lfg.playerQuestId;
 		NotificationService<Notification>.Notify("MinPlayersToStartEvent", joined);
-		Assert.True(ItemsShopsTests.Frames(() => TradingManager.Instance.uiOpen && ItemsShopsTests.Widget("Trading_Layout") != null, 600));
+		Assert.True(WorldBoot.RunUntil(() => TradingManager.Instance.uiOpen && ItemsShopsTests.Widget("Trading_Layout") != null, 600));
 		Assert.Contains("Player\nBud\nDrop an item here\n", GameHost.ScreenText());
-		ItemsShopsTests.Click("TradingCancelled");
-		Assert.True(ItemsShopsTests.Frames(() => !TradingManager.Instance.uiOpen, 600));
+		WorldBoot.Type("click TradingCancelled");
+		Assert.True(WorldBoot.RunUntil(() => !TradingManager.Instance.uiOpen, 600));
 	}
 }
 
@@ -261,16 +230,16 @@ public class ItemsShopsNPCStoreTests : IClassFixture<WorldBoot>
 	[Fact]
 	public void SandysStallOpensHerStoreWithItsItemsAndABuyThereIsRefused()
 	{
-		ItemsShopsTests.Click("ZoneBtn");
-		Assert.True(ItemsShopsTests.Frames(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed() && GameObject.Find("Sandy Store") != null, 3000));
-		ItemsShopsTests.Type("click-object Sandy Store");
-		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("NPCStore_Layout") != null && ItemsShopsTests.Widget("NPCStore_Layout").visible, 600));
-		Assert.True(ItemsShopsTests.Frames(() => GameHost.ScreenText().Contains("Fresh from the bay. Have a look!\n") && GameHost.ScreenText().Contains("Cake\n15\nLantern\n35\n1 of 1\n"), 600));
-		ItemsShopsTests.Click("MerchandiseGrid/Item 2");
-		ItemsShopsTests.Click("BuyBTN");
-		Assert.True(ItemsShopsTests.Frames(() => GameHost.ScreenText().Contains("Thank you!\n") && GameHost.ScreenText().Contains("The product you want to buy is not enabled for purchase. Please try again later.\n"), 600));
-		ItemsShopsTests.Click("GreenDoneBTN");
-		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("NPCStore_Layout") == null, 600));
+		WorldBoot.Type("click ZoneBtn");
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed() && GameObject.Find("Sandy Store") != null, 3000));
+		WorldBoot.Type("click-object Sandy Store");
+		Assert.True(WorldBoot.RunUntil(() => ItemsShopsTests.Widget("NPCStore_Layout") != null && ItemsShopsTests.Widget("NPCStore_Layout").visible, 600));
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Fresh from the bay. Have a look!\n") && GameHost.ScreenText().Contains("Cake\n15\nLantern\n35\n1 of 1\n"), 600));
+		WorldBoot.Type("click MerchandiseGrid/Item 2");
+		WorldBoot.Type("click BuyBTN");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Thank you!\n") && GameHost.ScreenText().Contains("The product you want to buy is not enabled for purchase. Please try again later.\n"), 600));
+		WorldBoot.Type("click GreenDoneBTN");
+		Assert.True(WorldBoot.RunUntil(() => ItemsShopsTests.Widget("NPCStore_Layout") == null, 600));
 	}
 }
 
@@ -285,16 +254,16 @@ public class ItemsShopsRecycleTests : IClassFixture<WorldBoot>
 	[Fact]
 	public void SellingThenAnItemAsksAtTheServersPriceAndAYesTakesItOffTheDock()
 	{
-		Assert.True(ItemsShopsTests.Frames(() => ItemsShopsTests.Widget("Grid Item0") != null, 600));
+		Assert.True(WorldBoot.RunUntil(() => ItemsShopsTests.Widget("Grid Item0") != null, 600));
 		foreach (string name in new string[] { "Striped Shirt", "Straw Hat" })
 		{
-			ItemsShopsTests.Click("Selling");
+			WorldBoot.Type("click Selling");
 			Assert.True(USRecycleItem.IsInRecycleMode);
-			ItemsShopsTests.Click("Grid Item0");
-			Assert.True(ItemsShopsTests.Frames(() => GameHost.ScreenText().Contains("Recycle " + name + " for " + (name == "Striped Shirt" ? 10 : 5) + "?\n[Confirm]\nYes\n"), 600));
+			WorldBoot.Type("click Grid Item0");
+			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Recycle " + name + " for " + (name == "Striped Shirt" ? 10 : 5) + "?\n[Confirm]\nYes\n"), 600));
 			Assert.True(USRecycleItem.IsInRecycleMode);
-			ItemsShopsTests.Click("Confirm");
-			Assert.True(ItemsShopsTests.Frames(() => !ItemsShopsTests.Docked().Contains(name), 600));
+			WorldBoot.Type("click Confirm");
+			Assert.True(WorldBoot.RunUntil(() => !ItemsShopsTests.Docked().Contains(name), 600));
 			Assert.False(USRecycleItem.IsInRecycleMode);
 		}
 		Assert.Equal(new List<string>() { "Fishing Rod" }, ItemsShopsTests.Docked());

@@ -2,18 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test per job 1-12 of JOBS.md (startup to cameras), each through the job's own entry class
-/// on the engine stand-in, with its services answered by the stand-in server.
+/// The rules of the start, the login, the downloads, the zones, the minimap, the other players and
+/// the cameras, each through the job's own entry class on the engine stand-in, with its services
+/// answered by the stand-in server.
 /// </summary>
 public class Jobs01to12Tests : IDisposable
 {
-	private GameServer mOwnServer;
-
 	public Jobs01to12Tests()
 	{
 		PlayerLoop.Reset();
@@ -21,26 +19,7 @@ public class Jobs01to12Tests : IDisposable
 
 	public void Dispose()
 	{
-		if (mOwnServer != null)
-		{
-			ClientManager.Instance.CloseSession();
-			mOwnServer.Stop();
-		}
 		PlayerLoop.Reset();
-	}
-
-	/// <summary>
-	/// Points ClientManager's session at a server of this test's own whose answer to one service
-	/// is given here (the shared server answers it otherwise).
-	/// </summary>
-	private void UseServerAnswering(string messageType, string json)
-	{
-		ServerData data = ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
-		data.responses[messageType] = JsonDocument.Parse(json).RootElement.Clone();
-		mOwnServer = new GameServer(data);
-		mOwnServer.Start(0);
-		ClientManager.Instance.CloseSession();
-		Assert.True(ClientManager.Instance.CreateSession("127.0.0.1", mOwnServer.Port, true));
 	}
 
 	// Job 1: Startup, configuration & version gate
@@ -95,15 +74,17 @@ public class Jobs01to12Tests : IDisposable
 	[Fact]
 	public void NewerServerVersionMarkedTrueForcesTheClientUpdate()
 	{
-		UseServerAnswering("GET_CLIENT_VERSION_INFO", "{ \"clientVersionInfo\": \"2.true\" }");
 		int local = GameSettings.clientLocalVersion;
 		GameSettings.clientLocalVersion = 1;
 		try
 		{
-			AkamaiServerCheck check = new GameObject("_Config").AddComponent<AkamaiServerCheck>();
-			check.enabled = false;	// only the version check: no status page, no dialogs
-			typeof(AkamaiServerCheck).GetMethod("CheckClientVersion", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(check, null);
-			Assert.True(GameTestSupport.RunUntil(() => GameSettings.needsUpdate != UpdateType.None && ClientManager.Instance.session == null));
+			GameTestSupport.WithServerAnswering("GET_CLIENT_VERSION_INFO", "{ \"clientVersionInfo\": \"2.true\" }", () =>
+			{
+				AkamaiServerCheck check = new GameObject("_Config").AddComponent<AkamaiServerCheck>();
+				check.enabled = false;	// only the version check: no status page, no dialogs
+				typeof(AkamaiServerCheck).GetMethod("CheckClientVersion", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(check, null);
+				Assert.True(GameTestSupport.RunUntil(() => GameSettings.needsUpdate != UpdateType.None && ClientManager.Instance.session == null));
+			});
 			Assert.Equal(2, GameSettings.serverVersion);
 			Assert.Equal(UpdateType.ForceUpdate, GameSettings.needsUpdate);
 		}
@@ -137,98 +118,6 @@ public class Jobs01to12Tests : IDisposable
 		finally
 		{
 			ClientManager.Instance.CloseSession();
-		}
-	}
-
-	// Job 3: Intro / new-player onboarding
-	[Fact]
-	public void IntroOpensItsOwnSessionAsThePlaceholderPlayerThenStartsLoading()
-	{
-		ClientManager.Instance.CloseSession();
-		string ip = GameSettings.serverIP;
-		int port = GameSettings.serverPort;
-		BuilderOptions.HomeSceneMode mode = BuilderOptions.Instance.homeSceneMode;
-		float volume = AudioListener.volume;
-		GameSettings.serverIP = "127.0.0.1";
-		GameSettings.serverPort = GameTestSupport.Server.Port;
-		try
-		{
-			IntroManager.destroyed = false;
-			IntroManager intro = IntroManager.Instance;
-			intro.LoadIntro("guest", "secret");
-			Assert.True(GameSettings.isIntro);
-			Assert.NotNull(ClientManager.Instance.session);
-			Assert.Equal(new GSFOID(4, 1, 1, 1), ZoneManager.Instance.yardPlayerId);
-
-			// Once the session is open the intro goes on: the intro's home mode, sound muted.
-			Assert.True(GameTestSupport.RunUntil(() => BuilderOptions.Instance.homeSceneMode == BuilderOptions.HomeSceneMode.Intro));
-			Assert.False(intro.creatSessionForIntro);
-			Assert.Equal(0f, AudioListener.volume);
-			Assert.Equal("guest", GameSettings.username);
-		}
-		finally
-		{
-			if (IntroManager.Instance != null) IntroManager.Instance.DestroyIntroObjects();
-			ClientManager.Instance.CloseSession();
-			ZoneManager.Instance.yardPlayerId = null;
-			BuilderOptions.Instance.homeSceneMode = mode;
-			AudioListener.volume = volume;
-			GameSettings.serverIP = ip;
-			GameSettings.serverPort = port;
-		}
-		Assert.False(GameSettings.isIntro);
-	}
-
-	// Job 4: In-world tutorials
-	[Fact]
-	public void SpringZoneTutorialPointsItsArrowAtTheZoneButtonUntilItIsClicked()
-	{
-		GameObject ui = new GameObject("_UI");
-		UIManager manager = ui.AddComponent<UIManager>();
-		PlayerLoop.Frame();
-		UIWidget button = manager.root.AddWidget<UIButton>("ZoneBtn");
-		button.relativeRect = new Rect(100, 200, 40, 20);
-		manager.root.AddWidget<UIFrame>("ZoneBtnDummy");
-		try
-		{
-			new SpringZoneTutorial().Start(null);
-			Assert.NotNull(TutorialBase.arrow);
-			Assert.Same(TutorialBase.arrow, manager.root.FindWidget("ZoneBtnDummy").FindWidget("Tutorial Arrow"));
-		}
-		finally
-		{
-			TutorialBase.CleanUp();
-		}
-		Assert.Null(TutorialBase.arrow);
-		Assert.Null(manager.root.FindWidget("Tutorial Arrow"));
-	}
-
-	// Job 5: Loading screens, load queue & scene transitions
-	[Fact]
-	public void LoadQueueRunsItsCommandsInTurnAndReportsTheLastOne()
-	{
-		GameTestSupport.Connect();
-		new GameObject("_Updater").AddComponent<AWSUpdater>();
-		bool enabled = GamePlayQueue.Instance.queueEnabled;
-		List<string> log = new List<string>();
-		CallbackDelegate<List<GSFZone>> zones = z => log.Add("zones " + z.Count);
-		NotificationService<List<GSFZone>>.AddListener("GetZonesEvent", zones);
-		try
-		{
-			LoadQueue queue = new LoadQueue("Jobs05Loader");
-			queue.mCallback = (q, cancelled, param) => log.Add("done " + cancelled + " " + param + " queueEnabled " + GamePlayQueue.Instance.queueEnabled);
-			queue.mCallbackParam = "zone";
-			queue.AddLoadCommand(new EnableGamePlayQueue(false));
-			queue.AddLoadCommand(new LoadZonesCommand(true), true);
-			Assert.Equal(2, queue.activeCommands);
-
-			Assert.True(GameTestSupport.RunUntil(() => log.Count == 2));
-			Assert.Equal(new[] { "zones 1", "done False zone queueEnabled False" }, log);
-		}
-		finally
-		{
-			NotificationService<List<GSFZone>>.RemoveListener("GetZonesEvent", zones);
-			GamePlayQueue.Instance.queueEnabled = enabled;
 		}
 	}
 
@@ -326,12 +215,7 @@ public class Jobs01to12Tests : IDisposable
 		Assert.Equal(~(1 << 10), snapshot.cullingMask);
 
 		GameObject under = null;
-		for (int i = 0; i < 5 && under == null; i++)
-		{
-			PlayerLoop.Frame();
-			under = GameObject.Find("minimapSnapShotFollowUpObj");
-		}
-		Assert.NotNull(under);
+		Assert.True(GameTestSupport.RunUntil(() => (under = GameObject.Find("minimapSnapShotFollowUpObj")) != null, 5));
 		Assert.Equal(40f, snapshot.orthographicSize);
 		Assert.Null(snapshot.transform.parent);				// stays where the picture was taken
 		Assert.Equal(new Vector3(30f, 45f, 20f), under.transform.position);
@@ -339,47 +223,18 @@ public class Jobs01to12Tests : IDisposable
 		Assert.NotNull(under.GetComponent<Renderer>().material.mainTexture);
 	}
 
-	// Job 10: Player avatar movement & control
-	[Fact]
-	public void PushingTheMoveStickForwardDrivesThePetAlongItsFacing()
-	{
-		Joystick move = Stick("LeftJoystick");
-		Stick("RightJoystick");
-		GameObject pet = new GameObject("Player");
-		pet.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-		Rigidbody body = pet.AddComponent<Rigidbody>();
-		pet.AddComponent<BoxCollider>();
-		new GameObject("Model").AddComponent<Animation>().transform.parent = pet.transform;
-		pet.AddComponent<PlayerController>();
-		PlayerLoop.Frame();
-
-		move.position = new Vector2(0f, 1f);
-		for (int i = 0; i < 10; i++) PlayerLoop.Frame();
-		Assert.True(body.velocity.x > 0.1f, "velocity " + body.velocity);
-		Assert.True(Mathf.Abs(body.velocity.z) < 0.01f, "velocity " + body.velocity);
-		Assert.NotEqual(PlayerController.PlayerState.Idle, PlayerController.Instance.playerState);
-	}
-
-	/// <summary>A touch stick as the mobile controller finds it; the test moves it, not touches.</summary>
-	private static Joystick Stick(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.AddComponent<GUITexture>();
-		Joystick stick = go.AddComponent<Joystick>();
-		stick.enabled = false;
-		return stick;
-	}
-
 	// Job 11: Other players: presence & movement sync
 	[Fact]
 	public void PlayerDetailsAreAskedOnceForWaitingCallersThenServedFromTheCache()
 	{
-		UseServerAnswering("GET_OTHER_PLAYER_DETAILS", "{ \"otherPlayerDetails\": { \"playerName\": \"friend\", \"level\": 3 } }");
 		GSFOID other = new GSFOID(4, 1, 1, 77);
 		List<string> answers = new List<string>();
-		PlayerInfoCache.Instance.GetPlayerDetails(other, (id, details, p) => answers.Add("first " + details.playerName));
-		PlayerInfoCache.Instance.GetPlayerDetails(other, (id, details, p) => answers.Add("second " + details.playerName + " " + p[0]), "x");
-		Assert.True(GameTestSupport.RunUntil(() => answers.Count == 2));
+		GameTestSupport.WithServerAnswering("GET_OTHER_PLAYER_DETAILS", "{ \"otherPlayerDetails\": { \"playerName\": \"friend\", \"level\": 3 } }", () =>
+		{
+			PlayerInfoCache.Instance.GetPlayerDetails(other, (id, details, p) => answers.Add("first " + details.playerName));
+			PlayerInfoCache.Instance.GetPlayerDetails(other, (id, details, p) => answers.Add("second " + details.playerName + " " + p[0]), "x");
+			Assert.True(GameTestSupport.RunUntil(() => answers.Count == 2));
+		});
 		Assert.Equal(new[] { "first friend", "second friend x" }, answers);
 
 		// Cached: answered at once, with no call.

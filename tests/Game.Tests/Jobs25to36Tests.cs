@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -9,49 +8,6 @@ public class Jobs25to36Tests
 	public Jobs25to36Tests()
 	{
 		PlayerLoop.Reset();
-	}
-
-	// Job 25: World shop
-	[Fact]
-	public void WorldShopReadsSalePriceLevelAndTierLockFromTheStoreItems()
-	{
-		GameTestSupport.Connect();
-		GameTestSupport.DropQueuedLoads();
-		GetPlayerMoneyResponse money = null;
-		// As at login: the currencies first (a load left pending by an earlier session starts over).
-		CurrencySVCS.Instance.GetCurrencyData();
-		CurrencySVCS.Instance.GetPlayerMoney(r => money = r);
-		// Their names come from their text files, which the download manager's callbacks read.
-		Assert.True(GameTestSupport.RunUntil(() => { DownloadManager.Instance.Update(); return money != null; }));
-		Assert.Contains(CurrencySVCS.Instance.currencies, c => c.CurrencyId == new GSFOID(4, 89, 0, 1));
-
-		GSFStoreItem onSale = StoreItem(new GSFOID(4, 70, 0, 1), 100, 80);
-		onSale.locked = true;
-		onSale.ruleProperty = Rules(Rule("Player.Level", 5, 2, false), Rule("Player.Tier", 3, 2, false));
-		GSFStoreItem plain = StoreItem(new GSFOID(4, 70, 0, 2), 50, null);
-		plain.ruleProperty = Rules(Rule("Player.Level", 9, 1, false));
-		GSFStoreItem noAssets = StoreItem(new GSFOID(4, 70, 0, 3), 10, null);
-		noAssets.item.assetMap = null;
-
-		WorldShopSVCS shop = new WorldShopSVCS();
-		ShopSubCategory hats = new ShopSubCategory() { SubCategoryId = new GSFOID(4, 71, 0, 1) };
-		GSFGetAllStoreItemsSvc.GSFResponse answer = new GSFGetAllStoreItemsSvc.GSFResponse() { storeItems = new List<GSFStoreItem>() { onSale, plain, noAssets } };
-		GetProductItemsResponse listed = null;
-		int answers = 0;
-		shop.GetProductItems(null, ShopEnums.ItemSorting.ByLowerPrice, hats, r => { answers++; listed = r; });
-		Assert.True(GameTestSupport.RunUntil(() => answers == 1));
-		Assert.Null(listed);
-		Handle(shop, "ListStoreInventoryResponseHandler", answer, new GSFGetAllStoreItemsSvc.GSFRequest(WorldShopSVCS.WORLD_SHOP_STORE_ID, hats.SubCategoryId, 8, null));
-		Assert.Equal(2, listed.shopProducts.Count);
-		ShopProductItem sale = listed.shopProducts.Find(p => p.ProductId == onSale.oid);
-		Assert.True(sale.IsSale && sale.IsLocked && sale.TierLocked);
-		Assert.Equal(80, sale.Price);
-		Assert.Equal(5, sale.RequiredLevel);
-		Assert.Equal(new GSFOID(4, 89, 0, 1), sale.FkCurrency.CurrencyId);
-		ShopProductItem regular = listed.shopProducts.Find(p => p.ProductId == plain.oid);
-		Assert.False(regular.IsSale || regular.IsLocked || regular.TierLocked);
-		Assert.Equal(50, regular.Price);
-		Assert.Equal(0, regular.RequiredLevel);
 	}
 
 	// Job 26: NPC stores
@@ -98,59 +54,23 @@ public class Jobs25to36Tests
 	public void HomeShopListsTheItemsOfTheStoreFoundForItsNpc()
 	{
 		GameTestSupport.Connect();
-		HomeShopManager.Instance.currentNPC = new GSFOID(4, 30, 0, 78);
-		HomeShopServicesManager homeShop = new HomeShopServicesManager();
+		// Sandy, whose store the server lists (LIST_STORES), with her cake and lantern.
+		HomeShopManager.Instance.currentNPC = new GSFOID(4, 13, 0, 7);
 		List<ShopProductItem> items = null;
-		homeShop.GetShopItems(l => items = l);
-		// The store for the NPC, handed in through the NPC store's own handler as the server would.
-		GSFStore store = new GSFStore();
-		store.oid = new GSFOID(4, 69, 0, 9);
-		new NPCStoreSVCS().ListStoresHandler(null, new GSFResponseMessage() { Body = new GSFListStoresSvc.GSFResponse() { stores = new List<GSFStore>() { store } } }, null);
-		Assert.True(GameTestSupport.RunUntil(() => items != null));
-		Assert.Empty(items);
-		HomeShopManager.Instance.currentNPC = null;
+		try
+		{
+			new HomeShopServicesManager().GetShopItems(l => items = l);
+			Assert.True(GameTestSupport.RunUntil(() => items != null));
+		}
+		finally
+		{
+			HomeShopManager.Instance.currentNPC = null;
+		}
+		Assert.Equal(new GSFOID[] { new GSFOID(4, 73, 0, 20), new GSFOID(4, 73, 0, 21) }, items.ConvertAll(p => p.ProductId).ToArray());
+		Assert.Equal(new long[] { 15, 35 }, items.ConvertAll(p => p.Price).ToArray());
 	}
 
-	// Job 28: Premium store, membership & Steam purchases
-	[Fact]
-	public void WalletPurchaseIsRefusedAndReportsNoOrder()
-	{
-		GameTestSupport.Connect();
-		SteamStoreServices store = new SteamStoreServices();
-		store.Initialize();
-		bool purchaseError = false;
-		CallbackDelegate<bool> onError = b => purchaseError = b;
-		NotificationService<bool>.AddListener("PurchaseError", onError);
-		List<string> orders = new List<string>();
-		List<string> errors = new List<string>();
-		GSFStoreItem membership = StoreItem(new GSFOID(4, 176, 0, 1), 999, null);
-		store.PurchaseStoreItem(membership, (order, error, data) => { orders.Add(order); errors.Add(error); }, null);
-		// A second purchase while the first is open is turned away at once.
-		store.PurchaseStoreItem(membership, (order, error, data) => { orders.Add(order); errors.Add(error); }, null);
-		Assert.Equal(Localization.Instance.Get("LOC_Steam_ActivePurchase"), errors[0]);
-
-		Assert.True(GameTestSupport.RunUntil(() => orders.Count == 2));
-		NotificationService<bool>.RemoveListener("PurchaseError", onError);
-		Assert.Equal(new string[] { null, null }, orders.ToArray());
-		Assert.Equal(Localization.Instance.Get("LOC_Steam_Connection_Error"), errors[1]);
-		Assert.True(purchaseError);
-	}
-
-	// Job 29: Tasks & quests (NPC tasks)
-	[Fact]
-	public void CompletingAQuestReachesTheCallerWithItsOwnContext()
-	{
-		GameTestSupport.Connect();
-		QuestServices quests = new QuestServices(QuestManager.Instance);
-		object[] completedWith = null;
-		GSFCompleteQuestSvc.GSFRequest sent = null;
-		quests.CompleteQuest(new GSFOID(4, 41, 0, 3), new GSFOID(4, 40, 0, 3), new GSFOID(4, 16, 0, 2421515),
-			(session, response, request, context) => { completedWith = context; sent = (GSFCompleteQuestSvc.GSFRequest)request.Body; }, null, "task", 7);
-		Assert.True(GameTestSupport.RunUntil(() => completedWith != null));
-		Assert.Equal(new object[] { "task", 7 }, completedWith);
-		Assert.Equal(new GSFOID(4, 41, 0, 3), sent.playerQuestId);
-	}
-
+	// Job 29: Tasks & quests: the reason a locked item gives
 	[Fact]
 	public void LockReasonListsTheUnmetRulesOfEachUnmetRuleSet()
 	{
@@ -167,26 +87,6 @@ public class Jobs25to36Tests
 		Assert.Equal(level + text.Get(" and ") + tier + text.Get(" or ") + purchase, LockRulesParser.Instance.GetLockReasonDescription(rules, true, counts));
 		Assert.Equal(new int[] { 3, 2 }, new int[] { counts["Tier"].required, counts["Tier"].current });
 		Assert.Equal(">=", counts["Purchase"].comparator);
-	}
-
-	// Job 30: Missions & seasonal missions
-	[Fact]
-	public void NewMissionStartsItselfAndItsStepsThenReloadsTheMissionList()
-	{
-		GameTestSupport.Connect();
-		MissionController missions = MissionController.Instance;
-		int waiting = missions.WaitingCalls;
-		missions.WaitingCalls = 1;
-		GSFCreatePlayerMissionSvc.GSFResponse created = new GSFCreatePlayerMissionSvc.GSFResponse();
-		created.playerMissionID = new GSFOID(4, 41, 0, 30);
-		created.playerMissionStepIDs = new List<GSFOID>() { new GSFOID(4, 41, 0, 31), new GSFOID(4, 41, 0, 32) };
-		Handle(missions, "CreateMissionResponseHandler", created, null);
-		Assert.Equal(1, missions.WaitingCalls);
-
-		// Mission start, two step starts and the list reload, each answered by the server.
-		bool settled = GameTestSupport.RunUntil(() => missions.WaitingCalls == 0);
-		missions.WaitingCalls = waiting;
-		Assert.True(settled);
 	}
 
 	// Job 31: Mob quests, group (LFG) & multiplayer quests
@@ -280,39 +180,6 @@ public class Jobs25to36Tests
 		Assert.Equal(1, startFlags);
 	}
 
-	// Job 34: World events (egg hunt)
-	[Fact]
-	public void WorldEventPicksUpTheStartedEventAndItsCollectedEggs()
-	{
-		GameTestSupport.Connect();
-		GSFPlayer player = ClientManager.Instance.player;
-		ClientManager.Instance.player = new GSFPlayer() { oid = new GSFOID(4, 1, 1, 1) };
-		WorldEventController events = new WorldEventController(QuestManager.Instance);
-		QuestBase egghunt = events.GetActiveQuest();
-		egghunt.participants = new Dictionary<GSFOID, QuestParticipant>() { { ClientManager.Instance.player.oid, new QuestParticipant() } };
-		GSFPlayerQuest started = new GSFPlayerQuest();
-		started.oid = new GSFOID(4, 41, 0, 20);
-		started.quest = new GSFQuest() { oid = new GSFOID(4, 40, 0, 20) };
-
-		List<QuestBase> found = new List<QuestBase>();
-		WorldEventController.QuestHandler onFound = q => found.Add(q);
-		Handle(events, "ExistingQuestHandler", new GSFGetPlayerMissionsSvc.GSFResponse() { playerMissions = new List<GSFPlayerQuest>() { started } }, null, onFound);
-		bool answered = GameTestSupport.RunUntil(() => found.Count == 1);
-		QuestBase listed = QuestManager.Instance.GetQuestByInstanceId(started.oid);
-		GSFPlayerQuestObject egg = new GSFPlayerQuestObject() { objectId = new GSFOID(4, 50, 0, 1), quantity = 3 };
-		Handle(events, "QuestItemsHandler", new GSFGetQuestItemsSvc.GSFResponse() { playerQuestObjects = new List<GSFPlayerQuestObject>() { egg } }, null, onFound);
-		QuestManager.Instance.RemoveFromQuestList(started.oid);
-		ClientManager.Instance.player = player;
-
-		Assert.True(answered);
-		Assert.Same(egghunt, found[0]);
-		Assert.Same(egghunt, listed);
-		Assert.Equal(started.quest.oid, egghunt.template.oid);
-		QuestParticipant.QuestItemCollectInfo collected = Assert.Single(egghunt.participants[new GSFOID(4, 1, 1, 1)].collectedItems);
-		Assert.Equal(3, collected.quantity);
-		Assert.Equal(egg.objectId, collected.templateId);
-	}
-
 	// Job 35: NPC interaction & relationships
 	[Fact]
 	public void TalkingToAnNpcRefreshesTheRelationshipLevels()
@@ -346,38 +213,6 @@ public class Jobs25to36Tests
 		Assert.Same(levels, events[1]);
 		Assert.Equal(new int[] { 2, 40, 30, 60 }, new int[] { kept.level, kept.points, kept.min, kept.max });
 		Assert.Equal(new int[] { 1, 5, 0, 29 }, new int[] { first.level, first.points, first.min, first.max });
-	}
-
-	// Job 36: Home builder & decorating (house, yard)
-	[Fact]
-	public void BuilderModeButtonsSwitchTheBuilderState()
-	{
-		BuilderOptions builder = BuilderOptions.Instance;
-		builder.CleanUp();
-		List<BuilderOptions.EditMode> changes = new List<BuilderOptions.EditMode>();
-		CallbackDelegate<BuilderOptions.EditMode> onChange = m => changes.Add(m);
-		NotificationService<BuilderOptions.EditMode>.AddListener("BuilderModeChanged", onChange);
-		try
-		{
-			// Play is the start state: its button changes nothing there.
-			EventReceiver.TriggerEvent("PlayMode: Click");
-			Assert.IsType<BuilderPlayMode>(builder.builderState);
-			EventReceiver.TriggerEvent("MoveObjectMode: Click", BuilderOptions.MovementMode.Rotate);
-			EventReceiver.TriggerEvent("MoveObjectMode: Click", "not a mode");
-			Assert.Equal(BuilderOptions.MovementMode.Rotate, builder.movementMode);
-
-			builder.SeamlessEditModeChange(BuilderOptions.EditMode.Decorate);
-			Assert.IsType<BuilderYardEditMode>(builder.builderState);
-			Assert.True(builder.builderState.seamlessTransition);
-			Assert.Equal(BuilderOptions.EditMode.Decorate, builder.editMode);
-			Assert.IsType<BuilderUpdateHomeInvite>(builder.builderUpdateUI);
-			Assert.Equal(new BuilderOptions.EditMode[] { BuilderOptions.EditMode.Decorate }, changes.ToArray());
-		}
-		finally
-		{
-			NotificationService<BuilderOptions.EditMode>.RemoveListener("BuilderModeChanged", onChange);
-			builder.CleanUp();
-		}
 	}
 
 	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)

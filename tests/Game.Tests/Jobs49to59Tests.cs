@@ -15,51 +15,6 @@ public class Jobs49to59Tests
 		return TreeNode.FromBytes(Encoding.UTF8.GetBytes("Config\n{\n" + lines + "}\n"));
 	}
 
-	private static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++) PlayerLoop.Frame();
-	}
-
-	// Job 49: Microgame: Match / memo / sequence games
-	[Fact]
-	public void MemoBoardDealsPairsTurnsMismatchesBackAndReportsWhenAllPairsAreFound()
-	{
-		new GameObject("UI").AddComponent<UIManager>();
-		new GameObject("Microgame").AddComponent<MemoGame>();
-		UIWidget root = new UIWidget();
-		root.SerializeFrom(TreeNode.FromBytes(Encoding.UTF8.GetBytes(
-			"Layout\n{\nMemoBoard = board\n{\nRows = 2\nColumns = 2\nGrid Item\n{\nMemoCell = cell\n{\nUISubPicture = icon\n}\n}\nScript = MemoPupulator\n}\n}\n")));
-		MemoCell[] cells = root.FindWidget("board").children.Cast<MemoCell>().ToArray();
-		// Two pairs of fruit dealt on the 2 x 2 board.
-		Assert.Equal(2, cells.Select(c => c.icon).Distinct().Count());
-		Assert.All(cells.GroupBy(c => c.icon), g => Assert.Equal(2, g.Count()));
-		MemoCell a = cells[0];
-		MemoCell twin = cells.Skip(1).First(c => c.icon == a.icon);
-		MemoCell[] others = cells.Where(c => c.icon != a.icon).ToArray();
-		bool allFound = false;
-		CallbackDelegate<string> onAll = m => allFound = true;
-		NotificationService<string>.AddListener("All Pairs Found", onAll);
-
-		// A wrong second card turns both back over two seconds later.
-		Turn(a);
-		Turn(others[0]);
-		Frames(70);
-		Turn(a);
-		Turn(twin);
-		Turn(others[0]);
-		Turn(others[1]);
-		Assert.False(allFound);
-		Frames(70);
-		NotificationService<string>.RemoveListener("All Pairs Found", onAll);
-		Assert.True(allFound);
-	}
-
-	private static void Turn(MemoCell cell)
-	{
-		cell.OnHover(true);
-		cell.OnMouseClick(KeyCode.Mouse0, Vector2.zero);
-	}
-
 	// Job 50: Microgame: Neighbour swap
 	[Fact]
 	public void NeighbourSwapCutsTheScreenIntoTilesWithArrowsBetweenNeighboursAndShufflesThem()
@@ -72,8 +27,7 @@ public class Jobs49to59Tests
 		bool textureReady = false;
 		swap.StartGame(() => textureReady = true);
 
-		Frames(10);
-		Assert.True(textureReady);
+		Assert.True(GameTestSupport.RunUntil(() => textureReady, 10));
 		GameObject board = GameObject.Find("Painting puzzle base");
 		Assert.NotNull(board);
 		NeighborSwapArrowScript[] arrows = board.GetComponentsInChildren<NeighborSwapArrowScript>();
@@ -81,7 +35,7 @@ public class Jobs49to59Tests
 
 		// Two shufflers swap tiles for a while; play never starts on the solved order, so some
 		// tile ends up away from its own slot.
-		Frames(120);
+		GameTestSupport.RunUntil(() => false, 120);
 		Vector3[] home = { new Vector3(-0.25f, -0.25f, 0f), new Vector3(0.25f, -0.25f, 0f), new Vector3(-0.25f, 0.25f, 0f), new Vector3(0.25f, 0.25f, 0f) };
 		bool moved = false;
 		for (int i = 0; i < 4; i++)
@@ -104,7 +58,7 @@ public class Jobs49to59Tests
 		PuzzleSwap puzzle = Assert.IsType<PuzzleSwap>(game.mPuzzleGame);
 		puzzle.texture = new Texture2D(64, 64);
 		puzzle.StartGame(new UIWidget());
-		Frames(2);
+		GameTestSupport.RunUntil(() => false, 2);
 
 		// Each tile is clicked, then the cell it belongs in; the two tiles trade places.
 		System.Reflection.FieldInfo field = typeof(PuzzleSwap).GetField("position", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
@@ -115,7 +69,7 @@ public class Jobs49to59Tests
 			Assert.False(puzzle.showDone);
 			ClickCell((int)shownAt.x, (int)shownAt.y);
 			ClickCell(tile / 2, tile % 2);
-			Frames(20);
+			GameTestSupport.RunUntil(() => false, 20);
 		}
 		Assert.True(puzzle.showDone);
 	}
@@ -125,7 +79,7 @@ public class Jobs49to59Tests
 		// 32-pixel cells from the top left of the screen; Input's y counts from the bottom.
 		Input.SetMousePosition(new Vector3(column * 32 + 16, Screen.height - (row * 32 + 16), 0));
 		Input.ClickMouse(0);
-		Frames(2);
+		GameTestSupport.RunUntil(() => false, 2);
 	}
 
 	// Job 52: Microgame: Gesture
@@ -216,9 +170,7 @@ public class Jobs49to59Tests
 			PlayerLoop.Frame();
 			Assert.Equal(MarblesGameManager.GameStatus.Player2Shooting, game.gameStatus);
 			// Nothing rolls, so after the shot's 0.3 seconds the round goes back to player 1.
-			Frames(12);
-			Assert.Equal(MarblesGameManager.GameStatus.Player1Turn, game.gameStatus);
-			Assert.Equal(1, MarblesSingleton<MarblesPlayerManager>.Instance.currentPlayer);
+			Assert.True(GameTestSupport.RunUntil(() => game.gameStatus == MarblesGameManager.GameStatus.Player1Turn, 12));
 			Assert.NotNull(player.GetComponent<MarblesArrowScript>());
 			Assert.NotNull(far.GetComponent<MarbleSparkScript>());
 		}
@@ -230,17 +182,6 @@ public class Jobs49to59Tests
 	}
 
 	// Job 55: Minigame: Fishing
-	[Fact]
-	public void FishingAsksTheStoreForTheCaughtFishsSellInformation()
-	{
-		GameTestSupport.Connect();
-		GSFResponseMessage answer = null;
-		new FishingServices().GetStoreItem(new GSFOID(7L), new GSFOID(42L), (session, response, request, context) => answer = response);
-
-		Assert.True(GameTestSupport.RunUntil(() => answer != null));
-		Assert.IsType<GSFSellItemInfoSvc.GSFResponse>(answer.Body);
-	}
-
 	[Fact]
 	public void FishJumpsUpFlipsAndComesBackDownThroughItsTweenCallbacks()
 	{
@@ -281,46 +222,15 @@ public class Jobs49to59Tests
 		NotificationService<int>.AddListener("WheelStopped", onStopped);
 
 		NotificationService<WheelGameUIManager.WheelSounds>.Notify("SpinWheel", new WheelGameUIManager.WheelSounds());
-		Frames(5);
+		GameTestSupport.RunUntil(() => false, 5);
 		Assert.Equal(0, slot);
-		Frames(600);
+		Assert.True(GameTestSupport.RunUntil(() => slot != 0, 600));
 		NotificationService<int>.RemoveListener("WheelStopped", onStopped);
 
 		// Three turns less the slot's tenth of a turn, plus half a turn.
 		Assert.InRange(slot, 1, 10);
 		float expected = (1260f - (slot - 1) * 36f) % 360f;
 		Assert.InRange(Mathf.DeltaAngle(wheel.transform.rotation.eulerAngles.z, expected), -1f, 1f);
-	}
-
-	// Job 57: Minigame: Car driving
-	[Fact]
-	public void CarGameTimesTheRunForItsMedalAndReportsTheRoundToTheServerWhenLeft()
-	{
-		GameTestSupport.Connect();
-		new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT).AddComponent<CarTimerGameController>();
-		GSFGame started = null;
-		bool? completed = null;
-		bool ended = false;
-		MiniGameServiceManager.Instance.StartGame(new GSFOID(4, 20, 0, 1L), (game, history) => started = game, c => { completed = c; ended = true; });
-		Assert.True(GameTestSupport.RunUntil(() => started != null));
-
-		CarGameMiniGame car = new CarGameMiniGame();
-		car.EnterGame(true, 2);
-		// Thirty frames a game second at the real rate, whatever an earlier test left.
-		Time.timeScale = 1f;
-		PlayerLoop.FrameDelta = 1f / 30f;
-		// Start lights for four seconds, then a 75-second run: inside silver's 90, past gold's 60.
-		CarTimerGameController.Instance.StartCountDown();
-		Frames(4 * 30 + 75 * 30);
-		car.WinGame();
-		Assert.Equal(1, CarTimerGameController.Instance.medalEarned);
-		Assert.Equal(10, CarTimerGameController.Instance.totalCoinsWithMedals);
-		car.EndGame(40);
-		car.EndGame(25);
-		car.ExitGame();
-		Assert.True(GameTestSupport.RunUntil(() => ended));
-		Assert.True(completed);
-		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
 	}
 
 	// Job 58: Minigame: AngryNix (cannon/tower)

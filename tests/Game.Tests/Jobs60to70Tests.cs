@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test per job 60 to 70 of JOBS.md (jump game to QA tools), each through the job's own entry
-/// class on the engine stand-in, plus the rules those jobs rest on.
+/// The rules of the mini-games, the level-design scripts, emotes, audio, the web page, effects and
+/// the QA tools, each through the job's own entry class on the engine stand-in.
 /// </summary>
 public class Jobs60to70Tests : IDisposable
 {
@@ -18,11 +18,6 @@ public class Jobs60to70Tests : IDisposable
 	public void Dispose()
 	{
 		PlayerLoop.Reset();
-	}
-
-	private static void Frames(int count)
-	{
-		for (int i = 0; i < count; i++) PlayerLoop.Frame();
 	}
 
 	private static TreeNode Tree(string text)
@@ -40,20 +35,18 @@ public class Jobs60to70Tests : IDisposable
 		cam.target = player.transform;
 		cam.startCameraInPosition = true;
 		JumpGameController controller = new GameObject("Level").AddComponent<JumpGameController>();
-		Frames(1);
+		PlayerLoop.Frame();
 		Assert.Equal(-3.5f, cam.transform.position.z, 3);
 
 		Input.SetAxis("Horizontal", 1f);
-		Frames(3);
+		Assert.True(GameTestSupport.RunUntil(() => player.transform.position.x > 0f, 3));
 		float runX = player.transform.position.x;
-		Assert.True(runX > 0f);
 
 		// The treasure hunt reuses the jump game: its win goes through JumpGameController.
 		new TreasureHunterMinigame().WinGame();
 		Assert.Equal(controller.winCameraOffset, cam.offset);
-		Frames(60);
+		Assert.True(GameTestSupport.RunUntil(() => cam.transform.position.z >= -0.6f && cam.transform.position.z <= -0.4f, 60));
 		Assert.Equal(runX, player.transform.position.x);
-		Assert.InRange(cam.transform.position.z, -0.6f, -0.4f);
 		Input.SetAxis("Horizontal", null);
 	}
 
@@ -125,7 +118,7 @@ public class Jobs60to70Tests : IDisposable
 		Assert.Equal(ThrowingGameScript.States.LoadPrefabs, script.state);
 
 		// The first start finds the projectile template among the thrower's siblings and parks it.
-		Frames(1);
+		PlayerLoop.Frame();
 		Assert.False(ball.activeSelf);
 		Assert.Equal(new Vector3(0f, 100f, 0f), ball.transform.position);
 
@@ -146,7 +139,7 @@ public class Jobs60to70Tests : IDisposable
 		game.GetPoint(5);
 		game.GetPoint(3);
 
-		Frames(1);
+		PlayerLoop.Frame();
 		List<GUI.Drawn> drawn = GUI.drawn;
 		Assert.Contains(drawn, d => d.kind == "Button" && d.text == "EXIT GAME");
 		Assert.Contains(drawn, d => d.kind == "Label" && d.text == "8");
@@ -181,7 +174,7 @@ public class Jobs60to70Tests : IDisposable
 		sit.activate = true;
 		sit.effectedGameObjects.Add(bench);
 		trigger.ldScriptList.Add("SitOnBench");
-		Frames(1);
+		PlayerLoop.Frame();
 
 		NotificationService<bool>.Notify("Jobs64.LeverPulled", true);
 		Assert.True(door.activeSelf);
@@ -225,8 +218,7 @@ public class Jobs60to70Tests : IDisposable
 		Assert.Equal(1, animation["wave"].layer);
 		Assert.True(hat.activeSelf);
 		// The clip has no length here, so the prop is put away on the next frames.
-		Frames(2);
-		Assert.False(hat.activeSelf);
+		Assert.True(GameTestSupport.RunUntil(() => !hat.activeSelf, 2));
 	}
 
 	// Job 66: Audio & music
@@ -281,64 +273,6 @@ public class Jobs60to70Tests : IDisposable
 		return source;
 	}
 
-	// Job 67: Options & settings
-	[Fact]
-	public void SettingsCheckboxTurnsPlayerNamesOffInTheOptionsAndOnScreenNames()
-	{
-		OptionsLoader.Options savedOptions = OptionsLoader.Instance.options;
-		bool savedNames = ResolutionManager.Instance.playerNames;
-		bool savedFull = ResolutionManager.Instance.isFullScreen;
-		OptionsLoader.Instance.options = new OptionsLoader.Options();
-		ResolutionManager.Instance.playerNames = true;
-		ResolutionManager.Instance.isFullScreen = false;
-		try
-		{
-			GameObject config = new GameObject("_Config");
-			config.AddComponent<Config>();
-			UIManager ui = config.AddComponent<UIManager>();
-			StringBuilder text = new StringBuilder("UI\n{\nLayout\n{\nUIFrame = root uiwidget Settings_Layout\n{\n");
-			text.Append("Left = 0, 0\nRight = 1, 0\nTop = 0, 0\nBottom = 1, 0\nReceives Events = Children Only\n");
-			int top = 10;
-			foreach (string option in new[] { "FullScreen", "PlayerNames", "Ads" })
-			{
-				foreach (string name in new[] { "Check " + option, "UnCheck " + option })
-				{
-					text.Append("UIButton = " + name + "\n{\nLeft = 0, 10\nRight = 0, 100\nTop = 0, " + top + "\nBottom = 0, " + (top + 20) + "\nReceives Events = All\n");
-					text.Append("Script = USEventDispatcher\n{\nEvent = Toggle" + option + "Event\n}\n}\n");
-					top += 30;
-				}
-			}
-			text.Append("Script = USSettingsManager\n}\n}\n}\n");
-			ui.SerializeFrom(Tree(text.ToString()));
-			Frames(2);
-
-			// Windowed: the window opens with the full screen box unchecked.
-			Assert.False(ui.root.FindWidget("Check FullScreen").visible);
-			Assert.True(ui.root.FindWidget("UnCheck FullScreen").visible);
-			Assert.True(ui.root.FindWidget("Check PlayerNames").visible);
-
-			// A button takes no click in the half second after the last one (the start counts as one).
-			Frames(20);
-			Assert.True(GameHost.Click("Check PlayerNames"));
-			Frames(3);
-			Assert.False(ui.root.FindWidget("Check PlayerNames").visible);
-			Assert.True(ui.root.FindWidget("UnCheck PlayerNames").visible);
-			Assert.False(ResolutionManager.Instance.playerNames);
-			Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.playerNames);
-			Assert.False(EntityName.ShowAll);
-			// The window goes with its scripts, which take back the click events they registered.
-			ui.root.FindWidget("root uiwidget Settings_Layout").DestroySelf();
-			Frames(1);
-		}
-		finally
-		{
-			OptionsLoader.Instance.options = savedOptions;
-			ResolutionManager.Instance.playerNames = savedNames;
-			ResolutionManager.Instance.isFullScreen = savedFull;
-			EntityName.ShowAll = savedNames;
-		}
-	}
-
 	// Job 68: Web page / browser integration & ads
 	[Fact]
 	public void PageBlurReachesFocusListenersAndAnalyticsCodesGoOutOnceUntilCleared()
@@ -348,7 +282,7 @@ public class Jobs60to70Tests : IDisposable
 		List<string> seen = new List<string>();
 		object id = BrowserWindow.Instance.AddOnFocus((focus, param, handle) => seen.Add(param + ":" + focus), "map");
 		Input.SetMousePosition(new Vector3(300f, 200f, 0f));
-		Frames(1);
+		PlayerLoop.Frame();
 		config.SendMessage("OnBlur");
 		Assert.False(BrowserWindow.Instance.hasFocus);
 		Assert.True(BrowserWindow.Instance.RemoveOnFocus(id));
@@ -395,16 +329,16 @@ public class Jobs60to70Tests : IDisposable
 			ModifyFog zone = new GameObject("Swamp").AddComponent<ModifyFog>();
 			zone.fogColor = new Color(0.1f, 0.3f, 0.1f, 1f);
 			zone.fogDensity = 0.2f;
-			Frames(1);
+			PlayerLoop.Frame();
 
 			zone.SendMessage("OnTriggerEnter", body);
-			Frames(1);
+			PlayerLoop.Frame();
 			Assert.True(RenderSettings.fog);
 			Assert.Equal(zone.fogColor, RenderSettings.fogColor);
 			Assert.Equal(0.2f, RenderSettings.fogDensity);
 
 			zone.SendMessage("OnTriggerExit", body);
-			Frames(1);
+			PlayerLoop.Frame();
 			Assert.False(RenderSettings.fog);
 			Assert.Equal(color, RenderSettings.fogColor);
 			Assert.Equal(density, RenderSettings.fogDensity);
@@ -415,95 +349,6 @@ public class Jobs60to70Tests : IDisposable
 			RenderSettings.fogColor = color;
 			RenderSettings.fogDensity = density;
 		}
-	}
-
-	// Job 70: QA & debug tools
-	[Fact]
-	public void F2OpensTheQaMainPanelWhoseButtonSwapsItForTheNextPanelOnceClosed()
-	{
-		string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Jobs70-" + Guid.NewGuid().ToString("N"));
-		string layouts = System.IO.Path.Combine(root, "Assets", "Resources", "UI", "Layouts");
-		System.IO.Directory.CreateDirectory(layouts);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(layouts, "QATool_Layout.txt"), Panel("QATool_Layout", "QAToolsMain", "Open QA", "OpenQAPanel"));
-		System.IO.File.WriteAllText(System.IO.Path.Combine(layouts, "QATool_QAMenu_Layout.txt"), Panel("QATool_QAMenu_Layout", "QAToolsUI", "Close", "ClosePanel"));
-		string savedRoot = Resources.RootPath;
-		bool savedDebugger = Debugger.Instance.isEnabled;
-		Resources.RootPath = root;
-		// This test runs the downloads' callbacks: only its own.
-		GameTestSupport.DropQueuedLoads();
-		try
-		{
-			new GameObject("_Config").AddComponent<Config>().gameObject.AddComponent<UIManager>();
-			QAToolsManager manager = new GameObject("QATools").AddComponent<QAToolsManager>();
-			Frames(1);
-			// The hot keys answer only with the debugger on (a settings code turns it on).
-			Debugger.Instance.isEnabled = true;
-
-			Input.PressKey(KeyCode.F2);
-			Assert.True(RunWithDownloads(() => manager.activeTool is QAToolsMain));
-			EventReceiver.TriggerEvent("OpenQAPanel: Click");
-			Assert.True(RunWithDownloads(() => manager.activeTool != null && manager.activeTool.GetType() == typeof(QAToolsUI)));
-			Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_Layout"));
-
-			EventReceiver.TriggerEvent("ClosePanel: Click");
-			Assert.True(RunWithDownloads(() => manager.activeTool == null));
-		}
-		finally
-		{
-			Resources.RootPath = savedRoot;
-			Debugger.Instance.isEnabled = savedDebugger;
-			System.IO.Directory.Delete(root, true);
-		}
-	}
-
-	/// <summary>Frames with the download manager's callbacks run each frame, as AWSUpdater does.</summary>
-	private static bool RunWithDownloads(Func<bool> done)
-	{
-		for (int i = 0; i < 60 && !done(); i++)
-		{
-			DownloadManager.Instance.Update();
-			PlayerLoop.Frame();
-		}
-		return done();
-	}
-
-	private static string Panel(string name, string script, string button, string eventName)
-	{
-		return "UI\n{\nLayout\n{\nUIFrame = root uiwidget " + name + "\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\nReceives Events = Children Only\n" +
-			"UIButton = " + button + "\n{\nLeft = 0, 10\nRight = 0, 100\nTop = 0, 10\nBottom = 0, 30\nReceives Events = All\n" +
-			"Script = USEventDispatcher\n{\nEvent = " + eventName + "\n}\n}\n" +
-			"Script = " + script + "\n}\n}\n}\n";
-	}
-
-	// Job 70 rules: the OID convertor panel's three identifier forms
-	[Fact]
-	public void QaOidConvertorTurnsADashedOidIntoItsLongFormAndDbidAndBack()
-	{
-		new GameObject("_Config").AddComponent<Config>().gameObject.AddComponent<UIManager>();
-		StringBuilder text = new StringBuilder("UI\n{\nLayout\n{\nUIFrame = root uiwidget QATool_OID_Layout\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\n");
-		foreach (string name in new[] { "InputOID", "InputLongOID", "InputDBID" })
-		{
-			text.Append("UIEditableArea = " + name + "\n{\nLeft = 0, 10\nRight = 0, 200\nTop = 0, 10\nBottom = 0, 30\nReceives Events = All\n}\n");
-		}
-		text.Append("Script = QAOIDConvertor\n}\n}\n}\n");
-		UIManager.Instance.SerializeFrom(Tree(text.ToString()));
-		UIWidget panel = UIManager.Instance.root.FindWidget("root uiwidget QATool_OID_Layout");
-		panel.GetScript<QAOIDConvertor>().PrepareCallBacks();
-		UIEditableArea oid = (UIEditableArea)panel.FindWidget("InputOID");
-		UIEditableArea longOid = (UIEditableArea)panel.FindWidget("InputLongOID");
-		UIEditableArea dbid = (UIEditableArea)panel.FindWidget("InputDBID");
-
-		// Class 4, type 186 (player vote, database type 1331), server 3, object 1000.
-		oid.text = "4-186-3-1000";
-		EventReceiver.TriggerEvent("ConvertOID: Click");
-		Assert.Equal(((4UL << 56) | (186UL << 48) | (3UL << 40) | 1000UL).ToString(), longOid.text);
-		Assert.Equal(((1000UL << 20) | (3UL << 12) | 1331UL).ToString(), dbid.text);
-
-		oid.text = "";
-		longOid.text = "";
-		EventReceiver.TriggerEvent("ConvertDBID: Click");
-		Assert.Equal("4-186-3-1000", oid.text);
-		panel.DestroySelf();
 	}
 
 	// Job 64 rules: "*object:script" reaches a script on any object through the registry, and an
@@ -529,7 +374,7 @@ public class Jobs60to70Tests : IDisposable
 		pull.keepTriggerActive = true;
 		pull.ldScriptList.AddRange(new[] { "*Gate:Open", "*Alarm:Ring" });
 		foreach (GameObject go in new[] { gate, alarm, lever }) go.SetActive(true);
-		Frames(1);
+		PlayerLoop.Frame();
 
 		pull.TriggerScripts();
 		Assert.True(door.activeSelf);

@@ -25,12 +25,16 @@ public class MicrogamesTests : IDisposable
 	public void ThePearlsSimonGameIsWonByPressingTheLitButtonsInTurn()
 	{
 		SequenceSimonGame game = StartSimon();
-		Type("click Watch Button");
+		// The celebration of the last hit plays in the job frame's boundary for microgames.
+		UIWidget goodJob = null;
+		Assert.True(WorldBoot.RunUntil(() => (goodJob = UIManager.Instance.root.FindWidget("root uiwidget GoodJob_Layout")) != null, 100));
+		Assert.Equal("Microgame UI Boundary", goodJob.parent.name);
+		WorldBoot.Type("click Watch Button");
 		// The first of the sequence lights in the print; then it is the player's turn.
-		Assert.True(RunUntil(() => Screen().Contains("[Button " + (game.sequence[0] + 1) + "/High Light]"), 100));
-		Assert.True(RunUntil(() => game.State == SequenceSimonGame.GameState.Prompt, 600));
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Button " + (game.sequence[0] + 1) + "/High Light]"), 100));
+		Assert.True(WorldBoot.RunUntil(() => game.State == SequenceSimonGame.GameState.Prompt, 600));
 		foreach (int button in game.sequence.ToArray()) Press("click Button " + (button + 1) + "/Color");
-		Assert.True(RunUntil(() => Screen().Contains("Great!") && Screen().Contains("[Try 1/Check Mark]"), 60));
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("Great!") && Screen().Contains("[Try 1/Check Mark]"), 60));
 		Collected("Pearl");
 	}
 
@@ -40,11 +44,11 @@ public class MicrogamesTests : IDisposable
 	public void AWrongPressLosesTheSimonGameAndFailsItsTask()
 	{
 		SequenceSimonGame game = StartSimon();
-		Type("click Watch Button");
-		Assert.True(RunUntil(() => game.State == SequenceSimonGame.GameState.Prompt, 600));
-		Type("click Button " + ((game.sequence[0] + 1) % 5 + 1) + "/Color");
-		Assert.True(RunUntil(() => Screen().Contains("Nice Try") && Screen().Contains("[Try 6/X Mark]"), 60));
-		Assert.True(RunUntil(() => TaskController.Instance.currentTask == null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.MainDefaultHUD, 300));
+		WorldBoot.Type("click Watch Button");
+		Assert.True(WorldBoot.RunUntil(() => game.State == SequenceSimonGame.GameState.Prompt, 600));
+		WorldBoot.Type("click Button " + ((game.sequence[0] + 1) % 5 + 1) + "/Color");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("Nice Try") && Screen().Contains("[Try 6/X Mark]"), 60));
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask == null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.MainDefaultHUD, 300));
 		Assert.Contains("[Logout]", Screen());
 	}
 
@@ -54,13 +58,13 @@ public class MicrogamesTests : IDisposable
 	public void TheTimingGameCountsAMissAwayFromTheHotSpotAndWinsOnAHitInIt()
 	{
 		TakeMosTask();
-		Type("click-object Rake");
-		Assert.True(RunUntil(() => Screen().Contains("[Red Button]"), 100));
-		Type("click Red Button");
-		Assert.True(RunUntil(() => Screen().Contains("[Try 10-6/X Mark]"), 30));
-		RunUntil(() => false, 150);
-		Type("click Red Button");
-		Assert.True(RunUntil(() => Screen().Contains("[Try 10-5/Check Mark]"), 30));
+		WorldBoot.Type("click-object Rake");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Red Button]"), 100));
+		WorldBoot.Type("click Red Button");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Try 10-6/X Mark]"), 30));
+		WorldBoot.RunUntil(() => false, 150);
+		WorldBoot.Type("click Red Button");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Try 10-5/Check Mark]"), 30));
 		Collected("Rake");
 	}
 
@@ -69,13 +73,13 @@ public class MicrogamesTests : IDisposable
 	public void TwoMissesLoseTheTimingGameAndFailMosTask()
 	{
 		TakeMosTask();
-		Type("click-object Rake");
-		Assert.True(RunUntil(() => Screen().Contains("[Red Button]"), 100));
-		Type("click Red Button");
-		RunUntil(() => false, 40);
-		Type("click Red Button");
-		Assert.True(RunUntil(() => Screen().Contains("[Try 10-7/X Mark]"), 30));
-		Assert.True(RunUntil(() => TaskController.Instance.currentTask == null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.MainDefaultHUD, 300));
+		WorldBoot.Type("click-object Rake");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Red Button]"), 100));
+		WorldBoot.Type("click Red Button");
+		WorldBoot.RunUntil(() => false, 40);
+		WorldBoot.Type("click Red Button");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Try 10-7/X Mark]"), 30));
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask == null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.MainDefaultHUD, 300));
 	}
 
 	// Job 49: Mo's basket: a stop with the pear in the middle of the strip is a miss, with the
@@ -84,15 +88,15 @@ public class MicrogamesTests : IDisposable
 	public void TheMatchingGameOnMosBasketMissesOnThePearAndWinsOnTheApple()
 	{
 		TakeMosTask();
-		Type("click-object Basket");
-		Assert.True(RunUntil(() => Screen().Contains("[Microgame Wrapper/GameIcon0 Apple]") && Screen().Contains("[grid Item/icon Holder Pear.png]"), 100));
+		WorldBoot.Type("click-object Basket");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Microgame Wrapper/GameIcon0 Apple]") && Screen().Contains("[grid Item/icon Holder Pear.png]"), 100));
 		UIMGGrid grid = (UIMGGrid)UIManager.Instance.root.FindWidget("mg grid");
-		Assert.True(RunUntil(() => Middle(grid) == "Pear.png", 400));
-		Type("click Red Button");
-		Assert.True(RunUntil(() => Screen().Contains("[Try 10-6/X Mark]"), 30));
-		Assert.True(RunUntil(() => Middle(grid) == "Apple.png", 400));
-		Type("click Red Button");
-		Assert.True(RunUntil(() => Screen().Contains("[Try 10-5/Check Mark]"), 30));
+		Assert.True(WorldBoot.RunUntil(() => Middle(grid) == "Pear.png", 400));
+		WorldBoot.Type("click Red Button");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Try 10-6/X Mark]"), 30));
+		Assert.True(WorldBoot.RunUntil(() => Middle(grid) == "Apple.png", 400));
+		WorldBoot.Type("click Red Button");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Try 10-5/Check Mark]"), 30));
 		Collected("Acorn", false);
 		Collected("Basket");
 	}
@@ -103,17 +107,21 @@ public class MicrogamesTests : IDisposable
 	public void TheMemoGameTurnsBackAMismatchWinsOnAllPairsAndLetsThePlayerMove()
 	{
 		TakeMosTask();
-		Type("click-object Acorn");
-		Assert.True(RunUntil(() => Screen().Contains("[Board/MemoCell 1-1]"), 100));
+		WorldBoot.Type("click-object Acorn");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Board/MemoCell 1-1]"), 100));
+		// The cards lie on the board, centred by its own size, the HUD in its microgame menu.
+		WorldBoot.RunUntil(() => false, 2);
+		Assert.True(UIManager.Instance.root.FindWidget("Board").region.rect.Contains(UIManager.Instance.root.FindWidget("MemoCell 0-0").region.rect.center));
+		Assert.Equal(HUDManager.MenuState.Microgame, HUDManager.Instance.GetCurrentMenu());
 		List<MemoCell> cards = UIManager.Instance.root.FindWidget("Board").children.Cast<MemoCell>().OrderBy(c => c.icon).ToList();
 		Press("click " + cards[0].name);
 		Press("click " + cards[2].name);
 		Assert.Contains("[" + cards[2].name + "/Fruit Icon icon-fruit-50-", Screen());
-		Assert.True(RunUntil(() => Screen().Contains("[Board/" + cards[2].name + " Icon CardBack_Normal]"), 100));
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Board/" + cards[2].name + " Icon CardBack_Normal]"), 100));
 		foreach (MemoCell card in cards)
 		{
 			Press("click " + card.name);
-			RunUntil(() => false, 20);
+			WorldBoot.RunUntil(() => false, 20);
 		}
 		Collected("Acorn");
 		Assert.False(PlayerController.IsUIPaused);
@@ -125,8 +133,8 @@ public class MicrogamesTests : IDisposable
 	public void TheSwappingGameIsWonWhenTheSwappedRowMatchesTheOneAbove()
 	{
 		TakeMosTask();
-		Type("click-object FruitBowl");
-		Assert.True(RunUntil(() => Screen().Contains("[Microgame Wrapper/Static Icon 5 Icon "), 100));
+		WorldBoot.Type("click-object FruitBowl");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Microgame Wrapper/Static Icon 5 Icon "), 100));
 		SequenceSwapGame game = UnityEngine.Object.FindObjectOfType<SequenceSwapGame>();
 		string[] below = Enumerable.Range(1, 5).Select(i => Face("Swapping Icon " + i)).ToArray();
 		Assert.Equal(game.userSequence, below);
@@ -149,20 +157,32 @@ public class MicrogamesTests : IDisposable
 	public void TheSequenceMatcherIsWonBySwappingItsCardsIntoTheOrderAbove()
 	{
 		TakeMosTask();
-		Type("click-object Flowerpot");
-		Assert.True(RunUntil(() => Screen().Contains("[Six/Static-Icon-6 "), 100));
+		WorldBoot.Type("click-object Flowerpot");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Six/Static-Icon-6 "), 100));
 		SequenceMatchGame game = UnityEngine.Object.FindObjectOfType<SequenceMatchGame>();
 		for (int i = 0; i < 6; i++)
 		{
 			if (game.userSequence[i] == game.sequence[i]) continue;
 			// Each swap's cards travel for up to a second and a half before the next clicks count.
-			RunUntil(() => false, 50);
+			WorldBoot.RunUntil(() => false, 50);
 			int j = game.userSequence.IndexOf(game.sequence[i]);
 			Press("click Card-" + (i + 1));
 			Press("click Card-" + (j + 1));
 		}
-		Assert.True(RunUntil(() => Screen().Contains("[Try 1/Check Mark]"), 100));
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Try 1/Check Mark]"), 100));
 		Collected("Flowerpot");
+	}
+
+	// Job 48: Mo's star chart starts its connect-the-dots game with its instructions, the HUD in the
+	// microgame menu; its pattern of dots is a model (bundle content), so the game goes no further.
+	[Fact]
+	public void TheStarchartStartsItsConnectTheDotsGameWithItsInstructions()
+	{
+		TakeMosTask();
+		WorldBoot.Type("click-object Starchart");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Instructions Min/Icon Goes Here]"), 100));
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<MgConnectTheDots>());
+		Assert.Equal(HUDManager.MenuState.Microgame, HUDManager.Instance.GetCurrentMenu());
 	}
 
 	// Job 52: Mo's windmill asks for a swipe to the right: a drag another way does nothing; its
@@ -171,13 +191,13 @@ public class MicrogamesTests : IDisposable
 	public void TheGestureGameIgnoresASwipeTheWrongWayAndItsExitLeavesTheItem()
 	{
 		TakeMosTask();
-		Type("click-object Windmill");
-		Assert.True(RunUntil(() => Screen().Contains("[MicroGesture/ArrowToRight]"), 100));
-		Type("drag MicroGesture to ArrowToLeft");
-		RunUntil(() => false, 10);
+		WorldBoot.Type("click-object Windmill");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[MicroGesture/ArrowToRight]"), 100));
+		WorldBoot.Type("drag MicroGesture to ArrowToLeft");
+		WorldBoot.RunUntil(() => false, 10);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<GestureGame>());
-		Type("click Exit Button");
-		Assert.True(RunUntil(() => HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.Task, 100));
+		WorldBoot.Type("click Exit Button");
+		Assert.True(WorldBoot.RunUntil(() => HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.Task, 100));
 		Assert.Null(UnityEngine.Object.FindObjectOfType<GestureGame>());
 		Assert.Equal(1, Left("Windmill"));
 		Assert.NotNull(GameObject.Find("Windmill(Clone)"));
@@ -190,18 +210,18 @@ public class MicrogamesTests : IDisposable
 	{
 		TakeMosTask();
 		TaskController.Instance.currentPlayerTask.NixProbability = 1f;
-		Type("click-object Rake");
-		Assert.True(RunUntil(() => GameObject.Find("NixCamera") != null, 600));
+		WorldBoot.Type("click-object Rake");
+		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("NixCamera") != null, 600));
 		Assert.Equal("Main Camera Rig", GameObject.Find("NixCamera").transform.parent.name);
-		Assert.True(RunUntil(() => GameObject.Find("NixCamera") == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("NixCamera") == null, 300));
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<BarMatchGame>());
 		// The game is played to its end, after the three seconds of the nix's effect (its nix
 		// listener goes with it, not to the next test's game).
-		RunUntil(() => false, 100);
+		WorldBoot.RunUntil(() => false, 100);
 		for (int i = 0; i < 5 && UnityEngine.Object.FindObjectOfType<BarMatchGame>() != null; i++)
 		{
 			Press("click Red Button");
-			RunUntil(() => UnityEngine.Object.FindObjectOfType<BarMatchGame>() == null, 60);
+			WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<BarMatchGame>() == null, 60);
 		}
 		Assert.Null(UnityEngine.Object.FindObjectOfType<BarMatchGame>());
 	}
@@ -210,9 +230,9 @@ public class MicrogamesTests : IDisposable
 	private SequenceSimonGame StartSimon()
 	{
 		TakeTask("Sandy", 4);
-		Type("click-object Pearl");
+		WorldBoot.Type("click-object Pearl");
 		SequenceSimonGame game = null;
-		Assert.True(RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<SequenceSimonGame>()) != null && Screen().Contains("Press to begin"), 100));
+		Assert.True(WorldBoot.RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<SequenceSimonGame>()) != null && Screen().Contains("Press to begin"), 100));
 		Assert.Contains("[Button 5/Color Icon Color]", Screen());
 		return game;
 	}
@@ -230,21 +250,21 @@ public class MicrogamesTests : IDisposable
 	private void TakeTask(string npc, int items)
 	{
 		GameHost.Click("ZoneBtn");
-		Assert.True(RunUntil(() => ZonesPeopleTests.Landed() && UnityEngine.Object.FindObjectsOfType<NPCController>().Any(n => n.npcEntityName == npc && n.quest != null), 1500));
-		Type("click-object NPC_" + npc);
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
-		Type("click Accept");
-		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Count(i => i.TaskInfo != null) == items, 600));
+		Assert.True(WorldBoot.RunUntil(() => ZonesPeopleTests.Landed() && UnityEngine.Object.FindObjectsOfType<NPCController>().Any(n => n.npcEntityName == npc && n.quest != null), 1500));
+		WorldBoot.Type("click-object NPC_" + npc);
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		WorldBoot.Type("click Accept");
+		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Count(i => i.TaskInfo != null) == items, 600));
 		// The camera swings back from the NPC to the player's.
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null && CameraController.Instance.activeCamera is PlayerControllerCamera, 300));
-		RunUntil(() => false, 30);
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null && CameraController.Instance.activeCamera is PlayerControllerCamera, 300));
+		WorldBoot.RunUntil(() => false, 30);
 		TaskController.Instance.currentPlayerTask.NixProbability = 0f;
 	}
 
 	/// <summary>The won game has ended, the HUD is back, and its item is collected (a step of the task).</summary>
 	private void Collected(string item, bool collected = true)
 	{
-		Assert.Equal(collected, RunUntil(() => GameObject.Find(item + "(Clone)") == null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.Task, 300));
+		Assert.Equal(collected, WorldBoot.RunUntil(() => GameObject.Find(item + "(Clone)") == null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.Task, 300));
 		Assert.Equal(collected ? 0 : 1, Left(item));
 	}
 
@@ -270,20 +290,10 @@ public class MicrogamesTests : IDisposable
 		return GameHost.ScreenText();
 	}
 
-	private void Type(string line)
-	{
-		mBoot.Type(line);
-	}
-
 	/// <summary>A click, and a pause after it: a second click within 0.3 s is a double click (Mouse.cs:34).</summary>
 	private void Press(string line)
 	{
-		mBoot.Type(line);
-		RunUntil(() => false, 10);
-	}
-
-	private bool RunUntil(Func<bool> done, int frames)
-	{
-		return mBoot.RunUntil(done, frames);
+		WorldBoot.Type(line);
+		WorldBoot.RunUntil(() => false, 10);
 	}
 }

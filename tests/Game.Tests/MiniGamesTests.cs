@@ -23,16 +23,20 @@ public class MiniGamesTests : IDisposable
 	public void AngryNixStartsFromTheArcadeAndTheJobFramesCloseLeavesItBackToTheZone()
 	{
 		ToSpringBay();
-		mBoot.Type("click-object MiniGame Trigger");
-		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Knock the towers down with the cannon."), 200));
-		mBoot.Type("click Start");
-		Assert.True(RunUntil(() => MiniGameManager.Instance.miniGameState is AngryNixGameMiniGame && MiniGameServiceManager.Instance.currentGameId != null && GameObject.Find("loadingScreen") == null, 1500));
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget microAngryNix_layout") != null && MiniGameManager.Instance.mLoadingMiniGameDone, 300));
+		WorldBoot.Type("click-object MiniGame Trigger");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Knock the towers down with the cannon."), 200));
+		Assert.Contains("Angry Nix", GameHost.ScreenText());
+		WorldBoot.Type("click Start");
+		Assert.True(WorldBoot.RunUntil(() => MiniGameManager.Instance.miniGameState is AngryNixGameMiniGame && MiniGameServiceManager.Instance.currentGameId != null && GameObject.Find("loadingScreen") == null, 1500));
+		// The game of the arcade's trigger, started on the server.
+		Assert.Equal(new GSFOID(4, 30, 0, 5), MiniGameServiceManager.Instance.currentGameId);
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget MiniGameStart_Layout"));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget microAngryNix_layout") != null && MiniGameManager.Instance.mLoadingMiniGameDone, 300));
 		Assert.False(PlayerController.Instance.enabled);
 		Assert.Contains("[CloseBTN]", GameHost.ScreenText());
 
-		mBoot.Type("click CloseBTN");
-		Assert.True(RunUntil(() => GameObject.Find("_MiniGame") == null && USHUDInterface.IsVisible, 300));
+		WorldBoot.Type("click CloseBTN");
+		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("_MiniGame") == null && USHUDInterface.IsVisible, 300));
 		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
 		Assert.Null(MiniGameManager.Instance.miniGameState);
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget microAngryNix_layout"));
@@ -42,10 +46,10 @@ public class MiniGamesTests : IDisposable
 		Assert.False(UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout").visible);
 
 		// The trigger opens its window again; Decline closes it and starts nothing.
-		mBoot.Type("click-object MiniGame Trigger");
-		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("[Decline]"), 200));
-		mBoot.Type("click Decline");
-		RunUntil(() => false, 60);
+		WorldBoot.Type("click-object MiniGame Trigger");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Decline]"), 200));
+		WorldBoot.Type("click Decline");
+		WorldBoot.RunUntil(() => false, 60);
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget MiniGameStart_Layout"));
 		Assert.Null(GameObject.Find("_MiniGame"));
 		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
@@ -62,29 +66,29 @@ public class MiniGamesTests : IDisposable
 	{
 		ToSpringBay();
 		NPCController skye = null;
-		Assert.True(RunUntil(() => (skye = Npc("Skye")) != null, 600));
+		Assert.True(WorldBoot.RunUntil(() => (skye = Npc("Skye")) != null, 600));
 		Type[] games = { typeof(EggdropGameMiniGame), typeof(JumpGameMiniGame), typeof(TreasureHunterMinigame), typeof(ThrowingGameMiniGame), typeof(MarblesGameMiniGame) };
 		for (int i = 0; i < games.Length; i++)
 		{
 			GSFOID quest = new GSFOID(4, 15, 0, 41 + i);
-			Assert.True(RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == quest && !PlayerController.ignoreInput, 600));
+			Assert.True(WorldBoot.RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == quest && !PlayerController.ignoreInput, 600));
 			// What a click on her asks (NPCController.cs:842; the click's way, walked in the README).
 			TaskController.Instance.AskTask(skye.quest);
-			Assert.True(RunUntil(() => GameHost.ScreenText().Contains("[Accept]"), 300));
-			mBoot.Type("click Accept");
-			Assert.True(RunUntil(() => MiniGameManager.Instance.miniGameState != null && GameObject.Find("loadingScreen") == null && MiniGameServiceManager.Instance.currentGameId != null, 1500));
+			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Accept]"), 300));
+			WorldBoot.Type("click Accept");
+			Assert.True(WorldBoot.RunUntil(() => MiniGameManager.Instance.miniGameState != null && GameObject.Find("loadingScreen") == null && MiniGameServiceManager.Instance.currentGameId != null, 1500));
 			Assert.IsType(games[i], MiniGameManager.Instance.miniGameState);
 			Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
 
 			// What the job frame's close calls (TaskGUI.OnQuitTask).
 			TaskController.Instance.QuitTask(TaskController.Instance.currentTask);
-			Assert.True(RunUntil(() => GameObject.Find("_MiniGame") == null && TaskController.Instance.currentTask == null, 300));
+			Assert.True(WorldBoot.RunUntil(() => GameObject.Find("_MiniGame") == null && TaskController.Instance.currentTask == null, 300));
 			Assert.Null(MiniGameManager.Instance.miniGameState);
 			Assert.Null(MiniGameServiceManager.Instance.currentGameId);
 			Assert.True(PlayerController.Instance.enabled);
 		}
 		// Each quit once, she offers her first again.
-		Assert.True(RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == new GSFOID(4, 15, 0, 41), 600));
+		Assert.True(WorldBoot.RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == new GSFOID(4, 15, 0, 41), 600));
 	}
 
 	// Job 57: the car game from its trigger beside the arcade's: its game enters with the plays
@@ -93,17 +97,17 @@ public class MiniGamesTests : IDisposable
 	public void TheCarGameStartsFromItsTriggerWithThePlaysLeftAndItsCloseSendsItsEnd()
 	{
 		ToSpringBay();
-		mBoot.Type("click-object Car Game Trigger");
-		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Drive the track before the time runs out."), 200));
-		mBoot.Type("click Start");
-		Assert.True(RunUntil(() => MiniGameManager.Instance.miniGameState is CarGameMiniGame && MiniGameServiceManager.Instance.currentGameId != null && GameObject.Find("loadingScreen") == null, 1500));
+		WorldBoot.Type("click-object Car Game Trigger");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Drive the track before the time runs out."), 200));
+		WorldBoot.Type("click Start");
+		Assert.True(WorldBoot.RunUntil(() => MiniGameManager.Instance.miniGameState is CarGameMiniGame && MiniGameServiceManager.Instance.currentGameId != null && GameObject.Find("loadingScreen") == null, 1500));
 		CarGameMiniGame car = (CarGameMiniGame)MiniGameManager.Instance.miniGameState;
 		Assert.True(car.isStandAloneMode);
 		Assert.NotNull(UIManager.Instance.root.FindWidget("root uiwidget Driving_Layout"));
 		Assert.NotNull(MiniGameServiceManager.Instance.currentGameId);
 
-		mBoot.Type("click CloseBTN");
-		Assert.True(RunUntil(() => GameObject.Find("_MiniGame") == null && USHUDInterface.IsVisible, 300));
+		WorldBoot.Type("click CloseBTN");
+		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("_MiniGame") == null && USHUDInterface.IsVisible, 300));
 		Assert.Null(MiniGameServiceManager.Instance.currentGameId);
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget Driving_Layout"));
 	}
@@ -114,14 +118,14 @@ public class MiniGamesTests : IDisposable
 	public void ThePrizeWheelsStandOpensTheWheelAndCloseGivesTheControlsBack()
 	{
 		ToSpringBay();
-		RunUntil(() => false, 200);
-		mBoot.Type("click-object Wheel Trigger");
-		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("[Buy Spin]"), 300));
+		WorldBoot.RunUntil(() => false, 200);
+		WorldBoot.Type("click-object Wheel Trigger");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Buy Spin]"), 300));
 		Assert.Equal(10L, WheelGameManager.Instance.spinCost);
 		Assert.True(PlayerController.isPaused);
 
-		mBoot.Type("click Close");
-		Assert.True(RunUntil(() => !PlayerController.isPaused, 300));
+		WorldBoot.Type("click Close");
+		Assert.True(WorldBoot.RunUntil(() => !PlayerController.isPaused, 300));
 		Assert.DoesNotContain("[Buy Spin]", GameHost.ScreenText());
 	}
 
@@ -132,10 +136,10 @@ public class MiniGamesTests : IDisposable
 		ToSpringBay();
 		Assert.False(FishingGameState.IsFishingGOEnabled());
 		// Spring Bay folds the dock away (InventoryHiding.cs:7-15): the user unfolds it.
-		mBoot.Type("click BtnMinDock");
-		Assert.True(RunUntil(() => !WindowManager.Instance.DockHidden && UIManager.Instance.root.FindWidget("Dock").GetScript<USTween>().tweener == null, 300));
-		mBoot.Type("drag Grid Item2 to Player_Base");
-		Assert.True(RunUntil(() => FishingGameState.IsFishingGOEnabled() && FishingGameState.FishingLoadingCountLeft() == 0, 300));
+		WorldBoot.Type("click BtnMinDock");
+		Assert.True(WorldBoot.RunUntil(() => !WindowManager.Instance.DockHidden && UIManager.Instance.root.FindWidget("Dock").GetScript<USTween>().tweener == null, 300));
+		WorldBoot.Type("drag Grid Item2 to Player_Base");
+		Assert.True(WorldBoot.RunUntil(() => FishingGameState.IsFishingGOEnabled() && FishingGameState.FishingLoadingCountLeft() == 0, 300));
 	}
 
 	private static NPCController Npc(string name)
@@ -149,12 +153,7 @@ public class MiniGamesTests : IDisposable
 
 	private void ToSpringBay()
 	{
-		mBoot.Type("click ZoneBtn");
-		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 1500));
-	}
-
-	private bool RunUntil(Func<bool> done, int frames)
-	{
-		return mBoot.RunUntil(done, frames);
+		WorldBoot.Type("click ZoneBtn");
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 1500));
 	}
 }

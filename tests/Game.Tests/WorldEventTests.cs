@@ -1,5 +1,3 @@
-using System;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -8,40 +6,33 @@ using Xunit;
 /// MobQuest_EggHunt_Layout shows its timer; a clicked egg counts, and the redeem window shows its
 /// nine awards and spends a row's eggs.
 /// </summary>
-public class WorldEventTests : IDisposable
+public class WorldEventTests : IClassFixture<WorldBoot>
 {
 	/// <summary>The egg's item id, which its spawned copies are named after (SpawnPoint.cs:67).</summary>
 	private const string Egg = "289919226011976180";
 
-	private readonly WorldBoot mBoot = new WorldBoot();
-
-	public void Dispose()
-	{
-		mBoot.Dispose();
-	}
-
 	[Fact]
 	public void InSpringBayTheEggHuntShowsItsTimerAClickedEggCountsAndTheEggsAreRedeemedInAWindowThatClosesBackToTheHud()
 	{
-		Assert.True(RunUntil(() => Text("EventCounter") == "44", 600));
+		Assert.True(WorldBoot.RunUntil(() => Text("EventCounter") == "44", 600));
 		// A hunt that an earlier session of this process spawned outlives its logout (the
 		// controller stays; only the timer's end or leaving the zone clears it), and its eggs
 		// would not come out again.
 		if (QuestManager.Instance.GetActiveQuest(QuestType.WorldEvent).spawned) QuestManager.Instance.GetController(QuestType.WorldEvent).ClearActiveQuest();
 
 		GameHost.Click("ZoneBtn");
-		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
-		Assert.True(RunUntil(() => Eggs() == 3 && Widget("WorldEventTimer") != null && Widget("WorldEventTimer").visible, 600));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => Eggs() == 3 && Widget("WorldEventTimer") != null && Widget("WorldEventTimer").visible, 600));
 		Assert.Matches("^1?[0-9]:[0-5][0-9]$", Text("WorldEventTimer"));
 		Assert.True(Widget("Bunny Time").visible);
 
 		GameHost.TypeLine("click-object " + Egg);
-		Assert.True(RunUntil(() => Text("EventCounter") == "45" && Eggs() == 2, 300));
+		Assert.True(WorldBoot.RunUntil(() => Text("EventCounter") == "45" && Eggs() == 2, 300));
 
 		// The redeem window: each row's three awards (GET_RULE_INFO, their names from the items'
 		// texts); 45 eggs open the first row's button.
 		GameHost.Click("WorldEventRedeem");
-		Assert.True(RunUntil(() => Widget("root WorldEventRedeemWindow_Layout").visible && GameHost.ScreenText().Contains("Straw Hat"), 300));
+		Assert.True(WorldBoot.RunUntil(() => Widget("root WorldEventRedeemWindow_Layout").visible && GameHost.ScreenText().Contains("Straw Hat"), 300));
 		string screen = GameHost.ScreenText();
 		foreach (string award in new string[] { "Cake", "Lantern", "Sun Hat", "Red Shirt", "Blue Shirt", "Star Shirt", "Gold Shirt", "Garden Bench", "Straw Hat" }) Assert.Contains(award, screen);
 		Assert.Equal("45", Text("EggsCollected"));
@@ -50,13 +41,13 @@ public class WorldEventTests : IDisposable
 
 		// A redeem spends the row's eggs.
 		GameHost.Click("RedeemBtn1");
-		Assert.True(RunUntil(() => Text("EggsCollected") == "0" && Text("EventCounter") == "0", 300));
+		Assert.True(WorldBoot.RunUntil(() => Text("EggsCollected") == "0" && Text("EventCounter") == "0", 300));
 		Assert.False(((UIButton)Widget("RedeemBtn1")).GetState(UIButton.State.Enabled));
 
 		// Close hides the window and gives the HUD back.
 		Assert.False(USHUDInterface.IsVisible);
 		GameHost.Click("root WorldEventRedeemWindow_Layout/Close");
-		Assert.True(RunUntil(() => !Widget("root WorldEventRedeemWindow_Layout").visible && USHUDInterface.IsVisible, 300));
+		Assert.True(WorldBoot.RunUntil(() => !Widget("root WorldEventRedeemWindow_Layout").visible && USHUDInterface.IsVisible, 300));
 		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
 	}
 
@@ -76,10 +67,5 @@ public class WorldEventTests : IDisposable
 	private static UIWidget Widget(string name)
 	{
 		return UIManager.Instance.root.FindWidget(name);
-	}
-
-	private bool RunUntil(Func<bool> done, int frames)
-	{
-		return mBoot.RunUntil(done, frames);
 	}
 }

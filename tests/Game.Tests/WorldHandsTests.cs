@@ -85,7 +85,7 @@ public sealed class WorldBoot : IDisposable
 	}
 
 	/// <summary>Runs the host's frames (with its queued input) until done holds.</summary>
-	public bool RunUntil(Func<bool> done, int frames)
+	public static bool RunUntil(Func<bool> done, int frames = 1500)
 	{
 		for (int i = 0; i < frames; i++)
 		{
@@ -97,7 +97,7 @@ public sealed class WorldBoot : IDisposable
 	}
 
 	/// <summary>Types a host console line and runs the frames its steps take.</summary>
-	public void Type(string line)
+	public static void Type(string line)
 	{
 		GameHost.TypeLine(line);
 		RunUntil(() => !GameHost.Typing, 600);
@@ -121,13 +121,6 @@ public sealed class WorldBoot : IDisposable
 /// </summary>
 public class WorldHandsTests : IClassFixture<WorldBoot>
 {
-	private readonly WorldBoot mWorld;
-
-	public WorldHandsTests(WorldBoot world)
-	{
-		mWorld = world;
-	}
-
 	[Fact]
 	public void TheLeftStickWalksThePlayerAndTheMoveIsSent()
 	{
@@ -135,7 +128,7 @@ public class WorldHandsTests : IClassFixture<WorldBoot>
 		Vector3 start = player.position;
 		Vector3 forward = player.forward;
 
-		mWorld.Type("stick left 0 1 2");
+		WorldBoot.Type("stick left 0 1 2");
 
 		Vector3 walked = player.position - start;
 		Assert.True(Vector3.Dot(walked, forward) > 1f, "walked " + walked);
@@ -144,14 +137,14 @@ public class WorldHandsTests : IClassFixture<WorldBoot>
 		FieldInfo sent = typeof(SyncMoveNotifier).GetField("mPreviousPosition", BindingFlags.Instance | BindingFlags.NonPublic);
 		Vector3 last = (Vector3)sent.GetValue(player.GetComponent<SyncMoveNotifier>());
 		Assert.True((last - start).magnitude > 1f, "last sent " + last);
-		mWorld.RunUntil(() => player.GetComponent<Rigidbody>().velocity.magnitude < 0.1f, 300);
+		WorldBoot.RunUntil(() => player.GetComponent<Rigidbody>().velocity.magnitude < 0.1f, 300);
 	}
 
 	[Fact]
 	public void AClickOnThePlayersAvatarOpensItsRadialMenuAndItsButtonsAct()
 	{
-		mWorld.Type("click-object Player_Base");
-		mWorld.RunUntil(() => RadialMenuManager.Instance.activeMenu != null, 100);
+		WorldBoot.Type("click-object Player_Base");
+		WorldBoot.RunUntil(() => RadialMenuManager.Instance.activeMenu != null, 100);
 
 		Assert.IsType<PlayerRadialMenu>(RadialMenuManager.Instance.activeMenu);
 		Assert.Same(PlayerController.Instance.gameObject, RadialMenuManager.Instance.selectedObj);
@@ -161,13 +154,13 @@ public class WorldHandsTests : IClassFixture<WorldBoot>
 		Assert.Equal(0f, ((UIButton)UIManager.Instance.root.FindWidget("Player_Radial").FindWidget("Online")).alpha);
 
 		// Walking closes an open menu.
-		mWorld.Type("stick left 0 1 1");
+		WorldBoot.Type("stick left 0 1 1");
 		Assert.Null(RadialMenuManager.Instance.activeMenu);
-		mWorld.RunUntil(() => PlayerController.Instance.GetComponent<Rigidbody>().velocity.magnitude < 0.1f, 300);
+		WorldBoot.RunUntil(() => PlayerController.Instance.GetComponent<Rigidbody>().velocity.magnitude < 0.1f, 300);
 
-		mWorld.Type("click-object Player_Base");
-		Assert.True(mWorld.RunUntil(() => RadialMenuManager.Instance.activeMenu != null, 100));
-		mWorld.Type("click Player_Radial/DressCharacter");
+		WorldBoot.Type("click-object Player_Base");
+		Assert.True(WorldBoot.RunUntil(() => RadialMenuManager.Instance.activeMenu != null, 100));
+		WorldBoot.Type("click Player_Radial/DressCharacter");
 		Assert.Null(RadialMenuManager.Instance.activeMenu);
 		Assert.Null(UIManager.Instance.root.FindWidget("Player_Radial"));
 	}

@@ -1,27 +1,19 @@
-using System;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The zone map, as a user opens it from the HUD in Spring Bay, and an NPC's card on it.
 /// </summary>
-public class ZoneMapTests : IDisposable
+public class ZoneMapTests : IClassFixture<WorldBoot>
 {
-	private readonly WorldBoot mBoot = new WorldBoot();
-
-	public void Dispose()
-	{
-		mBoot.Dispose();
-	}
-
 	[Fact]
 	public void MiniMapButtonOpensTheMapOverSpringBaysMinimapWithThePlayersMarkerAndAnNpcsCardAndDoneClosesIt()
 	{
 		GameHost.Click("ZoneBtn");
-		Assert.True(mBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
 
 		GameHost.Click("MiniMapBtn");
-		Assert.True(mBoot.RunUntil(() => ZoneMap.Instance.enabled, 300));
+		Assert.True(WorldBoot.RunUntil(() => ZoneMap.Instance.enabled, 300));
 		string screen = GameHost.ScreenText();
 		Assert.Contains("[GreenDoneBTN]", screen);
 		Assert.DoesNotContain("[HomeBtn]", screen);
@@ -33,34 +25,40 @@ public class ZoneMapTests : IDisposable
 
 		// A click on the map over an NPC shows her card.
 		GameHost.TypeLine("click-object NPC_Sandy");
-		Assert.True(mBoot.RunUntil(() => GameHost.ScreenText().Contains("Sandy\nFishing\n2"), 300), GameHost.ScreenText());
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Sandy\nFishing\n2"), 300), GameHost.ScreenText());
 		// The pointer leaves Sandy over the map (the map keeps the NPC last pointed at for the next
 		// click that no widget takes), then Close.
 		Input.SetMousePosition(new Vector3(Screen.width / 2, 20f, 0f));
-		mBoot.RunUntil(() => false, 2);
+		WorldBoot.RunUntil(() => false, 2);
 		GameHost.Click("root uiwidget ZoneMapNPCCard_Layout/Close");
-		Assert.True(mBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget ZoneMapNPCCard_Layout") == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget ZoneMapNPCCard_Layout") == null, 300));
 
 		GameHost.Click("GreenDoneBTN");
-		Assert.True(mBoot.RunUntil(() => !ZoneMap.Instance.enabled && GameHost.ScreenText().Contains("[HomeBtn]"), 300));
+		Assert.True(WorldBoot.RunUntil(() => !ZoneMap.Instance.enabled && GameHost.ScreenText().Contains("[HomeBtn]"), 300));
 		Assert.Null(GameObject.Find("map_home001"));
 	}
+}
 
+/// <summary>
+/// Visit on an NPC's card, from a boot of its own: the map above leaves the player in Spring Bay.
+/// </summary>
+public class ZoneMapVisitTests : IClassFixture<WorldBoot>
+{
 	[Fact]
 	public void VisitOnAnNpcsCardClosesTheMapAndTakesThePlayerToHer()
 	{
 		GameHost.Click("ZoneBtn");
-		Assert.True(mBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
-		mBoot.Type("stick left 0 -1 2");
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
+		WorldBoot.Type("stick left 0 -1 2");
 		Transform sandy = GameObject.Find("NPC_Sandy(Clone)").transform;
 		Assert.True(Vector3.Distance(PlayerController.Instance.transform.position, sandy.position) > 4f);
 
 		GameHost.Click("MiniMapBtn");
-		Assert.True(mBoot.RunUntil(() => ZoneMap.Instance.enabled, 300));
+		Assert.True(WorldBoot.RunUntil(() => ZoneMap.Instance.enabled, 300));
 		GameHost.TypeLine("click-object NPC_Sandy");
-		Assert.True(mBoot.RunUntil(() => GameHost.ScreenText().Contains("[Visit]"), 300));
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Visit]"), 300));
 		GameHost.Click("root uiwidget ZoneMapNPCCard_Layout/Visit");
-		Assert.True(mBoot.RunUntil(() => !ZoneMap.Instance.enabled && Vector3.Distance(PlayerController.Instance.transform.position, sandy.position) < 4f, 600));
+		Assert.True(WorldBoot.RunUntil(() => !ZoneMap.Instance.enabled && Vector3.Distance(PlayerController.Instance.transform.position, sandy.position) < 4f, 600));
 		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
 	}
 }

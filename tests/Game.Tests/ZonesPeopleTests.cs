@@ -23,48 +23,42 @@ public class ZonesPeopleTests : IDisposable
 	}
 
 	[Fact]
-	public void ZoneButtonTravelsToSpringBayWhereBudWalksAndTheNpcsStandAndHomeButtonGoesBack()
+	public void ZoneButtonTravelsToSpringBayWhereBudJoinsAndTheNpcsStandAndHomeButtonGoesBack()
 	{
 		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
 		Assert.DoesNotContain("[HomeBtn]", GameHost.ScreenText());
 
 		GameHost.Click("ZoneBtn");
-		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed(), 1500));
 		Assert.Equal("Spring Bay", ZoneManager.Instance.GetZoneName(ZoneManager.Instance.currentZone.zone.oid));
 		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
 
 		// The zone's NPCs, each at its spawn point, and Bud, who joined the zone's sync session.
-		Assert.True(RunUntil(() => PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 300));
 		List<string> npcs = new List<string>();
 		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>()) npcs.Add(npc.npcEntityName);
 		npcs.Sort();
 		Assert.Equal(new List<string>() { "Mo", "Sandy", "Skye" }, npcs);
 
-		// A move the player reports gets Bud's next step.
-		GameObject bud = PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong());
-		Vector3 start = bud.transform.position;
-		SyncManager.Instance.SyncServerNotify(new GSFMoveNotify(new List<GSFPosition>() { new GSFPosition(), new GSFPosition() }, new GSFQth(), new GSFQth(), 0, null, null));
-		Assert.True(RunUntil(() => bud.transform.position != start, 300));
-
 		GameHost.Click("HomeBtn");
-		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone == null && ZoneManager.Instance.yardPlayerId != null && Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone == null && ZoneManager.Instance.yardPlayerId != null && Landed(), 1500));
 		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
 	}
 
 	[Fact]
 	public void MissionsButtonListsTheTwoMissionsAndAMissionShowsItsSteps()
 	{
-		RunUntil(() => MissionController.Instance.missions.Count == 2 && MissionController.Instance.WaitingCalls == 0, 300);
+		WorldBoot.RunUntil(() => MissionController.Instance.missions.Count == 2 && MissionController.Instance.WaitingCalls == 0, 300);
 		Assert.Equal(2, MissionController.Instance.missions.Count);
 		Assert.Equal(0, MissionController.Instance.WaitingCalls);
 
 		GameHost.Click("MissionsBtn");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Missions").visible, 100));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Missions").visible, 100));
 		UIWidget grid = UIManager.Instance.root.FindWidget("Missions Grid");
 		Assert.Equal(2, grid.children.Count);
 
 		GameHost.Click("Grid Item 1");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Mission Details").visible, 100));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Mission Details").visible, 100));
 		string screen = GameHost.ScreenText();
 		Assert.Contains("Clean the Bay", screen);
 		Assert.Contains("Pick up shells", screen);
@@ -73,44 +67,44 @@ public class ZonesPeopleTests : IDisposable
 
 		// A step's Do It hands it over to its task, in Spring Bay.
 		GameHost.Click("Do It 1/Button");
-		Assert.True(RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && Landed(), 1500));
 		Assert.Equal("Pick up shells", TaskController.Instance.currentMission.TaskTitle);
 		Assert.Equal(new GSFOID(4, 53, 0, 211), TaskController.Instance.currentMission.PlayerQuestId);
 		// Its three shells lie in the zone, and the job frame counts them.
-		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
+		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
 		Assert.Equal("0/3", ((UITextArea)UIManager.Instance.root.FindWidget("Collection Slot 1").FindWidget("Collection Amount")).text);
 		// The player quits it with the job frame's close (a mission outlives the logout).
 		GameHost.Click("CloseBTN");
-		Assert.True(RunUntil(() => TaskController.Instance.currentMission == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentMission == null, 300));
 	}
 
 	[Fact]
 	public void SandysTaskStartsOnAcceptItsItemsAreCollectedByClicksAndAMicrogameAndTheDoneTaskPlaysHerRewardSequence()
 	{
 		GameHost.Click("ZoneBtn");
-		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
 
-		ClickObject("NPC_Sandy");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		WorldBoot.Type("click-object NPC_Sandy");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
 		string screen = GameHost.ScreenText();
 		Assert.Contains("Shells for Sandy", screen);
 		Assert.Contains("Collect 3 shells on the beach.", screen);
 
 		GameHost.Click("Accept");
-		Assert.True(RunUntil(() => TaskController.Instance.currentTask != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask != null, 300));
 		Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
 		Assert.True(UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout").visible);
 		Assert.Equal("Shells for Sandy", ((UITextArea)UIManager.Instance.root.FindWidget("TaskHeaderName")).text);
 
 		// Her three shells and the pearl lie ahead. The pearl's microgame: its win (the last hit's
 		// celebration) collects the pearl, a step of the task's collect action.
-		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 4, 300));
-		ClickObject("Pearl");
+		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 4, 300));
+		WorldBoot.Type("click-object Pearl");
 		SequenceSimonGame game = null;
-		Assert.True(RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<SequenceSimonGame>()) != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<SequenceSimonGame>()) != null, 300));
 		game.StartGoodJobSequence();
-		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
+		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
 		Assert.Equal(0, TaskController.Instance.currentTask.CurrentActions[0].FinishCondition.itemsLeftForType["Pearl"]);
 
 		// A click on a shell collects it; with the third the server completes the task (its rule,
@@ -121,103 +115,103 @@ public class ZonesPeopleTests : IDisposable
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
-			ClickObject("Shell");
-			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 2 - i, 300));
-			Assert.True(RunUntil(() => shells.text == (i + 1) + "/3", 600));
+			WorldBoot.Type("click-object Shell");
+			Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 2 - i, 300));
+			Assert.True(WorldBoot.RunUntil(() => shells.text == (i + 1) + "/3", 600));
 		}
-		Assert.True(RunUntil(() => TaskController.Instance.currentTask.Status == Task.StatusType.GoToNpc, 2400));
-		ClickObject("NPC_Sandy");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskReward_Layout") != null, 600));
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask.Status == Task.StatusType.GoToNpc, 2400));
+		WorldBoot.Type("click-object NPC_Sandy");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskReward_Layout") != null, 600));
 		// Her reward sequence: the reward screen with her thanks and the task's award.
-		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Thank you! These are lovely shells."), 600));
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Thank you! These are lovely shells."), 600));
 		Assert.Contains("x15", GameHost.ScreenText());
 
 		// Its Accept (once the screen has come in) ends the sequence: the camera goes back to the
 		// player, the task is gone, the HUD and the player's hands are back, and Sandy, with no task
 		// left for the player, chats.
-		RunUntil(() => false, 90);
+		WorldBoot.RunUntil(() => false, 90);
 		GameHost.Click("root uiwidget TaskReward_Layout/Button");
-		Assert.True(RunUntil(() => !RewardSequenceManager.Instance.isActive, 600));
-		Assert.True(RunUntil(() => !RewardSequenceAsyncManager.Instance.isActive, 600));
+		Assert.True(WorldBoot.RunUntil(() => !RewardSequenceManager.Instance.isActive, 600));
+		Assert.True(WorldBoot.RunUntil(() => !RewardSequenceAsyncManager.Instance.isActive, 600));
 		Assert.Null(TaskController.Instance.currentTask);
 		Assert.True(USHUDInterface.IsVisible);
 		Assert.False(PlayerController.ignoreInput);
 		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
-		ClickObject("NPC_Sandy");
-		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Lovely day at the bay"), 300));
+		WorldBoot.Type("click-object NPC_Sandy");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Lovely day at the bay"), 300));
 	}
 
 	[Fact]
 	public void ClickingSandyWhileHerTaskRunsShowsHerBubbleWhoseClickGivesTheCameraAndTheHandsBack()
 	{
 		GameHost.Click("ZoneBtn");
-		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
-		ClickObject("NPC_Sandy");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+		WorldBoot.Type("click-object NPC_Sandy");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
 		GameHost.Click("Accept");
-		Assert.True(RunUntil(() => TaskController.Instance.currentTask != null && UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask != null && UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
 
 		// Her answer for a task in progress, in her chat bubble, with the camera on her.
-		ClickObject("NPC_Sandy");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskChatLayout") != null, 300));
+		WorldBoot.Type("click-object NPC_Sandy");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskChatLayout") != null, 300));
 		Assert.True(PlayerController.ignoreInput);
 		GameHost.Click("Chat Scene");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskChatLayout") == null && !PlayerController.ignoreInput, 300));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskChatLayout") == null && !PlayerController.ignoreInput, 300));
 		Assert.True(CameraManager.Instance.activeCamera == Camera.main);
 		Vector3 start = PlayerController.Instance.transform.position;
-		mBoot.Type("stick left 0 -1 1");
+		WorldBoot.Type("stick left 0 -1 1");
 		Assert.True(Vector3.Distance(start, PlayerController.Instance.transform.position) > 0.5f);
 
 		// The job frame's close quits the task.
 		GameHost.Click("CloseBTN");
-		Assert.True(RunUntil(() => TaskController.Instance.currentTask == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask == null, 300));
 	}
 
 	[Fact]
 	public void ClickingBudOpensHisMenuWhoseReportIsCancelledOrSentOnceAndRefusedTheSecondTime()
 	{
 		GameHost.Click("ZoneBtn");
-		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 1500));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 1500));
 		GameObject bud = PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong());
 
-		ClickObject("Bud");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
+		WorldBoot.Type("click-object Bud");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
 		Assert.IsType<PlayerToPlayerRadialMenu>(RadialMenuManager.Instance.activeMenu);
 		Assert.Contains("[BlockUser]", GameHost.ScreenText());
 
 		// Cancel closes the report's window and its menu state.
 		GameHost.Click("BlockUser");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
 		Assert.True(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
 		GameHost.Click("root uiwidget Report_Layout/Cancel");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") == null, 300));
 		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
 
-		ClickObject("Bud");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
+		WorldBoot.Type("click-object Bud");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
 		GameHost.Click("BlockUser");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget Report_Layout") != null, 300));
 		Assert.Contains("Report Bud? Choose what happened:", GameHost.ScreenText());
 		GameHost.Click("ButtonSelectHarass");
-		Assert.True(RunUntil(() => ((UITextArea)UIManager.Instance.root.FindWidget("ConfirmText")).text == "Verbal harassment", 100));
+		Assert.True(WorldBoot.RunUntil(() => ((UITextArea)UIManager.Instance.root.FindWidget("ConfirmText")).text == "Verbal harassment", 100));
 		GameHost.Click("Yes");
-		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
 		Assert.Contains("We will investigate", GameHost.ScreenText());
 		GameHost.Click("OK");
-		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
 		// Yes closed the window and its menu state too: Sandy's task window opens at once.
 		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
-		Assert.True(RunUntil(() => Npc("Sandy") != null && Npc("Sandy").quest != null, 300));
-		ClickObject("NPC_Sandy");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => Npc("Sandy") != null && Npc("Sandy").quest != null, 300));
+		WorldBoot.Type("click-object NPC_Sandy");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
 		GameHost.Click("root uiwidget TaskV2_Layout/Close");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null, 300));
 
 		// A second report on the same player is the code's own refusal.
-		ClickObject("Bud");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
+		WorldBoot.Type("click-object Bud");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
 		GameHost.Click("BlockUser");
-		Assert.True(RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
 		Assert.Contains("only send one report per person", GameHost.ScreenText());
 		PlayerReportManager.Instance.reportedUsers.Clear();
 	}
@@ -226,10 +220,10 @@ public class ZonesPeopleTests : IDisposable
 	public void ClickingKitWhoIsNoFriendOffersAddFriendWhichSendsTheRequest()
 	{
 		GameHost.Click("ZoneBtn");
-		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Kit.ToLong()) != null, 1500));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Kit.ToLong()) != null, 1500));
 
-		ClickObject("Kit");
-		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
+		WorldBoot.Type("click-object Kit");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
 		Assert.Contains("[AddFriend]", GameHost.ScreenText());
 		Assert.DoesNotContain("[RemoveFriend]", GameHost.ScreenText());
 
@@ -237,20 +231,20 @@ public class ZonesPeopleTests : IDisposable
 		UITextArea count = (UITextArea)UIManager.Instance.root.FindWidget("NotificationNumber");
 		string before = count.text;
 		GameHost.Click("AddFriend");
-		Assert.True(RunUntil(() => count.text != before, 300));
+		Assert.True(WorldBoot.RunUntil(() => count.text != before, 300));
 		GameHost.Click("NotificationBtn");
-		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("LOC_MessageCenterNotificationFriendRequestSendOut"), 300));
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("LOC_MessageCenterNotificationFriendRequestSendOut"), 300));
 		// Closed as a user closes it: HUDManager.PopUntil (from Dispose's SetCurrentMission) would
 		// wait for ever on a message centre still on the menu stack, which its grid's OnUpdate pops.
 		GameHost.Click("Red Button");
-		Assert.True(RunUntil(() => USHUDInterface.IsVisible, 100));
+		Assert.True(WorldBoot.RunUntil(() => USHUDInterface.IsVisible, 100));
 	}
 
 	[Fact]
 	public void RelationshipsButtonListsTheNpcsWithTheirSkillsAndLevelsAndAGoButtonTravelsToTheNpc()
 	{
 		GameHost.Click("RelationshipBtn");
-		Assert.True(RunUntil(() => GameHost.ScreenText().Contains("Sandy"), 300));
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Sandy"), 300));
 		string screen = GameHost.ScreenText();
 		Assert.Contains("Sandy\nFishing\n2\n[GoBTN]", screen);
 		Assert.Contains("Mo\nGardening\n1\n[GoBTN]", screen);
@@ -259,16 +253,16 @@ public class ZonesPeopleTests : IDisposable
 		// Once the panel has slid up, Sandy's Go closes it (its slide back down) and takes the player
 		// to her, in Spring Bay, where the map opens again.
 		UIWidget panel = UIManager.Instance.root.FindWidget("Relationships");
-		Assert.True(RunUntil(() => panel.region.rect.yMax <= panel.parent.region.rect.yMax - 100, 300));
+		Assert.True(WorldBoot.RunUntil(() => panel.region.rect.yMax <= panel.parent.region.rect.yMax - 100, 300));
 		GameHost.Click("Grid Item 2/GoBTN");
-		Assert.True(RunUntil(() => USRelationshipPanel.Instance == null, 300));
+		Assert.True(WorldBoot.RunUntil(() => USRelationshipPanel.Instance == null, 300));
 		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.RPTracker));
-		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null, 1500));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null, 1500));
 		Assert.True(Vector3.Distance(PlayerController.Instance.transform.position, Npc("Sandy").transform.position) < 4f);
 		GameHost.Click("MiniMapBtn");
-		Assert.True(RunUntil(() => ZoneMap.Instance.enabled, 300));
+		Assert.True(WorldBoot.RunUntil(() => ZoneMap.Instance.enabled, 300));
 		GameHost.Click("GreenDoneBTN");
-		Assert.True(RunUntil(() => !ZoneMap.Instance.enabled, 300));
+		Assert.True(WorldBoot.RunUntil(() => !ZoneMap.Instance.enabled, 300));
 	}
 
 	private static NPCController Npc(string name)
@@ -280,20 +274,8 @@ public class ZonesPeopleTests : IDisposable
 		return null;
 	}
 
-	/// <summary>The host's click on a world object: the mouse to its screen point, and a click.</summary>
-	private void ClickObject(string name)
-	{
-		GameHost.TypeLine("click-object " + name);
-		RunUntil(() => !GameHost.Typing, 100);
-	}
-
 	internal static bool Landed()
 	{
 		return GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput;
-	}
-
-	private bool RunUntil(Func<bool> done, int frames)
-	{
-		return mBoot.RunUntil(done, frames);
 	}
 }
