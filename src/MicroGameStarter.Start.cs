@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Starting and ending the game: Start builds the T component on a new object, hands it the
-/// configuration and listens for its win, lose and abort messages; EndGame stops listening.
+/// configuration and listens for its win, lose and abort messages and a task's quit; EndGame stops listening.
 /// </summary>
 public partial class MicroGameStarter<T>
 {
@@ -19,6 +19,8 @@ public partial class MicroGameStarter<T>
 		NotificationService<string>.AddListener(game.winMessage, Win);
 		NotificationService<string>.AddListener(game.loseMessage, Lose);
 		NotificationService<string>.AddListener(game.abortMessage, End);
+		// A task quit (the job frame's close) closes the game (MicroGameBehaviour.cs:565).
+		NotificationService<string>.AddListener(MicroGameBehaviour.quitMessage, game.CloseMG);
 
 		mNixRandomizer.Start(typeof(T).ToString());
 	}
@@ -36,6 +38,7 @@ public partial class MicroGameStarter<T>
 			NotificationService<string>.RemoveListener(game.winMessage, Win);
 			NotificationService<string>.RemoveListener(game.loseMessage, Lose);
 			NotificationService<string>.RemoveListener(game.abortMessage, End);
+			NotificationService<string>.RemoveListener(MicroGameBehaviour.quitMessage, game.CloseMG);
 			game = null;
 		}
 	}
