@@ -142,6 +142,22 @@ public class ZonesPeopleTests : IDisposable
 	}
 
 	[Fact]
+	public void SandysTaskDeclinedWithCloseGivesTheCameraAndTheHandsBack()
+	{
+		GameHost.Click("ZoneBtn");
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+		WorldBoot.Type("click-object NPC_Sandy");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null && PlayerController.ignoreInput, 300));
+		GameHost.Click("root uiwidget TaskV2_Layout/Close");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") == null && !PlayerController.ignoreInput, 300));
+		Assert.Null(TaskController.Instance.currentTask);
+		Assert.True(CameraController.Instance.activeCamera is PlayerControllerCamera);
+		Vector3 start = PlayerController.Instance.transform.position;
+		WorldBoot.Type("stick left 0 -1 1");
+		Assert.True(Vector3.Distance(start, PlayerController.Instance.transform.position) > 0.5f);
+	}
+
+	[Fact]
 	public void ClickingSandyWhileHerTaskRunsShowsHerBubbleWhoseClickGivesTheCameraAndTheHandsBack()
 	{
 		GameHost.Click("ZoneBtn");
