@@ -175,14 +175,22 @@ public class MicrogamesTests : IDisposable
 
 	// Job 48: Mo's star chart starts its connect-the-dots game with its instructions, the HUD in the
 	// microgame menu; its pattern of dots is a model (bundle content), so the game goes no further.
+	// Its layout has no exit: the job frame's close quits the task, which closes the game, and the
+	// player walks again.
 	[Fact]
-	public void TheStarchartStartsItsConnectTheDotsGameWithItsInstructions()
+	public void TheStarchartStartsItsConnectTheDotsGameAndTheJobFramesCloseLeavesIt()
 	{
 		TakeMosTask();
 		WorldBoot.Type("click-object Starchart");
 		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Instructions Min/Icon Goes Here]"), 100));
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<MgConnectTheDots>());
 		Assert.Equal(HUDManager.MenuState.Microgame, HUDManager.Instance.GetCurrentMenu());
+
+		WorldBoot.Type("click CloseBTN");
+		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MgConnectTheDots>() == null && TaskController.Instance.currentTask == null && !PlayerController.IsUIPaused, 300));
+		Vector3 start = PlayerController.Instance.transform.position;
+		WorldBoot.Type("stick left 0 -1 1");
+		Assert.True(Vector3.Distance(start, PlayerController.Instance.transform.position) > 0.5f);
 	}
 
 	// Job 52: Mo's windmill asks for a swipe to the right: a drag another way does nothing; its
