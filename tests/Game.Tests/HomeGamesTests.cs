@@ -245,9 +245,9 @@ public class HomeGamesTests : IDisposable
 		Assert.Equal("Floor", BuilderState.mPlayerArea.name);
 		GameHost.TypeLine("click HomeFilterBtn");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Grid Item0").GetScript<USInventoryItem>().item.name == "Armchair", 100));
-		WorldBoot.Type("drag Grid Item0 to Floor");
-		// The armchair stands once the server has placed it (PLACE_MAZE_ITEM).
-		Assert.True(WorldBoot.RunUntil(() => GameObject.Find(Armchair) != null && BuilderOptions.Instance.yardItems.Contains(new GSFOID(4, 24, 0, 7)), 600));
+		GameHost.TypeLine("drag Grid Item0 to Floor");
+		GameObject chair = null;
+		Assert.True(WorldBoot.RunUntil(() => (chair = GameObject.Find(Armchair)) != null && BuilderOptions.Instance.yardItems.Contains(new GSFOID(4, 24, 0, 7)), 100));
 		Assert.Contains(new GSFOID(4, 24, 0, 7), BuilderOptions.Instance.builderState.itemList);
 		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[GreenDoneBTN]"), 100));
 		GameHost.TypeLine("click GreenDoneBTN");
@@ -323,9 +323,9 @@ public class HomeGamesTests : IDisposable
 	/// <summary>The dock's first item (the one named) dragged to the middle of the yard, once it stands there.</summary>
 	private GameObject Place(string name)
 	{
-		WorldBoot.Type("drag Grid Item0 to Yard Area");
+		GameHost.TypeLine("drag Grid Item0 to Yard Area");
 		GameObject placed = null;
-		Assert.True(WorldBoot.RunUntil(() => (placed = GameObject.Find(name)) != null && placed.GetComponent<BuilderMovableObject>() == null, 600));
+		Assert.True(WorldBoot.RunUntil(() => !GameHost.Typing && (placed = GameObject.Find(name)) != null && placed.GetComponent<BuilderMovableObject>() == null, 100));
 		return placed;
 	}
 

@@ -228,6 +228,12 @@ public class HostSceneCameraTests : IDisposable
 
 		Assert.Same(room, Camera.main);
 		Assert.True(room.WorldToScreenPoint(PlayerController.Instance.transform.position).z > 0f);
+
+		// Closed as the user closes it: a room left open keeps its dock as the one a drag from the
+		// HUD's dock must leave (USDressingArea.cs:9, USInventoryDrag.cs:161) after the next login.
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("ClosetDone") != null, 600));
+		WorldBoot.Type("click ClosetDone");
+		Assert.True(WorldBoot.RunUntil(() => USDressingArea.dressingDock == null, 600));
 	}
 
 	[Fact]

@@ -163,5 +163,10 @@ public class WorldHandsTests : IClassFixture<WorldBoot>
 		WorldBoot.Type("click Player_Radial/DressCharacter");
 		Assert.Null(RadialMenuManager.Instance.activeMenu);
 		Assert.Null(UIManager.Instance.root.FindWidget("Player_Radial"));
+		// The dressing room it opened, closed as the user closes it (its dock outlives the logout
+		// otherwise: USDressingArea.cs:9).
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("ClosetDone") != null, 600));
+		WorldBoot.Type("click ClosetDone");
+		Assert.True(WorldBoot.RunUntil(() => USDressingArea.dressingDock == null, 600));
 	}
 }
