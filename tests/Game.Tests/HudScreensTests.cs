@@ -320,6 +320,9 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 	[Fact]
 	public void ACollectionShowsItsTwoItemsAndRedeemsTheCompleteOne()
 	{
+		// The names come with the collections' texts, which load after the login
+		// (CollectionsManager.OnCollectionJsonLoaded); the tab lists what it holds when it opens.
+		Assert.True(WorldBoot.RunUntil(() => CollectionsManager.Instance.FindCollectionByName("Garden Gnomes") != null && CollectionsManager.Instance.FindCollectionByName("Shiny Pebbles") != null));
 		HudClicks.Click("Journal", () => Shows("Player"));
 		HudClicks.Click("CollectionsBTN", () => Shows("Garden Gnomes\n2/2\n[RedeemButton1]"));
 		// Garden Gnomes is complete; Shiny Pebbles was redeemed before.
