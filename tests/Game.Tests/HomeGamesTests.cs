@@ -230,6 +230,11 @@ public class HomeGamesTests : IDisposable
 		Assert.Equal("Floor", BuilderState.mPlayerArea.name);
 		GameHost.TypeLine("click HomeFilterBtn");
 		Assert.True(RunUntil(() => UIManager.Instance.root.FindWidget("Grid Item0").GetScript<USInventoryItem>().item.name == "Armchair", 100));
+		// The decoration camera swings to the room over some frames: the hand aims at the floor
+		// once it stays put on the screen.
+		Collider floor = GameObject.Find("Floor").GetComponentInChildren<Collider>();
+		Vector3 seen = Vector3.zero;
+		Assert.True(RunUntil(() => seen == (seen = Camera.main.WorldToScreenPoint(floor.bounds.center)), 300));
 		GameHost.TypeLine("drag Grid Item0 to Floor");
 		GameObject chair = null;
 		Assert.True(RunUntil(() => (chair = GameObject.Find(Armchair)) != null && BuilderOptions.Instance.yardItems.Contains(new GSFOID(4, 24, 0, 7)), 100));
