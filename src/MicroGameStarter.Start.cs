@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Starting and ending the game: Start builds the T component on a new object, hands it the
-/// configuration and listens for its win, lose and abort messages and a task's quit; EndGame stops listening.
+/// configuration and listens for its win, lose and abort messages and a task's quit; EndGame stops
+/// listening.
 /// </summary>
 public partial class MicroGameStarter<T>
 {
