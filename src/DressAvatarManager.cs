@@ -489,11 +489,6 @@ public class DressAvatarManager : BaseCommunicationManager
 					mAvatars[i].avatarGameObj.SetActiveRecursively(i == mCurrentAvatar);
 				}
 			}
-			AvatarAssets assets = currAvatarAssets;
-			if (assets != null && assets.avatarGameObj != null)
-			{
-				AvatarManager.Instance.activeAvatarObject = assets.avatarGameObj;
-			}
 		}
 	}
 }

@@ -100,6 +100,8 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.True(WorldBoot.RunUntil(() => Widget("DressYourZing_Layout") == null, 600));
 		Assert.NotEqual((uint)UIWidget.EventHandling.None, USHUDInterface.Instance.owner.eventHandling);
 		Assert.False(PlayerController.ignoreInput);
+		// The player's own avatar stays the active one, which the next zone keeps (LoadAvatarCommand.cs:43).
+		Assert.NotNull(AvatarManager.Instance.activeAvatarObject.GetComponent<PlayerController>());
 		// The grid is back in the HUD's InventoryFrame.
 		Assert.Same(Widget("InventoryFrame"), Widget("Inventory Grid").parent);
 	}
@@ -181,9 +183,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 }
 
 /// <summary>
-/// Trading, from a boot of its own: the world's other player is met in Spring Bay (after the
-/// dressing room of the tests above, the zone's player has no PlayerController and Bud is never
-/// made).
+/// Trading, from a boot of its own: the world's other player is met in Spring Bay.
 /// </summary>
 public class ItemsShopsTradingTests : IClassFixture<WorldBoot>
 {
