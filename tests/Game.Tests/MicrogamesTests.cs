@@ -219,7 +219,8 @@ public class MicrogamesTests : IDisposable
 		TakeMosTask();
 		TaskController.Instance.currentPlayerTask.NixProbability = 1f;
 		WorldBoot.Type("click-object Rake");
-		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("NixCamera") != null, 600));
+		// It comes by chance: one in two every three seconds (NixConfig.txt).
+		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("NixCamera") != null, 1800));
 		Assert.Equal("Main Camera Rig", GameObject.Find("NixCamera").transform.parent.name);
 		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("NixCamera") == null, 300));
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<BarMatchGame>());
