@@ -193,10 +193,7 @@ public static class GameHost
 					LDItemBehaviour spin = wheel.AddComponent<LDItemBehaviour>();
 					spin.behaviourType = LDItemBehaviour.BehaviourType.WheelGame;
 					spin.scriptName = "spin";
-					LDSimpleTrigger wheelClick = wheel.AddComponent<LDSimpleTrigger>();
-					wheelClick.eventType = LDSimpleTrigger.EventType.OnClick;
-					wheelClick.triggerActive = true;
-					wheelClick.ldScriptList.Add("spin");
+					ClickTrigger(wheel, "spin");
 				}
 				if (name.EndsWith("_Instance"))
 				{
@@ -370,11 +367,7 @@ public static class GameHost
 				LDItemBehaviour count = prefab.AddComponent<LDItemBehaviour>();
 				count.behaviourType = LDItemBehaviour.BehaviourType.WorldEventCollection;
 				count.scriptName = "count";
-				LDSimpleTrigger egg = prefab.AddComponent<LDSimpleTrigger>();
-				egg.eventType = LDSimpleTrigger.EventType.OnClick;
-				egg.triggerActive = true;
-				egg.ldScriptList.Add("count");
-				egg.ldScriptList.Add("taken");
+				ClickTrigger(prefab, "count", "taken");
 				break;
 			case "Bench":
 			case "Planter":
@@ -469,10 +462,7 @@ public static class GameHost
 				LDNPCStoreObject store = stall.AddComponent<LDNPCStoreObject>();
 				store.scriptName = "store";
 				store.controller = prefab.AddComponent<NPCController>();
-				LDSimpleTrigger open = stall.AddComponent<LDSimpleTrigger>();
-				open.eventType = LDSimpleTrigger.EventType.OnClick;
-				open.triggerActive = true;
-				open.ldScriptList.Add("store");
+				ClickTrigger(stall, "store");
 				break;
 			default:
 				// A zone NPC's model: the capsule that NPCsDownloader.cs:482 puts the NPCController on
@@ -657,6 +647,15 @@ public static class GameHost
 			if (found != null) return found;
 		}
 		return null;
+	}
+
+	/// <summary>A click trigger that runs the named scripts in their order (LDSimpleTrigger.cs:232-262).</summary>
+	static void ClickTrigger(GameObject target, params string[] scripts)
+	{
+		LDSimpleTrigger click = target.AddComponent<LDSimpleTrigger>();
+		click.eventType = LDSimpleTrigger.EventType.OnClick;
+		click.triggerActive = true;
+		click.ldScriptList.AddRange(scripts);
 	}
 
 	/// <summary>
