@@ -404,11 +404,7 @@ public class GameServer
 			site.createDate = DateTime.UtcNow;
 			lock (mSites)
 			{
-				if (!mSites.ContainsKey(connection.playerId.ToLong()))
-				{
-					mSites[connection.playerId.ToLong()] = new List<GSFPlayerExternalSite>();
-				}
-				mSites[connection.playerId.ToLong()].Add(site);
+				PlayerEntry(mSites, connection.playerId).Add(site);
 			}
 			GSFSetPlayerExternalSiteMapSvc.GSFResponse linked = new GSFSetPlayerExternalSiteMapSvc.GSFResponse();
 			linked.success = true;
@@ -417,8 +413,7 @@ public class GameServer
 			GSFGetPlayerExternalSiteMapSvc.GSFResponse sites = new GSFGetPlayerExternalSiteMapSvc.GSFResponse();
 			lock (mSites)
 			{
-				List<GSFPlayerExternalSite> kept;
-				sites.playerExternalSiteList = mSites.TryGetValue(connection.playerId.ToLong(), out kept) ? new List<GSFPlayerExternalSite>(kept) : new List<GSFPlayerExternalSite>();
+				sites.playerExternalSiteList = new List<GSFPlayerExternalSite>(PlayerEntry(mSites, connection.playerId));
 			}
 			return Response(header, sites);
 		case GSFUserMessageTypes.CHECK_CAPTCHA:
@@ -433,11 +428,7 @@ public class GameServer
 			GSFSavePlayerSettingsSvc.GSFRequest setting = (GSFSavePlayerSettingsSvc.GSFRequest)request.Body;
 			lock (mSettings)
 			{
-				if (!mSettings.ContainsKey(connection.playerId.ToLong()))
-				{
-					mSettings[connection.playerId.ToLong()] = new Dictionary<string, string>();
-				}
-				mSettings[connection.playerId.ToLong()][setting.settingName] = setting.value;
+				PlayerEntry(mSettings, connection.playerId)[setting.settingName] = setting.value;
 			}
 			break;
 		case GSFUserMessageTypes.DRESS_AVATAR:
@@ -487,8 +478,9 @@ public class GameServer
 				// An NPC offers the first of its quests that the player has not completed and has
 				// abandoned the fewest times, so that a quit task (NPCController.cs:831 asks again)
 				// moves on to the next; a quest with no id says it offers none (NPCController.cs:1671).
-				List<long> abandoned = Abandoned(connection.playerId);
-				team.quest = NpcQuests(((GSFGetQuestFromParentSvc.GSFRequest)request.Body).parentId).FindAll(q => !Completed(connection.playerId).Contains(q.oid.ToLong()))
+				List<long> abandoned = PlayerEntry(mAbandoned, connection.playerId);
+				HashSet<long> completed = PlayerEntry(mCompleted, connection.playerId);
+				team.quest = NpcQuests(((GSFGetQuestFromParentSvc.GSFRequest)request.Body).parentId).FindAll(q => !completed.Contains(q.oid.ToLong()))
 					.OrderBy(q => abandoned.FindAll(id => id == q.oid.ToLong()).Count).FirstOrDefault() ?? new GSFQuest();
 			}
 			if (team.quest != null)
@@ -523,7 +515,7 @@ public class GameServer
 			{
 				lock (mAbandoned)
 				{
-					Abandoned(connection.playerId).Add(quit.ToLong());
+					PlayerEntry(mAbandoned, connection.playerId).Add(quit.ToLong());
 				}
 			}
 			break;
@@ -555,7 +547,7 @@ public class GameServer
 			{
 				lock (mCompleted)
 				{
-					Completed(connection.playerId).Add(collected.questId.ToLong());
+					PlayerEntry(mCompleted, connection.playerId).Add(collected.questId.ToLong());
 				}
 			}
 			Redeemed(connection, collected);
@@ -741,29 +733,17 @@ public class GameServer
 		return questId != null && mData.questRules.TryGetValue(questId.ToLong(), out rules) ? rules : ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property;
 	}
 
-	private List<long> Abandoned(GSFOID playerId)
+	/// <summary>The player's entry of a table kept by player, made empty the first time it is asked for.</summary>
+	private static T PlayerEntry<T>(Dictionary<long, T> table, GSFOID playerId) where T : new()
 	{
-		lock (mAbandoned)
+		lock (table)
 		{
-			List<long> quit;
-			if (!mAbandoned.TryGetValue(playerId.ToLong(), out quit))
+			T entry;
+			if (!table.TryGetValue(playerId.ToLong(), out entry))
 			{
-				quit = mAbandoned[playerId.ToLong()] = new List<long>();
+				entry = table[playerId.ToLong()] = new T();
 			}
-			return quit;
-		}
-	}
-
-	private HashSet<long> Completed(GSFOID playerId)
-	{
-		lock (mCompleted)
-		{
-			HashSet<long> done;
-			if (!mCompleted.TryGetValue(playerId.ToLong(), out done))
-			{
-				done = mCompleted[playerId.ToLong()] = new HashSet<long>();
-			}
-			return done;
+			return entry;
 		}
 	}
 
