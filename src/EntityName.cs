@@ -237,7 +237,7 @@ public class EntityName : EntityAttachedWidget
 
         x = UnityEngine.Mathf.Floor(x);
         y = UnityEngine.Mathf.Floor(y);
-        if (mWidget != null) {
+        if (mWidget != null && UIManager.Instance != null) {
             // Position is divided by resolutionScale but size is not, so size stays in the label's
             // measured units.
             mWidget.region.SetRect(x / UIManager.Instance.resolutionScale, y / UIManager.Instance.resolutionScale, size.x, size.y);

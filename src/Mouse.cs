@@ -197,14 +197,24 @@ public class Mouse
 			mDown[button] = down;
 
 			KeyCode key = KeyCode.Mouse0 + button;
-			// A release's click goes to the listeners there before it that still listen: one that a
-			// button's listener adds during it (a click that turns a mode on) hears the next clicks
-			List<KeyValuePair<int, OnMouseClick>> clicks = Descending(mOnClick);
 			if (down)
 			{
 				mPressPosition = mPosition;
 				mDragging = false;
 				mLastLayer = 0;
+			}
+
+			// A release's click goes to the listeners before the buttons hear the release: the UI
+			// takes it while the widget pressed still has the focus (a button that closes its window
+			// hands no click to the world behind it), and a listener that a button adds during the
+			// release (a click that turns a mode on) hears the next clicks
+			bool click = !down && !mDragging && clickingEnabled;
+			if (click)
+			{
+				foreach (KeyValuePair<int, OnMouseClick> l in Descending(mOnClick))
+				{
+					if (l.Value(key, mPosition)) break;
+				}
 			}
 
 			foreach (KeyValuePair<int, OnMouseButton> l in Descending(mOnButton))
@@ -216,15 +226,8 @@ public class Mouse
 				}
 			}
 
-			if (!down && !mDragging && clickingEnabled)
+			if (click)
 			{
-				foreach (KeyValuePair<int, OnMouseClick> l in clicks)
-				{
-					List<OnMouseClick> listening;
-					if (!mOnClick.TryGetValue(l.Key, out listening) || !listening.Contains(l.Value)) continue;
-					if (l.Value(key, mPosition)) break;
-				}
-
 				if (mLastClick[button] >= 0f && Time.time - mLastClick[button] <= cDoubleClickTime)
 				{
 					mLastClick[button] = -1f;

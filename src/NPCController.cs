@@ -1008,10 +1008,8 @@ public class NPCController : NPCBaseScript
 			}
 		}
 		
-		if(SoundManager.Instance != null && !mGreetingDialogInit)
+		if(SoundManager.Instance != null && !mGreetingDialogInit && NPCManager.Instance.listRelationships.ContainsKey(mCurrentNpc))
 		{
-			// This indexer throws if there is no relationship entry for this NPC, while
-			// GetRelationshipName checks with ContainsKey first.
 			int tempint = NPCManager.Instance.listRelationships[mCurrentNpc].level;
 			string path = mRelationship.GetRelationshipProximityDialog(tempint);
 
