@@ -117,7 +117,8 @@ public sealed class WorldBoot : IDisposable
 /// <summary>
 /// The player's hands in the world: the touch stick walks the avatar (PlayerController through
 /// JoystickAndJoystickMobileController) and SyncMoveNotifier sends the move; a click on the
-/// avatar goes through Mouse and RadialMenuManager to the player's radial menu.
+/// avatar goes through Mouse and RadialMenuManager to the player's radial menu; the exit
+/// question's Stay.
 /// </summary>
 public class WorldHandsTests : IClassFixture<WorldBoot>
 {
@@ -168,5 +169,18 @@ public class WorldHandsTests : IClassFixture<WorldBoot>
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("ClosetDone") != null, 600));
 		WorldBoot.Type("click ClosetDone");
 		Assert.True(WorldBoot.RunUntil(() => USDressingArea.dressingDock == null, 600));
+	}
+
+	// Job 1: the game asked to close asks first (AWSUpdater.CloseApplication); Stay closes the
+	// question and gives the HUD back.
+	[Fact]
+	public void StayOnTheExitQuestionClosesIt()
+	{
+		AWSUpdater.CloseApplication();
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Leave the game?"), 300));
+		WorldBoot.Type("click Stay");
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget ExitMessage_Layout"));
+		Assert.DoesNotContain("Leave the game?", GameHost.ScreenText());
+		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
 	}
 }

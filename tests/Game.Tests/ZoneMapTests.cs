@@ -26,16 +26,14 @@ public class ZoneMapTests : IClassFixture<WorldBoot>
 		// A click on the map over an NPC shows her card.
 		GameHost.TypeLine("click-object NPC_Sandy");
 		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Sandy\nFishing\n2"), 300), GameHost.ScreenText());
-		// The pointer leaves Sandy over the map (the map keeps the NPC last pointed at for the next
-		// click that no widget takes), then Close.
-		Input.SetMousePosition(new Vector3(Screen.width / 2, 20f, 0f));
-		WorldBoot.RunUntil(() => false, 2);
+		// Close's press, on the pointer's jump from Sandy, reaches no NPC behind it on the map.
 		GameHost.Click("root uiwidget ZoneMapNPCCard_Layout/Close");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget ZoneMapNPCCard_Layout") == null, 300));
 
 		GameHost.Click("GreenDoneBTN");
 		Assert.True(WorldBoot.RunUntil(() => !ZoneMap.Instance.enabled && GameHost.ScreenText().Contains("[HomeBtn]"), 300));
 		Assert.Null(GameObject.Find("map_home001"));
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget ZoneMapNPCCard_Layout"));
 	}
 }
 
@@ -60,5 +58,6 @@ public class ZoneMapVisitTests : IClassFixture<WorldBoot>
 		GameHost.Click("root uiwidget ZoneMapNPCCard_Layout/Visit");
 		Assert.True(WorldBoot.RunUntil(() => !ZoneMap.Instance.enabled && Vector3.Distance(PlayerController.Instance.transform.position, sandy.position) < 4f, 600));
 		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
+		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget ZoneMapNPCCard_Layout"));
 	}
 }
