@@ -447,8 +447,7 @@ UnityEngine.Debug.LogWarning("callback is null on ConfirmPurchaseOfItem");
         NotificationService<bool>.Notify("PurchaseError", true);
 
         mServerResponded = false;
-        if (GameSettings.host == Host.steam)
-            Steamworks.SteamInterface.User.MicroTxnAuthorizationResponse -= SteamConfirmationHandler;
+        Steamworks.SteamInterface.User.MicroTxnAuthorizationResponse -= SteamConfirmationHandler;
 
         Debugger.LogError("Server error = " + (error.Header.appString != null ? error.Header.appString : "<null>"));
 

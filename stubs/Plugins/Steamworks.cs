@@ -8,12 +8,12 @@ public class Steamworks : MonoBehaviour
 	/// Set while a Steamworks component exists (the game adds one when it runs as a Steam build).
 	/// </summary>
 	public static Steamworks activeInstance;
-	public static ManagedSteam.SteamClient SteamInterface;
+	/// <summary>The Steam client's interfaces, there whether or not a component exists.</summary>
+	public static readonly ManagedSteam.SteamClient SteamInterface = new ManagedSteam.SteamClient();
 
 	void Awake()
 	{
 		activeInstance = this;
-		SteamInterface = new ManagedSteam.SteamClient();
 	}
 
 	void OnDestroy()
@@ -21,7 +21,6 @@ public class Steamworks : MonoBehaviour
 		if (activeInstance == this)
 		{
 			activeInstance = null;
-			SteamInterface = null;
 		}
 	}
 
