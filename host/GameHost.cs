@@ -194,6 +194,9 @@ public static class GameHost
 					spin.behaviourType = LDItemBehaviour.BehaviourType.WheelGame;
 					spin.scriptName = "spin";
 					ClickTrigger(wheel, "spin");
+					// The wheel, which turns on the spin and says the slot it stops on (WheelGameUIManager.cs:431,
+					// WheelSpinner.cs:17-70).
+					new GameObject("Wheel").AddComponent<WheelSpinner>().transform.parent = stand.transform;
 				}
 				if (name.EndsWith("_Instance"))
 				{

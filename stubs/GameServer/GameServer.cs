@@ -20,6 +20,7 @@ public class GameServer
 {
 	private readonly ServerData mData;
 	private readonly PlayerHomes mHomes;
+	private readonly PrizeWheels mWheels = new PrizeWheels();
 	private readonly List<TcpListener> mListeners = new List<TcpListener>();
 	private readonly List<Connection> mConnections = new List<Connection>();
 	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
@@ -543,6 +544,11 @@ public class GameServer
 			return Response(header, rules);
 		case GSFUserMessageTypes.ADD_QUEST_ITEM:
 			GSFAddQuestItemSvc.GSFRequest collected = (GSFAddQuestItemSvc.GSFRequest)request.Body;
+			// A prize wheel's spin spent or prize won (PrizeWheels) counts toward no rule.
+			if (mWheels.Added(connection.playerId, collected, Rules(collected.questId), mHomes))
+			{
+				break;
+			}
 			if (ZonePeople.Collected(connection.playerId, Rules(collected.questId), collected) && collected.questId != null)
 			{
 				lock (mCompleted)
@@ -625,6 +631,33 @@ public class GameServer
 				}
 			}
 			return Response(header, found);
+		case GSFUserMessageTypes.GET_RULE_INSTANCE_DATA:
+			// A prize wheel's player quest: its prizes and the spins the player holds (PrizeWheels).
+			GSFOID wheelQuest = ((GSFGetRuleInstanceDataSvc.GSFRequest)request.Body).instanceID;
+			GSFGetRuleInstanceDataSvc.GSFResponse wheel = new GSFGetRuleInstanceDataSvc.GSFResponse();
+			wheel.property = mWheels.Registered(connection.playerId, wheelQuest, PlayerQuestRules(wheelQuest));
+			if (wheel.property != null)
+			{
+				return Response(header, wheel);
+			}
+			break;
+		case GSFUserMessageTypes.GET_RULE_COUNT_LIST:
+			// Each expression's count on its prize wheel, in the order asked (its spins, timer flag
+			// and time to the next spin, WheelGameManager.cs:144-153); other items have none.
+			GSFGetRuleCountListSvc.GSFRequest counted = (GSFGetRuleCountListSvc.GSFRequest)request.Body;
+			GSFGetRuleCountListSvc.GSFResponse counts = new GSFGetRuleCountListSvc.GSFResponse();
+			counts.itemPairs = new List<GSFOIDLongPair>();
+			for (int i = 0; i < counted.items.Count; i++)
+			{
+				GSFOIDLongPair count = new GSFOIDLongPair();
+				count.a = counted.items[i];
+				count.b = mWheels.Count(connection.playerId, counted.items[i], PlayerQuestRules(counted.items[i]), counted.expressions[i]);
+				if (count.b != null)
+				{
+					counts.itemPairs.Add(count);
+				}
+			}
+			return Response(header, counts);
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		// The player's home: its placed items, its inventory and its votes (PlayerHomes).
@@ -731,6 +764,12 @@ public class GameServer
 	{
 		GSFRuleProperty rules;
 		return questId != null && mData.questRules.TryGetValue(questId.ToLong(), out rules) ? rules : ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property;
+	}
+
+	/// <summary>The rule property of a player quest's quest (CREATE_QUEST gives it the quest's number).</summary>
+	private GSFRuleProperty PlayerQuestRules(GSFOID playerQuestId)
+	{
+		return Rules(playerQuestId == null || playerQuestId.ObjectType != 53 ? null : new GSFOID(4, 15, 0, playerQuestId.ObjectNumber));
 	}
 
 	/// <summary>The player's entry of a table kept by player, made empty the first time it is asked for.</summary>

@@ -8,7 +8,8 @@ using System.Collections.Generic;
 /// REMOVE_AND_DETACH_MAZE_ITEM take it back to the inventory. GET_MAZE_ITEMS answers the items
 /// placed in the maze asked for, GET_INVENTORY_OBJECTS the others. CREATE_PLAYER_VOTED answers
 /// a home's votes (the data file's count and those cast here) and whether the player may still
-/// vote on it; VOTE_ON_PLAYER_VOTED counts a player's first vote on a home only.
+/// vote on it; VOTE_ON_PLAYER_VOTED counts a player's first vote on a home only. An item won (a
+/// prize of the wheel, PrizeWheels) joins the inventory.
 /// </summary>
 public class PlayerHomes
 {
@@ -21,6 +22,7 @@ public class PlayerHomes
 	private readonly ServerData mData;
 	private readonly Dictionary<long, Home> mHomes = new Dictionary<long, Home>();
 	private readonly Dictionary<long, HashSet<long>> mVoters = new Dictionary<long, HashSet<long>>();
+	private long mNextItem = 1000;
 
 	public PlayerHomes(ServerData data)
 	{
@@ -88,6 +90,23 @@ public class PlayerHomes
 			item.inventoryPosition.objectPosition = place.objectPosition;
 			item.inventoryPosition.rotation = place.rotation;
 			return true;
+		}
+	}
+
+	/// <summary>Items won: new ones in the inventory, each of the data file's inventory item of that kind.</summary>
+	public void Give(GSFOID playerId, GSFOID itemId, int count)
+	{
+		lock (mHomes)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				GSFPlayerItem won = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems.Find(p => p.item.oid == itemId);
+				if (won != null)
+				{
+					won.oid = new GSFOID(4, 24, 0, ++mNextItem);
+					Of(playerId).inventory.Add(won);
+				}
+			}
 		}
 	}
 

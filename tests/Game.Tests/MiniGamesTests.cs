@@ -112,20 +112,36 @@ public class MiniGamesTests : IDisposable
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget Driving_Layout"));
 	}
 
-	// Job 56: the prize wheel's stand in Spring Bay opens the wheel with the spin's price from the
-	// world shop's store item; Close gives the player back the controls.
+	// Job 56: the prize wheel's stand in Spring Bay opens the wheel with the player's free spins (the
+	// most held, then those left) and the spin's price from the world shop's store item; a free spin
+	// stops on a slot, whose prize the window shows, and Collect spends the spin (the count one less,
+	// the timer to the next running); with none left only a bought spin is offered, and the
+	// purchase is refused; Close gives the controls back.
 	[Fact]
-	public void ThePrizeWheelsStandOpensTheWheelAndCloseGivesTheControlsBack()
+	public void ThePrizeWheelsFreeSpinWinsItsPrizeAndCloseGivesTheControlsBack()
 	{
 		ToSpringBay();
 		WorldBoot.RunUntil(() => false, 200);
 		WorldBoot.Type("click-object Wheel Trigger");
-		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Buy Spin]"), 300));
-		Assert.Equal(10L, WheelGameManager.Instance.spinCost);
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Spin]"), 300));
+		Assert.Contains("2\n2\n10\n[Spin]\n[Close]", GameHost.ScreenText());
 		Assert.True(PlayerController.isPaused);
 
+		for (int left = 1; left >= 0; left--)
+		{
+			WorldBoot.Type("click Spin");
+			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Collect]"), 1500));
+			Assert.Matches("\\[Spin\\]\\n(Speed Snack|Jump Snack|Straw Hat|Garden Bench)\\n\\[Collect\\]", GameHost.ScreenText());
+			WorldBoot.Type("click Collect");
+			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("2\n" + left + "\n10\n59:5") && GameHost.ScreenText().Contains("[Close]"), 3000), GameHost.ScreenText());
+		}
+		Assert.Contains("[Buy Spin]", GameHost.ScreenText());
+		Assert.DoesNotContain("[Spin]", GameHost.ScreenText());
+		WorldBoot.Type("click Buy Spin");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Spin cannot be bought at this time"), 300));
+
 		WorldBoot.Type("click Close");
-		Assert.True(WorldBoot.RunUntil(() => !PlayerController.isPaused, 300));
+		Assert.True(WorldBoot.RunUntil(() => !PlayerController.isPaused && USHUDInterface.IsVisible, 300));
 		Assert.DoesNotContain("[Buy Spin]", GameHost.ScreenText());
 	}
 
