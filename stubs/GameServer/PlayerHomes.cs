@@ -93,19 +93,17 @@ public class PlayerHomes
 		}
 	}
 
-	/// <summary>Items won: new ones in the inventory, each of the data file's inventory item of that kind.</summary>
+	/// <summary>Items won: a new one in the inventory of that many, of the data file's inventory item of that kind.</summary>
 	public void Give(GSFOID playerId, GSFOID itemId, int count)
 	{
-		lock (mHomes)
+		GSFPlayerItem won = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems.Find(p => p.item.oid == itemId);
+		if (won != null)
 		{
-			for (int i = 0; i < count; i++)
+			lock (mHomes)
 			{
-				GSFPlayerItem won = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems.Find(p => p.item.oid == itemId);
-				if (won != null)
-				{
-					won.oid = new GSFOID(4, 24, 0, ++mNextItem);
-					Of(playerId).inventory.Add(won);
-				}
+				won.oid = new GSFOID(4, 24, 0, ++mNextItem);
+				won.quantity = count;
+				Of(playerId).inventory.Add(won);
 			}
 		}
 	}
