@@ -32,6 +32,8 @@ public class GameServer
 	private readonly Dictionary<long, Dictionary<string, string>> mSettings = new Dictionary<long, Dictionary<string, string>>();
 	/// <summary>The quests each player has abandoned, once for each abandon, by the player's id.</summary>
 	private readonly Dictionary<long, List<long>> mAbandoned = new Dictionary<long, List<long>>();
+	// Each player's pets renamed (UPDATE_AVATAR_NAME): the name by the avatar's id, given back with the login and GET_AVATARS.
+	private readonly Dictionary<long, Dictionary<long, string>> mNames = new Dictionary<long, Dictionary<long, string>>();
 	private volatile bool mRunning;
 	private long mNextSession = 1;
 
@@ -658,6 +660,17 @@ public class GameServer
 				}
 			}
 			return Response(header, counts);
+		case GSFUserMessageTypes.UPDATE_AVATAR_NAME:
+			GSFUpdateAvatarNameSvc.GSFRequest rename = (GSFUpdateAvatarNameSvc.GSFRequest)request.Body;
+			lock (mNames)
+			{
+				PlayerEntry(mNames, connection.playerId)[rename.playerAvatarID.ToLong()] = rename.avatarName;
+			}
+			break;
+		case GSFUserMessageTypes.GET_AVATARS:
+			GSFGetAvatarsSvc.GSFResponse pets = (GSFGetAvatarsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			Renamed(connection.playerId, pets.avatars);
+			return Response(header, pets);
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		// The player's home: its placed items, its inventory and its votes (PlayerHomes).
@@ -772,6 +785,23 @@ public class GameServer
 		return Rules(playerQuestId == null || playerQuestId.ObjectType != 53 ? null : new GSFOID(4, 15, 0, playerQuestId.ObjectNumber));
 	}
 
+	/// <summary>The avatars the player has renamed take their new names.</summary>
+	private void Renamed(GSFOID playerId, List<GSFPlayerAvatar> avatars)
+	{
+		lock (mNames)
+		{
+			Dictionary<long, string> names = PlayerEntry(mNames, playerId);
+			foreach (GSFPlayerAvatar avatar in avatars)
+			{
+				string name;
+				if (avatar != null && avatar.oid != null && names.TryGetValue(avatar.oid.ToLong(), out name))
+				{
+					avatar.name = name;
+				}
+			}
+		}
+	}
+
 	/// <summary>The player's entry of a table kept by player, made empty the first time it is asked for.</summary>
 	private static T PlayerEntry<T>(Dictionary<long, T> table, GSFOID playerId) where T : new()
 	{
@@ -861,6 +891,7 @@ public class GameServer
 		response.currentServerTime = DateTime.UtcNow;
 		response.cnl = login.cnl;
 		connection.playerId = response.player.oid;
+		Renamed(connection.playerId, new List<GSFPlayerAvatar>() { response.player.activePlayerAvatar });
 		// The settings the player saved come back with the player's info (OptionsLoader.cs:59-70).
 		lock (mSettings)
 		{

@@ -306,6 +306,11 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		Assert.True(name.text == "Rex");
 		HudClicks.Click("NameButton", () => !Shows("[NameButton]") && Shows("Rex\nPlayer"));
 		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
+
+		// The server keeps the name: the next login's journal has it.
+		LogOutAndIn();
+		HudClicks.Click("Journal", () => Shows("Rex\nPlayer"));
+		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
 	}
 
 	[Fact]
@@ -359,5 +364,17 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		refused = false;
 		CollectionsManager.Instance.CompleteCollection(new GSFOID(4, 15, 0, 399), award => refused = award == null);
 		Assert.True(refused);
+	}
+
+	/// <summary>Logout, and the login again as the user does it, the announcements read and closed.</summary>
+	private static void LogOutAndIn()
+	{
+		HudClicks.Click("Logout", () => Shows("Log out?"));
+		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\tplayer");
+		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
+		Assert.True(WorldBoot.RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600));
+		HudClicks.Click("Red Button", () => USHUDInterface.IsVisible);
 	}
 }
