@@ -32,6 +32,8 @@ public class GameServer
 	private readonly Dictionary<long, Dictionary<string, string>> mSettings = new Dictionary<long, Dictionary<string, string>>();
 	/// <summary>The quests each player has abandoned, once for each abandon, by the player's id.</summary>
 	private readonly Dictionary<long, List<long>> mAbandoned = new Dictionary<long, List<long>>();
+	/// <summary>The player quests each player has closed (a collection redeemed), by the player's id.</summary>
+	private readonly Dictionary<long, HashSet<long>> mClosed = new Dictionary<long, HashSet<long>>();
 	// Each player's pets renamed (UPDATE_AVATAR_NAME): the name by the avatar's id, given back with the login and GET_AVATARS.
 	private readonly Dictionary<long, Dictionary<long, string>> mNames = new Dictionary<long, Dictionary<long, string>>();
 	private volatile bool mRunning;
@@ -350,6 +352,7 @@ public class GameServer
 			break;
 		case GSFUserMessageTypes.GET_PLAYER_MISSIONS:
 			GSFGetPlayerMissionsSvc.GSFResponse missions = (GSFGetPlayerMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			Closed(connection.playerId, missions.playerMissions);
 			missions.playerMissions.RemoveAll(m => !InHierarchies(m.quest, ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).hierarchies));
 			return Response(header, ZonePeople.InState(missions, ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).action));
 		case GSFUserMessageTypes.GET_CMS_MISSIONS:
@@ -602,11 +605,19 @@ public class GameServer
 		case GSFUserMessageTypes.GET_OTHER_PLAYER_DETAILS:
 			return Response(header, ZonePeople.Details((GSFGetOtherPlayerDetailsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetOtherPlayerDetailsSvc.GSFRequest)request.Body).playerID));
 		case GSFUserMessageTypes.COMPLETE_QUEST:
-			// A collection's redeem (CollectionsManager.cs:403) completes it with its gifts, the
-			// awards of its rule.
-			GSFPlayerQuest collection = ((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse))).playerMissions.Find(m => m.oid == ((GSFCompleteQuestSvc.GSFRequest)request.Body).playerQuestId);
+			// A collection's redeem (CollectionsManager.cs:403) closes a complete one (COMPLETED) with
+			// its gifts, the awards of its rule, and it stays closed; another state cannot be redeemed.
+			GSFPlayerQuest collection = Closed(connection.playerId, ((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse))).playerMissions).Find(m => m.oid == ((GSFCompleteQuestSvc.GSFRequest)request.Body).playerQuestId);
 			if (collection != null && InHierarchies(collection.quest, new List<string>() { "Activity.Collection" }))
 			{
+				if (collection.questStateName != GSFQuestState.GSFValue.COMPLETED.ToString())
+				{
+					return Error(header, GSFResultCode.APP, GSFAppCode.STATE, "Not complete: " + collection.questStateName);
+				}
+				lock (mClosed)
+				{
+					PlayerEntry(mClosed, connection.playerId).Add(collection.oid.ToLong());
+				}
 				GSFCompleteQuestSvc.GSFResponse redeemed = new GSFCompleteQuestSvc.GSFResponse();
 				redeemed.isCompleted = true;
 				redeemed.awardSet = RulePropertyParser.GetAwards(collection.quest.ruleProperty, collection.quest.oid).ConvertAll(gift =>
@@ -783,6 +794,17 @@ public class GameServer
 	private GSFRuleProperty PlayerQuestRules(GSFOID playerQuestId)
 	{
 		return Rules(playerQuestId == null || playerQuestId.ObjectType != 53 ? null : new GSFOID(4, 15, 0, playerQuestId.ObjectNumber));
+	}
+
+	/// <summary>The missions, those the player has closed since (a collection redeemed) CLOSED.</summary>
+	private List<GSFPlayerQuest> Closed(GSFOID playerId, List<GSFPlayerQuest> missions)
+	{
+		lock (mClosed)
+		{
+			HashSet<long> closed = PlayerEntry(mClosed, playerId);
+			missions.FindAll(m => closed.Contains(m.oid.ToLong())).ForEach(m => m.questStateName = GSFQuestState.GSFValue.CLOSED.ToString());
+		}
+		return missions;
 	}
 
 	/// <summary>The avatars the player has renamed take their new names.</summary>

@@ -343,10 +343,20 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		Assert.True(CollectionsManager.Instance.collections[new GSFOID(4, 15, 0, 311)].redeemed);
 		HudClicks.Click("BackBtn", () => Shows("Shiny Pebbles") && !Shows("[RedeemButton1]"));
 		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
+
+		// The server keeps it redeemed: after the next login it offers no redeem.
+		LogOutAndIn();
+		Assert.True(WorldBoot.RunUntil(() => CollectionsManager.Instance.FindCollectionByName("Garden Gnomes") != null));
+		HudClicks.Click("Journal", () => Shows("Player"));
+		HudClicks.Click("CollectionsBTN", () => Shows("Garden Gnomes\n2/2\n"));
+		Assert.DoesNotContain("[RedeemButton", GameHost.ScreenText());
+		HudClicks.Click("CollectionPanel1", () => Shows("Garden Gnomes\ncollected\ncollected\n") && Shows("Redeemed"));
+		Assert.DoesNotContain("[RedeemBtn]", GameHost.ScreenText());
+		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
 	}
 
 	[Fact]
-	public void ACollectionIsRedeemedOneAtATimeAndOnlyOneThePlayerHas()
+	public void ACollectionIsRedeemedOneAtATimeAndOnlyACompleteOneThePlayerHas()
 	{
 		GSFOID pebbles = new GSFOID(4, 15, 0, 312);
 		Assert.True(WorldBoot.RunUntil(() => CollectionsManager.Instance.collections.ContainsKey(pebbles)));
@@ -356,8 +366,9 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		// A second redeem while the first waits for the server gets nothing, at once.
 		CollectionsManager.Instance.CompleteCollection(pebbles, award => refused = award == null);
 		Assert.True(refused);
+		// Shiny Pebbles was redeemed before: the server gives nothing again.
 		Assert.True(WorldBoot.RunUntil(() => answered, 300));
-		Assert.Equal(new GSFOID(4, 6, 0, 323), gift.oid);
+		Assert.Null(gift);
 		Assert.True(CollectionsManager.Instance.collections[pebbles].redeemed);
 
 		// So does a collection the player does not have.
