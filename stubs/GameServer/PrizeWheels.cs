@@ -18,7 +18,7 @@ public class PrizeWheels
 	private class Wheel
 	{
 		public GSFRuleProperty rules;
-		public List<GSFRuleProperty> spins = new List<GSFRuleProperty>();
+		public List<GSFRuleProperty> spins;
 		/// <summary>When the spins last fell below the most: the respawn's timer runs from there.</summary>
 		public DateTime since = DateTime.UtcNow;
 	}
@@ -88,8 +88,9 @@ public class PrizeWheels
 
 	/// <summary>
 	/// An expression's count on the wheel (null for no wheel), written prefix ("- A % B C" is A less
-	/// B modulo C): a number, a property of its rules, Respawn (1 while the spins are below the most)
-	/// or Respawn@Evaluate:ModifiedTime.Time.MilliSecond (the milliseconds since its timer started).
+	/// B modulo C, WheelGameManager.cs:23): a number, a property of its rules, Respawn (1 while the
+	/// spins are below the most) or Respawn@Evaluate:ModifiedTime.Time.MilliSecond (the milliseconds
+	/// since its timer started).
 	/// </summary>
 	public long? Count(GSFOID playerId, GSFOID playerQuestId, GSFRuleProperty rules, string expression)
 	{
@@ -104,11 +105,11 @@ public class PrizeWheels
 	{
 		string token = tokens.Dequeue();
 		long number;
-		if (token == "+" || token == "-" || token == "*" || token == "%")
+		if (token == "-" || token == "%")
 		{
 			long a = Evaluate(wheel, tokens);
 			long b = Evaluate(wheel, tokens);
-			return token == "+" ? a + b : token == "-" ? a - b : token == "*" ? a * b : b == 0 ? 0 : a % b;
+			return token == "-" ? a - b : b == 0 ? 0 : a % b;
 		}
 		if (token == "Respawn")
 		{
