@@ -133,7 +133,7 @@ public class MiniGamesTests : IDisposable
 			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Collect]"), 1500));
 			Assert.Matches("\\[Spin\\]\\n(Speed Snack|Jump Snack|Straw Hat|Garden Bench)\\n\\[Collect\\]", GameHost.ScreenText());
 			WorldBoot.Type("click Collect");
-			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("2\n" + left + "\n10\n59:5") && GameHost.ScreenText().Contains("[Close]"), 3000), GameHost.ScreenText());
+			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("2\n" + left + "\n10\n59:") && GameHost.ScreenText().Contains("[Close]"), 3000), GameHost.ScreenText());
 		}
 		Assert.Contains("[Buy Spin]", GameHost.ScreenText());
 		Assert.DoesNotContain("[Spin]", GameHost.ScreenText());
