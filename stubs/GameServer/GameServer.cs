@@ -796,23 +796,23 @@ public class GameServer
 		return Rules(playerQuestId == null || playerQuestId.ObjectType != 53 ? null : new GSFOID(4, 15, 0, playerQuestId.ObjectNumber));
 	}
 
-	/// <summary>The missions, those the player has closed since (a collection redeemed) CLOSED.</summary>
+	/// <summary>The missions, those the player has closed since (a collection redeemed) CLOSED; a session not logged in has none.</summary>
 	private List<GSFPlayerQuest> Closed(GSFOID playerId, List<GSFPlayerQuest> missions)
 	{
 		lock (mClosed)
 		{
-			HashSet<long> closed = PlayerEntry(mClosed, playerId);
+			HashSet<long> closed = playerId == null ? new HashSet<long>() : PlayerEntry(mClosed, playerId);
 			missions.FindAll(m => closed.Contains(m.oid.ToLong())).ForEach(m => m.questStateName = GSFQuestState.GSFValue.CLOSED.ToString());
 		}
 		return missions;
 	}
 
-	/// <summary>The avatars the player has renamed take their new names.</summary>
+	/// <summary>The avatars the player has renamed take their new names; a session not logged in has none.</summary>
 	private void Renamed(GSFOID playerId, List<GSFPlayerAvatar> avatars)
 	{
 		lock (mNames)
 		{
-			Dictionary<long, string> names = PlayerEntry(mNames, playerId);
+			Dictionary<long, string> names = playerId == null ? new Dictionary<long, string>() : PlayerEntry(mNames, playerId);
 			foreach (GSFPlayerAvatar avatar in avatars)
 			{
 				string name;
