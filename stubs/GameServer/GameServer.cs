@@ -20,6 +20,7 @@ public class GameServer
 {
 	private readonly ServerData mData;
 	private readonly PlayerHomes mHomes;
+	private readonly PrizeWheels mWheels = new PrizeWheels();
 	private readonly List<TcpListener> mListeners = new List<TcpListener>();
 	private readonly List<Connection> mConnections = new List<Connection>();
 	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
@@ -31,6 +32,10 @@ public class GameServer
 	private readonly Dictionary<long, Dictionary<string, string>> mSettings = new Dictionary<long, Dictionary<string, string>>();
 	/// <summary>The quests each player has abandoned, once for each abandon, by the player's id.</summary>
 	private readonly Dictionary<long, List<long>> mAbandoned = new Dictionary<long, List<long>>();
+	/// <summary>The player quests each player has closed (a collection redeemed), by the player's id.</summary>
+	private readonly Dictionary<long, HashSet<long>> mClosed = new Dictionary<long, HashSet<long>>();
+	// Each player's pets renamed (UPDATE_AVATAR_NAME): the name by the avatar's id, given back with the login and GET_AVATARS.
+	private readonly Dictionary<long, Dictionary<long, string>> mNames = new Dictionary<long, Dictionary<long, string>>();
 	private volatile bool mRunning;
 	private long mNextSession = 1;
 
@@ -347,6 +352,7 @@ public class GameServer
 			break;
 		case GSFUserMessageTypes.GET_PLAYER_MISSIONS:
 			GSFGetPlayerMissionsSvc.GSFResponse missions = (GSFGetPlayerMissionsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			Closed(connection.playerId, missions.playerMissions);
 			missions.playerMissions.RemoveAll(m => !InHierarchies(m.quest, ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).hierarchies));
 			return Response(header, ZonePeople.InState(missions, ((GSFGetPlayerMissionsSvc.GSFRequest)request.Body).action));
 		case GSFUserMessageTypes.GET_CMS_MISSIONS:
@@ -543,6 +549,11 @@ public class GameServer
 			return Response(header, rules);
 		case GSFUserMessageTypes.ADD_QUEST_ITEM:
 			GSFAddQuestItemSvc.GSFRequest collected = (GSFAddQuestItemSvc.GSFRequest)request.Body;
+			// A prize wheel's spin spent or prize won (PrizeWheels) counts toward no rule.
+			if (mWheels.Added(connection.playerId, collected, Rules(collected.questId), mHomes))
+			{
+				break;
+			}
 			if (ZonePeople.Collected(connection.playerId, Rules(collected.questId), collected) && collected.questId != null)
 			{
 				lock (mCompleted)
@@ -594,11 +605,19 @@ public class GameServer
 		case GSFUserMessageTypes.GET_OTHER_PLAYER_DETAILS:
 			return Response(header, ZonePeople.Details((GSFGetOtherPlayerDetailsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetOtherPlayerDetailsSvc.GSFRequest)request.Body).playerID));
 		case GSFUserMessageTypes.COMPLETE_QUEST:
-			// A collection's redeem (CollectionsManager.cs:403) completes it with its gifts, the
-			// awards of its rule.
-			GSFPlayerQuest collection = ((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse))).playerMissions.Find(m => m.oid == ((GSFCompleteQuestSvc.GSFRequest)request.Body).playerQuestId);
+			// A collection's redeem (CollectionsManager.cs:403) closes a complete one (COMPLETED) with
+			// its gifts, the awards of its rule, and it stays closed; another state cannot be redeemed.
+			GSFPlayerQuest collection = Closed(connection.playerId, ((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse))).playerMissions).Find(m => m.oid == ((GSFCompleteQuestSvc.GSFRequest)request.Body).playerQuestId);
 			if (collection != null && InHierarchies(collection.quest, new List<string>() { "Activity.Collection" }))
 			{
+				if (collection.questStateName != GSFQuestState.GSFValue.COMPLETED.ToString())
+				{
+					return Error(header, GSFResultCode.APP, GSFAppCode.STATE, "Not complete: " + collection.questStateName);
+				}
+				lock (mClosed)
+				{
+					PlayerEntry(mClosed, connection.playerId).Add(collection.oid.ToLong());
+				}
 				GSFCompleteQuestSvc.GSFResponse redeemed = new GSFCompleteQuestSvc.GSFResponse();
 				redeemed.isCompleted = true;
 				redeemed.awardSet = RulePropertyParser.GetAwards(collection.quest.ruleProperty, collection.quest.oid).ConvertAll(gift =>
@@ -625,6 +644,44 @@ public class GameServer
 				}
 			}
 			return Response(header, found);
+		case GSFUserMessageTypes.GET_RULE_INSTANCE_DATA:
+			// A prize wheel's player quest: its prizes and the spins the player holds (PrizeWheels).
+			GSFOID wheelQuest = ((GSFGetRuleInstanceDataSvc.GSFRequest)request.Body).instanceID;
+			GSFGetRuleInstanceDataSvc.GSFResponse wheel = new GSFGetRuleInstanceDataSvc.GSFResponse();
+			wheel.property = mWheels.Registered(connection.playerId, wheelQuest, PlayerQuestRules(wheelQuest));
+			if (wheel.property != null)
+			{
+				return Response(header, wheel);
+			}
+			break;
+		case GSFUserMessageTypes.GET_RULE_COUNT_LIST:
+			// Each expression's count on its prize wheel, in the order asked (its spins, timer flag
+			// and time to the next spin, WheelGameManager.cs:144-153); other items have none.
+			GSFGetRuleCountListSvc.GSFRequest counted = (GSFGetRuleCountListSvc.GSFRequest)request.Body;
+			GSFGetRuleCountListSvc.GSFResponse counts = new GSFGetRuleCountListSvc.GSFResponse();
+			counts.itemPairs = new List<GSFOIDLongPair>();
+			for (int i = 0; i < counted.items.Count; i++)
+			{
+				GSFOIDLongPair count = new GSFOIDLongPair();
+				count.a = counted.items[i];
+				count.b = mWheels.Count(connection.playerId, counted.items[i], PlayerQuestRules(counted.items[i]), counted.expressions[i]);
+				if (count.b != null)
+				{
+					counts.itemPairs.Add(count);
+				}
+			}
+			return Response(header, counts);
+		case GSFUserMessageTypes.UPDATE_AVATAR_NAME:
+			GSFUpdateAvatarNameSvc.GSFRequest rename = (GSFUpdateAvatarNameSvc.GSFRequest)request.Body;
+			lock (mNames)
+			{
+				PlayerEntry(mNames, connection.playerId)[rename.playerAvatarID.ToLong()] = rename.avatarName;
+			}
+			break;
+		case GSFUserMessageTypes.GET_AVATARS:
+			GSFGetAvatarsSvc.GSFResponse pets = (GSFGetAvatarsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
+			Renamed(connection.playerId, pets.avatars);
+			return Response(header, pets);
 		case GSFUserMessageTypes.GET_PLAYER_NPCS:
 			return Response(header, Fill(ZonePeople.InZone((GSFGetPlayerNpcsSvc.GSFResponse)mData.Response(header.msgType, responseType), ((GSFGetPlayerNpcsSvc.GSFRequest)request.Body).zoneID), request.Body));
 		// The player's home: its placed items, its inventory and its votes (PlayerHomes).
@@ -733,6 +790,40 @@ public class GameServer
 		return questId != null && mData.questRules.TryGetValue(questId.ToLong(), out rules) ? rules : ((GSFGetRuleInstanceInfoSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_RULE_INSTANCE_INFO, typeof(GSFGetRuleInstanceInfoSvc.GSFResponse))).property;
 	}
 
+	/// <summary>The rule property of a player quest's quest (CREATE_QUEST gives it the quest's number).</summary>
+	private GSFRuleProperty PlayerQuestRules(GSFOID playerQuestId)
+	{
+		return Rules(playerQuestId == null || playerQuestId.ObjectType != 53 ? null : new GSFOID(4, 15, 0, playerQuestId.ObjectNumber));
+	}
+
+	/// <summary>The missions, those the player has closed since (a collection redeemed) CLOSED; a session not logged in has none.</summary>
+	private List<GSFPlayerQuest> Closed(GSFOID playerId, List<GSFPlayerQuest> missions)
+	{
+		lock (mClosed)
+		{
+			HashSet<long> closed = playerId == null ? new HashSet<long>() : PlayerEntry(mClosed, playerId);
+			missions.FindAll(m => closed.Contains(m.oid.ToLong())).ForEach(m => m.questStateName = GSFQuestState.GSFValue.CLOSED.ToString());
+		}
+		return missions;
+	}
+
+	/// <summary>The avatars the player has renamed take their new names; a session not logged in has none.</summary>
+	private void Renamed(GSFOID playerId, List<GSFPlayerAvatar> avatars)
+	{
+		lock (mNames)
+		{
+			Dictionary<long, string> names = playerId == null ? new Dictionary<long, string>() : PlayerEntry(mNames, playerId);
+			foreach (GSFPlayerAvatar avatar in avatars)
+			{
+				string name;
+				if (avatar != null && avatar.oid != null && names.TryGetValue(avatar.oid.ToLong(), out name))
+				{
+					avatar.name = name;
+				}
+			}
+		}
+	}
+
 	/// <summary>The player's entry of a table kept by player, made empty the first time it is asked for.</summary>
 	private static T PlayerEntry<T>(Dictionary<long, T> table, GSFOID playerId) where T : new()
 	{
@@ -822,6 +913,7 @@ public class GameServer
 		response.currentServerTime = DateTime.UtcNow;
 		response.cnl = login.cnl;
 		connection.playerId = response.player.oid;
+		Renamed(connection.playerId, new List<GSFPlayerAvatar>() { response.player.activePlayerAvatar });
 		// The settings the player saved come back with the player's info (OptionsLoader.cs:59-70).
 		lock (mSettings)
 		{
