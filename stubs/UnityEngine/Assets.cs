@@ -44,6 +44,11 @@ namespace UnityEngine
 	{
 		Color[] mPixels;
 
+		// The copy that Object.Instantiate makes of a texture, which then takes over its size and pixels.
+		Texture2D()
+		{
+		}
+
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true)
 		{
 		}
