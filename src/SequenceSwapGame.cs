@@ -169,6 +169,8 @@ public class SequenceSwapGame : MicroGameBehaviour
         {
             NotificationService<string>.Notify(winMessage, null, NotificationMode.DONT_REQUIRE_LISTENER);
             microgameWidget.DestroySelf();
+            // The won game's update, still ahead in this frame, would look up the cards just removed.
+            enabled = false;
             UnityEngine.Object.Destroy(gameObject);
         }
     }
