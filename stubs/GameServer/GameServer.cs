@@ -509,13 +509,19 @@ public class GameServer
 			}
 			return Response(header, byIds);
 		case GSFUserMessageTypes.ABANDON_QUEST:
-			// A quit quest goes behind its NPC's others in the offer above.
+			// A quit or failed quest goes behind its NPC's others in the offer above, and is not
+			// completed, though its rules were met before it was given up (Sandy's three shells,
+			// then her pearl's game lost).
 			GSFOID quit = ((GSFAbandonQuestSvc.GSFRequest)request.Body).questID;
 			if (quit != null)
 			{
 				lock (mAbandoned)
 				{
 					PlayerEntry(mAbandoned, connection.playerId).Add(quit.ToLong());
+				}
+				lock (mCompleted)
+				{
+					PlayerEntry(mCompleted, connection.playerId).Remove(quit.ToLong());
 				}
 			}
 			break;

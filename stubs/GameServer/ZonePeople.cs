@@ -143,7 +143,10 @@ public static class ZonePeople
 		return rules;
 	}
 
-	/// <summary>ACCEPT_QUEST: the player quest starts with nothing collected.</summary>
+	/// <summary>
+	/// ACCEPT_QUEST: the player quest starts with nothing collected, and with no completion of an
+	/// earlier try of it still to come with a heartbeat.
+	/// </summary>
 	public static void Accepted(GSFOID playerQuestId)
 	{
 		lock (sCollected)
@@ -152,6 +155,7 @@ public static class ZonePeople
 			{
 				if (key.StartsWith(playerQuestId + " ")) sCollected.Remove(key);
 			}
+			foreach (List<GSFPlayerNotify> queue in sQueued.Values) queue.RemoveAll(n => n.objectID == playerQuestId);
 		}
 	}
 
