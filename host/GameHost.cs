@@ -18,7 +18,18 @@ public static class GameHost
 		Directory.SetCurrentDirectory(resources);
 		PlayerLoop.SceneBuilder = BuildScene;
 		Resources.PrefabBuilder = BuildPrefab;
+		Resources.BlankSize = BlankPictureSize;
 		Application.LoadLevel(FirstScene);
+	}
+
+	/// <summary>
+	/// A missing picture's size, where a layout gives it one: the pictures that Mo's puzzles cut
+	/// into tiles fill the 400 x 400 Placement of their layouts (JigsawPuzzle_Layout.txt,
+	/// SwapPuzzle_Layout.txt); the doodle box's picture has a cell a pixel (PuzzleDoodleBox.cs:55-63).
+	/// </summary>
+	static Vector2 BlankPictureSize(string name)
+	{
+		return name == "Painting" || name == "Sundial" || name == "Mosaic" ? new Vector2(400f, 400f) : new Vector2(2f, 2f);
 	}
 
 	public static void BuildScene(string name, bool additive)
@@ -502,11 +513,18 @@ public static class GameHost
 		switch (words[0])
 		{
 			case "click":
-				// The mouse comes over the widget a frame before it presses, as a hand's would: a game
-				// may act on the widget it saw hovered (SequenceSwapGame.cs:48-54).
+				// The mouse comes over the widget and settles on it before it presses, as a hand's
+				// would: a game may act on the widget it saw hovered (SequenceSwapGame.cs:48-54), or put
+				// a picture over it that the settling move finds (the rotating puzzle's highlight,
+				// PuzzleRotate.cs:368-376).
+				Vector3? over = null;
 				sInput.Enqueue(delegate()
 				{
-					Vector3? over = WidgetPoint(rest);
+					over = WidgetPoint(rest);
+					if (over != null) Input.SetMousePosition(over.Value + Vector3.right);
+				});
+				sInput.Enqueue(delegate()
+				{
 					if (over != null) Input.SetMousePosition(over.Value);
 				});
 				sInput.Enqueue(delegate() { Click(rest); });
@@ -609,9 +627,15 @@ public static class GameHost
 		return true;
 	}
 
-	/// <summary>The middle of the named widget, in the mouse's screen space (y from the bottom).</summary>
+	/// <summary>
+	/// The middle of the named widget, or with NAME@X,Y the point X, Y to the right and down from its
+	/// top left, in the mouse's screen space (y from the bottom).
+	/// </summary>
 	static Vector3? WidgetPoint(string name)
 	{
+		int at = name.LastIndexOf('@');
+		string[] offset = at > 0 ? name.Substring(at + 1).Split(',') : null;
+		name = at > 0 ? name.Substring(0, at) : name;
 		UIWidget widget = UIManager.Instance != null ? OnScreen(UIManager.Instance.root, name) : null;
 		int slash = name.IndexOf('/');
 		if (widget == null && slash > 0 && UIManager.Instance != null)
@@ -624,7 +648,7 @@ public static class GameHost
 			Debug.LogWarning("Host: no widget " + name + " on the screen");
 			return null;
 		}
-		Vector2 centre = widget.region.rect.center * UIManager.Instance.resolutionScale;
+		Vector2 centre = (offset != null ? widget.region.rect.min + new Vector2(float.Parse(offset[0], CultureInfo.InvariantCulture), float.Parse(offset[1], CultureInfo.InvariantCulture)) : widget.region.rect.center) * UIManager.Instance.resolutionScale;
 		// The UI counts y from the top of the screen, the mouse from the bottom.
 		return new Vector3(centre.x, Screen.height - centre.y, 0f);
 	}
@@ -781,7 +805,7 @@ public static class GameHost
 
 	static Vector3? WidgetOrWorldPoint(string name)
 	{
-		if (UIManager.Instance != null && (UIManager.Instance.root.FindWidget(name) != null || name.IndexOf('/') > 0)) return WidgetPoint(name);
+		if (UIManager.Instance != null && (UIManager.Instance.root.FindWidget(name) != null || name.IndexOf('/') > 0 || name.IndexOf('@') > 0)) return WidgetPoint(name);
 		return WorldPoint(name);
 	}
 
@@ -852,9 +876,11 @@ public static class GameHost
 		// A message window's text widgets fill from events that no layout script here takes up.
 		MessageDialog message = MessageDialogManager.Instance != null ? MessageDialogManager.Instance.GetCurrentMessage() : null;
 		if (message != null) text.Append(message.GetMessage()).Append('\n');
-		// What OnGUI drew: its text, and its buttons as <TEXT> (click-gui TEXT presses one).
+		// What OnGUI drew: its text, its buttons as <TEXT> (click-gui TEXT presses one), and its
+		// pictures as Texture [X,Y], where each is drawn (the tiles of Mo's mosaic).
 		foreach (GUI.Drawn drawn in GUI.drawn)
 		{
+			if (drawn.kind == "Texture") text.Append("Texture [").Append(Mathf.RoundToInt(drawn.rect.x)).Append(',').Append(Mathf.RoundToInt(drawn.rect.y)).Append("]\n");
 			if (string.IsNullOrEmpty(drawn.text) || drawn.kind == "Texture") continue;
 			if (IsGuiButton(drawn)) text.Append('<').Append(GuiText(drawn)).Append(">\n");
 			else text.Append(drawn.text).Append('\n');
@@ -878,7 +904,9 @@ public static class GameHost
 		else if (inGame && (picture != null || sub != null) && !(widget is UIBitmapFont))
 		{
 			string shows = sub != null ? (sub.face != null ? sub.face.name : null) : (picture.texture != null ? picture.texture.name : null);
-			text.Append('[').Append(widget.parent.name).Append('/').Append(widget.name).Append(shows != null ? " " + shows : "").Append("]\n");
+			// A turned picture (a rotating puzzle's tile) shows its turn too.
+			UIPictureRotated turned = widget as UIPictureRotated;
+			text.Append('[').Append(widget.parent.name).Append('/').Append(widget.name).Append(shows != null ? " " + shows : "").Append(turned != null && turned.rotation != 0f ? " turned " + Mathf.RoundToInt(turned.rotation) : "").Append("]\n");
 		}
 		if (widget.children == null) return;
 		foreach (UIWidget child in widget.children) AppendText(child, text, game, inGame);

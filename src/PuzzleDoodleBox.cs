@@ -14,6 +14,7 @@ public class PuzzleDoodleBox : PuzzleBase {
 	public float MemorizingTime = 2.0f;
 	public float Difficulty = 0.5f;
 	public Color BorderColor = Color.black;
+	private string mImageTextureName = string.Empty;
 	
 	public PuzzleDoodleBox()
 	{
@@ -28,6 +29,13 @@ public class PuzzleDoodleBox : PuzzleBase {
 		{
 			return;
 		}
+		foreach(TreeNode node in config.mConfigNode.children)
+		{
+			if(node.tag.ToLower() == "ImageTextureName".ToLower())
+			{
+				mImageTextureName = node.value.ToString();
+			}
+		}
 	}
 
 	public override void OnDestroyGame ()
@@ -37,7 +45,12 @@ public class PuzzleDoodleBox : PuzzleBase {
 
 	public override void StartGame ()
 	{
-		
+		// The cells are drawn from the top left of the layout's game window, as the rotating
+		// puzzle's tiles are, in the screen's pixels, which OnGUI and the mouse count in.
+		UIWidget gameWindow = mRootUILayoutWidget.FindWidget(PuzzleRotate.mGameWindowName);
+		basex = (int)(gameWindow.region.calculatedLeft * UIManager.Instance.resolutionScale);
+		basey = (int)(gameWindow.region.calculatedTop * UIManager.Instance.resolutionScale);
+		StartGame(gameWindow);
 	}
 
 	public override void OnStartGame ()
@@ -203,6 +216,11 @@ public class PuzzleDoodleBox : PuzzleBase {
 	
 	public override void OnUpdateGame ()
 	{
+		// Nothing to play, nor to memorize, before the game has started (OnStartGame).
+		if(fields == null)
+		{
+			return;
+		}
 		if(MemorizingTime > 0)
 		{
 			MemorizingTime -= Time.deltaTime;
@@ -253,6 +271,10 @@ public class PuzzleDoodleBox : PuzzleBase {
 	
 	public override void OnGUIGame ()
 	{
+		if(fields == null)
+		{
+			return;
+		}
 		drawGUILayout();
 		
 		for(int i = 0; i < texture.height; i++)
@@ -289,7 +311,36 @@ public class PuzzleDoodleBox : PuzzleBase {
 
     public override void OnLoadGameAsset(PuzzleGame.OnLoadGameAssetDelegate loadAssetCallback)
     {
-        mOnLoadGameAssetCallback = loadAssetCallback;
+        base.OnLoadGameAsset(loadAssetCallback);
+
+        // The picture puzzles' layout, which the rotating puzzle shares.
+        DownloadManager.LoadAsset(PuzzleRotate.mUILayoutFilePath, UILayoutLoaded, typeof(TreeNode));
+    }
+
+    public void UILayoutLoaded(string path, object treeNode, object windowType)
+    {
+        UIManager.Instance.SerializeFrom(treeNode as TreeNode);
+        mRootUILayoutWidget = UIManager.Instance.root.FindWidget(PuzzleRotate.mUIRootWidgetName, true);
+        mInstructionUI = mRootUILayoutWidget.FindWidget(PuzzleRotate.mInstructionUIName);
+        AdjustToCenter();
+
+        // The callback comes once the picture is in, as the other puzzles' do.
+        DownloadManager.LoadAsset(mImageTextureName, OnLoadTexture, typeof(Texture2D));
+    }
+
+    private void OnLoadTexture(string path, object gameObjectLoaded, object param)
+    {
+        mPaths.Add(path);
+        texture = gameObjectLoaded as Texture2D;
+        if (null != texture && null != mOnLoadGameAssetCallback)
+        {
+            mOnLoadGameAssetCallback();
+        }
+    }
+
+    public override UIWidget OnGetInstructionUIWidget()
+    {
+        return mInstructionUI;
     }
 
     public override UIWidget OnGetRootUILayoutWidget()

@@ -14,6 +14,8 @@ public class PuzzleSwap : PuzzleBase {
 	
 	float actionx1, actiony1, actionx2, actiony2, actionSpeed = 2f;
 	
+	string mImageTextureName = string.Empty;
+	
 	public int Rows
 	{
 		get { return rows; }
@@ -32,6 +34,14 @@ public class PuzzleSwap : PuzzleBase {
 		{
 			return;
 		}
+		
+		foreach (TreeNode child in config.mConfigNode.children)
+		{
+			if (child.tag.ToLower() == "ImageTextureName".ToLower())
+			{
+				mImageTextureName = child.value.ToString();
+			}
+		}
 	}
 	
 	public override void OnDestroyGame ()
@@ -41,6 +51,12 @@ public class PuzzleSwap : PuzzleBase {
 	
 	public override void StartGame()
 	{	
+		// The tiles are drawn from the top left of the layout's game window, as the rotating
+		// puzzle's tiles are, in the screen's pixels, which OnGUI and the mouse count in.
+		UIWidget gameWindow = mRootUILayoutWidget.FindWidget(PuzzleRotate.mGameWindowName);
+		basex = (int)(gameWindow.region.calculatedLeft * UIManager.Instance.resolutionScale);
+		basey = (int)(gameWindow.region.calculatedTop * UIManager.Instance.resolutionScale);
+		StartGame(gameWindow);
 	}
 	
 	public override void OnStartGame()
@@ -95,6 +111,9 @@ public class PuzzleSwap : PuzzleBase {
 	
 	public override void OnUpdateGame ()
 	{
+		// Nothing to play before the game has started (OnStartGame).
+		if (position == null)
+			return;
 		if (this.action)
 		{
 		// actionTime runs from 0 past 1 as the Lerp factor. Positions are swapped only after it
@@ -166,6 +185,8 @@ public class PuzzleSwap : PuzzleBase {
 	{
 	UnityEngine.Rect tempR;
 	float delta = 0.05f;
+	if (position == null)
+		return;
 	
 		drawGUILayout();
 		
@@ -214,7 +235,36 @@ public class PuzzleSwap : PuzzleBase {
 	
 	public override void OnLoadGameAsset(PuzzleGame.OnLoadGameAssetDelegate loadAssetCallback)
 	{
-		mOnLoadGameAssetCallback = loadAssetCallback;
+		base.OnLoadGameAsset(loadAssetCallback);
+		
+		// The swap puzzle's layout, which the rotating puzzle shares.
+		DownloadManager.LoadAsset(PuzzleRotate.mUILayoutFilePath, UILayoutLoaded, typeof(TreeNode));
+	}
+	
+	public void UILayoutLoaded(string path, object treeNode, object windowType)
+	{
+		UIManager.Instance.SerializeFrom(treeNode as TreeNode);
+		mRootUILayoutWidget = UIManager.Instance.root.FindWidget(PuzzleRotate.mUIRootWidgetName, true);
+		mInstructionUI = mRootUILayoutWidget.FindWidget(PuzzleRotate.mInstructionUIName);
+		AdjustToCenter();
+		
+		// The callback comes once the picture is in, as the other puzzles' do.
+		DownloadManager.LoadAsset(mImageTextureName, OnLoadTexture, typeof(Texture2D));
+	}
+	
+	private void OnLoadTexture(string path, object gameObjectLoaded, object param)
+	{
+		mPaths.Add(path);
+		texture = gameObjectLoaded as Texture2D;
+		if (null != texture && null != mOnLoadGameAssetCallback)
+		{
+			mOnLoadGameAssetCallback();
+		}
+	}
+	
+	public override UIWidget OnGetInstructionUIWidget()
+	{
+		return mInstructionUI;
 	}
 	
 	

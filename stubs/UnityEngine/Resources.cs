@@ -144,10 +144,14 @@ namespace UnityEngine
 			return wantsTexture ? NewBlankTexture(name) : null;
 		}
 
-		/// <summary>A blank 2x2 texture (missing art).</summary>
+		/// <summary>Set by the host: the size of a missing picture where the code or a layout gives it one (else 2x2).</summary>
+		public static Func<string, Vector2> BlankSize;
+
+		/// <summary>A blank texture (missing art), 2x2 unless BlankSize gives the picture a size.</summary>
 		internal static Texture2D NewBlankTexture(string name)
 		{
-			Texture2D t = new Texture2D(2, 2);
+			Vector2 size = BlankSize != null ? BlankSize(name) : new Vector2(2f, 2f);
+			Texture2D t = new Texture2D((int)size.x, (int)size.y);
 			t.name = name;
 			return t;
 		}
