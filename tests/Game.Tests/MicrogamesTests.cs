@@ -24,6 +24,7 @@ public class MicrogamesTests : IDisposable
 	[Fact]
 	public void ThePearlsSimonGameIsWonByPressingTheLitButtonsInTurn()
 	{
+		TakeTask("Sandy", 4);
 		SequenceSimonGame game = StartSimon();
 		// The celebration of the last hit plays in the job frame's boundary for microgames.
 		UIWidget goodJob = null;
@@ -39,10 +40,23 @@ public class MicrogamesTests : IDisposable
 	}
 
 	// Job 49: a wrong press is a miss; the one error the Simon game allows ends it lost, which
-	// fails the task its item belongs to (no spare pearl), and the HUD comes back.
+	// fails the task its item belongs to (no spare pearl), and the HUD comes back. Job 29: Sandy
+	// offers the failed task again, though its rule (her three shells, collected first) was met,
+	// and the new try is not completed by the first one's shells.
 	[Fact]
-	public void AWrongPressLosesTheSimonGameAndFailsItsTask()
+	public void AWrongPressLosesTheSimonGameAndFailsItsTaskWhichSandyOffersAgain()
 	{
+		TakeTask("Sandy", 4);
+		// The next heartbeat, which would bring the task's completion, comes a minute from here:
+		// after the game is lost.
+		HeartBeat.Instance.active = false;
+		HeartBeat.Instance.active = true;
+		UITextArea shells = (UITextArea)UIManager.Instance.root.FindWidget("Collection Slot 1").FindWidget("Collection Amount");
+		for (int i = 1; i <= 3; i++)
+		{
+			WorldBoot.Type("click-object Shell");
+			Assert.True(WorldBoot.RunUntil(() => shells.text == i + "/3", 600));
+		}
 		SequenceSimonGame game = StartSimon();
 		WorldBoot.Type("click Watch Button");
 		Assert.True(WorldBoot.RunUntil(() => game.State == SequenceSimonGame.GameState.Prompt, 600));
@@ -50,6 +64,14 @@ public class MicrogamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("Nice Try") && Screen().Contains("[Try 6/X Mark]"), 60));
 		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask == null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.MainDefaultHUD, 300));
 		Assert.Contains("[Logout]", Screen());
+
+		WorldBoot.Type("click-object NPC_Sandy");
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
+		Assert.Contains("Shells for Sandy", Screen());
+		WorldBoot.Type("click Accept");
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask != null && TaskController.Instance.currentTask.Status == Task.StatusType.Active, 300));
+		WorldBoot.RunUntil(() => false, 2000);
+		Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
 	}
 
 	// Job 47: Mo's rake: a press with the marker away from the hot spot is a miss, one with the
@@ -133,6 +155,8 @@ public class MicrogamesTests : IDisposable
 	public void TheSwappingGameIsWonWhenTheSwappedRowMatchesTheOneAbove()
 	{
 		TakeMosTask();
+		List<string> thrown = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) thrown.Add(text + stack); });
 		WorldBoot.Type("click-object FruitBowl");
 		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Microgame Wrapper/Static Icon 5 Icon "), 100));
 		SequenceSwapGame game = UnityEngine.Object.FindObjectOfType<SequenceSwapGame>();
@@ -149,6 +173,9 @@ public class MicrogamesTests : IDisposable
 			}
 		}
 		Collected("FruitBowl");
+		// The won game's layout went in the winning click, and its update did not look for it.
+		Application.RegisterLogCallback(null);
+		Assert.Empty(thrown);
 	}
 
 	// Job 49: Mo's flowerpot: two cards clicked swap places; the row matching the icons above it
@@ -171,6 +198,81 @@ public class MicrogamesTests : IDisposable
 		}
 		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Try 1/Check Mark]"), 100));
 		Collected("Flowerpot");
+	}
+
+	// Job 51: Mo's painting, a jigsaw cut from its picture (a blank as large as its layout's
+	// Placement: the picture is art that is not here): once its instructions and the whole picture
+	// have shown, the pieces lie in the trays; a piece dropped on another's cell goes back, one
+	// dropped on its own cell stays, and the whole picture wins (the painting collected).
+	[Fact]
+	public void MosJigsawIsWonByDroppingEachPieceOnItsOwnCell()
+	{
+		TakeMosTask();
+		WorldBoot.Type("click-object Painting");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Microgame Wrapper/pict1_1]"), 300));
+		Assert.True(WorldBoot.RunUntil(() => InTray("pict0_0") && InTray("pict1_1"), 300));
+		Drop("pict0_0", "300,300");
+		foreach (string piece in new[] { "pict1_1@300,300", "pict1_0@300,100", "pict0_1@100,300" }) Drop(piece.Split('@')[0], piece.Split('@')[1]);
+		Assert.True(InTray("pict0_0"));
+		Assert.Contains("[Microgame Wrapper/mainTexture JigSawGrayScale]", Screen());
+		Drop("pict0_0", "100,100");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Microgame Wrapper/mainTexture Painting]"), 30));
+		Collected("Painting");
+	}
+
+	// Job 51: the picture puzzles are won when their picture is whole again, and a move that leaves
+	// it broken does not win: the sundial's tiles each turned back (a left click turns one a
+	// quarter back), the mosaic's tiles (drawn by OnGUI) each swapped into its own cell, and the
+	// toybox's doodle, whose blank picture has no colour to paint back, once its memorizing time is
+	// out.
+	[Fact]
+	public void ThePicturePuzzlesAreWonWhenTheirPictureIsWhole()
+	{
+		TakeMosTask();
+		WorldBoot.Type("click-object Sundial");
+		Assert.True(WorldBoot.RunUntil(() => Turns().Count == 4 && UnityEngine.Object.FindObjectOfType<PuzzleGame>().mPuzzleGame.OnGetInstructionUIWidget().visible == false, 400));
+		WorldBoot.RunUntil(() => false, 90);
+		// A tile that one click does not turn back whole: a whole one, or one not a quarter off.
+		Dictionary<string, int> turns = Turns();
+		string whole = turns.Keys.FirstOrDefault(tile => turns[tile] == 0) ?? turns.Keys.FirstOrDefault(tile => turns[tile] != 90) ?? turns.Keys.First();
+		Press("click " + whole);
+		Assert.True(WorldBoot.RunUntil(() => Turns()[whole] == (turns[whole] + 270) % 360, 30));
+		WorldBoot.RunUntil(() => false, 60);
+		Assert.NotNull(GameObject.Find("Sundial(Clone)"));
+		foreach (KeyValuePair<string, int> tile in Turns())
+		{
+			for (int i = 0; i < tile.Value / 90; i++) Press("click " + tile.Key);
+		}
+		Collected("Sundial");
+
+		// The next puzzle on the same layout starts once the won one's has faded out.
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget SwapPuzzle_Layout") == null, 100));
+		WorldBoot.Type("click-object Mosaic");
+		Assert.True(WorldBoot.RunUntil(() => Tiles().Count == 4, 400));
+		string[] cells = { "100,100", "300,100", "100,300", "300,300" };
+		Dictionary<int, int> shown = Tiles();
+		// The shuffle may come out whole (PuzzleSwap.cs:64-66), a win at once.
+		if (shown.Any(tile => tile.Key != tile.Value))
+		{
+			// A swap that puts a tile in its own cell and another out of its own: with two tiles
+			// away, one swap would mend both, so it takes one that is home.
+			int apart = shown.Keys.First(tile => shown[tile] != tile);
+			int other = shown.Count(tile => tile.Key != tile.Value) == 2 ? shown.Keys.First(tile => tile != apart && shown[tile] != apart) : shown[apart];
+			Swap(cells[shown[apart]], cells[shown[other]]);
+			Assert.Equal(shown[apart], Tiles()[other]);
+			Assert.NotNull(GameObject.Find("Mosaic(Clone)"));
+		}
+		for (int cell = 0; cell < 4; cell++)
+		{
+			shown = Tiles();
+			if (shown.Count == 4 && shown[cell] != cell) Swap(cells[cell], cells[shown[cell]]);
+		}
+		Collected("Mosaic");
+
+		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget SwapPuzzle_Layout") == null, 100));
+		WorldBoot.Type("click-object Toybox");
+		Assert.True(WorldBoot.RunUntil(() => Tiles().Count == 5, 400));
+		Collected("Toybox");
 	}
 
 	// Job 48: Mo's star chart starts its connect-the-dots game with its instructions, the HUD in the
@@ -235,10 +337,9 @@ public class MicrogamesTests : IDisposable
 		Assert.Null(UnityEngine.Object.FindObjectOfType<BarMatchGame>());
 	}
 
-	/// <summary>Sandy's task taken, and the click on the pearl that starts its Simon game.</summary>
+	/// <summary>With Sandy's task taken, the click on the pearl that starts its Simon game.</summary>
 	private SequenceSimonGame StartSimon()
 	{
-		TakeTask("Sandy", 4);
 		WorldBoot.Type("click-object Pearl");
 		SequenceSimonGame game = null;
 		Assert.True(WorldBoot.RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<SequenceSimonGame>()) != null && Screen().Contains("Press to begin"), 100));
@@ -292,6 +393,49 @@ public class MicrogamesTests : IDisposable
 	{
 		UIPicture icon = grid.GetMiddleItem().FindWidget("icon Holder") as UIPicture;
 		return icon.texture != null ? icon.texture.name : null;
+	}
+
+	/// <summary>The jigsaw's piece lies in one of the trays beside the board.</summary>
+	private static bool InTray(string piece)
+	{
+		Vector2 centre = UIManager.Instance.root.FindWidget(piece).region.rect.center;
+		return UIManager.Instance.root.FindWidget("PuzzlePieces1").region.rect.Contains(centre) || UIManager.Instance.root.FindWidget("PuzzlePieces2").region.rect.Contains(centre);
+	}
+
+	/// <summary>A jigsaw piece dragged to a point of the picture, X,Y from its top left, and set down.</summary>
+	private static void Drop(string piece, string at)
+	{
+		WorldBoot.Type("drag " + piece + " to mainTexture@" + at);
+		WorldBoot.RunUntil(() => false, 30);
+	}
+
+	/// <summary>The rotating puzzle's tiles, each with its turn, as the screen prints them.</summary>
+	private static Dictionary<string, int> Turns()
+	{
+		return System.Text.RegularExpressions.Regex.Matches(Screen(), @"\[Placement/(block_\d_\d)(?: turned (\d+))?\]").Cast<System.Text.RegularExpressions.Match>()
+			.ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0);
+	}
+
+	/// <summary>
+	/// The cell each of the swap puzzle's tiles shows in (0 to 3, left to right and down), by the
+	/// tile's own cell: OnGUI draws them in that order, each where it is shown.
+	/// </summary>
+	private static Dictionary<int, int> Tiles()
+	{
+		List<Vector2> drawn = System.Text.RegularExpressions.Regex.Matches(Screen(), @"Texture \[(\d+),(\d+)\]").Cast<System.Text.RegularExpressions.Match>()
+			.Select(m => new Vector2(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value))).ToList();
+		float left = drawn.Count > 0 ? drawn.Min(p => p.x) : 0f, top = drawn.Count > 0 ? drawn.Min(p => p.y) : 0f;
+		Dictionary<int, int> cells = new Dictionary<int, int>();
+		for (int tile = 0; tile < drawn.Count; tile++) cells[tile] = (drawn[tile].y > top ? 2 : 0) + (drawn[tile].x > left ? 1 : 0);
+		return cells;
+	}
+
+	/// <summary>The swap puzzle's tiles in two cells (points of its Placement) clicked in turn, which trade places.</summary>
+	private void Swap(string from, string to)
+	{
+		Press("click Placement@" + from);
+		Press("click Placement@" + to);
+		WorldBoot.RunUntil(() => false, 30);
 	}
 
 	private static string Screen()
