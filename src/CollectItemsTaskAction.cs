@@ -148,6 +148,8 @@ public class CollectItemsTaskAction : TaskAction
 	/// </summary>
 	protected void SpawnMissing(TaskObject taskObject)
 	{
+		// The points of an earlier try's copies, collected or gone with its task, are free again.
+		FreeCollectedPoints(taskObject);
 		int wanted = taskObject.info.SpawnAmount - taskObject.info.amountCollectedAtStart;
 		while (LiveCount(taskObject) < wanted && SpawnOne(taskObject))
 		{

@@ -41,8 +41,8 @@ public class MicrogamesTests : IDisposable
 
 	// Job 49: a wrong press is a miss; the one error the Simon game allows ends it lost, which
 	// fails the task its item belongs to (no spare pearl), and the HUD comes back. Job 29: Sandy
-	// offers the failed task again, though its rule (her three shells, collected first) was met,
-	// and the new try is not completed by the first one's shells.
+	// offers the failed task again, though its rule (her three shells, collected first) was met;
+	// taken again, its items are out again, and the first try's shells do not complete it.
 	[Fact]
 	public void AWrongPressLosesTheSimonGameAndFailsItsTaskWhichSandyOffersAgain()
 	{
@@ -70,6 +70,8 @@ public class MicrogamesTests : IDisposable
 		Assert.Contains("Shells for Sandy", Screen());
 		WorldBoot.Type("click Accept");
 		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask != null && TaskController.Instance.currentTask.Status == Task.StatusType.Active, 300));
+		// Her shells and pearl are out again, on the points the first try's left.
+		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Count(i => i.TaskInfo != null) == 4, 600));
 		WorldBoot.RunUntil(() => false, 2000);
 		Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
 	}
