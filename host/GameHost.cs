@@ -750,6 +750,9 @@ public static class GameHost
 			Debug.LogWarning("Host: " + name + " is behind the camera");
 			return null;
 		}
+		// Beside the view (the camera turned the player to another NPC): a press there reaches no
+		// object that the game asks the mouse for (Mouse.cs:99), until the player turns or steps.
+		if (point.x < 0f || point.y < 0f || point.x > Screen.width || point.y > Screen.height) Debug.LogWarning("Host: " + name + " is out of the view");
 		return new Vector3(point.x, point.y, 0f);
 	}
 
