@@ -40,14 +40,12 @@ public class UIEditableArea : UILabel
 	public float cursorFlashSpeed { get { return mCursorFlashSpeed; } set { if (mCursorFlashSpeed != value) { mCursorFlashSpeed = value; } } }
 
 	/// <summary>
-	/// The control id the UI manager gives the keyboard to while the field has the focus, and the
-	/// font it draws with (mFont itself, in OnFill and SetDirty): the label's, the default until set.
+	/// The control id the UI manager gives the keyboard to while the field has the focus.
 	/// </summary>
 
 	protected override void OnInit()
 	{
 		controlID = UIManager.Instance.nextControlId;
-		mFont = font;
 	}
 
 	/// <summary>

@@ -9,7 +9,7 @@ public class UILabel : UIWidget
 {
 	protected string mText = string.Empty;
 	// The default font from the start: editable areas fill and mark their text by this field
-	// (UIEditableArea.cs:48,57).
+	// (UIEditableArea.cs:57,66).
 	protected UIFont mFont = UIManager.Instance != null ? UIManager.Instance.defaultFont : null;
 	protected Color mTextColor = Color.white;
 	protected Color mShadowColor = Color.black;
