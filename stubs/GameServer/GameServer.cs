@@ -26,15 +26,15 @@ public class GameServer
 	private readonly Dictionary<long, string> mSyncTokens = new Dictionary<long, string>();
 	/// <summary>The quests each player has completed, by the player's id.</summary>
 	private readonly Dictionary<long, HashSet<long>> mCompleted = new Dictionary<long, HashSet<long>>();
-	// Each player's links to other sites (SET_PLAYER_EXTERNAL_SITE_MAP).
+	/// <summary>Each player's links to other sites (SET_PLAYER_EXTERNAL_SITE_MAP).</summary>
 	private readonly Dictionary<long, List<GSFPlayerExternalSite>> mSites = new Dictionary<long, List<GSFPlayerExternalSite>>();
-	// Each player's saved settings (SAVE_PLAYER_SETTINGS), by name, given back at the next login.
+	/// <summary>Each player's saved settings (SAVE_PLAYER_SETTINGS), by name, given back at the next login.</summary>
 	private readonly Dictionary<long, Dictionary<string, string>> mSettings = new Dictionary<long, Dictionary<string, string>>();
 	/// <summary>The quests each player has abandoned, once for each abandon, by the player's id.</summary>
 	private readonly Dictionary<long, List<long>> mAbandoned = new Dictionary<long, List<long>>();
 	/// <summary>The player quests each player has closed (a collection redeemed), by the player's id.</summary>
 	private readonly Dictionary<long, HashSet<long>> mClosed = new Dictionary<long, HashSet<long>>();
-	// Each player's pets renamed (UPDATE_AVATAR_NAME): the name by the avatar's id, given back with the login and GET_AVATARS.
+	/// <summary>Each player's pets renamed (UPDATE_AVATAR_NAME): the name by the avatar's id, given back with the login and GET_AVATARS.</summary>
 	private readonly Dictionary<long, Dictionary<long, string>> mNames = new Dictionary<long, Dictionary<long, string>>();
 	private volatile bool mRunning;
 	private long mNextSession = 1;
@@ -408,19 +408,13 @@ public class GameServer
 			site.sitePlayerId = link.sitePlayerId;
 			site.token = link.token;
 			site.createDate = DateTime.UtcNow;
-			lock (mSites)
-			{
-				PlayerEntry(mSites, connection.playerId).Add(site);
-			}
+			PlayerEntry(mSites, connection.playerId).Add(site);
 			GSFSetPlayerExternalSiteMapSvc.GSFResponse linked = new GSFSetPlayerExternalSiteMapSvc.GSFResponse();
 			linked.success = true;
 			return Response(header, linked);
 		case GSFUserMessageTypes.GET_PLAYER_EXTERNAL_SITE_MAP:
 			GSFGetPlayerExternalSiteMapSvc.GSFResponse sites = new GSFGetPlayerExternalSiteMapSvc.GSFResponse();
-			lock (mSites)
-			{
-				sites.playerExternalSiteList = new List<GSFPlayerExternalSite>(PlayerEntry(mSites, connection.playerId));
-			}
+			sites.playerExternalSiteList = new List<GSFPlayerExternalSite>(PlayerEntry(mSites, connection.playerId));
 			return Response(header, sites);
 		case GSFUserMessageTypes.CHECK_CAPTCHA:
 			// The answer typed matches the text of the data file's captcha (NEXT_CAPTCHA, a text/plain
@@ -432,10 +426,7 @@ public class GameServer
 			return Response(header, check);
 		case GSFUserMessageTypes.SAVE_PLAYER_SETTINGS:
 			GSFSavePlayerSettingsSvc.GSFRequest setting = (GSFSavePlayerSettingsSvc.GSFRequest)request.Body;
-			lock (mSettings)
-			{
-				PlayerEntry(mSettings, connection.playerId)[setting.settingName] = setting.value;
-			}
+			PlayerEntry(mSettings, connection.playerId)[setting.settingName] = setting.value;
 			break;
 		case GSFUserMessageTypes.DRESS_AVATAR:
 			// A worn item (clothing, a snack eaten) is among the avatar's items from then on.
@@ -521,14 +512,8 @@ public class GameServer
 			GSFOID quit = ((GSFAbandonQuestSvc.GSFRequest)request.Body).questID;
 			if (quit != null)
 			{
-				lock (mAbandoned)
-				{
-					PlayerEntry(mAbandoned, connection.playerId).Add(quit.ToLong());
-				}
-				lock (mCompleted)
-				{
-					PlayerEntry(mCompleted, connection.playerId).Remove(quit.ToLong());
-				}
+				PlayerEntry(mAbandoned, connection.playerId).Add(quit.ToLong());
+				PlayerEntry(mCompleted, connection.playerId).Remove(quit.ToLong());
 			}
 			break;
 		case GSFUserMessageTypes.CREATE_QUEST:
@@ -562,10 +547,7 @@ public class GameServer
 			}
 			if (ZonePeople.Collected(connection.playerId, Rules(collected.questId), collected) && collected.questId != null)
 			{
-				lock (mCompleted)
-				{
-					PlayerEntry(mCompleted, connection.playerId).Add(collected.questId.ToLong());
-				}
+				PlayerEntry(mCompleted, connection.playerId).Add(collected.questId.ToLong());
 			}
 			Redeemed(connection, collected);
 			break;
@@ -620,10 +602,7 @@ public class GameServer
 				{
 					return Error(header, GSFResultCode.APP, GSFAppCode.STATE, "Not complete: " + collection.questStateName);
 				}
-				lock (mClosed)
-				{
-					PlayerEntry(mClosed, connection.playerId).Add(collection.oid.ToLong());
-				}
+				PlayerEntry(mClosed, connection.playerId).Add(collection.oid.ToLong());
 				GSFCompleteQuestSvc.GSFResponse redeemed = new GSFCompleteQuestSvc.GSFResponse();
 				redeemed.isCompleted = true;
 				redeemed.awardSet = RulePropertyParser.GetAwards(collection.quest.ruleProperty, collection.quest.oid).ConvertAll(gift =>
@@ -679,10 +658,7 @@ public class GameServer
 			return Response(header, counts);
 		case GSFUserMessageTypes.UPDATE_AVATAR_NAME:
 			GSFUpdateAvatarNameSvc.GSFRequest rename = (GSFUpdateAvatarNameSvc.GSFRequest)request.Body;
-			lock (mNames)
-			{
-				PlayerEntry(mNames, connection.playerId)[rename.playerAvatarID.ToLong()] = rename.avatarName;
-			}
+			PlayerEntry(mNames, connection.playerId)[rename.playerAvatarID.ToLong()] = rename.avatarName;
 			break;
 		case GSFUserMessageTypes.GET_AVATARS:
 			GSFGetAvatarsSvc.GSFResponse pets = (GSFGetAvatarsSvc.GSFResponse)Fill(mData.Response(header.msgType, responseType), request.Body);
@@ -805,32 +781,29 @@ public class GameServer
 	/// <summary>The missions, those the player has closed since (a collection redeemed) CLOSED; a session not logged in has none.</summary>
 	private List<GSFPlayerQuest> Closed(GSFOID playerId, List<GSFPlayerQuest> missions)
 	{
-		lock (mClosed)
-		{
-			HashSet<long> closed = playerId == null ? new HashSet<long>() : PlayerEntry(mClosed, playerId);
-			missions.FindAll(m => closed.Contains(m.oid.ToLong())).ForEach(m => m.questStateName = GSFQuestState.GSFValue.CLOSED.ToString());
-		}
+		HashSet<long> closed = playerId == null ? new HashSet<long>() : PlayerEntry(mClosed, playerId);
+		missions.FindAll(m => closed.Contains(m.oid.ToLong())).ForEach(m => m.questStateName = GSFQuestState.GSFValue.CLOSED.ToString());
 		return missions;
 	}
 
 	/// <summary>The avatars the player has renamed take their new names; a session not logged in has none.</summary>
 	private void Renamed(GSFOID playerId, List<GSFPlayerAvatar> avatars)
 	{
-		lock (mNames)
+		Dictionary<long, string> names = playerId == null ? new Dictionary<long, string>() : PlayerEntry(mNames, playerId);
+		foreach (GSFPlayerAvatar avatar in avatars)
 		{
-			Dictionary<long, string> names = playerId == null ? new Dictionary<long, string>() : PlayerEntry(mNames, playerId);
-			foreach (GSFPlayerAvatar avatar in avatars)
+			string name;
+			if (avatar != null && avatar.oid != null && names.TryGetValue(avatar.oid.ToLong(), out name))
 			{
-				string name;
-				if (avatar != null && avatar.oid != null && names.TryGetValue(avatar.oid.ToLong(), out name))
-				{
-					avatar.name = name;
-				}
+				avatar.name = name;
 			}
 		}
 	}
 
-	/// <summary>The player's entry of a table kept by player, made empty the first time it is asked for.</summary>
+	/// <summary>
+	/// The player's entry of a table kept by player, made empty the first time it is asked for; the
+	/// table is locked, and an entry is read and written by its player's own session only.
+	/// </summary>
 	private static T PlayerEntry<T>(Dictionary<long, T> table, GSFOID playerId) where T : new()
 	{
 		lock (table)
