@@ -250,6 +250,43 @@ public abstract class PuzzleBase
 		this.OnStartGame();
 	}
 
+	/// <summary>
+	/// Starts the game in the picture puzzles' game window (PuzzleRotate's layout, which the swap
+	/// puzzle and the doodle box share), its tiles drawn from the window's top left in the screen's
+	/// pixels, which OnGUI and the mouse count in.
+	/// </summary>
+	protected void StartInGameWindow()
+	{
+		UIWidget gameWindow = this.mRootUILayoutWidget.FindWidget(PuzzleRotate.mGameWindowName);
+		this.basex = (int)(gameWindow.region.calculatedLeft * UIManager.Instance.resolutionScale);
+		this.basey = (int)(gameWindow.region.calculatedTop * UIManager.Instance.resolutionScale);
+		this.StartGame(gameWindow);
+	}
+
+	/// <summary>
+	/// Loads the picture puzzles' layout, then the picture; the load callback comes once the picture
+	/// is in, as PuzzleRotate's does.
+	/// </summary>
+	protected void LoadPictureLayout(string imageTextureName)
+	{
+		DownloadManager.LoadAsset(PuzzleRotate.mUILayoutFilePath, delegate(string path, object treeNode, object windowType)
+		{
+			UIManager.Instance.SerializeFrom(treeNode as TreeNode);
+			this.mRootUILayoutWidget = UIManager.Instance.root.FindWidget(PuzzleRotate.mUIRootWidgetName, true);
+			this.mInstructionUI = this.mRootUILayoutWidget.FindWidget(PuzzleRotate.mInstructionUIName);
+			this.AdjustToCenter();
+			DownloadManager.LoadAsset(imageTextureName, delegate(string picturePath, object picture, object param)
+			{
+				this.mPaths.Add(picturePath);
+				this.texture = picture as Texture2D;
+				if (null != this.texture && null != this.mOnLoadGameAssetCallback)
+				{
+					this.mOnLoadGameAssetCallback();
+				}
+			}, typeof(Texture2D));
+		}, typeof(TreeNode));
+	}
+
 	public virtual void StartGame()
 	{
 		Debug.LogError("Please override PuzzleBase.StartGame");

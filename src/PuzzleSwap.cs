@@ -51,12 +51,7 @@ public class PuzzleSwap : PuzzleBase {
 	
 	public override void StartGame()
 	{	
-		// The tiles are drawn from the top left of the layout's game window, as the rotating
-		// puzzle's tiles are, in the screen's pixels, which OnGUI and the mouse count in.
-		UIWidget gameWindow = mRootUILayoutWidget.FindWidget(PuzzleRotate.mGameWindowName);
-		basex = (int)(gameWindow.region.calculatedLeft * UIManager.Instance.resolutionScale);
-		basey = (int)(gameWindow.region.calculatedTop * UIManager.Instance.resolutionScale);
-		StartGame(gameWindow);
+		StartInGameWindow();
 	}
 	
 	public override void OnStartGame()
@@ -236,30 +231,7 @@ public class PuzzleSwap : PuzzleBase {
 	public override void OnLoadGameAsset(PuzzleGame.OnLoadGameAssetDelegate loadAssetCallback)
 	{
 		base.OnLoadGameAsset(loadAssetCallback);
-		
-		// The swap puzzle's layout, which the rotating puzzle shares.
-		DownloadManager.LoadAsset(PuzzleRotate.mUILayoutFilePath, UILayoutLoaded, typeof(TreeNode));
-	}
-	
-	public void UILayoutLoaded(string path, object treeNode, object windowType)
-	{
-		UIManager.Instance.SerializeFrom(treeNode as TreeNode);
-		mRootUILayoutWidget = UIManager.Instance.root.FindWidget(PuzzleRotate.mUIRootWidgetName, true);
-		mInstructionUI = mRootUILayoutWidget.FindWidget(PuzzleRotate.mInstructionUIName);
-		AdjustToCenter();
-		
-		// The callback comes once the picture is in, as the other puzzles' do.
-		DownloadManager.LoadAsset(mImageTextureName, OnLoadTexture, typeof(Texture2D));
-	}
-	
-	private void OnLoadTexture(string path, object gameObjectLoaded, object param)
-	{
-		mPaths.Add(path);
-		texture = gameObjectLoaded as Texture2D;
-		if (null != texture && null != mOnLoadGameAssetCallback)
-		{
-			mOnLoadGameAssetCallback();
-		}
+		LoadPictureLayout(mImageTextureName);
 	}
 	
 	public override UIWidget OnGetInstructionUIWidget()
