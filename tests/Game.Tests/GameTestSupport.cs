@@ -6,7 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// What the job tests share: one stand-in game server for the test run, the client's session to
-/// it, and frames run until a condition holds.
+/// it, frames run until a condition holds or a notification comes, an answer handed to a
+/// handler, and a temporary file.
 /// </summary>
 public static class GameTestSupport
 {
@@ -75,6 +76,43 @@ public static class GameTestSupport
 	{
 		((System.Collections.IList)typeof(DownloadManager).GetField("mPendingCallbacks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(DownloadManager.Instance)).Clear();
 		DownloadManager.activeDownloadUrls.Clear();
+	}
+
+	/// <summary>Runs frames until the named notification comes, then stops listening; returns what it carried.</summary>
+	public static T Await<T>(string name, Action call)
+	{
+		T got = default(T);
+		bool came = false;
+		CallbackDelegate<T> listener = value => { got = value; came = true; };
+		NotificationService<T>.AddListener(name, listener);
+		try
+		{
+			call();
+			Xunit.Assert.True(RunUntil(() => came), name + " never came");
+		}
+		finally
+		{
+			NotificationService<T>.RemoveListener(name, listener);
+		}
+		return got;
+	}
+
+	/// <summary>A new temporary folder holding one text file (path under it, text); Directory.Delete it when done.</summary>
+	public static string TempFiles(string path, string text)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, path)));
+		File.WriteAllText(Path.Combine(dir, path), text);
+		return dir;
+	}
+
+	/// <summary>Hands an answer built here to a job's own response handler, as the session does.</summary>
+	public static void Handle(object target, string handler, GSFUserService.GSFResponse body, GSFUserService.GSFRequest request, params object[] context)
+	{
+		GSFResponseMessage response = new GSFResponseMessage();
+		response.Body = body;
+		GSFRequestMessage sent = request == null ? null : new GSFRequestMessage(ServiceClass.UserServer, 0, request);
+		target.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).Invoke(target, new object[] { null, response, sent, context });
 	}
 
 	/// <summary>Runs frames (the session's messages, then the player loop) until done holds.</summary>

@@ -46,7 +46,7 @@ public sealed class WorldBoot : IDisposable
 		if (!logIn) return;
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
-		if (!RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 20000)) throw new TimeoutException("no player in the yard");
+		if (!RunUntil(InWorld, 20000)) throw new TimeoutException("no player in the yard");
 		// The announcements show after the landing: the user reads them and closes them.
 		if (!RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600)) throw new TimeoutException("no announcements");
 		Announcements = GameHost.ScreenText();
@@ -102,6 +102,32 @@ public sealed class WorldBoot : IDisposable
 		GameHost.TypeLine(line);
 		RunUntil(() => !GameHost.Typing, 600);
 		GameHost.Step();
+	}
+
+	/// <summary>The player stands in the world: no loading screen over it, the controls given back.</summary>
+	public static bool InWorld()
+	{
+		return PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && GameObject.Find("LoadingNewFullScreen") == null && !PlayerController.ignoreInput;
+	}
+
+	/// <summary>
+	/// The HUD's zone button, and frames until the player has landed in Spring Bay and ready (if
+	/// given) holds too.
+	/// </summary>
+	public static void ToSpringBay(Func<bool> ready = null)
+	{
+		Type("click ZoneBtn");
+		Assert.True(RunUntil(() => ZoneManager.Instance.currentZone != null && InWorld() && (ready == null || ready()), 3000), "not landed in Spring Bay:\n" + GameHost.ScreenText());
+	}
+
+	/// <summary>The zone's NPC of that name, or null.</summary>
+	public static NPCController Npc(string name)
+	{
+		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
+		{
+			if (npc.npcEntityName == name) return npc;
+		}
+		return null;
 	}
 
 	private static string FindProjectRoot()
@@ -171,8 +197,8 @@ public class WorldHandsTests : IClassFixture<WorldBoot>
 		Assert.True(WorldBoot.RunUntil(() => USDressingArea.dressingDock == null, 600));
 	}
 
-	// Job 1: the game asked to close asks first (AWSUpdater.CloseApplication); Stay closes the
-	// question and gives the HUD back.
+	// The application's exit: the game asked to close asks first (AWSUpdater.CloseApplication);
+	// Stay closes the question and gives the HUD back.
 	[Fact]
 	public void StayOnTheExitQuestionClosesIt()
 	{
