@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -9,54 +8,20 @@ using Xunit;
 // tests that drive it must not run side by side.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class CoreTests
+/// <summary>
+/// The core the jobs rest on, through its own classes on the engine stand-in: a zone's text and a
+/// language file downloaded and read, and the load queue's steps. Each test starts and ends on an empty world.
+/// </summary>
+public class CoreTests : IDisposable
 {
-	private const string Layout =
-		"// login screen\n" +
-		"UI\n" +
-		"{\n" +
-		"\tDefault Skin = Login_Texture\n" +
-		"\tLayout\n" +
-		"\t{\n" +
-		"\t\tUIWidget = root\n" +
-		"\t\t{\n" +
-		"\t\t\tLeft = 0, 120.5\n" +
-		"\t\t\tLayer = 3\n" +
-		"\t\t\tSkipAdjust = true\n" +
-		"\t\t\tTooltip = \"Say \\\"hi\\\"\\nthen go\"\n" +
-		"\t\t\tItem = a\n" +
-		"\t\t\tItem = b\n" +
-		"\t\t}\n" +
-		"\t}\n" +
-		"}\n";
-
-	[Fact]
-	public void TreeNodeReadsTextAndWritesItBack()
+	public CoreTests()
 	{
-		TreeNode root = TreeNode.FromBytes(Encoding.UTF8.GetBytes(Layout));
+		PlayerLoop.Reset();
+	}
 
-		// A file of one top node is read as that node; only several top nodes get an untagged one.
-		Assert.True(root.TagIs("UI"));
-		Assert.Equal("Login_Texture", root.GetChild("Default Skin").AsString());
-		Assert.Null(root.GetChild("UIWidget"));
-		Assert.Null(TreeNode.FromBytes(Encoding.UTF8.GetBytes("A = 1\nB = 2\n")).tag);
-		TreeNode widget = root.FindChild("UIWidget");
-		Assert.Equal("root", widget.AsString());
-		Assert.Equal(120.5f, widget.GetChild("Left").AsVector2().y);
-		Assert.Equal(3, (int)widget.GetChild("Layer").value);
-		Assert.True((bool)widget.GetChild("SkipAdjust").value);
-		Assert.Equal("Say \"hi\"\nthen go", widget.GetChild("Tooltip").AsString());
-		Assert.Equal(2, root.FindChildGroup("Item").Count);
-
-		// Values set in code come back as the same values, a numeric-looking string as a string
-		widget.AddChild("Name", "0042");
-		widget.AddChild("Visible", false);
-		TreeNode again = TreeNode.FromBytes(Encoding.UTF8.GetBytes(root.ToString()));
-		Assert.Equal(root.ToString(), again.ToString());
-		TreeNode widget2 = again.FindChild("UIWidget");
-		Assert.Equal("0042", widget2.GetChild("Name").value);
-		Assert.False(widget2.GetChild("Visible").AsBool());
-		Assert.Equal("Say \"hi\"\nthen go", widget2.GetChild("Tooltip").AsString());
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
 	}
 
 	// The readers test the tag of the file's top node: a zone's Text file and a language file,
@@ -98,35 +63,13 @@ public class CoreTests
 		}
 	}
 
-	[Fact]
-	public void NotificationReachesItsListenersAndNotARemovedOne()
-	{
-		string got1 = null, got2 = null, got3 = null;
-		CallbackDelegate<string> first = s => got1 = s;
-		CallbackDelegate<string> second = s => got2 = s;
-		CallbackDelegate<string> removed = s => got3 = s;
-		NotificationService<string>.AddListener("CoreTests.Event", first);
-		NotificationService<string>.AddListener("CoreTests.Event", second);
-		NotificationService<string>.AddListener("CoreTests.Event", removed);
-		NotificationService<string>.RemoveListener("CoreTests.Event", removed);
-
-		NotificationService<string>.Notify("CoreTests.Event", "hello");
-		NotificationService<int>.Notify("CoreTests.Event", 5);
-
-		Assert.Equal("hello", got1);
-		Assert.Equal("hello", got2);
-		Assert.Null(got3);
-		NotificationService<string>.RemoveListener("CoreTests.Event", first);
-		NotificationService<string>.RemoveListener("CoreTests.Event", second);
-	}
-
 	private class Step : QueueableObject
 	{
-		public readonly System.Collections.Generic.List<string> log;
+		public readonly List<string> log;
 		public readonly string name;
 		public readonly bool fails;
 
-		public Step(System.Collections.Generic.List<string> log, string name, bool fails)
+		public Step(List<string> log, string name, bool fails)
 		{
 			this.log = log;
 			this.name = name;
@@ -140,10 +83,13 @@ public class CoreTests
 		}
 	}
 
+	// The load queue runs its steps in order and stops at a failed one.
 	[Fact]
 	public void LoadQueueRunsItsStepsInOrderAndStopsAtAFailedOne()
 	{
-		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+		// The queue starts its next step on the frame events AWSUpdater sends.
+		new GameObject("_Config").AddComponent<AWSUpdater>();
+		List<string> log = new List<string>();
 		bool? cancelled = null;
 		object handed = null;
 		LoadQueue done = new LoadQueue("CoreTests.Done");
@@ -151,7 +97,7 @@ public class CoreTests
 		done.mCallbackParam = "zone";
 		done.AddLoadCommand(new Step(log, "a", false));
 		done.AddLoadCommand(new Step(log, "b", false), true);
-		FrameUpdates();
+		GameTestSupport.RunUntil(() => false, 20);
 		Assert.Equal(new[] { "a", "b" }, log);
 		Assert.False(cancelled);
 		Assert.Equal("zone", handed);
@@ -162,14 +108,8 @@ public class CoreTests
 		failing.mCallback = (q, wasCancelled, p) => cancelled = wasCancelled;
 		failing.AddLoadCommand(new Step(log, "a", true));
 		failing.AddLoadCommand(new Step(log, "b", false), true);
-		FrameUpdates();
+		GameTestSupport.RunUntil(() => false, 20);
 		Assert.Equal(new[] { "a" }, log);
 		Assert.True(cancelled);
-	}
-
-	// The frame events AWSUpdater sends, on which the queue starts its next step.
-	private static void FrameUpdates()
-	{
-		for (int i = 0; i < 20; i++) NotificationService<float>.Notify(AWSUpdater.FRAME_UPDATE, 0f);
 	}
 }

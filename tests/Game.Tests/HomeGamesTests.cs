@@ -18,7 +18,8 @@ public class HomeGamesTests : IDisposable
 		if (mBoot != null) mBoot.Dispose();
 	}
 
-	// Job 70: F2 opens the QA tool only with the debugger on; its menus swap on their buttons.
+	// QA and debug tools: F2 opens the QA tool only with the debugger on; its menus swap on their
+	// buttons.
 	[Fact]
 	public void F2OpensTheQaToolOnlyWithTheDebuggerOnAndItsButtonsOpenTheMenus()
 	{
@@ -45,8 +46,8 @@ public class HomeGamesTests : IDisposable
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget QATool_JumpMenu_Layout"));
 	}
 
-	// Job 70: the developer panel's OID convertor turns a dashed OID into its long form and its
-	// DBID, and a DBID back into the dashed OID.
+	// QA and debug tools: the developer panel's OID convertor turns a dashed OID into its long form
+	// and its DBID, and a DBID back into the dashed OID.
 	[Fact]
 	public void TheQaToolsOidConvertorTurnsADashedOidIntoItsLongFormAndDbidAndBack()
 	{
@@ -78,47 +79,13 @@ public class HomeGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => QAToolsManager.Instance.activeTool == null, 100));
 	}
 
-	// Job 36: Decorate opens the home edit panel with the builder in its edit mode and the
-	// decoration camera on the yard; a yard item from the dock is placed and saved; Done returns
-	// to play and the player's camera.
-	[Fact]
-	public void DecorateOpensTheHomeEditPanelADockItemIsPlacedAndDoneReturnsToPlay()
-	{
-		LogInToYard();
-		GameHost.TypeLine("click DecorateFilterYard");
-		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Decorate && GameHost.ScreenText().Contains("[GreenDoneBTN]"), 100));
-		Assert.IsType<BuilderYardEditMode>(BuilderOptions.Instance.builderState);
-		// The yard's ground under the player is the area the decoration camera looks at.
-		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);
-		Assert.True(CameraController.Instance.activeCamera is DecorationCamera);
-		// The QA tools' one manager is the login's, on the _Config that stays into the yard.
-		Assert.Same(GameObject.Find("_Config"), QAToolsManager.Instance.gameObject);
-		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
-
-		// A yard item dragged from the dock into the yard is placed there and saved
-		// (PLACE_MAZE_ITEM goes out with the item's id, MazeManager.PlaceMazeItem); the panel stays.
-		GameHost.TypeLine("click YardFilterBtn");
-		// The dock's grid shows the yard items on the next frame.
-		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Grid Item0").GetScript<USInventoryItem>().item is YardItems, 100));
-		List<GSFOID> before = new List<GSFOID>(BuilderOptions.Instance.yardItems);
-		GameHost.TypeLine("drag Grid Item0 to Yard Area");
-		GSFOID placed = null;
-		Assert.True(WorldBoot.RunUntil(() => (placed = BuilderOptions.Instance.yardItems.Find(id => !before.Contains(id))) != null, 100));
-		Assert.Contains(placed, BuilderOptions.Instance.builderState.itemList);
-		Assert.Equal("_Yard_Parent", InventoryManager.Instance.GetItemById(placed).placeableObject.transform.parent.name);
-		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
-
-		GameHost.TypeLine("click GreenDoneBTN");
-		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
-		Assert.IsType<BuilderPlayMode>(BuilderOptions.Instance.builderState);
-		Assert.False(UIManager.Instance.root.FindWidget("root uiwidget HomeEdit_Layout").visible);
-		Assert.True(CameraController.Instance.activeCamera is PlayerControllerCamera);
-	}
-
-	// Job 36: two yard items placed from the dock; the bench moved to where the pet stands and
-	// turned with the panel's rotate tool, the planter put back in the dock with its pick-up tool;
-	// after Done and a trip away and back the bench stands where it was left, turned, and the
-	// panel stays hidden.
+	// Home builder and decorating: Decorate opens the home edit panel with the builder in its edit
+	// mode and the decoration camera on the yard; two yard items placed from the dock and saved, the
+	// bench moved to where the pet stands and turned with the panel's rotate tool, the planter put
+	// back in the dock with its pick-up tool; Done returns to play and the player's camera. After a
+	// trip away and back, whose loading screens ask for the panel with the HUD, the bench stands
+	// where it was left, turned, and the panel stays hidden. Build opens the panel too, and its Done
+	// returns to play.
 	[Fact]
 	public void PlacedItemsAreMovedTurnedAndPutBackAndTheYardKeepsThemAfterATrip()
 	{
@@ -127,7 +94,22 @@ public class HomeGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => !GameHost.Typing, 200));
 		Vector3 spot = PlayerController.Instance.transform.position;
 		Decorate();
+		Assert.IsType<BuilderYardEditMode>(BuilderOptions.Instance.builderState);
+		// The yard's ground under the player is the area the decoration camera looks at.
+		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);
+		Assert.True(CameraController.Instance.activeCamera is DecorationCamera);
+		// The QA tools' one manager is the login's, on the _Config that stays into the yard.
+		Assert.Same(GameObject.Find("_Config"), QAToolsManager.Instance.gameObject);
+
+		// A yard item dragged from the dock into the yard is placed there and saved
+		// (PLACE_MAZE_ITEM goes out with the item's id, MazeManager.PlaceMazeItem); the panel stays.
+		List<GSFOID> before = new List<GSFOID>(BuilderOptions.Instance.yardItems);
 		GameObject bench = Place(Bench);
+		GSFOID placed = null;
+		Assert.True(WorldBoot.RunUntil(() => (placed = BuilderOptions.Instance.yardItems.Find(id => !before.Contains(id))) != null, 100));
+		Assert.Contains(placed, BuilderOptions.Instance.builderState.itemList);
+		Assert.Equal("_Yard_Parent", InventoryManager.Instance.GetItemById(placed).placeableObject.transform.parent.name);
+		Assert.Contains("[GreenDoneBTN]", GameHost.ScreenText());
 		GameHost.TypeLine("drag " + Bench + " to Player_Base");
 		Assert.True(WorldBoot.RunUntil(() => !GameHost.Typing && Vector3.Distance(new Vector3(bench.transform.position.x, 0f, bench.transform.position.z), spot) < 0.5f, 100));
 		Place(Planter);
@@ -143,6 +125,9 @@ public class HomeGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => GameObject.Find(Planter) == null, 100));
 		GameHost.TypeLine("click GreenDoneBTN");
 		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
+		Assert.IsType<BuilderPlayMode>(BuilderOptions.Instance.builderState);
+		Assert.False(Panel().visible);
+		Assert.True(CameraController.Instance.activeCamera is PlayerControllerCamera);
 
 		TripAwayAndBack();
 		Assert.True(WorldBoot.RunUntil(() => (bench = GameObject.Find(Bench)) != null, 300));
@@ -151,9 +136,20 @@ public class HomeGamesTests : IDisposable
 		Assert.Null(GameObject.Find(Planter));
 		Assert.False(Panel().visible);
 		Assert.DoesNotContain("[GreenDoneBTN]", GameHost.ScreenText());
+
+		GameHost.TypeLine("click BuildFilter");
+		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Builder && Panel().visible, 100));
+		Assert.IsType<BuilderYardEditMode>(BuilderOptions.Instance.builderState);
+		// A button takes one click in half a second (UIButton.cs:416-420).
+		WorldBoot.RunUntil(() => false, 20);
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play && !Panel().visible, 100));
+		Assert.IsType<BuilderPlayMode>(BuilderOptions.Instance.builderState);
+		Assert.True(CameraController.Instance.activeCamera is PlayerControllerCamera);
 	}
 
-	// Job 36: a move that ends on another item is refused: the item goes back to where it stood.
+	// Home builder and decorating: a move that ends on another item is refused: the item goes back
+	// to where it stood.
 	[Fact]
 	public void AMoveOntoAnotherItemIsRefusedAndTheItemStaysWhereItWas()
 	{
@@ -177,34 +173,9 @@ public class HomeGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
 	}
 
-	// Jobs 36, 37: the home edit panel shows only while the builder edits: after Done the end of a
-	// loading screen, which asks for the panel with the HUD, leaves it hidden; Build opens it too,
-	// and its Done returns to play.
-	[Fact]
-	public void TheHomeEditPanelShowsOnlyWhileTheBuilderEdits()
-	{
-		LogInToYard();
-		Decorate();
-		GameHost.TypeLine("click GreenDoneBTN");
-		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play && !Panel().visible, 100));
-		HUDManager.Instance.ShowLoadingScreenHUD();
-		HUDManager.Instance.HideLoadingScreenHUD();
-		Assert.False(Panel().visible);
-
-		GameHost.TypeLine("click BuildFilter");
-		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Builder && Panel().visible, 100));
-		Assert.IsType<BuilderYardEditMode>(BuilderOptions.Instance.builderState);
-		// A button takes one click in half a second (UIButton.cs:416-420): Done's second.
-		WorldBoot.RunUntil(() => false, 20);
-		GameHost.TypeLine("click GreenDoneBTN");
-		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play && !Panel().visible, 100));
-		Assert.IsType<BuilderPlayMode>(BuilderOptions.Instance.builderState);
-		Assert.True(CameraController.Instance.activeCamera is PlayerControllerCamera);
-	}
-
-	// Job 41: the voting sign in the yard shows the yard's votes on its digits; a click on it
-	// casts a vote, which the server counts once: a second click, and the sign after a trip away
-	// and back, take no more.
+	// Voting: the sign in the yard shows the yard's votes on its digits; a click on it casts a
+	// vote, which the server counts once: a second click, and the sign after a trip away and back,
+	// take no more.
 	[Fact]
 	public void VotingSignShowsTheYardsVotesAndAClickCountsAVoteOnce()
 	{
@@ -225,8 +196,8 @@ public class HomeGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => (vote = Array.Find(sign.GetComponents<LDSimpleTrigger>(), t => t.scriptName == "triggeringScript")) != null && !vote.triggerActive, 100));
 	}
 
-	// Jobs 36, 37: the house's door takes the player into the house's maze, where the armchair is
-	// placed on the room's floor, and its front door back out to the yard.
+	// The home builder and the maze: the house's door takes the player into the house's maze, where
+	// the armchair is placed on the room's floor, and its front door back out to the yard.
 	[Fact]
 	public void HouseDoorLeadsIntoTheInteriorMazeWhereAnItemIsPlacedAndItsFrontDoorBackToTheYard()
 	{
@@ -235,7 +206,7 @@ public class HomeGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => (door = FindDoor(LoadMazeScene.SceneName.House)) != null, 100));
 		ClickDoor(door);
 		Assert.True(WorldBoot.RunUntil(() => TransitionManager.Instance.QueueActive("BuilderTransitionQueue"), 100));
-		Assert.True(WorldBoot.RunUntil(() => !TransitionManager.Instance.QueueActive("BuilderTransitionQueue") && InWorld(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => !TransitionManager.Instance.QueueActive("BuilderTransitionQueue") && WorldBoot.InWorld(), 1500));
 		Assert.Equal(new GSFOID(4, 7, 0, 2), MazeManager.Instance.mazeId);
 		Assert.True(BuilderOptions.Instance.isInMaze);
 
@@ -261,32 +232,37 @@ public class HomeGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => (door = FindDoor(LoadMazeScene.SceneName.Yard)) != null, 100));
 		ClickDoor(door);
 		Assert.True(WorldBoot.RunUntil(() => TransitionManager.Instance.QueueActive("HomeTransitionQueue"), 100));
-		Assert.True(WorldBoot.RunUntil(() => !TransitionManager.Instance.QueueActive("HomeTransitionQueue") && InWorld(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => !TransitionManager.Instance.QueueActive("HomeTransitionQueue") && WorldBoot.InWorld(), 1500));
 		Assert.Equal(new GSFOID(4, 7, 0, 1), MazeManager.Instance.mazeId);
 		Assert.True(BuilderOptions.Instance.isInYard);
 	}
 
-	// Job 44: in Spring Bay a nix comes out at one of the zone's nix places; a click on it (within
-	// its distance of the player) makes it react and go.
+	// Nix creatures: in Spring Bay a nix comes out at one of the zone's nix places, for a time
+	// within NixConfig.txt's; a click on it (within its distance of the player) makes it react and
+	// go. The microgames' nix take their chances from the same file.
 	[Fact]
 	public void ANixComesOutInTheZoneAndAClickSendsItAway()
 	{
 		LogInToYard();
-		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
 		NixController nix = null;
-		Assert.True(WorldBoot.RunUntil(() => (nix = UnityEngine.Object.FindObjectOfType<NixController>()) != null && InWorld(), 1500));
-		// On one of the zone's two nix places: (4, 3) or (5, 4).
+		WorldBoot.ToSpringBay(() => (nix = UnityEngine.Object.FindObjectOfType<NixController>()) != null);
+		// On one of the zone's two nix places: (4, 3) or (5, 4), of the places' one kind (the blank
+		// model's part), for 10 to 30 s.
 		Assert.Contains(nix.transform.position.x, new float[] { 4f, 5f });
 		Assert.Equal(nix.transform.position.x - 1f, nix.transform.position.z);
+		Assert.Equal("Part", nix.type);
+		Assert.InRange(nix.duration, 10f, 30f);
+		// The microgames' nix chances as the file gives them, with no task's own: the memo game's own
+		// and, for a game it does not list, the global ones (the same values there).
+		float probability, delay, chance;
+		NixManager.Instance.GetGameNixParameters("MemoGame", out probability, out delay, out chance);
+		Assert.Equal(new float[] { 0.5f, 3f, 0.5f }, new float[] { probability, delay, chance });
+		NixManager.Instance.GetGameNixParameters("PuzzleGame", out probability, out delay, out chance);
+		Assert.Equal(new float[] { 0.5f, 3f, 0.5f }, new float[] { probability, delay, chance });
 
 		GameHost.TypeLine("click-object Nix_Blue");
 		// It reacts at once and is gone 3 s later, well before its 10 s or more would run out.
 		Assert.True(WorldBoot.RunUntil(() => nix == null, 150));
-	}
-
-	private static bool InWorld()
-	{
-		return PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && GameObject.Find("LoadingNewFullScreen") == null && !PlayerController.ignoreInput;
 	}
 
 	private static LoadMazeScene FindDoor(LoadMazeScene.SceneName scene)
@@ -340,11 +316,10 @@ public class HomeGamesTests : IDisposable
 	/// </summary>
 	private void TripAwayAndBack()
 	{
-		GameHost.TypeLine("click ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.isInZone && InWorld() && UIManager.Instance.root.FindWidget("WorldEventTimer") != null, 2000));
+		WorldBoot.ToSpringBay(() => UIManager.Instance.root.FindWidget("WorldEventTimer") != null);
 		GameHost.TypeLine("click HomeBtn");
 		Assert.True(WorldBoot.RunUntil(() => TransitionManager.Instance.QueueActive("HomeTransitionQueue"), 100));
-		Assert.True(WorldBoot.RunUntil(() => !TransitionManager.Instance.QueueActive("HomeTransitionQueue") && InWorld(), 2000));
+		Assert.True(WorldBoot.RunUntil(() => !TransitionManager.Instance.QueueActive("HomeTransitionQueue") && WorldBoot.InWorld(), 2000));
 	}
 
 	/// <summary>The placed copy of a yard item's script (the prefab's own stays outside the yard).</summary>

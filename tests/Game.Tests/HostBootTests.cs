@@ -24,6 +24,8 @@ public class HostBootTests : IDisposable
 	[Fact]
 	public void BootsPastTheServerChecksRefusesAWrongPasswordAndLogsIn()
 	{
+		// The tier an earlier login of this process set is not this one's.
+		GameSettings.isFreePlayMode = false;
 		Assert.False(GameSettings.isServerDown);
 		Assert.Contains("[Play Now]", GameHost.ScreenText());
 
@@ -34,8 +36,9 @@ public class HostBootTests : IDisposable
 		GameHost.Click("OK");
 		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
 
+		// The name with trailing spaces, as a hand types it.
 		GameHost.Click("Username Text");
-		GameHost.TypeLine("player\twrong");
+		GameHost.TypeLine("player  \twrong");
 		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() != null, 300));
 		Assert.Contains("incorrect password", GameHost.ScreenText());
 		Assert.False(GameSettings.isLoggedIn);
@@ -47,7 +50,13 @@ public class HostBootTests : IDisposable
 		GameHost.Click("Password Text");
 		GameHost.TypeLine("player");
 		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn, 300));
+		// The name is trimmed, the world name is the player's, and the tiers' answer, the last step
+		// of the login's start, puts the account on the free tier.
+		Assert.Equal("player", GameSettings.username);
 		Assert.Equal(new GSFOID(4, 1, 1, 1), ClientManager.Instance.player.oid);
+		Assert.Equal("Player", ClientManager.Instance.player.playerName);
+		Assert.True(WorldBoot.RunUntil(() => GameSettings.isFreePlayMode, 300));
+		Assert.Equal(new GSFOID(4, 38, 0, 1), ClientManager.Instance.tier.oid);
 
 		// The avatar is assembled (from blank models) and the trip home starts: the loading
 		// screen, the outdoor maze loader's queue, and the location's answer naming the sync
@@ -65,7 +74,7 @@ public class HostBootTests : IDisposable
 		// The player's home (a player's id asks for it), its yard scene, ENTER_BUILDING, and the
 		// player spawned there, with the loading screen gone and, after the landing, the controls
 		// given back.
-		Assert.True(WorldBoot.RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 1500));
+		Assert.True(WorldBoot.RunUntil(WorldBoot.InWorld, 1500));
 		Assert.Equal(ClientManager.Instance.player.oid, ZoneManager.Instance.yardPlayerId);
 		Assert.Equal(new GSFOID(4, 7, 0, 1), MazeManager.Instance.mazeId);
 		Assert.True(ZoneManager.Instance.isInBuilding);
@@ -91,7 +100,7 @@ public class HostBootTests : IDisposable
 	{
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
-		Assert.True(WorldBoot.RunUntil(() => PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 20000));
+		Assert.True(WorldBoot.RunUntil(WorldBoot.InWorld, 20000));
 
 		mBoot.Server.Stop();
 		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() is WarningMessage, 600));
@@ -205,71 +214,6 @@ public class HostWorldTests : IClassFixture<WorldBoot>
 }
 
 /// <summary>
-/// The cameras of the scenes the host builds: with the one each shows on, a press on the world goes
-/// through it (Camera.main, JoystickAndJoystickMobileController.cs:84).
-/// </summary>
-public class HostSceneCameraTests : IDisposable
-{
-	private readonly WorldBoot mBoot = new WorldBoot();
-
-	public void Dispose()
-	{
-		// A mini-game keeps the player across its scene (MiniGameManager.PostSceneLoad).
-		PlayerController.DontDestroy = false;
-		mBoot.Dispose();
-	}
-
-	[Fact]
-	public void TheDressingRoomShowsThePetThroughItsCamera()
-	{
-		WorldBoot.Type("click DressCharacter");
-		Camera room = null;
-		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("DressingCamera") != null && (room = GameObject.Find("DressingCamera").GetComponent<Camera>()) == CameraManager.Instance.activeCamera, 600));
-
-		Assert.Same(room, Camera.main);
-		Assert.True(room.WorldToScreenPoint(PlayerController.Instance.transform.position).z > 0f);
-
-		// Closed as the user closes it: a room left open keeps its dock as the one a drag from the
-		// HUD's dock must leave (USDressingArea.cs:9, USInventoryDrag.cs:161) after the next login.
-		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("ClosetDone") != null, 600));
-		WorldBoot.Type("click ClosetDone");
-		Assert.True(WorldBoot.RunUntil(() => USDressingArea.dressingDock == null, 600));
-	}
-
-	[Fact]
-	public void AMiniGamesSceneShowsItThroughItsCamera()
-	{
-		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
-		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
-		WorldBoot.Type("click-object MiniGame Trigger");
-		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Start") != null, 200));
-		WorldBoot.Type("click Start");
-		Assert.True(WorldBoot.RunUntil(() => CameraManager.Instance.activeCamera != null && CameraManager.Instance.activeCamera.name == "_MiniGameCamera", 1500));
-		Assert.Same(CameraManager.Instance.activeCamera, Camera.main);
-		MiniGameServiceManager.Instance.EndGame(true, 10, null);
-	}
-
-	[Fact]
-	public void ATeamQuestsInstanceShowsItThroughItsOwnPlayerCamera()
-	{
-		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
-		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null && ZonesPeopleTests.Landed(), 1500));
-		WorldBoot.Type("click-object TeamGames Trigger");
-		UIWidget menu = null;
-		Assert.True(WorldBoot.RunUntil(() => (menu = UIManager.Instance.root.FindWidget("Npc Menu")) != null && menu.visible && menu.FindWidget("Game3").visible, 600));
-		WorldBoot.RunUntil(() => false, 2);
-		WorldBoot.Type("click Greenbutton1");
-		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Group Members").visible, 600));
-		WorldBoot.Type("click Group Members/Greenbutton");
-		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "CosmicCrystals_Instance" && !AWLoadingScreen.isActive, 1500));
-
-		// The loading screen hands the scene's rig to the camera controller (AWLoadingScreen.cs:404-430).
-		Assert.Same(GameObject.Find("Player Camera").GetComponent<PlayerControllerCamera>(), CameraController.Instance.activeCamera);
-		Assert.Same(GameObject.Find("Player Camera").GetComponent<Camera>(), Camera.main);
-	}
-}
-
-/// <summary>
 /// The settings window: its volumes, full screen and the window's size, and the settings saved
 /// on the server coming back with the next login.
 /// </summary>
@@ -327,6 +271,13 @@ public class HostSettingsTests : IDisposable
 	{
 		HudClicks.Click("Settings", () => HudClicks.Shows("[Music Mute]"));
 		HudClicks.Click("Music Mute", () => SoundManager.Instance.musicVolume == 0f);
+		// A checkbox is a checked and an unchecked button: a click swaps them and the setting.
+		HudClicks.Click("Check PlayerNames", () => !ResolutionManager.Instance.playerNames && HudClicks.Shows("[UnCheck PlayerNames]"));
+		Assert.False(EntityName.ShowAll);
+		HudClicks.Click("UnCheck PlayerNames", () => ResolutionManager.Instance.playerNames && HudClicks.Shows("[Check PlayerNames]"));
+		Assert.True(EntityName.ShowAll);
+		// A moment later, as a person's hand (a button takes one click in half a second), the names off.
+		WorldBoot.RunUntil(() => false, 20);
 		HudClicks.Click("Check PlayerNames", () => !ResolutionManager.Instance.playerNames);
 		HudClicks.Click("Green Button", () => OptionsLoader.Instance.options.AllGameOptions.music == 0);
 		HudClicks.Click("Close Settings", () => !HudClicks.Shows("[Music Mute]"));
@@ -338,7 +289,7 @@ public class HostSettingsTests : IDisposable
 		PlayerPrefs.DeleteKey("Options.player.playerNames");
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
-		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
+		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && WorldBoot.InWorld(), 3000));
 		Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.music);
 		Assert.False(ResolutionManager.Instance.playerNames);
 	}

@@ -75,6 +75,11 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		HudClicks.Click("FriendList", () => Shows("Pip"));
 		// Online friends come first, each with its status.
 		Assert.Contains("Bud\nonline\nPip\n", GameHost.ScreenText());
+		// The friend manager names the server's friends, and no one else.
+		GSFOID bud = new GSFOID(4, 1, 1, 2);
+		Assert.Equal("Bud", FriendManager.Instance.GetFriendName(bud));
+		Assert.True(FriendManager.Instance.IsOnLine(bud));
+		Assert.Null(FriendManager.Instance.GetFriendName(new GSFOID(4, 1, 1, 9)));
 		// The panel slides in (1.5 s), then the same button slides it out and hides it.
 		WorldBoot.RunUntil(() => false, 60);
 		HudClicks.Click("FriendList", () => !UIManager.Instance.root.FindWidget("root uiwidget FriendsList_Layout").visible, 600);
@@ -148,23 +153,6 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		HudClicks.Click("EmotesBtn", () => UIManager.Instance.root.FindWidget("Wave") != null);
 		HudClicks.Click("Wave", () => Shows("Hello!"));
 		HudClicks.Click("Close Emotes", () => UIManager.Instance.root.FindWidget("Wave") == null);
-	}
-
-	[Fact]
-	public void TheSettingsMuteTheMusicSaveItAndSwitchThePlayerNames()
-	{
-		OptionsLoader.Options.GameOptions before = OptionsLoader.Instance.options.AllGameOptions;
-		HudClicks.Click("Settings", () => Shows("[Music Mute]"));
-		HudClicks.Click("Music Mute", () => SoundManager.Instance.musicVolume == 0f);
-		HudClicks.Click("Green Button", () => OptionsLoader.Instance.options.AllGameOptions.music == 0);
-		// A checkbox is a checked and an unchecked button: a click swaps them and the setting.
-		HudClicks.Click("Check PlayerNames", () => !ResolutionManager.Instance.playerNames && Shows("[UnCheck PlayerNames]"));
-		Assert.False(EntityName.ShowAll);
-		HudClicks.Click("UnCheck PlayerNames", () => ResolutionManager.Instance.playerNames && Shows("[Check PlayerNames]"));
-		Assert.True(EntityName.ShowAll);
-		HudClicks.Click("Close Settings", () => !Shows("[Music Mute]"));
-		OptionsLoader.Instance.options.AllGameOptions = before;
-		OptionsLoader.Instance.Save();
 	}
 
 	[Fact]
@@ -384,7 +372,7 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
-		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && PlayerController.Instance != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 3000));
+		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && WorldBoot.InWorld(), 3000));
 		Assert.True(WorldBoot.RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600));
 		HudClicks.Click("Red Button", () => USHUDInterface.IsVisible);
 	}

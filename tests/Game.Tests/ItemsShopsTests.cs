@@ -16,7 +16,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		WorldBoot.RunUntil(() => Docked().Count > 0, 600);
 	}
 
-	// Job 22: Inventory & items
+	// Inventory and items: the dock's filters.
 	[Fact]
 	public void DockShowsThePlayersItemsAndEachFilterButtonNarrowsThemToItsCategory()
 	{
@@ -33,8 +33,8 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.True(WorldBoot.RunUntil(() => Docked().Contains("Straw Hat")));
 	}
 
-	// Job 23: Consumables & abilities; the other snack for the slot the first one holds asks first,
-	// then takes its place, and the snack bar's cancel takes it off.
+	// Consumables and abilities: a snack from the dock; the other snack for the slot the first one
+	// holds asks first, then takes its place, and the snack bar's cancel takes it off.
 	[Fact]
 	public void SnackFromTheDockShowsItsWindowThenItsTimerAndASecondOneForTheSameSlotAsksFirst()
 	{
@@ -63,8 +63,8 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		WorldBoot.Type("click PetFilterBtn");
 	}
 
-	// Job 24: Dress-up; a shirt dragged onto its slot is worn, and the room's done button sends the
-	// outfit and closes the room.
+	// Dress-up: the room shows the pet through its own camera; a shirt dragged onto its slot is
+	// worn, and the room's done button sends the outfit and closes the room.
 	[Fact]
 	public void DressButtonOpensTheDressingRoomWhereAShirtDraggedOntoItsSlotIsWornAndSent()
 	{
@@ -73,6 +73,11 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		WorldBoot.Type("click DressCharacter");
 		Assert.True(WorldBoot.RunUntil(() => Widget("DressYourZing_Layout") != null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.DressZing, 600));
 		Assert.NotNull(GameObject.Find("DressAvatarView"));
+		// The room's camera is the one the world is seen through, the pet in front of it.
+		Camera room = null;
+		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("DressingCamera") != null && (room = GameObject.Find("DressingCamera").GetComponent<Camera>()) == CameraManager.Instance.activeCamera, 600));
+		Assert.Same(room, Camera.main);
+		Assert.True(room.WorldToScreenPoint(PlayerController.Instance.transform.position).z > 0f);
 		// The room borrows the HUD's grid, filtered to the clothes whatever the HUD's filter was.
 		Assert.True(WorldBoot.RunUntil(() => Widget("DressYourZing_Layout").FindWidget("Inventory Grid") != null && Docked().Contains("Striped Shirt") && !Docked().Contains("Speed Snack")));
 		ItemBase shirt = InventoryManager.Instance.GetItemById(new GSFOID(4, 24, 0, 1));
@@ -106,9 +111,9 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.Same(Widget("InventoryFrame"), Widget("Inventory Grid").parent);
 	}
 
-	// Job 25: World shop; it knows the player's coins and points, a buy is refused with the code's
-	// message, an item priced in points the player lacks opens the Estore link (job 68), and an item
-	// above the player's level is locked with the code's reason.
+	// The world shop: it knows the player's coins and points, a buy is refused with the code's
+	// message, an item priced in points the player lacks opens the Estore link (the web page's), and
+	// an item above the player's level is locked with the code's reason.
 	[Fact]
 	public void ShopButtonOpensTheShopWhoseCategoriesAndPagesChangeTheItemsAndLockTheRoyalShirt()
 	{
@@ -144,7 +149,7 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 		Assert.True(WorldBoot.RunUntil(() => !USWorldShopManager.Instance.worldShopOpen && !Widget("WorldShop_Layout").visible));
 	}
 
-	// Job 28: Premium store; its plans end at the store's refusal.
+	// The premium store: its plans end at the store's refusal.
 	[Fact]
 	public void SubscribeOpensTheFreePlayStoreWhosePlanButtonEndsAtTheRefusal()
 	{
@@ -187,14 +192,13 @@ public class ItemsShopsTests : IClassFixture<WorldBoot>
 /// </summary>
 public class ItemsShopsTradingTests : IClassFixture<WorldBoot>
 {
-	// Job 28 (trading): a free player's Trade on Bud's menu is the members' advert; behind that
-	// gate, the session it would start invites Bud, whose joining opens the trading window.
+	// Trading: a free player's Trade on Bud's menu is the members' advert; behind that gate, the
+	// session it would start invites Bud, whose joining opens the trading window.
 	[Fact]
 	public void TradeOnBudsMenuIsTheMembersAdvertAndBehindItTheSessionOpensTheTradingWindow()
 	{
 		GSFOID bud = ZonesPeopleTests.Bud;
-		WorldBoot.Type("click ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(bud.ToLong()) != null, 3000));
+		WorldBoot.ToSpringBay(() => PlayerInstancesManager.Instance.GetSyncPlayer(bud.ToLong()) != null);
 		WorldBoot.Type("click-object Bud");
 		Assert.True(WorldBoot.RunUntil(() => ItemsShopsTests.Widget("Trade") != null));
 		WorldBoot.Type("click Trade");
@@ -225,13 +229,12 @@ public class ItemsShopsTradingTests : IClassFixture<WorldBoot>
 /// </summary>
 public class ItemsShopsNPCStoreTests : IClassFixture<WorldBoot>
 {
-	// Job 26: NPC stores; her stall opens her store with its items and prices, and a buy there is
-	// refused with the code's message.
+	// NPC stores: her stall opens her store with its items and prices, and a buy there is refused
+	// with the code's message.
 	[Fact]
 	public void SandysStallOpensHerStoreWithItsItemsAndABuyThereIsRefused()
 	{
-		WorldBoot.Type("click ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed() && GameObject.Find("Sandy Store") != null, 3000));
+		WorldBoot.ToSpringBay(() => GameObject.Find("Sandy Store") != null);
 		WorldBoot.Type("click-object Sandy Store");
 		Assert.True(WorldBoot.RunUntil(() => ItemsShopsTests.Widget("NPCStore_Layout") != null && ItemsShopsTests.Widget("NPCStore_Layout").visible, 600));
 		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Fresh from the bay. Have a look!\n") && GameHost.ScreenText().Contains("Cake\n15\nLantern\n35\n1 of 1\n"), 600));
@@ -249,8 +252,9 @@ public class ItemsShopsNPCStoreTests : IClassFixture<WorldBoot>
 /// </summary>
 public class ItemsShopsRecycleTests : IClassFixture<WorldBoot>
 {
-	// Job 22: the recycle button's mode lasts until a click off the dock's items; an item clicked in
-	// it is asked about at the server's price, and a yes sells it back and takes it off the dock.
+	// Inventory and items: the recycle button's mode lasts until a click off the dock's items; an
+	// item clicked in it is asked about at the server's price, and a yes sells it back and takes it
+	// off the dock.
 	[Fact]
 	public void SellingThenAnItemAsksAtTheServersPriceAndAYesTakesItOffTheDock()
 	{

@@ -96,31 +96,6 @@ public class Jobs01to12Tests : IDisposable
 		}
 	}
 
-	// Job 2: Login, account & registration
-	[Fact]
-	public void LoginTrimsTheNameAndStartsTheSessionOnTheFreeTier()
-	{
-		ClientManager.Instance.CloseSession();
-		GameSettings.isFreePlayMode = false;
-		GameTestSupport.Connect();
-		new GameObject("_Config");
-		ClientManager.Instance.Login("player  ", "player", null);
-		try
-		{
-			// Set by the tiers' answer, the last step of the login's start.
-			Assert.True(GameTestSupport.RunUntil(() => GameSettings.isFreePlayMode));
-			Assert.Equal("player", GameSettings.username);
-			Assert.True(GameSettings.isLoggedIn);
-			Assert.Equal(new GSFOID(4, 1, 1, 1), ClientManager.Instance.player.oid);
-			Assert.Equal("Player", ClientManager.Instance.player.playerName);	// the world name wins
-			Assert.Equal(new GSFOID(4, 38, 0, 1), ClientManager.Instance.tier.oid);
-		}
-		finally
-		{
-			ClientManager.Instance.CloseSession();
-		}
-	}
-
 	// Job 6: Asset download, caching & CMS content
 	[Fact]
 	public void AssetMapCallsBackOnceEveryCountedAssetIsDownloadedAndCached()

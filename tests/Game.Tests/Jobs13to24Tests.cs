@@ -86,24 +86,6 @@ public class Jobs13to24Tests : IDisposable
 		}
 	}
 
-	// Job 18: Friends & friend finder
-	[Fact]
-	public void FriendListFromTheServerNamesTheFriendUntilHeIsTakenOff()
-	{
-		GameTestSupport.Connect();
-		GSFOID bud = new GSFOID(4, 1, 1, 2);
-		List<GSFPlayerFriend> friends = Await<List<GSFPlayerFriend>>("FriendListUpdateEvent", () => FriendManager.Instance.GetActiveFriendList(true));
-		Assert.Equal(2, friends.Count);
-		Assert.Equal("Bud", FriendManager.Instance.GetFriendName(bud));
-		Assert.True(FriendManager.Instance.IsOnLine(bud));
-
-		FriendManager.Instance.UpdatePlayerList(bud);
-		Assert.Null(FriendManager.Instance.GetFriendName(bud));
-		Assert.Null(FriendManager.Instance.GetFriendName(new GSFOID(4, 1, 1, 9)));
-		// The list it keeps goes, as a logout's does (ClientManager.cs:986).
-		FriendManager.Instance.CleanUp();
-	}
-
 	// Job 24: Dress-up, avatar & outfits
 	[Fact]
 	public void OutfitsComeFromTheServerAndEquippingTellsEachItemAtOnce()

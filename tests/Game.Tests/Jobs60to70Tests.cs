@@ -20,11 +20,6 @@ public class Jobs60to70Tests : IDisposable
 		PlayerLoop.Reset();
 	}
 
-	private static TreeNode Tree(string text)
-	{
-		return TreeNode.FromBytes(Encoding.UTF8.GetBytes(text));
-	}
-
 	// Job 60: Minigame: Jump game / Treasure hunter
 	[Fact]
 	public void TreasureHuntWinStopsTheRunnerAndSwingsTheCameraToTheWinView()
@@ -189,36 +184,6 @@ public class Jobs60to70Tests : IDisposable
 		door.SetActive(false);
 		NotificationService<bool>.Notify("Jobs64.LeverPulled", true);
 		Assert.False(door.activeSelf);
-	}
-
-	// Job 65: Emotes
-	[Fact]
-	public void NpcEmotePlaysItsAnimationShowsItsPropAndSkipsAnEmoteWhoseClipIsMissing()
-	{
-		GameObject npc = new GameObject("NPC");
-		Animation animation = npc.AddComponent<Animation>();
-		animation.AddClip(new AnimationClip(), "wave");
-		GameObject hat = new GameObject("Hat");
-		hat.transform.parent = npc.transform;
-		hat.SetActive(false);
-		NPCEmotes emotes = npc.AddComponent<NPCEmotes>();
-		emotes.OnInit(npc);
-
-		emotes.SerializeFrom(Tree(
-			"NPCAnimations\n{\n" +
-			"\tNPCAnimation = idle\n\t{\n\t\tPercentage = 100\n\t\tProp = Hat\n\t\tEmote = Wave\n\t\t{\n\t\t\tAnimation = wave\n\t\t}\n\t}\n" +
-			"\tNPCAnimation = dance\n\t{\n\t\tPercentage = 100\n\t\tEmote = Salsa\n\t\t{\n\t\t\tAnimation = salsa\n\t\t}\n\t}\n" +
-			"}\n"));
-		Assert.True(emotes.ContainsEmote("idle"));
-		Assert.False(emotes.ContainsEmote("dance"));
-
-		emotes.PlayEmote("idle");
-		// The emote's animation reached the NPC, which cross-fades it in on the emote layer.
-		Assert.True(animation["wave"].enabled);
-		Assert.Equal(1, animation["wave"].layer);
-		Assert.True(hat.activeSelf);
-		// The clip has no length here, so the prop is put away on the next frames.
-		Assert.True(GameTestSupport.RunUntil(() => !hat.activeSelf, 2));
 	}
 
 	// Job 66: Audio & music

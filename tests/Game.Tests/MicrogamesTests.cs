@@ -19,7 +19,7 @@ public class MicrogamesTests : IDisposable
 		mBoot.Dispose();
 	}
 
-	// Job 49: the pearl's Simon game: the buttons light in turn, the same presses score the hit
+	// The Simon game, on Sandy's pearl: the buttons light in turn, the same presses score the hit
 	// that wins, and the won game collects the pearl.
 	[Fact]
 	public void ThePearlsSimonGameIsWonByPressingTheLitButtonsInTurn()
@@ -39,8 +39,8 @@ public class MicrogamesTests : IDisposable
 		Collected("Pearl");
 	}
 
-	// Job 49: a wrong press is a miss; the one error the Simon game allows ends it lost, which
-	// fails the task its item belongs to (no spare pearl), and the HUD comes back. Job 29: Sandy
+	// The Simon game: a wrong press is a miss; the one error the game allows ends it lost, which
+	// fails the task its item belongs to (no spare pearl), and the HUD comes back. Tasks: Sandy
 	// offers the failed task again, though its rule (her three shells, collected first) was met;
 	// taken again, its items are out again, and the first try's shells do not complete it.
 	[Fact]
@@ -76,8 +76,9 @@ public class MicrogamesTests : IDisposable
 		Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
 	}
 
-	// Job 47: Mo's rake: a press with the marker away from the hot spot is a miss, one with the
-	// marker in it (at 40 px a second it gets there in about four seconds) the hit that wins.
+	// The bar match (timing) game, on Mo's rake: a press with the marker away from the hot spot is
+	// a miss, one with the marker in it (at 40 px a second it gets there in about four seconds) the
+	// hit that wins.
 	[Fact]
 	public void TheTimingGameCountsAMissAwayFromTheHotSpotAndWinsOnAHitInIt()
 	{
@@ -92,22 +93,8 @@ public class MicrogamesTests : IDisposable
 		Collected("Rake");
 	}
 
-	// Job 47: the second miss the rake's game allows loses it, and Mo's task fails.
-	[Fact]
-	public void TwoMissesLoseTheTimingGameAndFailMosTask()
-	{
-		TakeMosTask();
-		WorldBoot.Type("click-object Rake");
-		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Red Button]"), 100));
-		WorldBoot.Type("click Red Button");
-		WorldBoot.RunUntil(() => false, 40);
-		WorldBoot.Type("click Red Button");
-		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Try 10-7/X Mark]"), 30));
-		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask == null && HUDManager.Instance.GetCurrentMenu() == HUDManager.MenuState.MainDefaultHUD, 300));
-	}
-
-	// Job 49: Mo's basket: a stop with the pear in the middle of the strip is a miss, with the
-	// target apple the hit that wins.
+	// The matching game, on Mo's basket: a stop with the pear in the middle of the strip is a
+	// miss, with the target apple the hit that wins.
 	[Fact]
 	public void TheMatchingGameOnMosBasketMissesOnThePearAndWinsOnTheApple()
 	{
@@ -125,8 +112,8 @@ public class MicrogamesTests : IDisposable
 		Collected("Basket");
 	}
 
-	// Job 49: Mo's acorn: two cards of different fruits turn back, pairs stay up; all pairs win,
-	// and the player, paused while the board is open, moves again.
+	// The memo game, on Mo's acorn: two cards of different fruits turn back, pairs stay up; all
+	// pairs win, and the player, paused while the board is open, moves again.
 	[Fact]
 	public void TheMemoGameTurnsBackAMismatchWinsOnAllPairsAndLetsThePlayerMove()
 	{
@@ -151,8 +138,8 @@ public class MicrogamesTests : IDisposable
 		Assert.False(PlayerController.IsUIPaused);
 	}
 
-	// Job 49: Mo's fruit bowl: each swap button swaps two neighbours of the lower row; the row
-	// matching the upper one wins.
+	// The sequence swap game, on Mo's fruit bowl: each swap button swaps two neighbours of the
+	// lower row; the row matching the upper one wins.
 	[Fact]
 	public void TheSwappingGameIsWonWhenTheSwappedRowMatchesTheOneAbove()
 	{
@@ -180,8 +167,8 @@ public class MicrogamesTests : IDisposable
 		Assert.Empty(thrown);
 	}
 
-	// Job 49: Mo's flowerpot: two cards clicked swap places; the row matching the icons above it
-	// is the hit that wins.
+	// The sequence matcher, on Mo's flowerpot: two cards clicked swap places; the row matching the
+	// icons above it is the hit that wins.
 	[Fact]
 	public void TheSequenceMatcherIsWonBySwappingItsCardsIntoTheOrderAbove()
 	{
@@ -202,7 +189,7 @@ public class MicrogamesTests : IDisposable
 		Collected("Flowerpot");
 	}
 
-	// Job 51: Mo's painting, a jigsaw cut from its picture (a blank as large as its layout's
+	// The puzzles: Mo's painting, a jigsaw cut from its picture (a blank as large as its layout's
 	// Placement: the picture is art that is not here): once its instructions and the whole picture
 	// have shown, the pieces lie in the trays; a piece dropped on another's cell goes back, one
 	// dropped on its own cell stays, and the whole picture wins (the painting collected).
@@ -222,7 +209,7 @@ public class MicrogamesTests : IDisposable
 		Collected("Painting");
 	}
 
-	// Job 51: the picture puzzles are won when their picture is whole again, and a move that leaves
+	// The puzzles: the picture puzzles are won when their picture is whole again, and a move that leaves
 	// it broken does not win: the sundial's tiles each turned back (a left click turns one a
 	// quarter back), the mosaic's tiles (drawn by OnGUI) each swapped into its own cell, and the
 	// toybox's doodle, whose blank picture has no colour to paint back, once its memorizing time is
@@ -277,7 +264,7 @@ public class MicrogamesTests : IDisposable
 		Collected("Toybox");
 	}
 
-	// Job 48: Mo's star chart starts its connect-the-dots game with its instructions, the HUD in the
+	// Connect the dots: Mo's star chart starts its game with its instructions, the HUD in the
 	// microgame menu; its pattern of dots is a model (bundle content), so the game goes no further.
 	// Its layout has no exit: the job frame's close quits the task, which closes the game, and the
 	// player walks again.
@@ -297,14 +284,16 @@ public class MicrogamesTests : IDisposable
 		Assert.True(Vector3.Distance(start, PlayerController.Instance.transform.position) > 0.5f);
 	}
 
-	// Job 52: Mo's windmill asks for a swipe to the right: a drag another way does nothing; its
-	// exit leaves the game and the item, and the HUD comes back.
+	// The gesture game, on Mo's windmill, asks for a swipe to the right (its quest file's
+	// direction): a drag another way does nothing; its exit leaves the game and the item, and the
+	// HUD comes back; clicked again, a swipe the asked way wins it.
 	[Fact]
-	public void TheGestureGameIgnoresASwipeTheWrongWayAndItsExitLeavesTheItem()
+	public void TheGestureGameIgnoresASwipeTheWrongWayItsExitLeavesTheItemAndASwipeTheAskedWayWins()
 	{
 		TakeMosTask();
 		WorldBoot.Type("click-object Windmill");
 		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[MicroGesture/ArrowToRight]"), 100));
+		Assert.Equal(0f, UnityEngine.Object.FindObjectOfType<USGestureDetection>().LineAngle, 3);
 		WorldBoot.Type("drag MicroGesture to ArrowToLeft");
 		WorldBoot.RunUntil(() => false, 10);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<GestureGame>());
@@ -313,10 +302,51 @@ public class MicrogamesTests : IDisposable
 		Assert.Null(UnityEngine.Object.FindObjectOfType<GestureGame>());
 		Assert.Equal(1, Left("Windmill"));
 		Assert.NotNull(GameObject.Find("Windmill(Clone)"));
+
+		// An item's game starts once (TaskActionItem.cs:594): the task quit with the job frame's close
+		// and taken again puts a new windmill out, whose swipe the asked way wins it.
+		WorldBoot.Type("click CloseBTN");
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask == null, 300));
+		AcceptTask("Mo", 12);
+		WorldBoot.Type("click-object Windmill");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[MicroGesture/ArrowToRight]"), 100));
+		WorldBoot.Type("drag MicroGesture to ArrowToRight");
+		Collected("Windmill");
 	}
 
-	// Job 44 over 47: a nix comes over the rake's game in its camera beside the zone's main one,
-	// acts on the game and goes.
+	// The neighbour swap, on Mo's mirror: its board is cut from the picture its own camera takes
+	// (the texture's callback ends that camera), with an arrow between each two neighbouring tiles,
+	// and shuffled so that play never starts on the solved order. Its layout has no exit: the job
+	// frame's close quits the task, which closes the game.
+	[Fact]
+	public void TheNeighbourSwapCutsItsBoardWithArrowsBetweenNeighboursAndShufflesIt()
+	{
+		TakeMosTask();
+		WorldBoot.Type("click-object Mirror");
+		GameObject board = null;
+		Assert.True(WorldBoot.RunUntil(() => (board = GameObject.Find("Painting puzzle base")) != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => GameObject.Find("Cameo") == null, 100));
+		Assert.NotNull(((UIRenderTexture)UIManager.Instance.root.FindWidget("MinigameFrame")).texture);
+		NeighborSwapArrowScript[] arrows = board.GetComponentsInChildren<NeighborSwapArrowScript>();
+		Assert.Equal(new[] { "0-1", "0-2", "1-3", "2-3" }, arrows.Select(a => a.n0 + "-" + a.n1).OrderBy(pair => pair).ToArray());
+
+		// Two shufflers swap tiles for a while: some tile then stands away from its own cell (tile
+		// x + 2 y, from the bottom left of the board's middle).
+		WorldBoot.RunUntil(() => false, 120);
+		bool moved = false;
+		for (int i = 0; i < 4; i++)
+		{
+			Vector3 p = board.transform.Find(i.ToString()).localPosition;
+			moved |= (p.x > 0f) != (i % 2 == 1) || (p.y > 0f) != (i / 2 == 1);
+		}
+		Assert.True(moved);
+
+		WorldBoot.Type("click CloseBTN");
+		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<NeighborSwapGame>() == null && TaskController.Instance.currentTask == null, 300));
+	}
+
+	// Nix creatures over the bar match game: a nix comes over the rake's game in its camera beside
+	// the zone's main one, acts on the game and goes.
 	[Fact]
 	public void ANixOverAMicrogameComesActsAndGoes()
 	{
@@ -339,6 +369,7 @@ public class MicrogamesTests : IDisposable
 		Assert.Null(UnityEngine.Object.FindObjectOfType<BarMatchGame>());
 	}
 
+
 	/// <summary>With Sandy's task taken, the click on the pearl that starts its Simon game.</summary>
 	private SequenceSimonGame StartSimon()
 	{
@@ -355,14 +386,20 @@ public class MicrogamesTests : IDisposable
 		Assert.Contains("Odd Jobs for Mo", Screen());
 	}
 
-	/// <summary>
-	/// In Spring Bay the NPC's task accepted, its items out; no nix comes over its games unless
-	/// a test asks for one.
-	/// </summary>
+	/// <summary>In Spring Bay the NPC's task accepted, its items out.</summary>
 	private void TakeTask(string npc, int items)
 	{
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZonesPeopleTests.Landed() && UnityEngine.Object.FindObjectsOfType<NPCController>().Any(n => n.npcEntityName == npc && n.quest != null), 1500));
+		WorldBoot.ToSpringBay(() => WorldBoot.Npc(npc) != null && WorldBoot.Npc(npc).quest != null);
+		AcceptTask(npc, items);
+	}
+
+	/// <summary>
+	/// The NPC's task, once offered, accepted, its items out; no nix comes over its games unless a
+	/// test asks for one.
+	/// </summary>
+	private void AcceptTask(string npc, int items)
+	{
+		Assert.True(WorldBoot.RunUntil(() => WorldBoot.Npc(npc).quest != null && !PlayerController.ignoreInput, 600));
 		WorldBoot.Type("click-object NPC_" + npc);
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
 		WorldBoot.Type("click Accept");

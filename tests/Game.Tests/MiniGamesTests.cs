@@ -17,12 +17,13 @@ public class MiniGamesTests : IDisposable
 		mBoot.Dispose();
 	}
 
-	// Job 58: Angry Nix from the arcade's trigger: its start window, Start, its scene and screen in
-	// the mini-game menu; the job frame's close leaves it back to the zone, and the server hears its end.
+	// The mini-games' framework and Angry Nix: from the arcade's trigger its start window, Start,
+	// its scene, seen through the game's own camera, and its screen in the mini-game menu; the job
+	// frame's close leaves it back to the zone, and the server hears its end.
 	[Fact]
 	public void AngryNixStartsFromTheArcadeAndTheJobFramesCloseLeavesItBackToTheZone()
 	{
-		ToSpringBay();
+		WorldBoot.ToSpringBay(TriggersStand);
 		WorldBoot.Type("click-object MiniGame Trigger");
 		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Knock the towers down with the cannon."), 200));
 		Assert.Contains("Angry Nix", GameHost.ScreenText());
@@ -31,6 +32,8 @@ public class MiniGamesTests : IDisposable
 		// The game of the arcade's trigger, started on the server.
 		Assert.Equal(new GSFOID(4, 30, 0, 5), MiniGameServiceManager.Instance.currentGameId);
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget MiniGameStart_Layout"));
+		Assert.True(WorldBoot.RunUntil(() => CameraManager.Instance.activeCamera != null && CameraManager.Instance.activeCamera.name == "_MiniGameCamera", 300));
+		Assert.Same(CameraManager.Instance.activeCamera, Camera.main);
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget microAngryNix_layout") != null && MiniGameManager.Instance.mLoadingMiniGameDone, 300));
 		Assert.False(PlayerController.Instance.enabled);
 		Assert.Contains("[CloseBTN]", GameHost.ScreenText());
@@ -57,46 +60,49 @@ public class MiniGamesTests : IDisposable
 		Assert.True(USHUDInterface.IsVisible);
 	}
 
-	// Jobs 45, 54, 59, 60, 62: Skye offers a task for each of her games; its mini-game type names
-	// the game class the manager enters in the game's scene (MiniGameManager.ClassFactory), and
-	// quitting the task leaves the game back to the zone, ends it on the server, and she offers her
-	// next task.
+	// The mini-games' framework and Skye's games (egg drop, the jump game, the treasure hunter,
+	// throwing, marbles): she offers a task for each of her games; its mini-game type names the game
+	// class the manager enters in the game's scene (MiniGameManager.ClassFactory), and the job
+	// frame's close quits the task, which leaves the game back to the zone and ends it on the
+	// server, and she offers her next task.
 	[Fact]
 	public void SkyesTasksEachEnterTheirGameAndAQuitTaskLeavesItForHerNextTask()
 	{
-		ToSpringBay();
 		NPCController skye = null;
-		Assert.True(WorldBoot.RunUntil(() => (skye = Npc("Skye")) != null, 600));
+		WorldBoot.ToSpringBay(() => (skye = WorldBoot.Npc("Skye")) != null);
+		// She stands to the pet's right: the pet turns to her.
+		WorldBoot.Type("stick right 1 0 1");
 		Type[] games = { typeof(EggdropGameMiniGame), typeof(JumpGameMiniGame), typeof(TreasureHunterMinigame), typeof(ThrowingGameMiniGame), typeof(MarblesGameMiniGame) };
 		for (int i = 0; i < games.Length; i++)
 		{
 			GSFOID quest = new GSFOID(4, 15, 0, 41 + i);
 			Assert.True(WorldBoot.RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == quest && !PlayerController.ignoreInput, 600));
-			// What a click on her asks (NPCController.cs:842; the click's way, walked in the README).
-			TaskController.Instance.AskTask(skye.quest);
-			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Accept]"), 300));
+			WorldBoot.Type("click-object NPC_Skye");
+			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Accept]"), 300), GameHost.ScreenText());
 			WorldBoot.Type("click Accept");
 			Assert.True(WorldBoot.RunUntil(() => MiniGameManager.Instance.miniGameState != null && GameObject.Find("loadingScreen") == null && MiniGameServiceManager.Instance.currentGameId != null, 1500));
 			Assert.IsType(games[i], MiniGameManager.Instance.miniGameState);
 			Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
 
-			// What the job frame's close calls (TaskGUI.OnQuitTask).
-			TaskController.Instance.QuitTask(TaskController.Instance.currentTask);
-			Assert.True(WorldBoot.RunUntil(() => GameObject.Find("_MiniGame") == null && TaskController.Instance.currentTask == null, 300));
+			WorldBoot.Type("click CloseBTN");
+			Assert.True(WorldBoot.RunUntil(() => GameObject.Find("_MiniGame") == null && TaskController.Instance.currentTask == null, 300), GameHost.ScreenText());
 			Assert.Null(MiniGameManager.Instance.miniGameState);
 			Assert.Null(MiniGameServiceManager.Instance.currentGameId);
 			Assert.True(PlayerController.Instance.enabled);
+			// The talk left the pet in front of her, hiding her: it turns a little to the left, and she
+			// shows beside it.
+			WorldBoot.Type("stick right -1 0 0.3");
 		}
 		// Each quit once, she offers her first again.
 		Assert.True(WorldBoot.RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == new GSFOID(4, 15, 0, 41), 600));
 	}
 
-	// Job 57: the car game from its trigger beside the arcade's: its game enters with the plays
-	// left today, and the close sends its score as its end.
+	// Car driving: the car game from its trigger beside the arcade's: its game enters with the
+	// plays left today, and the close sends its score as its end.
 	[Fact]
 	public void TheCarGameStartsFromItsTriggerWithThePlaysLeftAndItsCloseSendsItsEnd()
 	{
-		ToSpringBay();
+		WorldBoot.ToSpringBay(TriggersStand);
 		WorldBoot.Type("click-object Car Game Trigger");
 		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Drive the track before the time runs out."), 200));
 		WorldBoot.Type("click Start");
@@ -112,7 +118,7 @@ public class MiniGamesTests : IDisposable
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget Driving_Layout"));
 	}
 
-	// Job 56: the prize wheel's stand in Spring Bay opens the wheel with the player's free spins (the
+	// The prize wheel: its stand in Spring Bay opens the wheel with the player's free spins (the
 	// most held, then those left) and the spin's price from the world shop's store item; a free spin
 	// stops on a slot, whose prize the window shows, and Collect spends the spin (the count one less,
 	// the timer to the next running); with none left only a bought spin is offered, and the
@@ -120,7 +126,7 @@ public class MiniGamesTests : IDisposable
 	[Fact]
 	public void ThePrizeWheelsFreeSpinWinsItsPrizeAndCloseGivesTheControlsBack()
 	{
-		ToSpringBay();
+		WorldBoot.ToSpringBay(TriggersStand);
 		WorldBoot.RunUntil(() => false, 200);
 		WorldBoot.Type("click-object Wheel Trigger");
 		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Spin]"), 300));
@@ -145,11 +151,11 @@ public class MiniGamesTests : IDisposable
 		Assert.DoesNotContain("[Buy Spin]", GameHost.ScreenText());
 	}
 
-	// Job 55: the fishing rod from the dock, put on the player, turns the fishing mode on.
+	// Fishing: the fishing rod from the dock, put on the player, turns the fishing mode on.
 	[Fact]
 	public void TheFishingRodPutOnThePlayerTurnsFishingOn()
 	{
-		ToSpringBay();
+		WorldBoot.ToSpringBay(TriggersStand);
 		Assert.False(FishingGameState.IsFishingGOEnabled());
 		// Spring Bay folds the dock away (InventoryHiding.cs:7-15): the user unfolds it.
 		WorldBoot.Type("click BtnMinDock");
@@ -158,18 +164,9 @@ public class MiniGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => FishingGameState.IsFishingGOEnabled() && FishingGameState.FishingLoadingCountLeft() == 0, 300));
 	}
 
-	private static NPCController Npc(string name)
+	/// <summary>Spring Bay's mini-game triggers stand in the zone.</summary>
+	private static bool TriggersStand()
 	{
-		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
-		{
-			if (npc.npcEntityName == name) return npc;
-		}
-		return null;
-	}
-
-	private void ToSpringBay()
-	{
-		WorldBoot.Type("click ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null && GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput, 1500));
+		return UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null;
 	}
 }

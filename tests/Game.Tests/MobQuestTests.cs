@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -7,18 +8,14 @@ using Xunit;
 /// </summary>
 public class MobQuestTests : IClassFixture<WorldBoot>
 {
-	// Jobs 31, 32, 33: the trigger's three quests show in the team-play menu; Play creates and
-	// accepts one, the group's list shows the player, and its start starts the quest: the loader
-	// asks for the quest's instance and loads its scene (bundle content); its Cancel goes back.
+	// Mob quests and the space race: the trigger's three quests show in the team-play menu; Play
+	// creates and accepts one, the group's list shows the player, and its start starts the quest:
+	// the loader asks for the quest's instance and loads its scene (bundle content), shown through
+	// the scene's own player camera; its Cancel goes back.
 	[Fact]
 	public void TheTeamGamesTriggerShowsItsQuestsAndPlayCreatesStartsAndLoadsTheQuestsInstanceWhoseCancelGoesBack()
 	{
-		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
-		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null && ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
-		GameHost.TypeLine("click-object TeamGames Trigger");
-		UIWidget menu = null;
-		Assert.True(WorldBoot.RunUntil(() => (menu = UIManager.Instance.root.FindWidget("Npc Menu")) != null && menu.visible && menu.FindWidget("Game3").visible, 600));
-		WorldBoot.RunUntil(() => false, 2);
+		UIWidget menu = OpenTeamGames();
 		string screen = GameHost.ScreenText();
 		// The building's heading and a play button for each tier (the titles are bitmap-font glyphs).
 		Assert.Contains("Team Adventures", screen);
@@ -40,6 +37,10 @@ public class MobQuestTests : IClassFixture<WorldBoot>
 		// and adds the quest's game script there.
 		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "CosmicCrystals_Instance", 1500));
 		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<SpaceRace>() != null, 600));
+		// The loading screen hands the scene's rig to the camera controller (AWLoadingScreen.cs:404-430).
+		Assert.True(WorldBoot.RunUntil(() => !AWLoadingScreen.isActive, 1500));
+		Assert.Same(GameObject.Find("Player Camera").GetComponent<PlayerControllerCamera>(), CameraController.Instance.activeCamera);
+		Assert.Same(GameObject.Find("Player Camera").GetComponent<Camera>(), Camera.main);
 
 		// The instance's Cancel, once the first click has put the instructions away, abandons the
 		// quest and takes the player back to Spring Bay.
@@ -47,8 +48,19 @@ public class MobQuestTests : IClassFixture<WorldBoot>
 		WorldBoot.Type("click Instructions Min");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget CosmicCrystalsIntro_Layout") == null, 300));
 		GameHost.Click("CancelBase");
-		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "Spring_Bay" && !QuestManager.Instance.isMultiplayerRunning && ZonesPeopleTests.Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "Spring_Bay" && !QuestManager.Instance.isMultiplayerRunning && WorldBoot.InWorld(), 1500));
 		Assert.Null(QuestManager.Instance.GetActiveQuest(QuestType.Multiplayer));
+	}
+
+	/// <summary>In Spring Bay, the team games' trigger clicked: its team-play menu with its three quests.</summary>
+	internal static UIWidget OpenTeamGames()
+	{
+		WorldBoot.ToSpringBay(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null);
+		WorldBoot.Type("click-object TeamGames Trigger");
+		UIWidget menu = null;
+		Assert.True(WorldBoot.RunUntil(() => (menu = UIManager.Instance.root.FindWidget("Npc Menu")) != null && menu.visible && menu.FindWidget("Game3").visible, 600));
+		WorldBoot.RunUntil(() => false, 2);
+		return menu;
 	}
 }
 
@@ -58,17 +70,14 @@ public class MobQuestTests : IClassFixture<WorldBoot>
 /// </summary>
 public class MobQuestRunesTests : IClassFixture<WorldBoot>
 {
-	// Job 33: the rune adventure's instance, with the end flag its game sends (its WIN button), and
-	// its Cancel, which goes back; a request for an item the data leaves without an id (a flag a
-	// quest's file lacks) gets the server's error, and the session goes on.
+	// The rune adventure: its instance, whose game's own WIN button sends the quest's end flag (its
+	// quest file's), which the server answers, and its Cancel, which goes back; a request for an
+	// item the data leaves without an id (a flag a quest's file lacks) gets the server's error, and
+	// the session goes on.
 	[Fact]
-	public void TheRuneAdventuresInstanceHasItsEndFlagAndItsCancelGoesBack()
+	public void TheRuneAdventuresWinSendsItsEndFlagWhichTheServerAnswersAndItsCancelGoesBack()
 	{
-		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
-		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null && ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
-		WorldBoot.Type("click-object TeamGames Trigger");
-		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Npc Menu") != null && UIManager.Instance.root.FindWidget("Npc Menu").visible && UIManager.Instance.root.FindWidget("Game3").visible, 600));
-		WorldBoot.RunUntil(() => false, 2);
+		MobQuestTests.OpenTeamGames();
 		WorldBoot.Type("click Greenbutton2");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Group Members").visible, 600));
 		WorldBoot.Type("click Group Members/Greenbutton");
@@ -81,11 +90,37 @@ public class MobQuestRunesTests : IClassFixture<WorldBoot>
 		WorldBoot.Type("click Instructions Min");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget CosmicCrystalsIntro_Layout") == null, 300));
 
+		// The WIN press (an IMGUI button) sends the flag; the server's answer comes to the call the
+		// game left without a handler (Runescape.cs:373-388), here given one that keeps it.
+		GameHost.TypeLine("click-gui WIN");
+		object call = null;
+		Assert.True(WorldBoot.RunUntil(() => (call = Waiting(quest.endFlagId)) != null, 100));
+		GSFResponseMessage answer = null;
+		call.GetType().GetField("successHandler").SetValue(call, (GSFSession.CallResponseHandler)((session, response, request, context) => answer = response));
+		Assert.True(WorldBoot.RunUntil(() => answer != null, 300));
+		Assert.IsType<GSFAddQuestItemSvc.GSFResponse>(answer.Body);
+		Assert.Equal(quest.playerQuestId, ((GSFAddQuestItemSvc.GSFRequest)((GSFRequestMessage)call.GetType().GetField("request").GetValue(call)).Body).playerQuestId);
+
 		bool refused = false;
 		QuestManager.Instance.AddQuestItem(quest.playerQuestId, quest.template.oid, string.Empty, null, 1, string.Empty, ZoneManager.Instance.currentZone.oid, new GSFObjectPosition(), null, null, string.Empty, null, null, delegate { refused = true; });
 		Assert.True(WorldBoot.RunUntil(() => refused, 300));
 
 		GameHost.Click("CancelBase");
-		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "Spring_Bay" && !QuestManager.Instance.isMultiplayerRunning && ZonesPeopleTests.Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "Spring_Bay" && !QuestManager.Instance.isMultiplayerRunning && WorldBoot.InWorld(), 1500));
+	}
+
+	/// <summary>
+	/// The session's call of the quest item of that id still waiting for its answer (GSFSession keeps
+	/// them by request id), or null.
+	/// </summary>
+	private static object Waiting(GSFOID itemId)
+	{
+		System.Collections.IDictionary calls = (System.Collections.IDictionary)typeof(GSFSession).GetField("responseHandlers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ClientManager.Instance.session);
+		foreach (object call in calls.Values)
+		{
+			GSFAddQuestItemSvc.GSFRequest item = ((GSFRequestMessage)call.GetType().GetField("request").GetValue(call)).Body as GSFAddQuestItemSvc.GSFRequest;
+			if (item != null && itemId.Equals(item.itemId)) return call;
+		}
+		return null;
 	}
 }

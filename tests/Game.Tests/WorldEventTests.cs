@@ -1,8 +1,8 @@
 using Xunit;
 
 /// <summary>
-/// The egg hunt (job 34), as a user reaches it: the HUD's world event root finds the started hunt
-/// and its eggs after the login; in Spring Bay, inside its start window, the eggs lie out and
+/// The egg hunt, a world event, as a user reaches it: the HUD's world event root finds the started
+/// hunt and its eggs after the login; in Spring Bay, inside its start window, the eggs lie out and
 /// MobQuest_EggHunt_Layout shows its timer; a clicked egg counts, and the redeem window shows its
 /// nine awards and spends a row's eggs.
 /// </summary>
@@ -20,8 +20,7 @@ public class WorldEventTests : IClassFixture<WorldBoot>
 		// would not come out again.
 		if (QuestManager.Instance.GetActiveQuest(QuestType.WorldEvent).spawned) QuestManager.Instance.GetController(QuestType.WorldEvent).ClearActiveQuest();
 
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
+		WorldBoot.ToSpringBay();
 		Assert.True(WorldBoot.RunUntil(() => Eggs() == 3 && Widget("WorldEventTimer") != null && Widget("WorldEventTimer").visible, 600));
 		Assert.Matches("^1?[0-9]:[0-5][0-9]$", Text("WorldEventTimer"));
 		Assert.True(Widget("Bunny Time").visible);

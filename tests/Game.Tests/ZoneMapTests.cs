@@ -9,8 +9,7 @@ public class ZoneMapTests : IClassFixture<WorldBoot>
 	[Fact]
 	public void MiniMapButtonOpensTheMapOverSpringBaysMinimapWithThePlayersMarkerAndAnNpcsCardAndDoneClosesIt()
 	{
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
+		WorldBoot.ToSpringBay();
 
 		GameHost.Click("MiniMapBtn");
 		Assert.True(WorldBoot.RunUntil(() => ZoneMap.Instance.enabled, 300));
@@ -45,8 +44,7 @@ public class ZoneMapVisitTests : IClassFixture<WorldBoot>
 	[Fact]
 	public void VisitOnAnNpcsCardClosesTheMapAndTakesThePlayerToHer()
 	{
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
+		WorldBoot.ToSpringBay();
 		WorldBoot.Type("stick left 0 -1 2");
 		Transform sandy = GameObject.Find("NPC_Sandy(Clone)").transform;
 		Assert.True(Vector3.Distance(PlayerController.Instance.transform.position, sandy.position) > 4f);

@@ -28,8 +28,7 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
 		Assert.DoesNotContain("[HomeBtn]", GameHost.ScreenText());
 
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed(), 1500));
+		WorldBoot.ToSpringBay();
 		Assert.Equal("Spring Bay", ZoneManager.Instance.GetZoneName(ZoneManager.Instance.currentZone.zone.oid));
 		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
 
@@ -41,7 +40,7 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Equal(new List<string>() { "Mo", "Sandy", "Skye" }, npcs);
 
 		GameHost.Click("HomeBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone == null && ZoneManager.Instance.yardPlayerId != null && Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone == null && ZoneManager.Instance.yardPlayerId != null && WorldBoot.InWorld(), 1500));
 		Assert.Contains("[ZoneBtn]", GameHost.ScreenText());
 	}
 
@@ -67,7 +66,7 @@ public class ZonesPeopleTests : IDisposable
 
 		// A step's Do It hands it over to its task, in Spring Bay.
 		GameHost.Click("Do It 1/Button");
-		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentMission != null && ZoneManager.Instance.currentZone != null && WorldBoot.InWorld(), 1500));
 		Assert.Equal("Pick up shells", TaskController.Instance.currentMission.TaskTitle);
 		Assert.Equal(new GSFOID(4, 53, 0, 211), TaskController.Instance.currentMission.PlayerQuestId);
 		// Its three shells lie in the zone, and the job frame counts them.
@@ -79,10 +78,9 @@ public class ZonesPeopleTests : IDisposable
 	}
 
 	[Fact]
-	public void SandysTaskStartsOnAcceptItsItemsAreCollectedByClicksAndAMicrogameAndTheDoneTaskPlaysHerRewardSequence()
+	public void SandysTaskStartsOnAcceptItsShellsAreCollectedByClicksAndTheDoneTaskPlaysHerRewardSequence()
 	{
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+		WorldBoot.ToSpringBay(() => WorldBoot.Npc("Sandy") != null && WorldBoot.Npc("Sandy").quest != null);
 
 		WorldBoot.Type("click-object NPC_Sandy");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
@@ -97,18 +95,10 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout").visible);
 		Assert.Equal("Shells for Sandy", ((UITextArea)UIManager.Instance.root.FindWidget("TaskHeaderName")).text);
 
-		// Her three shells and the pearl lie ahead. The pearl's microgame: its win (the last hit's
-		// celebration) collects the pearl, a step of the task's collect action.
+		// Her three shells and the pearl (its game: MicrogamesTests) lie ahead. A click on a shell
+		// collects it; with the third the server completes the task (its rule, with the next
+		// heartbeat).
 		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 4, 300));
-		WorldBoot.Type("click-object Pearl");
-		SequenceSimonGame game = null;
-		Assert.True(WorldBoot.RunUntil(() => (game = UnityEngine.Object.FindObjectOfType<SequenceSimonGame>()) != null, 300));
-		game.StartGoodJobSequence();
-		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3, 300));
-		Assert.Equal(0, TaskController.Instance.currentTask.CurrentActions[0].FinishCondition.itemsLeftForType["Pearl"]);
-
-		// A click on a shell collects it; with the third the server completes the task (its rule,
-		// with the next heartbeat).
 		// The job frame counts them, once a pickup's pop-up has played.
 		UITextArea shells = (UITextArea)UIManager.Instance.root.FindWidget("Collection Slot 1").FindWidget("Collection Amount");
 		Assert.Equal("0/3", shells.text);
@@ -116,7 +106,7 @@ public class ZonesPeopleTests : IDisposable
 		{
 			Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
 			WorldBoot.Type("click-object Shell");
-			Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 2 - i, 300));
+			Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TaskActionItem>().Length == 3 - i, 300));
 			Assert.True(WorldBoot.RunUntil(() => shells.text == (i + 1) + "/3", 600));
 		}
 		Assert.True(WorldBoot.RunUntil(() => TaskController.Instance.currentTask.Status == Task.StatusType.GoToNpc, 2400));
@@ -128,7 +118,7 @@ public class ZonesPeopleTests : IDisposable
 
 		// Its Accept (once the screen has come in) ends the sequence: the camera goes back to the
 		// player, the task is gone, the HUD and the player's hands are back, and Sandy, with no task
-		// left for the player, chats.
+		// left for the player, plays her emote (World/NPC_Emotes.txt): its chat bubble.
 		WorldBoot.RunUntil(() => false, 90);
 		GameHost.Click("root uiwidget TaskReward_Layout/Button");
 		Assert.True(WorldBoot.RunUntil(() => !RewardSequenceManager.Instance.isActive, 600));
@@ -144,8 +134,7 @@ public class ZonesPeopleTests : IDisposable
 	[Fact]
 	public void SandysTaskDeclinedWithCloseGivesTheCameraAndTheHandsBack()
 	{
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+		WorldBoot.ToSpringBay(() => WorldBoot.Npc("Sandy") != null && WorldBoot.Npc("Sandy").quest != null);
 		WorldBoot.Type("click-object NPC_Sandy");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null && PlayerController.ignoreInput, 300));
 		GameHost.Click("root uiwidget TaskV2_Layout/Close");
@@ -160,8 +149,7 @@ public class ZonesPeopleTests : IDisposable
 	[Fact]
 	public void ClickingSandyWhileHerTaskRunsShowsHerBubbleWhoseClickGivesTheCameraAndTheHandsBack()
 	{
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null && Npc("Sandy").quest != null, 1500));
+		WorldBoot.ToSpringBay(() => WorldBoot.Npc("Sandy") != null && WorldBoot.Npc("Sandy").quest != null);
 		WorldBoot.Type("click-object NPC_Sandy");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
 		GameHost.Click("Accept");
@@ -186,8 +174,7 @@ public class ZonesPeopleTests : IDisposable
 	[Fact]
 	public void ClickingBudOpensHisMenuWhoseReportIsCancelledOrSentOnceAndRefusedTheSecondTime()
 	{
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null, 1500));
+		WorldBoot.ToSpringBay(() => PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong()) != null);
 		GameObject bud = PlayerInstancesManager.Instance.GetSyncPlayer(Bud.ToLong());
 
 		WorldBoot.Type("click-object Bud");
@@ -217,7 +204,7 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => MessageDialogManager.Instance.GetCurrentMessage() == null, 100));
 		// Yes closed the window and its menu state too: Sandy's task window opens at once.
 		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.ReportPlayer));
-		Assert.True(WorldBoot.RunUntil(() => Npc("Sandy") != null && Npc("Sandy").quest != null, 300));
+		Assert.True(WorldBoot.RunUntil(() => WorldBoot.Npc("Sandy") != null && WorldBoot.Npc("Sandy").quest != null, 300));
 		WorldBoot.Type("click-object NPC_Sandy");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget TaskV2_Layout") != null, 300));
 		GameHost.Click("root uiwidget TaskV2_Layout/Close");
@@ -235,8 +222,7 @@ public class ZonesPeopleTests : IDisposable
 	[Fact]
 	public void ClickingKitWhoIsNoFriendOffersAddFriendWhichSendsTheRequest()
 	{
-		GameHost.Click("ZoneBtn");
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && PlayerInstancesManager.Instance.GetSyncPlayer(Kit.ToLong()) != null, 1500));
+		WorldBoot.ToSpringBay(() => PlayerInstancesManager.Instance.GetSyncPlayer(Kit.ToLong()) != null);
 
 		WorldBoot.Type("click-object Kit");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("P2P_Radial") != null, 300));
@@ -273,25 +259,11 @@ public class ZonesPeopleTests : IDisposable
 		GameHost.Click("Grid Item 2/GoBTN");
 		Assert.True(WorldBoot.RunUntil(() => USRelationshipPanel.Instance == null, 300));
 		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.RPTracker));
-		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && Landed() && Npc("Sandy") != null, 1500));
-		Assert.True(Vector3.Distance(PlayerController.Instance.transform.position, Npc("Sandy").transform.position) < 4f);
+		Assert.True(WorldBoot.RunUntil(() => ZoneManager.Instance.currentZone != null && WorldBoot.InWorld() && WorldBoot.Npc("Sandy") != null, 1500));
+		Assert.True(Vector3.Distance(PlayerController.Instance.transform.position, WorldBoot.Npc("Sandy").transform.position) < 4f);
 		GameHost.Click("MiniMapBtn");
 		Assert.True(WorldBoot.RunUntil(() => ZoneMap.Instance.enabled, 300));
 		GameHost.Click("GreenDoneBTN");
 		Assert.True(WorldBoot.RunUntil(() => !ZoneMap.Instance.enabled, 300));
-	}
-
-	private static NPCController Npc(string name)
-	{
-		foreach (NPCController npc in UnityEngine.Object.FindObjectsOfType<NPCController>())
-		{
-			if (npc.npcEntityName == name) return npc;
-		}
-		return null;
-	}
-
-	internal static bool Landed()
-	{
-		return GameObject.Find("LoadingScreen") == null && !PlayerController.ignoreInput;
 	}
 }
