@@ -10,7 +10,8 @@ using Xunit;
 
 /// <summary>
 /// The core the jobs rest on, through its own classes on the engine stand-in: a zone's text and a
-/// language file downloaded and read, and the load queue's steps. Each test starts and ends on an empty world.
+/// language file downloaded and read, the asset map's downloads cached, and the load queue's
+/// steps. Each test starts and ends on an empty world.
 /// </summary>
 public class CoreTests : IDisposable
 {
@@ -61,6 +62,49 @@ public class CoreTests : IDisposable
 			foreach (KeyValuePair<string, string> text in savedTexts) Localization.Instance.Table[text.Key] = text.Value;
 			Directory.Delete(dir, true);
 		}
+	}
+
+	// Asset downloads and caching: the asset map calls back once every counted asset is downloaded
+	// and cached.
+	[Fact]
+	public void AssetMapCallsBackOnceEveryCountedAssetIsDownloadedAndCached()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(dir, "cdn"));
+		File.WriteAllText(Path.Combine(dir, "cdn", "a1.txt"), "Name = Spring\n");
+		File.WriteAllText(Path.Combine(dir, "cdn", "a2.txt"), "Name = Summer\n");
+		string delivery = GameSettings.assetDeliveryURL;
+		try
+		{
+			GameSettings.assetDeliveryURL = "file://" + dir.Replace('\\', '/') + "/";
+			Dictionary<string, List<GSFAsset>> map = new Dictionary<string, List<GSFAsset>>();
+			map["Treenode"] = new List<GSFAsset>() { Asset("Areas.txt", "cdn/a1.txt", null), Asset("Npcs.txt", "cdn/a2.txt", null) };
+			map["Scene_Unity3D"] = new List<GSFAsset>() { Asset("zone_a.unity3d", "cdn/zone_a.unity3d", "Main_Scene") };
+			int done = 0;
+			AssetDownloadManager.LoadAssetMap(map, () => done++);
+			Assert.Equal(0, done);
+
+			Assert.True(GameTestSupport.RunUntil(() => done > 0));
+			PlayerLoop.Frame();
+			Assert.Equal(1, done);
+			Assert.True(DownloadManager.resourceCache.ContainsKey(GameSettings.assetDeliveryURL + "cdn/a1.txt"));
+			Assert.True(DownloadManager.resourceCache.ContainsKey(GameSettings.assetDeliveryURL + "cdn/a2.txt"));
+			Assert.False(DownloadManager.resourceCache.ContainsKey(GameSettings.assetDeliveryURL + "cdn/zone_a.unity3d"));
+		}
+		finally
+		{
+			GameSettings.assetDeliveryURL = delivery;
+			Directory.Delete(dir, true);
+		}
+	}
+
+	private static GSFAsset Asset(string name, string cdnId, string group)
+	{
+		GSFAsset asset = new GSFAsset();
+		asset.resName = name;
+		asset.cdnId = cdnId;
+		asset.groupName = group;
+		return asset;
 	}
 
 	private class Step : QueueableObject

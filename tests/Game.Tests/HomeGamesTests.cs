@@ -342,3 +342,89 @@ public class HomeGamesTests : IDisposable
 		mBoot = new WorldBoot(false);
 	}
 }
+
+/// <summary>
+/// The rules the home rests on, each through its own class on the engine stand-in, with the
+/// stand-in server answering: a maze's save and a building's stage model. Each test starts and
+/// ends on an empty world.
+/// </summary>
+public class HomeGamesRulesTests : IDisposable
+{
+	public HomeGamesRulesTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// The maze editor's save, as MazeManager.StartSaveProcess starts it: the saver's queue ends the
+	// edit on the server (END_MAZE_EDIT), whose answer hands the maze's pieces back, ends the queue
+	// and tells a logout waiting for the save that the maze is saved.
+	[Fact]
+	public void SavingAMazeEndsItsEditOnTheServerWhoseAnswerHandsItsPiecesBack()
+	{
+		GameTestSupport.Connect();
+		GSFPlayerMaze maze = new GSFPlayerMaze();
+		maze.oid = new GSFOID(4, 40, 0, 3);
+		maze.name = "maze.interior.home";
+		maze.mazePieces = new List<GSFPlayerMazePiece>();
+		for (int i = 0; i < 2; i++)
+		{
+			GSFPlayerMazePiece piece = new GSFPlayerMazePiece();
+			piece.objectId = new GSFOID(4, 41, 0, 10 + i);
+			piece.ordinal = (short)i;
+			maze.mazePieces.Add(piece);
+		}
+		List<GSFPlayerMazePiece> saved = null;
+		bool savedForLogout = false;
+		CallbackDelegate<List<GSFPlayerMazePiece>> onSaved = pieces => saved = pieces;
+		CallbackDelegate<bool> onLogout = done => savedForLogout = done;
+		NotificationService<List<GSFPlayerMazePiece>>.AddListener("SaveMazeItemEvent", onSaved);
+		NotificationService<bool>.AddListener("MazeSavedBeforeLogout", onLogout);
+		// The load queue steps on the updater's frame events.
+		new GameObject("_Config").AddComponent<AWSUpdater>();
+		MazeSaver saver = new MazeSaver(maze, null, null, false);
+		try
+		{
+			saver.StartLoadQueue();
+			Assert.Equal(0, saver.progress);
+			Assert.True(GameTestSupport.RunUntil(() => saver.progress == 100));
+		}
+		finally
+		{
+			NotificationService<List<GSFPlayerMazePiece>>.RemoveListener("SaveMazeItemEvent", onSaved);
+			NotificationService<bool>.RemoveListener("MazeSavedBeforeLogout", onLogout);
+		}
+		Assert.Equal(new[] { new GSFOID(4, 41, 0, 10), new GSFOID(4, 41, 0, 11) }, saved.ConvertAll(p => p.objectId).ToArray());
+		Assert.Equal(new short[] { 0, 1 }, saved.ConvertAll(p => p.ordinal).ToArray());
+		Assert.True(savedForLogout);
+	}
+
+	// Buildings: the loader puts the stage model in its container.
+	[Fact]
+	public void BuildingLoaderPutsTheStageModelInItsContainer()
+	{
+		BuildingManager.Instance.Reset();
+		BuildingManager.Building building = new BuildingManager.Building();
+		GSFAsset stage = new GSFAsset();
+		stage.resName = "hut_stage1.unity3d";
+		building.completionAssets[0] = stage;
+		building.buildingContainer = new GameObject("Building_7");
+		bool loaded = false;
+		CallbackDelegate<bool> onLoaded = delegate(bool done) { loaded = done; };
+		NotificationService<bool>.AddListener("BuildingsLoaded", onLoaded);
+		GameObject model = new GameObject("HutModel");
+		building.buildingContainer.AddComponent<BuildingLoader>().LoadBuilding(building, "hut_stage1.unity3d", model);
+
+		Assert.True(GameTestSupport.RunUntil(() => loaded, 20));
+		NotificationService<bool>.RemoveListener("BuildingsLoaded", onLoaded);
+		// A copy of the model, renamed after its container, sits under it; the loader is gone.
+		Assert.NotSame(model, building.buildingModel);
+		Assert.Equal("Sub_Building_7", building.buildingModel.name);
+		Assert.Same(building.buildingContainer.transform, building.buildingModel.transform.parent);
+		Assert.Null(building.buildingContainer.GetComponent<BuildingLoader>());
+	}
+}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -292,5 +293,238 @@ public class HostSettingsTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && WorldBoot.InWorld(), 3000));
 		Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.music);
 		Assert.False(ResolutionManager.Instance.playerNames);
+	}
+}
+
+/// <summary>
+/// The rules the start rests on, each through its own class on the engine stand-in, with the
+/// stand-in server answering where one calls a service: the configuration file and the version
+/// check, the cameras' registry, the sound's channels, and the web page's focus and analytics.
+/// Each test starts and ends on an empty world.
+/// </summary>
+public class HostBootRulesTests : IDisposable
+{
+	public HostBootRulesTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// The start's configuration file sets the server and the options, then wakes the managers.
+	[Fact]
+	public void ConfigurationFileSetsTheServerAndOptionsThenWakesTheManagers()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "config-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, "ServerConfig.xml"),
+			"<ServerConfig ServerIP=\"127.0.0.1;127.0.0.2\" ServerPort=\"9100\" ClientLocalVersion=\"7\" EventsFlag=\"3\" MaxDownloads=\"1\" MaxCallbacks=\"2\" LogDays=\"0\" Version=\"2.7\" StatusFlag=\"10.20\" />");
+		string cwd = Directory.GetCurrentDirectory();
+		string ip = GameSettings.serverIP;
+		int port = GameSettings.serverPort, version = GameSettings.clientLocalVersion, downloads = GameSettings.maxDownloads;
+		int paid = GameSettings.maxPaidFriends, free = GameSettings.maxFreeFriends;
+		try
+		{
+			Directory.SetCurrentDirectory(dir);
+			GameObject config = new GameObject("_Config");
+			config.SetActive(false);
+			// Built inactive, as a scene is: Awake runs once configGO is set.
+			GameObject reader = new GameObject("GetConfigurationFile");
+			reader.SetActive(false);
+			reader.AddComponent<GetConfigurationFile>().configGO = config;
+			reader.SetActive(true);
+
+			Assert.True(config.activeSelf);
+			Assert.Equal("127.0.0.1", GameSettings.serverIP);
+			Assert.Equal(9100, GameSettings.GetServerPortFromURL());
+			Assert.Equal(7, GameSettings.clientLocalVersion);
+			Assert.Equal(3u, GameSettings.eventsFlag);
+			Assert.Equal(downloads, GameSettings.maxDownloads);	// fewer than 2 keeps the old count
+			Assert.Equal(2, GameSettings.maxCallbacks);
+			Assert.True(GameSettings.skipIntro);				// options code 27: bit 2
+			Assert.False(GameSettings.debuggingEnabled);
+			Assert.Equal(10, GameSettings.maxPaidFriends);
+			Assert.Equal(20, GameSettings.maxFreeFriends);
+		}
+		finally
+		{
+			Directory.SetCurrentDirectory(cwd);
+			GameSettings.serverIP = ip;
+			GameSettings.serverPort = port;
+			GameSettings.clientLocalVersion = version;
+			GameSettings.skipIntro = false;
+			GameSettings.maxPaidFriends = paid;
+			GameSettings.maxFreeFriends = free;
+			Directory.Delete(dir, true);
+		}
+	}
+
+	// The start's version gate: the version check's answer.
+	[Fact]
+	public void NewerServerVersionMarkedTrueForcesTheClientUpdate()
+	{
+		int local = GameSettings.clientLocalVersion;
+		GameSettings.clientLocalVersion = 1;
+		try
+		{
+			GameTestSupport.WithServerAnswering("GET_CLIENT_VERSION_INFO", "{ \"clientVersionInfo\": \"2.true\" }", () =>
+			{
+				AkamaiServerCheck check = new GameObject("_Config").AddComponent<AkamaiServerCheck>();
+				check.enabled = false;	// only the version check: no status page, no dialogs
+				typeof(AkamaiServerCheck).GetMethod("CheckClientVersion", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(check, null);
+				Assert.True(GameTestSupport.RunUntil(() => GameSettings.needsUpdate != UpdateType.None && ClientManager.Instance.session == null));
+			});
+			Assert.Equal(2, GameSettings.serverVersion);
+			Assert.Equal(UpdateType.ForceUpdate, GameSettings.needsUpdate);
+		}
+		finally
+		{
+			GameSettings.clientLocalVersion = local;
+			GameSettings.serverVersion = 0;
+			GameSettings.needsUpdate = UpdateType.None;
+		}
+	}
+
+	// The cameras: the registry keeps one camera, and its scene's light, on.
+	[Fact]
+	public void CameraRegistryKeepsOneCameraAndItsSceneLightOn()
+	{
+		CameraManager cameras = CameraManager.Instance;
+		cameras.CleanUp();
+		Camera zone = Scene("Zone", out Light zoneLight);
+		Camera map = Scene("Map", out Light mapLight);
+		try
+		{
+			Assert.True(cameras.RegisterCamera("zone", zone));
+			Assert.True(cameras.RegisterCamera("map", map));
+			Assert.False(cameras.RegisterCamera("map", zone));
+			Assert.True(zone.enabled);
+			Assert.False(map.enabled);
+			Assert.False(mapLight.enabled);
+
+			cameras.ActivateCamera("zone");
+			Assert.True(zoneLight.enabled);
+			cameras.ActivateCamera("map");
+			Assert.False(zone.enabled);
+			Assert.False(zoneLight.enabled);
+			Assert.True(map.enabled);
+			Assert.True(mapLight.enabled);
+			Assert.Same(map, cameras.activeCamera);
+			Assert.Same(map, Mouse.Instance.projectionCam);
+
+			cameras.UnregisterCamera("map");
+			Assert.Null(Mouse.Instance.projectionCam);
+			Assert.False(cameras.cameraDict.ContainsKey("map"));
+		}
+		finally
+		{
+			cameras.CleanUp();
+		}
+	}
+
+	private static Camera Scene(string name, out Light light)
+	{
+		GameObject root = new GameObject(name);
+		light = new GameObject(name + " Light").AddComponent<Light>();
+		light.transform.parent = root.transform;
+		GameObject cam = new GameObject(name + " Camera");
+		cam.transform.parent = root.transform;
+		return cam.AddComponent<Camera>();
+	}
+
+	// Audio and music: the loaded options set each audio source by its channel, and mute silences them.
+	[Fact]
+	public void LoadedOptionsSetEachAudioSourceByItsChannelAndMuteSilencesThem()
+	{
+		AudioSource music = NewSource("Theme", "BGM_town");
+		AudioSource dialog = NewSource("Guide", "DIAG_hello");
+		AudioSource sound = NewSource("Door", "SFX_creak");
+		music.spatialBlend = 1f;
+		SoundManager sm = SoundManager.Instance;
+		float[] saved = { sm.soundVolume, sm.musicVolume, sm.dialogsVolume, sm.volumeFactor };
+		OptionsLoader.Options savedOptions = OptionsLoader.Instance.options;
+		try
+		{
+			OptionsLoader.Instance.options = new OptionsLoader.Options();
+			OptionsLoader.Options.GameOptions game = OptionsLoader.Instance.options.AllGameOptions;
+			game.sfx = 40;
+			game.music = 80;
+			game.dialogue = -1;
+			sm.volumeFactor = 0.5f;
+
+			sm.onOptionsLoaded();
+			Assert.Equal(0.4f, sound.volume, 3);
+			Assert.Equal(0.4f, music.volume, 3);
+			Assert.Equal(0f, music.spatialBlend);
+			Assert.Equal(0f, dialog.volume);
+			Assert.Equal(0.4f, sm.GetVolumeFromTheClipName("BGM_forest"), 3);
+
+			SoundManager.IsMuted = true;
+			sm.ApplyAudioSettings(false);
+			Assert.Equal(0f, sound.volume);
+			Assert.Equal(0f, music.volume);
+		}
+		finally
+		{
+			SoundManager.IsMuted = false;
+			sm.soundVolume = saved[0];
+			sm.musicVolume = saved[1];
+			sm.dialogsVolume = saved[2];
+			sm.volumeFactor = saved[3];
+			OptionsLoader.Instance.options = savedOptions;
+		}
+	}
+
+	private static AudioSource NewSource(string name, string clip)
+	{
+		AudioSource source = new GameObject(name).AddComponent<AudioSource>();
+		source.clip = new AudioClip();
+		source.clip.name = clip;
+		source.volume = 0.9f;
+		return source;
+	}
+
+	// The web page: its blur reaches the focus listeners, and an analytics code goes out once until
+	// the codes are cleared.
+	[Fact]
+	public void PageBlurReachesFocusListenersAndAnalyticsCodesGoOutOnceUntilCleared()
+	{
+		// The page tells the game of focus changes through _Config (its Start takes the focus).
+		Config config = new GameObject("_Config").AddComponent<Config>();
+		List<string> seen = new List<string>();
+		object id = BrowserWindow.Instance.AddOnFocus((focus, param, handle) => seen.Add(param + ":" + focus), "map");
+		Input.SetMousePosition(new Vector3(300f, 200f, 0f));
+		PlayerLoop.Frame();
+		config.SendMessage("OnBlur");
+		Assert.False(BrowserWindow.Instance.hasFocus);
+		Assert.True(BrowserWindow.Instance.RemoveOnFocus(id));
+		config.SendMessage("OnFocus");
+		Assert.Equal(new[] { "map:True", "map:False" }, seen);
+		Assert.False(BrowserWindow.Instance.RemoveOnFocus(id));
+
+		Analytics.Tracker saved = Analytics.gua;
+		Analytics.gua = new Analytics.Tracker();
+		try
+		{
+			BIManager.Instance.Clear();
+			BIManager.Instance.SendGoogleAnalyticsIfNeeded("/aw_map_open");
+			BIManager.Instance.SendGoogleAnalyticsIfNeeded("/aw_map_open");
+			BIManager.Instance.Clear();
+			BIManager.Instance.SendGoogleAnalyticsIfNeeded("/aw_map_open");
+			Assert.Equal(new[] { "screen /aw_map_open", "screen /aw_map_open" }, Analytics.gua.hits);
+
+			// An exception hit names the context, the message and the last file of the trace.
+			try { throw new InvalidOperationException("boom"); }
+			catch (Exception e) { BIManager.Instance.SendExceptionGoogleAnalytics("Map", e, true); }
+			Assert.Matches("^exception Map/boom/HostBootTests.cs:line [0-9]+ True$", Analytics.gua.hits[2]);
+		}
+		finally
+		{
+			Analytics.gua = saved;
+			BIManager.Instance.Clear();
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static HudClicks;
@@ -375,5 +376,169 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && WorldBoot.InWorld(), 3000));
 		Assert.True(WorldBoot.RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600));
 		HudClicks.Click("Red Button", () => USHUDInterface.IsVisible);
+	}
+}
+
+/// <summary>
+/// The rules the HUD's screens rest on, each through its own manager on the engine stand-in, with
+/// the stand-in server answering: the chat's channels, a silence from the moderation's actions,
+/// the achievements' points and the journal's play time. Each test starts and ends on an empty
+/// world.
+/// </summary>
+public class HudServicesTests : IDisposable
+{
+	public HudServicesTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Chat: the channel types come from the server once and start the chat's listener.
+	[Fact]
+	public void ChatChannelTypesComeFromTheServerOnceAndStartTheChatListener()
+	{
+		GameTestSupport.Connect();
+		List<GSFChatChannelType> types = GameTestSupport.Await<List<GSFChatChannelType>>("ChatChannelEvent", () => ChatManager.Instance.GetChatChannelTypes());
+		Assert.Contains(types, t => t.v == GSFChatChannelType.GSFValue.LOCAL && t.oid == new GSFOID(4, 40, 0, 1));
+		Assert.Contains(types, t => t.v == GSFChatChannelType.GSFValue.PRIVATE);
+
+		// Asked again, the cached list is handed out at once, with no call to the server
+		List<GSFChatChannelType> again = null;
+		CallbackDelegate<List<GSFChatChannelType>> listener = value => again = value;
+		NotificationService<List<GSFChatChannelType>>.AddListener("ChatChannelEvent", listener);
+		ChatManager.Instance.GetChatChannelTypes();
+		NotificationService<List<GSFChatChannelType>>.RemoveListener("ChatChannelEvent", listener);
+		Assert.Same(types, again);
+	}
+
+	// Moderation: a silence from the server's action list mutes the chat until it expires.
+	[Fact]
+	public void SilenceFromTheServersActionListMutesChatUntilItExpires()
+	{
+		GameTestSupport.Connect();
+		new GameObject("_Config").AddComponent<MessageDialogManager>();
+		GSFOID silence = new GSFOID(4, 91, 0, 3);
+		CrispManager.Instance.GetCrispActions();
+		Assert.True(GameTestSupport.RunUntil(() => CrispManager.Instance.GetActionById(silence) != null));
+		Assert.Equal(3, CrispManager.Instance.GetActionById(silence).code);
+
+		DateTime now = DateTime.UtcNow;
+		GSFCrispDataTO data = new GSFCrispDataTO();
+		data.crispActionID = silence;
+		data.crispExpiryDate = now.AddHours(1);
+		try
+		{
+			CrispManager.Instance.HandleCrispAction(data, now);
+			Assert.False(ChatManager.Instance.enabled);
+			data.crispConfirmed = true;
+			CrispManager.Instance.HandleCrispAction(data, now.AddHours(2));
+			Assert.True(ChatManager.Instance.enabled);
+		}
+		finally
+		{
+			ChatManager.Instance.enabled = true;
+		}
+	}
+
+	private static string Mission(string playerQuest, string state, string quest, string subcategory, int points, string json)
+	{
+		string award = "{ \"properties\": { \"GameEventableTemplates\": \"APoints\", \"Count\": \"" + points + "\" } }";
+		string rule = "{ \"components\": [ \"Activity\", \"Achievement\", \"Explorer\", \"" + subcategory + "\" ], \"childrenGroup\": { \"Maps\": [ { \"childrenGroup\": { \"AwardSets\": [ { \"childrenGroup\": { \"Awards\": [ " + award + " ] } } ] } } ] } }";
+		string assets = json == null ? "{}" : "{ \"Treenode\": [ { \"cdnId\": \"" + json + "\" } ] }";
+		return "{ \"oid\": \"" + playerQuest + "\", \"questStateName\": \"" + state + "\", \"completedDate\": \"2026-01-02T00:00:00Z\", \"quest\": { \"oid\": \"" + quest + "\", \"assetMap\": " + assets + ", \"ruleProperty\": " + rule + " } }";
+	}
+
+	private static object Achievements()
+	{
+		return typeof(ClientManager).Assembly.GetType("AchievementsNotificationManager").GetField("Instance").GetValue(null);
+	}
+
+	private static object Call(object target, string method, object[] args = null)
+	{
+		return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(target, args);
+	}
+
+	private static object Member(object target, string name)
+	{
+		System.Reflection.PropertyInfo property = target.GetType().GetProperty(name);
+		return property != null ? property.GetValue(target) : target.GetType().GetField(name).GetValue(target);
+	}
+
+	// Achievements: those of the player's missions count the earned points of the closed ones.
+	[Fact]
+	public void AchievementsFromThePlayersMissionsCountTheEarnedPointsOfTheClosedOnes()
+	{
+		string dir = GameTestSupport.TempFiles("explorer.txt", "mission_title = \"Explorer\"\nAward_Text = \"Well\\\\ndone\"\n");
+		string deliveryURL = GameSettings.assetDeliveryURL;
+		GameSettings.assetDeliveryURL = "file://" + dir + "/";
+		string missions = "{ \"playerMissions\": [ " + Mission("4,71,0,5", "CLOSED", "4,70,0,5", "Zones", 10, "explorer.txt") + ", " +
+			Mission("4,71,0,6", "STARTED", "4,70,0,6", "Shops", 20, null) + " ] }";
+		GSFOID explorer = new GSFOID(4, 70, 0, 5);
+		try
+		{
+			GameTestSupport.WithServerAnswering("GET_PLAYER_MISSIONS", missions, () =>
+			{
+				// The manager is internal to the game: reached through reflection, as its journal tab reaches it
+				Call(Achievements(), "Start");
+				System.Collections.IDictionary achievements = (System.Collections.IDictionary)Member(Achievements(), "achievements");
+				Assert.True(GameTestSupport.RunUntil(() => achievements.Contains(explorer) && (string)Member(achievements[explorer], "titleText") == "Explorer"));
+				object earned = achievements[explorer];
+				Assert.True((bool)Member(earned, "completed"));
+				Assert.Equal("Explorer", Member(earned, "categoryName"));
+				Assert.Equal("Well\ndone", Member(earned, "awardText"));
+				Assert.Equal(new DateTime(2026, 1, 2), ((DateTime)Member(earned, "mDateEarned")).ToUniversalTime().Date);
+				Assert.False((bool)Member(achievements[new GSFOID(4, 70, 0, 6)], "completed"));
+
+				object[] score = new object[2];
+				Call(Achievements(), "GetCompletedAchievementsScore", score);
+				Assert.Equal(10, score[0]);
+				Assert.Equal(30, score[1]);
+			});
+		}
+		finally
+		{
+			Call(Achievements(), "Stop");
+			GameSettings.assetDeliveryURL = deliveryURL;
+			System.IO.Directory.Delete(dir, true);
+		}
+	}
+
+	// The journal: its play time counts each heartbeat after the first for the active avatar.
+	[Fact]
+	public void JournalPlayTimeCountsEachHeartbeatAfterTheFirstForTheActiveAvatar()
+	{
+		GameTestSupport.Connect();
+		GSFPlayer before = ClientManager.Instance.player;
+		float frame = PlayerLoop.FrameDelta;
+		bool beating = HeartBeat.Instance.active;
+		GSFPlayer player = new GSFPlayer();
+		player.activePlayerAvatar = new GSFPlayerAvatar();
+		player.activePlayerAvatar.oid = new GSFOID(4, 11, 0, 1);
+		ClientManager.Instance.player = player;
+		JournalCurrentSessionTimeManager playTime = new JournalCurrentSessionTimeManager();
+		int beats = 0;
+		CallbackDelegate<GSFHeartbeatSvc.GSFResponse> count = response => beats++;
+		HeartBeat.Instance.Subscribe(count);
+		PlayerLoop.FrameDelta = GameConfig.Instance.heartbeatFrequency / 4f;	// a beat every few frames
+		HeartBeat.Instance.active = true;
+		try
+		{
+			// The heartbeat goes out as AWSUpdater sends it each frame; the server answers it
+			Assert.True(GameTestSupport.RunUntil(() => { HeartBeat.Instance.Update(); return beats >= 3; }));
+			Assert.Equal(TimeSpan.FromSeconds((beats - 1) * (int)GameConfig.Instance.heartbeatFrequency), playTime.GetAvatarSessionPlayingTime(player.activePlayerAvatar.oid));
+			Assert.Equal(TimeSpan.Zero, playTime.GetAvatarSessionPlayingTime(new GSFOID(4, 11, 0, 2)));
+		}
+		finally
+		{
+			HeartBeat.Instance.active = beating;
+			HeartBeat.Instance.UnSubscribe(count);
+			playTime.CleanUp();
+			PlayerLoop.FrameDelta = frame;
+			ClientManager.Instance.player = before;
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -271,5 +272,244 @@ public class ItemsShopsRecycleTests : IClassFixture<WorldBoot>
 			Assert.False(USRecycleItem.IsInRecycleMode);
 		}
 		Assert.Equal(new List<string>() { "Fishing Rod" }, ItemsShopsTests.Docked());
+	}
+}
+
+/// <summary>
+/// The rules items and shops rest on, each through its own manager on the engine stand-in, with
+/// the stand-in server answering where one calls a service: outfits, a snack's ability, an NPC
+/// store's order, the home shop's items, a locked item's reason, received gifts and a trade's
+/// items. Each test starts and ends on an empty world.
+/// </summary>
+public class ItemsShopsServicesTests : IDisposable
+{
+	public ItemsShopsServicesTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Dress-up, avatar and outfits: the outfits come from the server, and equipping tells each item at once.
+	[Fact]
+	public void OutfitsComeFromTheServerAndEquippingTellsEachItemAtOnce()
+	{
+		GameTestSupport.Connect();
+		GSFOID avatar = new GSFOID(4, 11, 0, 1);
+		List<GSFPlayerAvatarOutfit> outfits = GameTestSupport.Await<List<GSFPlayerAvatarOutfit>>("OutfitsEvent", () => OutfitsManager.Instance.GetOutfits(avatar, new GSFOID(4, 1, 1, 1), true));
+		GSFPlayerAvatarOutfit outfit = Assert.Single(outfits);
+		Assert.Equal(avatar, outfit.playerAvatarId);
+		Assert.Equal((short)1, outfit.outfitNo);
+
+		GSFOID hat = new GSFOID(4, 7, 0, 5), scarf = new GSFOID(4, 7, 0, 6);
+		List<string> equipped = new List<string>();
+		CallbackDelegate<bool> onHat = on => equipped.Add("hat " + on), onScarf = on => equipped.Add("scarf " + on);
+		NotificationService<bool>.AddListener("Equip" + hat, onHat);
+		NotificationService<bool>.AddListener("Equip" + scarf, onScarf);
+		try
+		{
+			GameTestSupport.Await<GSFAddOutfitItemsSvc.GSFResponse>("AddOutfitItemsEvent", () => OutfitsManager.Instance.AddOutfitItems(outfit.oid, new List<GSFOID> { hat, scarf }, new List<GSFOID> { new GSFOID(4, 30, 0, 1), new GSFOID(4, 30, 0, 2) }));
+			GameTestSupport.Await<GSFRemoveOutfitItemsSvc.GSFResponse>("RemoveOutfitItemsEvent", () => OutfitsManager.Instance.RemoveOutfitItems(outfit.oid, new List<GSFOID> { scarf }));
+		}
+		finally
+		{
+			NotificationService<bool>.RemoveListener("Equip" + hat, onHat);
+			NotificationService<bool>.RemoveListener("Equip" + scarf, onScarf);
+		}
+		Assert.Equal(new[] { "hat True", "scarf True", "scarf False" }, equipped);
+	}
+
+	// Consumables and abilities: an ability snack reads its properties and speeds up the player.
+	[Fact]
+	public void AbilitySnackReadsItsPropertiesAndSpeedsUpThePlayer()
+	{
+		string dir = GameTestSupport.TempFiles("rocket.txt", "Property = \"RunSpeed:2.5\"\nProperty = \"JumpConstant:1\"\nProperty = \"Colour:red\"\n");
+		string deliveryURL = GameSettings.assetDeliveryURL;
+		GameSettings.assetDeliveryURL = "file://" + dir + "/";
+		try
+		{
+			GameObject player = new GameObject("Player");
+			player.AddComponent<Rigidbody>();
+			PlayerController controller = player.AddComponent<PlayerController>();
+			float runSpeed = controller.runSpeed, jump = controller.jumpForceConstant;
+
+			GSFAsset text = new GSFAsset();
+			text.cdnId = "rocket.txt";
+			GSFPlayerItem snack = new GSFPlayerItem();
+			snack.item = new GSFItem();
+			snack.item.assetMap = new Dictionary<string, List<GSFAsset>> { { "Text", new List<GSFAsset> { text } } };
+			ConsumableItemsManager.Instance.ApplyAbilityToPlayer(snack);
+
+			Assert.True(GameTestSupport.RunUntil(() => ConsumableItemsManager.Instance.activePlayerState != null));
+			Assert.Equal(2.5f, ConsumableItemsManager.Instance.activePlayerState.runSpeed);
+			Assert.Null(ConsumableItemsManager.Instance.activePlayerState.playerMass);
+			Assert.Equal(runSpeed + 2.5f, controller.runSpeed);
+			Assert.Equal(jump + 1f, controller.jumpForceConstant);
+		}
+		finally
+		{
+			GameSettings.assetDeliveryURL = deliveryURL;
+			ConsumableItemsManager.Instance.CleanUp();
+			System.IO.Directory.Delete(dir, true);
+		}
+	}
+
+	// NPC stores: the store sorts by lock level and reloads when the relationship level moves.
+	[Fact]
+	public void NpcStoreSortsByLockLevelAndReloadsWhenTheRelationshipLevelMoves()
+	{
+		GameTestSupport.Connect();
+		GSFOID npc = new GSFOID(4, 30, 0, 77);
+		USNPCStoreManager.Instance.currentNPC = npc;
+		NPCManager.Instance.listRelationships[npc] = new NPCManager.NPCRelationship() { level = 2 };
+		NPCStoreSVCS store = new NPCStoreSVCS();
+		store.currentNPCStoreID = new GSFOID(4, 69, 0, 5);
+
+		List<GetProductItemsResponse> answers = new List<GetProductItemsResponse>();
+		store.GetProductItems(null, ShopEnums.ItemSorting.ByLockLevel, r => answers.Add(r));
+		Assert.True(GameTestSupport.RunUntil(() => answers.Count == 1));
+		Assert.Empty(answers[0].shopProducts);
+
+		GSFStoreItem high = StoreItem(new GSFOID(4, 70, 0, 11), 10, null);
+		high.locked = true;
+		high.ruleProperty = Rules(Rule("Npc.Level", 5, 2, false));
+		GSFStoreItem low = StoreItem(new GSFOID(4, 70, 0, 12), 30, 0);
+		low.locked = true;
+		low.ruleProperty = Rules(Rule("Npc.Level", 3, 2, false));
+		GSFStoreItem open = StoreItem(new GSFOID(4, 70, 0, 13), 50, 40);
+		GameTestSupport.Handle(store, "ListStoreInventoryResponseHandler", new GSFGetAllStoreItemsSvc.GSFResponse() { storeItems = new List<GSFStoreItem>() { high, low, open } }, null);
+		Assert.Equal(new GSFOID[] { open.oid, low.oid, high.oid }, answers[1].shopProducts.ConvertAll(p => p.ProductId).ToArray());
+		Assert.Equal(new long[] { 40, 30, 10 }, answers[1].shopProducts.ConvertAll(p => p.Price).ToArray());
+
+		// Same relationship level: the cached list comes back at once; a new level asks the server again.
+		store.GetProductItems(null, ShopEnums.ItemSorting.ByLowerPrice, r => answers.Add(r));
+		Assert.Equal(3, answers.Count);
+		Assert.Equal(high.oid, answers[2].shopProducts[0].ProductId);
+		NPCManager.Instance.listRelationships[npc].level = 3;
+		store.GetProductItems(null, ShopEnums.ItemSorting.ByLowerPrice, r => answers.Add(r));
+		Assert.True(GameTestSupport.RunUntil(() => answers.Count == 4));
+		Assert.Empty(answers[3].shopProducts);
+		NPCManager.Instance.listRelationships.Remove(npc);
+		USNPCStoreManager.Instance.currentNPC = null;
+	}
+
+	// The home shop lists the items of the store found for its NPC.
+	[Fact]
+	public void HomeShopListsTheItemsOfTheStoreFoundForItsNpc()
+	{
+		GameTestSupport.Connect();
+		// Sandy, whose store the server lists (LIST_STORES), with her cake and lantern.
+		HomeShopManager.Instance.currentNPC = new GSFOID(4, 13, 0, 7);
+		List<ShopProductItem> items = null;
+		try
+		{
+			new HomeShopServicesManager().GetShopItems(l => items = l);
+			Assert.True(GameTestSupport.RunUntil(() => items != null));
+		}
+		finally
+		{
+			HomeShopManager.Instance.currentNPC = null;
+		}
+		Assert.Equal(new GSFOID[] { new GSFOID(4, 73, 0, 20), new GSFOID(4, 73, 0, 21) }, items.ConvertAll(p => p.ProductId).ToArray());
+		Assert.Equal(new long[] { 15, 35 }, items.ConvertAll(p => p.Price).ToArray());
+	}
+
+	// Tasks and quests: the reason a locked item gives lists the unmet rules of each unmet rule set.
+	[Fact]
+	public void LockReasonListsTheUnmetRulesOfEachUnmetRuleSet()
+	{
+		GSFRuleProperty unmet = Node("Rules", new List<GSFRuleProperty>() { Rule("Player.Level", 5, 2, false), Rule("Player.Tier@Server:User", 3, 2, false) });
+		GSFRuleProperty met = Node("Rules", new List<GSFRuleProperty>() { Rule("Player.Purchase", 1, 1, true) });
+		GSFRuleProperty rules = Node("ChildRules", new List<GSFRuleProperty>() { Node("RuleSets", new List<GSFRuleProperty>() { unmet, met }) });
+		Localization text = Localization.Instance;
+		string level = string.Format(text.Get("LOC_RequiredLevel"), 5);
+		string tier = string.Format(text.Get("Tier {0}"), 3);
+		string purchase = string.Format(text.Get("Purchase {0}"), 1);
+
+		Assert.Equal(level + text.Get(" and ") + tier, LockRulesParser.Instance.GetLockReasonDescription(rules));
+		Dictionary<string, LockRulesParser.Counts> counts = new Dictionary<string, LockRulesParser.Counts>();
+		Assert.Equal(level + text.Get(" and ") + tier + text.Get(" or ") + purchase, LockRulesParser.Instance.GetLockReasonDescription(rules, true, counts));
+		Assert.Equal(new int[] { 3, 2 }, new int[] { counts["Tier"].required, counts["Tier"].current });
+		Assert.Equal(">=", counts["Purchase"].comparator);
+	}
+
+	// Gifting: the received gifts split into the system's and the players' piles.
+	[Fact]
+	public void ReceivedGiftsSplitIntoSystemAndPlayerPiles()
+	{
+		GameTestSupport.Connect();
+		List<GSFPlayerGift> playerGifts = null;
+		CallbackDelegate<List<GSFPlayerGift>> onGifts = delegate(List<GSFPlayerGift> gifts) { playerGifts = gifts; };
+		NotificationService<List<GSFPlayerGift>>.AddListener("GetPlayerReceivedGiftsEvent", onGifts);
+		GiftingSvcManager.Instance.GetPlayerReceivedGifts(GSFPlayerGiftAction.UNOPENED, null);
+
+		Assert.True(GameTestSupport.RunUntil(() => playerGifts != null));
+		NotificationService<List<GSFPlayerGift>>.RemoveListener("GetPlayerReceivedGiftsEvent", onGifts);
+		// The gift an NPC gave goes to the system pile; the one a player gave to the player pile.
+		Assert.Equal(new GSFOID(4, 64, 0, 1), playerGifts[0].oid);
+		Assert.Equal(1, GiftingSvcManager.Instance.numPlayerReceivedGifts);
+		Assert.Equal(1, GiftingSvcManager.Instance.numSystemReceivedGifts);
+	}
+
+	// Trading: the partner's item is fetched and cached in the trade's quest.
+	[Fact]
+	public void TradingFetchesAndCachesThePartnersItemInTheTradeQuest()
+	{
+		GameTestSupport.Connect();
+		ClientLFGManager lfg = new ClientLFGManager();
+		GSFQuest quest = null;
+		// The trading post's quest, then a player quest of it for the two traders.
+		lfg.GetLFGContext(null, "Location.Trading.TradingPost", delegate(GSFQuest q, GSFOID id) { quest = q; });
+		Assert.True(GameTestSupport.RunUntil(() => quest != null));
+		Assert.Equal(new GSFOID(4, 53, 0, 9), lfg.playerQuestId);
+
+		TradingServicesManager trading = new TradingServicesManager();
+		trading.Initialize(lfg);
+		GSFSynchronizableObject fetched = null;
+		GSFOID item = new GSFOID(4, 55, 0, 300);
+		trading.GetItem(item, delegate(GSFSynchronizableObject o, object data) { fetched = o; }, null);
+		Assert.True(GameTestSupport.RunUntil(() => fetched != null));
+		Assert.Equal(item, fetched.instanceID);
+		Assert.Same(fetched, trading.GetCachedItem(item));
+		Assert.Null(trading.GetCachedItem(new GSFOID(4, 55, 0, 301)));
+	}
+
+	private static GSFStoreItem StoreItem(GSFOID id, long price, long? salePrice)
+	{
+		GSFStoreItem item = new GSFStoreItem();
+		item.oid = id;
+		item.price = price;
+		item.salePrice = salePrice;
+		item.currencyID = new GSFOID(4, 89, 0, 1);
+		item.item = new GSFItem();
+		item.item.assetMap = new Dictionary<string, List<GSFAsset>>();
+		return item;
+	}
+
+	/// <summary>Lock rules in the shape LockRulesParser walks: ChildRules, RuleSets, Rules.</summary>
+	private static GSFRuleProperty Rules(params GSFRuleProperty[] rules)
+	{
+		GSFRuleProperty set = Node("Rules", new List<GSFRuleProperty>(rules));
+		GSFRuleProperty child = Node("RuleSets", new List<GSFRuleProperty>() { set });
+		return Node("ChildRules", new List<GSFRuleProperty>() { child });
+	}
+
+	private static GSFRuleProperty Node(string group, List<GSFRuleProperty> children)
+	{
+		GSFRuleProperty node = new GSFRuleProperty();
+		node.properties = new Dictionary<string, string>();
+		node.childrenGroup = new Dictionary<string, List<GSFRuleProperty>>() { { group, children } };
+		return node;
+	}
+
+	private static GSFRuleProperty Rule(string expression, int count, int current, bool satisfied)
+	{
+		GSFRuleProperty rule = new GSFRuleProperty();
+		rule.childrenGroup = new Dictionary<string, List<GSFRuleProperty>>();
+		rule.properties = new Dictionary<string, string>() { { "Expression", expression }, { "Count", count.ToString() }, { "CurrentCount", current.ToString() }, { "Satisfied", satisfied.ToString() }, { "Operator", ">=" } };
+		return rule;
 	}
 }

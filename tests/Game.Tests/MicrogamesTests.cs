@@ -489,3 +489,49 @@ public class MicrogamesTests : IDisposable
 		WorldBoot.RunUntil(() => false, 10);
 	}
 }
+
+/// <summary>
+/// The item delivery game, which no shipped task holds, through the starter a task's item makes
+/// for it (TaskActionItem.CreateMicrogame) on the engine stand-in; the test starts and ends on an
+/// empty world.
+/// </summary>
+public class MicrogamesRulesTests : IDisposable
+{
+	public MicrogamesRulesTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Item delivery: the game is won when the item reaches the receiver, which starts its trigger.
+	[Fact]
+	public void ItemDeliveryIsWonWhenTheItemReachesTheReceiverAndStartsItsTrigger()
+	{
+		ItemDeliveryGameConfiguration config = new ItemDeliveryGameConfiguration();
+		config.Serialize(TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Config\n{\nTrigger_Script = OpenGate\nHit_Event = GateHit\n}\n")));
+		MicroGameStarter<ItemDeliveryGame> starter = new MicroGameStarter<ItemDeliveryGame>();
+		starter.Initialize(config);
+		IMicrogameResult result = null;
+		starter.Start(r => result = r);
+		bool hit = false;
+		CallbackDelegate<bool> onHit = b => hit = true;
+		NotificationService<bool>.AddListener("GateHit", onHit);
+
+		GameObject receiver = new GameObject("receiver");
+		LDSimpleTrigger other = receiver.AddComponent<LDSimpleTrigger>();
+		other.scriptName = "Other";
+		LDSimpleTrigger gate = receiver.AddComponent<LDSimpleTrigger>();
+		gate.scriptName = "OpenGate";
+		NotificationService<GameObject>.Notify(ItemDeliveryGame.DeliveryNotification, receiver);
+		NotificationService<bool>.RemoveListener("GateHit", onHit);
+
+		Assert.True(result.HasWon);
+		Assert.True(hit);
+		PlayerLoop.Frame();
+		Assert.Null(GameObject.Find("microGame"));
+	}
+}

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -168,5 +171,320 @@ public class MiniGamesTests : IDisposable
 	private static bool TriggersStand()
 	{
 		return UnityEngine.Object.FindObjectOfType<StartMiniGameTrigger>() != null;
+	}
+}
+
+/// <summary>
+/// The rules the mini-games rest on, each through its own game's classes on the engine stand-in:
+/// the reward script's case of the last game, marbles, fishing, the prize wheel's spin, Angry
+/// Nix's tower, egg drop, the treasure hunter, the glider, throwing and ice cream. Each test
+/// starts and ends on an empty world.
+/// </summary>
+public class MiniGamesRulesTests : IDisposable
+{
+	public MiniGamesRulesTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Reward sequences: the reward script sets the case of the last game, or else the empty case.
+	[Fact]
+	public void RewardScriptSetsTheCaseOfTheLastGameOrElseTheEmptyCase()
+	{
+		RewardSequenceManager rewards = RewardSequenceManager.Instance;
+		string lastGame = rewards.lastMiniGameType;
+		string script = "Script = MiniGamesReward\n{\nSetVariable = pick\n{\nCase = BarMatchGame\n{\nResult = win\n}\nCase = \n{\nResult = other\n}\n}\n}\n";
+		try
+		{
+			rewards.rewardVariables = new Dictionary<string, string>();
+			rewards.lastMiniGameType = "BarMatchGame";
+			new RewardQueueableBase(TreeNode.FromBytes(Encoding.UTF8.GetBytes(script)));
+			Assert.Equal("win", rewards.rewardVariables["Result"]);
+
+			// The empty case is the fallback, used only when no case names the game.
+			rewards.rewardVariables = new Dictionary<string, string>();
+			rewards.lastMiniGameType = "MemoGame";
+			new RewardQueueableBase(TreeNode.FromBytes(Encoding.UTF8.GetBytes(script)));
+			Assert.Equal("other", rewards.rewardVariables["Result"]);
+		}
+		finally
+		{
+			rewards.rewardVariables = new Dictionary<string, string>();
+			rewards.lastMiniGameType = lastGame;
+		}
+	}
+
+	// Marbles: the computer shoots on its turn, then hands the round back with a new spark marble.
+	[Fact]
+	public void MarblesComputerShootsOnItsTurnThenHandsTheRoundBackWithANewSparkMarble()
+	{
+		new GameObject("MiniGameCamera");
+		new GameObject("_WalkAroundCameraTarget");
+		new GameObject("_GameSetting").AddComponent<MarblesGameSettingScript>();
+		GameObject player = new GameObject("Player1", typeof(Rigidbody), typeof(MarblesPlayerScript));
+		GameObject computer = new GameObject("Player2", typeof(Rigidbody), typeof(MarblesAIScript));
+		computer.transform.position = new Vector3(10f, 6f, 0f);
+		GameObject near = new GameObject("M0", typeof(Rigidbody), typeof(MarbleScript));
+		near.transform.position = new Vector3(8f, 6f, 0f);
+		GameObject far = new GameObject("M1", typeof(Rigidbody), typeof(MarbleScript));
+		far.transform.position = new Vector3(-12f, 6f, 0f);
+		new GameObject("Marbles").AddComponent<MarblesMainMonoBehavior>();
+		PlayerLoop.Frame();
+		MarblesGameManager game = MarblesSingleton<MarblesGameManager>.Instance;
+		MarbleManager marbles = MarblesSingleton<MarbleManager>.Instance;
+		try
+		{
+			marbles.marbleNames.AddRange(new[] { "M0", "M1" });
+			MarblesSingleton<MarblesPlayerManager>.Instance.SwitchPlayer();
+			game.gameStatus = MarblesGameManager.GameStatus.Player2Turn;
+
+			Assert.Same(near, computer.GetComponent<MarblesAIScript>().GetNearestMarble());
+			PlayerLoop.Frame();
+			PlayerLoop.Frame();
+			Assert.Equal(MarblesGameManager.GameStatus.Player2Shooting, game.gameStatus);
+			// Nothing rolls, so after the shot's 0.3 seconds the round goes back to player 1.
+			Assert.True(GameTestSupport.RunUntil(() => game.gameStatus == MarblesGameManager.GameStatus.Player1Turn, 12));
+			Assert.NotNull(player.GetComponent<MarblesArrowScript>());
+			Assert.NotNull(far.GetComponent<MarbleSparkScript>());
+		}
+		finally
+		{
+			marbles.marbleNames.Clear();
+			game.gameStatus = MarblesGameManager.GameStatus.Initial;
+		}
+	}
+
+	// Fishing: a fish jumps up, flips and comes back down through its tween's callbacks.
+	[Fact]
+	public void FishJumpsUpFlipsAndComesBackDownThroughItsTweenCallbacks()
+	{
+		float frame = PlayerLoop.FrameDelta;
+		PlayerLoop.FrameDelta = 0.05f;
+		Fish fish = new GameObject("fish").AddComponent<Fish>();
+		fish.jumpHeightRange = new Vector2(4f, 4f);
+		fish.jumpLength = 0.5f;
+
+		List<float> heights = new List<float>();
+		bool upsideDownAtTop = false;
+		for (int i = 0; i < 50; i++)
+		{
+			PlayerLoop.Frame();
+			heights.Add(fish.transform.position.y);
+			upsideDownAtTop |= fish.transform.position.y == 4f && (fish.transform.rotation * Vector3.up).y < -0.99f;
+		}
+		PlayerLoop.FrameDelta = frame;
+
+		// Waits its second, rises over the tween's frames to the top, flips there (JumpUpComplete), then
+		// comes back down (SpinComplete) to where it started.
+		int top = heights.IndexOf(4f);
+		Assert.InRange(top, 20, 35);
+		Assert.InRange(heights[top - 5], 0.5f, 3.9f);
+		Assert.True(upsideDownAtTop);
+		Assert.True(heights.IndexOf(0f, top) > top);
+	}
+
+	// The prize wheel spins several turns and stops on the slot it reports.
+	[Fact]
+	public void PrizeWheelSpinsSeveralTurnsAndStopsOnTheSlotItReports()
+	{
+		GameObject wheel = new GameObject("wheel");
+		wheel.AddComponent<WheelSpinner>();
+		PlayerLoop.Frame();
+		int slot = 0;
+		CallbackDelegate<int> onStopped = s => slot = s;
+		NotificationService<int>.AddListener("WheelStopped", onStopped);
+
+		NotificationService<WheelGameUIManager.WheelSounds>.Notify("SpinWheel", new WheelGameUIManager.WheelSounds());
+		GameTestSupport.RunUntil(() => false, 5);
+		Assert.Equal(0, slot);
+		Assert.True(GameTestSupport.RunUntil(() => slot != 0, 600));
+		NotificationService<int>.RemoveListener("WheelStopped", onStopped);
+
+		// Three turns less the slot's tenth of a turn, plus half a turn.
+		Assert.InRange(slot, 1, 10);
+		float expected = (1260f - (slot - 1) * 36f) % 360f;
+		Assert.InRange(Mathf.DeltaAngle(wheel.transform.rotation.eulerAngles.z, expected), -1f, 1f);
+	}
+
+	// Angry Nix: the tower is built from bricks on its base, with the computer's cannon aimed at the player.
+	[Fact]
+	public void AngryNixTowerIsBuiltFromBricksOnItsBaseWithTheAICannonAimedAtThePlayer()
+	{
+		GameObject brick = new GameObject("brick");
+		brick.AddComponent<Rigidbody>().mass = 2f;
+		GameObject cannon = new GameObject("cannon");
+		cannon.AddComponent<AICannonController>().enabled = false;
+		GameObject player = new GameObject("player cannon");
+		GameObject bricks = new GameObject("bricks");
+		GameObject baseObject = new GameObject("tower base");
+		baseObject.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 6f);
+		Tower tower = baseObject.AddComponent<Tower>();
+		tower.sampleBrick = brick;
+		tower.Cannon = cannon;
+		tower.FlagPrefab = new GameObject("flag");
+		tower.PlayerCannonToTarget = player;
+		tower.parentObject = bricks.transform;
+
+		PlayerLoop.Frame();
+
+		// 15 high in 0.5 bricks: 28 wall courses of 4 walls x 5 bricks, 4 platform slabs and the
+		// 20 teeth of an 11 x 11 ring.
+		Rigidbody[] built = bricks.GetComponentsInChildren<Rigidbody>();
+		Assert.Equal(28 * 4 * 5 + 4 + 20, built.Length);
+		Assert.All(built, rb => Assert.True(rb.isKinematic));
+		Assert.Equal(20, built.Count(rb => rb.mass == 1f));
+		AICannonController ai = UnityEngine.Object.FindObjectsOfType<AICannonController>().First(c => c.gameObject != cannon);
+		Assert.Same(player, ai.Player);
+	}
+
+	// Egg drop takes the task level's settings, its out of range values replaced.
+	[Fact]
+	public void EggDropTakesTheTaskLevelsSettingsWithOutOfRangeValuesReplaced()
+	{
+		GameObject miniGame = new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT);
+		EggDropGameSettingsScript settings = miniGame.AddComponent<EggDropGameSettingsScript>();
+		settings.Levels = new[]
+		{
+			new EggDropGameSettingsScript.Level { objectDropRate = 2f, decoyDropRatio = 0.9f, objectFallSpeed = 0.8f, windTimer = 3f, catchesRequired = 20, errorsAllowed = 4 },
+			new EggDropGameSettingsScript.Level { objectDropRate = 3f, decoyDropRatio = 0.3f, objectFallSpeed = 1f, windTimer = 2f, catchesRequired = 30, errorsAllowed = 3 },
+		};
+		PlayerLoop.Frame();
+
+		EggdropGameMiniGame game = new EggdropGameMiniGame();
+		game.EnterGame();
+		// No task: difficulty 1, the first level; its decoy ratio past 0.4 became the easiest 0.1.
+		Assert.Equal(0.8f, EggDropGameDifficultySettings.Instance.objectFallSpeed);
+		Assert.Equal(20, EggDropGameDifficultySettings.Instance.catchesRequired);
+		Assert.Equal(0.1f, EggDropGameDifficultySettings.Instance.decoyDropRatio);
+		game.ExitGame();
+	}
+
+	// The jump game and the treasure hunter: the treasure hunt's win stops the runner and swings
+	// the camera to the win view.
+	[Fact]
+	public void TreasureHuntWinStopsTheRunnerAndSwingsTheCameraToTheWinView()
+	{
+		GameObject player = new GameObject("Player");
+		player.AddComponent<PlayerMovement>();
+		JumpGameCamera cam = new GameObject("Camera").AddComponent<JumpGameCamera>();
+		cam.target = player.transform;
+		cam.startCameraInPosition = true;
+		JumpGameController controller = new GameObject("Level").AddComponent<JumpGameController>();
+		PlayerLoop.Frame();
+		Assert.Equal(-3.5f, cam.transform.position.z, 3);
+
+		Input.SetAxis("Horizontal", 1f);
+		Assert.True(GameTestSupport.RunUntil(() => player.transform.position.x > 0f, 3));
+		float runX = player.transform.position.x;
+
+		// The treasure hunt reuses the jump game: its win goes through JumpGameController.
+		new TreasureHunterMinigame().WinGame();
+		Assert.Equal(controller.winCameraOffset, cam.offset);
+		Assert.True(GameTestSupport.RunUntil(() => cam.transform.position.z >= -0.6f && cam.transform.position.z <= -0.4f, 60));
+		Assert.Equal(runX, player.transform.position.x);
+		Input.SetAxis("Horizontal", null);
+	}
+
+	// The glider: an upgrade's purchase pays in stars, is saved, and raises the speed and the fuel
+	// on launch.
+	[Fact]
+	public void GliderUpgradePurchasePaysInStarsIsSavedAndRaisesSpeedAndFuelOnLaunch()
+	{
+		UpgradeManager upgrades = new GameObject("Upgrade").AddComponent<UpgradeManager>();
+		GameObject game = new GameObject("GAME");
+		game.SetActive(false);
+		GameLogic logic = game.AddComponent<GameLogic>();
+		logic.glider = new GameObject("Glider").AddComponent<GliderController>();
+		logic.endScene = new GameObject("End");
+		logic.upgradeManager = upgrades;
+		logic.achievementManager = game.AddComponent<AchievementManager>();
+		logic.data = game.AddComponent<PersistentData>();
+		game.SetActive(true);
+		logic.data.Load(new List<string>());
+
+		PowerUpgrade power1 = new PowerUpgrade(2f, "Power 1", 10, 0);
+		PowerUpgrade power2 = new PowerUpgrade(3f, "Power 2", 100, 1);
+		FuelUpgrade fuel1 = new FuelUpgrade(15f, "Fuel 1", 10, 0);
+		upgrades.availableUpgrades.AddRange(new GHUpgrade[] { power1, power2, fuel1 });
+		Assert.Same(power1, upgrades.GetNextUpgrade("Power"));
+
+		logic.starsCollected = 120;
+		power1.Purchase();
+		power2.Purchase();
+		fuel1.Purchase();
+		Assert.Equal(0, logic.starsCollected);
+		Assert.Equal("1", PlayerPrefs.GetString(Configuration.gameNamePrefix + "Power 2"));
+		Assert.Null(upgrades.GetNextUpgrade("Power"));
+
+		// A later purchase replaces the earlier one in its slot: only Power 2 applies.
+		logic.upgradedGliderSpeed = 5f;
+		logic.fuel = 10f;
+		upgrades.ApplyUpgrades();
+		Assert.Equal(8f, logic.glider.maxSpeed);
+		Assert.Equal(25f, logic.fuel);
+		foreach (string key in new[] { "Power 1", "Power 2", "Fuel 1", "stars", "awCoins", "distance", "totalDistance", "numGlides", "awCoinsSent", "totalStars", "gameWins", "perfectLaunches", "GameData" })
+		{
+			PlayerPrefs.DeleteKey(Configuration.gameNamePrefix + key);
+		}
+	}
+
+	// Throwing: the game's entry puts the camera at the intro, hides the projectile template and
+	// wins once.
+	[Fact]
+	public void ThrowingGameEntryPutsTheCameraAtTheIntroHidesTheProjectileTemplateAndWinsOnce()
+	{
+		GameObject miniGame = new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT);
+		Camera camera = new GameObject(MiniGameManager.MINIGAME_CAMERA).AddComponent<Camera>();
+		camera.transform.parent = miniGame.transform;
+		GameObject thrower = new GameObject("Thrower");
+		thrower.transform.parent = miniGame.transform;
+		thrower.SetActive(false);
+		ThrowingGameScript script = thrower.AddComponent<ThrowingGameScript>();
+		script.charactersHand = new GameObject("Hand");
+		GameObject intro = new GameObject("CameraInitPosition");
+		intro.transform.parent = thrower.transform;
+		intro.transform.position = new Vector3(4f, 2f, -6f);
+		thrower.SetActive(true);
+		GameObject ball = new GameObject("Ball");
+		ball.AddComponent<ProjectileScript>();
+		ball.transform.parent = miniGame.transform;
+
+		ThrowingGameMiniGame game = new ThrowingGameMiniGame();
+		game.EnterGame();
+		Assert.Equal(new Vector3(4f, 2f, -6f), camera.transform.position);
+		Assert.Equal(ThrowingGameScript.States.LoadPrefabs, script.state);
+
+		// The first start finds the projectile template among the thrower's siblings and parks it.
+		PlayerLoop.Frame();
+		Assert.False(ball.activeSelf);
+		Assert.Equal(new Vector3(0f, 100f, 0f), ball.transform.position);
+
+		game.WinGame();
+		Assert.Equal(ThrowingGameScript.States.Won, script.state);
+		script.state = ThrowingGameScript.States.Done;
+		game.WinGame();
+		Assert.Equal(ThrowingGameScript.States.Done, script.state);
+		game.ExitGame();
+	}
+
+	// Ice cream (a placeholder game) shows its point total and an exit button through the
+	// mini-game's behaviour.
+	[Fact]
+	public void IceCreamShowsItsPointTotalAndAnExitButtonThroughTheMiniGameBehaviour()
+	{
+		IceCreamMiniGame game = new IceCreamMiniGame();
+		new GameObject(MiniGameManager.MINIGAME_GAMEOBJECT).AddComponent<MiniGameBehaviour>().baseMiniGame = game;
+		game.GetPoint(5);
+		game.GetPoint(3);
+
+		PlayerLoop.Frame();
+		List<GUI.Drawn> drawn = GUI.drawn;
+		Assert.Contains(drawn, d => d.kind == "Button" && d.text == "EXIT GAME");
+		Assert.Contains(drawn, d => d.kind == "Label" && d.text == "8");
 	}
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -122,5 +124,114 @@ public class MobQuestRunesTests : IClassFixture<WorldBoot>
 			if (item != null && itemId.Equals(item.itemId)) return call;
 		}
 		return null;
+	}
+}
+
+/// <summary>
+/// The rules the mob quests rest on, each through its own class on the engine stand-in, with the
+/// stand-in server answering where one calls a service: a group's quest, the space race's shields
+/// and the rune adventure's buttons and start flag. Each test starts and ends on an empty world.
+/// </summary>
+public class MobQuestRulesTests : IDisposable
+{
+	public MobQuestRulesTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Group quests: the quest a group is invited to is joined, then accepted.
+	[Fact]
+	public void GroupQuestJoinsTheInvitedQuestThenAcceptsIt()
+	{
+		GameTestSupport.Connect();
+		ClientLFGManager lfg = new ClientLFGManager();
+		List<object[]> accepted = new List<object[]>();
+		ClientLFGManager.ClientLFGAcceptCallback onAccept = (q, id, isAccepted, canStart, canPlay) => accepted.Add(new object[] { q, id, isAccepted });
+		lfg.AcceptQuest(onAccept);
+		Assert.Equal(new object[] { null, null, false }, accepted[0]);
+
+		List<object[]> joined = new List<object[]>();
+		GSFOID playerQuestId = new GSFOID(4, 53, 0, 9);
+		lfg.SetLFGContext(new GSFOID(4, 1, 1, 2), playerQuestId, (q, id) => joined.Add(new object[] { q, id }));
+		Assert.True(GameTestSupport.RunUntil(() => joined.Count == 1));
+		GSFQuest quest = (GSFQuest)joined[0][0];
+		Assert.Equal(new GSFOID(4, 15, 0, 40), quest.oid);
+		Assert.Equal(playerQuestId, joined[0][1]);
+		lfg.AcceptQuest(onAccept);
+		Assert.True(GameTestSupport.RunUntil(() => accepted.Count == 2));
+		Assert.Equal(new object[] { quest, playerQuestId, false }, accepted[1]);
+
+		// An invite whose quest is gone reports nothing to join.
+		GameTestSupport.Handle(lfg, "GetInvitedPlayerQuestHandler", new GSFGetInvitedPlayerQuestSvc.GSFResponse(), null);
+		Assert.Equal(new object[] { null, null }, joined[1]);
+	}
+
+	// The space race unshields new items until it is aborted.
+	[Fact]
+	public void SpaceRaceUnshieldsNewItemsUntilAborted()
+	{
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Unfreeze_Time = 5\n"));
+		GameObject game = new GameObject("SpaceRace");
+		SpaceRace race = game.AddComponent<SpaceRace>();
+		race.quest = quest;
+		GameTestSupport.RunUntil(() => false, 2);
+
+		GameObject crystal = new GameObject("Crystal");
+		crystal.AddComponent<TaskCollectableItem>();
+		GameObject shield = new GameObject("shield");
+		shield.AddComponent<SphereCollider>();
+		shield.transform.parent = crystal.transform;
+		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
+		bool shieldedWhileLive = shield.activeSelf;
+		race.AbortGame();
+		shield.SetActiveRecursively(true);
+		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
+		bool shieldedAfterAbort = shield.activeSelf;
+		UnityEngine.Object.DestroyImmediate(crystal);
+		UnityEngine.Object.DestroyImmediate(game);
+
+		Assert.False(shieldedWhileLive);
+		Assert.True(shieldedAfterAbort);
+	}
+
+	// The rune adventure shares its buttons and raises the start flag once.
+	[Fact]
+	public void RuneAdventureSharesItsButtonsAndRaisesTheStartFlagOnce()
+	{
+		GameTestSupport.Connect();
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.template = new GSFQuest() { oid = new GSFOID(4, 40, 0, 33) };
+		quest.playerQuestId = new GSFOID(4, 41, 0, 33);
+		quest.startFlagId = new GSFOID(4, 50, 0, 1);
+		quest.endFlagId = new GSFOID(4, 50, 0, 2);
+		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Nix_Item_Id = 123\nNix_Frequency = 10\nUnfreeze_Time = 4\n"));
+		MultiplayerQuest.Button gate = new MultiplayerQuest.Button() { uniqueName = "RuneGate" };
+		gate.state["open"] = "false";
+		quest.buttons.Add(gate);
+		GameObject game = new GameObject("Runescape");
+		Runescape runes = game.AddComponent<Runescape>();
+		runes.quest = quest;
+		GameTestSupport.RunUntil(() => quest.syncObjects.Count > 0, 5);
+
+		int startFlags = 0;
+		CallbackDelegate<bool> onStart = b => startFlags++;
+		NotificationService<bool>.AddListener("MultiplayerStartFlag", onStart);
+		Notification collected = new Notification(new GSFOID(4, 1, 1, 1));
+		collected.objectId2 = quest.startFlagId;
+		runes.QuestItemCollected(collected);
+		runes.QuestItemCollected(collected);
+		NotificationService<bool>.RemoveListener("MultiplayerStartFlag", onStart);
+		UnityEngine.Object.DestroyImmediate(game);
+
+		GSFSynchronizableObject shared = Assert.Single(quest.syncObjects);
+		Assert.Equal("RuneGate", shared.uniqueName);
+		Assert.Same(gate.state, shared.state);
+		Assert.Equal(1, startFlags);
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -57,5 +58,49 @@ public class ZoneMapVisitTests : IClassFixture<WorldBoot>
 		Assert.True(WorldBoot.RunUntil(() => !ZoneMap.Instance.enabled && Vector3.Distance(PlayerController.Instance.transform.position, sandy.position) < 4f, 600));
 		Assert.Contains("[HomeBtn]", GameHost.ScreenText());
 		Assert.Null(UIManager.Instance.root.FindWidget("root uiwidget ZoneMapNPCCard_Layout"));
+	}
+}
+
+/// <summary>
+/// The minimap's rule, through its camera's script on the engine stand-in; the test starts and
+/// ends on an empty world.
+/// </summary>
+public class ZoneMapMinimapTests : IDisposable
+{
+	public ZoneMapMinimapTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// The minimap takes its snapshot from four times its view and lays it under the map.
+	[Fact]
+	public void MinimapTakesItsSnapshotFromFourTimesItsViewAndLaysItUnderTheMap()
+	{
+		GameObject go = new GameObject("MiniMapCamera");
+		go.SetActive(false);
+		Camera minimap = go.AddComponent<Camera>();
+		minimap.orthographic = true;
+		minimap.orthographicSize = 10f;
+		go.transform.position = new Vector3(30f, 50f, 20f);
+		go.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		go.AddComponent<MiniMapCameraScript>();
+		go.SetActive(true);
+		Assert.Equal((1 << 9) | (1 << 10), minimap.cullingMask);
+		Camera snapshot = GameObject.Find("MiniMapSnapShotObject").GetComponent<Camera>();
+		Assert.False(snapshot.enabled);
+		Assert.Equal(~(1 << 10), snapshot.cullingMask);
+
+		GameObject under = null;
+		Assert.True(GameTestSupport.RunUntil(() => (under = GameObject.Find("minimapSnapShotFollowUpObj")) != null, 5));
+		Assert.Equal(40f, snapshot.orthographicSize);
+		Assert.Null(snapshot.transform.parent);				// stays where the picture was taken
+		Assert.Equal(new Vector3(30f, 45f, 20f), under.transform.position);
+		Assert.Equal(10, under.layer);							// the layer only the minimap draws
+		Assert.NotNull(under.GetComponent<Renderer>().material.mainTexture);
 	}
 }

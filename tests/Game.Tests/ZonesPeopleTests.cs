@@ -267,3 +267,244 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => !ZoneMap.Instance.enabled, 300));
 	}
 }
+
+/// <summary>
+/// The rules the zones and their people rest on, each through its own class on the engine
+/// stand-in, with the stand-in server answering where one calls a service: a zone's location, the
+/// other players' details, the NPCs' relationships, the level-design scripts and a fog zone. Each
+/// test starts and ends on an empty world.
+/// </summary>
+public class ZonesPeopleRulesTests : IDisposable
+{
+	public ZonesPeopleRulesTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Zones and travel: the location's answer enters the server's zone, which is then reused.
+	[Fact]
+	public void InitLocationEntersTheServersZoneAndThenReusesIt()
+	{
+		GameTestSupport.Connect();
+		bool loggedIn = false;
+		ClientManager.Instance.session.SendMessage(ServiceClass.UserServer, GSFUserService.Login, new GSFLoginSvc.GSFRequest("player", "player", 0, null, null, null, null, 0, null), (s, m, r, c) => loggedIn = true, null);
+		Assert.True(GameTestSupport.RunUntil(() => loggedIn));
+		List<GSFZoneInstance> entered = new List<GSFZoneInstance>();
+		CallbackDelegate<GSFZoneInstance> onEnter = z => entered.Add(z);
+		NotificationService<GSFZoneInstance>.AddListener("InitLocationEvent", onEnter);
+		ZoneManager.Instance.currentZone = null;
+		try
+		{
+			GSFOID spring = new GSFOID(4, 16, 0, 2421515);
+			ZoneManager.Instance.InitLocationZone(spring);
+			Assert.True(GameTestSupport.RunUntil(() => entered.Count == 1));
+			Assert.Equal(spring, ZoneManager.Instance.currentZone.zone.oid);
+			Assert.Null(ZoneManager.Instance.yardPlayerId);
+			Assert.Equal(GameTestSupport.Server.SyncPort, GameSettings.syncServerPort);
+
+			// Known now: announced at once, with no second call to the server.
+			ZoneManager.Instance.InitLocationZone(spring);
+			Assert.Equal(2, entered.Count);
+			Assert.Same(entered[0], entered[1]);
+		}
+		finally
+		{
+			NotificationService<GSFZoneInstance>.RemoveListener("InitLocationEvent", onEnter);
+			ZoneManager.Instance.currentZone = null;
+		}
+	}
+
+	// Other players: their details are asked once for the callers waiting, then served from the cache.
+	[Fact]
+	public void PlayerDetailsAreAskedOnceForWaitingCallersThenServedFromTheCache()
+	{
+		GSFOID other = new GSFOID(4, 1, 1, 77);
+		List<string> answers = new List<string>();
+		GameTestSupport.WithServerAnswering("GET_OTHER_PLAYER_DETAILS", "{ \"otherPlayerDetails\": { \"playerName\": \"friend\", \"level\": 3 } }", () =>
+		{
+			PlayerInfoCache.Instance.GetPlayerDetails(other, (id, details, p) => answers.Add("first " + details.playerName));
+			PlayerInfoCache.Instance.GetPlayerDetails(other, (id, details, p) => answers.Add("second " + details.playerName + " " + p[0]), "x");
+			Assert.True(GameTestSupport.RunUntil(() => answers.Count == 2));
+		});
+		Assert.Equal(new[] { "first friend", "second friend x" }, answers);
+
+		// Cached: answered at once, with no call.
+		PlayerInfoCache.Instance.GetPlayerDetails(other, (id, details, p) => answers.Add("cached " + details.level));
+		Assert.Equal("cached 3", answers[2]);
+	}
+
+	// NPC interaction and relationships: talking to an NPC refreshes the relationship levels.
+	[Fact]
+	public void TalkingToAnNpcRefreshesTheRelationshipLevels()
+	{
+		GameTestSupport.Connect();
+		NPCManager npcs = NPCManager.Instance;
+		GSFOID zone = npcs.currentZone;
+		npcs.currentZone = new GSFOID(4, 16, 0, 2421515);
+		List<List<GSFNpcRelationship>> events = new List<List<GSFNpcRelationship>>();
+		CallbackDelegate<List<GSFNpcRelationship>> onEvent = r => events.Add(r);
+		NotificationService<List<GSFNpcRelationship>>.AddListener("NPCRelationshipsEvent", onEvent);
+		npcs.NpcInteraction(new GSFOID(4, 30, 0, 81), 1, 5);
+		bool refreshed = GameTestSupport.RunUntil(() => events.Count == 1);
+
+		GSFOID known = new GSFOID(4, 30, 0, 81), met = new GSFOID(4, 30, 0, 82);
+		npcs.listRelationships[known] = new NPCManager.NPCRelationship() { level = 1 };
+		NPCManager.NPCRelationship kept = npcs.listRelationships[known];
+		List<GSFNpcRelationship> levels = new List<GSFNpcRelationship>()
+		{
+			new GSFNpcRelationship() { npcID = known, level = 2, points = 40, minPoints = 30, maxPoints = 60 },
+			new GSFNpcRelationship() { npcID = met, level = 1, points = 5, minPoints = 0, maxPoints = 29 }
+		};
+		GameTestSupport.Handle(npcs, "GetNPCRelationshipsHandler", new GSFGetNpcRelationshipsSvc.GSFResponse() { relationships = levels }, null);
+		NotificationService<List<GSFNpcRelationship>>.RemoveListener("NPCRelationshipsEvent", onEvent);
+		npcs.currentZone = zone;
+		NPCManager.NPCRelationship first = npcs.listRelationships[met];
+		npcs.listRelationships.Remove(known);
+		npcs.listRelationships.Remove(met);
+
+		Assert.True(refreshed);
+		Assert.Same(levels, events[1]);
+		Assert.Equal(new int[] { 2, 40, 30, 60 }, new int[] { kept.level, kept.points, kept.min, kept.max });
+		Assert.Equal(new int[] { 1, 5, 0, 29 }, new int[] { first.level, first.points, first.min, first.max });
+	}
+
+	// Level-design scripts: a lever's trigger opens the door, then its timed script chains on to
+	// the next, and the trigger fires once.
+	[Fact]
+	public void LeverTriggerOpensTheDoorThenItsTimedScriptChainsOnToTheNextAndFiresOnce()
+	{
+		GameObject door = new GameObject("Door");
+		door.SetActive(false);
+		GameObject lamp = new GameObject("Lamp");
+		GameObject lever = new GameObject("Lever");
+		LDSimpleTrigger trigger = lever.AddComponent<LDSimpleTrigger>();
+		trigger.triggerActive = true;
+		trigger.triggerEvent = "ZonesPeopleRules.LeverPulled";
+		trigger.ldScriptList.Add("Open");
+		LDActivate open = lever.AddComponent<LDActivate>();
+		open.scriptName = "Open";
+		open.activate = true;
+		open.effectedGameObjects.Add(door);
+		open.duration = 0.05f;
+		open.nextScript = "Close";
+		LDActivate close = lever.AddComponent<LDActivate>();
+		close.scriptName = "Close";
+		close.effectedGameObjects.Add(lamp);
+		// A trigger fired by an event is forced, and a forced trigger skips sit/mount/interact scripts.
+		GameObject bench = new GameObject("Bench");
+		bench.SetActive(false);
+		LDActivate sit = lever.AddComponent<LDActivate>();
+		sit.scriptName = "SitOnBench";
+		sit.activate = true;
+		sit.effectedGameObjects.Add(bench);
+		trigger.ldScriptList.Add("SitOnBench");
+		PlayerLoop.Frame();
+
+		NotificationService<bool>.Notify("ZonesPeopleRules.LeverPulled", true);
+		Assert.True(door.activeSelf);
+		Assert.True(lamp.activeSelf);
+		Assert.Same(trigger, open.triggerParent);
+		Assert.False(bench.activeSelf);
+		Assert.False(trigger.triggerActive);
+
+		// Once Open's duration has run out, EndScript goes on to the next script, "Close".
+		Assert.True(GameTestSupport.RunUntil(() => !lamp.activeSelf, 200));
+
+		door.SetActive(false);
+		NotificationService<bool>.Notify("ZonesPeopleRules.LeverPulled", true);
+		Assert.False(door.activeSelf);
+	}
+
+	// Level-design scripts: "*object:script" reaches a script on any object through the registry,
+	// and an external trigger there passes the call on only while it is armed.
+	[Fact]
+	public void LdGlobalScriptNamesReachOtherObjectsAndAnUnarmedExternalTriggerStopsThere()
+	{
+		GameObject door = new GameObject("Door");
+		door.SetActive(false);
+		GameObject bell = new GameObject("BellLight");
+		bell.SetActive(false);
+		GameObject gate = Asleep("Gate"), alarm = Asleep("Alarm"), lever = Asleep("Lever");
+		LDActivate open = Scripted<LDActivate>(gate, "Open");
+		open.activate = true;
+		open.effectedGameObjects.Add(door);
+		LDSimpleTrigger ring = Scripted<LDSimpleTrigger>(alarm, "Ring");
+		ring.eventType = LDSimpleTrigger.EventType.OnExternalTrigger;
+		ring.ldScriptList.Add("Bell");
+		LDActivate ding = Scripted<LDActivate>(alarm, "Bell");
+		ding.activate = true;
+		ding.effectedGameObjects.Add(bell);
+		LDSimpleTrigger pull = Scripted<LDSimpleTrigger>(lever, "Pull");
+		pull.keepTriggerActive = true;
+		pull.ldScriptList.AddRange(new[] { "*Gate:Open", "*Alarm:Ring" });
+		foreach (GameObject go in new[] { gate, alarm, lever }) go.SetActive(true);
+		PlayerLoop.Frame();
+
+		pull.TriggerScripts();
+		Assert.True(door.activeSelf);
+		Assert.False(bell.activeSelf);
+
+		ring.triggerActive = true;
+		pull.TriggerScripts();
+		Assert.True(bell.activeSelf);
+	}
+
+	/// <summary>Scripts are set up before their object wakes, as a scene's saved fields are.</summary>
+	private static GameObject Asleep(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	private static T Scripted<T>(GameObject go, string scriptName) where T : LDScript
+	{
+		T script = go.AddComponent<T>();
+		script.scriptName = scriptName;
+		return script;
+	}
+
+	// Graphics and environment effects: a fog zone applies its fog while the player is inside and
+	// restores the scene's fog after.
+	[Fact]
+	public void FogZoneAppliesItsFogWhileThePlayerIsInsideAndRestoresTheSceneFogAfter()
+	{
+		bool fog = RenderSettings.fog;
+		Color color = RenderSettings.fogColor;
+		float density = RenderSettings.fogDensity;
+		try
+		{
+			RenderSettings.fog = false;
+			GameObject player = new GameObject("Player");
+			Collider body = player.AddComponent<CapsuleCollider>();
+			player.AddComponent<PlayerController>();
+			ModifyFog zone = new GameObject("Swamp").AddComponent<ModifyFog>();
+			zone.fogColor = new Color(0.1f, 0.3f, 0.1f, 1f);
+			zone.fogDensity = 0.2f;
+			PlayerLoop.Frame();
+
+			zone.SendMessage("OnTriggerEnter", body);
+			PlayerLoop.Frame();
+			Assert.True(RenderSettings.fog);
+			Assert.Equal(zone.fogColor, RenderSettings.fogColor);
+			Assert.Equal(0.2f, RenderSettings.fogDensity);
+
+			zone.SendMessage("OnTriggerExit", body);
+			PlayerLoop.Frame();
+			Assert.False(RenderSettings.fog);
+			Assert.Equal(color, RenderSettings.fogColor);
+			Assert.Equal(density, RenderSettings.fogDensity);
+		}
+		finally
+		{
+			RenderSettings.fog = fog;
+			RenderSettings.fogColor = color;
+			RenderSettings.fogDensity = density;
+		}
+	}
+}
