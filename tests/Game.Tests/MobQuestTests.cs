@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -7,18 +10,14 @@ using Xunit;
 /// </summary>
 public class MobQuestTests : IClassFixture<WorldBoot>
 {
-	// Jobs 31, 32, 33: the trigger's three quests show in the team-play menu; Play creates and
-	// accepts one, the group's list shows the player, and its start starts the quest: the loader
-	// asks for the quest's instance and loads its scene (bundle content); its Cancel goes back.
+	// Mob quests and the space race: the trigger's three quests show in the team-play menu; Play
+	// creates and accepts one, the group's list shows the player, and its start starts the quest:
+	// the loader asks for the quest's instance and loads its scene (bundle content), shown through
+	// the scene's own player camera; its Cancel goes back.
 	[Fact]
 	public void TheTeamGamesTriggerShowsItsQuestsAndPlayCreatesStartsAndLoadsTheQuestsInstanceWhoseCancelGoesBack()
 	{
-		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
-		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null && ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
-		GameHost.TypeLine("click-object TeamGames Trigger");
-		UIWidget menu = null;
-		Assert.True(WorldBoot.RunUntil(() => (menu = UIManager.Instance.root.FindWidget("Npc Menu")) != null && menu.visible && menu.FindWidget("Game3").visible, 600));
-		WorldBoot.RunUntil(() => false, 2);
+		UIWidget menu = OpenTeamGames();
 		string screen = GameHost.ScreenText();
 		// The building's heading and a play button for each tier (the titles are bitmap-font glyphs).
 		Assert.Contains("Team Adventures", screen);
@@ -40,6 +39,10 @@ public class MobQuestTests : IClassFixture<WorldBoot>
 		// and adds the quest's game script there.
 		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "CosmicCrystals_Instance", 1500));
 		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<SpaceRace>() != null, 600));
+		// The loading screen hands the scene's rig to the camera controller (AWLoadingScreen.cs:404-430).
+		Assert.True(WorldBoot.RunUntil(() => !AWLoadingScreen.isActive, 1500));
+		Assert.Same(GameObject.Find("Player Camera").GetComponent<PlayerControllerCamera>(), CameraController.Instance.activeCamera);
+		Assert.Same(GameObject.Find("Player Camera").GetComponent<Camera>(), Camera.main);
 
 		// The instance's Cancel, once the first click has put the instructions away, abandons the
 		// quest and takes the player back to Spring Bay.
@@ -47,8 +50,19 @@ public class MobQuestTests : IClassFixture<WorldBoot>
 		WorldBoot.Type("click Instructions Min");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget CosmicCrystalsIntro_Layout") == null, 300));
 		GameHost.Click("CancelBase");
-		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "Spring_Bay" && !QuestManager.Instance.isMultiplayerRunning && ZonesPeopleTests.Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "Spring_Bay" && !QuestManager.Instance.isMultiplayerRunning && WorldBoot.InWorld(), 1500));
 		Assert.Null(QuestManager.Instance.GetActiveQuest(QuestType.Multiplayer));
+	}
+
+	/// <summary>In Spring Bay, the team games' trigger clicked: its team-play menu with its three quests.</summary>
+	internal static UIWidget OpenTeamGames()
+	{
+		WorldBoot.ToSpringBay(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null);
+		WorldBoot.Type("click-object TeamGames Trigger");
+		UIWidget menu = null;
+		Assert.True(WorldBoot.RunUntil(() => (menu = UIManager.Instance.root.FindWidget("Npc Menu")) != null && menu.visible && menu.FindWidget("Game3").visible, 600));
+		WorldBoot.RunUntil(() => false, 2);
+		return menu;
 	}
 }
 
@@ -58,17 +72,14 @@ public class MobQuestTests : IClassFixture<WorldBoot>
 /// </summary>
 public class MobQuestRunesTests : IClassFixture<WorldBoot>
 {
-	// Job 33: the rune adventure's instance, with the end flag its game sends (its WIN button), and
-	// its Cancel, which goes back; a request for an item the data leaves without an id (a flag a
-	// quest's file lacks) gets the server's error, and the session goes on.
+	// The rune adventure: its instance, whose game's own WIN button sends the quest's end flag (its
+	// quest file's), which the server answers, and its Cancel, which goes back; a request for an
+	// item the data leaves without an id (a flag a quest's file lacks) gets the server's error, and
+	// the session goes on.
 	[Fact]
-	public void TheRuneAdventuresInstanceHasItsEndFlagAndItsCancelGoesBack()
+	public void TheRuneAdventuresWinSendsItsEndFlagWhichTheServerAnswersAndItsCancelGoesBack()
 	{
-		ZoneManager.Instance.TravelToZone(new GSFOID(4, 16, 0, 2421515), true);
-		Assert.True(WorldBoot.RunUntil(() => UnityEngine.Object.FindObjectOfType<MultiplayerQuestTrigger>() != null && ZoneManager.Instance.currentZone != null && ZonesPeopleTests.Landed(), 1500));
-		WorldBoot.Type("click-object TeamGames Trigger");
-		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Npc Menu") != null && UIManager.Instance.root.FindWidget("Npc Menu").visible && UIManager.Instance.root.FindWidget("Game3").visible, 600));
-		WorldBoot.RunUntil(() => false, 2);
+		MobQuestTests.OpenTeamGames();
 		WorldBoot.Type("click Greenbutton2");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("Group Members").visible, 600));
 		WorldBoot.Type("click Group Members/Greenbutton");
@@ -81,11 +92,146 @@ public class MobQuestRunesTests : IClassFixture<WorldBoot>
 		WorldBoot.Type("click Instructions Min");
 		Assert.True(WorldBoot.RunUntil(() => UIManager.Instance.root.FindWidget("root uiwidget CosmicCrystalsIntro_Layout") == null, 300));
 
+		// The WIN press (an IMGUI button) sends the flag; the server's answer comes to the call the
+		// game left without a handler (Runescape.cs:373-388), here given one that keeps it.
+		GameHost.TypeLine("click-gui WIN");
+		object call = null;
+		Assert.True(WorldBoot.RunUntil(() => (call = Waiting(quest.endFlagId)) != null, 100));
+		GSFResponseMessage answer = null;
+		call.GetType().GetField("successHandler").SetValue(call, (GSFSession.CallResponseHandler)((session, response, request, context) => answer = response));
+		Assert.True(WorldBoot.RunUntil(() => answer != null, 300));
+		Assert.IsType<GSFAddQuestItemSvc.GSFResponse>(answer.Body);
+		Assert.Equal(quest.playerQuestId, ((GSFAddQuestItemSvc.GSFRequest)((GSFRequestMessage)call.GetType().GetField("request").GetValue(call)).Body).playerQuestId);
+
 		bool refused = false;
 		QuestManager.Instance.AddQuestItem(quest.playerQuestId, quest.template.oid, string.Empty, null, 1, string.Empty, ZoneManager.Instance.currentZone.oid, new GSFObjectPosition(), null, null, string.Empty, null, null, delegate { refused = true; });
 		Assert.True(WorldBoot.RunUntil(() => refused, 300));
 
 		GameHost.Click("CancelBase");
-		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "Spring_Bay" && !QuestManager.Instance.isMultiplayerRunning && ZonesPeopleTests.Landed(), 1500));
+		Assert.True(WorldBoot.RunUntil(() => Application.loadedLevelName == "Spring_Bay" && !QuestManager.Instance.isMultiplayerRunning && WorldBoot.InWorld(), 1500));
+	}
+
+	/// <summary>
+	/// The session's call of the quest item of that id still waiting for its answer (GSFSession keeps
+	/// them by request id), or null.
+	/// </summary>
+	private static object Waiting(GSFOID itemId)
+	{
+		System.Collections.IDictionary calls = (System.Collections.IDictionary)typeof(GSFSession).GetField("responseHandlers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ClientManager.Instance.session);
+		foreach (object call in calls.Values)
+		{
+			GSFAddQuestItemSvc.GSFRequest item = ((GSFRequestMessage)call.GetType().GetField("request").GetValue(call)).Body as GSFAddQuestItemSvc.GSFRequest;
+			if (item != null && itemId.Equals(item.itemId)) return call;
+		}
+		return null;
+	}
+}
+
+/// <summary>
+/// The rules the mob quests rest on, each through its own class on the engine stand-in, with the
+/// stand-in server answering where one calls a service: a group's quest, the space race's shields
+/// and the rune adventure's buttons and start flag. Each test starts and ends on an empty world.
+/// </summary>
+public class MobQuestRulesTests : IDisposable
+{
+	public MobQuestRulesTests()
+	{
+		PlayerLoop.Reset();
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// Group quests: the quest a group is invited to is joined, then accepted.
+	[Fact]
+	public void GroupQuestJoinsTheInvitedQuestThenAcceptsIt()
+	{
+		GameTestSupport.Connect();
+		ClientLFGManager lfg = new ClientLFGManager();
+		List<object[]> accepted = new List<object[]>();
+		ClientLFGManager.ClientLFGAcceptCallback onAccept = (q, id, isAccepted, canStart, canPlay) => accepted.Add(new object[] { q, id, isAccepted });
+		lfg.AcceptQuest(onAccept);
+		Assert.Equal(new object[] { null, null, false }, accepted[0]);
+
+		List<object[]> joined = new List<object[]>();
+		GSFOID playerQuestId = new GSFOID(4, 53, 0, 9);
+		lfg.SetLFGContext(new GSFOID(4, 1, 1, 2), playerQuestId, (q, id) => joined.Add(new object[] { q, id }));
+		Assert.True(GameTestSupport.RunUntil(() => joined.Count == 1));
+		GSFQuest quest = (GSFQuest)joined[0][0];
+		Assert.Equal(new GSFOID(4, 15, 0, 40), quest.oid);
+		Assert.Equal(playerQuestId, joined[0][1]);
+		lfg.AcceptQuest(onAccept);
+		Assert.True(GameTestSupport.RunUntil(() => accepted.Count == 2));
+		Assert.Equal(new object[] { quest, playerQuestId, false }, accepted[1]);
+
+		// An invite whose quest is gone reports nothing to join.
+		GameTestSupport.Handle(lfg, "GetInvitedPlayerQuestHandler", new GSFGetInvitedPlayerQuestSvc.GSFResponse(), null);
+		Assert.Equal(new object[] { null, null }, joined[1]);
+	}
+
+	// The space race unshields new items until it is aborted.
+	[Fact]
+	public void SpaceRaceUnshieldsNewItemsUntilAborted()
+	{
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Unfreeze_Time = 5\n"));
+		GameObject game = new GameObject("SpaceRace");
+		SpaceRace race = game.AddComponent<SpaceRace>();
+		race.quest = quest;
+		GameTestSupport.RunUntil(() => false, 2);
+
+		GameObject crystal = new GameObject("Crystal");
+		crystal.AddComponent<TaskCollectableItem>();
+		GameObject shield = new GameObject("shield");
+		shield.AddComponent<SphereCollider>();
+		shield.transform.parent = crystal.transform;
+		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
+		bool shieldedWhileLive = shield.activeSelf;
+		race.AbortGame();
+		shield.SetActiveRecursively(true);
+		NotificationService<GameObject>.Notify("NextItemSpawned", crystal);
+		bool shieldedAfterAbort = shield.activeSelf;
+		UnityEngine.Object.DestroyImmediate(crystal);
+		UnityEngine.Object.DestroyImmediate(game);
+
+		Assert.False(shieldedWhileLive);
+		Assert.True(shieldedAfterAbort);
+	}
+
+	// The rune adventure shares its buttons and raises the start flag once.
+	[Fact]
+	public void RuneAdventureSharesItsButtonsAndRaisesTheStartFlagOnce()
+	{
+		GameTestSupport.Connect();
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.template = new GSFQuest() { oid = new GSFOID(4, 40, 0, 33) };
+		quest.playerQuestId = new GSFOID(4, 41, 0, 33);
+		quest.startFlagId = new GSFOID(4, 50, 0, 1);
+		quest.endFlagId = new GSFOID(4, 50, 0, 2);
+		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Nix_Item_Id = 123\nNix_Frequency = 10\nUnfreeze_Time = 4\n"));
+		MultiplayerQuest.Button gate = new MultiplayerQuest.Button() { uniqueName = "RuneGate" };
+		gate.state["open"] = "false";
+		quest.buttons.Add(gate);
+		GameObject game = new GameObject("Runescape");
+		Runescape runes = game.AddComponent<Runescape>();
+		runes.quest = quest;
+		GameTestSupport.RunUntil(() => quest.syncObjects.Count > 0, 5);
+
+		int startFlags = 0;
+		CallbackDelegate<bool> onStart = b => startFlags++;
+		NotificationService<bool>.AddListener("MultiplayerStartFlag", onStart);
+		Notification collected = new Notification(new GSFOID(4, 1, 1, 1));
+		collected.objectId2 = quest.startFlagId;
+		runes.QuestItemCollected(collected);
+		runes.QuestItemCollected(collected);
+		NotificationService<bool>.RemoveListener("MultiplayerStartFlag", onStart);
+		UnityEngine.Object.DestroyImmediate(game);
+
+		GSFSynchronizableObject shared = Assert.Single(quest.syncObjects);
+		Assert.Equal("RuneGate", shared.uniqueName);
+		Assert.Same(gate.state, shared.state);
+		Assert.Equal(1, startFlags);
 	}
 }
