@@ -595,6 +595,8 @@ public class GameServer
 		case GSFUserMessageTypes.COMPLETE_QUEST:
 			// A collection's redeem (CollectionsManager.cs:403) closes a complete one (COMPLETED) with
 			// its gifts, the awards of its rule, and it stays closed; another state cannot be redeemed.
+			// Each gift goes to the player's inventory as the wheel's prizes do, answered with the player
+			// item the client hands on (USSelectCollectionsCategory.cs:144-147).
 			GSFPlayerQuest collection = Closed(connection.playerId, ((GSFGetPlayerMissionsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PLAYER_MISSIONS, typeof(GSFGetPlayerMissionsSvc.GSFResponse))).playerMissions).Find(m => m.oid == ((GSFCompleteQuestSvc.GSFRequest)request.Body).playerQuestId);
 			if (collection != null && InHierarchies(collection.quest, new List<string>() { "Activity.Collection" }))
 			{
@@ -610,6 +612,7 @@ public class GameServer
 					GSFQuestAwardElement award = new GSFQuestAwardElement();
 					award.oid = gift.oid;
 					award.delta = gift.amount;
+					award.playerItem = mHomes.Give(connection.playerId, gift.oid, gift.amount);
 					return award;
 				});
 				return Response(header, redeemed);

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 /// placed in the maze asked for, GET_INVENTORY_OBJECTS the others. CREATE_PLAYER_VOTED answers
 /// a home's votes (the data file's count and those cast here) and whether the player may still
 /// vote on it; VOTE_ON_PLAYER_VOTED counts a player's first vote on a home only. An item won (a
-/// prize of the wheel, PrizeWheels) joins the inventory.
+/// prize of the wheel, PrizeWheels, or a collection's gift) joins the inventory.
 /// </summary>
 public class PlayerHomes
 {
@@ -93,11 +93,16 @@ public class PlayerHomes
 		}
 	}
 
-	/// <summary>Items won: a new one in the inventory of that many, of the data file's inventory item of that kind.</summary>
-	public void Give(GSFOID playerId, GSFOID itemId, int count)
+	/// <summary>
+	/// Items won: a new one in the inventory of that many, of the data file's inventory item of that
+	/// kind, or else of its item (GET_PUBLIC_ITEMS_BY_OIDS's); the player item given, null for an item
+	/// the data file does not have.
+	/// </summary>
+	public GSFPlayerItem Give(GSFOID playerId, GSFOID itemId, int count)
 	{
-		GSFPlayerItem won = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems.Find(p => p.item.oid == itemId);
-		if (won != null)
+		GSFPlayerItem won = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems.Find(p => p.item.oid == itemId) ?? new GSFPlayerItem();
+		won.item = won.item ?? ((GSFGetPublicItemsByOIDsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PUBLIC_ITEMS_BY_OIDS, typeof(GSFGetPublicItemsByOIDsSvc.GSFResponse))).items.Find(i => i.oid == itemId);
+		if (won.item != null)
 		{
 			lock (mHomes)
 			{
@@ -106,6 +111,7 @@ public class PlayerHomes
 				Of(playerId).inventory.Add(won);
 			}
 		}
+		return won.item == null ? null : won;
 	}
 
 	/// <summary>A placed item goes back to the inventory; false for one that is not placed.</summary>

@@ -327,9 +327,12 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		Assert.Contains("Garden Gnomes\ncollected\ncollected\n", GameHost.ScreenText());
 		HudClicks.Click("CollectionItem2", () => Shows("Behind the garden shed."));
 
-		// The server completes it with its gift: redeemed, and no second redeem.
+		// The server completes it with its gift: redeemed, and no second redeem. The gift, the Gnome
+		// Statue, is in the dock, which shows the yard's items then: the bench, the planter and it.
 		HudClicks.Click("RedeemBtn", () => Shows("Redeemed") && !Shows("[RedeemBtn]"));
 		Assert.True(CollectionsManager.Instance.collections[new GSFOID(4, 15, 0, 311)].redeemed);
+		Func<bool> statue = () => UIManager.Instance.root.FindWidget("Grid Item2")?.GetScript<USInventoryItem>().item.name == "Gnome Statue";
+		Assert.True(WorldBoot.RunUntil(statue));
 		HudClicks.Click("BackBtn", () => Shows("Shiny Pebbles") && !Shows("[RedeemButton1]"));
 		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
 
@@ -342,6 +345,8 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		HudClicks.Click("CollectionPanel1", () => Shows("Garden Gnomes\ncollected\ncollected\n") && Shows("Redeemed"));
 		Assert.DoesNotContain("[RedeemBtn]", GameHost.ScreenText());
 		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
+		// And the statue: the dock's yard items still hold it.
+		HudClicks.Click("YardFilterBtn", statue);
 	}
 
 	[Fact]
