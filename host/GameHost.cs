@@ -597,14 +597,12 @@ public static class GameHost
 		{
 			if (i < line.Length && line[i] != '\t' && line[i] != '\b' && line[i] != '\x7f') continue;
 			string part = line.Substring(from, i - from);
+			// Typed keys go down one a frame: the next step waits until they are all in (Step).
 			if (part.Length > 0) sInput.Enqueue(delegate() { Input.FeedText(part); });
-			// Typed keys go down one a frame: the next step waits until they are all in.
-			for (int wait = 0; wait <= part.Length; wait++) sInput.Enqueue(delegate() { });
 			if (i < line.Length)
 			{
 				KeyCode pressed = line[i] == '\t' ? KeyCode.Tab : KeyCode.Backspace;
 				sInput.Enqueue(delegate() { Input.PressKey(pressed); });
-				sInput.Enqueue(delegate() { });
 			}
 			from = i + 1;
 		}
@@ -866,10 +864,14 @@ public static class GameHost
 		return camera != null && PlayerController.Instance != null ? Vector3.Distance(camera.transform.position, PlayerController.Instance.transform.position) : 0f;
 	}
 
-	/// <summary>Runs one frame, after the next queued input step.</summary>
+	/// <summary>
+	/// Runs one frame, after the next queued input step once the last one's keys and buttons are in:
+	/// a click's release a frame after its press, before the next line's mouse moves it into a drag
+	/// (Mouse.cs:172-173).
+	/// </summary>
 	public static void Step()
 	{
-		if (sInput.Count > 0) sInput.Dequeue()();
+		if (sInput.Count > 0 && !Input.KeysPending) sInput.Dequeue()();
 		PlayerLoop.Frame();
 	}
 

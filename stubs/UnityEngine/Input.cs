@@ -270,6 +270,9 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>True while a key or button change fed is still to reach the scripts (a press's release comes the frame after it).</summary>
+		public static bool KeysPending { get { lock (s_Lock) return s_PendingKeys.Count > 0; } }
+
 		public static void SetMouseButton(int button, bool held) { SetKey(KeyCode.Mouse0 + button, held); }
 		public static void ClickMouse(int button) { PressKey(KeyCode.Mouse0 + button); }
 		public static void SetScroll(float amount) { lock (s_Lock) s_PendingScroll += amount; }
