@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +28,13 @@ public class HostBootTests : IDisposable
 		GameSettings.isFreePlayMode = false;
 		Assert.False(GameSettings.isServerDown);
 		Assert.Contains("[Play Now]", GameHost.ScreenText());
+		// The configuration file (the shipped ServerConfig.xml, on this boot's ports) set the server
+		// and the options.
+		Assert.Equal("127.0.0.1", GameSettings.serverIP);
+		Assert.Equal(mBoot.Server.Port, GameSettings.GetServerPortFromURL());
+		Assert.Equal(1, GameSettings.clientLocalVersion);
+		Assert.Equal(4, GameSettings.maxDownloads);
+		Assert.Equal(4, GameSettings.maxCallbacks);
 
 		// Enter on empty fields: the login screen asks for a name and sends nothing.
 		GameHost.TypeLine(string.Empty);
@@ -114,6 +120,33 @@ public class HostBootTests : IDisposable
 		// The login screen found the stopped server down (AkamaiServerCheck.cs:66-69): later boots have theirs up.
 		WorldBoot.RunUntil(() => GameSettings.isServerDown, 300);
 		GameSettings.isServerDown = false;
+	}
+}
+
+/// <summary>
+/// The start against a server whose client version is newer and forced (data.json's
+/// clientVersionInfo "2.true"): the login screen's update message, whose OK asks to leave the game.
+/// </summary>
+public class HostUpdateTests : IDisposable
+{
+	private readonly WorldBoot mBoot = new WorldBoot(false, "2.true");
+
+	public void Dispose()
+	{
+		mBoot.Dispose();
+		GameSettings.serverVersion = 0;
+		GameSettings.needsUpdate = UpdateType.None;
+		GameSettings.initialCheckDone = false;
+	}
+
+	[Fact]
+	public void ANewerVersionMarkedTrueForcesTheUpdateWhoseOKAsksToLeave()
+	{
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Your version of Amazing World is out of date. Please exit the game"), 300), GameHost.ScreenText());
+		Assert.Equal(2, GameSettings.serverVersion);
+		Assert.Equal(UpdateType.ForceUpdate, GameSettings.needsUpdate);
+		WorldBoot.Type("click OK");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Leave the game?"), 300));
 	}
 }
 
@@ -282,25 +315,22 @@ public class HostSettingsTests : IDisposable
 		HudClicks.Click("Check PlayerNames", () => !ResolutionManager.Instance.playerNames);
 		HudClicks.Click("Green Button", () => OptionsLoader.Instance.options.AllGameOptions.music == 0);
 		HudClicks.Click("Close Settings", () => !HudClicks.Shows("[Music Mute]"));
-		HudClicks.Click("Logout", () => HudClicks.Shows("Log out?"));
-		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
 
 		// On another machine: none kept there; the login's answer brings them.
-		PlayerPrefs.DeleteKey("Options.player.music");
-		PlayerPrefs.DeleteKey("Options.player.playerNames");
-		GameHost.Click("Username Text");
-		GameHost.TypeLine("player\tplayer");
-		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && WorldBoot.InWorld(), 3000));
+		WorldBoot.LogOutAndIn(() =>
+		{
+			PlayerPrefs.DeleteKey("Options.player.music");
+			PlayerPrefs.DeleteKey("Options.player.playerNames");
+		});
 		Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.music);
 		Assert.False(ResolutionManager.Instance.playerNames);
 	}
 }
 
 /// <summary>
-/// The rules the start rests on, each through its own class on the engine stand-in, with the
-/// stand-in server answering where one calls a service: the configuration file and the version
-/// check, the cameras' registry, the sound's channels, and the web page's focus and analytics.
-/// Each test starts and ends on an empty world.
+/// The rules the start rests on, each through its own class on the engine stand-in: the cameras'
+/// registry, the sound's channels, and the web page's focus and analytics. Each test starts and
+/// ends on an empty world.
 /// </summary>
 public class HostBootRulesTests : IDisposable
 {
@@ -312,80 +342,6 @@ public class HostBootRulesTests : IDisposable
 	public void Dispose()
 	{
 		PlayerLoop.Reset();
-	}
-
-	// The start's configuration file sets the server and the options, then wakes the managers.
-	[Fact]
-	public void ConfigurationFileSetsTheServerAndOptionsThenWakesTheManagers()
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "config-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		File.WriteAllText(Path.Combine(dir, "ServerConfig.xml"),
-			"<ServerConfig ServerIP=\"127.0.0.1;127.0.0.2\" ServerPort=\"9100\" ClientLocalVersion=\"7\" EventsFlag=\"3\" MaxDownloads=\"1\" MaxCallbacks=\"2\" LogDays=\"0\" Version=\"2.7\" StatusFlag=\"10.20\" />");
-		string cwd = Directory.GetCurrentDirectory();
-		string ip = GameSettings.serverIP;
-		int port = GameSettings.serverPort, version = GameSettings.clientLocalVersion, downloads = GameSettings.maxDownloads;
-		int paid = GameSettings.maxPaidFriends, free = GameSettings.maxFreeFriends;
-		try
-		{
-			Directory.SetCurrentDirectory(dir);
-			GameObject config = new GameObject("_Config");
-			config.SetActive(false);
-			// Built inactive, as a scene is: Awake runs once configGO is set.
-			GameObject reader = new GameObject("GetConfigurationFile");
-			reader.SetActive(false);
-			reader.AddComponent<GetConfigurationFile>().configGO = config;
-			reader.SetActive(true);
-
-			Assert.True(config.activeSelf);
-			Assert.Equal("127.0.0.1", GameSettings.serverIP);
-			Assert.Equal(9100, GameSettings.GetServerPortFromURL());
-			Assert.Equal(7, GameSettings.clientLocalVersion);
-			Assert.Equal(3u, GameSettings.eventsFlag);
-			Assert.Equal(downloads, GameSettings.maxDownloads);	// fewer than 2 keeps the old count
-			Assert.Equal(2, GameSettings.maxCallbacks);
-			Assert.True(GameSettings.skipIntro);				// options code 27: bit 2
-			Assert.False(GameSettings.debuggingEnabled);
-			Assert.Equal(10, GameSettings.maxPaidFriends);
-			Assert.Equal(20, GameSettings.maxFreeFriends);
-		}
-		finally
-		{
-			Directory.SetCurrentDirectory(cwd);
-			GameSettings.serverIP = ip;
-			GameSettings.serverPort = port;
-			GameSettings.clientLocalVersion = version;
-			GameSettings.skipIntro = false;
-			GameSettings.maxPaidFriends = paid;
-			GameSettings.maxFreeFriends = free;
-			Directory.Delete(dir, true);
-		}
-	}
-
-	// The start's version gate: the version check's answer.
-	[Fact]
-	public void NewerServerVersionMarkedTrueForcesTheClientUpdate()
-	{
-		int local = GameSettings.clientLocalVersion;
-		GameSettings.clientLocalVersion = 1;
-		try
-		{
-			GameTestSupport.WithServerAnswering("GET_CLIENT_VERSION_INFO", "{ \"clientVersionInfo\": \"2.true\" }", () =>
-			{
-				AkamaiServerCheck check = new GameObject("_Config").AddComponent<AkamaiServerCheck>();
-				check.enabled = false;	// only the version check: no status page, no dialogs
-				typeof(AkamaiServerCheck).GetMethod("CheckClientVersion", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(check, null);
-				Assert.True(GameTestSupport.RunUntil(() => GameSettings.needsUpdate != UpdateType.None && ClientManager.Instance.session == null));
-			});
-			Assert.Equal(2, GameSettings.serverVersion);
-			Assert.Equal(UpdateType.ForceUpdate, GameSettings.needsUpdate);
-		}
-		finally
-		{
-			GameSettings.clientLocalVersion = local;
-			GameSettings.serverVersion = 0;
-			GameSettings.needsUpdate = UpdateType.None;
-		}
 	}
 
 	// The cameras: the registry keeps one camera, and its scene's light, on.

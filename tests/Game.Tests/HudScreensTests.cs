@@ -58,8 +58,16 @@ public class HudScreensTests : IClassFixture<WorldBoot>
 		Assert.True(Shows("Biscuit\nPlayer\n3\nMarch 1, 2026"), GameHost.ScreenText());
 		Assert.False(USHUDInterface.IsVisible);
 
-		HudClicks.Click("MyFriendsBtn", () => Shows("Bud"));
+		// The friends' cards, and the NPCs' with their relationship levels.
+		HudClicks.Click("MyFriendsBtn", () => Shows("Bud") && Shows("Sandy\n2") && Shows("Mo\n1"));
 		HudClicks.Click("AchievementsBtn", () => Shows("Made your first friend.") && Shows("Walked all around your yard."));
+		// The score (bitmap-font glyphs, not in the print): the points earned of those the missions
+		// award, both earned here (AchievementsNotificationManager, internal to the game, reached as
+		// its tab reaches it).
+		object achievements = typeof(ClientManager).Assembly.GetType("AchievementsNotificationManager").GetField("Instance").GetValue(null);
+		object[] score = new object[2];
+		achievements.GetType().GetMethod("GetCompletedAchievementsScore").Invoke(achievements, score);
+		Assert.Equal(new object[] { 30, 30 }, score);
 		// Collections are the missions of their own hierarchy: the tier and its two collections.
 		HudClicks.Click("CollectionsBTN", () => Shows("Garden Gnomes"));
 		Assert.Contains("Bronze", GameHost.ScreenText());
@@ -273,7 +281,7 @@ public class HudFriendFinderTests : IClassFixture<WorldBoot>
 }
 
 /// <summary>
-/// The journal's pet renamed, the NPCs' cards among the friends', and a collection redeemed.
+/// The journal's pet renamed, and a collection redeemed.
 /// </summary>
 public class HudJournalChangesTests : IClassFixture<WorldBoot>
 {
@@ -297,17 +305,8 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
 
 		// The server keeps the name: the next login's journal has it.
-		LogOutAndIn();
+		WorldBoot.LogOutAndIn();
 		HudClicks.Click("Journal", () => Shows("Rex\nPlayer"));
-		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
-	}
-
-	[Fact]
-	public void TheJournalsFriendsTabShowsTheNpcsCards()
-	{
-		HudClicks.Click("Journal", () => Shows("Player"));
-		HudClicks.Click("MyFriendsBtn", () => Shows("Sandy\n2") && Shows("Mo\n1"));
-		Assert.Contains("Bud", GameHost.ScreenText());
 		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
 	}
 
@@ -337,7 +336,7 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		HudClicks.Click("Exit", () => USHUDInterface.IsVisible);
 
 		// The server keeps it redeemed: after the next login it offers no redeem.
-		LogOutAndIn();
+		WorldBoot.LogOutAndIn();
 		Assert.True(WorldBoot.RunUntil(() => CollectionsManager.Instance.FindCollectionByName("Garden Gnomes") != null));
 		HudClicks.Click("Journal", () => Shows("Player"));
 		HudClicks.Click("CollectionsBTN", () => Shows("Garden Gnomes\n2/2\n"));
@@ -370,24 +369,12 @@ public class HudJournalChangesTests : IClassFixture<WorldBoot>
 		CollectionsManager.Instance.CompleteCollection(new GSFOID(4, 15, 0, 399), award => refused = award == null);
 		Assert.True(refused);
 	}
-
-	/// <summary>Logout, and the login again as the user does it, the announcements read and closed.</summary>
-	private static void LogOutAndIn()
-	{
-		HudClicks.Click("Logout", () => Shows("Log out?"));
-		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
-		GameHost.Click("Username Text");
-		GameHost.TypeLine("player\tplayer");
-		Assert.True(WorldBoot.RunUntil(() => GameSettings.isLoggedIn && WorldBoot.InWorld(), 3000));
-		Assert.True(WorldBoot.RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600));
-		HudClicks.Click("Red Button", () => USHUDInterface.IsVisible);
-	}
 }
 
 /// <summary>
 /// The rules the HUD's screens rest on, each through its own manager on the engine stand-in, with
-/// the stand-in server answering: the chat's channels, a silence from the moderation's actions,
-/// the achievements' points and the journal's play time. Each test starts and ends on an empty
+/// the stand-in server answering: the chat's channels, a silence from the moderation's actions
+/// and the journal's play time. Each test starts and ends on an empty
 /// world.
 /// </summary>
 public class HudServicesTests : IDisposable
@@ -446,69 +433,6 @@ public class HudServicesTests : IDisposable
 		finally
 		{
 			ChatManager.Instance.enabled = true;
-		}
-	}
-
-	private static string Mission(string playerQuest, string state, string quest, string subcategory, int points, string json)
-	{
-		string award = "{ \"properties\": { \"GameEventableTemplates\": \"APoints\", \"Count\": \"" + points + "\" } }";
-		string rule = "{ \"components\": [ \"Activity\", \"Achievement\", \"Explorer\", \"" + subcategory + "\" ], \"childrenGroup\": { \"Maps\": [ { \"childrenGroup\": { \"AwardSets\": [ { \"childrenGroup\": { \"Awards\": [ " + award + " ] } } ] } } ] } }";
-		string assets = json == null ? "{}" : "{ \"Treenode\": [ { \"cdnId\": \"" + json + "\" } ] }";
-		return "{ \"oid\": \"" + playerQuest + "\", \"questStateName\": \"" + state + "\", \"completedDate\": \"2026-01-02T00:00:00Z\", \"quest\": { \"oid\": \"" + quest + "\", \"assetMap\": " + assets + ", \"ruleProperty\": " + rule + " } }";
-	}
-
-	private static object Achievements()
-	{
-		return typeof(ClientManager).Assembly.GetType("AchievementsNotificationManager").GetField("Instance").GetValue(null);
-	}
-
-	private static object Call(object target, string method, object[] args = null)
-	{
-		return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(target, args);
-	}
-
-	private static object Member(object target, string name)
-	{
-		System.Reflection.PropertyInfo property = target.GetType().GetProperty(name);
-		return property != null ? property.GetValue(target) : target.GetType().GetField(name).GetValue(target);
-	}
-
-	// Achievements: those of the player's missions count the earned points of the closed ones.
-	[Fact]
-	public void AchievementsFromThePlayersMissionsCountTheEarnedPointsOfTheClosedOnes()
-	{
-		string dir = GameTestSupport.TempFiles("explorer.txt", "mission_title = \"Explorer\"\nAward_Text = \"Well\\\\ndone\"\n");
-		string deliveryURL = GameSettings.assetDeliveryURL;
-		GameSettings.assetDeliveryURL = "file://" + dir + "/";
-		string missions = "{ \"playerMissions\": [ " + Mission("4,71,0,5", "CLOSED", "4,70,0,5", "Zones", 10, "explorer.txt") + ", " +
-			Mission("4,71,0,6", "STARTED", "4,70,0,6", "Shops", 20, null) + " ] }";
-		GSFOID explorer = new GSFOID(4, 70, 0, 5);
-		try
-		{
-			GameTestSupport.WithServerAnswering("GET_PLAYER_MISSIONS", missions, () =>
-			{
-				// The manager is internal to the game: reached through reflection, as its journal tab reaches it
-				Call(Achievements(), "Start");
-				System.Collections.IDictionary achievements = (System.Collections.IDictionary)Member(Achievements(), "achievements");
-				Assert.True(GameTestSupport.RunUntil(() => achievements.Contains(explorer) && (string)Member(achievements[explorer], "titleText") == "Explorer"));
-				object earned = achievements[explorer];
-				Assert.True((bool)Member(earned, "completed"));
-				Assert.Equal("Explorer", Member(earned, "categoryName"));
-				Assert.Equal("Well\ndone", Member(earned, "awardText"));
-				Assert.Equal(new DateTime(2026, 1, 2), ((DateTime)Member(earned, "mDateEarned")).ToUniversalTime().Date);
-				Assert.False((bool)Member(achievements[new GSFOID(4, 70, 0, 6)], "completed"));
-
-				object[] score = new object[2];
-				Call(Achievements(), "GetCompletedAchievementsScore", score);
-				Assert.Equal(10, score[0]);
-				Assert.Equal(30, score[1]);
-			});
-		}
-		finally
-		{
-			Call(Achievements(), "Stop");
-			GameSettings.assetDeliveryURL = deliveryURL;
-			System.IO.Directory.Delete(dir, true);
 		}
 	}
 

@@ -123,9 +123,9 @@ public class MiniGamesTests : IDisposable
 
 	// The prize wheel: its stand in Spring Bay opens the wheel with the player's free spins (the
 	// most held, then those left) and the spin's price from the world shop's store item; a free spin
-	// stops on a slot, whose prize the window shows, and Collect spends the spin (the count one less,
-	// the timer to the next running); with none left only a bought spin is offered, and the
-	// purchase is refused; Close gives the controls back.
+	// stops on the slot the wheel reports, whose prize the window shows, and Collect spends the spin
+	// (the count one less, the timer to the next running); with none left only a bought spin is
+	// offered, and the purchase is refused; Close gives the controls back.
 	[Fact]
 	public void ThePrizeWheelsFreeSpinWinsItsPrizeAndCloseGivesTheControlsBack()
 	{
@@ -136,14 +136,20 @@ public class MiniGamesTests : IDisposable
 		Assert.Contains("2\n2\n10\n[Spin]\n[Close]", GameHost.ScreenText());
 		Assert.True(PlayerController.isPaused);
 
+		int slot = 0;
+		CallbackDelegate<int> onStopped = s => slot = s;
+		NotificationService<int>.AddListener("WheelStopped", onStopped);
 		for (int left = 1; left >= 0; left--)
 		{
 			WorldBoot.Type("click Spin");
 			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Collect]"), 1500));
+			// The wheel stops on the slot it reports: three turns less the slot's tenth of a turn, plus half a turn.
+			Assert.InRange(Mathf.DeltaAngle(UnityEngine.Object.FindObjectOfType<WheelSpinner>().transform.rotation.eulerAngles.z, 1260f - (slot - 1) * 36f), -1f, 1f);
 			Assert.Matches("\\[Spin\\]\\n(Speed Snack|Jump Snack|Straw Hat|Garden Bench)\\n\\[Collect\\]", GameHost.ScreenText());
 			WorldBoot.Type("click Collect");
 			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("2\n" + left + "\n10\n59:") && GameHost.ScreenText().Contains("[Close]"), 3000), GameHost.ScreenText());
 		}
+		NotificationService<int>.RemoveListener("WheelStopped", onStopped);
 		Assert.Contains("[Buy Spin]", GameHost.ScreenText());
 		Assert.DoesNotContain("[Spin]", GameHost.ScreenText());
 		WorldBoot.Type("click Buy Spin");
@@ -176,9 +182,9 @@ public class MiniGamesTests : IDisposable
 
 /// <summary>
 /// The rules the mini-games rest on, each through its own game's classes on the engine stand-in:
-/// the reward script's case of the last game, marbles, fishing, the prize wheel's spin, Angry
-/// Nix's tower, egg drop, the treasure hunter, the glider, throwing and ice cream. Each test
-/// starts and ends on an empty world.
+/// the reward script's case of the last game, marbles, fishing, Angry Nix's tower, egg drop,
+/// the treasure hunter, the glider, throwing and ice cream. Each test starts and ends on an empty
+/// world.
 /// </summary>
 public class MiniGamesRulesTests : IDisposable
 {
@@ -286,29 +292,6 @@ public class MiniGamesRulesTests : IDisposable
 		Assert.InRange(heights[top - 5], 0.5f, 3.9f);
 		Assert.True(upsideDownAtTop);
 		Assert.True(heights.IndexOf(0f, top) > top);
-	}
-
-	// The prize wheel spins several turns and stops on the slot it reports.
-	[Fact]
-	public void PrizeWheelSpinsSeveralTurnsAndStopsOnTheSlotItReports()
-	{
-		GameObject wheel = new GameObject("wheel");
-		wheel.AddComponent<WheelSpinner>();
-		PlayerLoop.Frame();
-		int slot = 0;
-		CallbackDelegate<int> onStopped = s => slot = s;
-		NotificationService<int>.AddListener("WheelStopped", onStopped);
-
-		NotificationService<WheelGameUIManager.WheelSounds>.Notify("SpinWheel", new WheelGameUIManager.WheelSounds());
-		GameTestSupport.RunUntil(() => false, 5);
-		Assert.Equal(0, slot);
-		Assert.True(GameTestSupport.RunUntil(() => slot != 0, 600));
-		NotificationService<int>.RemoveListener("WheelStopped", onStopped);
-
-		// Three turns less the slot's tenth of a turn, plus half a turn.
-		Assert.InRange(slot, 1, 10);
-		float expected = (1260f - (slot - 1) * 36f) % 360f;
-		Assert.InRange(Mathf.DeltaAngle(wheel.transform.rotation.eulerAngles.z, expected), -1f, 1f);
 	}
 
 	// Angry Nix: the tower is built from bricks on its base, with the computer's cannon aimed at the player.

@@ -175,8 +175,7 @@ public class MobQuestRulesTests : IDisposable
 	[Fact]
 	public void SpaceRaceUnshieldsNewItemsUntilAborted()
 	{
-		MultiplayerQuest quest = new MultiplayerQuest();
-		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Unfreeze_Time = 5\n"));
+		MultiplayerQuest quest = ShippedQuest("World/Quest_Crystals.txt");
 		GameObject game = new GameObject("SpaceRace");
 		SpaceRace race = game.AddComponent<SpaceRace>();
 		race.quest = quest;
@@ -205,12 +204,11 @@ public class MobQuestRulesTests : IDisposable
 	public void RuneAdventureSharesItsButtonsAndRaisesTheStartFlagOnce()
 	{
 		GameTestSupport.Connect();
-		MultiplayerQuest quest = new MultiplayerQuest();
-		quest.template = new GSFQuest() { oid = new GSFOID(4, 40, 0, 33) };
+		MultiplayerQuest quest = ShippedQuest("World/Quest_Runes.txt");
+		quest.template.oid = new GSFOID(4, 40, 0, 33);
 		quest.playerQuestId = new GSFOID(4, 41, 0, 33);
 		quest.startFlagId = new GSFOID(4, 50, 0, 1);
 		quest.endFlagId = new GSFOID(4, 50, 0, 2);
-		quest.jsonData = TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("Nix_Item_Id = 123\nNix_Frequency = 10\nUnfreeze_Time = 4\n"));
 		MultiplayerQuest.Button gate = new MultiplayerQuest.Button() { uniqueName = "RuneGate" };
 		gate.state["open"] = "false";
 		quest.buttons.Add(gate);
@@ -233,5 +231,17 @@ public class MobQuestRulesTests : IDisposable
 		Assert.Equal("RuneGate", shared.uniqueName);
 		Assert.Same(gate.state, shared.state);
 		Assert.Equal(1, startFlags);
+	}
+
+	/// <summary>A team quest with its shipped quest file (data.json's), loaded as the quest's details step loads it (LoadQuestDetails).</summary>
+	private static MultiplayerQuest ShippedQuest(string file)
+	{
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.template = new GSFQuest();
+		quest.template.assetMap = new Dictionary<string, List<GSFAsset>>() { { "Treenode", new List<GSFAsset>() { new GSFAsset() { assetTypeName = "Treenode", cdnId = file, resName = file } } } };
+		new LoadQuestDetails(quest).Begin();
+		// The file comes to the step from DownloadManager's next Update, which a booted game's frames run.
+		Assert.True(GameTestSupport.RunUntil(() => { DownloadManager.Instance.Update(); return quest.jsonData != null; }));
+		return quest;
 	}
 }

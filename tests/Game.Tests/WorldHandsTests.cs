@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -20,10 +21,15 @@ public sealed class WorldBoot : IDisposable
 	{
 	}
 
-	/// <summary>The boot; with logIn false it stops at the login screen.</summary>
-	internal WorldBoot(bool logIn)
+	/// <summary>
+	/// The boot; with logIn false it stops at the login screen (or its message, where the server's
+	/// client version, data.json's clientVersionInfo, is given another).
+	/// </summary>
+	internal WorldBoot(bool logIn, string clientVersionInfo = null)
 	{
-		Server = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
+		ServerData data = ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
+		if (clientVersionInfo != null) data.responses["GET_CLIENT_VERSION_INFO"] = JsonDocument.Parse("{ \"clientVersionInfo\": \"" + clientVersionInfo + "\" }").RootElement.Clone();
+		Server = new GameServer(data);
 		Server.Start(0);
 		PlayerLoop.Reset();
 		// A login screen that an earlier boot left (its widgets outlive the scene) keeps its key
@@ -31,6 +37,9 @@ public sealed class WorldBoot : IDisposable
 		Keyboard.Instance.RemoveOnKey(100001);
 		// The booted game runs the downloads' callbacks (AWSUpdater.cs:92): not those earlier tests queued.
 		GameTestSupport.DropQueuedLoads();
+		// A session an earlier test left open would take the version check to its server
+		// (ClientManager.CreateSession keeps an open one).
+		ClientManager.Instance.CloseSession();
 		string root = FindProjectRoot();
 		GameHost.Boot(root);
 		// The client reads ServerConfig.xml from the working directory: the shipped one, with this
@@ -42,7 +51,7 @@ public sealed class WorldBoot : IDisposable
 		Directory.SetCurrentDirectory(mConfigDirectory);
 		ForgetLinks();
 
-		if (!RunUntil(() => GameSettings.initialCheckDone && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 6000)) throw new TimeoutException("no login screen");
+		if (!RunUntil(() => (GameSettings.initialCheckDone || MessageDialogManager.Instance?.GetCurrentMessage() != null) && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 6000)) throw new TimeoutException("no login screen");
 		if (!logIn) return;
 		GameHost.Click("Username Text");
 		GameHost.TypeLine("player\tplayer");
@@ -102,6 +111,22 @@ public sealed class WorldBoot : IDisposable
 		GameHost.TypeLine(line);
 		RunUntil(() => !GameHost.Typing, 600);
 		GameHost.Step();
+	}
+
+	/// <summary>
+	/// Logout from the HUD, and the login again as the user does it (after atTheLogin, if given), the
+	/// announcements read and closed.
+	/// </summary>
+	public static void LogOutAndIn(Action atTheLogin = null)
+	{
+		HudClicks.Click("Logout", () => HudClicks.Shows("Log out?"));
+		HudClicks.Click("Logout Yes", () => !GameSettings.isLoggedIn && UIManager.Instance != null && UIManager.Instance.root.FindWidget("Play Now") != null, 900);
+		atTheLogin?.Invoke();
+		GameHost.Click("Username Text");
+		GameHost.TypeLine("player\tplayer");
+		Assert.True(RunUntil(() => GameSettings.isLoggedIn && InWorld(), 3000));
+		Assert.True(RunUntil(() => USLoginAnnouncementInterface.Instance != null && USLoginAnnouncementInterface.Instance.owner.visible, 600));
+		HudClicks.Click("Red Button", () => USHUDInterface.IsVisible);
 	}
 
 	/// <summary>The player stands in the world: no loading screen over it, the controls given back.</summary>
