@@ -125,7 +125,8 @@ public class HostBootTests : IDisposable
 
 /// <summary>
 /// The start against a server whose client version is newer and forced (data.json's
-/// clientVersionInfo "2.true"): the login screen's update message, whose OK asks to leave the game.
+/// clientVersionInfo "2.true"): the login screen's update message, whose OK asks to leave the game,
+/// and Stay.
 /// </summary>
 public class HostUpdateTests : IDisposable
 {
@@ -142,11 +143,14 @@ public class HostUpdateTests : IDisposable
 	[Fact]
 	public void ANewerVersionMarkedTrueForcesTheUpdateWhoseOKAsksToLeave()
 	{
-		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Your version of Amazing World is out of date. Please exit the game"), 300), GameHost.ScreenText());
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Your version of Amazing World is out of date. Please exit the game") && GameHost.ScreenText().Contains("[OK]"), 300), GameHost.ScreenText());
 		Assert.Equal(2, GameSettings.serverVersion);
 		Assert.Equal(UpdateType.ForceUpdate, GameSettings.needsUpdate);
 		WorldBoot.Type("click OK");
 		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Leave the game?"), 300));
+		// Stay closes the question (and takes the HUD's menu state back for the boots after this one).
+		WorldBoot.Type("click Stay");
+		Assert.True(WorldBoot.RunUntil(() => !GameHost.ScreenText().Contains("Leave the game?"), 300));
 	}
 }
 
