@@ -100,18 +100,23 @@ public class PlayerHomes
 	/// </summary>
 	public GSFPlayerItem Give(GSFOID playerId, GSFOID itemId, int count)
 	{
-		GSFPlayerItem won = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems.Find(p => p.item.oid == itemId) ?? new GSFPlayerItem();
-		won.item = won.item ?? ((GSFGetPublicItemsByOIDsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PUBLIC_ITEMS_BY_OIDS, typeof(GSFGetPublicItemsByOIDsSvc.GSFResponse))).items.Find(i => i.oid == itemId);
-		if (won.item != null)
+		GSFPlayerItem won = ((GSFGetInventoryObjectsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, typeof(GSFGetInventoryObjectsSvc.GSFResponse))).playerItems.Find(p => p.item.oid == itemId);
+		if (won == null)
 		{
-			lock (mHomes)
+			won = new GSFPlayerItem();
+			won.item = ((GSFGetPublicItemsByOIDsSvc.GSFResponse)mData.Response(GSFUserMessageTypes.GET_PUBLIC_ITEMS_BY_OIDS, typeof(GSFGetPublicItemsByOIDsSvc.GSFResponse))).items.Find(i => i.oid == itemId);
+			if (won.item == null)
 			{
-				won.oid = new GSFOID(4, 24, 0, ++mNextItem);
-				won.quantity = count;
-				Of(playerId).inventory.Add(won);
+				return null;
 			}
 		}
-		return won.item == null ? null : won;
+		lock (mHomes)
+		{
+			won.oid = new GSFOID(4, 24, 0, ++mNextItem);
+			won.quantity = count;
+			Of(playerId).inventory.Add(won);
+		}
+		return won;
 	}
 
 	/// <summary>A placed item goes back to the inventory; false for one that is not placed.</summary>

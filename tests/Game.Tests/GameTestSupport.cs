@@ -19,7 +19,7 @@ public static class GameTestSupport
 		{
 			if (sServer == null)
 			{
-				sServer = new GameServer(ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json")));
+				sServer = new GameServer(Data());
 				sServer.Start(0);
 			}
 			return sServer;
@@ -44,14 +44,23 @@ public static class GameTestSupport
 	}
 
 	/// <summary>
+	/// The stand-in server's data, data.json, with its answer to one service (its message type's
+	/// name) the given JSON where one is given.
+	/// </summary>
+	public static ServerData Data(string messageType = null, string json = null)
+	{
+		ServerData data = ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
+		if (json != null) data.responses[messageType] = JsonDocument.Parse(json).RootElement.Clone();
+		return data;
+	}
+
+	/// <summary>
 	/// Runs call on ClientManager's session to a stand-in server of its own, whose answer to one
 	/// service (its message type's name) is the given JSON.
 	/// </summary>
 	public static void WithServerAnswering(string messageType, string json, Action call)
 	{
-		ServerData data = ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
-		data.responses[messageType] = JsonDocument.Parse(json).RootElement.Clone();
-		GameServer server = new GameServer(data);
+		GameServer server = new GameServer(Data(messageType, json));
 		server.Start(0);
 		ClientManager.Instance.CloseSession();
 		ClientManager.Instance.CreateSession("127.0.0.1", server.Port, true);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -27,9 +26,7 @@ public sealed class WorldBoot : IDisposable
 	/// </summary>
 	internal WorldBoot(bool logIn, string clientVersionInfo = null)
 	{
-		ServerData data = ServerData.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
-		if (clientVersionInfo != null) data.responses["GET_CLIENT_VERSION_INFO"] = JsonDocument.Parse("{ \"clientVersionInfo\": \"" + clientVersionInfo + "\" }").RootElement.Clone();
-		Server = new GameServer(data);
+		Server = new GameServer(GameTestSupport.Data("GET_CLIENT_VERSION_INFO", clientVersionInfo == null ? null : "{ \"clientVersionInfo\": \"" + clientVersionInfo + "\" }"));
 		Server.Start(0);
 		PlayerLoop.Reset();
 		// A login screen that an earlier boot left (its widgets outlive the scene) keeps its key
