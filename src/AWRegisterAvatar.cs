@@ -960,11 +960,11 @@ public class AWRegisterAvatar : MonoBehaviour
 	private IEnumerator PlayIdleAnimation(Animation animation, float time)
 	{
 		yield return new WaitForSeconds(time);
-		// The idle clip is taken from mAvatar even when the animation passed in belongs to the
-		// default avatar.
-		if (animation != null && this.mAvatar != null)
+		// The idle clip is taken from whichever avatar owns the animation passed in.
+		GameObject owner = (animation != null && this.mAvatar != null && animation.transform.IsChildOf(this.mAvatar.transform)) ? this.mAvatar : this.mDefaultAvatar;
+		if (animation != null && owner != null)
 		{
-			CharacterAnimations charAnim = this.mAvatar.GetComponent<CharacterAnimations>();
+			CharacterAnimations charAnim = owner.GetComponent<CharacterAnimations>();
 			if (charAnim != null && charAnim.idles != null)
 			{
 				if (charAnim.idles.Length == 0)
