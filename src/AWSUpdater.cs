@@ -105,22 +105,22 @@ public class AWSUpdater : MonoBehaviour
         }
 
         NotificationService<float>.Notify (FRAME_UPDATE, Time.deltaTime);
-        // These checks fire the events on frames that are not multiples of N, and nest inside the
-        // 10-frame check, so FrameUpdate300 skips every 10th, 50th, 100th and 300th frame.
-        if (Time.frameCount % 10 != 0) {
+        // These checks fire the events on frames that are multiples of N, and nest inside the
+        // 10-frame check, so FrameUpdate300 fires on every 300th frame.
+        if (Time.frameCount % 10 == 0) {
             NotificationService<float>.Notify (FRAME_UPDATE_10, Time.deltaTime);
 
-            if (Time.frameCount % 30 != 0) {
+            if (Time.frameCount % 30 == 0) {
                 NotificationService<float>.Notify (FRAME_UPDATE_30, Time.deltaTime);
             }
 
-            if (Time.frameCount % 50 != 0) {
+            if (Time.frameCount % 50 == 0) {
                 NotificationService<float>.Notify (FRAME_UPDATE_50, Time.deltaTime);
 
-                if (Time.frameCount % 100 != 0) {
+                if (Time.frameCount % 100 == 0) {
                     NotificationService<float>.Notify (FRAME_UPDATE_100, Time.deltaTime);
 
-                    if (Time.frameCount % 300 != 0) {
+                    if (Time.frameCount % 300 == 0) {
                         NotificationService<float>.Notify (FRAME_UPDATE_300, Time.deltaTime);
                     }
                 }
@@ -135,6 +135,9 @@ public class AWSUpdater : MonoBehaviour
 
     void OnDestroy ()
     {
+        if (mInstance != null && mInstance != this) {
+            return;
+        }
         Debug.Log ("OnDestroy CleanupSession " + Time.time);
         CleanupSession ();
 

@@ -49,7 +49,7 @@ public class LDRotateObject : LDScript
             if (mEnabled)
             {
                 // Time.deltaTime is used even though this runs on the FrameUpdate10 notification,
-                // so the speed is in degrees per second along rotationAxis.
+                // every tenth frame, so it turns a tenth of rotationSpeed degrees a second.
                 transform.Rotate(rotationAxis * Time.deltaTime * rotationSpeed);
             }
         }
