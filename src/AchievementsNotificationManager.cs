@@ -137,7 +137,7 @@ internal class AchievementsNotificationManager : IJournalServices
 
     /// <summary>
     /// Builds the toast from the loaded layout. A missing layout or root widget leaves mDisplayed
-    /// true, and CanDisplay then calls into toasterRoot once the time runs out.
+    /// true until CanDisplay expires it once the time runs out.
     /// </summary>
     void OnLayoutLoaded(string path, object treenode, object param)
     {
@@ -256,12 +256,13 @@ internal class AchievementsNotificationManager : IJournalServices
         {
             if (mDisplayStartTime + cGUIDisplayDuration < UnityEngine.Time.time)
             {
-                var tween = toasterRoot.GetScript<USTween>();
+                var tween = toasterRoot != null ? toasterRoot.GetScript<USTween>() : null;
                 if (tween != null)
                 {
-                    tween.Start(new UnityEngine.Vector2(0, cGUIPosition), new UnityEngine.Vector2(0, -200), cGUISlideTime, TweenInterpolation.BackEaseIn, 0, OnSlidingComplete);
+                    var slidingRoot = toasterRoot;
+                    tween.Start(new UnityEngine.Vector2(0, cGUIPosition), new UnityEngine.Vector2(0, -200), cGUISlideTime, TweenInterpolation.BackEaseIn, 0, () => { slidingRoot.DestroySelf(); });
                 }
-                else
+                else if (toasterRoot != null)
                 {
                     toasterRoot.DestroySelf();
                 }
@@ -290,7 +291,7 @@ internal class AchievementsNotificationManager : IJournalServices
 
     private void FrameUpdate(float dt)
     {
-        if (CanDisplay())
+        if (CanDisplay() && mSavedAchievement == null)
         {
             // Kept in a field because the display happens later, when the NotificationQueue fires
             // "StartAchievement".
@@ -317,6 +318,7 @@ internal class AchievementsNotificationManager : IJournalServices
         DisplayAchievement(mSavedAchievement);
         // Refetch so the closed state and any follow-up achievements are picked up.
         GetPlayerAchievements();
+        mSavedAchievement = null;
     }
 
     private bool CanShowOverHUD()
@@ -341,9 +343,9 @@ internal class AchievementsNotificationManager : IJournalServices
         {
             if (quest.locked)
             {
-                // The first locked template ends the whole loop, so later unlocked templates in
-                // the same response are skipped until the next check.
-                return;
+                // Locked templates are skipped; later unlocked templates in the same response
+                // are still added.
+                continue;
             }
 
             if (!mAchievements.ContainsKey(quest.oid))
@@ -652,6 +654,7 @@ internal class AchievementsNotificationManager : IJournalServices
         if (jsonAsset == null)
         {
             UnityEngine.Debug.LogError("Could not find json file for achievement");
+            achievement.GotJson = true;
         }
         else
         {
