@@ -179,7 +179,8 @@ public class AddBlurredBackground : MonoBehaviour
             camera.nearClipPlane = mDistance - 0.005f;
         }
 
-        CameraController.Instance.freeze = true;
+        if (CameraController.Instance != null)
+            CameraController.Instance.freeze = true;
 
         if (callback != null)
             callback(callbackData);
@@ -233,6 +234,7 @@ public class AddBlurredBackground : MonoBehaviour
 
         camera.farClipPlane = mFarClipPlane;
         camera.nearClipPlane = mNearClipPlane;
+        camera.enabled = true;
 
         if (CameraController.Instance != null)
 			CameraController.Instance.freeze = false;
