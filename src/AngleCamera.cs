@@ -206,7 +206,10 @@ public class AngleCamera : CameraScript
 	
 	void OnDestroy()
 	{
-		OnClose();
+		if (go != null)
+		{
+			OnClose();
+		}
 	}
 
 	public void OnClose()
