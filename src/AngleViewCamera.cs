@@ -121,7 +121,7 @@ public class AngleViewCamera : CameraScript
         int screenLeftOffset = 250;
         // Example: on a 1000px wide screen with screenOffset 0.3, the window becomes 295 to 305 px
         // instead of 240 to 250.
-        if (mScript.screenOffset != 0 && !mScript.IsNPCStoreOpen())
+        if (mScript != null && mScript.screenOffset != 0 && !mScript.IsNPCStoreOpen())
         {
             screenRightOffset = (int)((float)Screen.width * mScript.screenOffset) - 5; //If there is a value, set the right offset to screenOffset - 5
             screenLeftOffset = screenRightOffset + 10; //Leave 10 pixels of space
