@@ -111,7 +111,7 @@ public class USPickUpUpdate : UIScript
                     {
                         // The mount is looked up starting from the item's own parent, so the item
                         // itself is not found as the aquarium.
-                        GameObject mountable = GetParentObject(go.transform.parent.gameObject);
+                        GameObject mountable = GetParentObject(go.transform.parent != null ? go.transform.parent.gameObject : null);
 
                         if (mountable != null && mountable.GetComponent<ObjectIdentifier>() != null && mountable.GetComponent<ObjectIdentifier>().objectType == ObjectIdentifier.ObjectType.aquirium)
                         {
