@@ -83,8 +83,6 @@ public class ArrowManager
                 // it.
                 mAlreadyInTreasureGame = true;
                 mResource.Load(ArrowResource.DEFAULT_ARROW_PREFAB_NAME, OnFinishedLoading1);
-                // The two loads may share one pending callback inside ArrowResource, so the order
-                // of these calls matters.
                 mResource.Load(ArrowResource.TREASURE_ARROW_PREFAB_NAME, OnFinishedLoading2_1);
                 return true;
             case ARROW_TYPE.SPACERACE_ARROW:

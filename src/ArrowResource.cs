@@ -15,9 +15,10 @@ public class ArrowResource
     private OnFinishedLoading mOnFinishedLoading;
 
     private Dictionary<string, GameObject> mArrowList = new Dictionary<string, GameObject>();
+    private Dictionary<string, OnFinishedLoading> mPendingCallbacks = new Dictionary<string, OnFinishedLoading>();
 
     /// <summary>
-    /// On a cache hit the previously stored callback is invoked, not the one passed in.
+    /// On a cache hit the callback passed in is invoked with the cached object.
     /// </summary>
     public void Load(string name, OnFinishedLoading callback)
     {
@@ -25,14 +26,14 @@ public class ArrowResource
         {
             GameObject res = null;
             mArrowList.TryGetValue(name, out res);
-            if (null != mOnFinishedLoading)
+            if (null != callback)
             {
-                mOnFinishedLoading(res);
+                callback(res);
             }
             return;
         }
-        // Only one pending callback is kept; a second Load before completion replaces the first.
-        mOnFinishedLoading = callback;
+        // One pending callback is kept per name.
+        mPendingCallbacks[name] = callback;
         DownloadManager.LoadAsset(name, OnLoadComplete, typeof(GameObject), name, true);
     }
     
@@ -55,9 +56,14 @@ public class ArrowResource
         mArrowList.Add(name, obj);
         obj.name += "Container";
         
-        if (null != mOnFinishedLoading)
+        OnFinishedLoading pending = null;
+        if (mPendingCallbacks.TryGetValue(name, out pending))
         {
-            mOnFinishedLoading(obj);
+            mPendingCallbacks.Remove(name);
+        }
+        if (null != pending)
+        {
+            pending(obj);
         }
     }
 
@@ -75,6 +81,7 @@ public class ArrowResource
         }
         mArrowList.Clear();
         mOnFinishedLoading = null;
+        mPendingCallbacks.Clear();
     }
 
 }
