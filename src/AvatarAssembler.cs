@@ -107,6 +107,8 @@ public class AvatarAssembler
             if (AvatarManager.Instance.activeAvatarObject == null)
             {
                 mBaseObject = Object.Instantiate(AvatarManager.Instance.baseAvatarObject, mAssemblingLocation, Quaternion.identity) as GameObject;
+                mAnimObject = mBaseObject.GetComponentInChildren<Animation>().gameObject;
+                LoadHead(param);
             }
             else
             {
@@ -558,6 +560,7 @@ public class AvatarAssembler
     {
         // The shared clip bundle is downloaded only while no clips are cached. Otherwise the
         // cached clips are copied without waiting.
+        bool holdFinalize = animations != null;
         if (animations == null )
         {
             mAnimationsCount = 0;
@@ -579,7 +582,8 @@ public class AvatarAssembler
         else
         {
             // Copy animations if we have them already...
-            CopyAnimations(true, param);
+            mAnimationsCount = 1;
+            CopyAnimations(false, param);
         }
 
         List<GSFAsset> unity3Ds;
@@ -594,6 +598,9 @@ public class AvatarAssembler
                                           typeof(AssetBundle), param, true, false, true, null, null);
             }
         }
+
+        if (holdFinalize && --mAnimationsCount == 0)
+            Finalize(param);
 
     }
     
