@@ -253,7 +253,7 @@ public class AvatarManager : BaseCommunicationManager
 	{
 		// An empty or inverted range, including -1 to -1 for an avatar that was not found, gets an
 		// empty list at once.
-		if (startIndex > endIndex)
+		if (startIndex < 0 || startIndex > endIndex)
 		{
 			callback(new List <AvatarAssets>(), param);
 			return;
@@ -421,9 +421,14 @@ public class AvatarManager : BaseCommunicationManager
                 = new List<int>(mEndIndex - mStartIndex + 1);
 			
 			int cachedKey = mStartIndex / mPageSize;
-			// If the first page is not cached, no callback is ever made.
+			// If the first page is not cached, an empty result is delivered at once.
 			if(!AvatarManager.Instance.avatarAssetsCache.ContainsKey( cachedKey ))
 			{
+				mOwner.Remove(this);
+				if (mCallback != null)
+				{
+					mCallback(returnList, mParam);
+				}
 				return;
 			}
 			
@@ -567,10 +572,20 @@ public class AvatarManager : BaseCommunicationManager
             {
                 for (int index = 0; index < pageToUse.Count; index++)
                 {
-                    // If the avatar was already added to its page meanwhile, this returns early,
-                    // so numCompleted does not go up for it.
+                    // If the avatar was already added to its page meanwhile, the cached one is
+                    // returned and still counted in numCompleted.
                     if (avatarAssets.gsfPlayerAvatar.oid == pageToUse[index].gsfPlayerAvatar.oid)
                     {
+                        returnList.Add(pageToUse[index]);
+                        secondChanceParam.numCompleted++;
+                        if (secondChanceParam.numCompleted >= numExpected)
+                        {
+                            mOwner.Remove(this);
+                            if (mCallback != null)
+                            {
+                                mCallback(returnList, mParam);
+                            }
+                        }
                         return;
                     }
                 }
