@@ -127,18 +127,17 @@ public class AwardItemData : PopupUIData
 		
 		if (awardContainer != null && awardContainer.assetMap.ContainsKey("Images"))
 		{
-			DownloadCount++;
+			if (awardContainer.assetMap["Images"].Count > 0) DownloadCount++;
 			if (awardContainer != null && awardContainer.assetMap.ContainsKey("Prefab_Unity3D"))
 			{
-				DownloadCount++;
+				if (awardContainer.assetMap["Prefab_Unity3D"].Count > 0) DownloadCount++;
 				if (awardContainer != null && awardContainer.assetMap.ContainsKey("Text"))
 				{
-					DownloadCount++;
+					if (awardContainer.assetMap["Text"].Count > 0) DownloadCount++;
 					if (awardContainer.assetMap["Text"].Count > 0)
 					{
 						// Each started load must call back exactly once for the count to reach
-						// zero; a key with an empty list still counts but starts nothing, so the
-						// chain stalls.
+						// zero; a key with an empty list starts nothing, so it is not counted.
 						DownloadManager.LoadAsset(awardContainer.assetMap["Text"][0], LoadTextCB, typeof(TreeNode), 
 						                          assets, true, false, errorCallback);
 					}
