@@ -468,7 +468,7 @@ public class BarMatchGame : MicroGameBehaviour
                         mState = GameState.End;
                         StartGoodJobSequence();
                     }
-                    else if (errorsEarned >= mErrorsAllowed)
+                    else if (errorsEarned > 0 && errorsEarned >= mErrorsAllowed)
                     {
                         mState = GameState.End;
                         NotificationService<string>.Notify(loseMessage);
@@ -504,8 +504,8 @@ public class BarMatchGame : MicroGameBehaviour
 
 	private void MicrogameAction()
     {
-        // Presses during the pause are ignored so one stop cannot count twice.
-        if (mState == GameState.Pause)
+        // Presses during the pause or the nix effect are ignored so one stop cannot count twice.
+        if (mState == GameState.Pause || mNixEffect)
             return;
 
         mState = GameState.Pause;
