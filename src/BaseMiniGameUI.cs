@@ -169,6 +169,16 @@ public abstract class BaseMiniGameUI
 
 	private void FadeToBlack()
 	{
+		if (mBlackPanel != null)
+		{
+			mBlackPanel.DestroySelf();
+			mBlackPanel = null;
+		}
+		if (mBlackTexture != null)
+		{
+			Object.DestroyObject(mBlackTexture);
+			mBlackTexture = null;
+		}
 		mBlackPanel = UIManager.Instance.root.AddWidget<UIFrame>("BlackFrame");
 		// Event handling None lets clicks reach widgets beneath the black overlay.
 		mBlackPanel.eventHandling = (uint)UIFrame.EventHandling.None;
