@@ -143,7 +143,11 @@ public class BlockManager : MonoBehaviour
                 if (mBlocks[i].state == BlockState.Active)
                 {
                     // force
-                    mBlocks[i].block.GetComponent<Rigidbody>().AddExplosionForce(explosionForce, centerPosition, explosionRadius);
+                    Rigidbody body = mBlocks[i].block.GetComponent<Rigidbody>();
+                    if (body != null)
+                    {
+                        body.AddExplosionForce(explosionForce, centerPosition, explosionRadius);
+                    }
 
                     // destroy block, check if in radius
                     if (destroyBlock && Vector3.Distance(mBlocks[i].block.transform.position, centerPosition) < destructionRadius)
