@@ -88,9 +88,11 @@ public class BrowserWindow
         for( int i = 0; i < this.mFocus.Count; ++i )
         {
             Entry e = this.mFocus[ i ];
-            // Count is read each pass, so a callback removing itself shifts the list and the next
-            // entry is skipped.
+            // Count is read each pass and the entry is located again after the call, so a callback
+            // removing itself does not cause the next entry to be skipped.
             e.callback( focus, e.param, e );
+            int at = this.mFocus.IndexOf( e );
+            i = at >= 0 ? at : i - 1;
         }
     }
 
