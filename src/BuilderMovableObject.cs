@@ -273,7 +273,7 @@ public class BuilderMovableObject : MonoBehaviour
                 }
                 else
                 {
-                    // Null entries are skipped here, unlike the matching loops in the Rotate and
+                    // Null entries are skipped here, as in the matching loops in the Rotate and
                     // Pickup branches below.
                     foreach (GameObject go in mMountPoints)
                     {
@@ -340,7 +340,7 @@ public class BuilderMovableObject : MonoBehaviour
             {
                 foreach (GameObject go in mMountPoints)
                 {
-                    if (go.gameObject.GetComponent<USDecoration>() != null)
+                    if (go != null && go.gameObject.GetComponent<USDecoration>() != null)
                     {
                         if (collisionObj.itemTypes.Contains(go.gameObject.GetComponent<USDecoration>().category))
                         {
@@ -384,7 +384,7 @@ public class BuilderMovableObject : MonoBehaviour
                 {
                     foreach (GameObject go in mMountPoints)
                     {
-                        if (go.gameObject.GetComponent<USDecoration>() != null)
+                        if (go != null && go.gameObject.GetComponent<USDecoration>() != null)
                         {
                             if (collisionObj.itemTypes.Contains(go.gameObject.GetComponent<USDecoration>().category))
                             {
@@ -970,7 +970,7 @@ public class BuilderMovableObject : MonoBehaviour
         {
             foreach (GameObject go in mMountPoints)
             {
-                if (go.gameObject.GetComponent<USDecoration>() != null)
+                if (go != null && go.gameObject.GetComponent<USDecoration>() != null)
                 {
                     if (cdi.itemTypes.Contains(go.GetComponent<USDecoration>().category))
                     {
@@ -1060,7 +1060,7 @@ public class BuilderMovableObject : MonoBehaviour
             {
                 // Fish mount points count only when their OID-named ancestor matches the active
                 // mountable's id.
-                if (mounttype == ItemType.Fish) {
+                if (go != null && mounttype == ItemType.Fish) {
                     GSFOID activeMountableOID = InventoryManager.Instance.activeMountable;
                     if (activeMountableOID == null || GetParentObject(go).name != activeMountableOID.ToString()) {
                         continue;
