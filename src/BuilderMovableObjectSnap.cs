@@ -118,13 +118,13 @@ public class BuilderMovableObjectSnap : BuilderMovableObject
                 // Height comes from the terrain at the raw hit point while x and z come from the
                 // snapped tile, so on a slope the height can differ slightly from the tile
                 // corner's height.
-                pos = Vector3.up * Terrain.activeTerrain.transform.position.y + Vector3.up * Terrain.activeTerrain.terrainData.GetInterpolatedHeight( hit.point.x / Terrain.activeTerrain.terrainData.size.x,
-                                                                                                                               hit.point.z / Terrain.activeTerrain.terrainData.size.z ) +
+                pos = Vector3.up * Terrain.activeTerrain.transform.position.y + Vector3.up * Terrain.activeTerrain.terrainData.GetInterpolatedHeight( ( hit.point.x - Terrain.activeTerrain.transform.position.x ) / Terrain.activeTerrain.terrainData.size.x,
+                                                                                                                               ( hit.point.z - Terrain.activeTerrain.transform.position.z ) / Terrain.activeTerrain.terrainData.size.z ) +
                                                                                                                                Vector3.up * mVerticalOffset;
                 pos.x = x;
                 pos.z = z;
-                Vector3 normal = Terrain.activeTerrain.terrainData.GetInterpolatedNormal( hit.point.x / Terrain.activeTerrain.terrainData.size.x,
-                                                                                                                                  hit.point.z / Terrain.activeTerrain.terrainData.size.z );
+                Vector3 normal = Terrain.activeTerrain.terrainData.GetInterpolatedNormal( ( hit.point.x - Terrain.activeTerrain.transform.position.x ) / Terrain.activeTerrain.terrainData.size.x,
+                                                                                                                                  ( hit.point.z - Terrain.activeTerrain.transform.position.z ) / Terrain.activeTerrain.terrainData.size.z );
                 // Tilts the item so its up axis matches the terrain slope.
                 rotation = Quaternion.FromToRotation( Vector3.up, normal );
             }
