@@ -107,6 +107,7 @@ public class BuilderPlayMode : BuilderState
                     (targetObject.GetComponent<PlaceableYardObject>() != null && targetObject.GetComponent<PlaceableYardObject>().moved))
                 {
                     playerWasMovedByDragging = true;
+                    SpawnLocationManager.Instance.DelayedSpawn(AvatarManager.Instance.activeAvatarObject);
                 }
                 break;
             }
