@@ -170,6 +170,10 @@ public class BuilderRadialMenu : RadialMenu
                 DeleteMazeItemNotInMazePiece();
             }
         }
+        else if (mGameObject.GetComponent<PlaceableYardObject>() != null)
+        {
+            DeleteYardItem();
+        }
         
         mDelete = true;
         Close();
@@ -199,11 +203,11 @@ public class BuilderRadialMenu : RadialMenu
             {
                 foreach (PlaceableMazeItem childItem in childItems)
                 {
-                    // Children are deleted depth-first before their parent, and each one is
+                    // Every nested item is deleted once before this parent, and each one is
                     // returned to inventory separately.
                     if (childItem.gameObject != gameObject)
                     {
-                        DeleteMazeItem(childItem.gameObject, mazePiece);
+                        DeleteMazeItem(childItem.gameObject, true);
                     }
                 }
             }
