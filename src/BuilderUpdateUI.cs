@@ -81,6 +81,7 @@ public class BuilderUpdateUI
         {
             if (!USHUDInterface.Instance.DecorateButton.GetState(UIButton.State.Enabled))
             {
+                ToggleTooltip(true);
                 USHUDInterface.Instance.DecorateButton.SetState(UIButton.State.Enabled, true);
                 USHUDInterface.Instance.BuilderButton.SetState(UIButton.State.Enabled, true);
             }
