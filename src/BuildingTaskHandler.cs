@@ -254,6 +254,8 @@ public class BuildingTaskHandler : MonoBehaviour {
 			mActive = true;
 			
 			TaskController.Instance.CreateBuildingTask (info);
+		} else {
+			mClicked = false;
 		}
 	}
 
