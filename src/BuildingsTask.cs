@@ -60,7 +60,7 @@ class BuildingsTask : LoadAssetsTask
     public string GetAssetName(GSFBuilding pa)
     {
         // any asset
-        if (pa.assetMap.ContainsKey("Prefab_Unity3D"))
+        if (pa.assetMap != null && pa.assetMap.ContainsKey("Prefab_Unity3D"))
         {
             foreach (GSFAsset asset in pa.assetMap["Prefab_Unity3D"])
             {
@@ -219,7 +219,7 @@ class MazePiecesTask : LoadAssetsTask
     public string GetAssetName(GSFPlayerBuildObject pbo)
     {
         // any asset
-        if (pbo.mazePiece.assetMap.ContainsKey("Prefab_Unity3D"))
+        if (pbo.mazePiece.assetMap != null && pbo.mazePiece.assetMap.ContainsKey("Prefab_Unity3D"))
         {
             foreach (GSFAsset asset in pbo.mazePiece.assetMap["Prefab_Unity3D"])
             {
@@ -574,7 +574,7 @@ class QuestsTask : LoadAssetsTask
 
             if (mCurrentQuest < mQuestList.Count - 1)
             {
-                CMSVerify.Instance.UserServiceCall(334, new GSFDebugCreateQuestSvc.GSFRequest(mQuestList[mCurrentQuest++].oid, null),
+                CMSVerify.Instance.UserServiceCall(334, new GSFDebugCreateQuestSvc.GSFRequest(mQuestList[++mCurrentQuest].oid, null),
                     new GSFSession.CallResponseHandler(CreateQuestHandler), new GSFSession.CallErrorHandler(CMSVerify.Instance.ErrorHandler));
             }
             else
