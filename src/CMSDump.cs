@@ -267,9 +267,9 @@ class CMSDump
 		}
 		mFolder += ReplaceSpecialSymbols(fileName);
 		
-		// ext is added only when the path has no dot at all, so it must carry its own dot, e.g.
+		// ext is added only when the file name has no dot at all, so it must carry its own dot, e.g.
 		// ".png". WriteAllBytes replaces any existing file.
-		if (!mFolder.Contains("."))
+		if (!Path.GetFileName(mFolder).Contains("."))
 			mFolder += ext;
 		
 		try
