@@ -210,6 +210,7 @@ public class CMSVerify : MonoBehaviour
         mAssetMapsLoaded = true;
         if (mAutomatic)
         {
+            startEnabled = false;
             mCurrentTask = mSiteframeTask;
             mSiteframeTask.LoadQuestsAssets();
         }
@@ -498,6 +499,7 @@ public class CMSVerify : MonoBehaviour
                 // Advances the index before starting, so a task that completes at once does not
                 // run again.
                 mCurrentTask = mAutomaticTasks[mNextAutomaticTask++];
+                startEnabled = false;
                 mCurrentTask.LoadQuestsAssets();
             }
         }
@@ -525,13 +527,15 @@ public class CMSVerify : MonoBehaviour
     }
 
     /// <summary>
-    /// Automatic runs draw no GUI at all. Otherwise shows login until the maps load, a loading
-    /// state while busy, and the task buttons when idle.
+    /// Automatic runs draw no GUI at all and only poll completion while busy. Otherwise shows
+    /// login until the maps load, a loading state while busy, and the task buttons when idle.
     /// </summary>
     void OnGUI()
     {
         if (mAutomatic)
         {
+            if (!startEnabled)
+                CheckLoadingCompletion();
             return;
         }
 
@@ -659,6 +663,7 @@ public class CMSVerify : MonoBehaviour
             mNextAutomaticTask = 0;
             
             mAutomatic = true;
+            startEnabled = false;
             mCurrentTask = mSiteframeTask;
             mSiteframeTask.LoadQuestsAssets();
         }
