@@ -136,7 +136,10 @@ public class CamController : LDScript {
         else
         {
             IntroArrow arrow = (IntroArrow)FindObjectOfType(typeof(IntroArrow));
-            arrow.MakeVisible();
+            if (arrow != null)
+            {
+                arrow.MakeVisible();
+            }
         }
     }
 	
