@@ -102,6 +102,7 @@ public class CameraController : MonoBehaviour
             if (Instance != null)
             {
                 Debug.LogError("Another instance of the CameraController is already present!");
+                Instance.Cleanup();
                 Object.Destroy(Instance);
             }
             Instance = this;
@@ -231,7 +232,14 @@ public class CameraController : MonoBehaviour
                         {
                             ent.alpha = 0f;
                             // Iterating backward keeps indices below i valid after RemoveAt.
-                            if (ent.remove) mCameras.RemoveAt(i);
+                            if (ent.remove)
+                            {
+                                mCameras.RemoveAt(i);
+                                mIsFading = false;
+                                if (mCallback != null)
+                                    mCallback(activeCamera != null ? activeCamera.name : null);
+                                mCallback = null;
+                            }
                             continue;
                         }
                     }
