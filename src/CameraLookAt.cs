@@ -110,8 +110,10 @@ public class CameraLookAt : MonoBehaviour {
             
             // Yaws the orbit until npc is within 10 pixels of screenOffset.x. Each reversal of
             // direction halves the step, 8 then 4 then 2, so it narrows in like a bisection.
+            float swept = 0;
             while (Mathf.Abs(mPosition.x - screenOffset.x) > 10)
             {
+                float lastX = mPosition.x;
                 
                 Quaternion tempRot = Quaternion.LookRotation(temp1);
                 if (screenOffset.x < mPosition.x)
@@ -119,6 +121,7 @@ public class CameraLookAt : MonoBehaviour {
                     if (cambioSigno > 0)
                     {
                         cambioSigno = -1;
+                        swept = 0;
                         amount = amount / 2;
                     }
                     lookAtObject.transform.rotation = tempRot;
@@ -130,6 +133,7 @@ public class CameraLookAt : MonoBehaviour {
                     if (cambioSigno < 0)
                     {
                         cambioSigno = 1;
+                        swept = 0;
                         amount = amount / 2;
                     }
                     lookAtObject.transform.rotation = tempRot;
@@ -141,13 +145,20 @@ public class CameraLookAt : MonoBehaviour {
                 camera.transform.rotation = Quaternion.LookRotation(-temp1);
                 
                 mPosition = camera.WorldToScreenPoint(npc.transform.position);
+                swept += amount;
+                if (mPosition.x == lastX || swept >= 360)
+                {
+                    break;
+                }
             }
             
             // Same search for the vertical offset, pitching about the right axis with a first step
             // of 2.
             Vector3 axis = Vector3.right;
+            swept = 0;
             while (Mathf.Abs(mPosition.y - screenOffset.y) > 10)
             {
+                float lastY = mPosition.y;
                 
                 Quaternion tempRot = Quaternion.LookRotation(temp1);
                 if (screenOffset.y > mPosition.y)
@@ -155,6 +166,7 @@ public class CameraLookAt : MonoBehaviour {
                     if (cambioSigno2 < 0)
                     {
                         cambioSigno2 = 1;
+                        swept = 0;
                         amount2 = amount2 / 2;
                     }
                     lookAtObject.transform.rotation = tempRot;
@@ -166,6 +178,7 @@ public class CameraLookAt : MonoBehaviour {
                     if (cambioSigno2 > 0)
                     {
                         cambioSigno2 = -1;
+                        swept = 0;
                         amount2 = amount2 / 2;
                     }
                     lookAtObject.transform.rotation = tempRot;
@@ -177,6 +190,11 @@ public class CameraLookAt : MonoBehaviour {
                 camera.transform.rotation = Quaternion.LookRotation(-temp1);
                 
                 mPosition = camera.WorldToScreenPoint(npc.transform.position);
+                swept += amount2;
+                if (mPosition.y == lastY || swept >= 360)
+                {
+                    break;
+                }
             }
             
         
