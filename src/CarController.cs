@@ -104,6 +104,7 @@ public class CarController : Controller
 		controllerEnabled = enable;
 		if (!enable)
 		{
+			velocity = 0;
 			if (carState == CarVelocityState.Moving)
 				StartCoroutine(AudioSwitch(deccelerate, false));
 
@@ -180,7 +181,8 @@ public class CarController : Controller
 
 				// If the clone lacks the component, the one on the player's own figure is
 				// destroyed instead.
-				Component face = nCharac.GetComponent(typeof(FaceCameraOnIdle)) ?? playerCharac.GetComponentInChildren(typeof(FaceCameraOnIdle));
+				Component face = nCharac.GetComponent(typeof(FaceCameraOnIdle));
+				if (face == null) face = playerCharac.GetComponentInChildren(typeof(FaceCameraOnIdle));
 				Destroy (face);
 
 				nCharac.transform.parent = newPlayerAnimation.transform.parent; 
@@ -212,7 +214,8 @@ public class CarController : Controller
 		{
 			GetComponent<Rigidbody>().centerOfMass = massCenter.localPosition;
 		}
-		wheelSteer = Steer.localRotation;
+		if (Steer != null)
+			wheelSteer = Steer.localRotation;
 		this.gotHit = false;
 
 		//body transform
@@ -241,6 +244,7 @@ public class CarController : Controller
 		{
 			// Velocity is zeroed every physics step while paused so the car holds position.
 			GetComponent<Rigidbody>().velocity = Vector3.zero;
+			velocity = 0;
 			return;
 		}
 
@@ -270,14 +274,13 @@ public class CarController : Controller
 		{
 			timeAccelStarted = 0f;
 		}
-		// carState is only ever set to Idle or Cruising here, so the Moving transitions below need
-		// it set elsewhere.
+		// carState is set to Idle or Moving here, which drives the audio transitions below.
 		if (!audioSwitching)
 		{
 			if (movement == 0)
 				carState = CarVelocityState.Idle;
 			else
-				carState = CarVelocityState.Cruising;
+				carState = CarVelocityState.Moving;
 		}
 		//<-AUDIO
 
@@ -328,6 +331,13 @@ public class CarController : Controller
 				{
 					wheel.brakeTorque = 0;
 				}
+				if (handbreakWheels != null)
+				{
+					foreach (var wheel in handbreakWheels)
+					{
+						wheel.brakeTorque = 0;
+					}
+				}
 
 				//count car rotation
 				angle = Mathf.Abs((float)(90.0f - Vector3.Angle(Vector3.up, tempVelocity)));
@@ -377,7 +387,7 @@ public class CarController : Controller
 										{
 											// Over the cap the velocity is set directly along
 											// forward, which also drops sideways drift.
-											GetComponent<Rigidbody>().velocity = this.transform.forward * maxForwardSpeed * accelerationCurve.Evaluate(Time.time - timeAccelStarted);
+											GetComponent<Rigidbody>().velocity = this.transform.forward * (movinForward ? Mathf.Min(velMagnitude, maxForwardSpeed) : maxForwardSpeed * accelerationCurve.Evaluate(Time.time - timeAccelStarted));
 											wheel.motorTorque = 0;
 										}
 									}
@@ -428,8 +438,8 @@ public class CarController : Controller
 					{
 						foreach (var wheel in handbreakWheels)
 						{
-							// Added each physics step without input, so brake torque keeps growing
-							// until a branch resets it.
+							// Added each physics step without input, after the branch above reset it,
+							// so the brake holds at AutoBreakForce.
 							wheel.brakeTorque += AutoBreakForce;
 						}
 					}
