@@ -22,7 +22,10 @@ public class ChangeCulling : MonoBehaviour {
 				if (takenPosition.x > 0 && takenPosition.y > 0)
                         CameraManager.Instance.activeCamera.farClipPlane = distance; //and if they are positive, set the visible distance to the one we want
 			}
-            else if (CameraManager.Instance.activeCamera.farClipPlane == distance)
+            else if (CameraManager.Instance.activeCamera.farClipPlane == distance
+                     && (d > distance
+                         || CameraManager.Instance.activeCamera.WorldToScreenPoint(transform.position).x <= 0
+                         || CameraManager.Instance.activeCamera.WorldToScreenPoint(transform.position).y <= 0))
             {
                // Lowered only when the far clip equals this instance's distance, so values set
                // elsewhere are left alone.
