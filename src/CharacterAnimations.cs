@@ -499,10 +499,9 @@ public class CharacterAnimations : MonoBehaviour {
 				tWalkState.speed = 1.0f;
 				tWalkState.layer = walkLayer;
 
-				// This assumes the run state exists. An animation with walk but no run clip fails
-				// here.
+				// The run state's layer is set only when an animation has a run clip.
 				AnimationState tRunState = animationObject[RunName];
-				tRunState.layer = runLayer;
+				if (tRunState != null) { tRunState.layer = runLayer; }
 			}
 		}
 		
@@ -903,11 +902,10 @@ public class CharacterAnimations : MonoBehaviour {
 				Debugger.Log("Jump Animation Name not Set");
 			} else {
 				AnimationState tAniState = animationObject[RunName];
-				if (tAniState == null) { return; }
+				if (tAniState != null) { tAniState.weight = 0; }
 
-				tAniState.weight = 0;
 				tAniState = animationObject[WalkName];
-				tAniState.weight = 0;
+				if (tAniState != null) { tAniState.weight = 0; }
 				
 				idling = false;
 				// The first jump clip is picked at random. The later phases use mCurrentJumpNo and
@@ -1180,7 +1178,7 @@ public class CharacterAnimations : MonoBehaviour {
 			// For landing, the blend runs over the whole clip length, so the weight reaches full
 			// as the clip ends.
 			if (mJumpType == JumpType.Landing) {
-				animationObject.Blend(tAnimClip.name, mJumpAnimLength);
+				animationObject.Blend(tAnimClip.name, 1.0f, mJumpAnimLength);
 			}
 
 			NotifyAnimationState(CurrentAnimationName, 1.0f);		
