@@ -360,7 +360,7 @@ public class ChatManager : BaseCommunicationManager
         {
             if (typeId == privateType.oid)
             {
-                UserServiceCall(89, new GSFSendMessageSvc.GSFRequest(message, typeId, recipientId, playerChatGroupId), SendPrivateMessageResponseHandler, PrivateChatErrorHandler);
+                UserServiceCall(89, new GSFSendMessageSvc.GSFRequest(message, typeId, recipientId, playerChatGroupId), SendPrivateMessageResponseHandler, (session, response, request, viewContext) => PrivateChatErrorHandler(session, response, request, recipientId));
             }
             else
             {
@@ -376,7 +376,14 @@ public class ChatManager : BaseCommunicationManager
         {   
             MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Warning, "AW Admin", Localization.Instance.Get("LOC_Chat_Error"));
         }
-        activePrivateChat.chatLog.Clear();
+        GSFOID failedRecipient = (viewContext != null && viewContext.Length > 0) ? viewContext[0] as GSFOID : null;
+        foreach (PrivateChat c in privateChats)
+        {
+            if (failedRecipient != null && c.chatPartner == failedRecipient)
+            {
+                c.chatLog.Clear();
+            }
+        }
         NotificationService<string>.Notify("privateChatStatus", "private chat error");
         base.ErrorHandler(session, response, request);
     }
