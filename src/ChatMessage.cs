@@ -39,6 +39,11 @@ public class ChatMessage
         mFadeDelay = fadeDelay;
         mFadeDuration = fadeDuration;
         mFollowObject = followObject;
+
+        if (mModelTransform != null)
+            mUniqueWidgetName = "root uiwidget ChatBubble_Layout" +
+                mModelTransform.gameObject.name;
+
         CreateMessage();
     }
 
