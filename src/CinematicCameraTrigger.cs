@@ -70,9 +70,10 @@ public class CinematicCameraTrigger : MonoBehaviour
 	{
 		if(mStage == 0)
 		{
-			// Stage 0 is the resting state, so this runs every frame while idle, deactivating the
-			// camera each time.
-			StopCinematics();
+			// Stage 0 is the resting state; the camera is deactivated only once, when a running
+			// sequence ends.
+			if(mIsAnimating)
+				StopCinematics();
 			return -1;
 		}
 		if(mStage == 1)
