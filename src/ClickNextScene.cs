@@ -37,6 +37,7 @@ public class ClickNextScene : MonoBehaviour {
 	
 	void OnMouseDown()
 	{
+		mClicked = true;
 		if (IntroObjectController.Instance != null)
 		{
 			IntroObjectController.Instance.ActivateNextObject();
