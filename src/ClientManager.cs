@@ -593,9 +593,9 @@ public class ClientManager : BaseCommunicationManager
 			GameObject.Destroy(obj);
 		}
 		
-		// Set before the request so Update stops showing disconnect dialogs while the session is
-		// closing. It is cleared again at the end of PerformLogoutTasks.
-		this.mLoggingOut = true;
+		// Set before the request, when logged in, so Update stops showing disconnect dialogs while
+		// the session is closing. It is cleared again at the end of PerformLogoutTasks.
+		this.mLoggingOut |= this.mIsLoggedin;
 		HeartBeat.Instance.active = false;
 
 		JournalFriendsServices.Instance.ClearAll();
