@@ -89,6 +89,7 @@ public class Clothing : ItemBehaviour
 		}
 		
 		//dehighlight all clothing windows
+		if(playerItem.item.acceptableSlotIds != null)
 		foreach(GSFOID key in playerItem.item.acceptableSlotIds)
 		{
 			if(DressAvatarManager.Instance.SlotKeys.ContainsKey(key))
@@ -145,11 +146,12 @@ public class Clothing : ItemBehaviour
 			}
 			 
 			ReturnToInventoryList();
-			// This runs even when slotWindow was null above, so this path needs slotWindow to be
-			// set.
-			DressAvatarManager.Instance.CurrentAttire.SetClothing(slotWindow.GetScript<USSlotWindow>().SlotId, null);
+			// This runs even when slotWindow was null above; then the first acceptable slot is used,
+			// as when dressing the player directly.
+			GSFOID wornSlotId = slotWindow != null ? slotWindow.GetScript<USSlotWindow>().SlotId : playerItem.item.acceptableSlotIds[0];
+			DressAvatarManager.Instance.CurrentAttire.SetClothing(wornSlotId, null);
 
-			ItemType clothingKey = DressAvatarManager.Instance.SlotKeys[slotWindow.GetScript<USSlotWindow>().SlotId];
+			ItemType clothingKey = DressAvatarManager.Instance.SlotKeys[wornSlotId];
 
 			AvatarAssets avatarAssets = AvatarManager.Instance.GetCurrentAvatarAsset();
 			if(avatarAssets != null)
@@ -162,6 +164,7 @@ public class Clothing : ItemBehaviour
 		}
 		
 		//dehighlight all clothing windows
+		if(mItem.playerItem.item.acceptableSlotIds != null)
 		foreach(GSFOID key in mItem.playerItem.item.acceptableSlotIds)
 		{
 			if(DressAvatarManager.Instance.SlotKeys.ContainsKey(key))
