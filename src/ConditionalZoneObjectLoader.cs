@@ -99,11 +99,11 @@ internal class ConditionalZoneObjectLoader : MonoBehaviour
                 // Each Scripts child names a component by its tag. Only ConditonalObjectScript
                 // types, or types derived from it, are given the node's data.
                 Component component = gameObject.GetComponent(treeNode5.tag);
-                if (!component)
+                if (!component && Type.GetType(treeNode5.tag) != null)
                 {
-                    component = gameObject.AddComponent<ConditionalZoneObjectLoader>();
+                    component = gameObject.AddComponent(Type.GetType(treeNode5.tag));
                 }
-                if (component.GetType() == typeof(ConditonalObjectScript) || component.GetType().IsSubclassOf(typeof(ConditonalObjectScript)))
+                if (component && (component.GetType() == typeof(ConditonalObjectScript) || component.GetType().IsSubclassOf(typeof(ConditonalObjectScript))))
                 {
                     (component as ConditonalObjectScript).SerializeFrom(treeNode5);
                 }
