@@ -223,7 +223,9 @@ public class ConnectTheDotsGame : MicroGameBehaviour
 		pDot.region.SetRect(newRect);
 		
 		// Dot names must be NodePrefix followed by a whole number, otherwise Convert throws here.
-		int currentDot = Convert.ToInt32(pDot.name.Replace(NodePrefix, string.Empty));
+		int currentDot = Convert.ToInt32(pDot.name.Substring(NodePrefix.Length));
+		// Renamed in NodePrefix's own case, which the clicks and lookups below compare with.
+		pDot.name = NodePrefix + currentDot;
 		
 		// Add the node template texture to the dot
 		if (pNodeTemplate != null)
