@@ -203,6 +203,10 @@ public class Consumable : ItemBehaviour
 
 		// The click handler is kept so it can be unregistered when the panel closes, preventing a
 		// stale handler from firing twice.
+		if(mUseClicked != null)
+		{
+			EventReceiver.UnregisterEvent(mUseClicked);
+		}
 		mUseClicked = new EventDelegate();
         mUseClicked.eventName = "UseConsumableItem: Click";
         mUseClicked.callback = OnDialogueButtonClicked;        
@@ -280,7 +284,7 @@ public class Consumable : ItemBehaviour
 	{
 		if(success)
 		{
-			ConsumableItemsManager.Instance.RemoveItem(mPreviousItemId);
+			ConsumableItemsManager.Instance.RemoveItem(mPreviousPlayerItemId);
 			UseConsumable();
 		}
 		else
