@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -658,24 +659,24 @@ public class ConsumableItemsManager
 		
 		if(consumableProperties.ContainsKey("JumpConstant"))
 		{
-			// float.Parse uses the current culture and throws FormatException on a value that is
+			// float.Parse uses the invariant culture and throws FormatException on a value that is
 			// not a number.
-			mActivePlayerState.jumpConstant = float.Parse(consumableProperties["JumpConstant"].ToString());
+			mActivePlayerState.jumpConstant = float.Parse(consumableProperties["JumpConstant"].ToString(), CultureInfo.InvariantCulture);
 		}
 		
 		if(consumableProperties.ContainsKey("JumpForwardSpeed"))
 		{
-			mActivePlayerState.jumpForwardSpeed = float.Parse(consumableProperties["JumpForwardSpeed"].ToString());
+			mActivePlayerState.jumpForwardSpeed = float.Parse(consumableProperties["JumpForwardSpeed"].ToString(), CultureInfo.InvariantCulture);
 		}
 		
 		if(consumableProperties.ContainsKey("PlayerMass"))
 		{
-			mActivePlayerState.playerMass= float.Parse(consumableProperties["PlayerMass"].ToString());
+			mActivePlayerState.playerMass= float.Parse(consumableProperties["PlayerMass"].ToString(), CultureInfo.InvariantCulture);
 		}
 		
 		if(consumableProperties.ContainsKey("RunSpeed"))
 		{
-			mActivePlayerState.runSpeed = float.Parse(consumableProperties["RunSpeed"].ToString());
+			mActivePlayerState.runSpeed = float.Parse(consumableProperties["RunSpeed"].ToString(), CultureInfo.InvariantCulture);
 		}
 		
 		PlayerController.Instance.ApplyControllerState(mActivePlayerState);
@@ -938,11 +939,14 @@ public class ConsumableItemsManager
 	
 	private void ParticleEffectsHandler(string path, object obj, object param)
 	{
-		// Only the first load of a path is cached and attached. A repeated load is ignored,
-		// because Dictionary.Add would throw on a duplicate key.
-		if(obj != null && obj is GameObject && !mParticlesDict.ContainsKey(path))
+		// Only the first load of a path is cached. A repeated load still attaches but is not
+		// added again, because Dictionary.Add would throw on a duplicate key.
+		if(obj != null && obj is GameObject)
 		{
-			mParticlesDict.Add(path, (GameObject)obj);
+			if(!mParticlesDict.ContainsKey(path))
+			{
+				mParticlesDict.Add(path, (GameObject)obj);
+			}
 
 			PlayerData userData = (PlayerData)param;
 			
@@ -952,9 +956,12 @@ public class ConsumableItemsManager
 
 	private void TransferableParticleEffectsHandler(string path, object obj, object param)
 	{
-		if(obj != null && obj is GameObject && !mParticlesDict.ContainsKey(path))
+		if(obj != null && obj is GameObject)
 		{
-			mParticlesDict.Add(path, (GameObject)obj);
+			if(!mParticlesDict.ContainsKey(path))
+			{
+				mParticlesDict.Add(path, (GameObject)obj);
+			}
 
 			TransferablePlayerData userData = (TransferablePlayerData)param;
 			
