@@ -419,10 +419,10 @@ public class ConsumableItemsUIManager
                         TimeSpan span = expireTime - now;
                         timeLeft = (int)Math.Max(Math.Round(span.TotalSeconds), 0);
 
-                        // Only the last expired item found in this pass is cancelled. Its time
-                        // entry is removed here, so any other item that expired in the same second
-                        // gets no entry and shows 00:00 without a cancel call.
-                        if (timeLeft == 0)
+                        // Only the first expired item found in this pass is cancelled and has its
+                        // time entry removed. Any other item that expired in the same second keeps
+                        // its entry and is cancelled on a later pass.
+                        if (timeLeft == 0 && !remove)
                         {
                             mConsumableItemTimes.Remove(mConsumableItems[i].oid);
                             removeItemId = mConsumableItems[i].item.oid;
