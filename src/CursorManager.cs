@@ -705,7 +705,7 @@ class CursorManager
                 }
                 // IsMovable is always false in Play mode, so these move, rotate, pickup and
                 // upgrade faces appear only outside Play mode.
-                if (IsMovable(obj))
+                if (BuilderOptions.Instance != null && IsMovable(obj))
                 {                    
                     // If no movement mode matches, or Upgrade is set on a non-house, the faces set
                     // on the previous frame stay and are returned unchanged.
