@@ -132,6 +132,7 @@ public class DamageToPlayer : MonoBehaviour {
 		// Cleared so the body does not keep its speed from before death.
 		this_rigidbody.velocity = Vector3.zero;
 		current_lifepoints = player_max_life;
+		dead = false;
 		
 		if (respawn_effect) {
 			Instantiate(respawn_effect, transform.position, transform.rotation);
