@@ -211,6 +211,13 @@ public class DecorateTutorial : TutorialBase
 		NotificationService<Notification>.RemoveListener(NotificationTypes.QuestCompleted.ToString(),
                         new CallbackDelegate<Notification>(ItemPlaced));
         
+        if (mAddListener)
+        {
+            NotificationService<BuilderOptions.EditMode>.RemoveListener("BuilderModeChanged", PointArrowYard);
+            NotificationService<BuilderOptions.EditMode>.RemoveListener("BuilderModeChanged", PointArrowDecorateAgain);
+            mAddListener = false;
+        }
+
         CleanUp();
     }
 	
