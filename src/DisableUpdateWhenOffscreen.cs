@@ -34,9 +34,9 @@ public class DisableUpdateWhenOffscreen : MonoBehaviour
 
         foreach (SkinnedMeshRenderer renderer in renderers)
         {
-            // The renderers keep animating while off camera, and this component then removes
+            // The renderers stop updating while off camera, and this component then removes
             // itself.
-            renderer.updateWhenOffscreen = true;
+            renderer.updateWhenOffscreen = false;
         }
 
         Destroy(this);
