@@ -14,6 +14,10 @@ public class DisplaceCamera : CameraScript
     /// </summary>
     private Transform mStartTransform;
     private Transform mTargetTransform;
+    /// <summary>
+    /// Snapshot of the controller camera's transform taken when MoveCamera is called.
+    /// </summary>
+    private Transform mReturnTransform;
 
     private bool mInMotion;
 
@@ -22,6 +26,12 @@ public class DisplaceCamera : CameraScript
     {
 
     }
+
+    void OnDestroy()
+    {
+        if (mReturnTransform != null)
+            Destroy(mReturnTransform.gameObject);
+    }
     #endregion
 
     public void MoveCamera(Transform target)
@@ -29,6 +39,10 @@ public class DisplaceCamera : CameraScript
         // Activated before the controller camera's transform is read as the start.
         CameraController.Instance.Activate(this);
         mStartTransform = CameraController.Instance.GetComponent<Camera>().transform;
+        if (mReturnTransform == null)
+            mReturnTransform = new GameObject("DisplaceCameraReturn").transform;
+        mReturnTransform.position = mStartTransform.position;
+        mReturnTransform.rotation = mStartTransform.rotation;
         mTargetTransform = target;
         mAccumTime = 0.0f;
         mInMotion = true;
@@ -36,9 +50,9 @@ public class DisplaceCamera : CameraScript
 
     public void Return()
     {
-        // Swaps the ends: the old start becomes the target, and the controller camera's current
+        // Swaps the ends: the start saved by MoveCamera becomes the target, and the controller camera's current
         // transform becomes the start.
-        mTargetTransform = mStartTransform;
+        mTargetTransform = mReturnTransform;
         mStartTransform = CameraController.Instance.GetComponent<Camera>().transform;
         mAccumTime = 0.0f;
         mInMotion = true;
