@@ -255,10 +255,11 @@ public class DressUpdate
     }
 
     /// <summary>
-    /// Only logs; EndOfPipeLine is not called, so the completion callback never fires on this path.
+    /// Logs and ends the pipeline, so the completion callback still fires on this path.
     /// </summary>
     protected void OutfitItemsErrorHandler(GSFSession session, GSFErrorMessage response, GSFRequestMessage request, params object[] viewContext)
     {
         Debugger.LogError("Failed to load outfit error: " + response.ToString());
+        EndOfPipeLine(null, null, null);
     }
 }
