@@ -98,8 +98,12 @@ public class EggdropGameMiniGame : BaseMiniGame
 		
 		WindScript.Instance.StartWind();
 		GameObject spawnObject = GameObject.Find("SpawnObject");
-		// A fresh spawner is added on each restart; this expects the spawner from the last round
-		// to be gone already.
+		// A fresh spawner is added on each restart; a spawner left from the last round is removed first.
+		SpawnerScript tOldSpawner = spawnObject.GetComponent<SpawnerScript>();
+		if (tOldSpawner != null)
+		{
+			GameObject.Destroy(tOldSpawner);
+		}
 		spawnObject.AddComponent<SpawnerScript>();
 	}
 
