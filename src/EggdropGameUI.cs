@@ -67,7 +67,10 @@ public class EggdropGameUI : BaseMiniGameUI
             playerScript = MiniGameManager.Instance.FindMiniGameObject().GetComponentInChildren<PlayerScript>();
             // PlayerScript stays in its Loading state until this flag is true, so the intro waits
             // for the UI.
-            playerScript.isUILoaded = isUILoaded;
+            if (null != playerScript)
+            {
+                playerScript.isUILoaded = isUILoaded;
+            }
             return true;
         }
         catch

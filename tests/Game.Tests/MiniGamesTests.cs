@@ -85,6 +85,9 @@ public class MiniGamesTests : IDisposable
 			WorldBoot.Type("click Accept");
 			Assert.True(WorldBoot.RunUntil(() => MiniGameManager.Instance.miniGameState != null && GameObject.Find("loadingScreen") == null && MiniGameServiceManager.Instance.currentGameId != null, 1500));
 			Assert.IsType(games[i], MiniGameManager.Instance.miniGameState);
+			// Each game but marbles (its game lives in its scene) reaches its start, the egg drop too
+			// with its player still missing.
+			Assert.True(games[i] == typeof(MarblesGameMiniGame) || WorldBoot.RunUntil(() => MiniGameManager.Instance.mLoadingMiniGameDone, 60));
 			Assert.Equal(Task.StatusType.Active, TaskController.Instance.currentTask.Status);
 
 			WorldBoot.Type("click CloseBTN");
