@@ -35,7 +35,8 @@ public class EntityAttachedWidget : MonoBehaviour
 
     void OnEnable()
     {
-        mWidget = UIManager.Instance.root.AddWidget<UIWidget>(gameObject.name + " name widget");
+        if (mWidget == null)
+            mWidget = UIManager.Instance.root.AddWidget<UIWidget>(gameObject.name + " name widget");
         // A new widget starts hidden so it does not flash at the origin before its first
         // placement.
         mWidget.layer = -1;
