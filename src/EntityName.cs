@@ -44,6 +44,12 @@ public class EntityName : EntityAttachedWidget
         if (root == null)
             return;
 
+        // The widget and label made on an earlier enable are reused rather than added again.
+        if (mLabel != null) {
+            CalculateOffset();
+            return;
+        }
+
         // This suffix only changes the name being checked; the widget added below is named from
         // gameObject.name regardless.
         while (root.FindWidget(name) != null) {
