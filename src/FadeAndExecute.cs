@@ -26,6 +26,7 @@ public class FadeAndExecute : MonoBehaviour {
         public bool shouldKeep;
     }
     public void StartAction(float fadeTime, object param, DelayAndExecuteCallBack callback) {
+        reverse = false;
         mShader = Shader.Find("Transparent/Diffuse");
         mRenderers = gameObject.GetComponentsInChildren<Renderer>(true);
         foreach (var r in mRenderers) {
@@ -33,8 +34,8 @@ public class FadeAndExecute : MonoBehaviour {
             // per-renderer instances; fading back in restores these captured arrays.
             origMaterials[r] = r.sharedMaterials;
         }
-        // Entries are recorded only once, so a second StartAction reuses the materials and colors
-        // captured the first time.
+        // Entries are recorded once per fade-out, so a second StartAction before fading back in
+        // reuses the materials and colors captured the first time.
         if (mEntries.Count == 0) {
             RecordEntries();
         }
@@ -49,10 +50,11 @@ public class FadeAndExecute : MonoBehaviour {
 
     private IEnumerator FadeObjectAndExecute(float fadeTime, object param, DelayAndExecuteCallBack callback) {
         float timeLeft = fadeTime;
+        bool rev = reverse;
         while (timeLeft > 0f) {
             foreach (var ent in mEntries) {
                 Color c = ent.color;
-                if (reverse) {
+                if (rev) {
                     // Alpha is linear in elapsed time: with fadeTime 2 and timeLeft 0.5, (2 - 0.5)
                     // / 2 = 0.75, so fading in gives alpha 0.75 and fading out gives 0.25.
                     c.a = Mathf.Lerp(0f, 1f, (fadeTime - timeLeft) / fadeTime);
@@ -68,7 +70,7 @@ public class FadeAndExecute : MonoBehaviour {
         // The callback runs before materials and shaders are restored on the reverse path.
         if (callback != null)
             callback(param);
-        if (reverse) {
+        if (rev) {
 
             foreach (var r in mRenderers) {
                 if (origMaterials.ContainsKey(r))
@@ -80,6 +82,7 @@ public class FadeAndExecute : MonoBehaviour {
                     ent.mat.shader = ent.origShader;
 
             }
+            mEntries = new List<Entry>();
         }
     }
 
