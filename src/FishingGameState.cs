@@ -146,29 +146,37 @@ public class FishingGameState : ActionGameState  {
 		NotificationService<FishingWaterSetup.Params>.AddListener("TriggerFishingGame", FishingGameTriggered);
 		
 		// This increment counts Enable itself as one of the MAX_LOADING_COUNT (5) steps; the other
-		// four are the bobber, layout, rod config and sound callbacks, and Disable only proceeds
-		// once the count reaches 5.
+		// four are the bobber, layout, rod config and sound loads, counted here when already loaded
+		// or in their callbacks, and Disable only proceeds once the count reaches 5.
 		mCurrentLoadingCount++;
 		if (mBobberAsset == null)
 		{
 			DownloadManager.LoadAsset(mBobberAssetName, HandleBobberLoaded, typeof(GameObject));
 		}
+		else
+			++mCurrentLoadingCount;
 		
 		if(mGameLayout == null)
 		{
 			DownloadManager.LoadAsset(mFishingLayoutName, UILoaded, typeof(TreeNode));
 		}
+		else
+			++mCurrentLoadingCount;
 		
 		if(mRodConfig == null)
 		{
 			GSFPlayerItem item = ActionItemManager.Instance.GetActionPlayerItem();
 			DownloadManager.LoadAsset(item.item.assetMap["Text"][0], HandleRodConfig, typeof(TreeNode));
 		}
+		else
+			++mCurrentLoadingCount;
 		
 		if(mSoundsLoaded == false)
 		{
 			DownloadManager.LoadAsset("PreloadedFishingSounds.unity3d", OnAudioLoaded, typeof(GameObject));
 		}
+		else
+			++mCurrentLoadingCount;
 		
 		FishingWaterSetup.SetRodEquipped(true);
 		mEnabled = true;
@@ -794,7 +802,7 @@ public class FishingGameState : ActionGameState  {
 		List<GSFAsset> assetList = null;
 		mActiveQuest.assetMap.TryGetValue("Images", out assetList);
 		// If the mission has no Images entry, assetList stays null and this loop will not run.
-		foreach (GSFAsset asset in assetList)
+		foreach (GSFAsset asset in assetList ?? new List<GSFAsset>())
 		{
 			if (asset.resName.Contains("background"))
 			{
@@ -891,12 +899,13 @@ public class FishingGameState : ActionGameState  {
 			}
 		}
 		
-		// With no fish award, the reward layout still loads; the store lookup below then needs
-		// mAwardItem.
+		// With no fish award, the reward layout still loads and the store lookup below, which
+		// needs mAwardItem, is skipped.
 		if (mAwardItem == null)
 		{
 			Debug.LogError("Fish not found in awards list");
 			DownloadManager.LoadAsset(mRewardLayoutName, RewardUILoaded, typeof(TreeNode));
+			return;
 		}
 		
 		// Prefers the vendor store id from the cached relationships and falls back to a name
@@ -1190,9 +1199,9 @@ public class FishingGameState : ActionGameState  {
 		UIFace iconFace = new UIFace();
 		iconFace.name = "fishIconDynamic";
         iconFace.position = new Vector2(0, 0);
-        // mFishIcon must already be set; the window is only requested after the icon loads or,
-        // when the store item has no Images entry, without it.
-        iconFace.size = new Vector2(mFishIcon.width,mFishIcon.height);
+        // mFishIcon is set when the icon loaded; when the store item has no Images entry the
+        // window is requested without it and the face gets no size.
+        iconFace.size = mFishIcon != null ? new Vector2(mFishIcon.width,mFishIcon.height) : Vector2.zero;
         iconSkin.faces = new List<UIFace>();
         iconSkin.faces.Add(iconFace);
 		
