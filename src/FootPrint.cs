@@ -94,7 +94,7 @@ public class FootPrint : MonoBehaviour
         if (mCurrent != null && mCurrent.Contains(ItemType.WallDecoration))
         {
             //Decoration on a wall
-            if (script.wall)
+            if (script != null && script.wall)
             {
                 detected = WallCapsuleCast();
             }
@@ -171,7 +171,7 @@ public class FootPrint : MonoBehaviour
             Vector3 position = mCollider.transform.position;
 
             //On a Wall
-            if (script.wall)
+            if (script != null && script.wall)
             {
                 //Apply transform details to footprint
                 mPlane.transform.localScale = new Vector3(mCollider.size.x, mCollider.size.z, mCollider.size.y) * 0.1f;
@@ -887,9 +887,9 @@ public class FootPrint : MonoBehaviour
 
         // The corner offset is rotated about y by the plane's heading and then added to the
         // plane's position. y is replaced rather than offset. For example, at 90 degrees an offset
-        // of (1, 0) becomes (0, 1).
-        position.x = point.x * Mathf.Cos(plane.rotation.eulerAngles.y * Mathf.Deg2Rad) - point.z * Mathf.Sin(plane.rotation.eulerAngles.y * Mathf.Deg2Rad);
-        position.z = point.x * Mathf.Sin(plane.rotation.eulerAngles.y * Mathf.Deg2Rad) + point.z * Mathf.Cos(plane.rotation.eulerAngles.y * Mathf.Deg2Rad);
+        // of (1, 0) becomes (0, -1).
+        position.x = point.x * Mathf.Cos(plane.rotation.eulerAngles.y * Mathf.Deg2Rad) + point.z * Mathf.Sin(plane.rotation.eulerAngles.y * Mathf.Deg2Rad);
+        position.z = -point.x * Mathf.Sin(plane.rotation.eulerAngles.y * Mathf.Deg2Rad) + point.z * Mathf.Cos(plane.rotation.eulerAngles.y * Mathf.Deg2Rad);
 
         Vector3 final = plane.position + new Vector3(position.x, 0, position.z);
         final.y = point.y;
