@@ -613,9 +613,8 @@ public class FriendManager : BaseCommunicationManager
 		if (mPlayerFriendsDict != null) 
 		{
 			mPlayerFriendsDict.Clear();
-			// After CleanUp the dictionary is null until the playerFriendsDict getter recreates
-			// it. Code that reads the field directly skips dictionary updates.
-			mPlayerFriendsDict = null;
+			// After CleanUp the dictionary is empty and ready for the next session.
+			mPlayerFriendsDict = new Dictionary<string, GSFPlayerFriend>();
 		}
 
 		mPlayerInviteStatus.Clear();
@@ -1355,7 +1354,7 @@ public class FriendManager : BaseCommunicationManager
 	public void InviteFriend(InviteStatus status, GSFOID id, string playerName, float delay)
 	{
 		// The invite details are kept in fields because HandleInviteLayoutLoaded receives no
-		// invite data. A later InviteFriend call before the load finishes replaces them.
+		// invite data. Each load sets them again from its own call before handling.
 		mInviteStatus  = status;
 		mInviteId      = id;
 		mInviteName    = playerName;
@@ -1374,7 +1373,14 @@ public class FriendManager : BaseCommunicationManager
 		// for us to get this invitation.  If the player is not in a state where this
 		// invitation should be handled, just reject the invitation and handle it
 		// gracefully.
-		DownloadManager.LoadAsset(INVITE_HOME_LAYOUT, HandleInviteLayoutLoaded, typeof(TreeNode), delay);
+		DownloadManager.LoadAsset(INVITE_HOME_LAYOUT, (p, n, prm) =>
+		{
+			mInviteStatus = status;
+			mInviteId     = id;
+			mInviteName   = playerName;
+			mInviteDelay  = delay;
+			HandleInviteLayoutLoaded(p, n, prm);
+		}, typeof(TreeNode), delay);
 	}
 	
 	/// <summary>
@@ -1652,6 +1658,7 @@ public class FriendManager : BaseCommunicationManager
 		    JournalManager.Instance.currentTab == Journal.Tabs.Registration ||
 		    (description != null && description.visible) || homeInviteTimeOutDelay - timeAdjustment <= 2.0f)
 		{
+			mPlayerInviteStatus.Remove(pid);
 			RejectHomeInvite(pid);
 			// Once one invite is auto-rejected, every queued invite is rejected too, so none of
 			// them pops up later while the player is still busy.
@@ -1797,9 +1804,10 @@ public class FriendManager : BaseCommunicationManager
 		UIWidget inviteLayout = UIManager.Instance.root.FindWidget("root uiwidget Home_Invite_Layout");
 		if (inviteLayout != null)
 		{		
-			UIWidget accepted = inviteLayout.FindWidget("AcceptedWindow");
+			UIWidget accepted = inviteLayout.FindWidget("Decline");
 			accepted.visible = false;
 		}
+		mPlayerInviteStatus.Remove(param as GSFOID);
 	}
 	
 	/// <summary>
@@ -1909,6 +1917,7 @@ public class FriendManager : BaseCommunicationManager
 		while (mReceivedInvitations.Count > 0)
 		{
 			ReceivedInvitation invitation = mReceivedInvitations.Dequeue();
+			mPlayerInviteStatus.Remove(invitation.pid);
 			RejectHomeInvite(invitation.pid);
 		}
 	}
