@@ -162,9 +162,9 @@ public class GFSTimeReleaseCache
 	public void AquireBatchLock() {
 		// The count of waiting threads lets a running purge break off early so callers are not
 		// blocked behind it.
-		this.lockWaitCount++;
+		Interlocked.Increment(ref this.lockWaitCount);
 		Monitor.Enter(cacheLock);
-		this.lockWaitCount--;
+		Interlocked.Decrement(ref this.lockWaitCount);
 		// Marks this thread as the lock holder in thread-local data; HasLock reads this flag.
 		Thread.SetData(this.ThreadSlot, true);
 	}
