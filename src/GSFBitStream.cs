@@ -83,7 +83,7 @@ public class GSFBitStream {
    * @param off 内部表現として使う先頭位置
    * @exception NullReferenceException sourceがnullの場合
    */
-  public GSFBitStream(byte[] source, int off) : this(source, off, source.Length) {
+  public GSFBitStream(byte[] source, int off) : this(source, off, source.Length - off) {
   }
 
   /**
@@ -1308,6 +1308,9 @@ public class GSFBitStream {
 	  } else {
 	    // Follows the "10" prefix: 1 means the 4-bit form (i = 0) and 0 means one byte.
 	    i = bs.Get() ? 0 : 1;
+	    if (0L > val) {	// 符号不一致
+	      throw new ArgumentException("val");
+	    }
 	  }
 	}
 	// When only the flag bit was 0, i stays w, so the stored width still bounds val.
