@@ -32,8 +32,8 @@ public class GSFGameStateType : MelsaVoObject
 		base.DeserializeMembers(protocol, input);
 
 		// ReadEnum returns an object, which is cast to the enum. The result is stored as a
-		// non-null value.
-		v = (GSFValue) input.ReadEnum(typeof(GSFValue));
+		// nullable value.
+		v = (GSFValue?) input.ReadEnum(typeof(GSFValue));
 	}
 
 }
