@@ -221,10 +221,15 @@ public class GSFItem : GSFAssetContainer
 			else if(item.TagIs("ItemCategories"))
 			{
 				
-				this.itemCategories = new List<GSFItemCategory>();
-				foreach(GSFItemCategory itemCat in itemCategories)
+				if(this.itemCategories == null)
 				{
-					itemCat.SerializeFrom(item);
+					this.itemCategories = new List<GSFItemCategory>();
+				}
+				foreach(TreeNode catNode in item.children)
+				{
+					GSFItemCategory itemCat = new GSFItemCategory();
+					itemCat.SerializeFrom(catNode);
+					this.itemCategories.Add(itemCat);
 				}
 			}
 			
