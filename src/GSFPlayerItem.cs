@@ -226,6 +226,7 @@ public class GSFPlayerItem : GSFPlayerInventoryObject
 			}
 			GSFItem gSFItem = new GSFItem();
 			gSFItem.SerializeFrom(child);
+			this.item = gSFItem;
 		}
 	}
 }
