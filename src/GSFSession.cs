@@ -148,6 +148,8 @@ public class GSFSession : GSFCommsObject {
 			return new ConnectionResult (ConnectionResultStatus.AlreadyOpen, null);
 		}
 
+		this.stopping = false;
+		this.reconnectRetries = DEFAULT_RECONNECT_RETRIES;
 		this.mHost = host;
 		this.mPort = port;
 		ConnectionResult openResult = this._Open ();
