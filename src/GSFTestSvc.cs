@@ -140,9 +140,9 @@ public class GSFTestSvc : MelsaVoService {
             }
             valueList = valueListTemp;
             objectList = input.ReadObjectList<GSFTestSvc.GSFCollectionElement>();
-            // The cast to the enum makes the result non-null, so fruitEnum comes back with a value
-            // even when it was null on the sending side, depending on what ReadEnum returns.
-            fruitEnum = (GSFTestSvc.GSFFruit)input.ReadEnum(typeof(GSFTestSvc.GSFFruit));
+            // The cast to the nullable enum keeps fruitEnum null when it was null on the sending
+            // side.
+            fruitEnum = (GSFTestSvc.GSFFruit?)input.ReadEnum(typeof(GSFTestSvc.GSFFruit));
             bigString = input.ReadString();
         }
     }
@@ -224,7 +224,7 @@ public class GSFTestSvc : MelsaVoService {
             }
             valueList = valueListTemp;
             objectList = input.ReadObjectList<GSFTestSvc.GSFCollectionElement>();
-            fruitEnum = (GSFTestSvc.GSFFruit)input.ReadEnum(typeof(GSFTestSvc.GSFFruit));
+            fruitEnum = (GSFTestSvc.GSFFruit?)input.ReadEnum(typeof(GSFTestSvc.GSFFruit));
             bigString = input.ReadString();
         }
     }
