@@ -463,7 +463,7 @@ public class GameLogic : MonoBehaviour
   private IEnumerator GlideCompleted()
   {
     // Set first so Update stops starting this coroutine again.
-    gameState = GameState.GameOver;
+    gameState = GameState.Paused;
     
     GliderCamera gliderCam = Camera.main.GetComponent<GliderCamera>();
     gliderCam.followTransform = false;
