@@ -32,8 +32,8 @@ public static class GameSettings {
 	public static bool isLoginReady = false;
 	public static bool isFullScreen = true;
 
-	public static string simulationServer = GetURL();
 	public static string location = GetLocation();
+	public static string simulationServer = GetURL();
 	public static string localIP = Network.player.ipAddress; //this does not need to be set manually, the "Network.player" is able to find it automatically
 	public static string introAssetPath = "http://play.sample-game.example/play/";
 	public static string syncServerIP = string.Empty;
