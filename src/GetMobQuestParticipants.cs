@@ -34,17 +34,19 @@ public class GetMobQuestParticipants : QueueableObject
                 response.Body;
         var property = dataResponse.property;
 
-        // On any early return here the chain stops and neither End nor Failed is called, so the
-        // queue item is left unfinished.
+        // On any early return here the chain stops and Failed is called, so the queue item is
+        // finished as failed.
         if (property == null || property.childrenGroup == null)
         {
                 UnityEngine.Debug.LogError("pass null to RuleInfoHandler, please check it!");
+            Failed();
             return;
         }
 
         if (!property.childrenGroup.ContainsKey("Maps"))
         {
             Debugger.LogError("Couldn't find map key ( there are " + property.childrenGroup.Count + " )");
+            Failed();
             return;
         }
         var Maps = property.childrenGroup["Maps"];
@@ -52,6 +54,7 @@ public class GetMobQuestParticipants : QueueableObject
         if (Maps == null)
         {
             Debugger.LogError("property.childrenGroup[\"Maps\"] is null! please check it!");
+            Failed();
             return;
         }
 
@@ -66,8 +69,8 @@ public class GetMobQuestParticipants : QueueableObject
             }
             else
             {
-                // These checks only log. Execution still reaches the RuleSets lookup below, so a
-                // missing key or null list there throws instead of skipping the map.
+                // These checks only log. The RuleSets and Rules lookups below skip a missing key
+                // or null list instead of throwing.
                 if (!map.childrenGroup.ContainsKey("RuleSets") || map.childrenGroup["RuleSets"] == null
                     || !map.childrenGroup["RuleSets"][0].childrenGroup.ContainsKey("Rules"))
                 {
@@ -78,10 +81,15 @@ public class GetMobQuestParticipants : QueueableObject
                     Debugger.LogWarning("prop.childrenGroup[\"RuleSets\"][0].childrenGroup[\"Rules\"] is null");
                 }
 
-                var RuleSets = map.childrenGroup["RuleSets"];
+                var RuleSets = map.childrenGroup.ContainsKey("RuleSets") ? map.childrenGroup["RuleSets"] : null;
+                if (RuleSets != null)
                 foreach (var ruleset in RuleSets)
                 {
-                    var Rules = ruleset.childrenGroup["Rules"];
+                    var Rules = ruleset.childrenGroup.ContainsKey("Rules") ? ruleset.childrenGroup["Rules"] : null;
+                    if (Rules == null)
+                    {
+                        continue;
+                    }
                     foreach (var rule in Rules)
                     {
                         var properties = rule.properties;
