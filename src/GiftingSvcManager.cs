@@ -107,6 +107,7 @@ public class GiftingSvcManager : BaseCommunicationManager
         else
         {
             GSFOID tDynamicSurprisesOID = mDynamicSurprisesOID[0];
+            mDynamicSurprisesOID.RemoveAt(0);
             UserServiceCall(
                 GSFServiceNames.ClaimDynamicSurprise,
                 new GSFClaimDynamicSurpriseSvc.GSFRequest(tDynamicSurprisesOID),
@@ -369,6 +370,10 @@ public class GiftingSvcManager : BaseCommunicationManager
 
     public void ExpiredGift(Notification msg)
     {
+        if (mReceivedGiftQueued.Count > 0 && object.Equals(mReceivedGiftQueued.Peek().objectId, msg.objectId))
+        {
+            mReceivedGiftQueued.Dequeue();
+        }
         Destroy(PlayerController.Instance.gameObject.GetComponent<AcceptGiftWindow>());
     }
 
