@@ -28,7 +28,12 @@ public class InitializeAbilityUI : QueueableObject
 
             // The layout is picked by a case-insensitive substring of the game script name; a name
             // holding neither word loads nothing.
-            if (quest.jsonData.FindChild("Game_Script_Name").AsString().ToLower().Contains("rune"))
+            if (quest == null)
+            {
+                HUDManager.Instance.ToggleMainHUD(true);
+                Debug.LogError("AbilityManager::InitGUI: no active quest");
+            }
+            else if (quest.jsonData.FindChild("Game_Script_Name").AsString().ToLower().Contains("rune"))
             {
                 DownloadManager.LoadAsset(mAbilityRuneLayout, delegate(string path, object treenode, object param2)
                 {
