@@ -660,7 +660,7 @@ public class IntroAvatarRotator : MonoBehaviour
             
             foreach (AvatarSlot avatarSlot in avatarSlots)
             {
-                if (avatarSlot.category == ItemType.UpperBody && avatarSlot.name.Contains(mShirts.currentIndex.ToString()))
+                if (avatarSlot.category == ItemType.UpperBody && mShirts.currentIndex != 0 && avatarSlot.name.Contains(mShirts.currentIndex.ToString()))
                 {
                     avatarSlot.GetComponent<SkinnedMeshRenderer>().enabled = true;
                 }
@@ -672,7 +672,7 @@ public class IntroAvatarRotator : MonoBehaviour
             
             foreach (AvatarSlot avatarSlot in avatarSlots)
             {
-                if (avatarSlot.category == ItemType.LowerBody && avatarSlot.name.Contains(mPants.currentIndex.ToString()))
+                if (avatarSlot.category == ItemType.LowerBody && mPants.currentIndex != 0 && avatarSlot.name.Contains(mPants.currentIndex.ToString()))
                 {
                     avatarSlot.GetComponent<SkinnedMeshRenderer>().enabled = true;
                 }
@@ -680,6 +680,17 @@ public class IntroAvatarRotator : MonoBehaviour
                 {
                     avatarSlot.GetComponent<SkinnedMeshRenderer>().enabled = false;
                 }               
+            }
+            
+            // Index 0 means none is worn, so show the bare torso or legs instead.
+            if (mShirts.currentIndex == 0) {
+                foreach (GameObject torso in mTorso) {
+                    torso.GetComponent<SkinnedMeshRenderer>().enabled = true;
+                }
+            }
+            
+            if (mPants.currentIndex == 0) {
+                mLegs.GetComponent<SkinnedMeshRenderer>().enabled = true;
             }
             
             // Later clothing steps and the final choice act on this avatar.
