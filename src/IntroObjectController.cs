@@ -237,8 +237,11 @@ public class IntroObjectController : MonoBehaviour
 			
 			// fixedDeltaTime is scaled by the same factor, so physics takes the same number of
 			// steps per frame at 99x speed.
-			Time.timeScale = 99.0f;
-			Time.fixedDeltaTime = Time.fixedDeltaTime * Time.timeScale;
+			if(Time.timeScale <= 1.0f)
+			{
+				Time.timeScale = 99.0f;
+				Time.fixedDeltaTime = Time.fixedDeltaTime * Time.timeScale;
+			}
 			fastForwardIntroPart = false;
 		}
         mSkipOneFrame++;
