@@ -224,7 +224,7 @@ public class IntroServiceCallManager : BaseCommunicationManager
         if (mCheckNameAvailabilityCallback != null)
         {
             bool nameTaken = response.AppCode == (int)GSFErrorCode.UserAlreadyExists;
-            mCheckNameAvailabilityCallback(nameTaken, mCheckNameAvailabilityCallData);
+            mCheckNameAvailabilityCallback(!nameTaken, mCheckNameAvailabilityCallData);
         }
     }
 
