@@ -320,9 +320,8 @@ public class InventoryItem : ItemBase
             }
             else if (withError)
             {
-                // Passes an empty array, so no previous caller is found and the error is not
-                // passed on.
-                ErrorOnAssetsLoaded(new object[]{});
+                // Passes the parameters on so the previous caller learns of the error.
+                ErrorOnAssetsLoaded(parameters);
             }
         }
     }
