@@ -1470,12 +1470,12 @@ public class InventoryManager : BaseCommunicationManager
     }
     
     /// <summary>
-    /// Replays one queued award through ItemAwarded, which may answer it from cache without a
-    /// server call.
+    /// Replays queued awards through ItemAwarded until one starts a server call. Awards answered
+    /// from cache need no server call, so the next one is replayed straight away.
     /// </summary>
     private void ProcessNextAward()
     {
-        if (mPendingAwards.Count > 0)
+        while (mPendingAwards.Count > 0 && mAwardCallback == null)
         {
             AwardData awardData = mPendingAwards.Dequeue();
             ItemAwarded(awardData.mPlayerItemId, awardData.mItemId, awardData.mAwardCallback, awardData.mAwardCallData);
