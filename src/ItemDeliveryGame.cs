@@ -51,7 +51,7 @@ public class ItemDeliveryGame : MicroGameBehaviour
 		}
 
 		if (!string.IsNullOrEmpty(mArrowScript)) {
-			NotificationService<bool>.Notify(mArrowScript, true);
+			NotificationService<bool>.Notify(mArrowScript, false);
 		}
 	}
 
