@@ -204,6 +204,9 @@ public sealed class JournalCardsManager
     /// </summary>
     private void UpdateFriendCard(object callData)
     {
+        if (!mCardsLayouts.ContainsKey(Journal.Cards.Friend))
+            return;
+
         currentCard = Journal.Cards.Friend;
         JournalFriendsDO.Friend info = (JournalFriendsDO.Friend)callData;
         ((mCardsLayouts[Journal.Cards.Friend] as JournalFriendCard)).SetFriendInfo(info);
