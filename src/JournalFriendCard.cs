@@ -436,9 +436,9 @@ protected override void SetProgressBar(int pLevel, int pPts, int pMin, int pMax)
      {
          pPts = Mathf.Clamp(pPts, pMin, pMax);
 
-         // The divisor is pMax, not pMax - pMin. For example, pts 50, min 0, max 100 gives 0.5.
-         // With the 0,0,0 call from OnPlayerDetails this is 0/0, which is NaN.
-         float progress = (float)(pPts - pMin) / (float)(pMax);
+         // The divisor is pMax - pMin. For example, pts 50, min 0, max 100 gives 0.5.
+         // With the 0,0,0 call from OnPlayerDetails the range is empty and progress is 0.
+         float progress = (pMax > pMin) ? (float)(pPts - pMin) / (float)(pMax - pMin) : 0f;
          progress = Mathf.Clamp(progress, 0f, 1f);
 
          float w = mProgressBarWidth * progress;
