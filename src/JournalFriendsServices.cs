@@ -207,8 +207,12 @@ internal class JournalFriendsServices : IJournalServices
 		}
 		// The counter is set before any download starts so that OnNpcDetailsLoaded merges only
 		// after the last reply. If every NPC is filtered out, no download starts and MergeLists is
-		// not called from here.
+		// called from here.
 		mNpcDetailsCounter = mNpcFriends.Count;
+		if (mNpcDetailsCounter <= 0)
+		{
+			MergeLists();
+		}
 		foreach (GSFNPC curNpc in mNpcFriends)
 		{
 			GetNpcDetails(curNpc);
@@ -295,15 +299,15 @@ internal class JournalFriendsServices : IJournalServices
 		}
 	}
 	/// <summary>
-	/// Stops at the first empty asset list, even if "Localized_Data" comes later. No download
-	/// starts then, so the counter is never decremented for this NPC.
+	/// Skips empty asset lists. When no "Localized_Data" is found, no download starts, so the
+	/// counter is decremented here for this NPC.
 	/// </summary>
 	void GetNpcDetails(GSFNPC pNpc)
 	{
 		foreach (KeyValuePair<string, List<GSFAsset>> kvp in pNpc.assetMap)
 		{
 			if (kvp.Value.Count <= 0)
-				return;
+				continue;
 
 			if (kvp.Key == "Localized_Data" && kvp.Value.Count > 0)
 			{
@@ -312,15 +316,20 @@ internal class JournalFriendsServices : IJournalServices
 				return;
 			}
 		}
+		mNpcDetailsCounter --;
+		if (mNpcDetailsCounter <= 0)
+		{
+			MergeLists();
+		}
 	}
 	public void GetNpcSnapshot(GSFNPC pNpc, UIPicture pNpcImage)
 	{
-		// Loads the first image whose name contains "journalicon", ignoring case. An empty asset
-		// list met before "Images" ends the search with no image.
+		// Loads the first image whose name contains "journalicon", ignoring case. Empty asset
+		// lists are skipped.
 		foreach (KeyValuePair<string, List<GSFAsset>> kvp in pNpc.assetMap)
 		{
 			if (kvp.Value.Count <= 0)
-				return;
+				continue;
 	
 			if (kvp.Key == "Images")
 			{
