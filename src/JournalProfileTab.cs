@@ -105,6 +105,7 @@ internal class JournalProfileTab : JournalTab
         InitPagination(label, rightBtn, leftBtn);
 
         InitProfilePage();
+        InitContentsPage();
         InitAvatarListing();
 
         mCurrentPage = 0;
@@ -579,13 +580,17 @@ internal class JournalProfileTab : JournalTab
             {
                 zingImage.visible = true;
 				zingImage.texture = avatarAssets.portraitTexture;
-                // A fresh card script is added on every population and appended to mZingScripts.
+                // AddScript gives back the card's script once it has one, and mZingScripts holds
+                // each script once.
                 // Selection changes therefore clear borders on every script collected so far.
                 USJournalZingCard script = cardWidget.AddScript<USJournalZingCard>();
                 script.zingDO = avatar as GSFPlayerAvatar;
                 script.petsTab = this;
                 script.AssignOnSelectionChangeCallback(OnSelectCardChange);
-                mZingScripts.Add(script);
+                if (!mZingScripts.Contains(script))
+                {
+                    mZingScripts.Add(script);
+                }
 
                 // Image clicks pass through to the card. While a card is hidden its image is set
                 // to ignore events in InitAvatarListing.
@@ -737,10 +742,10 @@ internal class JournalProfileTab : JournalTab
             SetupCard(mActiveCard, CardState.Normal);
         }
 
-        // The script sits on the card widget's image, so its owner's parent is the card widget
+        // The script sits on the card widget itself, so its owner is the card widget
         // that SetupCard expects.
-        SetupCard(mSelectedCard.owner.parent, CardState.Green);
-        mActiveCard = mSelectedCard.owner.parent;
+        SetupCard(mSelectedCard.owner, CardState.Green);
+        mActiveCard = mSelectedCard.owner;
         UIButton switchAvatarBtn = mProfilePageWidget.FindWidget(Layout.SwitchAvatar) as UIButton;
         if (switchAvatarBtn != null)
         {
