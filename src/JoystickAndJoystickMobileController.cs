@@ -79,13 +79,13 @@ public class JoystickAndJoystickMobileController : IEnvironmentController
 		}
 
 		// A screen press that touches neither stick and no UI widget is treated as a click: the
-		// whole mouse event sequence goes to the collider hit within 50 units.
+		// whole mouse event sequence goes once, as the press starts, to the collider hit within 50.
 		if (Input.GetMouseButton (0) && moveJoystick.tapCount == 0 && cameraJoystick.tapCount == 0 && !UIManager.Instance.isMouseOverWidget) {
 			Ray	r = Camera.main.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit;
 			
 			if (Physics.Raycast( r.origin, r.direction, out hit, 50)) {
-				if (hit.collider != null) {
+				if (hit.collider != null && Input.GetMouseButtonDown (0)) {
 					hit.collider.SendMessage ("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
 					hit.collider.SendMessage ("OnMouseDownAsButton", null, SendMessageOptions.DontRequireReceiver);
 					hit.collider.SendMessage ("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
@@ -97,15 +97,15 @@ public class JoystickAndJoystickMobileController : IEnvironmentController
 		float angle = 0.0f;
 		// on first frame of tap, reset the lastAngle, otherwise will get big delta...
 		if (cameraJoystick.tapCount == 0) {
-			lastAngle = cameraJoystick.position.x;
+			lastAngle = (int)cameraJoystick.position.x;
 		}
 		
 		// Whole units only, so small finger wobble gives no rotation.
-		float angleDelta = Mathf.FloorToInt(cameraJoystick.position.x) - lastAngle;
+		float angleDelta = (int)cameraJoystick.position.x - lastAngle;
 		// workaround -- constraining angle so can test the new fading in between angle more easily 
 		if (angleDelta != 0 && cameraJoystick.tapCount == 1) { 
 			angle = angleDelta;
-			lastAngle = Mathf.FloorToInt(cameraJoystick.position.x); 
+			lastAngle = (int)cameraJoystick.position.x; 
 		}
 		if (this.mPreviousTapCount != this.cameraJoystick.tapCount) {
 			this.mPreviousTapCount = this.cameraJoystick.tapCount;
