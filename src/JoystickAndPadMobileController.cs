@@ -9,7 +9,8 @@ public class JoystickAndPadMobileController : IEnvironmentController
 	private Joystick jumpJoystick;
 	private float lastAngle = 0;
 	private float cMinFloat = .1f;
-	private float cHorizontalScalingFactor = 10;
+	private const float cBaseHorizontalScalingFactor = 10;
+	private float cHorizontalScalingFactor = cBaseHorizontalScalingFactor;
 	private Controller  parent;
 	private bool jumpWasEnabled;
 	private bool allowLateralMovement;
@@ -57,8 +58,8 @@ public class JoystickAndPadMobileController : IEnvironmentController
 		this.parent = parent;
 		this.moveJoystick.SetOptions (this.allowForwardMovement, this.allowLateralMovement);
 		this.jumpJoystick.normalize = this.isRightJoystickNormalized;
-		// Divides on each OnEnable, so repeated enables keep shrinking the factor.
-		cHorizontalScalingFactor /= UIManager.Instance.resolutionScale;
+		// Recomputed from the base value on each OnEnable, so repeated enables give the same factor.
+		cHorizontalScalingFactor = cBaseHorizontalScalingFactor / UIManager.Instance.resolutionScale;
 	}
 
 	public void OnDisable()
