@@ -81,10 +81,10 @@ public class JumpGameController : MonoBehaviour
 	{
 		
 		CharacterAnimations ca = PlayerMovement.getInstance().gameObject.GetComponent<CharacterAnimations>();
-		if (ca == null) { yield break; }
+		if (ca == null) { MiniGameManager.Instance.EndGame(new object[] { true }); yield break; }
 		
 		Animation animationTarget = ca.animationObject;
-		if (animationTarget == null || celebrationAnimation == null) { yield break; }
+		if (animationTarget == null || celebrationAnimation == null) { MiniGameManager.Instance.EndGame(new object[] { true }); yield break; }
 		
 		
 		//first animation
@@ -108,7 +108,7 @@ public class JumpGameController : MonoBehaviour
 		}
 		
 		//end posture
-		if (idleAfterCelebrationAnimation == null) { yield break; }
+		if (idleAfterCelebrationAnimation == null) { MiniGameManager.Instance.EndGame(new object[] { true }); yield break; }
 		
 		//loop the idle animation
 		idleAfterCelebrationAnimation.wrapMode = WrapMode.Loop;
@@ -136,7 +136,7 @@ public class JumpGameController : MonoBehaviour
 		//trigger catapult mode for next level - character is leaving the level now
 		SideScrollIntroScript scis = gameObject.GetComponent<SideScrollIntroScript>();
 		// Reached only when a JumpGameCamera instance exists.
-		if (scis != null) { scis.Win(celebrationAnimation.name); }
+		if (scis != null && celebrationAnimation != null) { scis.Win(celebrationAnimation.name); }
 	}
 
 	/**
