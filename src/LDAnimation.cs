@@ -109,6 +109,10 @@ public class LDAnimation : LDScript
 
 	void OnDestroy()
 	{	
+		if(!mPlayerIsEnabled && PlayerController.Instance != null)
+		{
+			PlayerStandUp();
+		}
 		UncachePath();
 		
 		RestoreUI();
@@ -189,6 +193,11 @@ public class LDAnimation : LDScript
 		
 		if(animationObject != null)
 		{
+			if(PlayerController.Instance != null)
+			{
+				mOriginalRotation = PlayerController.Instance.transform.rotation;
+				mOriginalPosition = PlayerController.Instance.transform.position;
+			}
 			PlayClipOnAnimationObject(true);
 		}
 		else if(!string.IsNullOrEmpty(animationObjectName))
@@ -232,6 +241,11 @@ public class LDAnimation : LDScript
 					Debug.LogError("Animation " + animationObjectName + " not found");
 				}
 			}
+		}
+
+		if(stopPlayerMovement && stopPlayerForDuration == false && mPlayerIsEnabled)
+		{
+			LDScriptManager.Instance.RemoveUsedAnimationCollider(gameObjectPath);
 		}
     }
 
@@ -388,7 +402,7 @@ public class LDAnimation : LDScript
 				}
 				PlayerController.Instance.position = gameObject.transform.position;
 				// An all-zero quaternion is not a valid rotation, unlike Quaternion.identity.
-				PlayerController.Instance.AnimationGameObject.transform.localRotation = mZeroQuaternion;
+				PlayerController.Instance.AnimationGameObject.transform.localRotation = Quaternion.identity;
 				PlayerController.Instance.transform.parent = this.transform;
 				DisableUI();
 			}
