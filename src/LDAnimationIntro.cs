@@ -7,12 +7,6 @@ using UnityEngine;
 [AddComponentMenu("Scripts/LD/LD Animation")]
 public class LDAnimationIntro : LDAnimation
 {
-	/// <summary>
-	/// An all-zero quaternion, not identity; it is written to the avatar's animation local rotation
-	/// when mounting.
-	/// </summary>
-	private Quaternion mZeroQuaternion = new Quaternion(0, 0, 0, 0);
-
 	private Quaternion mOriginalRotation;
 	private Vector3 mOriginalPosition;
 	/// <summary>
@@ -270,6 +264,12 @@ public class LDAnimationIntro : LDAnimation
 
 			}
 		}
+
+		// A mount that seated no one (no clip, a forced trigger, nothing found) gives its claim back.
+		if (stopPlayerMovement && !stopPlayerForDuration && mPlayerIsEnabled)
+		{
+			LDScriptManager.Instance.RemoveUsedAnimationCollider(GetGameObjectPath());
+		}
 	}
 
 	public void SyncStartScript(GameObject go)
@@ -354,7 +354,7 @@ public class LDAnimationIntro : LDAnimation
 				}
 				
 				PlayerController.Instance.position = gameObject.transform.position;
-		        PlayerController.Instance.AnimationGameObject.transform.localRotation = mZeroQuaternion;
+		        PlayerController.Instance.AnimationGameObject.transform.localRotation = Quaternion.identity;
 				// Parenting the player to this object carries the avatar along with the mount
 				// until PlayerStandUp unparents it.
 				PlayerController.Instance.transform.parent = transform;
@@ -531,8 +531,11 @@ public class LDAnimationIntro : LDAnimation
             Quaternion q = Quaternion.AngleAxis(180, Vector3.right);
             mOriginalRotation *= q;
 
-            PlayerController.Instance.position = mOriginalPosition;
-            PlayerController.Instance.rotation = mOriginalRotation;
+            if (mOriginalPosition != Vector3.zero)
+            {
+                PlayerController.Instance.position = mOriginalPosition;
+                PlayerController.Instance.rotation = mOriginalRotation;
+            }
 			animationObject.transform.rotation = Quaternion.identity;	
 			animationObject.transform.localRotation = Quaternion.identity;
 			animationObject.transform.localPosition = Vector3.zero;
