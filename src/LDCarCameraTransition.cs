@@ -35,9 +35,9 @@ public class LDCarCameraTransition : LDScript
 	{
 	    if (transiting)
 	    {
-	        // k runs from 0 past 1; nothing clamps it, so LateUpdate keeps applying values beyond
-	        // the target until EndScript stops the transit.
-	        float k = (Time.time - startTime)/duration;
+	        // k is clamped to 1, so once the duration is over LateUpdate holds the target pose
+	        // until EndScript stops the transit.
+	        float k = Mathf.Clamp01((Time.time - startTime)/duration);
 	        Vector3 pos;
 	        Quaternion rot;
 	        GetPosition(k, out pos, out rot);
@@ -113,10 +113,10 @@ public class LDCarCameraTransition : LDScript
 
     public override void StartScript()
     {
-        // The ?? operator checks only for a real null, not Unity's destroyed-object equality.
-        obj = obj ?? transform;
+        // == also treats a destroyed object as null, which the ?? operator does not.
+        if (obj == null) obj = transform;
 
-        fromTransform = fromTransform ?? obj;
+        if (fromTransform == null) fromTransform = obj;
 
         // A zero or negative duration snaps to the target at once and chains to the next script.
         transiting = duration > 0f;
