@@ -75,6 +75,10 @@ public class LDConditionalTrigger : LDSimpleTrigger
                 foreach (GameObject ldScriptGO in ldConditionalList)
                 {
                     LDConditionalTrigger ldConditionalScript = ldScriptGO.GetComponent<LDConditionalTrigger>();
+                    if (ldConditionalScript == null)
+                    {
+                        continue;
+                    }
                     ldConditionalScript.mAttemptedTries = 0;
                     ldConditionalScript.BaseTriggerScripts();
                 }
