@@ -296,11 +296,11 @@ public class LDItemBehaviour : LDScript
     {
         NotificationService<bool>.RemoveListener("AngleCameraEnd", CameraFocusEnd);
         UIWidget w = UIManager.Instance.root.FindWidget(NPCChatRoot);
-        if (mNPCChatLayoutLoaded)
+        if (w != null && mNPCChatLayoutLoaded)
         {
             w.visible = true;
         }
-        else
+        else if (w != null)
         {
             w.visible = false;
         }
