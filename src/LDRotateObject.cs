@@ -64,6 +64,11 @@ public class LDRotateObject : LDScript
     public override void StartScript()
     {
         mEnabled = true;
+        if (!hasMesh || GetComponent<MeshRenderer>().isVisible)
+        {
+            RemoveListener();
+            NotificationService<float>.AddListener("FrameUpdate10", DoUpdate);
+        }
     }
 
     public override void EndScript()
