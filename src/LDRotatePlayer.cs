@@ -27,6 +27,8 @@ public class LDRotatePlayer : LDScript
     public override void StartScript()
     {
 		mEnabled = true;
+        NotificationService<float>.RemoveListener("FrameUpdate", DoUpdate);
+        NotificationService<float>.AddListener("FrameUpdate", DoUpdate);
 		// Marks the player as busy and blocks movement while the turn plays.
 		LDScriptManager.Instance.playerInteracting = true;
 		playerDisabled = true;
@@ -55,12 +57,16 @@ public class LDRotatePlayer : LDScript
     {
         mEnabled = false;
 
-        // With an extended end time, the first EndScript only enters the extended phase; the
-        // second, usually from ExtendDuration, starts the turn back.
+        // With an extended end time and a duration, the first EndScript only enters the extended
+        // phase; the second, usually from ExtendDuration, starts the turn back.
         if (extendEndTime > 0)
         {
-            if (mInExtendedTime)
+            if (mInExtendedTime || duration <= 0)
+            {
                 mRotateBack = true;
+                NotificationService<float>.RemoveListener("FrameUpdate", DoUpdate);
+                NotificationService<float>.AddListener("FrameUpdate", DoUpdate);
+            }
             else if (!mInExtendedTime)
                 mInExtendedTime = true;
         }
@@ -73,11 +79,13 @@ public class LDRotatePlayer : LDScript
 
     void OnBecameInvisible()
     {
-        NotificationService<float>.RemoveListener("FrameUpdate", DoUpdate);
+        if (!mEnabled && !mRotateBack)
+            NotificationService<float>.RemoveListener("FrameUpdate", DoUpdate);
     }
 
     void OnBecameVisible()
     {
+        NotificationService<float>.RemoveListener("FrameUpdate", DoUpdate);
 
         NotificationService<float>.AddListener("FrameUpdate", DoUpdate);
     }
