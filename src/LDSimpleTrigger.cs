@@ -130,9 +130,8 @@ public class LDSimpleTrigger : LDScript
         }
 
         int pathHash = GetObjectPath().GetHashCode();
-        // Removes the entry by path hash even if it now belongs to a newer trigger on the same
-        // path.
-        if (AllLDSTs.ContainsKey(pathHash))
+        // Removes the entry by path hash only while it still belongs to this trigger.
+        if (AllLDSTs.ContainsKey(pathHash) && AllLDSTs[pathHash] == this)
         {
             AllLDSTs.Remove(pathHash);
         }
@@ -399,9 +398,10 @@ public class LDSimpleTrigger : LDScript
             foreach (string ldScriptName in ldScriptList)
             {
                 LDScript ldScript = GetLDScript(ldScriptName, gameObject); ;
-                // Unlike TriggerScripts, this walk uses no visited flags, so a chain whose
-                // nextScript links loop back would never end.
-                while (ldScript != null)
+                // Unlike TriggerScripts, this walk uses no visited flags; a local set of seen
+                // scripts stops it if a chain's nextScript links loop back.
+                HashSet<LDScript> seenScripts = new HashSet<LDScript>();
+                while (ldScript != null && seenScripts.Add(ldScript))
                 {
                     if (ldScript.GetType().Equals(typeof(LDAnimation)))
                     {
