@@ -74,9 +74,10 @@ public class LDSound : LDScript
 		base.OnDisable();
 		if (mFade != null)
 		{
-			// Stops every coroutine on this component, not only the fade, so mFade still refers to
-			// a stopped coroutine after a disable.
+			// Stops every coroutine on this component, not only the fade, and clears mFade so a
+			// later fade can start.
 			StopAllCoroutines();
+			mFade = null;
 		}
 	}
 
