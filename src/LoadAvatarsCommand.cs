@@ -48,14 +48,14 @@ public class LoadAvatarsCommand : QueueableObject
             }
 
             // In free play mode Step2 waits on these per-avatar callbacks; with no avatars none
-            // arrive and Step2 is never called.
+            // arrive and Step2 is called directly below.
             if (GameSettings.isFreePlayMode) //only deal with dressing if player is in freemode
             {
                 new UpdateDressingToFreePlay(ClientManager.Instance.player.oid, pa, OnUpdateToFreeAvatar, OnUpdateToFreeAvatarFail);
             }
         }
 
-        if (!GameSettings.isFreePlayMode)
+        if (!GameSettings.isFreePlayMode || msg.avatars.Count == 0)
         {
             Step2();
         }
