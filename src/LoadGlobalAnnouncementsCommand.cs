@@ -103,8 +103,9 @@ public class LoadGlobalAnnouncementsCommand : QueueableObject
 			{
 				if (node.TagIs("Announcement"))
 				{
-					// The recursive call also increments assetsLoaded on its own, so each nested
-					// Announcement node adds one more count than the one asset it came from.
+					// The recursive call also increments assetsLoaded on its own, so one count is
+					// taken back first and the asset it came from still adds exactly one.
+					--assetsLoaded;
 					HandleText(path, node, announcement);
 				}
 				else if(node.TagIs("header"))
