@@ -58,7 +58,7 @@ public class LoadMazeCommand : QueueableObject
         if (maze == null)
         {
             Debug.LogError(mMazeId + "Maze NOT FOUND, defaulting to user home");
-            if (ZoneManager.Instance.playerHome != null)
+            if (ZoneManager.Instance.playerHome != null && ZoneManager.Instance.playerHome.playerMaze != null)
             {   
                 maze = ZoneManager.Instance.playerHome.playerMaze;
                 mazeFail = true;
@@ -86,7 +86,7 @@ public class LoadMazeCommand : QueueableObject
         // Theme fallback order: the maze's own theme, then the player home's, then the first
         // maze's, then any maze that has one, where the last match wins.
         homeTheme = maze.homeTheme;
-        if (homeTheme == null)
+        if (homeTheme == null && ZoneManager.Instance.playerHome != null)
         {
             homeTheme = ZoneManager.Instance.playerHome.homeTheme;
         }
@@ -238,7 +238,7 @@ public class LoadMazeCommand : QueueableObject
                     }
                     AdjustPlayerController adjustP = new AdjustPlayerController(state);
                     parent.AddLoadCommand(adjustP, true);
-                    SyncMoveController.playerMass += (float)state.playerMass;
+                    SyncMoveController.playerMass += state.playerMass.GetValueOrDefault();
                     MazeManager.Instance.playerControllerState = state;
                 }
             }
