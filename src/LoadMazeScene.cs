@@ -178,7 +178,8 @@ public class LoadMazeScene : MouseInteractionObject
             {
 
                 // If no travel starts, the flag stays clear and a later click tries again.
-                GSFOID zoneOid = ZoneManager.Instance.GetPlayerMaze(ExpansionName).oid;
+                GSFPlayerMaze expansionMaze = ZoneManager.Instance.GetPlayerMaze(ExpansionName);
+                GSFOID zoneOid = expansionMaze != null ? expansionMaze.oid : null;
                 if (zoneOid != null)
                 {
                     RewardSequenceAsyncManager.Instance.StopSequence();
