@@ -81,6 +81,10 @@ public class LoadMobQuestAssets : QueueableObject
 
                 QuestManager.Instance.GetAssetsByOIDs(oids, OnGetAssets, null);
             }
+            else
+            {
+                item = true;
+            }
         }
         else
         {
@@ -99,8 +103,9 @@ public class LoadMobQuestAssets : QueueableObject
     {
         var data = (GSFGetAssetsByOIDsSvc.GSFResponse)response.Body;
         List<GSFAsset> imgAssets = null;
-        // If there is no image map or no "icon" asset, no download starts and the item flag is
-        // never set, so End is never reached.
+        bool started = false;
+        // If there is no image map or no "icon" asset, no download starts and the item part
+        // counts as done now.
         if (data.assets[0].assetMap.TryGetValue("Images", out imgAssets))
         {
             foreach (var asset in imgAssets)
@@ -108,9 +113,16 @@ public class LoadMobQuestAssets : QueueableObject
                 if (asset.resName.Contains("icon"))
                 {
                     DownloadManager.LoadAsset(asset, TaskItemLoaded, typeof(Texture2D), "item", false, false, DownloadError);
+                    started = true;
                     break;
                 }
             }
+        }
+
+        if (!started)
+        {
+            item = true;
+            CheckComplete();
         }
     }
 
