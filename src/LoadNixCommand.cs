@@ -44,6 +44,7 @@ public class LoadNixCommand : QueueableObject
 		// Counts every listed Nix object before any are requested, so an early callback cannot
 		// drive the count to zero too soon.
 		mNixCount = 0;
+		int nixRequested = 0;
 		
 		if (obj != null && obj is TreeNode && ((TreeNode)obj).children != null)
 		{
@@ -52,13 +53,18 @@ public class LoadNixCommand : QueueableObject
 				if (children.TagIs("Nix") && children.children != null)
 				{
 					mNixCount += children.children.Count;
+					nixRequested += children.children.Count;
 					foreach (TreeNode node in children.children)
 					{
-						// A failed request is only logged and never decremented, so the count can
-						// no longer reach zero and the command does not end.
+						// A failed request is logged and still decremented, so the count can
+						// still reach zero and the chain goes on.
 						if (!DownloadManager.LoadAsset(node.AsString(), -1, OnNixLoaded, typeof(GameObject), null, false))
 						{
 							Debug.LogError("Nix game object " + node.AsString() + " loading failed");
+							if (--mNixCount == 0)
+							{
+								LoadNixAnimations();
+							}
 						}
 					}
 				}
@@ -77,7 +83,7 @@ public class LoadNixCommand : QueueableObject
 			
 			// A config with no Nix children ends here, skipping animations, spawn points, sounds
 			// and lights.
-			if (mNixCount == 0)
+			if (nixRequested == 0)
 			{
 				End();
 			}
@@ -111,11 +117,12 @@ public class LoadNixCommand : QueueableObject
 	{
 		mAnimationsCount = NixManager.Instance.animationAssets.Count;
 		
-		// With no animations the command ends here, yet the loop below does nothing and spawn
-		// points are never loaded.
+		// With no animations, spawn points are loaded and the command ends here.
 		if (mAnimationsCount == 0)
 		{
+			LoadSpawnPoints();
 			End();
+			return;
 		}
 		
 		foreach (GSFAsset asset in NixManager.Instance.animationAssets)
@@ -123,6 +130,11 @@ public class LoadNixCommand : QueueableObject
 			if (!DownloadManager.LoadAsset(asset, OnAnimationLoaded, typeof(GameObject), asset.resName, false, false, true, null, null))
 			{
 				Debug.LogError("Nix animation " + asset.resName + " loading failed");
+				if (--mAnimationsCount == 0)
+				{
+					LoadSpawnPoints();
+					End();
+				}
 			}
 		}
 	}
