@@ -132,6 +132,10 @@ public class LoadQueue
 		NotificationService<QueueableObject>.RemoveListener(CommandEvent + mQueueName, HandleLoadEvent);
 		NotificationService<QueueableObject>.RemoveListener(CommandFailedEvent + mQueueName, HandleFailedEvent);
 		
+		// Drop any pending delayed begin
+		NotificationService<float>.RemoveListener("FrameUpdate",TempUpdate);
+		frames = 0;
+		
 		// Clear the queue
 		mCommandQueue.Clear();
 
@@ -260,11 +264,12 @@ public class LoadQueue
 		
 		// For the last command this still dequeues it, and InvokeNext then finds the queue empty
 		// and logs the final timing.
-		if(mCommandQueue.Count > 0 && !mQueuePaused)
+		if(mCommandQueue.Count > 0)
 		{
 			// Remove the previous event
 			mCommandQueue.Dequeue();
-			InvokeNext();
+			if(!mQueuePaused)
+				InvokeNext();
 		}
 	}
 	
