@@ -19,10 +19,11 @@ public class LoadSpawnItems : QueueableObject
 
     public override void Begin()
     {
-        // Returns without End, so the queue does not move past this command.
+        // Fails at once, so the queue is cancelled instead of waiting on this command.
         if (mQuest.jsonData == null)
         {
             Debugger.LogError("Load Spawn Items: JSON was null for quest " + mQuest.playerQuestId);
+            Failed();
             return;
         }
 
