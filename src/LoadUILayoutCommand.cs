@@ -34,15 +34,22 @@ public class LoadUILayoutCommand : QueueableObject
 
     public override void Begin()
     {
+        DownloadManager.LoadAssetCallback callback = mCallback;
         if (mCallback == null)
         {
             // A caller's callback replaces OnLayoutLoaded, so the layout is then not passed to
             // UIManager by this class.
             mCallback = OnLayoutLoaded;
+            callback = mCallback;
+        }
+        else if (mWaitForLoad)
+        {
+            DownloadManager.LoadAssetCallback callerCallback = mCallback;
+            callback = (path, node, param) => { callerCallback(path, node, param); this.End(); };
         }
 
         // Also ends at once if the request cannot start, even when waiting was asked for.
-        if (!DownloadManager.LoadAsset(mPath, mCallback, typeof(TreeNode)) || !mWaitForLoad)
+        if (!DownloadManager.LoadAsset(mPath, callback, typeof(TreeNode)) || !mWaitForLoad)
         {
             this.End();
         }
