@@ -26,10 +26,11 @@ public class LoadZoneSimpleCommand : QueueableObject
     }
 
     /// <summary>
-    /// The listener is never removed, so a later InitLocationEvent calls End again.
+    /// The listener is removed here, so a later InitLocationEvent does not call End again.
     /// </summary>
     private void LocationResponse(GSFZoneInstance zone)
     {
+        NotificationService<GSFZoneInstance>.RemoveListener("InitLocationEvent", LocationResponse);
         End();
     }
 }
