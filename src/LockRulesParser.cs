@@ -106,8 +106,8 @@ using UnityEngine;
 		{
 			Counts propertyCounts = null;
 			bool ruleSetSatisfied;
-			// Adds into the caller's map, so a key already there from an earlier call makes Add
-			// throw.
+			// Adds into the caller's map; a key already there from an earlier call keeps its
+			// first counts.
 			GetRuleSetLockReasonDescription(ruleList, allRules, out ruleSetSatisfied, mCounts);
 
 			mCounts.TryGetValue(propertyName, out propertyCounts);
@@ -176,10 +176,9 @@ using UnityEngine;
 			List<string> exprComponents = new List<string>(singleRule.properties["Expression"].Split('.'));
 			Dictionary<string, Counts> mCounts = new Dictionary<string, Counts>();
 			GetSingleRuleReasonDescription(singleRule.properties, exprComponents, mCounts);
-			// Rebuilds the same key as GetSingleRuleReasonDescription, but without removing
-			// "@Server:User", so a key with that suffix is never found and the zero counts come
-			// back.
-			mCounts.TryGetValue(exprComponents[exprComponents.Count - 1].TrimEnd('}',']',' '), out propertyCounts);
+			// Rebuilds the same key as GetSingleRuleReasonDescription, removing "@Server:User"
+			// as it does.
+			mCounts.TryGetValue(exprComponents[exprComponents.Count - 1].TrimEnd('}',']',' ').Replace("@Server:User", string.Empty), out propertyCounts);
 			if(propertyCounts == null)
 				propertyCounts = new Counts(0,0, string.Empty);
 			return propertyCounts;
@@ -190,8 +189,8 @@ using UnityEngine;
 			List<string> exprComponents = new List<string>(singleRule.properties[propertyType].Split('.'));
 			Dictionary<string, Counts> mCounts = new Dictionary<string, Counts>();
 			GetSingleRuleReasonDescription(singleRule.properties, new List<string>(singleRule.properties[propertyType].Split('.')), mCounts);
-			// Same key rule as above: a "@Server:User" suffix leaves the lookup empty.
-			mCounts.TryGetValue(exprComponents[exprComponents.Count - 1].TrimEnd('}',']',' '), out propertyCounts);
+			// Same key rule as above: a "@Server:User" suffix is removed before the lookup.
+			mCounts.TryGetValue(exprComponents[exprComponents.Count - 1].TrimEnd('}',']',' ').Replace("@Server:User", string.Empty), out propertyCounts);
 			if(propertyCounts == null)
 				propertyCounts = new Counts(0,0, string.Empty);
 			return propertyCounts;
@@ -264,9 +263,9 @@ using UnityEngine;
 			}
 
 
-			// Add throws on a duplicate key, so two rules that end in the same property can't
-			// share one map.
-			mCounts.Add(key, new Counts(requiredCount, currentCount, propertyOperator));
+			// The first rule that ends in a property keeps its counts in the map.
+			if (!mCounts.ContainsKey(key))
+				mCounts.Add(key, new Counts(requiredCount, currentCount, propertyOperator));
 			return description;
 		}
 
