@@ -213,6 +213,10 @@ internal class MapsDestinationMarkersManager{
 		
 		CreateDestinationObjects();
 		
+		if (destinationMarker == null) {	// wait for the marker prefab to finish downloading!
+			return;
+		}
+		
 		if (!ZoneMap.Instance.enabled) {
 			destinationMarker.layer = RaycastLayer.MiniMap;
 		}
@@ -302,9 +306,10 @@ internal class MapsDestinationMarkersManager{
 		UIPicture npcMarker = mMiniMapDestinationPointerLocator.miniMapMaskWidget.FindWidget(npc.npcName + " marker") as UIPicture;
 		if (npcMarker == null) {
 			npcMarker = mMiniMapDestinationPointerLocator.miniMapMaskWidget.AddWidget<UIPicture>(npc.npcName + " marker");
-			// The empty widget stays in the mask, and because later calls find it by name, the
-			// ring is never added to it.
+			// The empty widget is removed while the ring is missing, so a later call creates it
+			// again with the ring.
 			if (mRingTexture == null) {	// wait to download it finished!
+				npcMarker.DestroySelf();
 				return;
 			}
 			// Add ring into NPC widget
