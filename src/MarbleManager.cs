@@ -237,6 +237,12 @@ public class MarbleManager : MarblesSingleton<MarbleManager>
 			// Names are zero-padded to two digits, e.g. index 7 becomes "MarbleStyle07".
 			string name = string.Format("MarbleStyle{0:00}", i);
 
+			GameObject old = GameObject.Find(name);
+			if(old != null)
+			{
+				UnityEngine.Object.Destroy(old);
+			}
+
 			if(marblePrefab != null)
 			{
 				GameObject go =
