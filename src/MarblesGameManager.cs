@@ -40,7 +40,7 @@ public class MarblesGameManager : MarblesSingleton<MarblesGameManager>
     // game status functions
     public void OnGameStatusInitial()
     {
-        // Arrow component is added to player 1 on each start click; the state switches to
+        // Arrow component is added to player 1 on a start click if it has none; the state switches to
         // Player1Turn first.
         if (MarblesSingleton<MarblesInputManager>.Instance.GetMouseButtonDown(MarblesInputManager.MouseButtonLeft)
             && MarblesSingleton<MarblesGameManager>.Instance.gameStatus == GameStatus.Initial)
@@ -49,7 +49,7 @@ public class MarblesGameManager : MarblesSingleton<MarblesGameManager>
             
             OnGameStatusChangePlayer1Turn();
             GameObject player1GameObject = MarblesSingleton<MarblesPlayerManager>.Instance.GetPlayer1GameObject();
-            if (player1GameObject != null)
+            if (player1GameObject != null && player1GameObject.GetComponent<MarblesArrowScript>() == null)
             {
                 player1GameObject.AddComponent<MarblesArrowScript>();
             }
