@@ -79,10 +79,12 @@ public class MatchGameConfiguration : MicrogameConfiguration
         // returns a List of strings ( in this format: string 1 ; string 2 )
         // these strings no longer have the quotations or the comma that belonged in the xml
 
-        // if there are no commas, return the full string as a single
+        // if there are no commas, return the string (without its quotes, if quoted) as a single
         if (0 > line.IndexOf(',') )
         {
-            list.Add(line);
+            int start = line.IndexOf('"');
+            int end = start < 0 ? -1 : line.IndexOf('"', start + 1);
+            list.Add(end < 0 ? line : line.Substring(start + 1, end - start - 1));
             return list;
         }
 
