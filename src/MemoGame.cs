@@ -55,11 +55,13 @@ public class MemoGame : MicroGameBehaviour {
 	}
 
 	/// <summary>
-	/// The player that LayoutLoaded paused moves again as the game goes, won or left.
+	/// The player that LayoutLoaded paused moves again as the game goes, won or left, and the
+	/// board's win no longer reaches it.
 	/// </summary>
 	private void OnDestroy()
 	{
 		USResumePlayer.ResumePlayer(true);
+		NotificationService<string>.RemoveListener("All Pairs Found", new CallbackDelegate<string>(Win));
 	}
 
 	public void End()
