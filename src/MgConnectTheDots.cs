@@ -281,11 +281,10 @@ public class MgConnectTheDots : MicroGameBehaviour
         } else if (mNixEffectTime != 0.0f)
         {
             mNixEffectTime = 0.0f;
-            // This restores the position of the game object that owns this script, not the pattern
-            // object moved above.
-            base.gameObject.transform.position = mNixEffectOriginalPosition;
-            
             MgConnectTheDotsMeshPatternScript meshScript = base.gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>();
+            // This restores the pattern object moved above to its saved position.
+            meshScript.patternGameObject.transform.position = mNixEffectOriginalPosition;
+            
             // Pattern updates were paused for the shake in OnNixAction and resume only here.
             meshScript.stopUpdate = false;
         }
