@@ -97,6 +97,8 @@ public class MgConnectTheDotsDrawLineScript : MonoBehaviour
 					// front of the dots.
 					beginPos = beginPos - 0.02f*cam.cameraObject.GetComponent<Camera>().transform.forward;
 				}
+				obj = GameObject.CreatePrimitive(PrimitiveType.Cylinder);
+				obj.GetComponent<Renderer>().material.color = color;
             }
 
 			// Right click drops the unfinished segment; finished segments in objs stay.
