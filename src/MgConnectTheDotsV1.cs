@@ -331,7 +331,8 @@ public class MgConnectTheDotsV1 : MicroGameBehaviour
         NotificationService<object>.AddListener(mNotificationString, OnDotGenerated);
 
         /// create the dots
-        this.mImageToLineScript = this.gameObject.GetComponent<MgConnectTheDotsImageToLineScript>() ?? this.gameObject.AddComponent<MgConnectTheDotsImageToLineScript>();
+        this.mImageToLineScript = this.gameObject.GetComponent<MgConnectTheDotsImageToLineScript>();
+        if (this.mImageToLineScript == null) this.mImageToLineScript = this.gameObject.AddComponent<MgConnectTheDotsImageToLineScript>();
 
         SetupScripts();
     }
@@ -1065,7 +1066,7 @@ public class MgConnectTheDotsV1 : MicroGameBehaviour
                     // Poly is won only when the dot reached is both the next one in the chosen
                     // direction after the last registered dot and the first dot, which closes the
                     // loop.
-                    if(nextDot.mIndex == dotBase.mIndex && firstDot.mIndex == dotBase.mIndex)
+                    if(nextDot.mIndex == dotBase.mIndex && firstDot.mIndex == dotBase.mIndex && false == IsAnyDotFailed())
                     {
                         StartCoroutine("PlaySoundForMilestoneSuccess", 0.2f);
                         this.SetupQuitString(winMessage);
