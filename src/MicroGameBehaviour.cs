@@ -574,12 +574,11 @@ public class MicroGameBehaviour : MonoBehaviour {
 
         LDScriptManager.Instance.MuteNPCBGMAudioSource(true);
 
-        // Strips the file extension. If there is no dot, the last character is dropped instead:
-        // "theme" becomes "them".
+        // Strips the file extension. If there is no dot, the name is kept as it is.
         string location = "";
         int lastDotIndex = mAudioBGM.LastIndexOf(".");
         if (lastDotIndex < 0) {
-            location = mAudioBGM.Substring(0, mAudioBGM.Length - 1);
+            location = mAudioBGM;
         } else {
             location = mAudioBGM.Substring(0, lastDotIndex);
         }
@@ -595,7 +594,7 @@ public class MicroGameBehaviour : MonoBehaviour {
         AudioSource audioSource = LDScriptManager.Instance.GetNPCBGMAudioSource();
         // Resumes the main music only if the NPC music is not playing, so the two tracks never
         // overlap.
-        if (audioSource != null && !audioSource.isPlaying && mMusicController != null) {
+        if ((audioSource == null || !audioSource.isPlaying) && mMusicController != null) {
             mMusicController.MuteBGM(false, false, MusicController.BGMControlSource.MiniGame);
         }
     }
