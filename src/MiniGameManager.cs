@@ -105,6 +105,7 @@ public class MiniGameManager
             NotificationService<Task>.RemoveListener("TaskAccepted", OnTaskTransition);
             NotificationService<Task>.RemoveListener("TaskAccepting", OnTaskTransition);
             NotificationService<Task>.RemoveListener("TaskStarted", OnTaskTransition);
+            NotificationService<TaskPushInfo>.RemoveListener("TaskStatusPushed", TaskStatusPushCallback);
 			taskListenerRegisterd = false;
 		}
 		
@@ -927,7 +928,7 @@ public class MiniGameManager
     public void ReStartGame(params object[] args)
     {
         // Only non-mission mini game tasks reset the collected count to zero when restarting.
-        if (associatedTask.taskCategory != Task.TaskCategory.Mission && associatedTask.TaskType == QuestTypes.MINIGAME)
+        if (associatedTask != null && associatedTask.taskCategory != Task.TaskCategory.Mission && associatedTask.TaskType == QuestTypes.MINIGAME)
         {
             current_ItemsCollectedCount = 0;
             TaskGUI.Instance.ResetCollectedCnt(associatedTask);
