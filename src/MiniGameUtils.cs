@@ -5,9 +5,9 @@ public class MiniGameUtils
 	//Recursive utility method
 	public static void ChangeLayerWithChildren(GameObject obj, int layer) {
 		obj.layer = layer;
-		// GetComponentsInChildren includes obj itself and inactive children are skipped, so the
-		// assignment above covers the root.
-		Transform[] children = obj.GetComponentsInChildren<Transform>();
+		// GetComponentsInChildren includes obj itself and, with includeInactive set, inactive children too;
+		// the assignment above also covers the root.
+		Transform[] children = obj.GetComponentsInChildren<Transform>(true);
 		foreach (Transform child in children) {
 			child.gameObject.layer = layer;
 		}
