@@ -64,6 +64,24 @@ public class MiniMapCameraScript : MonoBehaviour
       StartCoroutine("TakeSnapShot");
     }
   }
+
+  public void OnDisable()
+  {
+    StopCoroutine("TakeSnapShot");
+    if (mSnapShotObj)
+    {
+      Destroy(mSnapShotObj);
+    }
+    if (mSnapShotRenderTexture)
+    {
+      mSnapShotRenderTexture.Release();
+      Destroy(mSnapShotRenderTexture);
+    }
+    if (mMaterial)
+    {
+      Destroy(mMaterial);
+    }
+  }
   
 	
     public void Update()
