@@ -704,12 +704,11 @@ public class MissionController : BaseCommunicationManager
 	}
 	
 	/// <summary>
-	/// Each call adds the callback and never removes it, so every later reply reaches all earlier
-	/// callbacks.
+	/// Each call replaces the stored callback, so a reply reaches only the latest callback.
 	/// </summary>
 	public void GetMissionsByStatus(GSFGetPlayerQuestAction status, int limit, int offset, CallbackDelegate<GSFGetPlayerMissionsSvc.GSFResponse> pCallback)
 	{
-		mGetAnyMission += pCallback;
+		mGetAnyMission = pCallback;
 		
 		UserServiceCall( GSFPlayerMessageType.GetAllPlayerMissions, 
 		    	new GSFGetPlayerMissionsSvc.GSFRequest(limit, offset, (int)status, MissionHierarchies),
@@ -951,8 +950,8 @@ public class MissionController : BaseCommunicationManager
 	}
 
 	/// <summary>
-	/// Starts any mission still in the ACCEPTED state. These start calls do not raise
-	/// waitingMissions, but StartQuestResponseHandler lowers it on reply.
+	/// Starts any mission still in the ACCEPTED state. These start calls raise waitingMissions,
+	/// and StartQuestResponseHandler lowers it on reply.
 	/// </summary>
 	void GetAcceptedPlayerMissionsResponseHandler( GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext )
 	{
@@ -962,8 +961,12 @@ public class MissionController : BaseCommunicationManager
 		foreach (GSFPlayerQuest quest in res.playerMissions)
 		{
 			if (quest.questStateName == GSFQuestState.GSFValue.ACCEPTED.ToString())
+			{
+				++waitingMissions;
+				++WaitingCalls;
 				QuestManager.Instance.StartQuest(quest.oid, null, null, 
 					null,StartQuestResponseHandler, ErrorHandler);
+			}
 		}
 	}
 
