@@ -64,15 +64,18 @@ public class MobQuestUI
 
 	/// <summary>
 	/// Refreshes tracker counts for the active quest and the details panel for the quest in
-	/// mDetailsId. For world events the details counter is hidden and nothing else updates, and
-	/// mDetailProgress must already be cached or this throws.
+	/// mDetailsId. For world events the details counter is hidden, if cached, and nothing else
+	/// updates.
 	/// </summary>
 	public void UpdateHudCounts(QuestType type)
 	{
 		if(type == QuestType.WorldEvent)
 		{
-			mDetailProgress.visible = false;
-			mDetailProgressFrame.visible = false;
+			if(mDetailProgress != null)
+			{
+				mDetailProgress.visible = false;
+				mDetailProgressFrame.visible = false;
+			}
 			return;
 		}
 
