@@ -115,7 +115,7 @@ public class JoystickAndRaycastMobileController : IEnvironmentController
                     sphere = null;
                 }
 
-                if (hit.collider != null)
+                if (hit.collider != null && Input.GetMouseButtonDown(0))
                 {
                     // The full down/up click sequence is sent at once because a touch gives no
                     // separate release; receivers without these methods are skipped.
@@ -165,21 +165,21 @@ public class JoystickAndRaycastMobileController : IEnvironmentController
 
         float deltaAngle = 0f;
 
-        // While the camera stick is untouched, lastAngle follows its raw x, so the first step
+        // While the camera stick is untouched, lastAngle follows its x, so the first step
         // after a touch is measured from where the touch began.
         if (cameraJoystick.tapCount == 0)
         {
-            lastAngle = cameraJoystick.position.x;
+            lastAngle = (int)cameraJoystick.position.x;
         }
 
-        // The stick x is floored to whole units, so the camera only turns once the stick crosses
-        // an integer step. For example, moving from 0.4 to 1.2 gives 1 - 0.4 = 0.6 on the first
+        // The stick x is cut to whole units, so the camera only turns once the stick crosses
+        // an integer step. For example, moving from 0.4 to 1.2 gives 1 - 0 = 1 on the first
         // held frame, then 0 until it reaches 2.
-        float delta = Mathf.FloorToInt(cameraJoystick.position.x) - lastAngle;
+        float delta = (int)cameraJoystick.position.x - lastAngle;
         if ((delta != 0) && (cameraJoystick.tapCount == 1))
         {
             deltaAngle = delta;
-            lastAngle = Mathf.FloorToInt(cameraJoystick.position.x);
+            lastAngle = (int)cameraJoystick.position.x;
         }
 
         return deltaAngle;
