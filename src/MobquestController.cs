@@ -1065,6 +1065,7 @@ public class MobquestController : BaseQuestController
         if (mAwardMobQuest != null)
         {
             FriendManager.Instance.CloseWindows();
+            mDisplayingAward = true;
             DownloadManager.LoadAsset(mRewardLayout, mUIScript.OnRewardLayoutLoaded, typeof(TreeNode), mAwardMobQuest);
             mAwardMobQuest = null;
         }
