@@ -58,7 +58,7 @@ public class MultiplayerQuestController : BaseQuestController
             // was before this quest's controller state was applied. This runs only while
             // mActiveControllerState is set, and that field is cleared at the end of this method,
             // so a second call does not subtract twice.
-            SyncMoveController.playerMass -= mActiveControllerState.playerMass.Value;
+            SyncMoveController.playerMass -= mActiveControllerState.playerMass.GetValueOrDefault();
         }
         if(mSavedNotifierState != null && SyncManager.Instance != null)
         {
@@ -324,6 +324,8 @@ public class MultiplayerQuestController : BaseQuestController
         /// - start the quest item spawning
         
         //apply player controller changes (if any)
+        cmsPlayerLocation = null;
+        cmsPlayerRotation = null;
         TreeNode controller = quest.jsonData.FindChild("Player_Controller");
         if (controller != null)
         {
@@ -342,10 +344,8 @@ public class MultiplayerQuestController : BaseQuestController
             GetPlayerPosition(controller);
 
             // Adds this quest's mass to the shared total. LocalCleanup subtracts the same value
-            // later, so the two must stay paired. Value is read without a check, so this line
-            // expects the quest data to supply Player_Mass whenever a Player_Controller node is
-            // present.
-            SyncMoveController.playerMass += mActiveControllerState.playerMass.Value;
+            // later, so the two must stay paired. A missing Player_Mass counts as zero.
+            SyncMoveController.playerMass += mActiveControllerState.playerMass.GetValueOrDefault();
         }
 
         // Tighter sync values are used during the quest. The state saved above is passed along so
@@ -751,13 +751,13 @@ public class MultiplayerQuestController : BaseQuestController
                 if (obj != null)
                 {
                     // The next item is spawned before the collected one is detached. If the spawn
-                    // point is missing from spawnPoints, the loop below throws, because that
-                    // lookup is not guarded.
+                    // point is missing from spawnPoints, the detach loop below is skipped.
                     if (quest.spawnPoints.ContainsKey(notification.objectId2) &&
                         quest.spawnPoints[notification.objectId2].allowRespawn)
                     {
                         quest.spawnPoints[notification.objectId2].SpawnNext(quest, false);
                     }
+                    if (quest.spawnPoints.ContainsKey(notification.objectId2))
                     foreach(SpawnPoint item in quest.spawnPoints[notification.objectId2].Sps)
                     {
                         if (item.attachedObjects.Contains(obj))
