@@ -195,11 +195,14 @@ public class MultiplayerQuestTrigger : MonoBehaviour
     private void HandleLockInfo(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
         GSFGetQuestAllFromParentSvc.GSFResponse svc = (GSFGetQuestAllFromParentSvc.GSFResponse)response.Body;
-        // An empty list increments nothing, so the count never reaches three and the menu does not
-        // open.
+        // An empty list counts the hierarchy as done, the same as a failed request.
         if (svc.quests.Count > 0)
         {
             GetQuestDetails(svc.quests[0]);
+        }
+        else
+        {
+            LockInfoError(session, null, request, viewContext);
         }
     }
 
@@ -207,5 +210,10 @@ public class MultiplayerQuestTrigger : MonoBehaviour
     {
         // Counts the failed hierarchy as done so the other quests can still open the menu.
         mQuestsLoaded++;
+
+        if (mDoneLoadingLayout && mQuestsLoaded == 3)
+        {
+            LoadQuestLayout();
+        }
     }
 }
