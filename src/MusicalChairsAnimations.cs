@@ -121,7 +121,7 @@ public class PlatformsObserver
     {
 		// Looked up by name on every move, so the name must match a scene object.
 		GameObject platform = GameObject.Find(mName);
-		platform.GetComponent<Animation>().CrossFade(mSubject.mAnimationlist[mAnimIndex]);
+		platform.GetComponentInChildren<Animation>().CrossFade(mSubject.mAnimationlist[mAnimIndex]);
         if(mAnimIndex == mSubject.mPlatforms.Count - 1)
         {
             mAnimIndex = 0;
@@ -146,6 +146,8 @@ public class MusicalChairsAnimations : MonoBehaviour
 	#endregion
 	#region Private Attributes
     private PlatformsSubject mSubject;
+    private PlatformsObserver mObserver;
+    private bool mRetriggerPending;
 	#endregion
 	
 	#region Mono Behaviour
@@ -170,8 +172,24 @@ public class MusicalChairsAnimations : MonoBehaviour
 			mSubject.mRetriggerDelay = retriggerDelay;
 		
 		
-		mSubject.Attach(new PlatformsObserver(mSubject, platform, index));
+		mObserver = new PlatformsObserver(mSubject, platform, index);
+		mSubject.Attach(mObserver);
 		
+    }
+	
+    void OnDisable()
+    {
+		if(mRetriggerPending)
+		{
+			mRetriggerPending = false;
+			mSubject.mTriggerEnable = true;
+		}
+    }
+	
+    void OnDestroy()
+    {
+		if(mSubject != null && mObserver != null)
+			mSubject.Detach(mObserver);
     }
 	
     IEnumerator WaitAndAnimate(float waitTime) {
@@ -180,6 +198,7 @@ public class MusicalChairsAnimations : MonoBehaviour
     }
 	IEnumerator WaitAndRetrigger(float waitTime) {
         yield return new WaitForSeconds(waitTime);
+        mRetriggerPending = false;
         mSubject.mTriggerEnable = true;
     }
 	
@@ -191,6 +210,7 @@ public class MusicalChairsAnimations : MonoBehaviour
 			mSubject.mAnimationStartTime = Time.time;
 			mSubject.mAnimationEnable = true;
 			StartCoroutine(WaitAndAnimate(mSubject.mAnimationDelay));
+			mRetriggerPending = true;
 			StartCoroutine(WaitAndRetrigger(mSubject.mRetriggerDelay));
 		}
     }
