@@ -267,7 +267,7 @@ public class NPCManager : BaseCommunicationManager
 
     private void UpdateLockedNpcsHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
-        GSFGetAllNpcsSvc.GSFResponse res = (GSFGetAllNpcsSvc.GSFResponse)response.Body;
+        GSFGetNpcsSvc.GSFResponse res = (GSFGetNpcsSvc.GSFResponse)response.Body;
         
         foreach(GSFNPC npc in res.npcs)
         {
@@ -362,9 +362,9 @@ public class NPCManager : BaseCommunicationManager
             {
                 foreach(System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.List<GSFAsset>> dict in npc.assetMap)
                 {
-                    // An empty asset group ends the whole search, and later NPCs are not checked.
+                    // An empty asset group ends the check of this NPC, and the search moves on to the next one.
                     if (dict.Value.Count <= 0)
-                        return;
+                        break;
                     
                     if (dict.Key == "Prefab_Unity3D")
                     {
