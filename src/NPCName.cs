@@ -170,10 +170,10 @@ public class NPCName : EntityAttachedWidget
 			}
 		}
 		// No camera mounts were found, so one label is made from the first split name; an empty
-		// NPCname leaves names empty and makes this index fail.
+		// NPCname gives an empty label.
 		if(tmpCounter == 0)
 		{
-			NPCNames.Add(names[0]);
+			NPCNames.Add(names.Length > 0 ? names[0] : string.Empty);
 			//if name widget is already created
 			
 			while(rootWidget.FindWidget(originalName) != null)
@@ -251,11 +251,11 @@ public class NPCName : EntityAttachedWidget
 					}
 				}
 				tempOffset.y = this.maxY;
-				// Removes half the capsule height; throws if the object has no CapsuleCollider
-				// child.
-				if (this.transform.GetComponentInChildren<CapsuleCollider>().name.Contains("IGNORE") == false)
+				// Removes half the capsule height when the object has a CapsuleCollider child.
+				CapsuleCollider capsule = this.transform.GetComponentInChildren<CapsuleCollider>();
+				if (capsule != null && capsule.name.Contains("IGNORE") == false)
 				{
-					tempOffset.y -= (this.transform.GetComponentInChildren<CapsuleCollider>().height / 2);
+					tempOffset.y -= (capsule.height / 2);
 				}
 				// Example: top at 2.0 and capsule height 1.6 gives (2.0 - 0.8) * 1.2 = 1.44 above
 				// the mount.
@@ -380,9 +380,9 @@ public class NPCName : EntityAttachedWidget
 		int tempCount = 0;
 		foreach (Transform mCamMount in mMounts)
 		{
-			// Same test as Start, so the index here matches the order in which labels were
-			// created.
-			if (mCamMount.gameObject.name.Contains(mCameraPointName) || (bool)mCamMount.gameObject.gameObject.GetComponent<NPCCameraMount>())
+			// Same test as the label loop in Start, so the index here matches the order in which
+			// labels were created.
+			if ((bool)mCamMount.gameObject.GetComponent<NPCCameraMount>())
 			{
 				tempPos = mCamMount.position;
 				tempPos += this.offset;
@@ -451,7 +451,7 @@ public class NPCName : EntityAttachedWidget
 
 				if (tempScreenPoint.x > 0 && tempScreenPoint.x < Screen.width && tempScreenPoint.y > 0 && tempScreenPoint.y < Screen.height)
 				{
-					Vector2 namePos = GetContentSize();
+					Vector2 namePos = GetNameSize(i);
 					//If the size of the name is 0, a label is probably not displayed.
 					if (namePos.x == 0 && namePos.y == 0)
 					{
@@ -539,8 +539,7 @@ public class NPCName : EntityAttachedWidget
 	{
 		if (mTextChanged)
 		{
-			// Size always comes from the first label and is cached until SetName runs, so all
-			// labels share the first name's size.
+			// Size always comes from the first label and is cached until SetName runs.
 			UIBitmapFont.WordRect rect = new UIBitmapFont.WordRect(NPCNames[0], mBitFont[0].mFontFile);
 
 			Vector2 s = rect.GetWordRect();
@@ -561,5 +560,15 @@ public class NPCName : EntityAttachedWidget
 		{
 			return mSavedSize;
 		}
+	}
+
+	private Vector2 GetNameSize(int i)
+	{
+		if (i == 0)
+		{
+			return GetContentSize();
+		}
+		Vector2 s = new UIBitmapFont.WordRect(NPCNames[i], mBitFont[i].mFontFile).GetWordRect();
+		return new Vector2(Mathf.Floor(s.x + 1), Mathf.Floor((s.y == 0 ? 15 : s.y) + 1));
 	}
 }
