@@ -24,6 +24,7 @@ public class NPCRadialMenu : RadialMenu
     private string mTalkBubble = "NPCtalkbubble"; //The talk bubble emote to play when the object has an npc owner
     private string mNPCIsLocked = "NPCIsLocked";
     private string mDefaultLevel = "1";
+    private bool mClosed; //Set once the menu has closed, so a late meter download is ignored
 
     public GSFOID currentNpc
     {
@@ -63,6 +64,8 @@ public class NPCRadialMenu : RadialMenu
             Debugger.LogError("RadialMenuManager is null");
         }
 
+        mClosed = false;
+
 		// The meter is loaded after base.OnInit, so the callback may come after the menu has
 		// closed; Close destroys what has been created so far.
 		base.OnInit();
@@ -77,6 +80,11 @@ public class NPCRadialMenu : RadialMenu
         if (gameObj == null)
         {
             Debugger.LogError("Cannot download NPC meter game object.");
+            return;
+        }
+
+        if (mClosed)
+        {
             return;
         }
 
@@ -298,6 +306,7 @@ public class NPCRadialMenu : RadialMenu
     /// </summary>
     public override void Close()
     {
+        mClosed = true;
         if (mNPCMeterObj != null)
         {
             MonoBehaviour.Destroy(mNPCMeterObj);
