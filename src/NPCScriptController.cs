@@ -35,8 +35,9 @@ public class NPCScriptController : MonoBehaviour
 		script.Deactivate();
 		if (activateDefault)
 		{
-			// The default is activated but never stored as currentActiveScript, so the next
-			// ActivateScript does not deactivate it.
+			// The default is activated and stored as currentActiveScript, so the next
+			// ActivateScript deactivates it.
+			currentActiveScript = defaultScript;
 			defaultScript.Activate();
 		}
 	}
