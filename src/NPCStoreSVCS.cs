@@ -251,11 +251,11 @@ public class NPCStoreSVCS : BaseCommunicationManager, INPCStoreServices {
                 mProducts.Sort(delegate(ShopProductItem pProd1, ShopProductItem pProd2) {
                     // CreationDate.Value requires every product to carry a creation date when
                     // sorting by age.
-                    return pProd1.CreationDate.Value.CompareTo(pProd2.CreationDate.Value); });
+                    return pProd2.CreationDate.Value.CompareTo(pProd1.CreationDate.Value); });
                 break;
             case ShopEnums.ItemSorting.ByOlder:
                 mProducts.Sort(delegate(ShopProductItem pProd1, ShopProductItem pProd2) { 
-                    return pProd1.CreationDate.Value.CompareTo(pProd2.CreationDate.Value); });
+                    return pProd2.CreationDate.Value.CompareTo(pProd1.CreationDate.Value); });
                 mProducts.Reverse();
                 break;
             case ShopEnums.ItemSorting.ByNameAtoZ:
