@@ -169,9 +169,8 @@ public class NPCWalk : NPCBaseScript
 		}
 		float tempToDo = mCurrentTime / mTotalTime;
 
-		// Slerp treats the positions as vectors from the origin, so the walk bends along an arc
-		// instead of a straight line.
-		this.transform.position = Vector3.Slerp(StartPos, ToPos, tempToDo);
+		// Lerp moves the character along a straight line between the two points.
+		this.transform.position = Vector3.Lerp(StartPos, ToPos, tempToDo);
 
 
 
@@ -310,7 +309,7 @@ public class NPCWalk : NPCBaseScript
 
 		// Identity means no turn is in progress; a turn starts only when the gap is over 20
 		// degrees and the character stood still last frame.
-		if (rotationTo == Quaternion.identity)
+		if (rotationTo == Quaternion.identity && PlayerController.Instance != null)
 		{
 
 			float tempAngle = 0f;
@@ -448,6 +447,7 @@ public class NPCWalk : NPCBaseScript
 			// rotation before moving.
 			mTotalTime = .6f;
 			mCurrentTime = 0;
+			mCurrentItr--;
 			StartPos = this.transform.position;
 			ToPos = this.transform.position;
 			StartRot = this.transform.rotation;
