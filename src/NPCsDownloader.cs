@@ -153,11 +153,11 @@ public class NPCsDownloader : MonoBehaviour
             {
                 foreach (var pair in mNPCs[npcIndex].assetMap)
                 {
-                    // An empty list only yields a frame; execution still continues into the
-                    // branches below.
+                    // An empty list yields a frame and is then skipped, as in the counting pass.
                     if (pair.Value.Count <= 0)
                     {
                         yield return 0;
+                        continue;
                     }
 
                     // The key and NPC index travel with each request so callbacks know which slot
@@ -229,6 +229,7 @@ public class NPCsDownloader : MonoBehaviour
                 // NPCs without the required assets count as loaded so the completion check can
                 // still reach mNPCs.Count.
                 mNPCLoaded += 1;
+                CheckLoadingCompleted();
             }
         }
     }
@@ -431,13 +432,15 @@ public class NPCsDownloader : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds one NPC from its downloaded assets. Without a prefab nothing is built and mNPCLoaded
-    /// is not incremented for it.
+    /// Builds one NPC from its downloaded assets. Without a prefab nothing is built, but the NPC
+    /// still counts as loaded.
     /// </summary>
     private void LoadAssets(int npc)
     {
         if (mNPCAssets[npc].npcObject == null)
         {
+            mNPCLoaded++;
+            CheckLoadingCompleted();
             return;
         }
 
@@ -628,6 +631,19 @@ public class NPCsDownloader : MonoBehaviour
         }
 
         return defaultAsset;
+    }
+
+    private void CheckLoadingCompleted()
+    {
+        if (mNPCLoaded == mNPCs.Count)
+        {
+            Debugger.LogComment("NPC Loading completed " + Time.time, Color.blue);
+
+            NotificationService<QueueableObject>.Notify(EventName, null);
+            //free the memory!
+            GameObject.DestroyObject(gameObject);
+            mNPCParent = null;
+        }
     }
 
     void ChangeToNPCLayer(GameObject go)
