@@ -23,7 +23,8 @@ public class NeighborSwapGame : MicroGameBehaviour {
 		UnityEngine.Object verticalArrowObject = DownloadManager.LoadFromResources("NeighbourSwapArrow/VArrow", typeof(GameObject));
 
 		// Reuses existing components and arrow prefabs; the loaded resources only fill the gaps.
-		gameScript = this.gameObject.GetComponent<NeighborSwapGameScript>() ?? this.gameObject.AddComponent<NeighborSwapGameScript>();
+		gameScript = this.gameObject.GetComponent<NeighborSwapGameScript>();
+		if (gameScript == null) gameScript = this.gameObject.AddComponent<NeighborSwapGameScript>();
 		gameScript.horizontalArrow = gameScript.horizontalArrow ?? (GameObject)horizontalArrowObject;
 		gameScript.verticalArrow = gameScript.verticalArrow ?? (GameObject)verticalArrowObject;
 
