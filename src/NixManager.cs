@@ -411,14 +411,14 @@ public class NixManager
 	
 		// Spawning requires at least half the points to be free. With 7 points, 7/2 = 3, so 3 or
 		// more must be free.
-		if (countFree >= count / 2)
+		if (countFree > 0 && countFree >= count / 2)
 		{
 			if (mMaxActiveNix < 0 || (count - countFree) < mMaxActiveNix)
 			{
 				bool foundSpawnPoint = false;
 				
 				// Random picks retry until a free point turns up. The half-free check above
-				// guarantees one exists, as long as count is not zero.
+				// and free-point checks above guarantee one exists.
 				while (!foundSpawnPoint)
 				{
 					SpawnPoint spawnPoint = nearestSpawn;
