@@ -403,9 +403,8 @@ public class NotifyManager
     
     public void RejectHomeInvitationHandler( Notification msg )
     {
-        // Here toPlayerId is passed, where the accept path passes fromPlayerId, together with the
-        // sender's name.
-        FriendManager.Instance.InviteFriend( FriendManager.InviteStatus.Rejected, msg.toPlayerId, msg.fromPlayerName, 0.0f );
+        // As in the accept path, fromPlayerId is passed together with the sender's name.
+        FriendManager.Instance.InviteFriend( FriendManager.InviteStatus.Rejected, msg.fromPlayerId, msg.fromPlayerName, 0.0f );
         NotificationQueue.Instance.AddNotification( "HomeInviteRejected", msg, NotificationQueue.blockedFriendsRequests );
     }
     
