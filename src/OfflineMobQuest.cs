@@ -160,7 +160,18 @@ public class OfflineMobQuest : QueueableObject
                 }
             }
         }
-        mQuest.awardSet.Add(element);
+        bool alreadyAdded = false;
+        foreach (GSFQuestAwardElement existing in mQuest.awardSet)
+        {
+            if (existing.oid == assetRequest.oids[0])
+            {
+                alreadyAdded = true;
+            }
+        }
+        if (!alreadyAdded)
+        {
+            mQuest.awardSet.Add(element);
+        }
 
         // The stat type from GetStatTypeFromOID is cast through int to the stats enum.
         GSFPlayerStatsType.GSFValue statType = (GSFPlayerStatsType.GSFValue)((int)type);
