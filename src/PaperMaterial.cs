@@ -283,7 +283,7 @@ public class PaperMaterial : MonoBehaviour {
         {
             if (render.materials.Length > 1)
 			{
-                render.materials = mEntry[i].originalMaterials;
+                mEntry[i].originalMaterials = render.materials;
 				for(int j = 0; j < render.materials.Length; j++) 
 				{
 	                mEntry[i].originalColors[j] = render.materials[j].color;
@@ -446,7 +446,7 @@ public class PaperMaterial : MonoBehaviour {
 		        }
 			}
 			else {
-				GameObject.Destroy(place.parentObject.placeableObject);
+				GameObject.Destroy(mMovingScript.gameObject);
 			}
 		} else if(BuilderOptions.Instance.isInMaze) {
 	        foreach (GSFOID oid in BuilderOptions.Instance.yardItems)
@@ -488,7 +488,7 @@ public class PaperMaterial : MonoBehaviour {
 	        if (IsPaper(category))
 	        {
 	            ReplacePaper();
-	            place.gameObject.SetActiveRecursively(false);
+	            mMovingScript.gameObject.SetActiveRecursively(false);
 	        }
 		} else if(BuilderOptions.Instance.homeSceneMode == BuilderOptions.HomeSceneMode.Intro) {
 			InventoryManager.Instance.RemoveItem(mMovingScript.item);
