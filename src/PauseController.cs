@@ -45,8 +45,8 @@ public class PauseController : MonoBehaviour
 		if(mPC != null)
 		{
 			mPC.enabled = true;
-			// Unpausing takes the body from PlayerController.Instance, not from the cached player.
-			Rigidbody body = PlayerController.Instance.gameObject.GetComponent<Rigidbody>();
+			// Unpausing takes the body from the cached player.
+			Rigidbody body = mPC.gameObject.GetComponent<Rigidbody>();
 			if (body != null)
 			{
 				body.isKinematic = false;
