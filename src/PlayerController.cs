@@ -931,7 +931,7 @@ public class PlayerController : Controller
                 {
                     // If there's a overflow, proportionately bring down the total velocity
 
-                    float proportion = speed / horizVelocitySqr;
+                    float proportion = speed / Mathf.Sqrt( horizVelocitySqr );
                     charVelocity.x = horizVelocity.x * proportion;
                     charVelocity.z = horizVelocity.z * proportion;
                 }
