@@ -187,6 +187,7 @@ public class EmoteController : MonoBehaviour
 			}
 			Emote emote = new Emote();
 			emote.name = child.AsString();
+			bool emoteValid = true;
 			foreach (TreeNode part in child.children)
 			{
 				if (part.TagIs("Face"))
@@ -199,14 +200,14 @@ public class EmoteController : MonoBehaviour
 					emoteAnimationComponent.animation = base.gameObject.GetComponentInChildren<Animation>();
 					emoteAnimationComponent.animationClipName = part.AsString();
 					// Only NPC loading checks the clip exists. Any missing clip or duplicate makes
-					// result false, and because result is not reset, every later emote is skipped
-					// as well.
+					// result false; a missing clip skips only this emote.
 					if (!checkAnimation || emoteAnimationComponent.animation.GetClip(emoteAnimationComponent.animationClipName) != null)
 					{
 						emote.AddComponent(emoteAnimationComponent);
 					}
 					else
 					{
+						emoteValid = false;
 						result = false;
 					}
 				}
@@ -246,7 +247,7 @@ public class EmoteController : MonoBehaviour
 					emote.AddComponent(emoteBubbleComponent);
 				}
 			}
-			if (!result)
+			if (!emoteValid)
 			{
 				continue;
 			}
@@ -313,7 +314,7 @@ public class EmoteController : MonoBehaviour
 				{
 					// Outside a minigame, an emote whose animation is already playing is not
 					// restarted unless force is set.
-					if (!MiniGameManager.Instance.isInMinigame && component is EmoteAnimationComponent && (component as EmoteAnimationComponent).animation.IsPlaying((component as EmoteAnimationComponent).animationClipName))
+					if (!MiniGameManager.Instance.isInMinigame && component is EmoteAnimationComponent && (component as EmoteAnimationComponent).animation != null && (component as EmoteAnimationComponent).animation.IsPlaying((component as EmoteAnimationComponent).animationClipName))
 					{
 						canPlay = false;
 						break;
