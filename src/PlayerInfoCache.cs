@@ -226,9 +226,18 @@ public class PlayerInfoCache : BaseCommunicationManager
 	{
 		ErrorHandler(session, response, request);
 		GSFOID playerId = ((GSFGetOtherPlayerDetailsSvc.GSFRequest)request.Body).playerID;
-		// The pending request list for this id is not cleared here, so later requests for it only
-		// queue and make no new call.
+		// The pending request list for this id is cleared here and its waiting handlers get null
+		// details, so later requests for it make a new call.
 		RemoveCachedDetails(playerId);
+		List<PlayerInfoRequest> waiting;
+		if (mPlayerRequests.TryGetValue(playerId, out waiting))
+		{
+			mPlayerRequests.Remove(playerId);
+			foreach (PlayerInfoRequest info in waiting)
+			{
+				ReturnCallback(playerId, null, info.handler, info.parameters);
+			}
+		}
 	}
 	private void OtherPlayerDetailsResponse(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
 	{
