@@ -328,7 +328,7 @@ public class PlayerInstancesManager : BaseCommunicationManager
         {
             GameObject player = GetSyncPlayer(request.pid.ToLong());
             GameObject platform = null;
-            if(PlatformCache.platforms != null && !PlatformCache.platforms.ContainsKey(request.parameters))
+            if(PlatformCache.platforms == null || !PlatformCache.platforms.ContainsKey(request.parameters))
             {
                 Debugger.LogError("PLATFORM NOT FOUND: " + request.parameters);
             }
@@ -809,6 +809,7 @@ public class PlayerInstancesManager : BaseCommunicationManager
         SortIntoBin(si.oid.ToLong());
         NotificationService<Mobquest>.Notify( "UpdateMobQuestLeader", null );
 
+        if (si.playerItems != null)
         foreach (GSFPlayerItem item in si.playerItems)
         {
             item.playerId = si.oid;
