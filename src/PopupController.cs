@@ -24,19 +24,20 @@ public class PopupController : MonoBehaviour
 	{
 		if (data.HasData())
 		{
-			this.mAction = gameObject.AddComponent<PopupUIAction>();
-			this.mAction.UIData = data;
-			this.mAction.RegistCallback(CloseDialogCallback);
-			this.mAction.LoadUI();
+			PopupUIAction action = gameObject.AddComponent<PopupUIAction>();
+			this.mAction = action;
+			action.UIData = data;
+			action.RegistCallback(() => CloseDialogCallback(action));
+			action.LoadUI();
 		}
 	}
 
 	/// <summary>
 	/// Removes the per-popup action component after its UI is torn down.
 	/// </summary>
-	private void CloseDialogCallback()
+	private void CloseDialogCallback(PopupUIAction action)
 	{
-		this.mAction.DestoryUI();
-		Destroy(this.mAction);
+		action.DestoryUI();
+		Destroy(action);
 	}
 }
