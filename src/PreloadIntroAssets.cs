@@ -46,9 +46,10 @@ public class PreloadIntroAssets : QueueableObject
             }
             else
             {
-                // A missing game is never counted as loaded, so CheckDone cannot reach mTotalGames
-                // and the step never ends.
+                // A missing game is taken out of mTotalGames so CheckDone can still reach it.
                 Debugger.LogError("MiniGame:" + assetName + "not found!");
+                mTotalGames--;
+                CheckDone();
             }
         }
 
@@ -61,6 +62,11 @@ public class PreloadIntroAssets : QueueableObject
             download.size = movieAsset.fileSize < 0 ? (15 * 1024 * 1024) : movieAsset.fileSize; // the server may report -1 for unknown file sizes.  15 mb is a guess.
             download.progress = 0.0f;
             AssetDownloadManager.assetToDownload.Add(movieAsset.cdnId, download);
+        }
+
+        if (mGameAssetNames.Count == 0 && mTotalMovies == 0)
+        {
+            CheckDone();
         }
     }
 
