@@ -25,9 +25,9 @@ public class PrincessChunkSpawner : MonoBehaviour {
 	
 	private void Randomize()
 	{
-		// The int Range excludes its upper bound, so with Count - 1 the last remaining chunk is
-		// never picked; e.g. 6 chunks gives indices 0 to 4.
-		rand = Random.Range(0, chunks.Count -1);
+		// The int Range excludes its upper bound, so with Count every remaining chunk can be
+		// picked; e.g. 6 chunks gives indices 0 to 5.
+		rand = Random.Range(0, chunks.Count);
 	}
 	/// <summary>
 	/// Stacks five distinct random chunks 8 units apart upward from Floor1; each pick is removed so
