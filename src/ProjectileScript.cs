@@ -66,7 +66,7 @@ public class ProjectileScript: MonoBehaviour {
       // One frame's step may pass several path points; the loop uses up the step point by point.
       do {
         dist = Vector3.Distance(transform.position, trace[traceIndex]);
-        if (step > dist) {
+        if (step >= dist) {
           transform.position = trace[traceIndex];
           step -= dist;
           traceIndex++;
