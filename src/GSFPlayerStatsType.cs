@@ -39,9 +39,8 @@ public class GSFPlayerStatsType : GSFAssetContainer
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
     {
         base.DeserializeMembers(protocol, input);
-        // The result is cast to the enum and then wrapped, so v always holds a value after
-        // reading.
-        this.v = (Nullable<GSFValue>)((GSFValue)input.ReadEnum(typeof(GSFValue)));
+        // The result is cast to the nullable enum, so a null written for v reads back as null.
+        this.v = (Nullable<GSFValue>)input.ReadEnum(typeof(GSFValue));
         this.isAvatar = input.ReadBool();
         this.name = input.ReadString();
     }
