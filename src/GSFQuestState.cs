@@ -11,13 +11,13 @@ public class GSFQuestState : MelsaVoObject {
 
 	public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
 		base.SerializeMembers(protocol, output);
-		// Written with the enum type passed in, and read back with ReadEnum and cast through int.
+		// Written with the enum type passed in, and read back with ReadEnum as a nullable enum.
 		output.Write((object)this.v, typeof(GSFQuestState.GSFValue));
 	}
 
 	public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {
 		base.DeserializeMembers(protocol, input);
-		this.v = ((Nullable<GSFQuestState.GSFValue>)(GSFQuestState.GSFValue)(int)input.ReadEnum(typeof(GSFQuestState.GSFValue)));
+		this.v = (Nullable<GSFQuestState.GSFValue>)input.ReadEnum(typeof(GSFQuestState.GSFValue));
 	}
 
 	/// <summary>
