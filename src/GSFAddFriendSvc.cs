@@ -28,9 +28,8 @@ public class GSFAddFriendSvc : GSFClientService {
       base.DeserializeMembers(protocol, input);
       this.friendPlayerID = (GSFOID)input.ReadObject(typeof(GSFOID));
       this.comment = input.ReadString();
-      // The read casts straight to the enum before wrapping it, so this path never yields a null
-      // status.
-      this.friendStatus = (GSFFriendStatus?)(GSFFriendStatus)input.ReadEnum(typeof(GSFFriendStatus));
+      // The read casts to the nullable enum, so a status sent as null stays null.
+      this.friendStatus = (GSFFriendStatus?)input.ReadEnum(typeof(GSFFriendStatus));
     }
   }
 
