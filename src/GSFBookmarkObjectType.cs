@@ -11,9 +11,9 @@ public class GSFBookmarkObjectType : GSFTransportObject {
     }
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {
         base.DeserializeMembers(protocol, input);
-        // The enum is read as an int and cast, so any value the server sends is stored even if it
-        // is not defined in GSFValue.
-        v = (System.Nullable<GSFBookmarkObjectType.GSFValue>)(GSFBookmarkObjectType.GSFValue)(int)input.ReadEnum(typeof(GSFBookmarkObjectType.GSFValue));
+        // The enum is stored as read, null included, so any value the server sends is stored even
+        // if it is not defined in GSFValue.
+        v = (System.Nullable<GSFBookmarkObjectType.GSFValue>)input.ReadEnum(typeof(GSFBookmarkObjectType.GSFValue));
     }
     public enum GSFValue : int {
         VILLAGE = 0,
