@@ -11,9 +11,9 @@ public class GSFChatChannelType : MelsaVoObject {
     }
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {
         base.DeserializeMembers(protocol, input);
-        // The wire value is read as an int and cast, so values outside PRIVATE, PRIVATE_GROUP and
-        // LOCAL are still stored.
-        v = (System.Nullable<GSFChatChannelType.GSFValue>)(GSFChatChannelType.GSFValue)(int)input.ReadEnum(typeof(GSFChatChannelType.GSFValue));
+        // The wire value is stored as read, null included, so values outside PRIVATE,
+        // PRIVATE_GROUP and LOCAL are still stored.
+        v = (System.Nullable<GSFChatChannelType.GSFValue>)input.ReadEnum(typeof(GSFChatChannelType.GSFValue));
     }
     public enum GSFValue : int {
         PRIVATE = 0,
