@@ -18,9 +18,8 @@ public class GSFOnlineStatus : MelsaVoObject
 	public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
 	{
 		base.DeserializeMembers(protocol, input);
-		// The cast unboxes to GSFValue before wrapping, so after a read v always holds a value
-		// rather than null.
-		this.v = (GSFOnlineStatus.GSFValue?)((GSFOnlineStatus.GSFValue)input.ReadEnum(typeof(GSFOnlineStatus.GSFValue)));
+		// The cast unboxes to the nullable GSFValue, so a null written for v reads back as null.
+		this.v = (GSFOnlineStatus.GSFValue?)input.ReadEnum(typeof(GSFOnlineStatus.GSFValue));
 	}
 
 	public enum GSFValue
