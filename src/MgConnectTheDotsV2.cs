@@ -1010,10 +1010,10 @@ public class MgConnectTheDotsV2 : MicroGameBehaviour
 				DotObject nextDot = GetNextDotObject(lastDot);
 				if (nextDot != null)
 				{
-					// A win needs every dot clicked and the loop closed back on the first clicked
-					// dot as the correct next one; any other click once all are clicked returns
-					// true without setting a win message.
-					if ((nextDot.mIndex == dotBase.mIndex) && (firstDot.mIndex == dotBase.mIndex))
+					// A win needs every dot clicked, none of them wrongly, and the loop closed back
+					// on the first clicked dot as the correct next one; any other click once all are
+					// clicked returns true without setting a win message.
+					if ((nextDot.mIndex == dotBase.mIndex) && (firstDot.mIndex == dotBase.mIndex) && !IsAnyDotFailed())
 					{
 						StartCoroutine("PlaySoundForMilestoneSuccess", 0.2f);
 						SetupQuitString(winMessage);
