@@ -336,13 +336,13 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
                                       {
                                           // Uses CreationDate.Value, so every product in the list
                                           // must have a creation date for this sort.
-                                          return pProd1.CreationDate.Value.CompareTo(pProd2.CreationDate.Value);
+                                          return pProd2.CreationDate.Value.CompareTo(pProd1.CreationDate.Value);
                                       });
                 break;
             case ShopEnums.ItemSorting.ByOlder:
                 mLstProducts.Sort(delegate(ShopProductItem pProd1, ShopProductItem pProd2)
                                       {
-                                          return pProd1.CreationDate.Value.CompareTo(pProd2.CreationDate.Value);
+                                          return pProd2.CreationDate.Value.CompareTo(pProd1.CreationDate.Value);
                                       });
                 mLstProducts.Reverse();
                 break;
