@@ -150,6 +150,7 @@ public class USFriendAvatarHeadSnapShot : UIScript
 
         mAvatarAssets.currentlyWorn = new Outfit();
         mAvatarAssets.currentlyWorn.Init();
+        if (playerDetails.clothing != null)
         foreach (var playerItem in playerDetails.clothing)
         {
             // Item asset maps are filled in both directions, taken from the cache when missing and
