@@ -15,8 +15,8 @@ public class GestureGame : MicroGameBehaviour
 		winMessage = "WinGestureGame";
 		loseMessage = "LoseGestureGame";
 
-		gestureScript = gameObject.GetComponent<USGestureDetection> () ?? 
-			gameObject.AddComponent<USGestureDetection> ();
+		gestureScript = gameObject.GetComponent<USGestureDetection> ();
+		if (gestureScript == null) gestureScript = gameObject.AddComponent<USGestureDetection> ();
 
 		// The layout loads asynchronously, so updateArrowUI runs both here on load and in
 		// SetConfiguration, whichever comes later.
