@@ -12,7 +12,6 @@ public class ArrowResource
     public const string TREASURE_SHOVEL_PREFAB_NAME = "syst019_shovel.unity3d";
 
     public delegate void OnFinishedLoading(GameObject obj);
-    private OnFinishedLoading mOnFinishedLoading;
 
     private Dictionary<string, GameObject> mArrowList = new Dictionary<string, GameObject>();
     private Dictionary<string, OnFinishedLoading> mPendingCallbacks = new Dictionary<string, OnFinishedLoading>();
@@ -57,10 +56,8 @@ public class ArrowResource
         obj.name += "Container";
         
         OnFinishedLoading pending = null;
-        if (mPendingCallbacks.TryGetValue(name, out pending))
-        {
-            mPendingCallbacks.Remove(name);
-        }
+        mPendingCallbacks.TryGetValue(name, out pending);
+        mPendingCallbacks.Remove(name);
         if (null != pending)
         {
             pending(obj);
@@ -80,7 +77,6 @@ public class ArrowResource
             }
         }
         mArrowList.Clear();
-        mOnFinishedLoading = null;
         mPendingCallbacks.Clear();
     }
 

@@ -133,9 +133,9 @@ public class AwardItemData : PopupUIData
 				if (awardContainer.assetMap["Prefab_Unity3D"].Count > 0) DownloadCount++;
 				if (awardContainer != null && awardContainer.assetMap.ContainsKey("Text"))
 				{
-					if (awardContainer.assetMap["Text"].Count > 0) DownloadCount++;
 					if (awardContainer.assetMap["Text"].Count > 0)
 					{
+						DownloadCount++;
 						// Each started load must call back exactly once for the count to reach
 						// zero; a key with an empty list starts nothing, so it is not counted.
 						DownloadManager.LoadAsset(awardContainer.assetMap["Text"][0], LoadTextCB, typeof(TreeNode), 

@@ -22,14 +22,13 @@ public class ChangeCulling : MonoBehaviour {
 				if (takenPosition.x > 0 && takenPosition.y > 0)
                         CameraManager.Instance.activeCamera.farClipPlane = distance; //and if they are positive, set the visible distance to the one we want
 			}
-            else if (CameraManager.Instance.activeCamera.farClipPlane == distance
-                     && (d > distance
-                         || CameraManager.Instance.activeCamera.WorldToScreenPoint(transform.position).x <= 0
-                         || CameraManager.Instance.activeCamera.WorldToScreenPoint(transform.position).y <= 0))
+            else if (CameraManager.Instance.activeCamera.farClipPlane == distance)
             {
                // Lowered only when the far clip equals this instance's distance, so values set
-               // elsewhere are left alone.
-               CameraManager.Instance.activeCamera.farClipPlane = 54; 
+               // elsewhere are left alone, and only where the raising above would not hold.
+               Vector2 takenPosition = (Vector2)CameraManager.Instance.activeCamera.WorldToScreenPoint(transform.position);
+               if (d > distance || takenPosition.x <= 0 || takenPosition.y <= 0)
+                   CameraManager.Instance.activeCamera.farClipPlane = 54; 
             }
 		}
         else //if the object is visible put the clipping distance to the max one

@@ -1353,14 +1353,6 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	public void InviteFriend(InviteStatus status, GSFOID id, string playerName, float delay)
 	{
-		// The invite details are kept in fields because HandleInviteLayoutLoaded receives no
-		// invite data. Each load sets them again from its own call before handling.
-		mInviteStatus  = status;
-		mInviteId      = id;
-		mInviteName    = playerName;
-		mInviteDelay   = delay;
-		
-		
 		// Only outgoing or received invites that are still open are tracked as pending. An
 		// accepted invite is not added.
 		if (status != InviteStatus.Accepted) 
@@ -1373,6 +1365,8 @@ public class FriendManager : BaseCommunicationManager
 		// for us to get this invitation.  If the player is not in a state where this
 		// invitation should be handled, just reject the invitation and handle it
 		// gracefully.
+		// The invite details are kept in fields because HandleInviteLayoutLoaded receives no
+		// invite data; each load sets them from its own call just before handling.
 		DownloadManager.LoadAsset(INVITE_HOME_LAYOUT, (p, n, prm) =>
 		{
 			mInviteStatus = status;

@@ -208,12 +208,8 @@ public class MultiplayerQuestTrigger : MonoBehaviour
 
     private void LockInfoError(GSFSession session, GSFErrorMessage error, GSFRequestMessage request, params object[] viewContext)
     {
-        // Counts the failed hierarchy as done so the other quests can still open the menu.
-        mQuestsLoaded++;
-
-        if (mDoneLoadingLayout && mQuestsLoaded == 3)
-        {
-            LoadQuestLayout();
-        }
+        // Counts the failed hierarchy as done, as a cancelled details queue is, so the other
+        // quests can still open the menu.
+        HandleQuestDetails(null, true, null);
     }
 }

@@ -451,7 +451,7 @@ public class NPCName : EntityAttachedWidget
 
 				if (tempScreenPoint.x > 0 && tempScreenPoint.x < Screen.width && tempScreenPoint.y > 0 && tempScreenPoint.y < Screen.height)
 				{
-					Vector2 namePos = GetNameSize(i);
+					Vector2 namePos = i == 0 ? GetContentSize() : GetNameSize(i);
 					//If the size of the name is 0, a label is probably not displayed.
 					if (namePos.x == 0 && namePos.y == 0)
 					{
@@ -540,17 +540,7 @@ public class NPCName : EntityAttachedWidget
 		if (mTextChanged)
 		{
 			// Size always comes from the first label and is cached until SetName runs.
-			UIBitmapFont.WordRect rect = new UIBitmapFont.WordRect(NPCNames[0], mBitFont[0].mFontFile);
-
-			Vector2 s = rect.GetWordRect();
-			Vector2 size = new Vector2(s.x, s.y);
-			if (size.y == 0)
-			{
-				// Text that measures zero height still gets a 15-unit height.
-				size.y = 15;
-			}
-			size.x = Mathf.Floor(size.x + 1);
-			size.y = Mathf.Floor(size.y + 1);
+			Vector2 size = GetNameSize(0);
 
 			mTextChanged = false;
 			mSavedSize = size;
@@ -564,11 +554,17 @@ public class NPCName : EntityAttachedWidget
 
 	private Vector2 GetNameSize(int i)
 	{
-		if (i == 0)
+		UIBitmapFont.WordRect rect = new UIBitmapFont.WordRect(NPCNames[i], mBitFont[i].mFontFile);
+
+		Vector2 s = rect.GetWordRect();
+		Vector2 size = new Vector2(s.x, s.y);
+		if (size.y == 0)
 		{
-			return GetContentSize();
+			// Text that measures zero height still gets a 15-unit height.
+			size.y = 15;
 		}
-		Vector2 s = new UIBitmapFont.WordRect(NPCNames[i], mBitFont[i].mFontFile).GetWordRect();
-		return new Vector2(Mathf.Floor(s.x + 1), Mathf.Floor((s.y == 0 ? 15 : s.y) + 1));
+		size.x = Mathf.Floor(size.x + 1);
+		size.y = Mathf.Floor(size.y + 1);
+		return size;
 	}
 }

@@ -255,8 +255,7 @@ public class NPCStoreSVCS : BaseCommunicationManager, INPCStoreServices {
                 break;
             case ShopEnums.ItemSorting.ByOlder:
                 mProducts.Sort(delegate(ShopProductItem pProd1, ShopProductItem pProd2) { 
-                    return pProd2.CreationDate.Value.CompareTo(pProd1.CreationDate.Value); });
-                mProducts.Reverse();
+                    return pProd1.CreationDate.Value.CompareTo(pProd2.CreationDate.Value); });
                 break;
             case ShopEnums.ItemSorting.ByNameAtoZ:
                 mProducts.Sort(delegate(ShopProductItem pProd1, ShopProductItem pProd2) { 

@@ -573,15 +573,7 @@ public class NPCsDownloader : MonoBehaviour
 
             // When the last NPC finishes, listeners are notified and this component's GameObject
             // is destroyed.
-            if (mNPCLoaded == mNPCs.Count)
-            {
-                Debugger.LogComment("NPC Loading completed " + Time.time, Color.blue);
-
-                NotificationService<QueueableObject>.Notify(EventName, null);
-                //free the memory!
-                GameObject.DestroyObject(gameObject);
-                mNPCParent = null;
-            }
+            CheckLoadingCompleted();
         }
     }
 

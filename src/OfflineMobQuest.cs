@@ -160,15 +160,7 @@ public class OfflineMobQuest : QueueableObject
                 }
             }
         }
-        bool alreadyAdded = false;
-        foreach (GSFQuestAwardElement existing in mQuest.awardSet)
-        {
-            if (existing.oid == assetRequest.oids[0])
-            {
-                alreadyAdded = true;
-            }
-        }
-        if (!alreadyAdded)
+        if (!mQuest.awardSet.Exists(existing => existing.oid == assetRequest.oids[0]))
         {
             mQuest.awardSet.Add(element);
         }

@@ -342,9 +342,8 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
             case ShopEnums.ItemSorting.ByOlder:
                 mLstProducts.Sort(delegate(ShopProductItem pProd1, ShopProductItem pProd2)
                                       {
-                                          return pProd2.CreationDate.Value.CompareTo(pProd1.CreationDate.Value);
+                                          return pProd1.CreationDate.Value.CompareTo(pProd2.CreationDate.Value);
                                       });
-                mLstProducts.Reverse();
                 break;
 
             case ShopEnums.ItemSorting.ByNameAtoZ:
