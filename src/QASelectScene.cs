@@ -132,6 +132,8 @@ public class QASelectScene : QAToolsUI {
 		GameObject go = new GameObject("SceneLoader");
 		Unity3DSceneLoader loader = go.AddComponent<Unity3DSceneLoader>();
 		loader.LoadSceneAdditive((string)param, OnSceneLoaded);
+		mPath = path;
+		mLoaded = false;
 	}
 	void OnSceneLoaded()
 	{
