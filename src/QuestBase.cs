@@ -94,6 +94,7 @@ public abstract class QuestBase
 		if (participants.ContainsKey(playerId))
 		{
 			participant = participants[playerId];
+			participant.playerLeft = false;
 		}
 		else
 		{
