@@ -125,14 +125,16 @@ public class QuestServices : BaseCommunicationManager
 	}
 	
     /// <summary>
-    /// Runs the base error handling first, then logs the quest id. The id is read by casting the
-    /// request body to a GetQuestById request.
+    /// Runs the base error handling first, then logs the quest id when the request body is a
+    /// GetQuestById request; the invited-quest and transaction requests that share it log none.
     /// </summary>
     protected void GetQuestFromIdErrorHandler(GSFSession session, GSFErrorMessage response, GSFRequestMessage request, params object[] viewContext)
     {
         base.ErrorHandler(session, response, request);
 
-        Debugger.LogError("Fail to get QUEST " + ((GSFGetQuestByIdSvc.GSFRequest) request.Body).questID.ToString());
+        GSFGetQuestByIdSvc.GSFRequest questRequest = request.Body as GSFGetQuestByIdSvc.GSFRequest;
+        if (questRequest != null)
+            Debugger.LogError("Fail to get QUEST " + questRequest.questID.ToString());
     }
 
     /*************************************************************************/
