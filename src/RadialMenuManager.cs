@@ -539,24 +539,24 @@ public class RadialMenuManager : MonoBehaviour
 					string level = null;
 					string unlockRibbon = null;
 					bool lockedNPC = false;
-					// Assumes script is not null and that the map holds currentNpc whenever the
-					// map is not empty.
-					if (NPCManager.Instance.npcMap.Count > 0)
+					// Reads lock and rule data only when the NPC has a controller and the map
+					// holds its entry.
+					if (script != null && NPCManager.Instance.npcMap.Count > 0)
 					{
 						GSFNPC npc;
 						NPCManager.Instance.npcMap.TryGetValue(script.currentNpc, out npc);
-						if (npc.ruleProperty != null)
+						if (npc != null && npc.ruleProperty != null)
 						{
 							unlockRibbon = FindRule(npc.ruleProperty, "Map|RuleSets|Rules|Expression=Counter.Level");
 							level = FindRule(npc.ruleProperty, "Map|RuleSets|Rules|Expression=Tier");
 						}
-						lockedNPC = npc.locked;
+						lockedNPC = npc != null && npc.locked;
 					}
 					
 					PlayerStatsUpdater.Instance.GetPlayerStatValue(GSFPlayerStatsType.GSFValue.LEVEL);
 					// Task already running for another NPC, or a mission is open: only show "in
 					// progress" for non-cinematic tasks.
-					if (script != null && TaskController.Instance.currentTask != null && (TaskController.Instance.currentTask.NpcController != script || TaskController.Instance.currentTask.Status != Task.StatusType.GoToNpc) || TaskController.Instance.currentMission != null) //npc task details dialog is up
+					if (script != null && (TaskController.Instance.currentTask != null && (TaskController.Instance.currentTask.NpcController != script || TaskController.Instance.currentTask.Status != Task.StatusType.GoToNpc) || TaskController.Instance.currentMission != null)) //npc task details dialog is up
 					{
 						if (script.allowTasks && TaskController.Instance.currentTask != null && TaskController.Instance.currentTask.Status != Task.StatusType.Completed &&
 							(TaskController.Instance.currentPlayerTask == null || string.IsNullOrEmpty(TaskController.Instance.currentPlayerTask.CinematicObject)))
@@ -590,7 +590,7 @@ public class RadialMenuManager : MonoBehaviour
 					{		
 						script.ShowChatBubbleOnly(mNPCIsLocked);
 					}
-					else if (!lockedNPC)
+					else if (script != null && !lockedNPC)
 					{
 						script.ShowChatBubbleOnly(mTalkBubble);
 					}
