@@ -64,8 +64,8 @@ public class RewardCamera : CameraScript
         
         Quaternion.FromToRotation(directionFrom, directionTo).ToAngleAxis(out diferenceAngle, out diferenceAxis);
         
-        distanceFrom = Vector3.Distance(diferenceAxis, directionFrom);
-        distanceTo = Vector3.Distance(diferenceAxis, directionTo);
+        distanceFrom = directionFrom.magnitude;
+        distanceTo = directionTo.magnitude;
         
         // Keeps the sweep to the short way round; 270 degrees becomes 90 about the opposite axis.
         if (diferenceAngle > 180f)
@@ -127,21 +127,22 @@ public class RewardCamera : CameraScript
         if (mPositionTime >= 0 && mPositionTime <= 1 && update)
         {
             mPositionTime += speed;
+            float t = Mathf.Min(mPositionTime, 1f);
             
-            Quaternion angleAxies = Quaternion.AngleAxis(diferenceAngle * mPositionTime, diferenceAxis);
+            Quaternion angleAxies = Quaternion.AngleAxis(diferenceAngle * t, diferenceAxis);
             
             Vector3 dir = angleAxies * directionFrom;
             
             // Distance and height are blended linearly while the direction rotates about the
             // computed axis.
-            dir = dir + dir.normalized * (distanceTo - distanceFrom) * mPositionTime; 
-            dir.y = mSaveCamPos.y + (mPositionTo.y - mSaveCamPos.y) * mPositionTime;
+            dir = dir + dir.normalized * (distanceTo - distanceFrom) * t; 
+            dir.y = mSaveCamPos.y + (mPositionTo.y - mSaveCamPos.y) * t;
             
             dir = dir + centerRotation;
             
             transform.position = dir;
             
-            transform.rotation = Quaternion.Slerp(mSaveCamRot, mRotationTo, mPositionTime);
+            transform.rotation = Quaternion.Slerp(mSaveCamRot, mRotationTo, t);
         }
         
         // Fires "RewardCameraEnd" once after the sweep; notified is reset only in Move.
