@@ -383,7 +383,7 @@ public class RewardSequenceAsyncManager
                            // point range and 0 points is assumed.
                            reward.mRelation = new NPCManager.NPCRelationship();
                            reward.mRelation.level = 1;
-                           reward.mRelation.script = TaskController.Instance.currentTask.NpcController;
+                           reward.mRelation.script = TaskController.Instance.currentTask != null ? TaskController.Instance.currentTask.NpcController : null;
                            reward.mRelation.min = 0;
                            reward.mRelation.max = 39;
                            reward.mRelation.points = 0;
@@ -431,11 +431,16 @@ public class RewardSequenceAsyncManager
             // A negative prevSp gives the full AwardRp. At or above the relationship max, nothing
             // is shown. Otherwise the gain is capped by AwardRp, e.g. prevSp 10, points 25,
             // AwardRp 8 gives 8.
+            NPCManager.NPCRelationship currentRelation;
+            if (!NPCManager.Instance.listRelationships.TryGetValue(reward.mNPCOID, out currentRelation))
+            {
+               currentRelation = reward.mRelation;
+            }
             if (reward.prevSp >= 0)
             {
-               if (NPCManager.Instance.listRelationships[reward.mNPCOID].max > reward.prevSp)
+               if (currentRelation.max > reward.prevSp)
                {
-                  rpReward = UnityEngine.Mathf.Min(NPCManager.Instance.listRelationships[reward.mNPCOID].points - reward.prevSp,
+                  rpReward = UnityEngine.Mathf.Min(currentRelation.points - reward.prevSp,
                      reward.AwardRp);
                }
                else
