@@ -27,7 +27,7 @@ public class RewardSequenceManager
 	public Quaternion mInitialRot;
 	public Dictionary<string, string> rewardVariables = new Dictionary<string, string>();
 	public string lastMiniGameType;
-	public Vector3 YPos = Vector3.zero;
+	public Vector3 YPos = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
 	public int xpRewardGiven;
 	public int rpRewardGiven;
 	public int rpLevel;
@@ -415,7 +415,7 @@ public class RewardSequenceManager
 		// creating a duplicate.
 		if(GameObject.Find((go as GameObject).name) != null || GameObject.Find((go as GameObject).name + "(Clone)") != null)
 		{
-			package = go as GameObject;
+			package = GameObject.Find((go as GameObject).name) ?? GameObject.Find((go as GameObject).name + "(Clone)");
 		}
 		else
 		{
