@@ -204,9 +204,8 @@ public class RewardSequenceObjectAnimateUI : RewardSequenceBaseObject
 		NotificationService<bool>.RemoveListener("AnimEnded" + name, AnimEnded);
 
 		UIWidget w = UIManager.Instance.root.FindWidget(mRootName);
-		// mScript is dereferenced without a check, so a Script tag that failed to instantiate
-		// throws here.
-		mScript.WindowAppearDone();
+		// mScript may be null when no Script tag was given or it failed to instantiate.
+		if (mScript != null) mScript.WindowAppearDone();
 		
 		if(mMakeInvisible == true && mWaitPause == false){
 			w = UIManager.Instance.root.FindWidget(mRootName);
