@@ -211,15 +211,15 @@ public class RewardSequenceObjectPrefab : RewardSequenceBaseObject
 		}
 		mGameObject = child.gameObject;
 
-		// Player copies are left to live on the player, and returning false means AnimEnded does
-		// not stop or hide them because mGameObject is the package original.
+		// Player copies are left to live on the player; AnimEnded does not stop or hide them
+		// because mGameObject is the package original.
 		if(addToPlayer)
 		{
 			GameObject go = (GameObject)GameObject.Instantiate(mGameObject);
 			go.transform.parent = PlayerController.Instance.gameObject.transform;
 			go.transform.localPosition = Vector3.zero;
 			go.SetActiveRecursively( true );
-			return false;
+			return true;
 		}
 		else
 		{
