@@ -169,10 +169,10 @@ public class RewardSequenceObjectTimedUI : RewardSequenceBaseObject {
                 return;
         }
         UIWidget newWidget = newMain.FindWidget(mRootName);
-        USResizableOwner newOwner = newWidget.GetScript<USResizableOwner>();
+        USResizableOwner newOwner = newWidget != null ? newWidget.GetScript<USResizableOwner>() : null;
         // Bitmap font widgets are positioned through their own rect calls, so only other widgets
         // get a resizable owner for the tween to drive.
-        if(newOwner == null && !(newWidget is UICustomBitmapFont)) {
+        if(newOwner == null && newWidget != null && !(newWidget is UICustomBitmapFont)) {
             newOwner = newWidget.AddScript<USResizableOwner>();
         }
 
@@ -439,11 +439,9 @@ public class RewardSequenceObjectTimedUI : RewardSequenceBaseObject {
     private void Update(float deltaTime) {
         float progress = mTimerScript.currentLength / mAnimLength;
 
-        // This checks (progress + mEndDelay) / mAnimLength, where progress is already a fraction.
-        // With a length of 2 and no delay, it fires at progress 2, which is twice the timer
-        // length. With a length of 1 and a delay of 0.5, it fires at progress 0.5. The ended flag
-        // makes this branch run at most once.
-        if(!closed && mPauseButton == string.Empty && !mWaitPause && (((progress + mEndDelay) / mAnimLength) >= 1) && !ended) {
+        // This checks whether the elapsed time plus the end delay has reached the animation
+        // length. The ended flag makes this branch run at most once.
+        if(!closed && mPauseButton == string.Empty && !mWaitPause && (((mTimerScript.currentLength + mEndDelay) / mAnimLength) >= 1) && !ended) {
             CleanUpUIIfNeeded();
             if(mEndDelay>0) {
                 if(mWaitToFinish) {
