@@ -337,6 +337,7 @@ public class RewardSequenceObjectUI : RewardSequenceBaseObject
             EventReceiver.UnregisterEvent(mAcceptBtnHandler);
             mAcceptBtnHandler = null;
         }
+        NotificationService<bool>.RemoveListener("CloseMenuUI", this.CloseMenuUI);
         this.mCloseBtnWidget = null;
         this.mAcceptBtnWidget = null;
 
