@@ -342,11 +342,10 @@ public class RewardSequenceScriptReward : RewardSequenceBaseScript
 			SoundManager.Instance.Stop(TaskController.Instance.currentTask.TaskCompletedNoGiftAudio);
 		}
 		
-		if(TaskController.Instance.viewingTask != null)
+		if(TaskController.Instance.currentTask != null && TaskController.Instance.currentTask.NpcController != null)
 		{
-			// Stops the animation on the viewing task's NPC, which may differ from the current
-			// task that started it.
-			TaskController.Instance.viewingTask.NpcController.StopAnimationDuration();
+			// Stops the animation on the current task's NPC, which is the one that started it.
+			TaskController.Instance.currentTask.NpcController.StopAnimationDuration();
 		}
 
         if (mPrevPos != null)
