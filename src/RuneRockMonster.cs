@@ -76,7 +76,7 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
         get { return mCollectableIds; }
         set { mCollectableIds = value; }
     }
-    bool simulateSpawnOnly = true;
+    private Dictionary<GSFOID, bool> mSimulateSpawnOnly = new Dictionary<GSFOID, bool>();
     void Start()
     {
         mGameState = MultiplayerGameState.Waiting;
@@ -166,7 +166,7 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
                     // A first spawn time of 0 only advances the queue without spawning.
                     if (s.Value.nextSpawnTime != 0)
                     {
-                        quest.spawnPoints[s.Key].SpawnNext(quest, simulateSpawnOnly);
+                        quest.spawnPoints[s.Key].SpawnNext(quest, mSimulateSpawnOnly[s.Key]);
                     }
 
                     mSequencedSpawnData[s.Key].currentIndex++;
@@ -179,11 +179,11 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
                         // example when a client joins late and catches up.
                         if (mSequencedSpawnData[s.Key].nextSpawnTime <= mGameTimer.Time)
                         {
-							simulateSpawnOnly = true;
+							mSimulateSpawnOnly[s.Key] = true;
                         }
                         else
                         {
-							simulateSpawnOnly = false;
+							mSimulateSpawnOnly[s.Key] = false;
                         }
                     }
                     else
@@ -276,6 +276,8 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
         // Built from the server's synced values so every client's timer reads the same game time.
         mGameTimer = new Timer(quest.gameTimeSyncValueInMs, quest.gameLengthInMs, quest.gameSyncReadingTime);
         mGameTimer.Arm();
+        foreach (KeyValuePair<GSFOID, SequencedSpawnData> s in mSequencedSpawnData)
+            mSimulateSpawnOnly[s.Key] = s.Value.nextSpawnTime <= mGameTimer.Time;
 
 		mMonsterHits = 0;
 		// -1 means no slot has passed yet; the index getters skip -1 and then begin at slot 0.
@@ -459,13 +461,12 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
 					return;
 				}
 				
-				// The asset is instantiated even when the player already has frozen effects; in
-				// that case the new copy is left without a parent or name.
-				GameObject newObj = (GameObject)GameObject.Instantiate(quest.questAssets["Cursed"]);
-				
+				// Effects are instantiated only when the player does not already carry them.
+				GameObject newObj;
 				Transform frozenEffects = SynchronizedPlayerController.transform.FindChild("PlayerFrozenEffects");
 				if (frozenEffects == null)
 				{
+					newObj = (GameObject)GameObject.Instantiate(quest.questAssets["Cursed"]);
 					newObj.name = "PlayerFrozenEffects";
 					Transform eyes = newObj.transform.FindChild("ZombieZing_Eyes");
 					if (eyes != null)
