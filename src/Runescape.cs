@@ -273,14 +273,12 @@ public class Runescape : MonoBehaviour, IMultiplayerGameLogic
 			if (playerGO == null)
 				return;
 
-			// This is instantiated even when the player already carries effects; in that case it
-			// is left unparented with its default name.
-			GameObject tempGameObject = (GameObject)Object.Instantiate(quest.questAssets["Cursed"]);
-			
+			// Effects are instantiated only when the player does not already carry them.
 			SyncMoveController syncMoveController = playerGO.GetComponent<SyncMoveController>();
 			Transform currentTransform = syncMoveController.transform.FindChild("PlayerFrozenEffects");
 			if (currentTransform == null)
 			{
+				GameObject tempGameObject = (GameObject)Object.Instantiate(quest.questAssets["Cursed"]);
 				tempGameObject.name = "PlayerFrozenEffects";
 
 				Transform eyeEmitter = tempGameObject.transform.FindChild("ZombieZing_Eyes");
@@ -382,7 +380,7 @@ public class Runescape : MonoBehaviour, IMultiplayerGameLogic
 
 	private void OnGUI()
 	{
-		if(GUILayout.Button("WIN"))
+		if(Debug.isDebugBuild && GUILayout.Button("WIN"))
 		{
 			AddQuestItem(quest.endFlagId);
 		}

@@ -26,6 +26,9 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
 
+		/// <summary>True: the host runs as a development build, so the game's own test buttons show.</summary>
+		public static bool isDebugBuild { get { return true; } }
+
 		/// <summary>Draws nothing (no renderer).</summary>
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
