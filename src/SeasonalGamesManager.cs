@@ -718,9 +718,12 @@ public class SeasonalGamesManager : BaseCommunicationManager
 				missionStep.mPlayerQuest = playerMissionStep;
 				missionStep.mItemHandler = null;
 				
-				// Add throws if a step oid is already present, for example if details for the same
-				// mission arrive twice.
-				mMissions[getPlayerMissionDetailResponse.playerMission.quest.oid].mSteps.Add(playerMissionStep.quest.oid, missionStep);
+				// A step oid already present, for example if details for the same mission arrive
+				// twice, keeps its stored step.
+				if (!mMissions[getPlayerMissionDetailResponse.playerMission.quest.oid].mSteps.ContainsKey(playerMissionStep.quest.oid))
+				{
+					mMissions[getPlayerMissionDetailResponse.playerMission.quest.oid].mSteps.Add(playerMissionStep.quest.oid, missionStep);
+				}
 			}
 		}
 		else
