@@ -58,7 +58,7 @@ public class SequenceListener : MonoBehaviour
 			{
 				if(mTriggeredList.Count > cnt)
 				{
-					if(mSequenceOfObjects[cnt].name == mTriggeredList[cnt].name)
+					if(mSequenceOfObjects[cnt] != null && mSequenceOfObjects[cnt].name == mTriggeredList[cnt].name)
 					{
 						check++;
 					}
@@ -83,7 +83,7 @@ public class SequenceListener : MonoBehaviour
 		// clear the linked objects that are inside the sequence
 		foreach(GameObject obj in mSequenceOfObjects)
 		{
-			LinkedObject lo = obj.GetComponent<LinkedObject>();
+			LinkedObject lo = obj != null ? obj.GetComponent<LinkedObject>() : null;
 			if(lo != null)
 			{
 				lo.alreadyHit = false;
