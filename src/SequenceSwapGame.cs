@@ -49,7 +49,11 @@ public class SequenceSwapGame : MicroGameBehaviour
             {
                 // Takes only the last character as the index, so this works for Swap 1 to Swap 9
                 // only.
-                hoverButton = int.Parse(UIManager.Instance.widgetUnderMouse.name.Substring(UIManager.Instance.widgetUnderMouse.name.Count() - 1));
+                int parsedButton;
+                if (int.TryParse(UIManager.Instance.widgetUnderMouse.name.Substring(UIManager.Instance.widgetUnderMouse.name.Count() - 1), out parsedButton))
+                {
+                    hoverButton = parsedButton;
+                }
             }
         }
         
