@@ -803,7 +803,7 @@ public class SoundManager : MonoBehaviour
             {
                 // Matches by the Unity clip name, not by the cache key, so different cache entries
                 // that share a clip name are treated as the same.
-                if (src != null && src.isPlaying && src.clip != null && src.clip.name == mClips[clipName].clip.name)
+                if (src != null && src.isPlaying && src.clip != null && mClips[clipName].clip != null && src.clip.name == mClips[clipName].clip.name)
                 {
                     return src;
                 }
