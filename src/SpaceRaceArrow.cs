@@ -83,10 +83,9 @@ public class SpaceRaceArrow : HintArrow
             {
                 dist = distance;
                 pos = position;
-                return true;
             }
         }
-        return false;
+        return posList.Count > 0;
     }
 
     /// <summary>
