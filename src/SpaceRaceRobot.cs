@@ -62,7 +62,7 @@ public class SpaceRaceRobot : MonoBehaviour, IMultiplayerGameLogic
 
     private bool mArrowsActive = false;
 
-    private bool simulateSpawnOnly = true;
+    private Dictionary<GSFOID, bool> simulateSpawnOnly = new Dictionary<GSFOID, bool>();
 
     private float mTotalTime = 0;
 
@@ -129,6 +129,8 @@ public class SpaceRaceRobot : MonoBehaviour, IMultiplayerGameLogic
 
         mGameTimer = new Timer(quest.gameTimeSyncValueInMs, 0, quest.gameSyncReadingTime);
         mGameTimer.Arm();
+        foreach (KeyValuePair<GSFOID, SequencedSpawnData> sequence in mSequencedSpawnData)
+            simulateSpawnOnly[sequence.Key] = sequence.Value.nextSpawnTime <= mGameTimer.Time;
 
         mGameState = MultiplayerGameState.Started;
 
@@ -467,12 +469,11 @@ public class SpaceRaceRobot : MonoBehaviour, IMultiplayerGameLogic
                     return;
                 }
 
-                GameObject freezePrefab = (GameObject)GameObject.Instantiate(quest.questAssets["Freeze"]);
-
                 SyncMoveController controller = gObj.GetComponent<SyncMoveController>();
                 Transform freezeParticles = controller.transform.FindChild("PlayerFrozenEffects");
                 if (freezeParticles == null)
                 {
+                    GameObject freezePrefab = (GameObject)GameObject.Instantiate(quest.questAssets["Freeze"]);
                     freezePrefab.name = "PlayerFrozenEffects";
                     freezePrefab.transform.parent = controller.transform;
                     Vector3 vect = new Vector3(0, 0, 0);
@@ -723,7 +724,7 @@ public class SpaceRaceRobot : MonoBehaviour, IMultiplayerGameLogic
                     // An entry of 0 only advances the sequence without spawning.
                     if (sequence.Value.nextSpawnTime != 0)
                     {
-                        quest.spawnPoints[sequence.Key].SpawnNext(quest, simulateSpawnOnly);
+                        quest.spawnPoints[sequence.Key].SpawnNext(quest, simulateSpawnOnly[sequence.Key]);
                     }
 
                     mSequencedSpawnData[sequence.Key].currentIndex += 1;
@@ -731,15 +732,14 @@ public class SpaceRaceRobot : MonoBehaviour, IMultiplayerGameLogic
                     {
                         mSequencedSpawnData[sequence.Key].nextSpawnTime = mSequencedSpawnData[sequence.Key].sequence.Dequeue();
                         // A next time that is already due lets the following pass catch up by
-                        // simulating the spawn. The flag is shared across all sequences, not kept
-                        // per spawn point.
+                        // simulating the spawn, for this spawn point alone.
                         if (mSequencedSpawnData[sequence.Key].nextSpawnTime <= mGameTimer.Time)
                         {
-                            simulateSpawnOnly = true;
+                            simulateSpawnOnly[sequence.Key] = true;
                         }
                         else
                         {
-                            simulateSpawnOnly = false;
+                            simulateSpawnOnly[sequence.Key] = false;
                         }
                     }
                     else
@@ -906,10 +906,10 @@ public class SpaceRaceRobot : MonoBehaviour, IMultiplayerGameLogic
             }
 
             // Elapsed server game time is the sync value in ms plus the local time since it was
-            // read. It is divided by 100 here to compare against the seconds accumulated in
+            // read. It is divided by 1000 here to compare against the seconds accumulated in
             // currentTime. The first slot whose end lies beyond that point becomes the current
             // attack index, so attacks already past are not replayed on join.
-            if(currentTime > (quest.gameTimeSyncValueInMs + (DateTime.Now - quest.gameSyncReadingTime).TotalMilliseconds)/100f)
+            if(currentTime > (quest.gameTimeSyncValueInMs + (DateTime.Now - quest.gameSyncReadingTime).TotalMilliseconds)/1000f)
             {
                 mCurrentAttackIndex = i;
                 // The walk is restarted from the elapsed time in raw milliseconds, not the divided
