@@ -67,6 +67,11 @@ public class SpawnItemSet
     // callback is called when spawnpoints are loaded.
     public void Load(SpLoadedCallback onLoaded, System.Object param1, System.Object param2)
     {
+        if (Loaded)
+        {
+            onLoaded.Invoke(this, param1);
+            return;
+        }
         // The callback is queued before the load check, so it is invoked even when this caller
         // does not start the download.
         CallbackArgs cbArgs = new CallbackArgs();
@@ -239,7 +244,7 @@ public class SpawnItemSet
         GameObject.DestroyImmediate(sps.gameObject);
         Loaded = true;
         // Every queued caller is invoked once with its own parameter. The queue is then cleared,
-        // so a later Load queues its callback and starts another download.
+        // and a later Load, finding the set loaded, invokes its callback at once.
         if (mCallbackList.Count > 0)
         {
             foreach (CallbackArgs cbArgs in mCallbackList)
