@@ -107,15 +107,16 @@ public class StartMobQuest : QueueableObject {
 	}
 	
 	void  HandleQuestDetails(LoadQueue queue, bool wasCancelled, object param) {
-        // The quest is stored on the trigger before the queue check, so a later Begin only
-        // reactivates it.
-        mTrigger.quest = param as Mobquest;
 		// If the game queue was disabled while details loaded, creation is skipped and End is not
-		// called.
+		// called: the queue begins this item again when it resumes, which then builds the quest anew.
 		if (!GamePlayQueue.Instance.queueEnabled) {
 			Debugger.LogWarning("CreateTask: Abort due to GamePlayQueue state");
+			MobquestController.creatingMobQuest.Remove((param as Mobquest).template.oid);
 			return;
 		}
+        // The quest is stored on the trigger only once it is being created, so a later Begin only
+        // reactivates a created quest.
+        mTrigger.quest = param as Mobquest;
 		QuestManager.Instance.CreateQuest(mTrigger.quest.template.oid,
                         new GSFSession.CallResponseHandler(CreateQuestHandler),
                         new GSFSession.CallErrorHandler(CreateErrorHandler));
