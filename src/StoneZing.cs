@@ -84,11 +84,11 @@ public class StoneZing : MonoBehaviour
             GameObject.Destroy(t.gameObject);
         }
         // Input and the participant state are already restored when the effect is missing; only
-        // the visual is skipped, and the component is not destroyed, so Update calls HealSelf
-        // again.
+        // the visual is skipped, and the component is still destroyed so the heal runs once.
         if (!activeQuest.questAssets.ContainsKey("StoneOff"))
         {
             Debugger.LogError("UnCursed effect not loaded!");
+            GameObject.Destroy(this);
             return;
         }
 
