@@ -4,10 +4,11 @@ using UnityEngine;
 public class TaskStep
 {
     /// <summary>
-    /// Static, so the most recently constructed VerifyTask receives the finish call from every
-    /// step.
+    /// Static, holding the most recently constructed VerifyTask; used only when a step has no
+    /// owning task.
     /// </summary>
     public static VerifyTask Parent;
+    public VerifyTask mParent;
     protected int type;
     public TaskStep mNext;
     public GSFSession.CallResponseHandler mCallback;
@@ -39,12 +40,14 @@ public class TaskStep
         }
         else
         {
-            Parent.OnFinishCallback();
+            (mParent ?? Parent).OnFinishCallback();
         }
     }
 
     public void ErrorHandler(GSFSession session, GSFErrorMessage response, GSFRequestMessage request, params object[] viewContext)
     {
+        Debug.Log(type + " -----> ErrorHandler");
+        (mParent ?? Parent).OnFinishCallback();
     }
 }
 
@@ -65,6 +68,7 @@ public class VerifyTask
     public void AddStep(TaskStep step)
     {
         mSteps.Add(step);
+        step.mParent = this;
         if (mSteps.Count > 1)
         {
             // Each new step is linked from the one before it, so steps run in the order they were
