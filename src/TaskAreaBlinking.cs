@@ -8,8 +8,8 @@ class TaskAreaBlinking : BlinkingScript
     protected override void UpdateColor()
     {
         Color userMarkerColor = mUserMarkerMaterial.GetColor("_TintColor");
-        // Halves red and forces blue to full on every update, so red keeps shrinking across calls.
-        mUserMarkerMaterial.SetColor("_TintColor", new Color(userMarkerColor.r / 2, userMarkerColor.g, 1f, mIntensity));
+        // Keeps the current red, green and blue and only updates alpha.
+        mUserMarkerMaterial.SetColor("_TintColor", new Color(userMarkerColor.r, userMarkerColor.g, userMarkerColor.b, mIntensity));
     }
 
     protected override void UpdateIntensity()
