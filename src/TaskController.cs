@@ -162,9 +162,8 @@ public class TaskController
     {
 	    // grab xp and rp given for this task
 		RewardSequenceManager.Instance.xpRewardGiven = PlayerStatsUpdater.Instance.GetPlayerStatValue(GSFPlayerStatsType.GSFValue.EXPERIENCE);
-		// This reads viewingTask but the next line uses task.NpcController, so both need to be set
-		// when accepting.
-		if (TaskController.Instance.viewingTask.NpcController != null)
+		// The rp reward is read from the NPC of the task being accepted.
+		if (task.NpcController != null)
 		{
 			RewardSequenceManager.Instance.rpRewardGiven = task.NpcController.GetLevelPoints().points;
 		}
@@ -210,7 +209,9 @@ public class TaskController
     {
         SoundManager.Instance.Stop(task.TaskObjectiveAudio);
 
-        if (TaskController.Instance.viewingTask != null)
+        if (TaskController.Instance.viewingTask == null)
+            TaskController.Instance.viewingTask = task;
+        if (TaskController.Instance.viewingTask.NpcController != null)
             TaskController.Instance.viewingTask.NpcController.StopAnimationDuration();
 
 		// The rejection sound file name is built from the NPC radial name of the viewed task.
@@ -294,7 +295,15 @@ public class TaskController
             lastCalledTask.LocationId,
             true,
             FailTaskCallback,
-            TaskErrorCallback);
+            FailTaskErrorCallback);
+    }
+
+    private void FailTaskErrorCallback(GSFSession session, GSFErrorMessage error, GSFRequestMessage request, params object[] viewContext)
+    {
+        string desc = "Tasks: Error abandoning failed task";
+        if (error != null)
+            desc += " RequestId: " + error.RequestId + " AC: " + error.AppCode + " RC: " + error.ResultCode;
+        Debugger.LogError(desc);
     }
 
     private void FailTaskCallback(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
@@ -620,8 +629,9 @@ public class TaskController
             QuitMissionTask(task);
         else
         {
-            // The abandon uses lastCalledTask, not the task argument, and the local quit follows
+            // The task argument becomes lastCalledTask for the abandon, and the local quit follows
             // at once without waiting for the server.
+            lastCalledTask = task;
             QuestManager.Instance.AbandonQuest(
                 lastCalledTask.PlayerQuestId,
                 lastCalledTask.quest.oid,
@@ -1268,6 +1278,9 @@ public class TaskController
                                             {
                                                 CameraController.Instance.GetComponent<Camera>().cullingMask |= 1 << RaycastLayer.Avatar;
                                                 PlayerController.ignoreInput = false;
+                                                EntityName playerName = PlayerController.Instance.gameObject.GetComponent<EntityName>();
+                                                if (playerName != null)
+                                                    playerName.visible = true;
                                             }));
 
         timeline.Start();
