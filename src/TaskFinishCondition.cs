@@ -74,7 +74,8 @@ public class TaskFinishCondition
         
         var lValue = itemsLeftForType[info.pushedItemId];
 
-        lValue--;
+        if (lValue > 0)
+            lValue--;
         itemsLeftForType[info.pushedItemId] = lValue;
 
         // Fires on every push at or below zero, not only on the first one.
