@@ -802,8 +802,8 @@ public class TaskGUI
 		
 		if (pWidget.children != null)
 		{
-			List<UIWidget> children = pWidget.children;
-			// Reverse works on the list returned by children itself and not on a copy.
+			List<UIWidget> children = new List<UIWidget>(pWidget.children);
+			// Reverse works on a copy, so the widget's own child list keeps its order.
 			if(pShouldShow)
 				children.Reverse();
 			foreach (UIWidget widget in children)
@@ -1052,7 +1052,7 @@ public class TaskGUI
 	public void GetNpcsWithQuestOfferCallback(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
 	{
 		GSFGetNpcsWithQuestOfferSvc.GSFResponse npcList = (GSFGetNpcsWithQuestOfferSvc.GSFResponse)response.Body;
-		if (npcList.npcs == null)
+		if (npcList.npcs == null || npcList.npcs.Count == 0)
 		{
 			return;
 		}
@@ -1214,7 +1214,7 @@ public class TaskGUI
             {
                 greatJobIcon.SetFace("Icon greatJobTreasure", true);
             }
-            else if ( TaskController.Instance.quest.questStepsAssets != null && TaskController.Instance.quest.questStepsAssets.Count > 0)
+            else if ( TaskController.Instance.quest != null && TaskController.Instance.quest.questStepsAssets != null && TaskController.Instance.quest.questStepsAssets.Count > 0)
             {
                 greatJobIcon.SetFace("Icon greatJobStory", true);
             }
