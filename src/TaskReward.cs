@@ -180,7 +180,10 @@ public class TaskReward
 		// description together.
 		if(firstTree != null)
 		{
-			mFirstAssetDelegates.Invoke(firstGO, firstTree);
+			if(mFirstAssetDelegates != null)
+			{
+				mFirstAssetDelegates.Invoke(firstGO, firstTree);
+			}
 		}
 	}
 	private void OnFirstTreeNodeLoaded(string path, object pNode, object param)
@@ -265,13 +268,16 @@ public class RewardQueueableBase : QueueableObject
 					mListObjects.Add(new RewardSequencePausePlayer(child, name));
 				}
 			}
-			// Set only when the node has children. Otherwise Begin returns early and the queue is
-			// never processed.
+			// Set once parsing is done, so Begin may process the queue.
 			mFinished = true;
 			if(mStarted)
 			{
 				ProcessQueue();
 			}
+		}
+		else
+		{
+			mFinished = true;
 		}
 	}
 
@@ -293,7 +299,12 @@ public class RewardQueueableBase : QueueableObject
 		// Listens under the same name the queue is processed with.
 		NotificationService<bool>.AddListener(name, FinishedQueue);
 
-		if(mFinished)
+		// A node without steps ends at once, as a step without a Finsihed tag would end it.
+		if(mListObjects.Count == 0)
+		{
+			FinishedQueue(false);
+		}
+		else if(mFinished)
 		{
 			TransitionManager.Instance.ProcessQueue(mListObjects,name);
 		}
