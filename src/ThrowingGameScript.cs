@@ -105,6 +105,7 @@ public class ThrowingGameScript : MonoBehaviour
       this.mCamera.transform.rotation = this.cameraTransitionTarget.rotation;
     }
     this.currentProjectile = 0;
+    this.projectilesInAir = 0;
     if (!this.restart)
     {
       // On the first start the prefabs are found again among the siblings. The found projectile is
