@@ -15,6 +15,7 @@ public class ThrowingGameUI : BaseMiniGameUI
   	
     int mAmmoCount = 28;
     int mLastState;
+    int mLastTargets, mLastAlive, mLastProjectiles;
 	string initFace = "Icon Miss";
     string hitedFace = "Icon Hit";
     
@@ -97,11 +98,11 @@ public class ThrowingGameUI : BaseMiniGameUI
 			return;
 		}
 
-		// A plain sum is used as the change key, so different inputs with the same sum (e.g.
-		// 3+2+5+0 and 2+3+5+0) skip the redraw.
+		// The sum together with the three drawn values forms the change key, so any change of
+		// input triggers the redraw.
 		int state = targetsTotal+aliveTargets+projectiles+sec;
 
-		if( state != mLastState)
+		if( state != mLastState || targetsTotal != mLastTargets || aliveTargets != mLastAlive || projectiles != mLastProjectiles)
 		{
 			for(int i = 0; i < mFaceCount; i++)
 			{
@@ -126,6 +127,9 @@ public class ThrowingGameUI : BaseMiniGameUI
 			}
 			
 			mLastState = state;
+			mLastTargets = targetsTotal;
+			mLastAlive = aliveTargets;
+			mLastProjectiles = projectiles;
 		}
     }
     
