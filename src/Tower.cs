@@ -28,6 +28,9 @@ public class Tower : MonoBehaviour {
 	int[] winLevels;
 	// Use this for initialization
 	void Start () {
+		if(!parentObject) {
+			parentObject = new GameObject(name + " Bricks").transform;
+		}
 		Vector3 pos = transform.position;
 		// Start from the top face of the collider, so the first course sits on it rather than
 		// inside it.
