@@ -173,7 +173,8 @@ public class TreasureArrow : TaskItemIndicator
             Vector3 min = BASIC_SIZE * MIN_SIZE;
             
             // Linear from MAX_SIZE at MIN_DISTANCE to MIN_SIZE at MAX_DISTANCE; with MIN 4, dist
-            // 10 gives 1.8-1.2*6/9 = 1.0. Outside that range it is not clamped.
+            // 10 gives 1.8-1.2*6/9 = 1.0. Outside that range the distance is clamped.
+            dist = Mathf.Clamp(dist, MIN_DISTANCE, MAX_DISTANCE);
             Vector3 scale = max - (max - min) * (dist - MIN_DISTANCE) / (MAX_DISTANCE - MIN_DISTANCE);
             
             // Alpha runs from 0.1 at smallest size to 1.0 at largest; with scale 1.0 it is
