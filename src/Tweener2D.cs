@@ -37,8 +37,9 @@ public class Tweener2D : Tweener
 		Vector2 newPosition = new Vector2();
 
 		// Progress is read before elapsed time advances. The first Update therefore returns the
-		// start value, and the end value comes only once elapsed has reached duration.
-		float factor = mElapsedTime / duration;
+		// start value (the end value for a zero duration), and the end value comes only once
+		// elapsed has reached duration.
+		float factor = (duration <= 0f)?1f:mElapsedTime / duration;
 		
 		// Only the 2D tweener floors its results to whole units.
 		newPosition.x = Mathf.Floor(mTweenFunction(mFromPosition.x, mChange.x, factor));
@@ -111,7 +112,7 @@ public class Tweener4D : Tweener
 	{
 		Vector4 newPosition = new Vector4();
 
-		float factor = mElapsedTime / duration;
+		float factor = (duration <= 0f)?1f:mElapsedTime / duration;
 		
 		newPosition.x =  mTweenFunction(mFromPosition.x, mChange.x, factor);
 		newPosition.y =  mTweenFunction(mFromPosition.y, mChange.y, factor);	
