@@ -177,6 +177,7 @@ public class UIBitmapFont : UISubPicture
 	protected float mSpaceCharWidth = 10f;
 	protected List<int> mLineStart = new List<int>();
 	protected List<float> mLineWidth = new List<float>();
+	protected List<float> mLineShift = new List<float>();
 	
 	protected HorizontalAlignment mHorizAlign = HorizontalAlignment.Left;
 	protected VerticalAlignment mVertAlign = VerticalAlignment.Top;		
@@ -250,6 +251,7 @@ public class UIBitmapFont : UISubPicture
 			{
 				mLineStart.Clear(); 
 				mLineWidth.Clear();
+				mLineShift.Clear();
 				mChars.Clear();
 				
 				totalCharHeight = 0f;
@@ -323,8 +325,8 @@ public class UIBitmapFont : UISubPicture
 					{
 						if(!NeedToWrap(SF,charArray,index,ref cursor,aCursor))
 						{
-							// A null entry marks a space with no glyph, so OnFill adds
-							// mSpaceCharWidth for it instead of drawing.
+							// A null entry marks a space with no glyph; the cursor below
+							// carries its width, so OnFill draws nothing for it.
 							mChars.Add(null);
 							
 							cursor.x += mSpaceCharWidth;
@@ -402,6 +404,10 @@ public class UIBitmapFont : UISubPicture
 	protected void AdjustLines()
 	{
 		int mSize = mLineStart.Count;
+		while(mLineShift.Count < mSize)
+		{
+			mLineShift.Add(0);
+		}
 		for(int i =0 ; i < mSize; i++)
 		{		
 			float delta = 0;
@@ -430,9 +436,10 @@ public class UIBitmapFont : UISubPicture
 			{
 				if(mChars[charIndex] != null)
 				{
-					mChars[charIndex].vertex.x += delta;
+					mChars[charIndex].vertex.x += delta - mLineShift[i];
 				}
 			}
+			mLineShift[i] = delta;
 		}
 		
 		this.SetDirty();
@@ -512,9 +519,9 @@ public class UIBitmapFont : UISubPicture
 			{
 				if(SFA == null)
 				{
-					// The offset keeps accumulating for every later glyph, so each null space
-					// shifts all the following quads on all lines.
-					spaceOffset += mSpaceCharWidth;
+					// The layout cursor already includes the space width, so a null space
+					// draws nothing and adds no offset.
+					continue;
 				}
 				else
 				{
