@@ -49,8 +49,9 @@ internal class UIBoundaryCheckHelpSubPicture : UISubPicture
         if (mSkin != null && mFace != null && tex != null && tex == mSkin.texture && currentLayer == layer)
         {
             base.OnFill(currentLayer, tex, verts);
-            // The corner vertices are captured once, from the first fill that draws this face, and
-            // are not refreshed later.
+            // The corner vertices are captured again on every fill that draws this face, so they
+            // follow moves, resizes and scrolls.
+            mapCoord.Clear();
             if (mapCoord.Count <= 0)
             {
                 UIQueue.Vertex tempV4 = new UIQueue.Vertex();
