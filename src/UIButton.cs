@@ -65,8 +65,9 @@ public class UIButton : UIWidget
         mImage.SetLayer(0, false);
         mLabel.SetLayer(1, false);
         mLabel.alignment = TextAnchor.MiddleCenter;
-        // Sets the initial state through SetState so that the default skin gets assigned.
+        // Sets the initial state through SetState; the default skin is assigned directly since no bit changes.
         SetState(State.Enabled, true);
+        if (mImage.skin == null) mImage.skin = UIManager.Instance.defaultSkin;
     }
 
     /// <summary>
@@ -518,6 +519,7 @@ public class UIButton : UIWidget
         else node.AddChild("State", "Disabled");
 
         node.AddChild("Sticky", mSticky);
+        node.AddChild("Limit Clicks", mLimitClicks);
     }
 
     /// <summary>
