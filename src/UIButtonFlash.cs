@@ -33,7 +33,8 @@ internal class UIButtonFlash : UIButtonTab
         set
         {
             mIsFlashOn = value;
-            flashButton.visible = false;
+            if (flashButton != null)
+                flashButton.visible = false;
             MaxFlashTime = 4;
         }
     }
@@ -49,7 +50,7 @@ internal class UIButtonFlash : UIButtonTab
 
     public override bool OnUpdate(bool dimensionsChanged)
     {
-        if (mIsFlashOn)
+        if (mIsFlashOn && flashButton != null)
         {
             eclipsedTime += Time.deltaTime;
             if (eclipsedTime >= duration)
@@ -72,6 +73,7 @@ internal class UIButtonFlash : UIButtonTab
     public override void OnFill(int currentLayer, Texture tex, System.Collections.Generic.List<UIQueue.Vertex> verts)
     {
         base.OnFill(currentLayer, tex, verts);
-        flashButton.OnFill(currentLayer, tex, verts);
+        if (flashButton != null)
+            flashButton.OnFill(currentLayer, tex, verts);
     }
 }
