@@ -140,7 +140,7 @@ public class UIContext : UIFrame
 
 	protected void _Rebuild ()
 	{
-		if (mFont == null || mSkin == null || mEntries == null || mEntries.Count == 0)
+		if (mFont == null || mSkin == null || mFace == null || mEntries == null || mEntries.Count == 0)
 		{
 			_RemoveAllWidgets();
 			return;
