@@ -42,7 +42,7 @@ public class UICustomBitmapFont : UIBitmapFont
 			!mTop.Equals(Vector2.zero) ||
 			!mBottom.Equals(Vector2.zero))
 		{
-			SetRelativeRect((mLeft.x * Screen.width) + mLeft.y, (mTop.x * Screen.height) + mTop.y, mRight.y - mLeft.y, mBottom.y - mTop.y);
+			SetRelativeRect((mLeft.x * Screen.width) + mLeft.y, (mTop.x * Screen.height) + mTop.y, ((mRight.x * Screen.width) + mRight.y) - ((mLeft.x * Screen.width) + mLeft.y), ((mBottom.x * Screen.height) + mBottom.y) - ((mTop.x * Screen.height) + mTop.y));
 			mLeft = Vector2.zero;
 			mRight = Vector2.zero;
 			mTop = Vector2.zero;
@@ -133,6 +133,7 @@ public class UICustomBitmapFont : UIBitmapFont
 
 				mLineStart.Clear ();
 				mLineWidth.Clear ();
+				mLineShift.Clear ();
 				mChars.Clear ();
 
 				totalCharHeight = 0;
@@ -184,8 +185,8 @@ public class UICustomBitmapFont : UIBitmapFont
 						}
 					} else if (char.IsWhiteSpace (charArray [i])) {
 						if (!NeedToWrap (spriteFont, charArray, i, ref cursor, rectWithOutOffset)) {
-							// A null entry stands for whitespace without a glyph. OnFill adds
-							// mSpaceCharWidth for each one.
+							// A null entry stands for whitespace without a glyph. The cursor
+							// carries its width, so OnFill draws nothing for it.
 							mChars.Add (null); //add Empty Space   
 							cursor.x += mSpaceCharWidth;
 							mLineWidth [mLineStart.Count - 1] += mSpaceCharWidth;
@@ -267,10 +268,6 @@ public class UICustomBitmapFont : UIBitmapFont
 					newVertex.tc = new Vector2(ascBitMapFont.UVs.xMax, ascBitMapFont.UVs.yMax);
 					verts.Add(newVertex);
 
-				}
-				else {
-					//Add Extra Space unit.
-					extraSpaceChar += mSpaceCharWidth;
 				}
 			}
 		}
