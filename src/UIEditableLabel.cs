@@ -90,6 +90,8 @@ public class UIEditableLabel : UILabel
       if (!(this.mText != value))
         return;
       this.mText = value;
+      if (this.mStart > (value ?? string.Empty).Length)
+        this.mStart = 0;
       if ((double) this.region.calculatedAlpha > 0.0)
         this.SetDirty();
       // Any new text collapses the selection to index 0; callers that need the caret elsewhere
@@ -196,7 +198,7 @@ public class UIEditableLabel : UILabel
     if ((double) pos.x >= (double) this.region.calculatedRight)
       return this.mEnd;
     int characterLimit1 = Mathf.RoundToInt(this.region.calculatedRight - pos.x);
-    int num3 = this.font.CountChar(this.mText, characterLimit1, this.mStart, int.MaxValue, true);
+    int num3 = this.font.CountChar(this.mText, characterLimit1, this.mStart, this.mEnd, true);
     int num4 = this.mEnd - num3;
     return num4;
   }
@@ -547,9 +549,9 @@ public class UIEditableLabel : UILabel
   public override bool OnKey(KeyCode key, bool isDown)
   {
     // Enforces maxChar on each key event by truncating; a negative maxChar disables the limit.
-    if (this.maxChar >= 0 && this.text.Length > this.maxChar)
+    if (this.maxChar >= 0 && this.mText.Length > this.maxChar)
     {
-      this.text = this.text.Substring(0, this.maxChar);
+      this.text = this.mText.Substring(0, this.maxChar);
       this.MoveCursorToEnd();
     }
     if (isDown)
