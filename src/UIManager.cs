@@ -554,7 +554,7 @@ public class UIManager : MonoBehaviour
         {
             tmp = path.Substring(0, path.Length - 1);
         }
-        if (tmp[path.Length - 1] != '/')
+        if (tmp.Length == 0 || tmp[tmp.Length - 1] != '/')
         {
             tmp = tmp + "/";
         }
