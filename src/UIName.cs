@@ -16,8 +16,8 @@ public class UIName
     }
 
     /// <summary>
-    /// Each name segment is looked up from the UI root, not from the parent found at the previous
-    /// depth.
+    /// Each name segment is looked up beneath the widget found at the previous depth, starting
+    /// from the UI root.
     /// </summary>
     public List<UIWidget> FindWidget()
     {
@@ -48,14 +48,14 @@ public class UIName
         if (currName.Contains("{#}"))
         {
             int index = 0;
-            UIWidget testWidget = UIManager.Instance.root.FindWidget(currName.Replace("{#}", index.ToString()));
+            UIWidget testWidget = parentWidget.FindWidget(currName.Replace("{#}", index.ToString()));
             if (testWidget != null)
                 allWidgets.Add(testWidget);
 
             while (true)
             {
                 index++;
-                testWidget = UIManager.Instance.root.FindWidget(currName.Replace("{#}", index.ToString()));
+                testWidget = parentWidget.FindWidget(currName.Replace("{#}", index.ToString()));
                 if (testWidget == null)
                     break;
                 allWidgets.Add(testWidget);
@@ -63,7 +63,7 @@ public class UIName
         }
         else
         {
-            UIWidget testWidget = UIManager.Instance.root.FindWidget(currName);
+            UIWidget testWidget = parentWidget.FindWidget(currName);
             if (testWidget != null)
                 allWidgets.Add(testWidget);
 
