@@ -404,7 +404,7 @@ public class UISlider : UIWidget
 				// so the knob stays inside the bar. For example, width 200, height 20 and value
 				// 0.5 give a buffer of round(90 + 10) = 100.
 				float fKnobBuffer = Mathf.Round(mValue * (width - height) + (0.5f * height));
-				ks = xr - fKnobBuffer - Mathf.Round(height * 0.5f);
+				ks = xl + fKnobBuffer - Mathf.Round(height * 0.5f);
 				ke = ks + height;
 			}
 			else
@@ -615,5 +615,6 @@ public class UISlider : UIWidget
 		node.AddChild("Prefix", mPrefix);
 		node.AddChild("Value", mValue);
 		node.AddChild("Back Color", mColor);
+		if (mKnobWidth >= 0f) node.AddChild("Knob Width", mKnobWidth);
 	}
 }
