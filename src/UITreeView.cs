@@ -556,9 +556,9 @@ public class UITreeView : UIWidget
 	// Load the widget from file
 	public override bool OnSerializeFrom (TreeNode node)
 	{
-		// Prefix is only applied if a skin is already set, so its order relative to Skin decides
-		// whether it sticks.
-		if		(node.TagIs("Prefix"))	prefix = node.AsString();
+		// With no skin set yet the prefix is stored directly, so the skin picks it up when it is
+		// loaded.
+		if		(node.TagIs("Prefix"))	{ if (skin == null) mPrefix = node.AsString(); else prefix = node.AsString(); }
 		else if (node.TagIs("Skin"))	skin = UIManager.Instance.GetSkin(node.AsString());
 		else if (node.TagIs("Font"))	font = UIManager.Instance.GetFont(node.AsString());
 		else if (node.TagIs("Padding"))	padding = node.AsInt();
