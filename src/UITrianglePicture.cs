@@ -75,7 +75,7 @@ class UITrianglePicture : UIPicture
 				v.pos = new Vector3(r.xMax, r.yMin, 0f);
 				// Tiled mode samples only the upper half of the texture: v goes from 0.5 down by
 				// height / (half texture height).
-				v.tc = new Vector2(region.calculatedWidth / tex.width, 0.5f);
+				v.tc = new Vector2((r.xMin + region.calculatedWidth) / tex.width, 0.5f);
 				list.Add(v);
 
 				// Top-Left corner
@@ -90,7 +90,7 @@ class UITrianglePicture : UIPicture
 
 				// Bottom-Right corner
 				v.pos = new Vector3(r.xMax, r.yMax, 0f);
-				v.tc = new Vector2(region.calculatedWidth / tex.width, 0.5f - region.calculatedHeight / ((tex.height * 0.5f)));
+				v.tc = new Vector2((r.xMin + region.calculatedWidth) / tex.width, 0.5f - region.calculatedHeight / ((tex.height * 0.5f)));
 				list.Add(v);
 			}
 			else
