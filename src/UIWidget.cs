@@ -893,8 +893,9 @@ public class UIWidget
 
   public UIWidget FindParentWidget(string parentName)
   {
-    // The search walks up the parents with no null check, so a name that no ancestor has reaches
-    // the root's null parent and throws.
+    // The search walks up the parents and returns null once it passes the root without a match.
+    if (parent == null)
+      return null;
     if (parent.name == parentName)
     {
       return parent;
