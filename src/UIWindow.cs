@@ -96,7 +96,7 @@ public class UIWindow : UIFrame
 	}
 	
 	/// <summary>
-	/// Keeps the left and top anchors and moves the right and top edges so the content area ends up
+	/// Keeps the left and top anchors and moves the right and bottom edges so the content area ends up
 	/// exactly the given size.
 	/// </summary>
 	public void ResizeToFit (Vector2 size)
@@ -105,7 +105,7 @@ public class UIWindow : UIFrame
 		UIAnchor left = region.left;
 		UIAnchor top = region.top;
 		region.right.Set(left.mRelative, left.mAbsolute + size.x);
-		region.top.Set(top.mRelative, top.mAbsolute + size.y);
+		region.bottom.Set(top.mRelative, top.mAbsolute + size.y);
 	}
 	
 	/// <summary>
