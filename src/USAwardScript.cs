@@ -210,7 +210,7 @@ public class USAwardScript : MonoBehaviour
 
         if (radialLevel != null)
         {
-            radialLevel.DestroySelf();
+            radialLevel.visible = false;
         }
     }
 
