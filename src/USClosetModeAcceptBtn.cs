@@ -104,8 +104,8 @@ public class USClosetModeAcceptBtn : UIScript {
 		
 		// destoy any lingering animations
 		Animation anim = mCurrAvAsset.avatarGameObj.GetComponentInChildren<Animation>();
-		// GetComponentInChildren can return null, so a rig without an Animation fails here.
-		if(anim.gameObject.GetComponent<MannequinAnimations>() != null) {
+		// GetComponentInChildren can return null, so a rig without an Animation is skipped here.
+		if(anim != null && anim.gameObject.GetComponent<MannequinAnimations>() != null) {
 			GameObject.Destroy(anim.gameObject.GetComponent<MannequinAnimations>());
 		}
 
