@@ -315,11 +315,12 @@ public class USDecoration : MonoBehaviour
 			        placeableObj.gameObject.SetActiveRecursively(false);
 				}
 			} else {
-				Destroy(placeableObj.parentObject.placeableObject);
+				Destroy(mMovingScript.gameObject);
 			}
 		} else {
-			// Maze branch: looks for the occupant in mazeItems but removes its id from yardItems.
-			foreach (var tempOID in BuilderOptions.Instance.mazeItems)
+			// Maze branch: the maze's placed items are kept in yardItems too, so the occupant is
+			// looked for and removed there.
+			foreach (var tempOID in BuilderOptions.Instance.yardItems)
 			{		
 				ItemBase tempItem = InventoryManager.Instance.GetItemById(tempOID);
 				if(tempItem.placeableObject != null)
@@ -348,7 +349,7 @@ public class USDecoration : MonoBehaviour
 			
 			// A placed paper is shown through this point's renderer, so the item's own object is
 			// hidden.
-			if (IsPaper(category)) {
+			if (placeableObj != null && IsPaper(category)) {
 				ReplacePaper();
 			    placeableObj.gameObject.SetActiveRecursively(false);
 			}
