@@ -170,6 +170,7 @@ public class USDressingArea : GameEvents
 		if (treenodeObj == null)
 		{
 			Debugger.LogError("Failed to download layout");
+			DestroyDressingArea();
 			return;
 		}
 		
