@@ -25,7 +25,7 @@ public class USFollowTransform : UIScript
 		set
 		{
 			mTarget = value;
-			if (CameraManager.Instance.activeCamera != null)
+			if (mTarget != null && CameraManager.Instance.activeCamera != null)
 			{
 				screenPosition = CameraManager.Instance.activeCamera.WorldToScreenPoint(mTarget.position + offset);
 				// Screen space has y growing upward while UI rects have it growing downward, so y
