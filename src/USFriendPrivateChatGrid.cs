@@ -84,6 +84,7 @@ public class USFriendPrivateChatGrid : USPopulateFriendGrid
                 USFriend friend = viewProfileButton.AddScript<USFriend>();
                 friend.OneTimeAttach = false;
 				friend.playerFriend = FriendManager.Instance.GetFriend(playerChat.chatPartner);
+				viewProfileButton.visible = true;
 			}
 			else
 			{
