@@ -37,10 +37,14 @@ public class USGrowOnHover : UIScript
 		if (widgetUnderMouse != null)
 		{
 			USTween script = widgetUnderMouse.GetScript<USTween>();
-			// While any tween runs on the hovered widget, growth is cancelled at once without
-			// restoring the rect.
+			// While any tween runs on the hovered widget, growth is cancelled at once and the
+			// resting rect is put back.
 			if (script != null && script.tweener != null)
 			{
+				if (mSaved)
+				{
+					owner.region.SetRect(mRect.xMin - owner.parent.region.calculatedLeft, mRect.yMin - owner.parent.region.calculatedTop, mRect.xMax - mRect.xMin, mRect.yMax - mRect.yMin);
+				}
 				mSize = (mTarget = 0f);
 				mSaved = false;
 				return;
