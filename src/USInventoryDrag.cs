@@ -86,7 +86,7 @@ public class USInventoryDrag : USDrag
 			if(!mIsOutside)
 			{
 				UIWidget invDock = USDressingArea.dressingDock != null ? USDressingArea.dressingDock : InventoryManager.InventoryDock;
-				UIWidget newTarget = invDock.FindWidget(pos);		
+				UIWidget newTarget = invDock != null ? invDock.FindWidget(pos) : null;		
 				bool onYard = BuilderOptions.Instance.yardItems.Contains(item.playerItem.oid);
 				item.OnItemDropInside(newTarget, onYard);
 				// An inside drop always destroys the widget at once; an outside drop animates back
