@@ -139,8 +139,8 @@ public class USJournalRegistrationCamera : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
         
-        // Gives the dummy avatar one more frame to arrive, as LoadCallback reads mDefaultAvatar.
-        if (mDefaultAvatar == null)
+        // Waits for the dummy avatar to arrive, as LoadCallback reads mDefaultAvatar.
+        while (mDefaultAvatar == null)
         {
             yield return new WaitForEndOfFrame();
         }
