@@ -65,6 +65,13 @@ public class USJournalVisitNPC : USTeleport
         CameraController.Instance.GetComponent<Camera>().cullingMask |= 1 << (RaycastLayer.Avatar & 31);
         PlayerController.ignoreInput = false;
         USNpcTeleport.Active = false;
+
+        EntityName yourName = PlayerController.Instance.gameObject.GetComponent<EntityName>();
+
+        if (yourName != null)
+        {
+            yourName.visible = true;
+        }
     }
 
 }
