@@ -24,6 +24,8 @@ internal class USMatchGameGridScript : UIScript
 
     private UIGridItem mLastMiddleItem;
 
+    private UIGridItem mCurrentMiddleItem;
+
     private List<UIPicture> m_IconList = new List<UIPicture>();
 
 	private List<string> mPaths = new List<string>();
@@ -117,6 +119,7 @@ internal class USMatchGameGridScript : UIScript
     public void RepopulateGrid()
     {
         mGrid.DestroyAllWidgets();
+        m_IconList.Clear();
         PopulateGrid();
     }
 
@@ -175,6 +178,11 @@ internal class USMatchGameGridScript : UIScript
             {
                 mCurrentMiddleIcon.relativeRect = mOriginalMiddleIconRect;
             }
+            if (mCurrentMiddleItem != null)
+            {
+                mCurrentMiddleItem._gridItemSize -= new Vector2(10, 10);
+            }
+            mCurrentMiddleItem = gridItemMid;
             mCurrentMiddleIcon = newMiddleIcon;
             // Grows the new middle icon by 5 on every side, 10 in width and height.
             mCurrentMiddleIcon.relativeRect = new Rect(mCurrentMiddleIcon.relativeRect.xMin - 5, mCurrentMiddleIcon.relativeRect.yMin - 5, mCurrentMiddleIcon.relativeRect.width + 10, mCurrentMiddleIcon.relativeRect.height + 10);
