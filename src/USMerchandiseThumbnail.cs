@@ -199,6 +199,7 @@ public class USMerchandiseThumbnail : USShopUIScript
             else
             {
                 lockPic.texture = null;
+                lockPic.eventHandling = 0u;
                 if (level != null)
                 {
                     level.SetChars(string.Empty);
@@ -212,6 +213,11 @@ public class USMerchandiseThumbnail : USShopUIScript
             {
                 // Sub-picture locks choose a face by level, e.g. lockLevel 5 gives "Locks5".
                 lockPic.SetFace("Locks" + lockLevel, true);
+                lockPic.visible = true;
+            }
+            else
+            {
+                lockPic.visible = false;
             }
         }
 
