@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class USMobquestTeleport : UIScript {
@@ -14,18 +15,18 @@ public class USMobquestTeleport : UIScript {
 		if (quest!=null && !USNpcTeleport.Active) {
             if (!string.IsNullOrEmpty(quest.template.spawnPoint))
             {
-                // Clicking stays off and the teleport flag stays set until the final timeline step
-                // restores them.
-                Mouse.Instance.clickingEnabled = false;
-                USNpcTeleport.Active = true;
-                // Expects "x,y,z|qx,qy,qz,qw"; float.Parse uses the current culture and throws on
+                // Expects "x,y,z|qx,qy,qz,qw"; float.Parse uses the invariant culture and throws on
                 // a malformed part.
                 string[] positionRotation = quest.template.spawnPoint.Split('|');
                 string[] vectors = positionRotation[0].Split(',');
                 string[] quaternion = positionRotation[1].Split(',');
-                mSpawnPosition = new Vector3(float.Parse(vectors[0]), float.Parse(vectors[1]), float.Parse(vectors[2]));
-                mSpawnRotation = new Quaternion(float.Parse(quaternion[0]), float.Parse(quaternion[1]), float.Parse(quaternion[2]), float.Parse(quaternion[3]));
+                mSpawnPosition = new Vector3(float.Parse(vectors[0], CultureInfo.InvariantCulture), float.Parse(vectors[1], CultureInfo.InvariantCulture), float.Parse(vectors[2], CultureInfo.InvariantCulture));
+                mSpawnRotation = new Quaternion(float.Parse(quaternion[0], CultureInfo.InvariantCulture), float.Parse(quaternion[1], CultureInfo.InvariantCulture), float.Parse(quaternion[2], CultureInfo.InvariantCulture), float.Parse(quaternion[3], CultureInfo.InvariantCulture));
 
+                // Clicking stays off and the teleport flag stays set until the final timeline step
+                // restores them.
+                Mouse.Instance.clickingEnabled = false;
+                USNpcTeleport.Active = true;
                 TeleportToPosition();
             }
             else
@@ -68,6 +69,11 @@ public class USMobquestTeleport : UIScript {
 		
 		timeLine.Add(2.0f, new TimeLineAction(delegate(TimeLineAction a) {
 			CameraController.Instance.GetComponent<Camera>().cullingMask |= 1 << RaycastLayer.Avatar;
+			
+			EntityName entityName = PlayerController.Instance.gameObject.GetComponent<EntityName>();
+			if (entityName != null) {
+				entityName.visible = true;
+			}
 			
 			PlayerController.ignoreInput = false;
 			
