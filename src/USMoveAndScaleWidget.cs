@@ -65,10 +65,12 @@ public class USMoveAndScaleWidget : UIScript
 			{
 				if(mCompletionCallback != null)
 				{
-					mCompletionCallback(mCallbackData);
+					CompletionCallback callback = mCompletionCallback;
+					mCompletionCallback = null;
+					callback(mCallbackData);
 				}
-				// DestroySelf triggers OnDestroy, which invokes the callback again, so callers can
-				// see it twice.
+				// DestroySelf triggers OnDestroy, which only invokes a callback that has not
+				// already run.
 				DestroySelf();
 			}
 		}
