@@ -107,12 +107,12 @@ public class USMultiplayerRewardRoot : UIScript {
 						for (int i=0; (i < assets.Count) && !foundImage; i++) {
 
 							// Skips inventory and wheel icons. A match triggers a load of
-							// assets[0], not assets[i], and only one image is loaded per award.
+							// assets[i], and only one image is loaded per award.
 							if (assets[i].groupName != "Inventory Icon" && assets[i].groupName != "Wheel Icon") {
 
 								// The widget name is passed as the callback parameter so
 								// OnStatIconloaded knows which picture to fill.
-								DownloadManager.LoadAsset(assets[0], OnStatIconloaded, typeof(Texture2D), widgetName, false);
+								DownloadManager.LoadAsset(assets[i], OnStatIconloaded, typeof(Texture2D), widgetName, false);
 								foundImage = true;
 							}
 						}
