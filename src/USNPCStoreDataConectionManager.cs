@@ -580,13 +580,11 @@ public class USNPCStoreDataConectionManager {
 
             SetScrollerIcons();
 
-            // Runs over every product, not just nine. Cards past nine reuse the last card's
-            // widgets and get a new product assigned, but do not get a new GameObject.
-            for (int s = 0; s < pShopProducts.Count; s++) {
+            // Runs over the filled cells of the current page only, each getting its own card.
+            for (int s = 0; s < mItemDisplayCount; s++) {
 
-			// Uses the page-local index s; after paging, SetItemTextAndTexture reads the page
-			// items, but SetProductItemInfo below still gets pShopProducts[s] from the start of
-			// the list.
+			// Uses the page-local index s; SetItemTextAndTexture and SetProductItemInfo below
+			// both read the items of the current page.
 			if (s < 9) {
 				mItemCard.picture = USNPCStoreManager.Instance.NPCStoreWidget.FindWidget("Items").FindWidget("Item " + (s + 1) + " Goes Here") as UISubPicture;
 				mItemCard.cardInfo = new GameObject("cardInfo");
@@ -615,7 +613,7 @@ public class USNPCStoreDataConectionManager {
 			}
 
 			USNPCStoreManager.Instance.itemGameObjects.Add(mItemCard);
-                mItemCard.cardInfo.GetComponent<ItemDataInfo>().SetProductItemInfo(pShopProducts[s], s);
+                mItemCard.cardInfo.GetComponent<ItemDataInfo>().SetProductItemInfo(mDisplayItemProducts[s / 3][s % 3], s);
 		}
 
 		// Hides the slots, buttons and locks for empty cells after the last filled one, e.g. 4
@@ -626,14 +624,16 @@ public class USNPCStoreDataConectionManager {
 			mItemCard.picture.visible = false;
 
 			mItemCardBtns.Add(USNPCStoreManager.Instance.NPCStoreWidget.FindWidget("Slot " + (m + 1)));
-			// The lists keep growing between calls, so m - mItemDisplayCount refers to entries
-			// added in earlier calls, not the ones just added.
-			mItemCardBtns[m - mItemDisplayCount].enabled = false;
-			mItemCardBtns[m - mItemDisplayCount].visible = false;
+			// The lists keep growing between calls, so the entry just added is the last one.
+			mItemCardBtns[mItemCardBtns.Count - 1].enabled = false;
+			mItemCardBtns[mItemCardBtns.Count - 1].visible = false;
+
+			(USNPCStoreManager.Instance.NPCStoreWidget.FindWidget("G Slot " + (m + 1)) as UIButton).visible = false;
+			(USNPCStoreManager.Instance.NPCStoreWidget.FindWidget("AW Slot " + (m + 1)) as UIButton).visible = false;
 
 			mLocksBtns.Add(USNPCStoreManager.Instance.NPCStoreWidget.FindWidget("Locks").FindWidget("Lock " + (m + 1)) as UISubPicture);
-			mLocksBtns[m - mItemDisplayCount].enabled = false;
-			mLocksBtns[m - mItemDisplayCount].visible = false;
+			mLocksBtns[mLocksBtns.Count - 1].enabled = false;
+			mLocksBtns[mLocksBtns.Count - 1].visible = false;
 		}
 	}
 
