@@ -49,7 +49,7 @@ public class USNpcTeleport : USTeleport
             
             // After 1 second the base teleport runs; the mouse is re-enabled here only for
             // same-zone moves, otherwise DoneTeleporting does it.
-            if (elapsedTime > 1f)
+            if (elapsedTime > 1f && !mUnhide)
             {
                 mStartTime = 0;
                 
@@ -86,6 +86,12 @@ public class USNpcTeleport : USTeleport
         if (mStartTime > 0f && mUnhide)
         {
             CameraController.Instance.GetComponent<Camera>().cullingMask |= 1 << (RaycastLayer.Avatar & 31);
+        }
+        else if (mHidden && !mUnhide)
+        {
+            CameraController.Instance.GetComponent<Camera>().cullingMask |= 1 << (RaycastLayer.Avatar & 31);
+            Active = false;
+            Mouse.Instance.clickingEnabled = true;
         }
     }
 
