@@ -76,11 +76,19 @@ public abstract class USPopulateGrid : UIScript
 		if (mSlider.isVertical)
 		{
 			int num = mGrid.expectedRows - mGrid.rows;
-			// The inverse of SliderValueChanged: index 0 gives 1. If expected equals shown, this
-			// divides by zero.
+			// The inverse of SliderValueChanged: index 0 gives 1. If expected equals shown, the
+			// grid cannot scroll and the value stays at 1.
+			if (num == 0)
+			{
+				return 1f;
+			}
 			return (float)((float)num - mGrid.displayIndex.y) / (float)num;
 		}
 		int num2 = mGrid.expectedColumns - mGrid.columns;
+		if (num2 == 0)
+		{
+			return 1f;
+		}
 		return (float)((float)num2 - mGrid.displayIndex.x) / (float)num2;
 	}
 
