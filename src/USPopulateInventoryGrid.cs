@@ -90,6 +90,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 		}
 		base.OnDestroy();
 		NotificationService<object>.RemoveListener("SmokeAnimationFinished", new CallbackDelegate<object>(this.PopulateGridItems));
+		NotificationService<int>.RemoveListener("MazeItemCountEvent", new CallbackDelegate<int>(this.GetMazeItemsHandler));
 		if (this.mCurrentlyDisplayed != null)
 		{
 			this.mCurrentlyDisplayed.Clear();
