@@ -39,7 +39,7 @@ public class USPopulateMerchandiseGrid : USPopulateGrid
             if (!mIsNPCStore)
             {
                 // hack to destroy the empty texture
-                if (i < 0 || i >= USMerchandiseThumbnail.numXpLockTextures)
+                if (requiredLevel < 0 || requiredLevel >= USMerchandiseThumbnail.numXpLockTextures)
                     requiredLevel = 0;
             
                 int playerLevel = PlayerStatsUpdater.Instance.GetPlayerStatValue(GSFPlayerStatsType.GSFValue.LEVEL);
