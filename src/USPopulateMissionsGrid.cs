@@ -89,9 +89,9 @@ public class USPopulateMissionsGrid : USPopulateGrid
                 script.missionOID = pair.Key;
             }
         }
-        // The page count uses every mission, including invalid ones; with 6 missions and a 2x2
+        // The page count uses only the valid missions that got an item; with 6 of them and a 2x2
         // grid it is (6-1)/4+1 = 2.
-        int numPages = (MissionController.Instance.missions.Count - 1) / (mGrid.rows * mGrid.columns) + 1;
+        int numPages = (index - 1) / (mGrid.rows * mGrid.columns) + 1;
         
         EventReceiver.TriggerEvent(numPages > 1 ? "EnablePaging" : "DisablePaging", true);
     }
