@@ -159,6 +159,12 @@ public class USPopulateNPCGrid : USPopulateDynamicGrid
 			}
 		}
 		mProcessedNPCCount = 0;
+		if (mNpcRatingsToProcess.Count == 0)
+		{
+			// No details loads will call back, so merge and show the locked list now.
+			mProcessedNPCCount = -1;
+			CheckForCompletion();
+		}
 		int index = 0;
 		foreach(var ratingToProcess in mNpcRatingsToProcess)
 		{
@@ -256,7 +262,7 @@ public class USPopulateNPCGrid : USPopulateDynamicGrid
 			USPopulateNPCGrid.NpcRating rating = this.mNpcRatings [mRatingIndex - 1];
 
 			// If the NPC has left playerNpcMap, the index still advances but no row is made;
-			// uiUpdateComplete stays false.
+			// uiUpdateComplete is set back to true so later rows continue.
 			if(NPCManager.Instance.playerNpcMap.TryGetValue (rating.npcOid, out npc))
 			{
 				UIGridItem gridItem = mGrid.AttachGridItem<UIGridItem> ("Grid Item " + mRatingIndex);
@@ -265,6 +271,10 @@ public class USPopulateNPCGrid : USPopulateDynamicGrid
 
 				GetNpcData (rating.npcOid, npc, gridItem);
 				GetNpcNameAndIcon (rating.npcOid, npc, gridItem);
+			}
+			else
+			{
+				uiUpdateComplete = true;
 			}
 
 			mStartTime = Time.time;
