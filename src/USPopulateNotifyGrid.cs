@@ -123,6 +123,7 @@ public class USPopulateNotifyGrid : USPopulateDynamicGrid
     public void ClearGrid()
     {
         mGrid.DestroyAllWidgets();
+        popupItemIndex = 0;
     }
 
     public void PopulateNotifyGrid()
@@ -195,7 +196,7 @@ public class USPopulateNotifyGrid : USPopulateDynamicGrid
 
     /// <summary>
     /// Shows the next item in oldest-first order and skips disabled items by recursing.
-    /// popupItemIndex never goes back, so each item pops up at most once.
+    /// popupItemIndex goes back only when the grid is cleared, so each item pops up at most once.
     /// </summary>
     private void OnPopUpNotification()
     {
