@@ -67,7 +67,7 @@ public class USPopulateSlots : GameEvents
 
             // The undress request and the local naked dress happen only when something is worn.
             // Outfit clearing below always runs.
-            if (assets.currentlyWorn.GetClothes().Count > 0)
+            if (assets.currentlyWorn != null && assets.currentlyWorn.GetClothes().Count > 0)
             {
                 List<GSFOID> itemIds = new List<GSFOID>();
                 foreach (GSFPlayerItem item in assets.currentlyWorn.GetClothes())
