@@ -529,7 +529,6 @@ internal class USPopulateTweenGrid:USPopulateDynamicGrid
 				// this is to make sure the scroll  pace matches with gameObject position
 													SingleScrollPace=(int)gameObject.transform.position.y;
 
-				if(cb!=null)cb();
 			});
 			if(cb!=null)
 				mItween.mCompleteCallback=cb;
@@ -544,7 +543,6 @@ internal class USPopulateTweenGrid:USPopulateDynamicGrid
 				// this is to make sure the scroll  pace matches with gameObject position
 													SingleScrollPace=(int)gameObject.transform.position.y;
 				
-				if(cb!=null)cb();
 			});
 
 			if(cb!=null)
