@@ -249,10 +249,12 @@ public class USRectangleTween : UIScript
     {
         Trajectory t = trajectory[0];
         Rect fromRect = GetRect(t.fromWidget);
-        owner.region.SetTop(0,fromRect.yMin);
-        owner.region.SetLeft(0,fromRect.xMin);
-        owner.region.SetBottom(0,fromRect.yMax);
-        owner.region.SetRight(0,fromRect.xMax);
+        float parentTop = owner.parent == null ? 0f : owner.parent.region.calculatedTop;
+        float parentLeft = owner.parent == null ? 0f : owner.parent.region.calculatedLeft;
+        owner.region.SetTop(0,fromRect.yMin-parentTop);
+        owner.region.SetLeft(0,fromRect.xMin-parentLeft);
+        owner.region.SetBottom(0,fromRect.yMax-parentTop);
+        owner.region.SetRight(0,fromRect.xMax-parentLeft);
     }
 
     /// <summary>
