@@ -242,7 +242,7 @@ public class USSelectCollectionsCategory : UIScript
 
   private void OnRedeemGift(object param)
   {
-    if (param is string)
+    if (mSelectedButton != null && mSelectedButton.visible && param is string)
     {
       string panelNumber = (string)param;
       int panelIndex = 0;
