@@ -648,10 +648,9 @@ public class USShopRoot : USMenuScreen
         }
         
         bool avatarAttached = false;
-        // Because && binds tighter than ||, this branch can also be entered when the category is
-        // "Clothes" but the item's category list is missing. The loop below assumes that list is
-        // present.
-        if(mainCategory != null && mainCategory.Name == "Clothes" ||
+        // This branch is entered for the "Clothes" category or any item with a category list,
+        // but only when that list is present, since the loop below walks it.
+        if((mainCategory != null && mainCategory.Name == "Clothes" || merchandise.GsfStoreItem != null) &&
            (merchandise.GsfStoreItem != null && merchandise.GsfStoreItem.item != null
             && merchandise.GsfStoreItem.item.itemCategories != null))
         {
@@ -748,9 +747,9 @@ public class USShopRoot : USMenuScreen
                     foreach(Renderer r in mAvatar.GetComponentsInChildren<Renderer>(true)) //the true includes inactive renderers
                     {
                         // Once framing is done, the character's renderers are moved to the
-                        // OffScreen layer. This comes after every attachment step so the newly
+                        // Hidden layer. This comes after every attachment step so the newly
                         // attached parts are covered too.
-                        r.gameObject.layer = RaycastLayer.OffScreen;
+                        r.gameObject.layer = RaycastLayer.Hidden;
                     }
                     
                     avatarAttached = true;
@@ -759,7 +758,7 @@ public class USShopRoot : USMenuScreen
             }
         }
         // for rotating decorated stuff
-        if(mainCategory != null && mainCategory.Name == "Decor" ||
+        if((mainCategory != null && mainCategory.Name == "Decor" || merchandise.GsfStoreItem != null) &&
            (merchandise.GsfStoreItem != null && merchandise.GsfStoreItem.item != null
             && merchandise.GsfStoreItem.item.itemCategories != null))
         {
