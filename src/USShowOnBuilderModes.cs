@@ -49,7 +49,7 @@ public class USShowOnBuilderModes : UIScript
 		}
 		
 		// Set the visibility of this UI element
-		bool show = owner.visible;
+		bool show = true;
 		
 		if (editModes.Count > 0)
 		{
@@ -68,7 +68,7 @@ public class USShowOnBuilderModes : UIScript
 		
 		if (fishingModes.Count > 0)
 		{
-			show = fishingModes.Contains(BuilderOptions.Instance.aquariumMode);
+			show = show && fishingModes.Contains(BuilderOptions.Instance.aquariumMode);
 		}
 		
 		owner.visible = show;
