@@ -51,8 +51,8 @@ public class USSimonWidget : UIScript
         {
             if (mHighlight == null)
             {
-                // Looked up lazily on first use; until then mHighlight stays null and
-                // ScaleSubpicture leaves it unscaled.
+                // Looked up lazily on first use; ScaleSubpicture goes through this property, so the
+                // highlight is found before its first scaling step.
                 mHighlight = owner.parent.FindWidget("High Light") as UISubPicture;
             }
 
@@ -113,7 +113,7 @@ public class USSimonWidget : UIScript
         owner.region.bottom.mAbsolute += difference;
         owner.region.SetDirty();
 
-        if (mHighlight != null)
+        if (highlight != null)
         {
             mHighlight.region.left.mAbsolute -= difference;
             mHighlight.region.right.mAbsolute += difference;
