@@ -420,7 +420,7 @@ public class USTeamPlayRoot : UIScript
 
 		// The list holds four slots. Participants past the fourth are not shown, and players who
 		// have left are skipped without using up a slot.
-		QuestParticipant[] participantList = new QuestParticipant[4];
+		QuestParticipant[] participantList = new QuestParticipant[quest.participants.Count];
 
 		quest.participants.Values.CopyTo(participantList, 0);
 
@@ -462,7 +462,7 @@ public class USTeamPlayRoot : UIScript
 	{
 		// The frame is inserted at the front only when it is not already first, so calling this
 		// every frame does not stack duplicates.
-		if (UIManager.Instance.frontFrames == null || (UIManager.Instance.frontFrames.Count > 0 && UIManager.Instance.frontFrames[0] != owner as UIFrame))
+		if (UIManager.Instance.frontFrames == null || UIManager.Instance.frontFrames.Count == 0 || UIManager.Instance.frontFrames[0] != owner as UIFrame)
 		{
 			UIManager.Instance.InsertFrontFrameAt(owner as UIFrame, 0);
 		}
