@@ -3,6 +3,8 @@ using UnityEngine;
 
 public class USTeleportToNpc : UIScript
 {
+	private Task teleportTask;
+
 	public USTeleportToNpc() { }
 
 	public override void OnMouseClick(KeyCode key, Vector2 pos)
@@ -103,6 +105,7 @@ public class USTeleportToNpc : UIScript
 			TaskGUI.Instance.HideUI();
 			// The listener is added before the request so the loaded event cannot be missed.
 			// OnNPCsLoaded removes it again.
+			teleportTask = TaskController.Instance.viewingTask;
 			NotificationService<List<GSFNPC>>.AddListener("PlayerNPCsEvent", OnNPCsLoaded);
 			NPCManager.Instance.GetPlayerNPCs(ZoneManager.Instance.CurrentID, null);
 		}
@@ -137,6 +140,7 @@ public class USTeleportToNpc : UIScript
 		if (task.TeleportBackForReward)
 		{
 			TaskGUI.Instance.HideUI();
+			teleportTask = task;
 			NotificationService<List<GSFNPC>>.AddListener("PlayerNPCsEvent", OnNPCsLoaded);
 			NPCManager.Instance.GetPlayerNPCs(ZoneManager.Instance.CurrentID, null);
 		}
@@ -151,10 +155,10 @@ public class USTeleportToNpc : UIScript
 		// The listener is removed first so that a later load does not trigger another teleport.
 		NotificationService<List<GSFNPC>>.RemoveListener("PlayerNPCsEvent", OnNPCsLoaded);
 		GSFNPC targetNPC = null;
-		if (NPCManager.Instance.playerNpcMap.TryGetValue(TaskController.Instance.viewingTask.NPCId, out targetNPC))
+		if (NPCManager.Instance.playerNpcMap.TryGetValue(teleportTask.NPCId, out targetNPC))
 		{
 			USTeleport.npc = targetNPC;
-			USTeleport script = owner.AddScript<USTeleport>();
+			USTeleport script = new USTeleport();
 			script.OnMouseClick(0, Vector2.zero);
 		}
 		else
