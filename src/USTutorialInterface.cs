@@ -55,10 +55,10 @@ public class USRotateSubPicture : UIScript
         if (mTweening)
         {
             mOwner.rotation += mRotationInterval;
-            // Exact float equality, so the direction only reverses when the steps land exactly on
-            // mEnd.
-            if (mOwner.rotation == mEnd)
+            // The direction reverses once the steps reach or pass mEnd.
+            if (mRotationInterval > 0 ? mOwner.rotation >= mEnd : mOwner.rotation <= mEnd)
             {
+                mOwner.rotation = mEnd;
                 float temp = mStart;
                 mStart = mEnd;
                 mEnd = temp;
