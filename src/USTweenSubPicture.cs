@@ -62,7 +62,7 @@ class USTweenSubPicture : UIScript {
 		UIScaleTo(new Vector3(0.84f,0.84f,0.84f));
 		// Shrinks the base length to match the 0.84 start scale. OnTweenComplete later multiplies
 		// it by 1.3, so 100 wide becomes 84 and then about 109.
-		OriginalLength = new Vector2(owner.relativeRect.width *0.84f,owner.relativeRect.height*0.84f);
+		OriginalLength = new Vector2(owner.relativeRect.width,owner.relativeRect.height);
 		OnHover(true);
 		//ignore events while popping up
 		owner.eventHandling = 0;
@@ -114,6 +114,9 @@ class USTweenSubPicture : UIScript {
 		base.OnHover(isOverWidget);	
 		if(isOverWidget){
 			if(mItween == null){
+				if(mButton == null){
+					return;
+				}
 				GameObject go = mButton.gameObject;
 				if(go == null){
 					return;
