@@ -37,9 +37,9 @@ public class USValidateCurrency : UIScript
 	}
 
 	/// <summary>
-	/// mAmount ends up as one of these: the valid amount, its negated value when out of range (e.g.
-	/// 500 with balance 300 gives -500), MinValue when the text is not a number, or 0 when the text
-	/// is empty.
+	/// mAmount ends up as one of these: the valid amount, its negated value when above the balance
+	/// (e.g. 500 with balance 300 gives -500), MinValue when the text is not a number or is
+	/// negative, or 0 when the text is empty.
 	/// </summary>
 	public override void OnUpdate(bool dimensionsChanged)
 	{
@@ -57,7 +57,7 @@ public class USValidateCurrency : UIScript
 				else
 				{
 					mOwner.textColor = Color.red;
-					mAmount = -mAmount;
+					mAmount = mAmount > 0 ? -mAmount : Int32.MinValue;
 				}
 			}
 			else if (!string.IsNullOrEmpty(mText))
