@@ -64,7 +64,7 @@ class USVolumeControl : UIScript
                     mMaxVolume = 44;
                     mSoundClipName = SFXPreview;
                     mVolumeSource = SoundManager.VolumeSource.Sounds;
-                    mParentScrollBar.value = SoundManager.Instance.soundVolume;
+                    mParentScrollBar.value = SoundManager.Instance.soundVolume * 100f / mMaxVolume;
                 }
                 break;
             case DialogScrollbarName:
