@@ -155,10 +155,13 @@ public class USWorldEventRoot : UIScript
 
     private void OnTimerOFF()
     {
-        // Relies on OnWorldEventONControlLoaded having already found these widgets.
-        mTimeWidget.visible = false;
-        mWorldEventFrame.visible = false;
-        mWorldEventIcon.visible = false;
+        // These widgets stay null until OnWorldEventONControlLoaded has found them.
+        if(mTimeWidget != null)
+            mTimeWidget.visible = false;
+        if(mWorldEventFrame != null)
+            mWorldEventFrame.visible = false;
+        if(mWorldEventIcon != null)
+            mWorldEventIcon.visible = false;
 
         // Destroy the current World Event.
         controller.ClearActiveQuest();
