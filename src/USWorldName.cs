@@ -28,6 +28,7 @@ public class USWorldName : UIScript
 	private List<string> mRightNames;
 
 	private List<EventDelegate> mEventDelegates = new List<EventDelegate>();
+	private string mPendingWorldName;
 
 	public override void OnPostInit(UIWidget widget)
 	{
@@ -367,16 +368,16 @@ public class USWorldName : UIScript
 	private void OnNextButtonPressed(object param)
 	{
 		// Nothing is stored yet; the name is saved locally only after the server confirms it.
-		IntroServiceCallManager.Instance.SelectedName(GetWorldName(), SelectedNameHandler, null);
+		mPendingWorldName = GetWorldName();
+		IntroServiceCallManager.Instance.SelectedName(mPendingWorldName, SelectedNameHandler, null);
 	}
 	
 	private void SelectedNameHandler(bool success, object param)
 	{
 		if (success)
 		{
-			// Reads the name again on success. If a wheel moved while the request was pending,
-			// this name can differ from the one sent.
-			SelectionsManager.Instance.worldName = GetWorldName();
+			// Stores the name that was sent, even if a wheel moved while the request was pending.
+			SelectionsManager.Instance.worldName = mPendingWorldName;
 			
 			EventReceiver.TriggerEvent("SetPlayerName", SelectionsManager.Instance.avatarName + " " + SelectionsManager.Instance.worldName);
 			if (IntroObjectController.Instance != null)
