@@ -160,6 +160,9 @@ public class USWorldShopDataConectionManager
 			}
 			else
 			{
+				lCategoryInfo.gameObject.GetComponent<Renderer>().enabled = true;
+				lCategoryInfo.gameObject.SetActiveRecursively(true);
+				
 				lCategoryInfo.SetCategoryInfo(pCategories[mCurrentCategoryId], mCurrentCategoryId);
 				lCategoryInfo.gameObject.GetComponent<Renderer>().material.SetTexture("_MainTex", pCategories[mCurrentCategoryId].Image);
 				mCurrentCategoryId++;
