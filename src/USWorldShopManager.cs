@@ -584,6 +584,7 @@ public class USWorldShopManager : UIScript
             {
                 root.Close();
             }
+            ToggleControllers(true);
             mWorldShopWidget.DestroySelf();
         }
 
