@@ -381,6 +381,13 @@ public class USWorldShopVisual : MonoBehaviour
             CurrencySVCS.Instance.GetPlayerMoney(OnGetMoney);
             currentState = LoadingState.ExecuteInput;
         }
+        else
+        {
+            USWorldShopManager.Instance.sellCardObject.SetActiveRecursively(false);
+            MessageDialogManager.Instance.ClearQueue();
+            MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.TimedWarning, "Sell status", response.errorDescription + " Please try again later.");
+            currentState = LoadingState.ExecuteInput;
+        }
     }
 
     public void RefreshCarouselById(GameObject itemGO)
@@ -400,8 +407,8 @@ public class USWorldShopVisual : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves every card along the spline to follow a drag of DragDiff pixels, with the sign flipped
-    /// so a rightward drag shows earlier cards. Offset in items = -DragDiff * 0.65 * (spline length
+    /// Moves every card along the spline to follow a drag of DragDiff pixels, so a rightward drag
+    /// shows earlier cards. Offset in items = DragDiff * 0.65 * (spline length
     /// / 12 - 12) / 1000. Example: spline length 240 gives a factor of 8, so a 100 px drag moves
     /// 100 * 0.65 * 8 / 1000 = 0.52 items.
     /// </summary>
@@ -413,8 +420,6 @@ public class USWorldShopVisual : MonoBehaviour
         }
 
         List<GameObject> ItemObjects = USWorldShopManager.Instance.itemGameObjects;
-
-        DragDiff *= -1;
         // minPos is where card 0 would land. Above zero the drag has run past the first card, so
         // the cards are pinned with card 0 at the centre (Position = i) and nothing else is
         // computed.
