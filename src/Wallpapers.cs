@@ -47,7 +47,7 @@ public class Wallpapers : ItemBehaviour
                     {
                         UnityEngine.Collider[] closeObjects = UnityEngine.Physics.OverlapSphere( placeableObject.transform.position, 0.5f );
                         bool p2 = false;
-                        if(new List<UnityEngine.Collider>(closeObjects).Contains(p.gameObject.GetComponent<UnityEngine.Collider>()))
+                        if(p != null && new List<UnityEngine.Collider>(closeObjects).Contains(p.gameObject.GetComponent<UnityEngine.Collider>()))
                             p2 = true;
                         if ( p != null && p2 )
                         {
