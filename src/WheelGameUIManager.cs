@@ -557,11 +557,13 @@ public class WheelGameUIManager
 			else
 			{
 				Debugger.LogWarning("Text for prize not found");
+				EventReceiver.TriggerEvent("ShowPrizeWindow", true);
 			}
 		}
 		else
 		{
 			Debugger.LogWarning("Assets for prize not found");
+			EventReceiver.TriggerEvent("ShowPrizeWindow", true);
 		}
 	}
 
