@@ -18,6 +18,7 @@ public class ZoneMap
     private bool            mPlayerPaused;
     private ZoneMapCam      mZoneMapCam;
     private bool            mClickDisabled;
+    private bool            mLayoutLoading;
 
     private List<UIWidget> mVisibleWidgets = new List<UIWidget>();
 
@@ -81,8 +82,9 @@ public class ZoneMap
             	USRelationshipPanel.Instance.TogglePanelVisible();
             }
         }
-        else if (UIManager.Instance.root.FindWidget("root uiwidget ZoneMap_Layout") == null)
+        else if (!mLayoutLoading && UIManager.Instance.root.FindWidget("root uiwidget ZoneMap_Layout") == null)
         {
+            mLayoutLoading = true;
             DownloadManager.LoadAsset("UI/Layouts/ZoneMap_Layout.txt", OnLayoutLoaded, typeof(TreeNode));
 		}
     }
@@ -91,14 +93,16 @@ public class ZoneMap
     {
         // One-shot listener: removed on first notification.
         NotificationService<bool>.RemoveListener("RPTweenDone", StartZoneMap);
-        if (UIManager.Instance.root.FindWidget("root uiwidget ZoneMap_Layout") == null)
+        if (!mLayoutLoading && UIManager.Instance.root.FindWidget("root uiwidget ZoneMap_Layout") == null)
         {
+            mLayoutLoading = true;
             DownloadManager.LoadAsset("UI/Layouts/ZoneMap_Layout.txt", OnLayoutLoaded, typeof(TreeNode));
         }
     }
 
     private void OnLayoutLoaded(string path, object treenode, object param)
     {
+        mLayoutLoading = false;
         UIManager.Instance.SerializeFrom(treenode as TreeNode);
 
         UIWidget zoneMap = UIManager.Instance.root.FindWidget("root uiwidget ZoneMap_Layout");
