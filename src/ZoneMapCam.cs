@@ -32,7 +32,7 @@ public class ZoneMapCam : MonoBehaviour {
 	public float			initialZoomPercentage = 0.5f;		// initial location of camera
 	public int				mapZoomAmount = 15;					// how much zoom in one step
 	
-	private float			mZoomCurrentTime = Time.time;		// how fast the map zoom in/out
+	private float			mZoomCurrentTime = 0f;		// how fast the map zoom in/out
 	public float			mapZoomDelay = 0.03f;
 	private Vector3			mLeftTopSceenTo3D;
 	
