@@ -148,8 +148,8 @@ class ZoneMapDestinationMarker : ZoneMapObjectMarker
 			float newPosX = newPosition.x + mMappingPlane.transform.localScale.x * 50f;
             float newPosZ = (newPosition.z + mMappingPlane.transform.localScale.z * 50f - mMappingPlane.transform.localPosition.z);
 						
-			float MappingX = newPosX / (mMappingPlane.transform.localScale.y * 100f) * mAccessibleAreaTexture.height; //scale plane on 100
-			float MappingY = newPosZ / (mMappingPlane.transform.localScale.x * 100f) * mAccessibleAreaTexture.width;
+			float MappingX = newPosX / (mMappingPlane.transform.localScale.x * 100f) * mAccessibleAreaTexture.height; //scale plane on 100
+			float MappingY = newPosZ / (mMappingPlane.transform.localScale.z * 100f) * mAccessibleAreaTexture.width;
 			
 			// This mirrors the row, x + (h - x)*2 = 2h - x. For example, with h = 512 and x = 100
 			// the result is 924.
