@@ -43,9 +43,12 @@ public class BlockJump : MonoBehaviour
 		}
 		else
 		{
-			// Exit restores even when no block happened, writing back whatever was saved last,
-			// which starts as zero.
-			PlayerController.Instance.jumpForceConstant = this.mSavedJumpConstant;
+			// Exit restores only when a block happened, so the value written back is the one
+			// saved by that block.
+			if (this.mBlocked)
+			{
+				PlayerController.Instance.jumpForceConstant = this.mSavedJumpConstant;
+			}
 			this.mBlocked = false;
 		}
 	}
