@@ -15,9 +15,10 @@ public class CursedZing : MonoBehaviour
 		if (PlayerController.Instance == null)
 		{
 			Debugger.LogWarning("Player Controller was null!");
-			// Destroy only takes effect at the end of the frame, so the lines below still run with
-			// no player.
+			// Destroy only takes effect at the end of the frame, so return at once to keep the lines
+			// below from running with no player.
 			Destroy(this);
+			return;
 		}
 
 		PlayerController.IsUIPaused = true;
@@ -60,9 +61,9 @@ public class CursedZing : MonoBehaviour
 	{
 		if (PlayerController.Instance != null)
 		{
-			// Each walk turns the player to a random rotation and forces forward movement, so the
+			// Each walk turns the player to a random heading and forces forward movement, so the
 			// player wanders until the next interval.
-			PlayerController.Instance.transform.rotation = UnityEngine.Random.rotation;
+			PlayerController.Instance.transform.rotation = Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f);
 			PlayerController.Instance.cursedForwardMovement = true;
 			this.mWalkTimer = new Timer((int)(this.walkInterval * 1000));
 		}
