@@ -23,10 +23,9 @@ public class SpaceRace : MonoBehaviour, IMultiplayerGameLogic
 	private const float mEndFlagInterval = 1.0f;
 
 	/// <summary>
-	/// Starts true; after each spawn it is set by whether the next spawn time is already in the
-	/// past, and it is shared by all sequences.
+	/// Per sequence: whether its next spawn time was already in the past when it was taken.
 	/// </summary>
-	private bool simulateSpawnOnly = true;
+	private Dictionary<GSFOID, bool> simulateSpawnOnly = new Dictionary<GSFOID, bool>();
 	private GameObject mFreezPlayerEffectsGO;
 
 	private UIWidget mRedTimer;
@@ -84,6 +83,8 @@ public class SpaceRace : MonoBehaviour, IMultiplayerGameLogic
 		// reading.
 		mGameTimer = new Timer(quest.gameTimeSyncValueInMs, quest.gameLengthInMs, quest.gameSyncReadingTime);
 		mGameTimer.Arm(); 
+		foreach (var kvp in mSequencedSpawnData)
+			simulateSpawnOnly[kvp.Key] = kvp.Value.nextSpawnTime <= mGameTimer.Time;
 		mGameState = MultiplayerGameState.Started;
 
 		// spin up our player game objects and store a reference to them in the quest configuration
@@ -380,7 +381,7 @@ public class SpaceRace : MonoBehaviour, IMultiplayerGameLogic
 				{
 					if (kvp.Value.nextSpawnTime != 0.0f)
 					{
-						mQuest.spawnPoints[kvp.Key].SpawnNext(quest, simulateSpawnOnly);
+						mQuest.spawnPoints[kvp.Key].SpawnNext(quest, simulateSpawnOnly[kvp.Key]);
 					}
 
 					mSequencedSpawnData[kvp.Key].currentIndex++;
@@ -393,11 +394,11 @@ public class SpaceRace : MonoBehaviour, IMultiplayerGameLogic
 						// so a client that joins late catches up without full spawns.
 						if (mSequencedSpawnData[kvp.Key].nextSpawnTime <= mGameTimer.Time)
 						{
-							simulateSpawnOnly = true;
+							simulateSpawnOnly[kvp.Key] = true;
 						}
 						else
 						{
-							simulateSpawnOnly = false;
+							simulateSpawnOnly[kvp.Key] = false;
 						}
 					}
 					else
