@@ -171,6 +171,27 @@ public class MobQuestRulesTests : IDisposable
 		Assert.Equal(new object[] { null, null }, joined[1]);
 	}
 
+	// Group quests: a player who left the quest and joins it again is in it again.
+	[Fact]
+	public void APlayerWhoLeftTheQuestAndJoinsAgainIsInItAgain()
+	{
+		GSFPlayer before = ClientManager.Instance.player;
+		ClientManager.Instance.player = new GSFPlayer();
+		ClientManager.Instance.player.oid = new GSFOID(4, 1, 1, 1);
+		MultiplayerQuest quest = new MultiplayerQuest();
+		try
+		{
+			quest.AddParticipant(ClientManager.Instance.player.oid);
+			quest.RemoveParticipant(ClientManager.Instance.player.oid);
+			quest.AddParticipant(ClientManager.Instance.player.oid);
+			Assert.False(quest.participants[ClientManager.Instance.player.oid].playerLeft);
+		}
+		finally
+		{
+			ClientManager.Instance.player = before;
+		}
+	}
+
 	// The space race unshields new items until it is aborted.
 	[Fact]
 	public void SpaceRaceUnshieldsNewItemsUntilAborted()
