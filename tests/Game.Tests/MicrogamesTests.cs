@@ -167,6 +167,32 @@ public class MicrogamesTests : IDisposable
 		Assert.Empty(thrown);
 	}
 
+	// The swap game's cursor icon shows under a hovered swap button; the mouse moved down onto it
+	// leaves the game's update running (its name ends in a letter, SequenceSwapGame.cs:48-56).
+	[Fact]
+	public void TheSwappingGamesCursorIconUnderTheMouseLeavesItsUpdateRunning()
+	{
+		TakeMosTask();
+		List<string> thrown = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) thrown.Add(text + stack); });
+		WorldBoot.Type("click-object FruitBowl");
+		Assert.True(WorldBoot.RunUntil(() => Screen().Contains("[Microgame Wrapper/Static Icon 5 Icon "), 100));
+		Rect button = UIManager.Instance.root.FindWidget("Swap 1").region.rect;
+		MoveMouseTo(button.center);
+		UIWidget icon = UIManager.Instance.root.FindWidget("Swap Icon");
+		MoveMouseTo(new Vector2(button.center.x, button.yMax + 4f));
+		Assert.Same(icon, UIManager.Instance.mouseHoverWidget);
+		Application.RegisterLogCallback(null);
+		Assert.Empty(thrown);
+	}
+
+	private static void MoveMouseTo(Vector2 point)
+	{
+		point *= UIManager.Instance.resolutionScale;
+		Input.SetMousePosition(new Vector3(point.x, UnityEngine.Screen.height - point.y, 0f));
+		WorldBoot.RunUntil(() => false, 3);
+	}
+
 	// The sequence matcher, on Mo's flowerpot: two cards clicked swap places; the row matching the
 	// icons above it is the hit that wins.
 	[Fact]
