@@ -18,8 +18,8 @@ public class USSetDressAvatarMode : USFrameAwareScript {
 		{
 			EventReceiver.TriggerEvent("DressAvatarModeEvent: Click");
 
-			// Assumes the pet has an Animation in its children; a missing one throws here.
-			if (anim.gameObject.GetComponent<MannequinAnimations>() == null)
+			// A pet without an Animation in its children gets no mannequin animations.
+			if (anim != null && anim.gameObject.GetComponent<MannequinAnimations>() == null)
 			{
 				anim.gameObject.AddComponent<MannequinAnimations>();
 			}	
