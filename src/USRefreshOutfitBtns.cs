@@ -154,9 +154,10 @@ public class USRefreshOutfitBtns : GameEvents
 
         // start the default idle animation for the avatar
         GameObject avatarGameObj = assets.avatarGameObj;
-        // Assumes the avatar has both an Animation child and CharacterAnimations. Either one
-        // missing throws here.
+        // Assumes the avatar has CharacterAnimations, a missing one throws here. An avatar without
+        // an Animation child starts no idle.
         Animation avatarAnimation = avatarGameObj.GetComponentInChildren<Animation>();
+        if (avatarAnimation == null) return;
         CharacterAnimations characterAnims = avatarGameObj.GetComponent<CharacterAnimations>();
         if (characterAnims.idles.Length > 0)
             avatarAnimation.Play(characterAnims.idles[0].name, UnityEngine.PlayMode.StopAll);
