@@ -266,6 +266,24 @@ public class ZonesPeopleTests : IDisposable
 		GameHost.Click("GreenDoneBTN");
 		Assert.True(WorldBoot.RunUntil(() => !ZoneMap.Instance.enabled, 300));
 	}
+
+	// A player whose NPCs are all still locked sees them listed, locked (USPopulateNPCGrid.cs:161).
+	[Fact]
+	public void RelationshipsButtonListsTheNpcsWhenAllAreLocked()
+	{
+		CallbackDelegate<List<GSFNPC>> allLocked = npcs => { foreach (GSFNPC npc in npcs) npc.locked = true; };
+		NotificationService<List<GSFNPC>>.AddListener("PlayerNPCsEvent", allLocked);
+		try
+		{
+			GameHost.Click("RelationshipBtn");
+			Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Skye"), 300));
+			Assert.Contains("Sandy", GameHost.ScreenText());
+		}
+		finally
+		{
+			NotificationService<List<GSFNPC>>.RemoveListener("PlayerNPCsEvent", allLocked);
+		}
+	}
 }
 
 /// <summary>
