@@ -195,6 +195,10 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
 
     private List<ShopProductItem> GetProductList(GSFOID filterSubCategory)
     {
+        if (filterSubCategory == null)
+        {
+            return this.mLstProducts;
+        }
         if (mProductsBySubCategory.ContainsKey(filterSubCategory))
         {
             return mProductsBySubCategory[filterSubCategory];
@@ -296,7 +300,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
 
         // A null currency filter returns the cached list itself rather than a copy.
         if( null != pCurrencyFilter)
-            return mLstProducts.FindAll(delegate(ShopProductItem p) { return (p.FkCurrency.CurrencyId == pCurrencyFilter.CurrencyId); });
+            return mLstProducts.FindAll(delegate(ShopProductItem p) { return (p.FkCurrency != null && p.FkCurrency.CurrencyId == pCurrencyFilter.CurrencyId); });
         else
             return mLstProducts;
     }
@@ -611,12 +615,14 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         if (pResource == null || !(pResource is Texture2D))
         {
             Debug.LogError("Category downloaded image is NULL");
-            // A failed category image returns without marking the asset downloaded. The "all
-            // categories downloaded" response is then not sent for this batch.
-            return;
+            // A failed category image is still marked downloaded, so the "all categories
+            // downloaded" response can be sent for this batch.
         }
-        ShopCategory category = (ShopCategory)asset.attachedObject;
-        category.Image = pResource as Texture2D;
+        else
+        {
+            ShopCategory category = (ShopCategory)asset.attachedObject;
+            category.Image = pResource as Texture2D;
+        }
         asset.downloaded = true;
 
         // if the list of downloaded categories is complete, return
@@ -663,12 +669,14 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         if (pResource == null || !(pResource is Texture2D))
         {
             Debug.LogError("SubCategory downloaded image is NULL");
-            // As with categories, a failed image leaves the asset pending, so the subcategory
-            // response is held back.
-            return;
+            // As with categories, a failed image is still marked downloaded, so the subcategory
+            // response can be sent.
         }
-        ShopSubCategory subCategory = (ShopSubCategory)asset.attachedObject;
-        subCategory.Image = pResource as Texture2D;
+        else
+        {
+            ShopSubCategory subCategory = (ShopSubCategory)asset.attachedObject;
+            subCategory.Image = pResource as Texture2D;
+        }
         asset.downloaded = true;
 
         // if the list of downloaded categories is complete, return
@@ -763,13 +771,14 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         mLstAssetsToDownload = new List<AssetToRetrieve>();
         this.mLstProducts = new List<ShopProductItem>();
         // removes the old list and a new on list will be created
-        if (mProductsBySubCategory.ContainsKey(reqMsg.categoryID))
+        if (reqMsg.categoryID != null && mProductsBySubCategory.ContainsKey(reqMsg.categoryID))
         {
             mProductsBySubCategory.Remove(reqMsg.categoryID);
         }
-        // Products are cached under the request's category id, which is what GetProductList and
-        // the completion callbacks look up.
-        mProductsBySubCategory.Add(reqMsg.categoryID, this.mLstProducts);
+        // Products are cached under the request's category id when one is given, which is what
+        // GetProductList and the completion callbacks look up.
+        if (reqMsg.categoryID != null)
+            mProductsBySubCategory.Add(reqMsg.categoryID, this.mLstProducts);
 
         foreach ( GSFStoreItem item in resMsg.storeItems)
         {
@@ -884,7 +893,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
             }
 			NotificationService<ShopProductItem>.Notify("ProductImageLoaded", item);
         }
-        // Unlike the category handlers, a failed product image is still marked downloaded. The
+        // As in the category handlers, a failed product image is still marked downloaded. The
         // batch can therefore finish and send the null completion signal.
         asset.downloaded = true;
 
@@ -975,13 +984,12 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         object pParam)
     {
         AssetToRetrieve asset = (AssetToRetrieve)pParam;
+        ProductItemInfoResponse response = (ProductItemInfoResponse)asset.attachedObject;
         if (pResource == null || !(pResource is Texture2D))
         {
             Debug.LogError("Sell Product downloaded image is NULL");
-            return;
         }
-        ProductItemInfoResponse response = (ProductItemInfoResponse)asset.attachedObject;
-        if (asset.asset.groupName == "Interior Icon")
+        else if (asset.asset.groupName == "Interior Icon")
         {
             response.productItemInfo.Image2DInterior = pResource as Texture2D;
         }
