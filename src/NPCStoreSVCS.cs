@@ -208,7 +208,7 @@ public class NPCStoreSVCS : BaseCommunicationManager, INPCStoreServices {
         }
 
         if (pCurrencyFilter != null) {
-            return list.FindAll(p => p.FkCurrency.CurrencyId == pCurrencyFilter.CurrencyId);
+            return list.FindAll(p => p.FkCurrency != null && p.FkCurrency.CurrencyId == pCurrencyFilter.CurrencyId);
         } else {
             return list;
         }
