@@ -413,9 +413,10 @@ public class RewardSequenceManager
 	{
 		// Reuses a package already in the scene, whether named as is or as a clone, instead of
 		// creating a duplicate.
-		if(GameObject.Find((go as GameObject).name) != null || GameObject.Find((go as GameObject).name + "(Clone)") != null)
+		GameObject existing = GameObject.Find((go as GameObject).name) ?? GameObject.Find((go as GameObject).name + "(Clone)");
+		if(existing != null)
 		{
-			package = GameObject.Find((go as GameObject).name) ?? GameObject.Find((go as GameObject).name + "(Clone)");
+			package = existing;
 		}
 		else
 		{

@@ -52,20 +52,17 @@ internal class UIBoundaryCheckHelpSubPicture : UISubPicture
             // The corner vertices are captured again on every fill that draws this face, so they
             // follow moves, resizes and scrolls.
             mapCoord.Clear();
-            if (mapCoord.Count <= 0)
+            UIQueue.Vertex tempV4 = new UIQueue.Vertex();
+            if (verts.Count >= 4)
             {
-                UIQueue.Vertex tempV4 = new UIQueue.Vertex();
-                if (verts.Count >= 4)
+                // Copies the last four vertices just appended by the base fill, oldest first;
+                // these are this picture's quad.
+                for (int i = 4; i >= 1; --i)
                 {
-                    // Copies the last four vertices just appended by the base fill, oldest first;
-                    // these are this picture's quad.
-                    for (int i = 4; i >= 1; --i)
-                    {
-                        UIQueue.Vertex v = verts[verts.Count - i];
-                        tempV4.tc = new Vector2(v.tc.x, v.tc.y);
-                        tempV4.pos = new Vector3(v.pos.x, v.pos.y, v.pos.z);
-                        mapCoord.Add(tempV4);
-                    }
+                    UIQueue.Vertex v = verts[verts.Count - i];
+                    tempV4.tc = new Vector2(v.tc.x, v.tc.y);
+                    tempV4.pos = new Vector3(v.pos.x, v.pos.y, v.pos.z);
+                    mapCoord.Add(tempV4);
                 }
             }
         }

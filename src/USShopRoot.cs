@@ -588,7 +588,6 @@ public class USShopRoot : USMenuScreen
         }
         
         PreviewMerchDownloadParam previewParam =(PreviewMerchDownloadParam)param;
-        ShopCategory mainCategory = previewParam.mainCategory;
         ShopProductItem merchandise = previewParam.merchandise;
 
         if(mAvatar != null)
@@ -648,11 +647,10 @@ public class USShopRoot : USMenuScreen
         }
         
         bool avatarAttached = false;
-        // This branch is entered for the "Clothes" category or any item with a category list,
-        // but only when that list is present, since the loop below walks it.
-        if((mainCategory != null && mainCategory.Name == "Clothes" || merchandise.GsfStoreItem != null) &&
-           (merchandise.GsfStoreItem != null && merchandise.GsfStoreItem.item != null
-            && merchandise.GsfStoreItem.item.itemCategories != null))
+        // This branch is entered for any item with a category list, whatever its main category,
+        // since the loop below walks that list.
+        if(merchandise.GsfStoreItem != null && merchandise.GsfStoreItem.item != null
+            && merchandise.GsfStoreItem.item.itemCategories != null)
         {
             foreach(GSFItemCategory itemCategory in merchandise.GsfStoreItem.item.itemCategories)
             {
@@ -758,9 +756,8 @@ public class USShopRoot : USMenuScreen
             }
         }
         // for rotating decorated stuff
-        if((mainCategory != null && mainCategory.Name == "Decor" || merchandise.GsfStoreItem != null) &&
-           (merchandise.GsfStoreItem != null && merchandise.GsfStoreItem.item != null
-            && merchandise.GsfStoreItem.item.itemCategories != null))
+        if(merchandise.GsfStoreItem != null && merchandise.GsfStoreItem.item != null
+            && merchandise.GsfStoreItem.item.itemCategories != null)
         {
             foreach(GSFItemCategory itemCategory in merchandise.GsfStoreItem.item.itemCategories)
             {
