@@ -260,6 +260,8 @@ public class MobQuestRulesTests : IDisposable
 		MultiplayerQuest quest = new MultiplayerQuest();
 		quest.template = new GSFQuest();
 		quest.template.assetMap = new Dictionary<string, List<GSFAsset>>() { { "Treenode", new List<GSFAsset>() { new GSFAsset() { assetTypeName = "Treenode", cdnId = file, resName = file } } } };
+		// The Update below would also run the loads earlier tests queued, for screens they tore down.
+		GameTestSupport.DropQueuedLoads();
 		new LoadQuestDetails(quest).Begin();
 		// The file comes to the step from DownloadManager's next Update, which a booted game's frames run.
 		Assert.True(GameTestSupport.RunUntil(() => { DownloadManager.Instance.Update(); return quest.jsonData != null; }));
