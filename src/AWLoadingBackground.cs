@@ -14,7 +14,7 @@ public class AWLoadingBackground : MonoBehaviour {
         {
             // Random.Range with int arguments excludes the upper bound, so the index stays between
             // 0 and Count - 1.
-            gameObject.GetComponent<Renderer>().material.mainTexture = ( Texture2D )loadingTextures[ Random.Range( 0, loadingTextures.Count ) ];
+            gameObject.GetComponent<Renderer>().material.mainTexture = loadingTextures[ Random.Range( 0, loadingTextures.Count ) ];
         }
     }
 }

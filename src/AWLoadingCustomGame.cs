@@ -123,7 +123,7 @@ public class AWLoadingCustomGame : AWLoadingScreen
             {
                 // Asset downloads supply up to 40 points and the scene load up to 50, so this
                 // estimate peaks at 90; only the success notification brings the bar to 100.
-                int loadPercent = ( int )( ( (double)AssetDownloadManager.progress * 0.4 )+ ( (double)mLoadScript.progress  * 0.5 ) );
+                int loadPercent = ( int )( ( AssetDownloadManager.progress * 0.4 )+ ( mLoadScript.progress  * 0.5 ) );
                 // The bar only moves forward, so a lower estimate from either source never shrinks
                 // it.
                 if ( loadPercent > mPercentage )

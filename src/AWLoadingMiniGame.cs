@@ -91,7 +91,7 @@ public class AWLoadingMiniGame : AWLoadingScreen
             {
                 // Downloads count 78 points and the scene load 2, so the estimate tops out at 80;
                 // the rest comes only when the finished notification sets 100.
-                int loadPercent = ( int )( ( ( double )AssetDownloadManager.progress * 0.78 ) + ( ( double )mLoadScript.progress * 0.02 ) );
+                int loadPercent = ( int )( ( AssetDownloadManager.progress * 0.78 ) + ( mLoadScript.progress * 0.02 ) );
                 if ( loadPercent > mPercentage )
                 {
                     mPercentage = loadPercent;

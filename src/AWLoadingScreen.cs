@@ -76,7 +76,7 @@ public class AWLoadingScreen : MonoBehaviour
             // commandsToComplete, truncated to an int and capped at 100. A zero commandsToComplete
             // gives an infinite or NaN float before the cast.
             int percentage =
-                (int) (((float) AssetDownloadManager.progress / (float) this.mLoadScript.commandsToComplete) +
+                (int) ((AssetDownloadManager.progress / (float) this.mLoadScript.commandsToComplete) +
                        this.mLoadScript.progress);
             percentage = Math.Min(100, percentage);
             // The shown percentage only ever grows, so a dip in download progress never moves the
@@ -553,7 +553,7 @@ public class AWLoadingScreen : MonoBehaviour
         // height.
         float fontSize = font.size > 0 ? (float)font.size : UIManager.Instance.defaultFont.size;
 
-        int maxY = (int)(splits.Length);
+        int maxY = (splits.Length);
 
         UISkin skin = UIManager.Instance.defaultSkin;
         UIFace backgroundFace = (skin != null) ? skin.GetFace("Panel ToolTip", false) : null;

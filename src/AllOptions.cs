@@ -24,8 +24,8 @@ public class AllOptions : MelsaVoObject
         base.DeserializeMembers(protocol, input);
         // The read value is cast to int before becoming nullable, so after deserializing both
         // fields always hold a value.
-        this.audio_music = (int?)(int)input.ReadObject(typeof(int));
-        this.audio_sfx = (int?)(int)input.ReadObject(typeof(int));
+        this.audio_music = (int)input.ReadObject(typeof(int));
+        this.audio_sfx = (int)input.ReadObject(typeof(int));
     }
     #endregion
 

@@ -123,7 +123,7 @@ public class AngleViewCamera : CameraScript
         // instead of 240 to 250.
         if (mScript != null && mScript.screenOffset != 0 && !mScript.IsNPCStoreOpen())
         {
-            screenRightOffset = (int)((float)Screen.width * mScript.screenOffset) - 5; //If there is a value, set the right offset to screenOffset - 5
+            screenRightOffset = (int)(Screen.width * mScript.screenOffset) - 5; //If there is a value, set the right offset to screenOffset - 5
             screenLeftOffset = screenRightOffset + 10; //Leave 10 pixels of space
         }
 

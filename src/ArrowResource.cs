@@ -38,7 +38,7 @@ public class ArrowResource
     
     void OnLoadComplete(string path, object gameObj, object param)
     {
-        GameObject obj = GameObject.Instantiate(gameObj as GameObject) as GameObject;
+        GameObject obj = GameObject.Instantiate(gameObj as GameObject);
         
         // Any HintArrow baked into the prefab is removed so the manager can attach its own
         // component.
@@ -70,7 +70,7 @@ public class ArrowResource
         {
             if ((bool)pair.Value)
             {
-                GameObject go = pair.Value as GameObject;
+                GameObject go = pair.Value;
                 // Second argument true allows destroying assets as well as instances.
                 Component.DestroyImmediate(go, true);
                 go = null;

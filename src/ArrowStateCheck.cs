@@ -36,7 +36,7 @@ public class ArrowStateCheck : MonoBehaviour
                     return;
                 }
                     						
-                float temp_distance = (float)float.MaxValue;
+                float temp_distance = float.MaxValue;
                 Vector3? desireTarget = new Vector3(0,0,0);
                 // Distance stays float.MaxValue if no item is found, which falls into the last
                 // branch and shows the hint arrow.

@@ -201,10 +201,10 @@ public class AssetDownloadManager
                 // other entries.
                 if (num3 < 0L)
                 {
-                    num3 *= (long)-1;
+                    num3 *= -1;
                 }
-                num2 += (float)num3 * current.Value.progress;
-                num += (float)num3;
+                num2 += num3 * current.Value.progress;
+                num += num3;
             }
             if ((double)num < 0.001)
             {

@@ -81,7 +81,7 @@ public class AttachQuestProp : QueueableObject
 		}
 
         // Put the prop in the players hand
-        GameObject tempProp = GameObject.Instantiate(mQuest.questProp) as GameObject;
+        GameObject tempProp = GameObject.Instantiate(mQuest.questProp);
         AvatarSlot[] avatarSlots = tempProp.GetComponentsInChildren<AvatarSlot>(true);
         if (avatarSlots != null && avatarSlots.Length > 0)
         {
@@ -93,7 +93,7 @@ public class AttachQuestProp : QueueableObject
             {
                 // A copy of the current item is kept, named like the original, so it can be put
                 // back later.
-                mQuest.origDressItem = GameObject.Instantiate(curPP) as GameObject;
+                mQuest.origDressItem = GameObject.Instantiate(curPP);
                 mQuest.origDressItem.name = curPP.name;
             }
         }

@@ -58,7 +58,7 @@ public class AttachToPlayer : MonoBehaviour
         {
             int layer = RaycastLayer.Avatar;
             // Attaches a copy of this object, so the template itself stays unparented.
-            GameObject rootParticle = GameObject.Instantiate(this.gameObject) as GameObject;
+            GameObject rootParticle = GameObject.Instantiate(this.gameObject);
             rootParticle.name = cParticles;
             AttachToPlayer attaher = rootParticle.GetComponentInChildren<AttachToPlayer>();
             if (attaher != null)

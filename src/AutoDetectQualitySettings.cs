@@ -61,7 +61,7 @@ public class AutoDetectQualitySettings
         }
 
         // if ave fps fast we can increase rating...assumes no v-sync.
-        float ratio = ((float)Time.frameCount / Time.time);
+        float ratio = (Time.frameCount / Time.time);
         if (ratio >= 50.0f)
         {
             mFillRate = mFillRate * 2.0f;

@@ -106,7 +106,7 @@ public class AvatarAssembler
         {
             if (AvatarManager.Instance.activeAvatarObject == null)
             {
-                mBaseObject = Object.Instantiate(AvatarManager.Instance.baseAvatarObject, mAssemblingLocation, Quaternion.identity) as GameObject;
+                mBaseObject = Object.Instantiate(AvatarManager.Instance.baseAvatarObject, mAssemblingLocation, Quaternion.identity);
                 mAnimObject = mBaseObject.GetComponentInChildren<Animation>().gameObject;
                 LoadHead(param);
             }
@@ -136,7 +136,7 @@ public class AvatarAssembler
                 // On a cache hit the callback fires at once and no head or animation downloads
                 // start.
                 if(mGSFPlayerAvatar != null && mGSFPlayerAvatar.avatar != null && avatarCache.ContainsKey(mGSFPlayerAvatar.avatar.oid)) {
-                    mBaseObject = Object.Instantiate(avatarCache[mGSFPlayerAvatar.avatar.oid],currentTransform.position, currentTransform.rotation) as GameObject;
+                    mBaseObject = Object.Instantiate(avatarCache[mGSFPlayerAvatar.avatar.oid],currentTransform.position, currentTransform.rotation);
                     mBaseObject.SetActiveRecursively(true);
                     mAnimObject = mBaseObject.GetComponentInChildren<Animation>().gameObject;
 
@@ -145,7 +145,7 @@ public class AvatarAssembler
                     mCallback.Invoke(mBaseObject, mLoadAvatarCallbackParam);
                 }
                 else {
-                    mBaseObject = Object.Instantiate(AvatarManager.Instance.baseAvatarObject, currentTransform.position, currentTransform.rotation) as GameObject;
+                    mBaseObject = Object.Instantiate(AvatarManager.Instance.baseAvatarObject, currentTransform.position, currentTransform.rotation);
                     mBaseObject.SetActiveRecursively(true);
                     mAnimObject = mBaseObject.GetComponentInChildren<Animation>().gameObject;
                     LoadHead(param);
@@ -169,7 +169,7 @@ public class AvatarAssembler
             // Cache hit for a non-active avatar: it is instantiated at the assembling location,
             // its layer is set, and the callback fires before returning.
             if(mGSFPlayerAvatar != null && mGSFPlayerAvatar.avatar != null && avatarCache.ContainsKey(mGSFPlayerAvatar.avatar.oid)) {
-                mBaseObject = (GameObject)Object.Instantiate(avatarCache[mGSFPlayerAvatar.avatar.oid],mAssemblingLocation, Quaternion.identity);
+                mBaseObject = Object.Instantiate(avatarCache[mGSFPlayerAvatar.avatar.oid],mAssemblingLocation, Quaternion.identity);
                 mBaseObject.SetActiveRecursively(true);
                 mAnimObject = mBaseObject.GetComponentInChildren<Animation>().gameObject;
                 
@@ -186,7 +186,7 @@ public class AvatarAssembler
                 DownloadManager.LoadAsset("Player_Base.unity3d", new DownloadManager.LoadAssetCallback(HandleBaseLoaded), typeof(GameObject),  param, true);
             else // Base already acquired...
             {
-                mBaseObject = Object.Instantiate(AvatarManager.Instance.baseAvatarObject, mAssemblingLocation, Quaternion.identity) as GameObject;
+                mBaseObject = Object.Instantiate(AvatarManager.Instance.baseAvatarObject, mAssemblingLocation, Quaternion.identity);
                 mAnimObject = mBaseObject.GetComponentInChildren<Animation>().gameObject;
                 LoadHead(param);
             }
@@ -286,7 +286,7 @@ public class AvatarAssembler
         prop.RadialType = RadialMenuManager.RadialType.P2P;
         prop.gsfOid = info.oid;
 
-        EmoteController emoteController = (EmoteController)mBaseObject.AddComponent<EmoteController>();
+        EmoteController emoteController = mBaseObject.AddComponent<EmoteController>();
         if (emoteController == null)
             return;
 
@@ -336,7 +336,7 @@ public class AvatarAssembler
 
     private void HandleBaseLoaded(string path, object obj, object param)
     {
-        mBaseObject = Object.Instantiate(obj as GameObject, mAssemblingLocation, Quaternion.identity) as GameObject;
+        mBaseObject = Object.Instantiate(obj as GameObject, mAssemblingLocation, Quaternion.identity);
         mAnimObject = mBaseObject.GetComponentInChildren<Animation>().gameObject;
         AvatarManager.Instance.baseAvatarObject = obj as GameObject;
 
@@ -352,7 +352,7 @@ public class AvatarAssembler
     /// </summary>
     private void HandleHeadLoaded(string path, object headObject, object param)
     {
-        GameObject headGameObj = Object.Instantiate(headObject as GameObject, mAssemblingLocation, Quaternion.identity) as GameObject;
+        GameObject headGameObj = Object.Instantiate(headObject as GameObject, mAssemblingLocation, Quaternion.identity);
         Material[] activeMaterials = headGameObj.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterials;
         RemoveHead();
         AddNewHead(headGameObj);
@@ -372,7 +372,7 @@ public class AvatarAssembler
         
         // A fresh AvatarProperty is added each time, so group data from an earlier load does not
         // carry over.
-        avatarProperty = (AvatarProperty)mBaseObject.AddComponent<AvatarProperty>();
+        avatarProperty = mBaseObject.AddComponent<AvatarProperty>();
         
 
         // Without an avatar record there is no property file to read, so the animations load
@@ -424,10 +424,10 @@ public class AvatarAssembler
 
     private void AddMesh(SkinnedMeshRenderer source)
     {
-        GameObject newHead = Object.Instantiate(source.gameObject, mAssemblingLocation, Quaternion.identity) as GameObject;
+        GameObject newHead = Object.Instantiate(source.gameObject, mAssemblingLocation, Quaternion.identity);
         newHead.transform.parent = mAnimObject.transform;
 
-        SkinnedMeshRenderer headMeshRenderer = newHead.gameObject.GetComponentInChildren<SkinnedMeshRenderer>() as SkinnedMeshRenderer;
+        SkinnedMeshRenderer headMeshRenderer = newHead.gameObject.GetComponentInChildren<SkinnedMeshRenderer>();
 
         AddBoneWeights(source, headMeshRenderer, mAnimObject.transform);
 
@@ -658,7 +658,7 @@ public class AvatarAssembler
         // loads clone.
         if (mGSFPlayerAvatar != null && mGSFPlayerAvatar.avatar != null && !avatarCache.ContainsKey(mGSFPlayerAvatar.avatar.oid)) {
             // create copy for cache
-            GameObject copy = GameObject.Instantiate(mBaseObject) as GameObject;
+            GameObject copy = GameObject.Instantiate(mBaseObject);
             GameObject.DontDestroyOnLoad(copy);
             copy.SetActiveRecursively(false);
             avatarCache.Add(mGSFPlayerAvatar.avatar.oid, copy);

@@ -113,7 +113,7 @@ public class   AvatarAssets
         Vector3 position = avatarGameObj.transform.position;
         // The copy is placed 50 units above the avatar.
         position.y += 50;
-        dummy = UnityEngine.Object.Instantiate(avatarGameObj, position, avatarGameObj.transform.rotation) as GameObject;
+        dummy = UnityEngine.Object.Instantiate(avatarGameObj, position, avatarGameObj.transform.rotation);
         dummy.SetActiveRecursively(true);
 
         // Adjust Camera

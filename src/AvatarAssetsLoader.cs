@@ -95,7 +95,7 @@ public class AvatarAssetsLoader
 
 		// Make sure the avatar asset contain a reference to the assets
 		AvatarProperty prop = avatar.GetComponent<AvatarProperty>();
-		prop.assets = (AvatarAssets)avAssets;
+		prop.assets = avAssets;
 		avAssets.avatarGameObj = avatar;
 
                 // With avatarOnly set, items and outfits are skipped and waiting callers get a

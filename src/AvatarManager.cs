@@ -84,7 +84,7 @@ public class AvatarManager : BaseCommunicationManager
 		}
 
 		Vector3 position = (Vector3)param;
-		GameObject newAvatarObj = UnityEngine.Object.Instantiate(avatarsAssetList[0].avatarGameObj, position, avatarsAssetList[0].avatarGameObj.transform.rotation) as GameObject;
+		GameObject newAvatarObj = UnityEngine.Object.Instantiate(avatarsAssetList[0].avatarGameObj, position, avatarsAssetList[0].avatarGameObj.transform.rotation);
 		
 		if (mDuplicatedAvatarCallback != null)
 		{
@@ -119,7 +119,7 @@ public class AvatarManager : BaseCommunicationManager
             newPosition.z = position.z - (i * 2);
 
 
-            GameObject newAvatarObj = (GameObject)UnityEngine.Object.Instantiate(avatarsAssetList[0].avatarGameObj, newPosition, avatarsAssetList[0].avatarGameObj.transform.rotation);
+            GameObject newAvatarObj = UnityEngine.Object.Instantiate(avatarsAssetList[0].avatarGameObj, newPosition, avatarsAssetList[0].avatarGameObj.transform.rotation);
             // Each copy needs a CharacterAnimations component whose animation holds this clip.
             Animation animObject = newAvatarObj.GetComponent<CharacterAnimations>().animationObject;
             animObject.Play("danceSwim001");
@@ -479,7 +479,7 @@ public class AvatarManager : BaseCommunicationManager
                     avatarLoader.layer = mLayer;
                     // Each avatar is built at its own spot far above the scene, for example index
                     // 3 at (30, 1000, 0), so they do not overlap.
-                    avatarLoader.assembleLocation = new Vector3((float)(10 * avatarToLoad), 1000, 0);
+                    avatarLoader.assembleLocation = new Vector3((10 * avatarToLoad), 1000, 0);
                     avatarLoader.avatarAssets.index = avatarToLoad;
 
                     avatarLoader.LoadAvatar(avatar, SecondChanceCallback, param);
@@ -536,7 +536,7 @@ public class AvatarManager : BaseCommunicationManager
 							pageDetails.numExpected++;
 							AvatarAssetsLoader avatarLoader = new AvatarAssetsLoader();
 							avatarLoader.layer = mLayer;
-							avatarLoader.assembleLocation = new Vector3((float)(10 * i), 1000, 0);
+							avatarLoader.assembleLocation = new Vector3((10 * i), 1000, 0);
 
 							if (avatarLoader.avatarAssets == null) { break; }
 							avatarLoader.avatarAssets.index = i;

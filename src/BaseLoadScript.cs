@@ -37,7 +37,7 @@ public class BaseLoadScript
             {
                 return 0;
             }
-            int num2 = (int)(100f * (1f - (float)(this.mLoadQueue.activeCommands - this.uncountedCommands) / (float)num));
+            int num2 = (int)(100f * (1f - (this.mLoadQueue.activeCommands - this.uncountedCommands) / (float)num));
             if (num2 >= 90)
             {
                 num2 = 100;

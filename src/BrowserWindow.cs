@@ -71,7 +71,7 @@ public class BrowserWindow
                 // Searches from the end and compares by reference, so only the handle from
                 // AddOnFocus matches.
                 Entry e = this.mFocus[ --i ];
-                if( (object)e == callbackId )
+                if( e == callbackId )
                 {
                     this.mFocus.RemoveAt( i );
                     e.Clear();

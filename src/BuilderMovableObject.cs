@@ -512,7 +512,7 @@ public class BuilderMovableObject : MonoBehaviour
                         }
                         else
                         {
-                            BuilderUpgradeHouse upgradeHouse = gameObject.AddComponent<BuilderUpgradeHouse>() as BuilderUpgradeHouse;
+                            BuilderUpgradeHouse upgradeHouse = gameObject.AddComponent<BuilderUpgradeHouse>();
                             upgradeHouse.houseScript = house;
                         }
                     }

@@ -364,7 +364,7 @@ public class BuilderUpgradeHouse : MonoBehaviour
 			if (mainCamera != null)
 			{
 				GameObject cameraHolder = mainCamera.transform.parent.gameObject;
-				mUpgradeCamera = (GameObject)Instantiate(mUpgradeGO);
+				mUpgradeCamera = Instantiate(mUpgradeGO);
 				Camera upgradeCam = mUpgradeCamera.GetComponent<Camera>();
 				// The spawned camera skips the Hidden layer so hidden home objects stay invisible
 				// in the close-up.

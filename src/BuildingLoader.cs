@@ -46,7 +46,7 @@ public class BuildingLoader : MonoBehaviour
         }
         else
         {
-            obj = (GameObject)GameObject.Instantiate(mGo);
+            obj = GameObject.Instantiate(mGo);
         }
 
         // Set before the checks, so OnDestroy does not start the next load a second time, even

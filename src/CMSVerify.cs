@@ -117,7 +117,7 @@ public class CMSVerify : MonoBehaviour
             string uuid = string.Empty;
             // The login response starts the asset map load, which later starts the site frame
             // task.
-            UserServiceCall((int)UserMessageType.GSF_LOGIN, new GSFLoginSvc.GSFRequest(username, password, sitePin, mLanguageID, token, environmentData, uuid, 0, GameSettings.cnl), new GSFSession.CallResponseHandler(this.LoginResponseHandler), new GSFSession.CallErrorHandler(this.ErrorHandler));
+            UserServiceCall(UserMessageType.GSF_LOGIN, new GSFLoginSvc.GSFRequest(username, password, sitePin, mLanguageID, token, environmentData, uuid, 0, GameSettings.cnl), new GSFSession.CallResponseHandler(this.LoginResponseHandler), new GSFSession.CallErrorHandler(this.ErrorHandler));
         }
     }
 
@@ -551,7 +551,7 @@ public class CMSVerify : MonoBehaviour
             if (GUI.Button(new Rect(10, 100, 150, 20), "Connect"))
             {
                 string uuid = string.Empty;
-                UserServiceCall((int)UserMessageType.GSF_LOGIN, new GSFLoginSvc.GSFRequest(username, password, sitePin, mLanguageID, token, environmentData, uuid, 0, GameSettings.cnl + GameSettings.clickid), new GSFSession.CallResponseHandler(this.LoginResponseHandler), new GSFSession.CallErrorHandler(this.ErrorHandler));
+                UserServiceCall(UserMessageType.GSF_LOGIN, new GSFLoginSvc.GSFRequest(username, password, sitePin, mLanguageID, token, environmentData, uuid, 0, GameSettings.cnl + GameSettings.clickid), new GSFSession.CallResponseHandler(this.LoginResponseHandler), new GSFSession.CallErrorHandler(this.ErrorHandler));
             }
             return;
         }

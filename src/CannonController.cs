@@ -156,7 +156,7 @@ public class CannonController : MonoBehaviour
 		{
 			// Without a prefab, an existing scene object named "Bullet" is reused and hidden on
 			// hit instead of destroyed.
-			GameObject projectileObject = (prefabProjectile != null) ? (UnityEngine.Object.Instantiate(prefabProjectile) as GameObject) : GameObject.Find("Bullet");
+			GameObject projectileObject = (prefabProjectile != null) ? (UnityEngine.Object.Instantiate(prefabProjectile)) : GameObject.Find("Bullet");
 
 			if (projectileObject != null && projectileObject.GetComponent<Rigidbody>() != null)
 			{

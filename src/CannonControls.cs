@@ -240,7 +240,7 @@ public class CannonControls : MonoBehaviour
         if (bulletToLoad != null)
         {
             // Spawned 5 units ahead of the barrel along the line of fire.
-            mCannonBall = Instantiate(bulletToLoad, barrel.position + fireDirection() * 5, barrel.rotation) as GameObject;
+            mCannonBall = Instantiate(bulletToLoad, barrel.position + fireDirection() * 5, barrel.rotation);
             if (mCannonBall != null)
             {
                 // Each component lies within ±randomPower/2; the same offset sets the spin at five

@@ -174,7 +174,7 @@ public class CarController : Controller
 				if (cameraToDeath != null)
 					cameraToDeath.enabled = false;
 
-				GameObject nCharac = (GameObject)Instantiate(playerCharac.gameObject, newPlayerAnimation.position, newPlayerAnimation.rotation);
+				GameObject nCharac = Instantiate(playerCharac.gameObject, newPlayerAnimation.position, newPlayerAnimation.rotation);
 				playerAnimationObject = nCharac.transform;
 
 				ChangeLayerInChildren(nCharac, nCharac.layer);

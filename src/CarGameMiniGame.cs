@@ -178,7 +178,7 @@ public class CarGameMiniGame : BaseMiniGame
 			visible					= (bool)args[1];		
 			// The medal count comes from EnterGame, not from args; args[2..4] are the three value
 			// texts.
-			int medalCount			= (int)mSummary_star_cnt;
+			int medalCount			= mSummary_star_cnt;
 			
 			//  Other Info
 			string summary_litText1 = (string)args[2];
@@ -208,7 +208,7 @@ public class CarGameMiniGame : BaseMiniGame
 		{
 			bool visible;
 			visible					= (bool)args[1];
-			int medalCount			= (int)mSummary_star_cnt;
+			int medalCount			= mSummary_star_cnt;
 			
 			//  Other Info
 			string summary_litText1 = (string)args[2];

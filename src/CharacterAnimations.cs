@@ -285,7 +285,7 @@ public class CharacterAnimations : MonoBehaviour {
 	public SyncMoveController SyncController {
 		get {
 			if (mSyncController == null) {
-				mSyncController = gameObject.GetComponent<SyncMoveController>() as SyncMoveController;
+				mSyncController = gameObject.GetComponent<SyncMoveController>();
 			}
 			return mSyncController;
 		}
@@ -294,7 +294,7 @@ public class CharacterAnimations : MonoBehaviour {
 	public PlayerMovement  PlayerMovementController {
 		get {
 			if (mPlayerMovement == null) {
-				mPlayerMovement = gameObject.GetComponent<PlayerMovement>() as PlayerMovement;
+				mPlayerMovement = gameObject.GetComponent<PlayerMovement>();
 			}
 			return mPlayerMovement;
 		}
@@ -320,7 +320,7 @@ public class CharacterAnimations : MonoBehaviour {
 		}
 		// Matching is done on the component's name, which is the GameObject's name. So several
 		// sets on one object all share the same name, and the first one found wins.
-		CharacterAnimationSet[] tAnimSets = gameObject.GetComponents<CharacterAnimationSet>() as CharacterAnimationSet[];
+		CharacterAnimationSet[] tAnimSets = gameObject.GetComponents<CharacterAnimationSet>();
 		CharacterAnimationSet tMatchedSet = null;
 		foreach ( CharacterAnimationSet tSet in tAnimSets )
 		{
@@ -747,7 +747,7 @@ public class CharacterAnimations : MonoBehaviour {
 		}
 		
 		// The radial menu position is refreshed even when no clip was found.
-		RadialMenuPosition tRadialPosition = gameObject.GetComponent<RadialMenuPosition>() as RadialMenuPosition;
+		RadialMenuPosition tRadialPosition = gameObject.GetComponent<RadialMenuPosition>();
 		if (tRadialPosition)
 		{
 			tRadialPosition.UpdateRadialMenuPosition();
@@ -770,7 +770,7 @@ public class CharacterAnimations : MonoBehaviour {
 
 			NotifyAnimationState(CurrentAnimationName, 1.0f);		
 		}		
-		RadialMenuPosition tRadialPosition = gameObject.GetComponent<RadialMenuPosition>() as RadialMenuPosition;
+		RadialMenuPosition tRadialPosition = gameObject.GetComponent<RadialMenuPosition>();
 		if (tRadialPosition)
 		{
 			tRadialPosition.UpdateRadialMenuPosition();
@@ -790,7 +790,7 @@ public class CharacterAnimations : MonoBehaviour {
 	void Start () 
 	{
 		if (animationObject == null) {
-			animationObject = gameObject.GetComponentInChildren<Animation>() as Animation;
+			animationObject = gameObject.GetComponentInChildren<Animation>();
 			if (animationObject == null) {
 				return;
 			}
@@ -881,9 +881,9 @@ public class CharacterAnimations : MonoBehaviour {
 
 		
 		if (animationObject == null) {
-			animationObject = gameObject.GetComponent<Animation>() as Animation;
+			animationObject = gameObject.GetComponent<Animation>();
 			if (animationObject == null) {
-				animationObject = gameObject.GetComponentInChildren<Animation>() as Animation;
+				animationObject = gameObject.GetComponentInChildren<Animation>();
 			}
 			if (animationObject == null) {
 				return;

@@ -101,7 +101,7 @@ public class CloneAvatarForMiniGame : MonoBehaviour
 		// the callback are left out.
 		if(null == mPlayerAniObj)
 		{
-			GameObject tNewObj = GameObject.Instantiate(tPlayerBase.gameObject) as GameObject;
+			GameObject tNewObj = GameObject.Instantiate(tPlayerBase.gameObject);
 			tNewObj.name = PLAYER_ANI_NAME;
 			tNewObj.transform.parent = this.transform;
 		}
@@ -109,7 +109,7 @@ public class CloneAvatarForMiniGame : MonoBehaviour
 		{
 			// The clone takes the placeholder's position, rotation, name and scale, and then
 			// replaces it.
-			GameObject tNewObj = GameObject.Instantiate(tPlayerBase.gameObject, mPlayerAniObj.transform.position, mPlayerAniObj.transform.rotation) as GameObject;
+			GameObject tNewObj = GameObject.Instantiate(tPlayerBase.gameObject, mPlayerAniObj.transform.position, mPlayerAniObj.transform.rotation);
 			tNewObj.name = mPlayerAniObj.name;
 			tNewObj.transform.localScale = mPlayerAniObj.transform.localScale;
 			GameObject.Destroy(mPlayerAniObj);

@@ -99,7 +99,7 @@ public class Clothing : ItemBehaviour
 				if(USSlotWindow.slotWindows.ContainsKey(itemKey))
 				{							
 					//indicator tells the user an item is attached
-					USSlotWindow slotWindow = (USSlotWindow.slotWindows[itemKey] as USSlotWindow);
+					USSlotWindow slotWindow = (USSlotWindow.slotWindows[itemKey]);
 					UIPicture indicator = slotWindow.owner.FindWidget("DressedClothingIcon") as UIPicture;
 					if(indicator != null)
 					{
@@ -174,7 +174,7 @@ public class Clothing : ItemBehaviour
 				if(USSlotWindow.slotWindows.ContainsKey(itemKey))
 				{							
 					//indicator tells the user an item is attached
-					USSlotWindow slotWindow = (USSlotWindow.slotWindows[itemKey] as USSlotWindow);
+					USSlotWindow slotWindow = (USSlotWindow.slotWindows[itemKey]);
 					UIPicture indicator = slotWindow.owner.FindWidget("DressedClothingIcon") as UIPicture;
 					if(indicator != null)
 					{
@@ -219,7 +219,7 @@ public class Clothing : ItemBehaviour
 				if(USSlotWindow.slotWindows.ContainsKey(itemKey))
 				{
 					//indicator tells the user an item is attached
-					USSlotWindow slotWindow = (USSlotWindow.slotWindows[itemKey] as USSlotWindow);
+					USSlotWindow slotWindow = (USSlotWindow.slotWindows[itemKey]);
 					UIPicture indicator = slotWindow.owner.FindWidget("DressedClothingIcon") as UIPicture;
 					// Windows with a worn indicator hide it and use the alternate highlight.
 					if(indicator != null)

@@ -22,7 +22,7 @@ public class ClothingTest : MonoBehaviour
 	/// </summary>
 	void Start ()
 	{
-		Renderer[] meshes = (Renderer[])gameObject.GetComponentsInChildren<Renderer>(true);
+		Renderer[] meshes = gameObject.GetComponentsInChildren<Renderer>(true);
 		foreach (Renderer mesh in meshes)
 		{
 			Limb limb = null;
@@ -97,8 +97,8 @@ public class ClothingTest : MonoBehaviour
 						if(mesh.name == "MESH TORSO Test" && mesh.enabled)
 						{
 							// Requires a child named "clothingTest"; without it this throws.
-							GameObject oldCharactor = ((Transform)this.gameObject.transform.FindChild("clothingTest")).gameObject;
-							GameObject newCharactor = ((Transform)mesh.transform.parent).gameObject;
+							GameObject oldCharactor = (this.gameObject.transform.FindChild("clothingTest")).gameObject;
+							GameObject newCharactor = mesh.transform.parent.gameObject;
 							
 							Transform[] oldTransforms = oldCharactor.GetComponentsInChildren<Transform>();
 							Transform[] newTransforms = newCharactor.GetComponentsInChildren<Transform>();

@@ -107,7 +107,7 @@ public class ClothingTest2 : MonoBehaviour
             {
                 if (TShirt == null)
                 {
-                    TShirt = Instantiate(TShirtPrefab) as GameObject;
+                    TShirt = Instantiate(TShirtPrefab);
 
                     // Throws if there is no child named "clothingTest".
                     GameObject model = gameObject.transform.FindChild("clothingTest").gameObject;

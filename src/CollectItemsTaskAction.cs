@@ -185,7 +185,7 @@ public class CollectItemsTaskAction : TaskAction
 			return false;
 		}
 		SpawnPoint point = free[Random.Range(0, free.Count)];
-		GameObject go = Object.Instantiate(taskObject.prefab, point.position, point.rotation) as GameObject;
+		GameObject go = Object.Instantiate(taskObject.prefab, point.position, point.rotation);
 		if (mRoot != null)
 		{
 			go.transform.parent = mRoot.transform;

@@ -175,7 +175,7 @@ public class ConsumableItemsUIManager
                     // The expiry is fixed the first time an item is seen, relative to this call.
                     // Later Update calls keep that first deadline unless RemoveItem clears it.
                     // unitsToExpire is cast to int seconds.
-                    DateTime time = now + new TimeSpan(0, 0, (int)pItem.unitsToExpire);
+                    DateTime time = now + new TimeSpan(0, 0, pItem.unitsToExpire);
                     mConsumableItemTimes.Add(pItem.oid, time);
                 }
 

@@ -23,13 +23,13 @@ public class DRADEVOFireworks : MonoBehaviour {
     {
         if (mRocket == null)
         {
-            mRocket = Instantiate(rocketPrefab, transform.position, Quaternion.identity) as GameObject;
+            mRocket = Instantiate(rocketPrefab, transform.position, Quaternion.identity);
             // Burst height is set once, from the first launch position.
             mMaxH = transform.position.y + height;
             mLights = new GameObject[60];
             for(int i = 0; i < 60; i++)
             {
-                mLights[i] = Instantiate(sparklePrefab) as GameObject;
+                mLights[i] = Instantiate(sparklePrefab);
             }
         }
         mRocket.transform.position = transform.position;

@@ -74,7 +74,7 @@ public class EggCollider : MonoBehaviour
 			return;
 		}
 		
-		GameObject tGo = GameObject.Instantiate(tEffect.gameObject, fallingObject.position, Quaternion.identity)as GameObject;
+		GameObject tGo = GameObject.Instantiate(tEffect.gameObject, fallingObject.position, Quaternion.identity);
 		
 		foreach(ParticleEmitter tEmitter in tGo.transform.GetComponentsInChildren<ParticleEmitter>())
 		{

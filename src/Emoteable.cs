@@ -29,7 +29,7 @@ public class Emoteable : ItemBehaviour
 		{
 			// Only the first text asset is read; base loading still runs whether or not this
 			// request is made.
-			DownloadManager.LoadAsset(list[0], EmoteLoaded, typeof(TreeNode), (object)parameters, true);
+			DownloadManager.LoadAsset(list[0], EmoteLoaded, typeof(TreeNode), parameters, true);
 		}
 
 

@@ -185,7 +185,7 @@ public class FishingGame : MonoBehaviour {
 		// from zero.
 		mLastLinePosition = config.fishProgress;
 
-		mFish = GameObject.Instantiate(config.fishAsset) as GameObject;
+		mFish = GameObject.Instantiate(config.fishAsset);
 		mFish.transform.parent = transform.parent;
 
 		Renderer childRenderer = mFish.GetComponentInChildren<Renderer>();

@@ -452,7 +452,7 @@ public class FishingGameState : ActionGameState  {
 				{
 					spawarded.SetChars((rel.points - mOrigSkillPoints).ToString());
 					
-					RewardSequenceAsyncManager.Instance.AwardRP = (int)(rel.points - mOrigSkillPoints);
+					RewardSequenceAsyncManager.Instance.AwardRP = (rel.points - mOrigSkillPoints);
 					RewardSequenceAsyncManager.Instance.AwardXP = 0;
 					RewardSequenceAsyncManager.Instance.AwardID = mActivePlayerQuestId;
 				}
@@ -461,7 +461,7 @@ public class FishingGameState : ActionGameState  {
 			{
 				// Start of a round: points are saved as the baseline, and only then is the mission
 				// created.
-				mOrigSkillPoints = (int)rel.points;
+				mOrigSkillPoints = rel.points;
 				StartPlayerMission();
 			}
 		}

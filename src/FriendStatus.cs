@@ -4,5 +4,5 @@
 /// </summary>
 public enum FriendStatus
 {
-	Online = (int)GSFOnlineStatus.GSFValue.ONLINE
+	Online = GSFOnlineStatus.GSFValue.ONLINE
 }

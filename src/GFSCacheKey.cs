@@ -122,6 +122,6 @@ public class GFSCacheKey : IComparable<GFSCacheKey>
 
 	// private Methods
 	private void UpdateExpiry() {
-		this.ExpiryTime = DateTime.Now + (TimeSpan)timeToLive;
+		this.ExpiryTime = DateTime.Now + timeToLive;
 	}
 }

@@ -49,7 +49,7 @@ public class GSFAvatar : GSFAssetContainer {
     /// </summary>
     public System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<GSFAsset>> AssetMap {
         get {
-            if ((object)assetMap != null && assetMap.Count > 0) {
+            if (assetMap != null && assetMap.Count > 0) {
                 AssetCache.Instance.Add(oid, assetMap);
                 return assetMap;
             }
@@ -62,7 +62,7 @@ public class GSFAvatar : GSFAssetContainer {
     /// </summary>
     private void SetModel() {
         System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<GSFAsset>> map = AssetMap;
-        if ((object)map != null) {
+        if (map != null) {
             System.Collections.Generic.List<GSFAsset> prefabs;
             if (map.TryGetValue("Prefab_Unity3D", out prefabs)) {
                 foreach (GSFAsset asset in prefabs) {

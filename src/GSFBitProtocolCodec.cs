@@ -76,7 +76,7 @@ public class GSFBitProtocolCodec : GSFCommsObject, GSFIProtocolCodec {
     public void WriteMessage(GSFMessage msg, BinaryWriter writer) {
         GSFIProtocolOutput output = this.CreateOutput();
         output.OutputWriter = writer;
-        output.Write((GSFIExternalizable)msg);
+        output.Write(msg);
         // must commit explicitly since this object is our output
         output.CommitToWriter();
     }
@@ -189,7 +189,7 @@ public class GSFBitProtocolCodec : GSFCommsObject, GSFIProtocolCodec {
         /// cannot cause an oversized allocation. A negative count gives 0.
         /// </summary>
         private int InitialCapacity(int count) {
-            return (int)Math.Max(0L, Math.Min((long)count, this.RemainingBits()));
+            return (int)Math.Max(0L, Math.Min(count, this.RemainingBits()));
         }
         public DateTime? ReadUtcDate() {
             DateTime? value = null;

@@ -109,19 +109,19 @@ public class GSFBitStream {
 
   /** 0～7ビット位置を残す上位ビット列を表す配列 */
   private static byte[] BML = {
-    0, (byte) 0x80, (byte) 0xc0, (byte) 0xe0, (byte) 0xf0,
-    (byte) 0xf8, (byte) 0xfc, (byte) 0xfe,
+    0, 0x80, 0xc0, 0xe0, 0xf0,
+    0xf8, 0xfc, 0xfe,
   };
 
   /** 0～7ビット位置を残す下位ビット列を表す配列 */
   private static byte[] BMR = {
-    (byte) 0xff, 0x7f, 0x3f, 0x1f, 0x0f,
+    0xff, 0x7f, 0x3f, 0x1f, 0x0f,
     0x07, 0x03, 0x01
   };
 
   /** ビットマスク列挙 */
   private static byte[] BM = {
-    (byte) 0x80, 0x40, 0x20, 0x10, 0x08, 0x04, 0x02, 0x01
+    0x80, 0x40, 0x20, 0x10, 0x08, 0x04, 0x02, 0x01
   };
 
 
@@ -1176,7 +1176,7 @@ public class GSFBitStream {
       try {
 	bs.Position = offset;
 	int i = -1;
-	byte b = (byte) 0x80;
+	byte b = 0x80;
 	// Counts the continuation bytes; i ends as the index of the last group.
 	for (; 0 != (b & 0x80); i++) {
 	  b = bs.GetByte();
@@ -1200,7 +1200,7 @@ public class GSFBitStream {
     protected override long Get(GSFBitStream bs, int w) {
       long val = 0L;
       int i = -1;
-      byte b = (byte) 0x80;
+      byte b = 0x80;
       for (; 0 != (b & 0x80); i++) {
 	val = (val << 7) | (127L & (b = bs.GetByte()));
       }

@@ -7,7 +7,7 @@ public class GSFBookmarkObjectType : GSFTransportObject {
     }
     public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
         base.SerializeMembers(protocol, output);
-        output.Write((object)v, typeof(GSFBookmarkObjectType.GSFValue));
+        output.Write(v, typeof(GSFBookmarkObjectType.GSFValue));
     }
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {
         base.DeserializeMembers(protocol, input);

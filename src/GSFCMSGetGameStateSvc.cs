@@ -14,7 +14,7 @@ public class GSFCMSGetGameStateSvc : GSFClientService {
         }
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
             base.SerializeMembers(protocol, output);
-            output.Write((System.Collections.ICollection)gameStateTypes);
+            output.Write(gameStateTypes);
         }
         /// <summary>
         /// The list is read element by element as GSFGameStateType objects.

@@ -9,7 +9,7 @@ public class GSFCannedMessage : GSFAssetContainer {
         base.SerializeMembers(protocol, output);
         // The cast picks the externalizable overload, so the whole category object is written
         // inline.
-        output.Write((GSFIExternalizable)cannedMessageCategory);
+        output.Write(cannedMessageCategory);
     }
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {
         base.DeserializeMembers(protocol, input);

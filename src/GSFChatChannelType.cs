@@ -7,7 +7,7 @@ public class GSFChatChannelType : MelsaVoObject {
     }
     public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
         base.SerializeMembers(protocol, output);
-        output.Write((object)v, typeof(GSFChatChannelType.GSFValue));
+        output.Write(v, typeof(GSFChatChannelType.GSFValue));
     }
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {
         base.DeserializeMembers(protocol, input);

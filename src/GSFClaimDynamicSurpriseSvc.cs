@@ -32,7 +32,7 @@ public class GSFClaimDynamicSurpriseSvc : GSFClientService {
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
             base.SerializeMembers(protocol, output);
             output.Write(playerDynamicSurpriseID);
-            output.Write((System.Collections.ICollection)awards);
+            output.Write(awards);
         }
         /// <summary>
         /// The awards are read as GSFAssetContainer elements in the order they were written.

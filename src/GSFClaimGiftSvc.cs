@@ -33,7 +33,7 @@ public class GSFClaimGiftSvc : GSFClientService {
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
             base.SerializeMembers(protocol, output);
             output.Write(playerGiftID);
-            output.Write((System.Collections.ICollection)awards);
+            output.Write(awards);
         }
         /// <summary>
         /// The awards come back as a list of GSFAssetContainer objects.

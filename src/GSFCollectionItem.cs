@@ -10,7 +10,7 @@ public class GSFCollectionItem : MelsaVoObject {
         base.SerializeMembers(protocol, output);
         output.Write(collectionId);
         // The cast selects the externalizable overload, so the item is written inline.
-        output.Write((GSFIExternalizable)item);
+        output.Write(item);
     }
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {
         base.DeserializeMembers(protocol, input);

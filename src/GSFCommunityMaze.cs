@@ -31,7 +31,7 @@ public class GSFCommunityMaze : MelsaVoObject {
         output.Write(inappropCount);
         output.Write(isApproved);
         output.Write(playerMazeId);
-        output.Write((System.Collections.ICollection)mazePieces);
+        output.Write(mazePieces);
     }
     /// <summary>
     /// The pieces are read as a GSFCommunityMazePiece list after all the scalar fields.

@@ -39,7 +39,7 @@ public class GSFCompletePlayerVotedSvc : GSFClientService {
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
             base.SerializeMembers(protocol, output);
             output.Write(votesReceived);
-            output.Write((System.Collections.ICollection)awardSet);
+            output.Write(awardSet);
         }
         /// <summary>
         /// The awards are read as GSFQuestAwardElement objects in the order they were written.

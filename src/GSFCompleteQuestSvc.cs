@@ -46,8 +46,8 @@ public class GSFCompleteQuestSvc : GSFClientService {
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
             base.SerializeMembers(protocol, output);
             output.Write(isCompleted);
-            output.Write((GSFIExternalizable)giftBox);
-            output.Write((System.Collections.ICollection)awardSet);
+            output.Write(giftBox);
+            output.Write(awardSet);
         }
         /// <summary>
         /// Reads in the order written: the flag, then the gift box object, then the award list.

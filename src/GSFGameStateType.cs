@@ -23,7 +23,7 @@ public class GSFGameStateType : MelsaVoObject
 		base.SerializeMembers(protocol, output);
 
 		// Boxed and written with the enum type given explicitly, because v is nullable.
-		output.Write((object) v, typeof(GSFValue));
+		output.Write(v, typeof(GSFValue));
 	}
 	// --------------------
 	public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

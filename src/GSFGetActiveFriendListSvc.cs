@@ -56,8 +56,8 @@ public class GSFGetActiveFriendListSvc : GSFClientService
             base.SerializeMembers(protocol, output);
             // The lists are cast to ICollection so the collection overload of Write is chosen
             // rather than another overload.
-            output.Write((ICollection)activeFriends);
-            output.Write((ICollection)onlineStatuses);
+            output.Write(activeFriends);
+            output.Write(onlineStatuses);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -44,7 +44,7 @@ public class GSFGetAdoptionObjectsByAvatarSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)avatarAdoptionItems);
+            output.Write(avatarAdoptionItems);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

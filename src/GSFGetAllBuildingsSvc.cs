@@ -42,7 +42,7 @@ public class GSFGetAllBuildingsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)buildings);
+            output.Write(buildings);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

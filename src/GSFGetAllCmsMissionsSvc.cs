@@ -41,7 +41,7 @@ public class GSFGetAllCmsMissionsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)missions);
+            output.Write(missions);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -26,7 +26,7 @@ public class GSFGetAllCraftableItemsSvc : GSFClientService
         {
             base.SerializeMembers(protocol, output);
             // Only field after the base fields; reading and writing must stay in step.
-            output.Write((ICollection)craftedItems);
+            output.Write(craftedItems);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

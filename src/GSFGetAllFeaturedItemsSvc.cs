@@ -41,7 +41,7 @@ public class GSFGetAllFeaturedItemsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)storeItems);
+            output.Write(storeItems);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

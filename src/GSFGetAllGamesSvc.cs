@@ -26,7 +26,7 @@ public class GSFGetAllGamesSvc : GSFClientService
         {
             base.SerializeMembers(protocol, output);
             // The games list is the one field after the base fields.
-            output.Write((ICollection)games);
+            output.Write(games);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

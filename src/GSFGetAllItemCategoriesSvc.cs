@@ -26,7 +26,7 @@ public class GSFGetAllItemCategoriesSvc : GSFClientService
         {
             base.SerializeMembers(protocol, output);
             // The categories list is the only field after the base fields.
-            output.Write((ICollection)itemCategories);
+            output.Write(itemCategories);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -26,7 +26,7 @@ public class GSFGetAllNpcsSvc : GSFClientService
             base.SerializeMembers(protocol, output);
             // The id list goes before the flag; DeserializeMembers reads them back in that same
             // order.
-            output.Write((ICollection)npcIDs);
+            output.Write(npcIDs);
             output.Write(filterByPlayer);
         }
 
@@ -49,7 +49,7 @@ public class GSFGetAllNpcsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)npcs);
+            output.Write(npcs);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

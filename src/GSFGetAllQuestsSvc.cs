@@ -41,7 +41,7 @@ public class GSFGetAllQuestsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)quests);
+            output.Write(quests);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

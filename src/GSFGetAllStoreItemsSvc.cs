@@ -60,7 +60,7 @@ public class GSFGetAllStoreItemsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)storeItems);
+            output.Write(storeItems);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

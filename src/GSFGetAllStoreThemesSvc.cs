@@ -45,7 +45,7 @@ public class GSFGetAllStoreThemesSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)storeThemes);
+            output.Write(storeThemes);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

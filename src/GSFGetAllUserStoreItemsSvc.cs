@@ -31,8 +31,8 @@ public class GSFGetAllUserStoreItemsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)categoryIDs);
-            output.Write((ICollection)themeIDs);
+            output.Write(categoryIDs);
+            output.Write(themeIDs);
             output.Write(page);
             output.Write(pageSize);
             output.Write(sortByPrice);
@@ -68,7 +68,7 @@ public class GSFGetAllUserStoreItemsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)userStoreItems);
+            output.Write(userStoreItems);
             output.Write(page);
             output.Write(pageCount);
             output.Write(totalCount);

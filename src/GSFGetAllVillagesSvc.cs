@@ -25,7 +25,7 @@ public class GSFGetAllVillagesSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)oids);
+            output.Write(oids);
             output.Write(page);
             output.Write(pageSize);
         }
@@ -57,7 +57,7 @@ public class GSFGetAllVillagesSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)villageList);
+            output.Write(villageList);
             output.Write(page);
             output.Write(pageCount);
             output.Write(totalCount);

@@ -26,7 +26,7 @@ public class GSFGetAllZonesSvc : GSFClientService
         {
             base.SerializeMembers(protocol, output);
             // The zones list is the only field after the base fields.
-            output.Write((ICollection)zones);
+            output.Write(zones);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -39,7 +39,7 @@ public class GSFGetAnnouncementSvc : GSFClientService
             base.SerializeMembers(protocol, output);
             // The cast to GSFIExternalizable selects the object overload of Write, so the
             // announcement is written as one object.
-            output.Write((GSFIExternalizable)announcement);
+            output.Write(announcement);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -41,7 +41,7 @@ public class GSFGetAnnouncementsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)announcements);
+            output.Write(announcements);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -19,7 +19,7 @@ public class GSFGetAssetsByOIDsSvc : GSFClientService
         {
             base.SerializeMembers(protocol, output);
             // The id list is the only field after the base fields.
-            output.Write((ICollection)oids);
+            output.Write(oids);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
@@ -41,7 +41,7 @@ public class GSFGetAssetsByOIDsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)assets);
+            output.Write(assets);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -19,7 +19,7 @@ public class GSFGetAvatarImagesSvc : GSFClientService
         {
             base.SerializeMembers(protocol, output);
             // The avatar id list is the only field after the base fields.
-            output.Write((ICollection)playerAvatarIDs);
+            output.Write(playerAvatarIDs);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
@@ -41,7 +41,7 @@ public class GSFGetAvatarImagesSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)playerAvatarImages);
+            output.Write(playerAvatarImages);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -46,7 +46,7 @@ public class GSFGetAvatarItemsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)avatarItems);
+            output.Write(avatarItems);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -28,7 +28,7 @@ public class GSFGetAvatarsSvc : GSFClientService
             base.SerializeMembers(protocol, output);
             output.Write(start);
             output.Write(max);
-            output.Write((ICollection)filterIDs);
+            output.Write(filterIDs);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
@@ -52,7 +52,7 @@ public class GSFGetAvatarsSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)avatars);
+            output.Write(avatars);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -47,7 +47,7 @@ public class GSFGetBlockedPlayersSvc : GSFClientService
         public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
         {
             base.SerializeMembers(protocol, output);
-            output.Write((ICollection)blockedPlayers);
+            output.Write(blockedPlayers);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -26,7 +26,7 @@ public class GSFGetBuildObjectsSvc : GSFClientService
         {
             base.SerializeMembers(protocol, output);
             // The build object list is the only field after the base fields.
-            output.Write((ICollection)playerBuildObjects);
+            output.Write(playerBuildObjects);
         }
 
         public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

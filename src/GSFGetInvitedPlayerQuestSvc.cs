@@ -59,11 +59,11 @@ public class GSFGetInvitedPlayerQuestSvc : GSFClientService
 						base.SerializeMembers (protocol, output);
 						// The cast to GSFIExternalizable selects that Write overload for the quest
 						// object.
-						output.Write ((GSFIExternalizable)playerQuest);
+						output.Write (playerQuest);
 						output.Write (isLocation);
 						// The ICollection cast selects the collection Write overload, matched by
 						// ReadObjectList on read.
-						output.Write ((ICollection)synchronizableObjects);
+						output.Write (synchronizableObjects);
 				}
 
 				public override void DeserializeMembers (ProtocolType protocol, GSFIProtocolInput input)

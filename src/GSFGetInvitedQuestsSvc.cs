@@ -31,7 +31,7 @@ public class GSFGetInvitedQuestsSvc : GSFClientService
 						base.SerializeMembers (protocol, output);
 						// The ICollection cast picks the collection overload, which
 						// ReadObjectList<GSFOID> reads back.
-						output.Write ((ICollection)playerQuestIDs);
+						output.Write (playerQuestIDs);
 				}
 
 				public override void DeserializeMembers (ProtocolType protocol, GSFIProtocolInput input)

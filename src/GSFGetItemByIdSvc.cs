@@ -45,7 +45,7 @@ public class GSFGetItemByIdSvc : GSFClientService
 						base.SerializeMembers (protocol, output);
 						// The cast to GSFIExternalizable chooses the object Write overload that
 						// ReadObject(typeof(GSFItem)) matches.
-						output.Write ((GSFIExternalizable)item);
+						output.Write (item);
 				}
 
 				public override void DeserializeMembers (ProtocolType protocol, GSFIProtocolInput input)

@@ -31,7 +31,7 @@ public class GSFGetItemCategoriesSvc : GSFClientService
 						base.SerializeMembers (protocol, output);
 						// The ICollection cast picks the collection overload, so
 						// ReadObjectList<GSFItemCategory> must read it.
-						output.Write ((ICollection)itemCategories);
+						output.Write (itemCategories);
 				}
 
 				public override void DeserializeMembers (ProtocolType protocol, GSFIProtocolInput input)

@@ -44,7 +44,7 @@ public class GSFGetItemCategoryByIdSvc : GSFClientService
 						base.SerializeMembers (protocol, output);
 						// The cast to GSFIExternalizable selects the object Write overload;
 						// reading uses ReadObject with GSFItemCategory.
-						output.Write ((GSFIExternalizable)itemCategory);
+						output.Write (itemCategory);
 				}
 
 				public override void DeserializeMembers (ProtocolType protocol, GSFIProtocolInput input)

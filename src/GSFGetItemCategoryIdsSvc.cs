@@ -31,7 +31,7 @@ public class GSFGetItemCategoryIdsSvc : GSFClientService
 						base.SerializeMembers (protocol, output);
 						// The ICollection cast picks the collection overload that
 						// ReadObjectList<GSFOID> reads back.
-						output.Write ((ICollection)itemCategoryIDs);
+						output.Write (itemCategoryIDs);
 				}
 
 				public override void DeserializeMembers (ProtocolType protocol, GSFIProtocolInput input)

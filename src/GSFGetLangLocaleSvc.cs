@@ -29,7 +29,7 @@ public class GSFGetLangLocaleSvc : GSFClientService
 						base.SerializeMembers (protocol, output);
 						// The ICollection cast selects the list overload; reading uses
 						// ReadObjectList<GSFLangLocalePair>.
-						output.Write ((ICollection)langLocales);
+						output.Write (langLocales);
 				}
 			
 				public override void DeserializeMembers (ProtocolType protocol, GSFIProtocolInput input)

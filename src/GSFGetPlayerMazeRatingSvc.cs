@@ -70,7 +70,7 @@
 			
 			// The cast to GSFIExternalizable selects the object overload of Write, so the rating
 			// is written through its own externalization.
-			output.Write( (GSFIExternalizable) rating );
+			output.Write( rating );
 			
 		
         }

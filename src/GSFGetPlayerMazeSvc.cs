@@ -61,7 +61,7 @@
 			
 			// Casting to GSFIExternalizable routes the maze through its own serialization instead
 			// of any other Write overload.
-			output.Write( (GSFIExternalizable) maze );
+			output.Write( maze );
 			
 		
         }

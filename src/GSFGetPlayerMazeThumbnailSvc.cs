@@ -62,7 +62,7 @@
 			
 			// The explicit GSFIExternalizable cast picks the externalizable overload of Write for
 			// the thumbnail object.
-			output.Write( (GSFIExternalizable) thumbnail );
+			output.Write( thumbnail );
 			
 		
         }

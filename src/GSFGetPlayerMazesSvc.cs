@@ -31,7 +31,7 @@ using System.Collections.Generic;
             
 			// The criteria object is written through its externalizable form, and the cast picks
 			// that overload.
-			output.Write( (GSFIExternalizable) searchCriteria );
+			output.Write( searchCriteria );
 			
 			output.Write( playerID );
 		

@@ -64,7 +64,7 @@ using System.Collections.Generic;
 			
 			// The mission object is written first. The steps list follows, and the reader expects
 			// exactly this sequence.
-			output.Write( (GSFIExternalizable) playerMission );
+			output.Write( playerMission );
 			
 			output.Write( playerMissionSteps );
 		

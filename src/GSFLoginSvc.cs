@@ -99,7 +99,7 @@ public class GSFLoginSvc : GSFClientService {
 			output.Write(siteInfo);
 			// The nullable status is boxed and written with an explicit enum type, so the writer
 			// does not depend on the runtime type of a null.
-			output.Write((object)status, typeof(GSFSessionStatus));
+			output.Write(status, typeof(GSFSessionStatus));
 			output.Write(sessionID);
 			output.Write(conversationID);
 			output.Write(assetDeliveryURL);

@@ -30,7 +30,7 @@ public class GSFPlayerExternalSite : MelsaVoObject
         base.DeserializeMembers(protocol, input);
         // Dates come back as UTC; compare them only with other UTC values.
         this.createDate = input.ReadUtcDate();
-        this.playerId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.siteName = input.ReadString();
         this.sitePlayerId = input.ReadString();
         this.token = input.ReadString();

@@ -38,29 +38,29 @@ public class GSFPlayerFriend : MelsaVoObject
         output.Write(this.friendshipPoints);
         // The cast picks the externalizable overload, so the nested object is written through its
         // own member methods.
-        output.Write((GSFIExternalizable)this.playerAttachmentItem);
-        output.Write((GSFIExternalizable)this.playerItem);
+        output.Write(this.playerAttachmentItem);
+        output.Write(this.playerItem);
         // The list is written as a collection; the reader rebuilds it with ReadObjectList of the
         // same element type.
-        output.Write((ICollection)this.allPlayerItems);
+        output.Write(this.allPlayerItems);
         output.Write(this.acceptedDate);
         output.Write(this.ordinal);
     }
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
     {
         base.DeserializeMembers(protocol, input);
-        this.playerId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.friendStatus = input.ReadInt();
         this.comment = input.ReadString();
-        this.friendPlayerId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.friendPlayerId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.friendName = input.ReadString();
         this.createDate = input.ReadUtcDate();
-        this.sendObjectID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.sendObjectID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.friendshipPoints = input.ReadInt();
         // Nested objects come back through ReadObject with the expected type, so the type here
         // must match what the writer sent.
-        this.playerAttachmentItem = (GSFPlayerAttachmentItem)((GSFPlayerAttachmentItem)input.ReadObject(typeof(GSFPlayerAttachmentItem)));
-        this.playerItem = (GSFPlayerItem)((GSFPlayerItem)input.ReadObject(typeof(GSFPlayerItem)));
+        this.playerAttachmentItem = ((GSFPlayerAttachmentItem)input.ReadObject(typeof(GSFPlayerAttachmentItem)));
+        this.playerItem = ((GSFPlayerItem)input.ReadObject(typeof(GSFPlayerItem)));
         this.allPlayerItems = input.ReadObjectList<GSFPlayerItem>();
         this.acceptedDate = input.ReadUtcDate();
         // ordinal is read last; any new field goes after it on both sides so older layouts stay

@@ -24,7 +24,7 @@ public class GSFPlayerGift : MelsaVoObject
     public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
     {
         base.SerializeMembers(protocol, output);
-        output.Write((GSFIExternalizable)this.giftBox);
+        output.Write(this.giftBox);
         output.Write(this.playerId);
         output.Write(this.toPlayerId);
         output.Write(this.fromPlayerAvatarId);
@@ -42,18 +42,18 @@ public class GSFPlayerGift : MelsaVoObject
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
     {
         base.DeserializeMembers(protocol, input);
-        this.giftBox = (GSFGiftBox)((GSFGiftBox)input.ReadObject(typeof(GSFGiftBox)));
-        this.playerId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.toPlayerId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.fromPlayerAvatarId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.toPlayerAvatarId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.objectId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.giftBox = ((GSFGiftBox)input.ReadObject(typeof(GSFGiftBox)));
+        this.playerId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.toPlayerId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.fromPlayerAvatarId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.toPlayerAvatarId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.objectId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.createDate = input.ReadUtcDate();
         this.openDate = input.ReadUtcDate();
         // ReadObject with Nullable<int> lets a missing status come back as null instead of zero.
-        this.giftStatusId = (Nullable<int>)((Nullable<int>)input.ReadObject(typeof(Nullable<int>)));
-        this.senderPlayerGiftId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.npcID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.giftStatusId = ((Nullable<int>)input.ReadObject(typeof(Nullable<int>)));
+        this.senderPlayerGiftId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.npcID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.expiryDate = input.ReadUtcDate();
     }
 }

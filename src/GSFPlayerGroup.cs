@@ -21,6 +21,6 @@ public class GSFPlayerGroup : MelsaVoObject
         base.DeserializeMembers(protocol, input);
         // name is read before ownerPlayerId because that is the order it was written.
         this.name = input.ReadString();
-        this.ownerPlayerId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.ownerPlayerId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
     }
 }

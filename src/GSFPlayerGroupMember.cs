@@ -19,7 +19,7 @@ public class GSFPlayerGroupMember : MelsaVoObject
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
     {
         base.DeserializeMembers(protocol, input);
-        this.playerGroupId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.playerId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerGroupId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
     }
 }

@@ -36,7 +36,7 @@ public class GSFPlayerInfoTO : GSFTransportObject
         output.Write(this.tierID);
         output.Write(this.playerName);
         output.Write(this.worldName);
-        output.Write((GSFIExternalizable)this.crispDataTO);
+        output.Write(this.crispDataTO);
         // Booleans and nullable dates are interleaved; each read below must use the matching Read
         // call or the stream misaligns.
         output.Write(this.verified);
@@ -54,22 +54,22 @@ public class GSFPlayerInfoTO : GSFTransportObject
         output.Write(this.userSubscriptionExpiryDate);
         output.Write(this.qa);
         // Settings go last as a collection of GSFPlayerSetting.
-        output.Write((ICollection)this.playerSettings);
+        output.Write(this.playerSettings);
     }
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
     {
         base.DeserializeMembers(protocol, input);
         // The read order must match SerializeMembers field for field; eighteen fields follow the
         // base members.
-        this.tierID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.tierID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.playerName = input.ReadString();
         this.worldName = input.ReadString();
-        this.crispDataTO = (GSFCrispDataTO)((GSFCrispDataTO)input.ReadObject(typeof(GSFCrispDataTO)));
+        this.crispDataTO = ((GSFCrispDataTO)input.ReadObject(typeof(GSFCrispDataTO)));
         this.verified = input.ReadBool();
         this.verificationExpiry = input.ReadUtcDate();
         this.callarelBlockExpiry = input.ReadUtcDate();
-        this.eulaID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.currentEulaID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.eulaID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.currentEulaID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.u13 = input.ReadBool();
         this.chatBlockedParent = input.ReadBool();
         this.chatAllowed = input.ReadBool();

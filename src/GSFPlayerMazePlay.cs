@@ -26,17 +26,17 @@ public class GSFPlayerMazePlay : MelsaVoObject
         output.Write(this.score);
         output.Write(this.rating);
         // raceMode is written as a nested externalizable object, not as a number.
-        output.Write((GSFIExternalizable)this.raceMode);
+        output.Write(this.raceMode);
     }
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
     {
         base.DeserializeMembers(protocol, input);
-        this.playerMazeId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.playerId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.playerAvatarId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerMazeId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerAvatarId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.time = input.ReadShort();
         this.score = input.ReadShort();
         this.rating = input.ReadShort();
-        this.raceMode = (GSFRaceMode)((GSFRaceMode)input.ReadObject(typeof(GSFRaceMode)));
+        this.raceMode = ((GSFRaceMode)input.ReadObject(typeof(GSFRaceMode)));
     }
 }

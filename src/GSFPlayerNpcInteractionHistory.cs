@@ -29,8 +29,8 @@ public class GSFPlayerNpcInteractionHistory : MelsaVoObject
         base.DeserializeMembers(protocol, input);
         this.createDate = input.ReadUtcDate();
         this.count = input.ReadInt();
-        this.playerID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.npcID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.objectID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.npcID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.objectID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
     }
 }

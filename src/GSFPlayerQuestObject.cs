@@ -32,7 +32,7 @@ public class GSFPlayerQuestObject : GSFPlayerInventoryObject {
 		output.Write(this.objectId);
 		// The cast selects the externalizable overload, so the position is written as a nested
 		// object rather than through the generic object path.
-		output.Write((GSFIExternalizable)this.objectPosition);
+		output.Write(this.objectPosition);
 		output.Write(this.createDate);
 		output.Write(this.collectedDate);
 		output.Write(this.playerId);
@@ -42,7 +42,7 @@ public class GSFPlayerQuestObject : GSFPlayerInventoryObject {
 		output.Write(this.placedNpcId);
 		output.Write(this.placedZoneId);
 		output.Write(this.placedText);
-		output.Write((GSFIExternalizable)this.placedObjectPosition);
+		output.Write(this.placedObjectPosition);
 		output.Write(this.quantity);
 		output.Write(this.sourceId);
 	}

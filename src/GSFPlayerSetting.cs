@@ -22,7 +22,7 @@ public class GSFPlayerSetting : GSFPlayerInventoryObject
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
     {
         base.DeserializeMembers(protocol, input);
-        this.playerID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.settingName = input.ReadString();
         this.value = input.ReadString();
     }

@@ -25,9 +25,9 @@ public class GSFPlayerStats : MelsaVoObject
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
     {
         base.DeserializeMembers(protocol, input);
-        this.playerAvatarId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.statsTypeId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerAvatarId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.statsTypeId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.level = input.ReadInt();
-        this.objectID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.objectID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
     }
 }

@@ -32,7 +32,7 @@ public class GSFPlayerStatsType : GSFAssetContainer
     {
         base.SerializeMembers(protocol, output);
         // v is written with its enum type so the reader can map it back through ReadEnum.
-        output.Write((object)this.v, typeof(GSFValue));
+        output.Write(this.v, typeof(GSFValue));
         output.Write(this.isAvatar);
         output.Write(this.name);
     }

@@ -36,11 +36,11 @@ public class GSFPlayerVote : MelsaVoObject
     {
         base.DeserializeMembers(protocol, input);
         this.createDate = input.ReadUtcDate();
-        this.playerID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.ownerID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.instanceID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.instanceTypeID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
-        this.voteTypeID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.ownerID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.instanceID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.instanceTypeID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.voteTypeID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         this.lastVoteDate = input.ReadUtcDate();
         this.votes = input.ReadInt();
         this.voteCount = input.ReadInt();

@@ -25,9 +25,9 @@ public class GSFPlayerWeeklyAward : MelsaVoObject
     public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
     {
         base.DeserializeMembers(protocol, input);
-        this.playerId = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+        this.playerId = ((GSFOID)input.ReadObject(typeof(GSFOID)));
         // A null week comes back as null rather than zero.
-        this.week = (Nullable<int>)((Nullable<int>)input.ReadObject(typeof(Nullable<int>)));
+        this.week = ((Nullable<int>)input.ReadObject(typeof(Nullable<int>)));
         this.completedWeek = input.ReadBool();
         this.wonPrize = input.ReadBool();
     }

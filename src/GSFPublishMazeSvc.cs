@@ -22,7 +22,7 @@ public class GSFPublishMazeSvc : GSFClientService
 		 public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
 		 {
 			 base.DeserializeMembers(protocol, input);
-			 this.mazeID = (GSFOID)((GSFOID)input.ReadObject(typeof(GSFOID)));
+			 this.mazeID = ((GSFOID)input.ReadObject(typeof(GSFOID)));
 		 }
 	 }
 	 public new class GSFResponse : GSFClientService.GSFResponse

@@ -47,9 +47,9 @@ public class GSFQth : GSFTransportObject {
 		this.cy = input.ReadChar();
 		this.cz = input.ReadChar();
 		// Reverses the scaling, so 32767 gives about 0.49999, then reapplies the stored sign.
-		this.x = this.setSign(((float)this.cx / 65535f), this.sx);
-		this.y = this.setSign(((float)this.cy / 65535f), this.sy);
-		this.z = this.setSign(((float)this.cz / 65535f), this.sz);
+		this.x = this.setSign((this.cx / 65535f), this.sx);
+		this.y = this.setSign((this.cy / 65535f), this.sy);
+		this.z = this.setSign((this.cz / 65535f), this.sz);
 		// Rebuilds w as the square root of one minus the other squares; the clamp at zero keeps
 		// rounding error from giving a negative root.
 		this.w = this.setSign((float)Math.Sqrt(Math.Max(0, ((1 - (double)(this.x * this.x)) - (double)(this.y * this.y)) - (double)(this.z * this.z))), this.sw);

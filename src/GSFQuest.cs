@@ -41,11 +41,11 @@ public class GSFQuest : GSFRuleContainer {
 		output.Write(this.difficultyLevel);
 		// Lists are written through the ICollection overload and read back with ReadObjectList of
 		// the matching element type.
-		output.Write((ICollection)this.questItems);
+		output.Write(this.questItems);
 		output.Write(this.parentId);
-		output.Write((ICollection)this.childrenIds);
+		output.Write(this.childrenIds);
 		// Children are whole quests, so the stream can nest quests inside quests.
-		output.Write((ICollection)this.children);
+		output.Write(this.children);
 	}
 
 	public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {

@@ -10,7 +10,7 @@ public class GSFQuestItem : GSFRuleContainer {
 	public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
 		base.SerializeMembers(protocol, output);
 		// The cast selects the externalizable overload for the nested item.
-		output.Write((GSFIExternalizable)this.item);
+		output.Write(this.item);
 	}
 
 	public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {

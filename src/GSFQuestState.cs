@@ -12,7 +12,7 @@ public class GSFQuestState : MelsaVoObject {
 	public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
 		base.SerializeMembers(protocol, output);
 		// Written with the enum type passed in, and read back with ReadEnum as a nullable enum.
-		output.Write((object)this.v, typeof(GSFQuestState.GSFValue));
+		output.Write(this.v, typeof(GSFQuestState.GSFValue));
 	}
 
 	public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {

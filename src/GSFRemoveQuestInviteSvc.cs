@@ -15,7 +15,7 @@ public class GSFRemoveQuestInviteSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((System.Collections.ICollection)playerQuestInviteIDs);
+			output.Write(playerQuestInviteIDs);
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ public class GSFRemoveUserStoreItemsSvc : GSFClientService
 		{
 			base.SerializeMembers(protocol, output);
 			output.Write(playerID);
-			output.Write((System.Collections.ICollection)inventoryIDs);
+			output.Write(inventoryIDs);
 			output.Write(playerContainerID);
 		}
 

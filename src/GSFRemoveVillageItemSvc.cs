@@ -25,7 +25,7 @@ public class GSFRemoveVillageItemSvc : GSFClientService
 			output.Write(itemID);
 			// The position is written through its externalizable interface and read back below as
 			// a GSFPosition object.
-			output.Write((GSFIExternalizable)position);
+			output.Write(position);
 			output.Write(rotation);
 		}
 

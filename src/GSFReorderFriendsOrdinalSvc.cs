@@ -16,7 +16,7 @@ public class GSFReorderFriendsOrdinalSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((System.Collections.ICollection)friendIDs);
+			output.Write(friendIDs);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
@@ -44,11 +44,11 @@ public class GSFReorderFriendsOrdinalSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((System.Collections.ICollection)playerFriends);
-			output.Write((System.Collections.ICollection)nonfriendPlayerIDs);
-			output.Write((System.Collections.ICollection)friendNPCs);
-			output.Write((System.Collections.ICollection)invalidNpcIDs);
-			output.Write((System.Collections.ICollection)nonfriendNpcIDs);
+			output.Write(playerFriends);
+			output.Write(nonfriendPlayerIDs);
+			output.Write(friendNPCs);
+			output.Write(invalidNpcIDs);
+			output.Write(nonfriendNpcIDs);
 		}
 
 		/// <summary>

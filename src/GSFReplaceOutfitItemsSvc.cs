@@ -24,8 +24,8 @@ public class GSFReplaceOutfitItemsSvc : GSFClientService
 		{
 			base.SerializeMembers(protocol, output);
 			output.Write(playerAvatarOutfitId);
-			output.Write((System.Collections.ICollection)oldInventoryIds);
-			output.Write((System.Collections.ICollection)newInventoryIds);
+			output.Write(oldInventoryIds);
+			output.Write(newInventoryIds);
 		}
 
 		/// <summary>

@@ -26,7 +26,7 @@ public class GSFRequestEventSvc : GSFClientService
 		{
 			base.SerializeMembers(protocol, output);
 			output.Write(eventID);
-			output.Write((System.Collections.ICollection)receiverPlayerIDs);
+			output.Write(receiverPlayerIDs);
 			output.Write(eventObjectID);
 			output.Write(targetObjectID);
 		}
@@ -52,7 +52,7 @@ public class GSFRequestEventSvc : GSFClientService
 		{
 			base.SerializeMembers(protocol, output);
 			// The cast to IDictionary selects the dictionary overload of Write.
-			output.Write((System.Collections.IDictionary)playerIDAndPlayerEventIDsMap);
+			output.Write(playerIDAndPlayerEventIDsMap);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -14,8 +14,8 @@ public class GSFRoom : GSFAssetContainer {
 
 	public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
 		base.SerializeMembers(protocol, output);
-		output.Write((GSFIExternalizable)this.position);
-		output.Write((GSFIExternalizable)this.dimensions);
+		output.Write(this.position);
+		output.Write(this.dimensions);
 		// The ordinal is a nullable short; on read it is taken as a nullable object, so an absent
 		// value returns null.
 		output.Write(this.ordinal);

@@ -15,7 +15,7 @@ public class GSFRuleContainer : GSFAssetContainer {
 	public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
 		// Changing this order or adding a field changes the layout of every subclass record.
 		base.SerializeMembers(protocol, output);
-		output.Write((GSFIExternalizable)this.ruleProperty);
+		output.Write(this.ruleProperty);
 		output.Write(this.locked);
 		output.Write(this.isMultiplayer);
 		output.Write(this.isPlayerHosted);

@@ -23,15 +23,15 @@ public class GSFRuleProperty : GSFTransportObject {
 		base.SerializeMembers(protocol, output);
 		output.Write(this.ID);
 		output.Write(this.parentID);
-		output.Write((ICollection)this.components);
-		output.Write((ICollection)this.parentComponents);
+		output.Write(this.components);
+		output.Write(this.parentComponents);
 		output.Write(this.createTime);
 		output.Write(this.modifiedTime);
 		// Dictionaries are written through the IDictionary overload and read back with
 		// ReadObjectDictionary of the value type.
-		output.Write((IDictionary)this.properties);
+		output.Write(this.properties);
 		// Each group holds a list of rule properties, so the structure is recursive.
-		output.Write((IDictionary)this.childrenGroup);
+		output.Write(this.childrenGroup);
 	}
 
 	public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {

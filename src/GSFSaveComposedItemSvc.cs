@@ -37,7 +37,7 @@ public class GSFSaveComposedItemSvc : GSFClientService
 			output.Write(objectName);
 			output.Write(objectBlob);
 			output.Write(blobSize);
-			output.Write((System.Collections.ICollection)consumedItemList);
+			output.Write(consumedItemList);
 			output.Write(mimeTypeID);
 			output.Write(objectTypeID);
 			output.Write(totalStylePoint);

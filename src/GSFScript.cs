@@ -13,7 +13,7 @@ public class GSFScript : GSFTransportObject {
 	public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
 		base.SerializeMembers(protocol, output);
 		// The list is written as a collection and read back as a list of GSFScriptAction.
-		output.Write((ICollection)this.actions);
+		output.Write(this.actions);
 	}
 
 	public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {

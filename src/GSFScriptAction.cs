@@ -16,7 +16,7 @@ public class GSFScriptAction : GSFTransportObject {
 
 	public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output) {
 		base.SerializeMembers(protocol, output);
-		output.Write((GSFIExternalizable)this.point);
+		output.Write(this.point);
 		output.Write(this.emoteId);
 		output.Write(this.durationInMs);
 		// The completion time is the only 64-bit field; the reader must use ReadLong for it.

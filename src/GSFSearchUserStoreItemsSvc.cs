@@ -36,7 +36,7 @@ public class GSFSearchUserStoreItemsSvc : GSFClientService
 			output.Write(pageSize);
 			output.Write(priceMin);
 			output.Write(priceMax);
-			output.Write((System.Collections.ICollection)categoryIDs);
+			output.Write(categoryIDs);
 			output.Write(fastSearch);
 		}
 
@@ -73,7 +73,7 @@ public class GSFSearchUserStoreItemsSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((System.Collections.ICollection)results);
+			output.Write(results);
 			output.Write(page);
 			output.Write(pageCount);
 			output.Write(totalCount);

@@ -71,7 +71,7 @@ public class GSFSearchUsersSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((System.Collections.ICollection)players);
+			output.Write(players);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

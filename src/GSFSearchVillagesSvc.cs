@@ -55,7 +55,7 @@ public class GSFSearchVillagesSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((System.Collections.ICollection)villages);
+			output.Write(villages);
 			output.Write(page);
 			output.Write(pageCount);
 			output.Write(totalCount);

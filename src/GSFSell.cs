@@ -50,7 +50,7 @@ public class GSFSellItemInfoSvc : GSFClientService
 			base.SerializeMembers(protocol, output);
 			// The cast selects the externalizable overload of Write so the whole store item is
 			// written as an object rather than as a plain value.
-			output.Write((GSFIExternalizable)storeItem);
+			output.Write(storeItem);
 			output.Write(sellResponse);
 		}
 

@@ -28,7 +28,7 @@ public class GSFSellPlayerItemsSvc : GSFClientService
 			output.Write(storeID);
 			// Cast to ICollection so the list is written as a collection; ReadObjectList on the
 			// read side expects that layout.
-			output.Write((ICollection)inventoryIDS);
+			output.Write(inventoryIDS);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
@@ -56,10 +56,10 @@ public class GSFSellPlayerItemsSvc : GSFClientService
 		{
 			base.SerializeMembers(protocol, output);
 			output.Write(purchaseResponse);
-			output.Write((ICollection)returnedPlayerItems);
-			output.Write((ICollection)purchasedPlayerItems);
-			output.Write((ICollection)returnedPlayerBuildObjects);
-			output.Write((ICollection)purchasedPlayerBuildObjects);
+			output.Write(returnedPlayerItems);
+			output.Write(purchasedPlayerItems);
+			output.Write(returnedPlayerBuildObjects);
+			output.Write(purchasedPlayerBuildObjects);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -64,7 +64,7 @@ public class GSFSendEmailAttachmentSvc : GSFClientService
 			base.SerializeMembers(protocol, output);
 			// The returned mail message is written as an externalizable object, so the reader
 			// rebuilds it with ReadObject.
-			output.Write((GSFIExternalizable)message);
+			output.Write(message);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -32,8 +32,8 @@ public class GSFSendEmailMessageSvc : GSFClientService
 			base.SerializeMembers(protocol, output);
 			// Both recipient lists are written as collections and in the order to, then cc;
 			// swapping them on one side would deliver mail to the wrong group.
-			output.Write((ICollection)toPlayerIDs);
-			output.Write((ICollection)ccPlayerIDs);
+			output.Write(toPlayerIDs);
+			output.Write(ccPlayerIDs);
 			output.Write(subject);
 			output.Write(message);
 			output.Write(attachmentInventoryID);
@@ -61,7 +61,7 @@ public class GSFSendEmailMessageSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((GSFIExternalizable)message);
+			output.Write(message);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -62,9 +62,9 @@ public class GSFSendMessageSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((GSFIExternalizable)crispDataTO);
+			output.Write(crispDataTO);
 			output.Write(filteredMessage);
-			output.Write((ICollection)categories);
+			output.Write(categories);
 			output.Write(offenceGroup);
 			output.Write(recipientId);
 		}

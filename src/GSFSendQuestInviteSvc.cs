@@ -26,7 +26,7 @@ public class GSFSendQuestInviteSvc : GSFClientService
 			base.SerializeMembers(protocol, output);
 			// The invitee list is written before the quest ID, and the read side follows the same
 			// order.
-			output.Write((ICollection)inviteePlayerIDs);
+			output.Write(inviteePlayerIDs);
 			output.Write(playerQuestID);
 		}
 

@@ -23,7 +23,7 @@ public class GSFSetBraceletsArmOrderSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((ICollection)orderedBraceletStems);
+			output.Write(orderedBraceletStems);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -24,8 +24,8 @@ public class GSFSetFriendOrderSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((ICollection)friendPlayerIDs);
-			output.Write((ICollection)friendNpcIDs);
+			output.Write(friendPlayerIDs);
+			output.Write(friendNpcIDs);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)
@@ -53,11 +53,11 @@ public class GSFSetFriendOrderSvc : GSFClientService
 			base.SerializeMembers(protocol, output);
 			// Five lists are written in a fixed order, and DeserializeMembers mirrors that order
 			// exactly.
-			output.Write((ICollection)playerFriends);
-			output.Write((ICollection)nonfriendPlayerIDs);
-			output.Write((ICollection)friendNPCs);
-			output.Write((ICollection)invalidNpcIDs);
-			output.Write((ICollection)nonfriendNpcIDs);
+			output.Write(playerFriends);
+			output.Write(nonfriendPlayerIDs);
+			output.Write(friendNPCs);
+			output.Write(invalidNpcIDs);
+			output.Write(nonfriendNpcIDs);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

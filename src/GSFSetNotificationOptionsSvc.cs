@@ -19,7 +19,7 @@ public class GSFSetNotificationOptionsSvc : GSFClientService
 		public override void SerializeMembers(ProtocolType protocol, GSFIProtocolOutput output)
 		{
 			base.SerializeMembers(protocol, output);
-			output.Write((ICollection)playerNotificationOptions);
+			output.Write(playerNotificationOptions);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -20,7 +20,7 @@ public class GSFSpawnedItem : GSFTransportObject {
 		output.Write(this.instanceUUID);
 		output.Write(this.itemID);
 		output.Write(this.spawnPoint);
-		output.Write((GSFIExternalizable)this.position);
+		output.Write(this.position);
 		output.Write(this.collectedSequence);
 	}
 

@@ -27,7 +27,7 @@ public class GSFStartCraftingBraceletSvc : GSFClientService
 			output.Write(braceletRecipeID);
 			// The attachment list is written as a collection after the recipe ID, and
 			// ReadObjectList reads it back as GSFBraceletCraftableObject items.
-			output.Write((ICollection)attachmentRecipes);
+			output.Write(attachmentRecipes);
 		}
 
 		public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

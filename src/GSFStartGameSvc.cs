@@ -48,7 +48,7 @@ public class GSFStartGameSvc : GSFClientService
 			base.SerializeMembers(protocol, output);
 			// The game is written as an externalizable object, so the reader must use ReadObject
 			// with GSFGame before reading the history ID.
-			output.Write((GSFIExternalizable)game);
+			output.Write(game);
 			output.Write(playerGameHistoryId);
 		}
 

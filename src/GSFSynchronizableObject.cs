@@ -24,11 +24,11 @@ public class GSFSynchronizableObject : GSFTransportObject {
 		output.Write(this.templateID);
 		output.Write(this.uniqueName);
 		output.Write(this.version);
-		output.Write((GSFIExternalizable)this.pos);
+		output.Write(this.pos);
 		// The rotation is written in its compact form, so values read back are quantised to
 		// 1/65535 steps.
-		output.Write((GSFIExternalizable)this.qth);
-		output.Write((IDictionary)this.state);
+		output.Write(this.qth);
+		output.Write(this.state);
 	}
 
 	public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input) {

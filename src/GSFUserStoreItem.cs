@@ -24,13 +24,13 @@ public class GSFUserStoreItem : GSFTransportObject {
 		output.Write(this.playerContainerID);
 		output.Write(this.playerID);
 		output.Write(this.inventoryID);
-		output.Write((GSFIExternalizable)this.item);
+		output.Write(this.item);
 		// The price is nullable here, unlike the basket item's plain int, so an unset price
 		// round-trips as null.
 		output.Write(this.price);
 		// The theme is a nested rule container record, so its whole layout is embedded at this
 		// point.
-		output.Write((GSFIExternalizable)this.storeTheme);
+		output.Write(this.storeTheme);
 		output.Write(this.shard);
 	}
 

@@ -38,12 +38,12 @@ public class GSFVillage : MelsaVoObject {
 		output.Write(this.villageTemplateID);
 		output.Write(this.villageFlagID);
 		output.Write(this.mayorPlayerID);
-		output.Write((GSFIExternalizable)this.villageTheme);
+		output.Write(this.villageTheme);
 		// The three lists are written as collections in this order and read back as lists of their
 		// element types.
-		output.Write((ICollection)this.villagePlots);
-		output.Write((ICollection)this.villageRolePlayers);
-		output.Write((ICollection)this.villageItems);
+		output.Write(this.villagePlots);
+		output.Write(this.villageRolePlayers);
+		output.Write(this.villageItems);
 		output.Write(this.isOpen);
 		output.Write(this.isPublic);
 		output.Write(this.villageName);

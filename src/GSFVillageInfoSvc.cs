@@ -36,7 +36,7 @@ public class GSFVillageInfoSvc : GSFClientService
 			base.SerializeMembers(protocol, output);
 			// The cast selects the externalizable overload of Write, which the typed ReadObject on
 			// the read side expects.
-			output.Write((GSFIExternalizable)village);
+			output.Write(village);
 		}
 
 	    public override void DeserializeMembers(ProtocolType protocol, GSFIProtocolInput input)

@@ -54,7 +54,7 @@ public class GSFVoteOnPlayerVotedSvc : GSFClientService
 			base.SerializeMembers(protocol, output);
 			// The cast picks the externalizable overload; it is paired with ReadObject of
 			// GSFPlayerVoted below.
-			output.Write((GSFIExternalizable)playerVoted);
+			output.Write(playerVoted);
 			output.Write(canVote);
 		}
 

@@ -29,7 +29,7 @@ public class GameObjectLoader{
 	
 	public void OnLoadComplete(string path, object gameObject, object param)
 	{		
-			GameObject mInstantiatedPrefab = GameObject.Instantiate( (gameObject as GameObject), position, rotation) as GameObject;
+			GameObject mInstantiatedPrefab = GameObject.Instantiate( (gameObject as GameObject), position, rotation);
 			mInstantiatedPrefab.name = instantiatedName;
 	}
 }

@@ -18,7 +18,7 @@ public class GetNewTaskResponse {
 	/// <summary>
 	/// Nullable, so a response can leave the cooldown unset; it holds 10 until assigned.
 	/// </summary>
-	public int? CoolDownTime = (int?)10;
+	public int? CoolDownTime = 10;
 	public int EnergyDemand = 10;
 	public int TimeLimit;
 	public bool IsMultiplayer;

@@ -204,7 +204,7 @@ public class GiftingSvcManager : BaseCommunicationManager
     public void SpawnGiftPile(string path, object gameObj, object param)
     {
         int pileType = (int) param;
-        GameObject giftObject = GameObject.Instantiate(gameObj as GameObject) as GameObject;
+        GameObject giftObject = GameObject.Instantiate(gameObj as GameObject);
         
         // The null check is on the instance made from the asset; an asset that is not a GameObject
         // fails at Instantiate first.

@@ -310,7 +310,7 @@ public class HUDManager
         }
 
         //completley hide the backframe as well
-        UIWidget backFrame = (UIManager.Instance.root.FindWidget("BackFrame") as UIWidget);
+        UIWidget backFrame = (UIManager.Instance.root.FindWidget("BackFrame"));
         if (backFrame != null)
         {
             // Inverse of the blur: the frame is hidden while blurred.
@@ -448,7 +448,7 @@ public class HUDManager
 		// ShowDefaultHUD.
 		CurrentVisibleButtons = HUDButtons.None;
 
-        UIWidget backFrame = (UIManager.Instance.root.FindWidget("BackFrame") as UIWidget);
+        UIWidget backFrame = (UIManager.Instance.root.FindWidget("BackFrame"));
         if (backFrame != null)
         {
             backFrame.visible = false;
@@ -464,7 +464,7 @@ public class HUDManager
         USHomeEditInterface.IsVisible = true;
         ChatManager.Instance.ShowChat(true);
 
-        UIWidget backFrame = (UIManager.Instance.root.FindWidget("BackFrame") as UIWidget);
+        UIWidget backFrame = (UIManager.Instance.root.FindWidget("BackFrame"));
         if (backFrame != null)
         {
             backFrame.visible = true;

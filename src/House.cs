@@ -624,7 +624,7 @@ public class House : ItemBehaviour
 			List<GSFStoreItem> items = new List<GSFStoreItem>();
 
 			NextUpgradeItem.requestedQuantity = 1;
-			NextUpgradeItem.requestedPrice = (long)NextUpgradeItem.price;
+			NextUpgradeItem.requestedPrice = NextUpgradeItem.price;
 
 			items.Add(NextUpgradeItem);
 			ClientManager.Instance.UserServiceCall(158, new GSFPurchaseItemsSvc.GSFRequest(playerItem.oid, items), ProductItemTransactionResponseHandler, UpgradeErrorHandler);
@@ -1049,7 +1049,7 @@ public class House : ItemBehaviour
 		// Particle effect
 		if (mUpgradeObj != null)
 		{
-			GameObject upgradeFX = Instantiate(mUpgradeObj, placeableObject.transform.position, Quaternion.identity) as GameObject;
+			GameObject upgradeFX = Instantiate(mUpgradeObj, placeableObject.transform.position, Quaternion.identity);
 			
 			if (upgradeFX != null)
 			{

@@ -266,7 +266,7 @@ public class InventoryManager : BaseCommunicationManager
     private void GetInventoryObjectsUpdateHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
         GSFPlayerItem pItem = null;
-        GSFGetInventoryObjectsSvc.GSFResponse resp = (GSFGetInventoryObjectsSvc.GSFResponse)response.Body as GSFGetInventoryObjectsSvc.GSFResponse;
+        GSFGetInventoryObjectsSvc.GSFResponse resp = (GSFGetInventoryObjectsSvc.GSFResponse)response.Body;
         foreach (GSFPlayerItem item in resp.playerItems)
         {
             // Matches by instance oid when one was given, otherwise by item oid, and the first
@@ -1199,7 +1199,7 @@ public class InventoryManager : BaseCommunicationManager
     //--------------------------------------------------------------------------
     static private void GetInventoryObjectsResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {   
-        GSFGetInventoryObjectsSvc.GSFResponse resp = (GSFGetInventoryObjectsSvc.GSFResponse)response.Body as GSFGetInventoryObjectsSvc.GSFResponse;
+        GSFGetInventoryObjectsSvc.GSFResponse resp = (GSFGetInventoryObjectsSvc.GSFResponse)response.Body;
             
         // Only the stacks are rebuilt. mMasterItemList keeps its ItemBase objects, so items
         // already known are reused with fresh player item data rather than built again.
@@ -1297,7 +1297,7 @@ public class InventoryManager : BaseCommunicationManager
     //--------------------------------------------------------------------------
     void GetItemCategoriesResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {  
-        GSFGetItemCategoriesSvc.GSFResponse resp = (GSFGetItemCategoriesSvc.GSFResponse)response.Body as GSFGetItemCategoriesSvc.GSFResponse;
+        GSFGetItemCategoriesSvc.GSFResponse resp = (GSFGetItemCategoriesSvc.GSFResponse)response.Body;
         
         // Replaces the category list object, so all later category lookups use the server's list.
         itemCategories = resp.itemCategories;
@@ -1310,7 +1310,7 @@ public class InventoryManager : BaseCommunicationManager
     //--------------------------------------------------------------------------
     void MoveInventoryItemResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
-        GSFMoveInventoryItemSvc.GSFResponse resp = (GSFMoveInventoryItemSvc.GSFResponse)response.Body as GSFMoveInventoryItemSvc.GSFResponse;
+        GSFMoveInventoryItemSvc.GSFResponse resp = (GSFMoveInventoryItemSvc.GSFResponse)response.Body;
 
         // A successful move reloads the whole inventory. A failed move leaves the local state as
         // it is.
@@ -1335,7 +1335,7 @@ public class InventoryManager : BaseCommunicationManager
     /// </summary>
     void AttachInventoryItemResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
-        GSFDressAvatarSvc.GSFRequest req = (GSFDressAvatarSvc.GSFRequest)request.Body as GSFDressAvatarSvc.GSFRequest;
+        GSFDressAvatarSvc.GSFRequest req = (GSFDressAvatarSvc.GSFRequest)request.Body;
         ItemBase item = GetItemById(req.inventoryID);
         if (item != null)
         {
@@ -1386,7 +1386,7 @@ public class InventoryManager : BaseCommunicationManager
     {
         if (mAttachedItemsCallback != null)
         {
-            GSFGetAvatarItemsSvc.GSFResponse resp = (GSFGetAvatarItemsSvc.GSFResponse)response.Body as GSFGetAvatarItemsSvc.GSFResponse;
+            GSFGetAvatarItemsSvc.GSFResponse resp = (GSFGetAvatarItemsSvc.GSFResponse)response.Body;
             
             mAttachedItemsCallback(resp.avatarItems, mAttachedItemsCallData);
         }
@@ -1431,7 +1431,7 @@ public class InventoryManager : BaseCommunicationManager
             pStruct = (GSFPlayerItem)viewContext[1]; 
         }
 
-		GSFGetItemByIdSvc.GSFResponse resp = (GSFGetItemByIdSvc.GSFResponse)response.Body as GSFGetItemByIdSvc.GSFResponse;	
+		GSFGetItemByIdSvc.GSFResponse resp = (GSFGetItemByIdSvc.GSFResponse)response.Body;	
 
 		if (param != null)
 		{	

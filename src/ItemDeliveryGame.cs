@@ -60,7 +60,7 @@ public class ItemDeliveryGame : MicroGameBehaviour
 		NotificationService<string>.Notify (winMessage, null, NotificationMode.DONT_REQUIRE_LISTENER);
 		NotificationService<bool>.Notify ("RespawnMobIfNeeded", true);
 
-		GameObject listener = (GameObject)param;
+		GameObject listener = param;
 		// Only the first trigger whose script name matches is started; the hit event fires only
 		// then.
 		if (listener != null && !string.IsNullOrEmpty(mTriggerScript)) {

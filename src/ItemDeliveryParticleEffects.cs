@@ -61,7 +61,7 @@ public class ItemDeliveryParticleEffects
                         mParticlesDict.TryGetValue(gamePath, out gameObject);
                         // Assumes the cached prefab is non-null; the handler only caches
                         // GameObjects, so a value in the dictionary is always one.
-                        GameObject instance = GameObject.Instantiate(gameObject) as GameObject;
+                        GameObject instance = GameObject.Instantiate(gameObject);
                         // The name is what later lookups use to find and remove the effect, so it
                         // must stay equal to cParticles.
                         instance.name = cParticles;

@@ -347,7 +347,7 @@ public class JournalAchievementsTab : JournalTab
 			if (lTotalAvailableScore != 0  && mScoreBar != null)
 			{
 				//only going to adjust the subpicture, since only tweens on that, not the picture or the gradient
-				float lScoreRatio = (float)lCompletedScore / (float)lTotalAvailableScore;
+				float lScoreRatio = lCompletedScore / (float)lTotalAvailableScore;
 				// The right edge moves to left plus ratio times full width, e.g. 30 of 120 points
 				// on a 200-wide bar puts it 50 from the left.
 				mScoreBar.region.SetRight(mScoreBar.region.right.mRelative, mScoreBar.region.left.mAbsolute + (lScoreRatio * mScoreBarWidth));

@@ -62,9 +62,9 @@ public sealed class JournalCardsManager
 
     private void CreateCards(UIWidget pJournalCardsRoot)
     {
-        mCardsLayouts[Journal.Cards.Friend] = (JournalCard)new JournalFriendCard(pJournalCardsRoot);
+        mCardsLayouts[Journal.Cards.Friend] = new JournalFriendCard(pJournalCardsRoot);
 
-        mCardsLayouts[Journal.Cards.Npc] = (JournalCard)new JournalNPCCard(pJournalCardsRoot);
+        mCardsLayouts[Journal.Cards.Npc] = new JournalNPCCard(pJournalCardsRoot);
     }
 
     private void OnLayoutLoaded(string pPath, object pTreeNode, object pParam)

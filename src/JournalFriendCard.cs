@@ -438,7 +438,7 @@ protected override void SetProgressBar(int pLevel, int pPts, int pMin, int pMax)
 
          // The divisor is pMax - pMin. For example, pts 50, min 0, max 100 gives 0.5.
          // With the 0,0,0 call from OnPlayerDetails the range is empty and progress is 0.
-         float progress = (pMax > pMin) ? (float)(pPts - pMin) / (float)(pMax - pMin) : 0f;
+         float progress = (pMax > pMin) ? (pPts - pMin) / (float)(pMax - pMin) : 0f;
          progress = Mathf.Clamp(progress, 0f, 1f);
 
          float w = mProgressBarWidth * progress;

@@ -78,7 +78,7 @@ internal class JournalFriendsServices : IJournalServices
 	{
 		mFriendAvatarsCallback = callback;
 		mFriendAvatarsCallData = callData;
-		UserServiceCall((int)ServiceEvent.GET_FRIEND_AVATARS,
+		UserServiceCall(ServiceEvent.GET_FRIEND_AVATARS,
 				new GSFGetFriendAvatarsSvc.GSFRequest(friendPlayerId),
 				GetFriendAvatarsHandler,
 				ErrorHandler
@@ -92,7 +92,7 @@ internal class JournalFriendsServices : IJournalServices
 	{
 		// Requests blocked players with the arguments 1 and 20; entries beyond what the server
 		// returns for these are not fetched.
-		UserServiceCall((int)ServiceEvent.GET_BLOCKED_PLAYERS,
+		UserServiceCall(ServiceEvent.GET_BLOCKED_PLAYERS,
 	        new GSFGetBlockedPlayersSvc.GSFRequest(1, 20),
 	        GetBlockedPlayersHandler,
 	        ErrorHandler
@@ -109,7 +109,7 @@ internal class JournalFriendsServices : IJournalServices
 	}
 	void GetNpcFriends()
 	{
-		UserServiceCall((int)ServiceEvent.GET_NPC_RELATIONSHIPS,
+		UserServiceCall(ServiceEvent.GET_NPC_RELATIONSHIPS,
 				new GSFGetNpcRelationshipsSvc.GSFRequest(null), GetNpcRelationshipsHandler, ErrorHandler
 			);
 	}
@@ -148,7 +148,7 @@ internal class JournalFriendsServices : IJournalServices
 					mNpcRelantionships.Add(curNpcFriend.npcID, curNpcFriend);
 				}
 			}
-			UserServiceCall((int)ServiceEvent.GET_NPCS,
+			UserServiceCall(ServiceEvent.GET_NPCS,
 					new GSFGetNpcsSvc.GSFRequest(listNpcOid, true),
 					GetNpcFriendsHandler,
 					ErrorHandler

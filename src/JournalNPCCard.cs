@@ -237,7 +237,7 @@ internal class JournalNPCCard : JournalCard
         {
             // For example, min 100, max 200, pts 150 gives 0.5. Equal bounds give 1, and points
             // are not clamped here.
-            float progress = (pMax - pMin == 0) ? 1f : (float)(pPts - pMin) / (float)(pMax - pMin);
+            float progress = (pMax - pMin == 0) ? 1f : (pPts - pMin) / (float)(pMax - pMin);
 
             float barWidth = barFill.region.right.mAbsolute - barFill.region.left.mAbsolute;
 

@@ -56,7 +56,7 @@ internal class JournalPetsServices : IJournalServices
 		}
 		else
 		{
-			UserServiceCall((int)ServiceEvent.GET_AVATARS,
+			UserServiceCall(ServiceEvent.GET_AVATARS,
 					new GSFGetAvatarsSvc.GSFRequest(0, -1, null), GetAvatarCountHandler, ErrorHandler
 				);
 		}

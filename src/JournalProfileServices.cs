@@ -52,7 +52,7 @@ internal class JournalProfileServices : IJournalServices
 		if (mPrevCurrentLevel != mProfileDO.currentLevel)
 		{
 			mPrevCurrentLevel = mProfileDO.currentLevel;
-			UserServiceCall((int)ServiceEvent.GET_REQUIRED_EXPERIENCE,
+			UserServiceCall(ServiceEvent.GET_REQUIRED_EXPERIENCE,
 			                new GSFGetRequiredExperienceSvc.GSFRequest(currLevel), OnGetExperience, ProfileErrorHandler
 			                );
 		}

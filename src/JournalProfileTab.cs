@@ -320,7 +320,7 @@ internal class JournalProfileTab : JournalTab
                 {
                         // The icon is created only once its texture has loaded, in
                         // OnTierLockTextureLoaded. Until then nothing marks the level as locked.
-                        DownloadManager.LoadAsset(iconTextureName, (long)0,
+                        DownloadManager.LoadAsset(iconTextureName, 0,
                                 OnTierLockTextureLoaded, typeof(Texture2D), null, false, false, false, JournalManager.Instance.JournalOID);
 
                 }
@@ -411,7 +411,7 @@ internal class JournalProfileTab : JournalTab
         // Once the level reaches GameConfig.Instance.maxXPLevel the bar is drawn full (100)
         // whatever the points are. Otherwise it is the share of the current level already earned:
         // with currLevelPts 200, nextLevelPts 300 and experiencePts 250 it gives 50.
-        int barPercentage = pInfo.currentLevel >= GameConfig.Instance.maxXPLevel ? 100 : (int)(((float)xpDiff / (float)levelDiff) * 100.0f);
+        int barPercentage = pInfo.currentLevel >= GameConfig.Instance.maxXPLevel ? 100 : (int)((xpDiff / (float)levelDiff) * 100.0f);
 
         // Turns the percentage into pixels of bar width. 50 percent of 380 gives 190. The
         // percentage is truncated to a whole number first, so the width moves in steps of 3.8
@@ -564,7 +564,7 @@ internal class JournalProfileTab : JournalTab
                     // The pre-selected new avatar becomes the switch button's target and fills the
                     // profile side with its details. This only happens when the switch button
                     // exists.
-                    mSwitchAvatarScript.switchToAvatar = avatar as GSFPlayerAvatar;
+                    mSwitchAvatarScript.switchToAvatar = avatar;
                     JournalPetsDO pets = JournalPetsDO.Convert(avatar);
                     SetCurrentZingInfo(pets);
                 }
@@ -584,7 +584,7 @@ internal class JournalProfileTab : JournalTab
                 // each script once.
                 // Selection changes therefore clear borders on every script collected so far.
                 USJournalZingCard script = cardWidget.AddScript<USJournalZingCard>();
-                script.zingDO = avatar as GSFPlayerAvatar;
+                script.zingDO = avatar;
                 script.petsTab = this;
                 script.AssignOnSelectionChangeCallback(OnSelectCardChange);
                 if (!mZingScripts.Contains(script))
@@ -827,7 +827,7 @@ internal class JournalProfileTab : JournalTab
             return;
         }
         
-		mRenameAvatarScript.currentAvatar = pInfo.avatar as GSFPlayerAvatar;
+		mRenameAvatarScript.currentAvatar = pInfo.avatar;
 
         UITextArea zingNameWidget = mRootWidget.FindWidget(Layout.ZingName) as UITextArea;
         UITextArea joinDateWidget = mRootWidget.FindWidget(Layout.AdoptedDate) as UITextArea;
@@ -845,7 +845,7 @@ internal class JournalProfileTab : JournalTab
 
         if (mSaveScript != null)
         {
-            mSaveScript.switchToAvatar = pInfo.avatar as GSFPlayerAvatar;
+            mSaveScript.switchToAvatar = pInfo.avatar;
         }
 
         UIButton switchAvatar = mRootWidget.FindWidget(Layout.SwitchAvatar) as UIButton;

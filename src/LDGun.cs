@@ -68,7 +68,7 @@ public class LDGun : LDScript
             prefab = prefabs[random];
         }
         // The spawned prefab needs a Rigidbody and a Collider, which the lines below use.
-        GameObject spawn = (GameObject)UnityEngine.Object.Instantiate(prefab, spawnPoint.position, rotation);
+        GameObject spawn = UnityEngine.Object.Instantiate(prefab, spawnPoint.position, rotation);
 
         if (useLocalRotation)
         {

@@ -523,7 +523,7 @@ public class LDSimpleTrigger : LDScript
 			return true;
 		
 		// Only colliders on the avatar layer count as player interaction.
-		return collision.gameObject.layer == (int)RaycastLayer.Avatar;
+		return collision.gameObject.layer == RaycastLayer.Avatar;
 	}
 	
 	private bool CheckPlayerInteraction(Collider collider, bool ignoreOnlyPlayerInteraction = false)
@@ -531,13 +531,13 @@ public class LDSimpleTrigger : LDScript
 		if(!onlyPlayerInteraction && !ignoreOnlyPlayerInteraction)
 			return true;
 		
-		return collider.gameObject.layer == (int)RaycastLayer.Avatar;
+		return collider.gameObject.layer == RaycastLayer.Avatar;
 	}
 
 	private bool CheckCollTag(Collider collider)
 	{
 		// if Collider Tag != None
-		if((int)collTag != (int)CollTag.Untagged)
+		if(collTag != (int)CollTag.Untagged)
 		{
 			// check if the tag on the object matches the specified tag
 			return collider.gameObject.tag.Equals(collTag.ToString());

@@ -18,7 +18,7 @@ public class LoadCloudsCommand : QueueableObject
 
     public void SetCloudLocation(string path, object go, object param)
     {
-        mCloudsGO = GameObject.Instantiate(go as GameObject) as GameObject;
+        mCloudsGO = GameObject.Instantiate(go as GameObject);
         mCloudsGO.name = "Clouds";
         mCloudsGO.AddComponent<CloudMovement>();
     }

@@ -252,7 +252,7 @@ public class LoadMazeCommand : QueueableObject
     public static void ContainerMapLoaded(string path, object prefab, object param)
     {
         GameObject actualPrefab = prefab as GameObject;
-        GameObject obj = UnityEngine.Object.Instantiate(actualPrefab) as GameObject;
+        GameObject obj = UnityEngine.Object.Instantiate(actualPrefab);
         GSFAsset asset = param as GSFAsset;
 
         obj.name = AssetPackages.Instance.prefix + asset.oid.ToLong();

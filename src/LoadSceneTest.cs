@@ -29,7 +29,7 @@ public class LoadSceneTest {
   /// </summary>
   void load(string path, object gameObj, object param)
   {
-			GameObject go = GameObject.Instantiate(gameObj as GameObject) as GameObject;
+			GameObject go = GameObject.Instantiate(gameObj as GameObject);
 		if(loadAvatar == true)
 		{
 			// Needs mfakeAvatar already filled by loadedCallback, otherwise it dereferences null.

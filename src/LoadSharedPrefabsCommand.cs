@@ -35,7 +35,7 @@ public class LoadSharedPrefabsCommand : QueueableObject
 			return;
 
 		GameObject rootObject = param as GameObject;
-		GameObject go = GameObject.Instantiate (gameObj as GameObject) as GameObject;
+		GameObject go = GameObject.Instantiate (gameObj as GameObject);
 		if (rootObject == null || go == null)
 			{
 			return;

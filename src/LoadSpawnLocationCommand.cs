@@ -27,7 +27,7 @@ public class LoadSpawnLocationCommand : QueueableObject
         // Stores the list size before adding, which is the index the new point gets.
         int spawnCounter = SpawnLocationManager.Instance.SpawnRefPoint.Count;
 
-        location = GameObject.Instantiate(gameObj as GameObject) as GameObject;
+        location = GameObject.Instantiate(gameObj as GameObject);
         location.name = "Teleport_SpawnLocation";
         Vector3 adjusteSpawnRotation = Vector3.zero;
 

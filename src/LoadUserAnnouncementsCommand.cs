@@ -39,7 +39,7 @@ public class LoadUserAnnouncementsCommand : QueueableObject
 		foreach (GSFPlayerAvatar avatar in avatars) {
 			// Compares references, so only that exact active avatar object gets a birthday
 			// message.
-			if ((object)avatar == (object)ClientManager.Instance.player.activePlayerAvatar ) {
+			if (avatar == ClientManager.Instance.player.activePlayerAvatar ) {
 				LoginAnnouncement newBirthday = new LoginAnnouncement();
 				newBirthday.header = "Happy Birthday!";
 				newBirthday.copy = "It's your birthday, " + avatar.name + ".";

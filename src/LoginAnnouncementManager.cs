@@ -39,7 +39,7 @@ public class LoginAnnouncementManager : BaseCommunicationManager
 		UserServiceCall
 		(
 			147,
-			(GSFService.GSFRequest) new GSFGetAnnouncementsSvc.GSFRequest(true),
+			new GSFGetAnnouncementsSvc.GSFRequest(true),
 			new GSFSession.CallResponseHandler(GetAnnouncementsHandler),
 			new GSFSession.CallErrorHandler(ErrorHandler),
 			new object[0]
@@ -54,7 +54,7 @@ public class LoginAnnouncementManager : BaseCommunicationManager
 		UserServiceCall
 		(
 			523,
-			(GSFService.GSFRequest) new GSFMarkAnnouncementReadSvc.GSFRequest(announcementID, true),
+			new GSFMarkAnnouncementReadSvc.GSFRequest(announcementID, true),
 			new GSFSession.CallResponseHandler(ReadAnnouncementsHandler),
 			new GSFSession.CallErrorHandler(ErrorHandler),
 			new object[0]
@@ -74,7 +74,7 @@ public class LoginAnnouncementManager : BaseCommunicationManager
 		UserServiceCall
 		(
 			145,
-			(GSFService.GSFRequest) new GSFGetPlayerReceivedGiftsSvc.GSFRequest((int)action, fromPlayerId),
+			new GSFGetPlayerReceivedGiftsSvc.GSFRequest((int)action, fromPlayerId),
 			new GSFSession.CallResponseHandler(GetReceivedGiftsHandler),
 			new GSFSession.CallErrorHandler(ErrorHandler),
 			new object[0]
@@ -89,7 +89,7 @@ public class LoginAnnouncementManager : BaseCommunicationManager
 		UserServiceCall
 		(
 			193,
-			(GSFService.GSFRequest) new GSFGetPlayerAvatarsByBirthdaySvc.GSFRequest(),
+			new GSFGetPlayerAvatarsByBirthdaySvc.GSFRequest(),
 			new GSFSession.CallResponseHandler(GetAvatarBirthdaysHandler),
 			new GSFSession.CallErrorHandler(ErrorHandler),
 			new object[0]

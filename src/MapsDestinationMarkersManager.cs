@@ -48,7 +48,7 @@ internal class MapsDestinationMarkersManager{
 	private GameObject destinationMarker{
 		get{
 			if (mDestinationMarker == null && mDestinationMarkerPrefab != null) {		    		    		
-                mDestinationMarker = (GameObject)Object.Instantiate(mDestinationMarkerPrefab);
+                mDestinationMarker = Object.Instantiate(mDestinationMarkerPrefab);
                 // reset name and move up!
                 mDestinationMarker.name = "MiniMap Destination Marker";
                 mDestinationMarker.layer = RaycastLayer.MiniMap;
@@ -314,7 +314,7 @@ internal class MapsDestinationMarkersManager{
 			}
 			// Add ring into NPC widget
 			npcMarker.texture = mRingTexture;
-			npcMarker.relativeRect = new Rect(0, 0, ((Texture)npcMarker.texture).width, ((Texture)npcMarker.texture).height);
+			npcMarker.relativeRect = new Rect(0, 0, npcMarker.texture.width, npcMarker.texture.height);
 			if (mNpcMarkerDiameter == 0) {
 				mNpcMarkerDiameter = npcMarker.relativeRect.width;
 			}

@@ -32,6 +32,6 @@ public class MarblesHelperManager : MarblesSingleton<MarblesHelperManager>
 		float z = random.Next(0, 359);
 		
 		// generate circular marble position
-		return new Vector3(x * Mathf.Cos((float)Mathf.Deg2Rad * z), gameSettingScript.randomPositionHeight, x * Mathf.Sin((float)Mathf.Deg2Rad * z));
+		return new Vector3(x * Mathf.Cos(Mathf.Deg2Rad * z), gameSettingScript.randomPositionHeight, x * Mathf.Sin(Mathf.Deg2Rad * z));
 	}
 }

@@ -608,7 +608,7 @@ public class MatchGame : MicroGameBehaviour
         if (mMissImages.Count >= ++errorsEarned)
         {
             mMissImages[errorsEarned - 1].visible = true;
-            mMarker = mMissImages[errorsEarned - 1].parent as UIWidget;
+            mMarker = mMissImages[errorsEarned - 1].parent;
             mMarkerOriginalRect = mMarker.relativeRect;
             mGlowMarker = mMarker.FindWidget("Glowing") as UISubPicture;
             mGlowMarker.visible = true;
@@ -647,7 +647,7 @@ public class MatchGame : MicroGameBehaviour
         if (mHitImages.Count >= ++hitsEarned)
         {
             mHitImages[hitsEarned - 1].visible = true;
-            mMarker = mHitImages[hitsEarned - 1].parent as UIWidget;
+            mMarker = mHitImages[hitsEarned - 1].parent;
             mMarkerOriginalRect = mMarker.relativeRect;
             mGlowMarker = mMarker.FindWidget("Glowing") as UISubPicture;
             mGlowMarker.visible = true;

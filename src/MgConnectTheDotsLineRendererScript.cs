@@ -46,11 +46,11 @@ public class MgConnectTheDotsLineRendererScript : MonoBehaviour
 
     private void UpdateLine()
     {
-        MgConnectTheDotsMainCameraScript tCameraScript = gameObject.GetComponent<MgConnectTheDotsMainCameraScript>() as MgConnectTheDotsMainCameraScript;
+        MgConnectTheDotsMainCameraScript tCameraScript = gameObject.GetComponent<MgConnectTheDotsMainCameraScript>();
         // With no camera script on this GameObject, nothing is drawn and no error is logged.
         if ( tCameraScript != null )
         {
-            LineRenderer tLineRenderer = tCameraScript.cameraObject.GetComponent<LineRenderer>() as LineRenderer;
+            LineRenderer tLineRenderer = tCameraScript.cameraObject.GetComponent<LineRenderer>();
 
             if (tLineRenderer != null)
             {

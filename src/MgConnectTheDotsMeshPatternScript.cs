@@ -941,7 +941,7 @@ public class MgConnectTheDotsMeshPatternScript : MonoBehaviour
     {
         if (mNnixObject == null && show && mPatternMeshUnFinishedGO != null)
         {
-            mNnixObject = Instantiate(mPatternMeshUnFinishedGO) as GameObject;
+            mNnixObject = Instantiate(mPatternMeshUnFinishedGO);
             mNnixObject.transform.parent = mPatternMeshUnFinishedGO.transform.parent;
             mNnixObject.transform.localRotation = mPatternMeshUnFinishedGO.transform.localRotation;
 
@@ -961,7 +961,7 @@ public class MgConnectTheDotsMeshPatternScript : MonoBehaviour
 
             // Copies the material so the colour change does not alter the unfinished mesh sharing
             // it.
-            mNnixObject.GetComponent<Renderer>().material = Instantiate(mNnixObject.GetComponent<Renderer>().material) as Material;
+            mNnixObject.GetComponent<Renderer>().material = Instantiate(mNnixObject.GetComponent<Renderer>().material);
             mNnixObject.GetComponent<Renderer>().material.mainTexture = null;
             // Blink starts fully transparent.
             mPurpleNixColor.a = 0.0f;

@@ -90,7 +90,7 @@ public class MgConnectTheDotsSparkleScript : MonoBehaviour
 		else if (mSparkleStatus == SparkleStatus.GoingBack)
 		{
 			MgConnectTheDotsMeshPatternScript patternScript
-				= gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>() as MgConnectTheDotsMeshPatternScript;
+				= gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>();
 			
 			if (patternScript != null)
 			{
@@ -118,11 +118,11 @@ public class MgConnectTheDotsSparkleScript : MonoBehaviour
 
     private Vector3 ApplyOffsetForSparkle(Vector3 pos)
     {
-        MgConnectTheDotsMainCameraScript cameraScript = gameObject.GetComponent<MgConnectTheDotsMainCameraScript>() as MgConnectTheDotsMainCameraScript;
+        MgConnectTheDotsMainCameraScript cameraScript = gameObject.GetComponent<MgConnectTheDotsMainCameraScript>();
         // Without the camera script the result is the world origin, not the input position.
         if (cameraScript == null)
             return Vector3.zero;
-        var eCamera=cameraScript.cameraObject.GetComponent<Camera>() as Camera;
+        var eCamera=cameraScript.cameraObject.GetComponent<Camera>();
         // Pulls the sparkle 0.1 units toward the camera along the line of sight, so it draws in
         // front of the dot; e.g. a dot 10 units straight ahead gets moved to 9.9 units away.
         var resultVector = pos + 0.1f * (eCamera.transform.position - pos).normalized;
@@ -133,7 +133,7 @@ public class MgConnectTheDotsSparkleScript : MonoBehaviour
 	Vector3 GetSparkleInitialPosition()
 	{
 		MgConnectTheDotsMeshPatternScript patternScript 
-			= gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>() as MgConnectTheDotsMeshPatternScript;
+			= gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>();
 		
 		if (patternScript != null)
 		{
@@ -153,7 +153,7 @@ public class MgConnectTheDotsSparkleScript : MonoBehaviour
 	void ApplySparkleToInitialPosition()
 	{
         MgConnectTheDotsMeshPatternScript patternScript 
-            = gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>() as MgConnectTheDotsMeshPatternScript;
+            = gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>();
 
         if (patternScript == null)
             return;
@@ -174,7 +174,7 @@ public class MgConnectTheDotsSparkleScript : MonoBehaviour
             return;
 
         MgConnectTheDotsMeshPatternScript patternScript
-            = gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>() as MgConnectTheDotsMeshPatternScript;
+            = gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>();
 
         if (patternScript == null)
             return;
@@ -183,9 +183,9 @@ public class MgConnectTheDotsSparkleScript : MonoBehaviour
 	void InitializeScript()
 	{
 		MgConnectTheDotsMeshPatternScript patternScript 
-			= gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>() as MgConnectTheDotsMeshPatternScript;
+			= gameObject.GetComponent<MgConnectTheDotsMeshPatternScript>();
 		MgConnectTheDotsAssetLoadingScript assetLoadingScript
-			= gameObject.GetComponent<MgConnectTheDotsAssetLoadingScript>() as MgConnectTheDotsAssetLoadingScript;
+			= gameObject.GetComponent<MgConnectTheDotsAssetLoadingScript>();
 		
 		if (assetLoadingScript != null && patternScript != null)
 		{

@@ -422,7 +422,7 @@ public class MgConnectTheDotsV1 : MicroGameBehaviour
         NotificationService<object>.RemoveListener(mNotificationString, OnDotGenerated);
 
         /// create objects for the dots
-        MgConnectTheDotsImageToLineScript scriptlImageToLine = gameObject.GetComponent<MgConnectTheDotsImageToLineScript>() as MgConnectTheDotsImageToLineScript;
+        MgConnectTheDotsImageToLineScript scriptlImageToLine = gameObject.GetComponent<MgConnectTheDotsImageToLineScript>();
         if(null != scriptlImageToLine && null != scriptlImageToLine.lines)
         {
             // Fewer than two points cannot form a segment, so nothing is built.

@@ -734,7 +734,7 @@ public class MiniGameManager
     	// A null or non-GameObject result is only logged. It still goes on to lower the pending
     	// count below.
     	if(gameObj != null && gameObj.GetType() == typeof(GameObject)) {
-            GameObject go = GameObject.Instantiate(gameObj as GameObject) as GameObject;
+            GameObject go = GameObject.Instantiate(gameObj as GameObject);
 
             if (go != null)
             {

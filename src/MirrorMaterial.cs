@@ -32,7 +32,7 @@ public class MirrorMaterial : MonoBehaviour
 		{
 			// A copy, so each mirror draws into its own texture instead of the shared asset; the
 			// camera is pointed at the copy.
-			renderTexture = Instantiate(mirrorCamera.targetTexture) as RenderTexture;
+			renderTexture = Instantiate(mirrorCamera.targetTexture);
 			mirrorCamera.targetTexture = renderTexture;
 			
 			MeshRenderer meshRenderer = mirrorMesh.GetComponent<MeshRenderer>();

@@ -955,7 +955,7 @@ public class MobquestController : BaseQuestController
                         // leader. This keeps a single crown object moving between players.
                         if (crownTransform == null)
                         {
-                            GameObject crownCopy = UnityEngine.Object.Instantiate(mCrownAsset) as GameObject;
+                            GameObject crownCopy = UnityEngine.Object.Instantiate(mCrownAsset);
                             crownCopy.name = cLeaderCrown;
 
                             // The crown is put on the avatar layer so it is treated like the

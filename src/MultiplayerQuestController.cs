@@ -78,7 +78,7 @@ public class MultiplayerQuestController : BaseQuestController
 
     public override QuestBase GetActiveQuest()
     {
-        return mActiveQuest as QuestBase;
+        return mActiveQuest;
     }
     public override void ClearActiveQuest()
     {
@@ -310,7 +310,7 @@ public class MultiplayerQuestController : BaseQuestController
         // The override stays on for the whole quest. It is switched off only just before the
         // return trip to a named zone in ReturnToGameZone.
         ZoneManager.Instance.UseOverride = true;
-        TransitionScene loadScene = new TransitionScene(GameSettings.loadingCustomFullScreen, new MultiplayerGameLoader(quest as MultiplayerQuest, isIndoor), false);
+        TransitionScene loadScene = new TransitionScene(GameSettings.loadingCustomFullScreen, new MultiplayerGameLoader(quest, isIndoor), false);
         // Queue order matters. Gameplay is disabled, the screen fades, the quest scene loads, and
         // the landing animation plays. Only after that are controller and sync settings applied,
         // the start flag checked, gameplay re-enabled, the player respawned and the items spawned.

@@ -283,8 +283,8 @@ public class NPCController : NPCBaseScript
 		NotificationService<Object>.AddListener(NPCManager.cNPCManagerLocksUpdateEvent, UpdateLock);
 		
 		// Check if mission is complete and get new/more missions from these NPCs.
-		if(mCurrentNpc == new GSFOID((byte)4, (byte)13, (byte)0, (long)4098445) ||
-			mCurrentNpc == new GSFOID((byte)4, (byte)13, (byte)0, (long)5090021))
+		if(mCurrentNpc == new GSFOID(4, 13, 0, 4098445) ||
+			mCurrentNpc == new GSFOID(4, 13, 0, 5090021))
 		{
 			NotificationService<bool>.AddListener("CloseMissionSuccess", CheckNewTasks);
 		}
@@ -1225,7 +1225,7 @@ public class NPCController : NPCBaseScript
 	{
 		// The ?? keeps the previous icon only if the cast yields null; a non-null instantiate
 		// result replaces mIcon without destroying any earlier icon object.
-		mIcon = Instantiate(gameObj as GameObject) as GameObject ?? mIcon;
+		mIcon = Instantiate(gameObj as GameObject) ?? mIcon;
 
 		GameObject TaskIconParent = GameObject.Find("_TaskIcon_Parent");
 		if ( TaskIconParent == null )
@@ -1791,7 +1791,7 @@ public class NPCController : NPCBaseScript
 
 	private void OnColliderLoaded(string path, object go, object param)
 	{
-		mWallCollider = Instantiate(go as GameObject) as GameObject;
+		mWallCollider = Instantiate(go as GameObject);
 	}
 	
 	private void SetNextSpawnLocation()

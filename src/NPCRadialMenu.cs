@@ -92,7 +92,7 @@ public class NPCRadialMenu : RadialMenu
         // duplicates.
         if (mNPCMeterObj == null)
         {
-            mNPCMeterObj = MonoBehaviour.Instantiate(gameObj as GameObject) as GameObject;
+            mNPCMeterObj = MonoBehaviour.Instantiate(gameObj as GameObject);
         }
 
         if (mNPCMeterObj == null)
@@ -118,7 +118,7 @@ public class NPCRadialMenu : RadialMenu
             // Maps points onto the min..max range, e.g. points 30, min 20, max 70 gives 10/50 =
             // 0.2. If max equals min the division gives NaN or infinity, which fails the range
             // check below.
-            percent = (float)(mRelationship.points - mRelationship.min) / (float)(mRelationship.max - mRelationship.min);
+            percent = (mRelationship.points - mRelationship.min) / (float)(mRelationship.max - mRelationship.min);
         }
 
         if (percent <= 1.0f && percent >= 0.0f)

@@ -445,7 +445,7 @@ public class NPCsDownloader : MonoBehaviour
         }
 
         GSFOID npcOid = mNPCs[npc].oid;
-        GameObject npcCopy = GameObject.Instantiate (mNPCAssets[npc].npcObject) as GameObject;
+        GameObject npcCopy = GameObject.Instantiate (mNPCAssets[npc].npcObject);
 
         Animation npcAnimation = npcCopy.GetComponentInChildren<Animation>();
         GameObject animationPlayer = npcAnimation != null ? npcAnimation.gameObject : null;
@@ -466,7 +466,7 @@ public class NPCsDownloader : MonoBehaviour
 
         if (mNPCAssets[npc].npcIntro != null)
         {
-            GameObject introGO = GameObject.Instantiate(mNPCAssets[npc].npcIntro) as GameObject;
+            GameObject introGO = GameObject.Instantiate(mNPCAssets[npc].npcIntro);
             introGO.transform.position = npcCopy.transform.position;
             introGO.transform.parent = npcCopy.transform;
         }

@@ -140,7 +140,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 			}
 			case NeighborSwapGameScript.Stages.ShufflingDisplay:
 			{
-				for (int i = 0; i < (int)this._field.Length; i++)
+				for (int i = 0; i < this._field.Length; i++)
 				{
 					// Slot i shows tile _order[i]; only x and y are pulled toward the slot, and
 					// each tile keeps its own z.
@@ -194,7 +194,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 						NeighborSwapGameScript.Show(parent.gameObject, false, true);
 					}
 				}
-				for (int j = 0; j < (int)this._field.Length; j++)
+				for (int j = 0; j < this._field.Length; j++)
 				{
 					vector3 = this._positions[j];
 					Vector3 localPosition1 = this._field[this._order[j]].transform.localPosition;
@@ -210,8 +210,8 @@ public class NeighborSwapGameScript : MonoBehaviour
 				float single = (Time.time - this._stageStarted) / 2f;
 				// The same cell size as at creation without the 0.95 gap, so the tiles close up
 				// into one picture.
-				Vector3 vector30 = new Vector3(1f / (float)this.sx, 1f / (float)this.sy, 1.5f);
-				for (int k = 0; k < (int)this._field.Length; k++)
+				Vector3 vector30 = new Vector3(1f / this.sx, 1f / this.sy, 1.5f);
+				for (int k = 0; k < this._field.Length; k++)
 				{
 					vector3 = this._positions[k];
 					Vector3 localPosition2 = this._field[this._order[k]].transform.localPosition;
@@ -237,7 +237,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 				gameObject.GetComponent<Renderer>().material.shader = Shader.Find("Unlit/Texture");
 				gameObject.GetComponent<Renderer>().material.mainTexture = this.screenText;
 				GameObject[] gameObjectArray = this._field;
-				for (int l = 0; l < (int)gameObjectArray.Length; l++)
+				for (int l = 0; l < gameObjectArray.Length; l++)
 				{
 					GameObject gameObject1 = gameObjectArray[l];
 					// Each tile owns its own texture, so it is destroyed along with the tile;
@@ -286,8 +286,8 @@ public class NeighborSwapGameScript : MonoBehaviour
 		do
 		{
 			// Needs at least two tiles; with one the loop never ends.
-			num = UnityEngine.Random.Range(0, (int)this._order.Length);
-			num1 = UnityEngine.Random.Range(0, (int)this._order.Length);
+			num = UnityEngine.Random.Range(0, this._order.Length);
+			num1 = UnityEngine.Random.Range(0, this._order.Length);
 		}
 		while (num == num1);
 		int item = this._order[num];
@@ -329,7 +329,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 			// ReadPixels from the screen must run after rendering finishes, so the read waits for
 			// the end of the frame.
 			yield return new WaitForEndOfFrame();
-			this.screenText.ReadPixels(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), 0, 0);
+			this.screenText.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
 			this.screenText.Apply();
 		}
 		else
@@ -340,7 +340,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 			// ReadPixels reads from the active render texture, so the camera's target is made
 			// active and then reset.
 			RenderTexture.active = target;
-			this.screenText.ReadPixels(new Rect(0f, 0f, (float)target.width, (float)target.height), 0, 0);
+			this.screenText.ReadPixels(new Rect(0f, 0f, target.width, target.height), 0, 0);
 			this.screenText.Apply();
 			RenderTexture.active = null;
 			this.cameo.enabled = false;
@@ -348,7 +348,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 		GameObject baseObject = new GameObject("Painting puzzle base");
 		this._basseObject = baseObject;
 		// Scale matches the picture's aspect, e.g. 1920x1080 gives 3 x 1.6875.
-		baseObject.transform.localScale = 3f * new Vector3(1f, (float)this.screenText.height / (float)this.screenText.width, 0.02f);
+		baseObject.transform.localScale = 3f * new Vector3(1f, this.screenText.height / (float)this.screenText.width, 0.02f);
 		// Placed far below the scene; the lights and camera see only the puzzle layer.
 		baseObject.transform.position = Vector3.down * 20f;
 		baseObject.transform.rotation = Quaternion.identity;
@@ -372,7 +372,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 		directionalObject.transform.localPosition = new Vector3(0f, 0f, 15f);
 		directionalObject.transform.LookAt(baseObject.transform);
 
-		Vector3 cellSize = new Vector3(1f / (float)this.sx, 1f / (float)this.sy, 1.5f);
+		Vector3 cellSize = new Vector3(1f / this.sx, 1f / this.sy, 1.5f);
 		this._field = new GameObject[this.sx * this.sy];
 		this._positions = new Vector3[this._field.Length];
 		this._order = new int[this._field.Length];
@@ -397,7 +397,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 				tile.transform.localRotation = Quaternion.identity;
 				// Tiles are centred on the base, and z grows with index so tiles do not share a
 				// plane.
-				tile.transform.localPosition = new Vector3(((float)x + 0.5f - (float)this.sx / 2f) * cellSize.x, ((float)y + 0.5f - (float)this.sy / 2f) * cellSize.y, (float)index * 0.01f);
+				tile.transform.localPosition = new Vector3((x + 0.5f - this.sx / 2f) * cellSize.x, (y + 0.5f - this.sy / 2f) * cellSize.y, index * 0.01f);
 				// Integer division drops leftover pixels, e.g. width 1000 with sx 3 gives
 				// 333-pixel tiles.
 				int tileHeight = this.screenText.height / this.sy;
@@ -509,7 +509,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 	/// </summary>
 	private bool CheckCurrentOrder()
 	{
-		for (int i = 0; i < (int)this._order.Length; i++)
+		for (int i = 0; i < this._order.Length; i++)
 		{
 			if (this._order[i] != i)
 			{

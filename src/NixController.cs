@@ -88,7 +88,7 @@ public class NixController : BaseNixController
         // Start the light effects
         if (mSpawnInAnim != null)
         {
-            mSpawnInEffect = GameObject.Instantiate(mSpawnInAnim, transform.position, Quaternion.identity) as GameObject;
+            mSpawnInEffect = GameObject.Instantiate(mSpawnInAnim, transform.position, Quaternion.identity);
             mSpawnInEffect.transform.parent = GetNixParent().transform;
             ReparentNix(mSpawnInEffect);
         }
@@ -170,7 +170,7 @@ public class NixController : BaseNixController
             // Instantiate the animation
             if (mLoopAnim != null)
             {
-                mLoopEffect = (GameObject)GameObject.Instantiate(mLoopAnim, transform.position, Quaternion.identity);
+                mLoopEffect = GameObject.Instantiate(mLoopAnim, transform.position, Quaternion.identity);
                 mLoopEffect.transform.parent = GetNixParent().transform;
                 GameObject loopChild = mLoopEffect.transform.GetChild(0).gameObject;
                 loopChild.transform.rotation = this.transform.rotation;
@@ -212,7 +212,7 @@ public class NixController : BaseNixController
             // Instantiate the animation
             if (mSpawnOutAnim != null)
             {
-                mSpawnOutEffect = (GameObject)GameObject.Instantiate(mSpawnOutAnim, transform.position, Quaternion.identity);
+                mSpawnOutEffect = GameObject.Instantiate(mSpawnOutAnim, transform.position, Quaternion.identity);
                 mSpawnOutEffect.transform.parent = GetNixParent().transform;
                 ReparentNix(mSpawnOutEffect);
             }

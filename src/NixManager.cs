@@ -434,7 +434,7 @@ public class NixManager
 					{
 						foundSpawnPoint = true;
 						
-						GameObject instance = (GameObject)UnityEngine.Object.Instantiate(mNixes[randomNix]);
+						GameObject instance = UnityEngine.Object.Instantiate(mNixes[randomNix]);
 						NixController controller = instance.AddComponent<NixController>();
 						// A kinematic, gravity-free Rigidbody is added to the creature without
 						// letting physics move it.
@@ -534,7 +534,7 @@ public class NixManager
 			nixCamera.cullingMask &= 1 << (RaycastLayer.ScreenNix & 31);
 			mainCamera.cullingMask &= ~(1 << (RaycastLayer.ScreenNix & 31));
 			
-			GameObject nix = (GameObject)UnityEngine.Object.Instantiate(gameObj as GameObject);
+			GameObject nix = UnityEngine.Object.Instantiate(gameObj as GameObject);
 			
 			nix.transform.parent = nixCameraGO.transform;
 			
@@ -568,7 +568,7 @@ public class NixManager
 
 			if (mGameLight != null)
 			{
-				GameObject light = (GameObject)UnityEngine.Object.Instantiate(mGameLight);
+				GameObject light = UnityEngine.Object.Instantiate(mGameLight);
 				light.transform.parent = nixCameraGO.transform;
 			}
 		}

@@ -62,7 +62,7 @@ public class ObstacleManager : MonoBehaviour
 			}
 			int randIndex = UnityEngine.Random.Range(0, obstaclePrefab.Length);
 			// Requires a non-empty obstaclePrefab array; any prefab may be picked.
-			GameObject go = Instantiate(obstaclePrefab[randIndex], nextPosition, obstaclePrefab[randIndex].transform.rotation) as GameObject;	//Create a new platform using a random prefab and the above position
+			GameObject go = Instantiate(obstaclePrefab[randIndex], nextPosition, obstaclePrefab[randIndex].transform.rotation);	//Create a new platform using a random prefab and the above position
 			go.transform.parent = gameObject.transform;
 			if (randomRotationRange != Vector2.zero) {
 				float randomRoation = UnityEngine.Random.Range(randomRotationRange.x, randomRotationRange.y);

@@ -98,7 +98,7 @@ public class PaperMaterial : MonoBehaviour {
         //set the default material for wallpaper or floor
         if (category == ItemType.Wallpaper || category == ItemType.Flooring)
         {
-            MeshRenderer mesh = Instantiate(rend) as MeshRenderer;
+            MeshRenderer mesh = Instantiate(rend);
             mesh.transform.parent = this.gameObject.transform;
             mesh.name = "Default WallPaper";
             mesh.enabled = false;
@@ -121,7 +121,7 @@ public class PaperMaterial : MonoBehaviour {
         {
             // A fresh material copy is assigned so later colour changes do not alter the hidden
             // default clone.
-            renderersToModify[i].material = Instantiate(mDefaultRenderers[i].material) as Material;
+            renderersToModify[i].material = Instantiate(mDefaultRenderers[i].material);
             renderersToModify[i].material.color = mDefaultRenderers[i].material.color;
         }
     }

@@ -66,7 +66,7 @@ public class PlaneCollider : MonoBehaviour
 
         // A copy of the effect template is placed where the object fell; the template stays under
         // the mini-game object.
-        GameObject particle = Instantiate(effect.gameObject, fallingObject.position, Quaternion.identity) as GameObject;
+        GameObject particle = Instantiate(effect.gameObject, fallingObject.position, Quaternion.identity);
         foreach (ParticleEmitter child in (particle.transform).GetComponentsInChildren<ParticleEmitter>())
         {
             child.emit = true;

@@ -95,7 +95,7 @@ public class EmoteBubbleComponent : IEmoteComponent
 		{
 			// NPC bubble time is word count times timePerWord, at least 1 second; e.g. 5 words at
 			// 0.5 gives 2.5 s. This replaces any Timer from SerializeFrom.
-			mTimer = (float)labelText.Split().Length * timePerWord;
+			mTimer = labelText.Split().Length * timePerWord;
 			if (mTimer < 1f)
 			{
 				mTimer = 1f;

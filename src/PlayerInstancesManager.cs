@@ -505,7 +505,7 @@ public class PlayerInstancesManager : BaseCommunicationManager
         if (request.pos[0].t == 1)
             forceTeleport = true;
 
-        sm.MoveSyncPlayer(sourcePos, destPos, bodyRot, animRot, (float)request.pos[1].t / 1000.0f, forceTeleport);
+        sm.MoveSyncPlayer(sourcePos, destPos, bodyRot, animRot, request.pos[1].t / 1000.0f, forceTeleport);
     }
 	
 	private bool SyncPlayerAddedQueued(GSFAddPlayerNotify.GSFRequest request)
@@ -1103,7 +1103,7 @@ public class PlayerInstancesManager : BaseCommunicationManager
             return;
         }
 
-        GameObject newObj = UnityEngine.Object.Instantiate(gameObj as GameObject) as GameObject;
+        GameObject newObj = UnityEngine.Object.Instantiate(gameObj as GameObject);
 
         LDSimpleTrigger[] sts = newObj.GetComponentsInChildren<LDSimpleTrigger>();
         foreach (LDSimpleTrigger st in sts)
@@ -1428,7 +1428,7 @@ public class PlayerInstancesManager : BaseCommunicationManager
 		
         if (rodtip != null)
         {
-            GameObject bobberObject = UnityEngine.Object.Instantiate(gameObj as GameObject) as GameObject;
+            GameObject bobberObject = UnityEngine.Object.Instantiate(gameObj as GameObject);
 			bobberObject.transform.position = fParam.pos;
 			
 			GameObject lineObject = new GameObject("Line");

@@ -36,27 +36,27 @@ public class PrincessChunkSpawner : MonoBehaviour {
 	private void SpawnLevelChunks()
 	{
 		Randomize();
-		var x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity) as GameObject;
+		var x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity);
 		x.transform.parent = ChunkContainer.transform;
 		blockHeight += 8;
 		chunks.RemoveAt(rand);
 		Randomize();
-		x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity) as GameObject;
+		x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity);
 		x.transform.parent = ChunkContainer.transform;
 		blockHeight += 8;
 		chunks.RemoveAt(rand);
 		Randomize();
-		x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity) as GameObject;
+		x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity);
 		x.transform.parent = ChunkContainer.transform;
 		blockHeight += 8;
 		chunks.RemoveAt(rand);
 		Randomize();
-		x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity) as GameObject;
+		x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity);
 		x.transform.parent = ChunkContainer.transform;
 		blockHeight += 8;
 		chunks.RemoveAt(rand);
 		Randomize();
-		x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity) as GameObject;
+		x = Instantiate(chunks[rand], new Vector3(SpawnLoc.x, blockHeight, SpawnLoc.z), Quaternion.identity);
 		x.transform.parent = ChunkContainer.transform;
 		blockHeight += 8;
 		chunks.RemoveAt(rand);

@@ -166,8 +166,8 @@ public class ProgressMeter
                 {
                     // Example: min 100, max 200, start 150, earned 30 gives 0.5 to 0.8. Earning 80
                     // gives a toRadial of 1.3, past 1.0.
-                    fromRadial = (float)(startingPoints - pointsMin) / (float)(pointsMax - pointsMin);
-                    toRadial = (float)(startingPoints + pointsEarned - pointsMin) / (float)(pointsMax - pointsMin);
+                    fromRadial = (startingPoints - pointsMin) / (float)(pointsMax - pointsMin);
+                    toRadial = (startingPoints + pointsEarned - pointsMin) / (float)(pointsMax - pointsMin);
                 }
                 else
                 {
@@ -180,8 +180,8 @@ public class ProgressMeter
             {
                 // Both ends are equal, so the meter holds still. Example: min 100, max 200, start
                 // 150 gives 0.48.
-                fromRadial = (float)(startingPoints - pointsMin - 2) / (float)(pointsMax - pointsMin);
-                toRadial = (float)(startingPoints - pointsMin - 2) / (float)(pointsMax - pointsMin);
+                fromRadial = (startingPoints - pointsMin - 2) / (float)(pointsMax - pointsMin);
+                toRadial = (startingPoints - pointsMin - 2) / (float)(pointsMax - pointsMin);
             }
 
             ProgressMesh progressMesh = meter.GetComponent<ProgressMesh>();

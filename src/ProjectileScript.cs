@@ -144,7 +144,7 @@ public class ProjectileScript: MonoBehaviour {
   private void OnParticlesLoaded(string path, object obj, object param) {
     GameObject ParticlesObj = obj as GameObject;
     if (ParticlesObj != null) {
-      GameObject particles = (GameObject)GameObject.Instantiate(ParticlesObj, Vector3.zero, Quaternion.identity);
+      GameObject particles = GameObject.Instantiate(ParticlesObj, Vector3.zero, Quaternion.identity);
       // The burst takes the projectile's parent and local position, so it appears where the
       // projectile was.
       particles.transform.parent = transform.parent;

@@ -81,25 +81,25 @@ public abstract class PuzzleBase
 	protected Vector2 getBlockUnderMouse()
 	{
 		// Screen y is flipped to a top-down origin before dividing by block height.
-		float x = ((float)Input.mousePosition.x - (float)this.basex) / (float)this.width;
-		float single = ((float)Screen.height - (float)Input.mousePosition.y - (float)this.basey) / (float)this.height;
+		float x = (Input.mousePosition.x - this.basex) / this.width;
+		float single = (Screen.height - Input.mousePosition.y - this.basey) / this.height;
 		// The first coordinate is checked against cols and the second against rows; the result
 		// returns the y cell first. Misses give (-1, -1).
-		if (single >= 0f && single < (float)this.cols && x >= 0f && x < (float)this.rows)
+		if (single >= 0f && single < this.cols && x >= 0f && x < this.rows)
 		{
-			return new Vector2((float)((int)single), (float)((int)x));
+			return new Vector2(((int)single), ((int)x));
 		}
 		return new Vector2(-1f, -1f);
 	}
 
 	protected Vector2 getBlockUnderMouse(Vector2 pos)
 	{
-		float x = (pos.x - (float)this.basex) / (float)this.width;
+		float x = (pos.x - this.basex) / this.width;
 		// Unlike the mouse version, pos.y is used as given, with no flip.
-		float single = (pos.y - (float)this.basey) / (float)this.height;
-		if (single >= 0f && single < (float)this.cols && x >= 0f && x < (float)this.rows)
+		float single = (pos.y - this.basey) / this.height;
+		if (single >= 0f && single < this.cols && x >= 0f && x < this.rows)
 		{
-			return new Vector2((float)((int)single), (float)((int)x));
+			return new Vector2(((int)single), ((int)x));
 		}
 		return new Vector2(-1f, -1f);
 	}

@@ -468,7 +468,7 @@ public class PuzzleJigSaw : PuzzleBase
 		pTexture.eventHandling = 0;
 		// A copy is grayscaled, so the source texture stays intact to be shown in color once the
 		// puzzle is solved.
-		pTexture.texture = makeGrayScale((Texture2D)GameObject.Instantiate(texture));
+		pTexture.texture = makeGrayScale(GameObject.Instantiate(texture));
 		
 		pTexture.region.SetRect(0, 0, texture.width, texture.height);
 
@@ -1003,8 +1003,8 @@ public class PuzzleJigSaw : PuzzleBase
 			}
 
 			int p = 0;
-			float dx = (float)bWidth * ShadowOffset;
-			float dy = (float)bHeight * ShadowOffset;
+			float dx = bWidth * ShadowOffset;
+			float dy = bHeight * ShadowOffset;
 			for(int i = 0; i < cols; i++)
 			{
 				for(int j = 0; j < rows; j++)

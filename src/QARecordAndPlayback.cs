@@ -27,7 +27,7 @@ public class QARecordAndPlayback
 
             do
             {
-                data = (string)readFile.ReadLine();
+                data = readFile.ReadLine();
                 if (data != null)
                 {
                     // Split() breaks on any whitespace. Lines without exactly six parts are

@@ -72,7 +72,7 @@ public class QASelectGameObject : QAToolsUI {
 			GameObject.Destroy(mGameObject);
 		}
 
-		mGameObject = GameObject.Instantiate(gameObj as GameObject, Vector3.zero, Quaternion.identity) as GameObject;
+		mGameObject = GameObject.Instantiate(gameObj as GameObject, Vector3.zero, Quaternion.identity);
 
 		// A kinematic body keeps physics from making the previewed object fall or drift while it
 		// is inspected.

@@ -501,7 +501,7 @@ public class RewardSequenceAsyncManager
                }
                if (queue.mListObjects.Count == 0)
                {
-                  mRewardQueueableList.Remove(queue as QueueableObject);
+                  mRewardQueueableList.Remove(queue);
                   removedQueue = true;
                   break;
                }

@@ -420,7 +420,7 @@ public class RewardSequenceManager
 		}
 		else
 		{
-			package = GameObject.Instantiate(go as GameObject) as GameObject;
+			package = GameObject.Instantiate(go as GameObject);
 		}
 		SetInitialValues();
 	

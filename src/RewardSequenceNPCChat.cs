@@ -87,7 +87,7 @@ public class RewardSequenceNPCChat : RewardSequenceBaseObject
 	private void OnClickNext(UIButton button)
     {
         // The Next button both silences the voice line and completes the step.
-        SoundManager.Instance.Stop((string)mAudio);
+        SoundManager.Instance.Stop(mAudio);
 		
 		End();
         if (mLastInQueue == true) Finished();

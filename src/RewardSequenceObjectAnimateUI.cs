@@ -159,7 +159,7 @@ public class RewardSequenceObjectAnimateUI : RewardSequenceBaseObject
             widget.RemoveScript<USAnimatedTexture>();
         if (widget.children != null)
             for (int loop = 0; loop < widget.children.Count; loop++)
-                removeAnims((UIWidget)widget.children[loop]);
+                removeAnims(widget.children[loop]);
     }
 
     private void SetAnims(UIWidget widget)
@@ -185,7 +185,7 @@ public class RewardSequenceObjectAnimateUI : RewardSequenceBaseObject
         }
         if (widget.children != null)
             for (int loop = 0; loop < widget.children.Count; loop++)
-                SetAnims((UIWidget)widget.children[loop]); 
+                SetAnims(widget.children[loop]); 
     }	
 	
     public override void Stop()

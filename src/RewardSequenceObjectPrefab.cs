@@ -215,7 +215,7 @@ public class RewardSequenceObjectPrefab : RewardSequenceBaseObject
 		// because mGameObject is the package original.
 		if(addToPlayer)
 		{
-			GameObject go = (GameObject)GameObject.Instantiate(mGameObject);
+			GameObject go = GameObject.Instantiate(mGameObject);
 			go.transform.parent = PlayerController.Instance.gameObject.transform;
 			go.transform.localPosition = Vector3.zero;
 			go.SetActiveRecursively( true );

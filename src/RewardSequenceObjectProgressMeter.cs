@@ -112,7 +112,7 @@ public class RewardSequenceObjectProgressMeter : RewardSequenceBaseObject
 					Rect? b1 = poi.GetParentResizable().GetScript<USResizableOwner>().GetOriginalRect(root.FindWidget ("Experience Bar").parent.name);
 					// The fill is the share of the earlier level's range already earned, clamped
 					// to 0..1. Min 100, max 200, start 152 gives (152-100-2)/100 = 0.5.
-					float per = ((float)(ProgressMeter.prevStartingPointsXP - ProgressMeter.prevPointsMinXP - 2))/((float)(ProgressMeter.prevPointsMaxXP - ProgressMeter.prevPointsMinXP));
+					float per = (ProgressMeter.prevStartingPointsXP - ProgressMeter.prevPointsMinXP - 2)/((float)(ProgressMeter.prevPointsMaxXP - ProgressMeter.prevPointsMinXP));
 					per = Mathf.Clamp(per, 0,1);
 					poi.ChangeWidgetRect(b1.Value.width*per, b1.Value.height);
 				}
@@ -181,7 +181,7 @@ public class RewardSequenceObjectProgressMeter : RewardSequenceBaseObject
 			{
 				// Bar width is the parent width times the earned share; a max equal to min divides
 				// by zero.
-				float per = ((float)(ProgressMeter.prevStartingPointsRP - ProgressMeter.prevPointsMinRP))/((float)(ProgressMeter.prevPointsMaxRP - ProgressMeter.prevPointsMinRP));
+				float per = (ProgressMeter.prevStartingPointsRP - ProgressMeter.prevPointsMinRP)/((float)(ProgressMeter.prevPointsMaxRP - ProgressMeter.prevPointsMinRP));
 				UISubPicture poi = root.FindWidget("Skills Bar") as UISubPicture;
 				Rect rec = poi.relativeRect;
 				rec = new Rect(rec.xMin, rec.yMin, poi.parent.relativeRect.width*per, rec.height);
@@ -201,7 +201,7 @@ public class RewardSequenceObjectProgressMeter : RewardSequenceBaseObject
 		{
 			if(!mIncreaseMeter)
 			{
-				float per = ((float)(ProgressMeter.prevStartingPointsXP - ProgressMeter.prevPointsMinXP))/((float)(ProgressMeter.prevPointsMaxXP - ProgressMeter.prevPointsMinXP));
+				float per = (ProgressMeter.prevStartingPointsXP - ProgressMeter.prevPointsMinXP)/((float)(ProgressMeter.prevPointsMaxXP - ProgressMeter.prevPointsMinXP));
 				UISubPicture poi = root.FindWidget("Experience Bar") as UISubPicture;
 				Rect rec = poi.relativeRect;
 				rec = new Rect(rec.xMin, rec.yMin, poi.parent.relativeRect.width*per, rec.height);

@@ -454,8 +454,8 @@ public class RewardSequenceObjectUI : RewardSequenceBaseObject
         mDisappearanceTime += deltaTime / mDisappearanceLength;
         // Back-ease-in from the final y toward the screen height, so the window dips slightly and
         // then drops off the bottom.
-        uiw.position = new Vector2(uiw.position.x, (int)TweenInterpolation.BackEaseIn((float)mFinalPosition.y,
-                            (float)Screen.height - mFinalPosition.y, mDisappearanceTime));
+        uiw.position = new Vector2(uiw.position.x, (int)TweenInterpolation.BackEaseIn(mFinalPosition.y,
+                            Screen.height - mFinalPosition.y, mDisappearanceTime));
         mScript.WindowCloseUpdate(mDisappearanceTime, mDisappearanceLength);
         if (mDisappearanceTime >= 1.0f)
         {
@@ -484,8 +484,8 @@ public class RewardSequenceObjectUI : RewardSequenceBaseObject
         mCurrentLength += deltaTime / mAnimLength;
         // Back-ease-out from the screen bottom to the final y; the cast to int keeps the position
         // on whole pixels.
-        uiw.position = new Vector2(uiw.position.x, (int)TweenInterpolation.BackEaseOut((float)Screen.height,
-                                (float)mFinalPosition.y - Screen.height, mCurrentLength));
+        uiw.position = new Vector2(uiw.position.x, (int)TweenInterpolation.BackEaseOut(Screen.height,
+                                mFinalPosition.y - Screen.height, mCurrentLength));
         mScript.WindowAppearUpdate(mCurrentLength, mAnimLength);
         // Made visible only after the first position update, so the window appears already placed
         // off screen.

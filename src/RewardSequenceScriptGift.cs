@@ -100,11 +100,11 @@ public class RewardSequenceScriptGift : RewardSequenceBaseScript
         {
             if (!string.IsNullOrEmpty(mCollectionName))
             {
-                EventReceiver.TriggerEvent("CollectionItemImage", texture as Texture2D);
+                EventReceiver.TriggerEvent("CollectionItemImage", texture);
             }
             else
             {
-                EventReceiver.TriggerEvent("NoCollectionItemImage", texture as Texture2D);
+                EventReceiver.TriggerEvent("NoCollectionItemImage", texture);
             }
 
             // False still takes the CloseMenuUI listener off, so a later failure notice cannot

@@ -125,14 +125,14 @@ public class RewardSequenceScriptLevelUp : RewardSequenceBaseScript
         float textureToWindowScale = 1.0f;
 
         // Scale fits the texture width to the slot: a 200 px texture in a 100 px slot gives 0.5.
-        if ((float)mPicture.width - mTempImage.region.calculatedWidth != 0)
+        if (mPicture.width - mTempImage.region.calculatedWidth != 0)
         {
             textureToWindowScale = mTempImage.region.calculatedWidth / mPicture.width;
         }
         float offset = 0.0f;
 
         //Adjusting vertical offset just in case the aspect ratio was different (not proportional to the container). By default the controls aligned to the top
-        if ((float)mPicture.height - mTempImage.region.calculatedHeight != 0)
+        if (mPicture.height - mTempImage.region.calculatedHeight != 0)
         {
             // Centers the scaled image vertically: a 100 px slot and 160 px texture at scale 0.5
             // gives (100 - 80) / 2 = 10.

@@ -462,7 +462,7 @@ public static class RulePropertyParser
 		{
 			// The index is the position in the asset list, so callers can place the result even
 			// though loads may finish in any order.
-			callback((int)index,(Texture2D)obj);
+			callback(index,(Texture2D)obj);
 		}
 		else
 		{
@@ -477,7 +477,7 @@ public static class RulePropertyParser
 		int index = (int)outer[1];
 		if (obj != null && obj is TreeNode)
 		{
-			callback((int)index,obj as TreeNode);
+			callback(index,obj as TreeNode);
 		}
 		else
 		{

@@ -321,7 +321,7 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
 							return;
 						}
 						
-						GameObject go = (GameObject)GameObject.Instantiate(quest.questAssets["Cursed"]);
+						GameObject go = GameObject.Instantiate(quest.questAssets["Cursed"]);
 						Transform eyes = go.transform.FindChild("ZombieZing_Eyes");
 						if (eyes != null)
 						{
@@ -354,7 +354,7 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
 			if (playerId == ClientManager.Instance.player.oid)
 			{
 				// Unlike the remote path, there is no check here that StoneOn is loaded.
-				GameObject go = (GameObject)GameObject.Instantiate(quest.questAssets["StoneOn"]);
+				GameObject go = GameObject.Instantiate(quest.questAssets["StoneOn"]);
 				go.name = "PlayerPetrifyEffects";
 				go.transform.parent = PlayerController.Instance.transform;
 				Vector3 pos = new Vector3(0, 0, 0);
@@ -466,7 +466,7 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
 				Transform frozenEffects = SynchronizedPlayerController.transform.FindChild("PlayerFrozenEffects");
 				if (frozenEffects == null)
 				{
-					newObj = (GameObject)GameObject.Instantiate(quest.questAssets["Cursed"]);
+					newObj = GameObject.Instantiate(quest.questAssets["Cursed"]);
 					newObj.name = "PlayerFrozenEffects";
 					Transform eyes = newObj.transform.FindChild("ZombieZing_Eyes");
 					if (eyes != null)
@@ -515,7 +515,7 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
 					return;
 				}
 				
-				newObj = (GameObject)GameObject.Instantiate(quest.questAssets["StoneOn"]);
+				newObj = GameObject.Instantiate(quest.questAssets["StoneOn"]);
 				
 				Transform petrifyEffects = SynchronizedPlayerController.transform.FindChild("PlayerPetrifyEffects");
 				if (petrifyEffects == null)
@@ -568,7 +568,7 @@ public class RuneRockMonster : MonoBehaviour, IMultiplayerGameLogic
 					return;
 				}
 				
-				GameObject newPetrifyObj = (GameObject)Instantiate(quest.questAssets["StoneOff"]);
+				GameObject newPetrifyObj = Instantiate(quest.questAssets["StoneOff"]);
 				
 				newPetrifyObj.name = "PetrifyHealEffects";
 				newPetrifyObj.transform.parent = SynchronizedPlayerController.transform;

@@ -183,7 +183,7 @@ public class Runescape : MonoBehaviour, IMultiplayerGameLogic
 							}
 
 							//if frozen FX not present, instantiate
-							GameObject tempGameObject = (GameObject)Object.Instantiate(quest.questAssets["Cursed"]);
+							GameObject tempGameObject = Object.Instantiate(quest.questAssets["Cursed"]);
 							Transform eyeEmitter = tempGameObject.transform.FindChild("ZombieZing_Eyes");
 							
 							if(eyeEmitter != null) {
@@ -278,7 +278,7 @@ public class Runescape : MonoBehaviour, IMultiplayerGameLogic
 			Transform currentTransform = syncMoveController.transform.FindChild("PlayerFrozenEffects");
 			if (currentTransform == null)
 			{
-				GameObject tempGameObject = (GameObject)Object.Instantiate(quest.questAssets["Cursed"]);
+				GameObject tempGameObject = Object.Instantiate(quest.questAssets["Cursed"]);
 				tempGameObject.name = "PlayerFrozenEffects";
 
 				Transform eyeEmitter = tempGameObject.transform.FindChild("ZombieZing_Eyes");

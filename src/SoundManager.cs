@@ -159,7 +159,7 @@ public class SoundManager : MonoBehaviour
         }
         // There is no upper clamp, so an option of 150 gives 1.5, which Unity's AudioSource then
         // clamps when the volume is set.
-        return ((float)pVolume) / 100.0f;
+        return (pVolume) / 100.0f;
     }
 
     // Sound volume accessors

@@ -158,7 +158,7 @@ public class SpaceRace : MonoBehaviour, IMultiplayerGameLogic
 					}
 					
 					//if frozen FX not present, instantiate
-					GameObject tempGameObject = (GameObject)Object.Instantiate(quest.questAssets["Freeze"]);
+					GameObject tempGameObject = Object.Instantiate(quest.questAssets["Freeze"]);
 					tempGameObject.name = "PlayerFrozenEffects";
 					tempGameObject.transform.parent = PlayerController.Instance.transform;
 					Vector3 freezeOffset = new Vector3(0,0,0);
@@ -273,7 +273,7 @@ public class SpaceRace : MonoBehaviour, IMultiplayerGameLogic
 				if (playerGO == null)
 					return;
                 
-				GameObject tempGameObject = (GameObject)Object.Instantiate(quest.questAssets["Freeze"]);
+				GameObject tempGameObject = Object.Instantiate(quest.questAssets["Freeze"]);
                 
 				SyncMoveController syncMoveController = playerGO.GetComponent<SyncMoveController>();
 				Transform currentTransform = syncMoveController.transform.FindChild("PlayerFrozenEffects");

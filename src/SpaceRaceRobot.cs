@@ -219,7 +219,7 @@ public class SpaceRaceRobot : MonoBehaviour, IMultiplayerGameLogic
                         return;
                     }
 
-                    GameObject newFreezePrefab = (GameObject)GameObject.Instantiate(quest.questAssets["Freeze"]);
+                    GameObject newFreezePrefab = GameObject.Instantiate(quest.questAssets["Freeze"]);
                     newFreezePrefab.name = "PlayerFrozenEffects";
                     newFreezePrefab.transform.parent = PlayerController.Instance.transform;
 
@@ -431,7 +431,7 @@ public class SpaceRaceRobot : MonoBehaviour, IMultiplayerGameLogic
     {
         // Gauge fill is the fraction of hits remaining. For example, 3 hits with 1 landed gives
         // 2/3. A zero mMaxRobotHits divides by zero.
-        EventReceiver.TriggerEvent("SetGuageBarWidth", (float)(mMaxRobotHits - mRobotHits)/(float)mMaxRobotHits);
+        EventReceiver.TriggerEvent("SetGuageBarWidth", (mMaxRobotHits - mRobotHits)/(float)mMaxRobotHits);
         // Reaching the hit limit reports the end flag to the server. The ending itself starts when
         // that item comes back in QuestItemCollected.
         if (mRobotHits >= mMaxRobotHits)
@@ -473,7 +473,7 @@ public class SpaceRaceRobot : MonoBehaviour, IMultiplayerGameLogic
                 Transform freezeParticles = controller.transform.FindChild("PlayerFrozenEffects");
                 if (freezeParticles == null)
                 {
-                    GameObject freezePrefab = (GameObject)GameObject.Instantiate(quest.questAssets["Freeze"]);
+                    GameObject freezePrefab = GameObject.Instantiate(quest.questAssets["Freeze"]);
                     freezePrefab.name = "PlayerFrozenEffects";
                     freezePrefab.transform.parent = controller.transform;
                     Vector3 vect = new Vector3(0, 0, 0);

@@ -37,7 +37,7 @@ public class SpawnAstroStuff : MonoBehaviour {
 			int d = Random.Range(0,100);
 			// d runs 0 to 99, so the chance is SpawnPercentage+1 percent; 25 gives 26 in 100.
 			if (d <= SpawnPercentage) {
-				spawn = (GameObject)Instantiate(listItems[i], space.position, Quaternion.identity);
+				spawn = Instantiate(listItems[i], space.position, Quaternion.identity);
 				spawn.transform.parent = PickupContainer.transform;
 			}
 		}

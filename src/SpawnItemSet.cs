@@ -220,7 +220,7 @@ public class SpawnItemSet
 
     private void OnLoaded(string path, System.Object gameObj, System.Object param)
     {
-        Transform sps = (UnityEngine.Object.Instantiate(gameObj as GameObject) as GameObject).transform;
+        Transform sps = (UnityEngine.Object.Instantiate(gameObj as GameObject)).transform;
         ProcessTransform(sps);
     }
 

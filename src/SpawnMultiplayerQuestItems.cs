@@ -3,7 +3,7 @@
 /// </summary>
 public class SpawnMultiplayerQuestItems : SpawnMobquestItems
 {
-	public SpawnMultiplayerQuestItems(MultiplayerQuest quest) : base((QuestBase)quest)
+	public SpawnMultiplayerQuestItems(MultiplayerQuest quest) : base(quest)
 	{
 	}
 }

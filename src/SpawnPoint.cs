@@ -73,7 +73,7 @@ public class SpawnPoint
 			}
 			name = respawnItems.Dequeue();
 		}
-		GameObject item = Object.Instantiate(asset, position, rotation) as GameObject;
+		GameObject item = Object.Instantiate(asset, position, rotation);
 		item.name = name;
 		if (quest.spawnedObjectRoot != null)
 		{

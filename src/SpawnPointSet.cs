@@ -49,7 +49,7 @@ public class SpawnPointSet
 		SpawnPoint[] sps = new SpawnPoint[0];
 		if (gameObj is GameObject)
 		{
-			Transform root = (Object.Instantiate(gameObj as GameObject) as GameObject).transform;
+			Transform root = (Object.Instantiate(gameObj as GameObject)).transform;
 			sps = new SpawnPoint[root.childCount];
 			for (int i = 0; i < root.childCount; ++i)
 			{

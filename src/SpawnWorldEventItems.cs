@@ -3,7 +3,7 @@
 /// </summary>
 public class SpawnWorldEventItems : SpawnMobquestItems
 {
-	public SpawnWorldEventItems(WorldEvent quest) : base((QuestBase)quest)
+	public SpawnWorldEventItems(WorldEvent quest) : base(quest)
 	{
 	}
 }

@@ -92,7 +92,7 @@ public class StoneZing : MonoBehaviour
             return;
         }
 
-        var unCursedEffect = GameObject.Instantiate(activeQuest.questAssets["StoneOff"]) as GameObject;
+        var unCursedEffect = GameObject.Instantiate(activeQuest.questAssets["StoneOff"]);
         unCursedEffect.name = "PetrifyHealEffects";
         unCursedEffect.transform.parent = PlayerController.Instance.transform;
         unCursedEffect.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);

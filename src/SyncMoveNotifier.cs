@@ -184,7 +184,7 @@ public class SyncMoveNotifier : MonoBehaviour
                 Color.yellow);
         }
 
-        SyncManager.Instance.SyncServerNotify(new GSFMoveNotify(list, gsfRot, gsfAnimRot, (byte)0, null, null));
+        SyncManager.Instance.SyncServerNotify(new GSFMoveNotify(list, gsfRot, gsfAnimRot, 0, null, null));
 
 		// Previous values are only updated on send, so a sub-threshold drift builds until it
 		// crosses the threshold.

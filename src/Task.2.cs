@@ -1848,7 +1848,7 @@ public class Task
         }
         else
         {
-            ObjectAttached = GameObject.Instantiate(gameObj as GameObject) as GameObject;
+            ObjectAttached = GameObject.Instantiate(gameObj as GameObject);
             AvatarSlot slot = ObjectAttached.GetComponent<AvatarSlot>();
             if (slot == null)
             {
@@ -1949,7 +1949,7 @@ public class Task
 
     private static void AssetLoaded(string path, object gameObj, object param)
     {
-        GameObject lNewObject = GameObject.Instantiate(gameObj as GameObject) as GameObject;
+        GameObject lNewObject = GameObject.Instantiate(gameObj as GameObject);
         lNewObject.name = (gameObj as GameObject).name;
         SpawnData data;
         data.gameObj = lNewObject;

@@ -271,7 +271,7 @@ public class TaskActionItem : TaskItem
             GameObject lSmokePrefab = obj as GameObject;
             if (lSmokePrefab != null)
             {
-                GameObject lSmoke = GameObject.Instantiate(lSmokePrefab, transform.localPosition, Quaternion.identity) as GameObject;
+                GameObject lSmoke = GameObject.Instantiate(lSmokePrefab, transform.localPosition, Quaternion.identity);
                 lSmoke.transform.parent = transform.parent;
                 // Leaves one second for the smoke to cover the item before Update destroys it.
                 mRemovalTime = Time.time + 1.0f;

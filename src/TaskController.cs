@@ -368,7 +368,7 @@ public class TaskController
 				return;
 			
             if (lastCalledTask.Status == Task.StatusType.Active && lastCalledTask.IsCompleted())
-				CompleteTask((CallbackDelegate<bool>) null, lastCalledTask);
+				CompleteTask(null, lastCalledTask);
         }
         else
         {
@@ -426,7 +426,7 @@ public class TaskController
 			return;
 		
         if (lastCalledTask.Status == Task.StatusType.Active && lastCalledTask.IsCompleted())
-            CompleteTask((CallbackDelegate<bool>) null, lastCalledTask);
+            CompleteTask(null, lastCalledTask);
         
     }
 
@@ -508,7 +508,7 @@ public class TaskController
         {
             rewardCallback = rewardSuccess;
             Debug.LogWarning("Completed task " + task.quest.playerQuestId);
-            QuestManager.Instance.CompleteQuest(task.PlayerQuestId, task.quest.oid,(GSFOID)null, CompleteTaskCallback, TaskErrorCallback);
+            QuestManager.Instance.CompleteQuest(task.PlayerQuestId, task.quest.oid,null, CompleteTaskCallback, TaskErrorCallback);
         }
         else
         {
@@ -679,7 +679,7 @@ public class TaskController
 			return;
 		
         if (lastCalledTask.Status == Task.StatusType.Active && lastCalledTask.IsCompleted())
-            CompleteTask((CallbackDelegate<bool>) null, lastCalledTask);
+            CompleteTask(null, lastCalledTask);
     }
 
     private void QuitTaskCallback(GSFSession session, GSFResponseMessage response ,GSFRequestMessage request, params object[] viewContext)
@@ -916,7 +916,7 @@ public class TaskController
 		{
 			QuestManager.Instance.CompleteQuest(lastCalledSubTask.PlayerQuestId,
 											lastCalledSubTask.quest.oid,
-											(GSFOID)null,
+											null,
 											CompleteSubTaskCallback,
 											TaskErrorCallback);	
 		}

@@ -10,7 +10,7 @@ public class TaskStepAvatarItems : TaskStep
 	private GSFOID playerId;
 	private GSFOID avatarId;
 
-    public TaskStepAvatarItems(GSFOID playerId, GSFOID avatarId) : base((int)UserMessageType.GSF_GET_AVATAR_ITEMS) 
+    public TaskStepAvatarItems(GSFOID playerId, GSFOID avatarId) : base(UserMessageType.GSF_GET_AVATAR_ITEMS) 
 	{
 		this.playerId = playerId;
 		this.avatarId = avatarId;

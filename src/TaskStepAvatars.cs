@@ -7,7 +7,7 @@ using static GSFGetAvatarsSvc;
 /// </summary>
 public class TaskStepAvatars : TaskStep
 {
-    public TaskStepAvatars(GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_GET_AVATARS, callback)
+    public TaskStepAvatars(GSFSession.CallResponseHandler callback) : base(UserMessageType.GSF_GET_AVATARS, callback)
     {
     }
 

@@ -7,7 +7,7 @@ using static GSFGetBuildObjectsSvc;
 /// </summary>
 public class TaskStepBuildObjects : TaskStep
 {
-    public TaskStepBuildObjects() : base((int)UserMessageType.GSF_GET_BUILD_OBJECTS)
+    public TaskStepBuildObjects() : base(UserMessageType.GSF_GET_BUILD_OBJECTS)
     {
     }
 

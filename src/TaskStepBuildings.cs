@@ -8,7 +8,7 @@ using static GSFGetAllBuildingsSvc;
 /// </summary>
 public class TaskStepBuildings : TaskStep
 {
-    public TaskStepBuildings(GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_GET_ALL_BUILDINGS, callback)
+    public TaskStepBuildings(GSFSession.CallResponseHandler callback) : base(UserMessageType.GSF_GET_ALL_BUILDINGS, callback)
     {
     }
 

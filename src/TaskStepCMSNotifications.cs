@@ -7,7 +7,7 @@ using static GSFGetCmsNotificationsSvc;
 /// </summary>
 public class TaskStepCMSNotifications : TaskStep
 {
-    public TaskStepCMSNotifications() : base((int)UserMessageType.GSF_GET_CMS_NOTIFICATIONS)
+    public TaskStepCMSNotifications() : base(UserMessageType.GSF_GET_CMS_NOTIFICATIONS)
     {
     }
 

@@ -7,7 +7,7 @@ using static GSFGetCrispActionsSvc;
 /// </summary>
 public class TaskStepCrispActions : TaskStep
 {
-    public TaskStepCrispActions() : base((int)UserMessageType.GSF_GET_CRISP_ACTIONS)
+    public TaskStepCrispActions() : base(UserMessageType.GSF_GET_CRISP_ACTIONS)
     {
     }
 

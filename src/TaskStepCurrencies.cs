@@ -7,7 +7,7 @@ using static GSFGetCurrenciesSvc;
 /// </summary>
 public class TaskStepCurrencies : TaskStep
 {
-    public TaskStepCurrencies() : base((int)UserMessageType.GSF_GET_CURRENCIES)
+    public TaskStepCurrencies() : base(UserMessageType.GSF_GET_CURRENCIES)
     {
     }
 

@@ -9,7 +9,7 @@ public class TaskStepInitLocation : TaskStep
 {
 	private GSFOID playerId;
 
-    public TaskStepInitLocation(GSFOID playerId, GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_INIT_LOCATION, callback) 
+    public TaskStepInitLocation(GSFOID playerId, GSFSession.CallResponseHandler callback) : base(UserMessageType.GSF_INIT_LOCATION, callback) 
 	{
 		this.playerId = playerId;
 	}

@@ -9,7 +9,7 @@ public class TaskStepInventoryObjects : TaskStep
 {
 	private GSFOID containerId;
 
-    public TaskStepInventoryObjects(GSFOID containerId, GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_GET_INVENTORY_OBJECTS, callback)
+    public TaskStepInventoryObjects(GSFOID containerId, GSFSession.CallResponseHandler callback) : base(UserMessageType.GSF_GET_INVENTORY_OBJECTS, callback)
 	{
 		this.containerId = containerId;
 	}

@@ -7,7 +7,7 @@ using static GSFGetItemCategoriesSvc;
 /// </summary>
 public class TaskStepItemCategories : TaskStep
 {
-    public TaskStepItemCategories() : base((int)UserMessageType.GSF_GET_ITEM_CATEGORIES)
+    public TaskStepItemCategories() : base(UserMessageType.GSF_GET_ITEM_CATEGORIES)
     {}
 
     public override void Run()

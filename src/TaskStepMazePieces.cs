@@ -9,7 +9,7 @@ using static GSFGetBuildObjectsSvc;
 public class TaskStepMazePieces : TaskStep
 {
     public TaskStepMazePieces(GSFSession.CallResponseHandler callback)
-        : base((int)UserMessageType.GSF_GET_BUILD_OBJECTS, callback)
+        : base(UserMessageType.GSF_GET_BUILD_OBJECTS, callback)
     {
     }
 

@@ -7,7 +7,7 @@ using static GSFGetNotificationByPlayerIdSvc;
 /// </summary>
 public class TaskStepNotificationByPlayerId : TaskStep
 {
-    public TaskStepNotificationByPlayerId() : base((int)UserMessageType.GSF_GET_NOTIFICATION_BY_PLAYER_ID)
+    public TaskStepNotificationByPlayerId() : base(UserMessageType.GSF_GET_NOTIFICATION_BY_PLAYER_ID)
     {
     }
 

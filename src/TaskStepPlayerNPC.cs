@@ -10,7 +10,7 @@ public class TaskStepPlayerNPC : TaskStep
 	private GSFOID playerId;
 	private GSFOID zoneId;
 
-    public TaskStepPlayerNPC(GSFOID playerId, GSFOID zoneId, GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_GET_PLAYER_NPCS, callback) 
+    public TaskStepPlayerNPC(GSFOID playerId, GSFOID zoneId, GSFSession.CallResponseHandler callback) : base(UserMessageType.GSF_GET_PLAYER_NPCS, callback) 
 	{
 		this.playerId = playerId;
 		this.zoneId = zoneId;

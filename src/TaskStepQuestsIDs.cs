@@ -7,7 +7,7 @@ using static GSFGetDebugQuestsSvc;
 /// </summary>
 public class TaskStepQuestsIDs : TaskStep
 {
-    public TaskStepQuestsIDs(GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_GET_DEBUG_QUESTS, callback)
+    public TaskStepQuestsIDs(GSFSession.CallResponseHandler callback) : base(UserMessageType.GSF_GET_DEBUG_QUESTS, callback)
     {
     }
 

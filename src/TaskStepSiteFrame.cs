@@ -7,7 +7,7 @@ using static GSFGetSiteFrameSvc;
 /// </summary>
 public class TaskStepSiteFrame : TaskStep
 {
-    public TaskStepSiteFrame(GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_GET_SITE_FRAME, callback)
+    public TaskStepSiteFrame(GSFSession.CallResponseHandler callback) : base(UserMessageType.GSF_GET_SITE_FRAME, callback)
     {
     }
 

@@ -7,7 +7,7 @@ using static GSFGetStatsTypeSvc;
 /// </summary>
 public class TaskStepStatsType : TaskStep
 {
-    public TaskStepStatsType() : base((int)UserMessageType.GSF_GET_STATS_TYPE)
+    public TaskStepStatsType() : base(UserMessageType.GSF_GET_STATS_TYPE)
     {
     }
 

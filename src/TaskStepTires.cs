@@ -7,7 +7,7 @@ using static GSFGetTiersSvc;
 /// </summary>
 public class TaskStepTires : TaskStep
 {
-    public TaskStepTires() : base((int)UserMessageType.GSF_GET_TIERS)
+    public TaskStepTires() : base(UserMessageType.GSF_GET_TIERS)
     {
     }
 

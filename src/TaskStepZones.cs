@@ -7,7 +7,7 @@ using static GSFGetZonesSvc;
 /// </summary>
 public class TaskStepZones : TaskStep
 {
-    public TaskStepZones(GSFSession.CallResponseHandler callback) : base((int)UserMessageType.GSF_GET_ZONES, callback)
+    public TaskStepZones(GSFSession.CallResponseHandler callback) : base(UserMessageType.GSF_GET_ZONES, callback)
     {
     }
 

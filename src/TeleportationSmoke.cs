@@ -47,7 +47,7 @@ public class TeleportationSmoke
 		if (smokeParent != null && smokeParent.transform.childCount > 0)
 		{
 			GameObject template = smokeParent.transform.GetChild(0).gameObject;
-			smoke = Object.Instantiate(template, position, Quaternion.identity) as GameObject;
+			smoke = Object.Instantiate(template, position, Quaternion.identity);
 			if (smoke != null)
 			{
 				smoke.SetActive(true);

@@ -75,9 +75,9 @@ public class ThrowingGameScript : MonoBehaviour
   public void Init()
   {
     this.lastCollectedCount = MiniGameManager.Instance.current_ItemsCollectedCount;
-    this.mCamera = (Camera) null;
+    this.mCamera = null;
     this.mCamera = this.GetCamera();
-    this.cameraPositions = (ThrowingGameScript.CameraIntro) null;
+    this.cameraPositions = null;
     if (this.cameraPositions == null)
     {
       this.cameraPositions = new ThrowingGameScript.CameraIntro();
@@ -86,7 +86,7 @@ public class ThrowingGameScript : MonoBehaviour
       this.cameraPositions.work = this.transform.Find("CameraWorkPosition");
     }
     this.cameraTransitionTarget = this.cameraPositions.start;
-    if ((UnityEngine.Object) this.cameraTransitionTarget != (UnityEngine.Object) null)
+    if (this.cameraTransitionTarget != null)
     {
       this.mCamera.transform.position = this.cameraTransitionTarget.position;
       this.mCamera.transform.rotation = this.cameraTransitionTarget.rotation;
@@ -99,7 +99,7 @@ public class ThrowingGameScript : MonoBehaviour
   {
     this.mGameEnd = false;
     this.cameraTransitionTarget = this.cameraPositions.start;
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this.cameraTransitionTarget && (UnityEngine.Object) null != (UnityEngine.Object) this.mCamera)
+    if (null != this.cameraTransitionTarget && null != this.mCamera)
     {
       this.mCamera.transform.position = this.cameraTransitionTarget.position;
       this.mCamera.transform.rotation = this.cameraTransitionTarget.rotation;
@@ -110,55 +110,55 @@ public class ThrowingGameScript : MonoBehaviour
     {
       // On the first start the prefabs are found again among the siblings. The found projectile is
       // hidden and moved aside so the template never shows up in the scene.
-      this.NPCPrefab = (GameObject) null;
-      this.ProjectilePrefab = (GameObject) null;
-      if ((UnityEngine.Object) MiniGameManager.Instance.FindMiniGameObject() != (UnityEngine.Object) null)
+      this.NPCPrefab = null;
+      this.ProjectilePrefab = null;
+      if (MiniGameManager.Instance.FindMiniGameObject() != null)
       {
         foreach (Transform child in this.transform.parent)
         {
-          ProjectileScript projectileScript = ((Component) child).GetComponent<ProjectileScript>();
-          if ((bool) (UnityEngine.Object) projectileScript)
+          ProjectileScript projectileScript = child.GetComponent<ProjectileScript>();
+          if ((bool) projectileScript)
           {
-            this.ProjectilePrefab = ((Component) projectileScript).gameObject;
+            this.ProjectilePrefab = projectileScript.gameObject;
             this.ProjectilePrefab.SetActive(false);
             this.ProjectilePrefab.transform.position = new Vector3(0.0f, 100f, 0.0f);
           }
         }
       }
-      if ((UnityEngine.Object) this.ProjectilePrefab == (UnityEngine.Object) null)
+      if (this.ProjectilePrefab == null)
         return false;
     }
-    if ((UnityEngine.Object) this.character != (UnityEngine.Object) null && this.character.name != this.characterName)
-      this.character = ((Component) this.character.transform.Find(this.characterName)).gameObject;
-    if ((UnityEngine.Object) this.character == (UnityEngine.Object) null)
+    if (this.character != null && this.character.name != this.characterName)
+      this.character = (this.character.transform.Find(this.characterName)).gameObject;
+    if (this.character == null)
     {
-      Debug.LogError((object) ("Character for " + this.name + " is null!"));
+      Debug.LogError("Character for " + this.name + " is null!");
       return false;
     }
     Transform transformInChildren = AvatarManager.FindTransformInChildren(this.character.transform, this.mHandBoneName);
-    if ((UnityEngine.Object) transformInChildren != (UnityEngine.Object) null)
-      this.charactersHand = ((Component) transformInChildren).gameObject;
-    if ((UnityEngine.Object) this.charactersHand == (UnityEngine.Object) null)
+    if (transformInChildren != null)
+      this.charactersHand = transformInChildren.gameObject;
+    if (this.charactersHand == null)
     {
-      Debug.LogError((object) ("CharactersHand for " + this.name + " is null!"));
+      Debug.LogError("CharactersHand for " + this.name + " is null!");
       return false;
     }
-    if ((UnityEngine.Object) this.ProjectilePrefab == (UnityEngine.Object) null)
+    if (this.ProjectilePrefab == null)
     {
-      Debug.LogError((object) ("Projectile for " + this.name + " is null!"));
+      Debug.LogError("Projectile for " + this.name + " is null!");
       return false;
     }
-    if ((UnityEngine.Object) this.HeapPosition == (UnityEngine.Object) null)
+    if (this.HeapPosition == null)
     {
-      Debug.LogError((object) ("HeapPosition for " + this.name + " is null!"));
+      Debug.LogError("HeapPosition for " + this.name + " is null!");
       return false;
     }
     // Shifts the heap 10 units down. This runs on every start, including restarts, so each restart
     // lowers it again.
     this.HeapPosition.transform.position -= 10f * Vector3.up;
-    if ((UnityEngine.Object) this.TargetMark == (UnityEngine.Object) null)
+    if (this.TargetMark == null)
     {
-      Debug.LogError((object) ("TargetMark for " + this.name + " is null!"));
+      Debug.LogError("TargetMark for " + this.name + " is null!");
       return false;
     }
     if (!this.restart)
@@ -178,7 +178,7 @@ public class ThrowingGameScript : MonoBehaviour
     int targetCount = 3;
     int taskDifficulty = MiniGameManager.Instance.GetTaskDifficulty();
     GameSettingsScript settings = this.GetComponent<GameSettingsScript>();
-    if ((UnityEngine.Object) settings != (UnityEngine.Object) null)
+    if (settings != null)
     {
       if (taskDifficulty < 0)
         taskDifficulty = 0;
@@ -194,20 +194,20 @@ public class ThrowingGameScript : MonoBehaviour
       timeBetween = settings.Levels[taskDifficulty].TargetSpeegReduce;
       // Scales 0 to just under 1. For example, level 2 of 4 gives 0.5. It is never 1, because it
       // divides by the length, not by the length minus 1.
-      speedChange = (float) taskDifficulty / (float) settings.Levels.Length;
+      speedChange = taskDifficulty / (float) settings.Levels.Length;
     }
     if (!TaskController.Instance.currentPlayerTask.AllowFailure)
       this.ProjectileCount = 0;
-    this.targets = (NPCScript[]) null;
-    if ((UnityEngine.Object) this.NPCPrefab != (UnityEngine.Object) null)
+    this.targets = null;
+    if (this.NPCPrefab != null)
     {
       for (int index = 0; index < targetCount; ++index)
       {
         GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.NPCPrefab);
-        if ((UnityEngine.Object) gameObject != (UnityEngine.Object) null)
+        if (gameObject != null)
         {
           NPCScript npc = gameObject.GetComponent<NPCScript>();
-          if ((UnityEngine.Object) npc != (UnityEngine.Object) null)
+          if (npc != null)
           {
             npc.SetRandomly(speedChange, distance, movementTime, timeBetween);
             Vector3 newPos;
@@ -223,7 +223,7 @@ public class ThrowingGameScript : MonoBehaviour
               // yields crowded targets instead of a hang.
               if (attempts > 10)
               {
-                Debug.LogWarning((object) ("NPCArea looks to small! " + (object) targetCount + " NPC on " + (object) this.NPCArea.width + "x" + (object) this.NPCArea.height));
+                Debug.LogWarning("NPCArea looks to small! " + targetCount + " NPC on " + this.NPCArea.width + "x" + this.NPCArea.height);
                 break;
               }
             }
@@ -232,7 +232,7 @@ public class ThrowingGameScript : MonoBehaviour
             gameObject.transform.position = newPos;
           }
           else
-            Debug.LogError((object) "NPCScript missing for NPCPrefab.");
+            Debug.LogError("NPCScript missing for NPCPrefab.");
         }
       }
       // Collects every NPCScript in the scene, not only the ones spawned here.
@@ -242,10 +242,10 @@ public class ThrowingGameScript : MonoBehaviour
     // ever holds the current round's projectiles.
     foreach (GameObject gameObject in this.projectiles)
     {
-      if ((bool) (UnityEngine.Object) gameObject)
+      if ((bool) gameObject)
       {
         gameObject.SetActive(false);
-        UnityEngine.Object.Destroy((UnityEngine.Object) gameObject);
+        UnityEngine.Object.Destroy(gameObject);
       }
     }
     this.projectiles.Clear();
@@ -257,29 +257,29 @@ public class ThrowingGameScript : MonoBehaviour
     // Clips are added only once per character, since restarts reuse the same Animation component.
     if (!this.restart)
     {
-      this.character.GetComponent<Animation>().AddClip(this.throwAnimation1, ((UnityEngine.Object) this.throwAnimation1).name);
-      this.character.GetComponent<Animation>().AddClip(this.throwAnimation2, ((UnityEngine.Object) this.throwAnimation2).name);
-      this.character.GetComponent<Animation>().AddClip(this.loadAnimation, ((UnityEngine.Object) this.loadAnimation).name);
-      this.character.GetComponent<Animation>().AddClip(this.throwIdleAnimation, ((UnityEngine.Object) this.throwIdleAnimation).name);
-      this.character.GetComponent<Animation>().AddClip(this.winGameAnimation, ((UnityEngine.Object) this.winGameAnimation).name);
-      this.character.GetComponent<Animation>().AddClip(this.loseGameAnimation, ((UnityEngine.Object) this.loseGameAnimation).name);
+      this.character.GetComponent<Animation>().AddClip(this.throwAnimation1, this.throwAnimation1.name);
+      this.character.GetComponent<Animation>().AddClip(this.throwAnimation2, this.throwAnimation2.name);
+      this.character.GetComponent<Animation>().AddClip(this.loadAnimation, this.loadAnimation.name);
+      this.character.GetComponent<Animation>().AddClip(this.throwIdleAnimation, this.throwIdleAnimation.name);
+      this.character.GetComponent<Animation>().AddClip(this.winGameAnimation, this.winGameAnimation.name);
+      this.character.GetComponent<Animation>().AddClip(this.loseGameAnimation, this.loseGameAnimation.name);
     }
-    if ((UnityEngine.Object) this.lineRend != (UnityEngine.Object) null)
+    if (this.lineRend != null)
       this.lineRend.SetVertexCount(0);
     this.lineRend = this.GetComponent<LineRenderer>();
     this.trace = new List<Vector3>();
-    if ((UnityEngine.Object) this.bgmSource == (UnityEngine.Object) null)
+    if (this.bgmSource == null)
     {
       this.bgmSource = new GameObject("BGM").AddComponent<AudioSource>();
       this.mCamera = this.mCamera ?? this.GetCamera();
-      if ((UnityEngine.Object) this.mCamera != (UnityEngine.Object) null)
+      if (this.mCamera != null)
       {
-        ((Component) this.bgmSource).transform.parent = ((Component) this.mCamera).transform;
-        ((Component) this.bgmSource).transform.localPosition = Vector3.zero;
-        ((Component) this.bgmSource).transform.localRotation = Quaternion.identity;
+        this.bgmSource.transform.parent = this.mCamera.transform;
+        this.bgmSource.transform.localPosition = Vector3.zero;
+        this.bgmSource.transform.localRotation = Quaternion.identity;
       }
       else
-        Debug.LogError((object) "No camera found for BGM");
+        Debug.LogError("No camera found for BGM");
     }
     this.PlayClip("BGM_mini_games_throwing_intro", false);
     // Marks later calls as restarts, so prefab lookup, position capture and clip registration are
@@ -298,7 +298,7 @@ public class ThrowingGameScript : MonoBehaviour
         // Rejects spots closer than about twice the walk distance of an existing target, so two
         // patrols never meet. The instance being placed is also found here, but it still sits at
         // the prefab position.
-        if ((double) Vector3.Distance(newPos, ((Component) npcScript).transform.position) < (double) npcScript.walkDistance * 2.10000014305115)
+        if ((double) Vector3.Distance(newPos, npcScript.transform.position) < npcScript.walkDistance * 2.10000014305115)
           return false;
       }
     }
@@ -312,8 +312,8 @@ public class ThrowingGameScript : MonoBehaviour
     {
       // Places projectile i on a circle around the heap at angle 2πi/n, shifted back one slot.
       // With n=4, i=0 lands at -90 degrees.
-      f = (float) (i * 2) * 3.1415927f / (float) this.ProjectileCount;
-      f -= 6.2831855f / (float) this.ProjectileCount;
+      f = (i * 2) * 3.1415927f / this.ProjectileCount;
+      f -= 6.2831855f / this.ProjectileCount;
     }
     projectile.transform.position = this.HeapPosition.transform.position + new Vector3(this.HeapRadius * Mathf.Cos(f), 0.0f, this.HeapRadius * Mathf.Sin(f));
   }
@@ -336,7 +336,7 @@ public class ThrowingGameScript : MonoBehaviour
       this.projectilesInAir -= MiniGameManager.Instance.current_ItemsCollectedCount - this.lastCollectedCount;
       if (this.projectilesInAir < 0)
       {
-        Debug.Log((object) "DOUBLE KILL! Or something went wrong");
+        Debug.Log("DOUBLE KILL! Or something went wrong");
         this.projectilesInAir = 0;
       }
       this.lastCollectedCount = MiniGameManager.Instance.current_ItemsCollectedCount;
@@ -344,17 +344,17 @@ public class ThrowingGameScript : MonoBehaviour
     if (this.state == ThrowingGameScript.States.Fade)
     {
       this.mAlpha += Time.deltaTime / this.mAlphaSpeed;
-      if ((double) this.mAlpha >= 1.0)
+      if (this.mAlpha >= 1.0)
       {
         this.mAlpha = 1f;
-        MiniGameManager.Instance.CallAnyFunc((object) BaseMiniGame.FUNC_TYPE.TYPE_UPDATEUI, (object) 0, (object) 100, (object) 0, (object) 0);
+        MiniGameManager.Instance.CallAnyFunc(BaseMiniGame.FUNC_TYPE.TYPE_UPDATEUI, 0, 100, 0, 0);
         this.state = ThrowingGameScript.States.LoadPrefabs;
       }
-      MiniGameManager.Instance.CallAnyFunc((object) BaseMiniGame.FUNC_TYPE.TYPE_FADE, (object) this.mAlpha);
+      MiniGameManager.Instance.CallAnyFunc(BaseMiniGame.FUNC_TYPE.TYPE_FADE, this.mAlpha);
     }
     else
     {
-      if ((UnityEngine.Object) this.bgmSource != (UnityEngine.Object) null)
+      if (this.bgmSource != null)
       {
         // Restarts the music when it stopped or will pass its end in this frame. A one-shot intro
         // or result clip then hands over to the matching loop.
@@ -367,7 +367,7 @@ public class ThrowingGameScript : MonoBehaviour
         }
       }
       else
-        Debug.LogWarning((object) "No source for music");
+        Debug.LogWarning("No source for music");
       if (this.state == ThrowingGameScript.States.LoadPrefabs)
       {
         if (this.TryToStart())
@@ -381,13 +381,13 @@ public class ThrowingGameScript : MonoBehaviour
       else if (this.state == ThrowingGameScript.States.FadeOut)
       {
         this.mAlpha -= Time.deltaTime / this.mAlphaSpeed;
-        if ((double) this.mAlpha <= 0.0)
+        if (this.mAlpha <= 0.0)
         {
           this.mAlpha = 0.0f;
           TaskGUI.Instance.RestoreQuitButton();
           this.state = ThrowingGameScript.States.Init;
         }
-        MiniGameManager.Instance.CallAnyFunc((object) BaseMiniGame.FUNC_TYPE.TYPE_FADE, (object) this.mAlpha);
+        MiniGameManager.Instance.CallAnyFunc(BaseMiniGame.FUNC_TYPE.TYPE_FADE, this.mAlpha);
       }
       else
       {
@@ -403,59 +403,59 @@ public class ThrowingGameScript : MonoBehaviour
               this.state = ThrowingGameScript.States.Fail;
           }
           int remaining = this.ProjectileCount > 0 ? this.ProjectileCount - this.currentProjectile : 0;
-          MiniGameManager.Instance.CallAnyFunc((object) BaseMiniGame.FUNC_TYPE.TYPE_UPDATEUI, (object) 0, (object) 0, (object) remaining, (object) (int) this.timeLimit);
+          MiniGameManager.Instance.CallAnyFunc(BaseMiniGame.FUNC_TYPE.TYPE_UPDATEUI, 0, 0, remaining, (int) this.timeLimit);
         }
-        if ((double) this.mNixTime > 0.0)
+        if (this.mNixTime > 0.0)
         {
           // The shield lasts mNixDelay seconds (5) from load. During that time the looping sound
           // is restarted if it stopped.
-          if ((double) Time.time > (double) this.mNixTime + (double) this.mNixDelay)
+          if ((double) Time.time > this.mNixTime + (double) this.mNixDelay)
           {
             this.mNixTime = 0.0f;
-            if ((UnityEngine.Object) this.mAudioSource != (UnityEngine.Object) null && this.mAudioSource.isPlaying)
+            if (this.mAudioSource != null && this.mAudioSource.isPlaying)
               this.mAudioSource.Stop();
             this.RevertNixAction();
           }
-          else if ((UnityEngine.Object) this.mAudioSource != (UnityEngine.Object) null && !this.mAudioSource.isPlaying)
+          else if (this.mAudioSource != null && !this.mAudioSource.isPlaying)
             this.PlayNixClip("SFX_micro_game_throwing_force_field", true);
         }
         // The timer works as a throttle: the state steps only run once it drops below zero, and
         // adding 0.2 after a transition pauses them for about 0.2 seconds.
         this.currentTime -= Time.deltaTime;
-        if ((double) this.currentTime < 0.0)
+        if (this.currentTime < 0.0)
         {
           if (this.state == ThrowingGameScript.States.Init)
           {
             this.walk(this.initPlayerPosition);
-            if ((UnityEngine.Object) this.character != (UnityEngine.Object) null && (UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null && (double) Vector3.Distance(this.initPlayerPosition, this.character.transform.position) < 0.100000001490116)
+            if (this.character != null && this.character.GetComponent<Animation>() != null && (double) Vector3.Distance(this.initPlayerPosition, this.character.transform.position) < 0.100000001490116)
             {
               this.state = ThrowingGameScript.States.Load;
               this.rotatedProjectiles = 400f;
-              this.character.GetComponent<Animation>().CrossFade(((UnityEngine.Object) this.idleAnimation).name);
+              this.character.GetComponent<Animation>().CrossFade(this.idleAnimation.name);
               this.currentTime += 0.2f;
             }
           }
           if (this.state == ThrowingGameScript.States.Load)
           {
-            if ((UnityEngine.Object) this.character != (UnityEngine.Object) null && (UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null)
+            if (this.character != null && this.character.GetComponent<Animation>() != null)
             {
-              this.character.GetComponent<Animation>().CrossFade(((UnityEngine.Object) this.idleAnimation).name);
-              this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.idleAnimation).name);
+              this.character.GetComponent<Animation>().CrossFade(this.idleAnimation.name);
+              this.character.GetComponent<Animation>().Play(this.idleAnimation.name);
               Vector3 target = this.character.transform.position + this.mCamera.transform.forward;
               target.y = this.character.transform.position.y;
               if (this.lookAtTarget(target) && this.turnProjectiles())
               {
-                this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.loadAnimation).name);
+                this.character.GetComponent<Animation>().Play(this.loadAnimation.name);
                 this.state = ThrowingGameScript.States.Loading;
               }
             }
           }
           else if (this.state == ThrowingGameScript.States.Loading)
           {
-            if ((UnityEngine.Object) this.character != (UnityEngine.Object) null && (UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null && !this.character.GetComponent<Animation>().isPlaying)
+            if (this.character != null && this.character.GetComponent<Animation>() != null && !this.character.GetComponent<Animation>().isPlaying)
             {
               this.state = ThrowingGameScript.States.Ready;
-              this.character.GetComponent<Animation>().CrossFade(((UnityEngine.Object) this.idleAnimation).name);
+              this.character.GetComponent<Animation>().CrossFade(this.idleAnimation.name);
               this.currentTime += 0.2f;
             }
           }
@@ -472,17 +472,17 @@ public class ThrowingGameScript : MonoBehaviour
               NotificationService<NixRandomizer.NixActionHandler>.Notify("ReadyForNix", new NixRandomizer.NixActionHandler(this.OnNixAction));
               this.mNixCalled = true;
             }
-            if ((UnityEngine.Object) this.character != (UnityEngine.Object) null && (UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null)
+            if (this.character != null && this.character.GetComponent<Animation>() != null)
             {
-              this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.throwIdleAnimation).name);
-              this.lookAtTarget(new Vector3(((Component) this.TargetMark).transform.position.x, this.character.transform.position.y, ((Component) this.TargetMark).transform.position.z));
+              this.character.GetComponent<Animation>().Play(this.throwIdleAnimation.name);
+              this.lookAtTarget(new Vector3(this.TargetMark.transform.position.x, this.character.transform.position.y, this.TargetMark.transform.position.z));
               this.holdProjectile();
-              this.drawTrace(this.charactersHand.transform.position, ((Component) this.TargetMark).transform.position);
+              this.drawTrace(this.charactersHand.transform.position, this.TargetMark.transform.position);
               // A click throws only when the game is not paused, no UI widget is under the mouse
               // and the shield event was not clicked this frame.
               if (Input.GetMouseButtonDown(0) && !MiniGameManager.Instance.IsPaused && (UIManager.Instance.widgetUnderMouse == null && !NixManager.Instance.gameNixClicked))
               {
-                this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.throwAnimation1).name);
+                this.character.GetComponent<Animation>().Play(this.throwAnimation1.name);
                 this.state = ThrowingGameScript.States.Throwing1;
                 this.lineRend.SetVertexCount(0);
               }
@@ -491,27 +491,27 @@ public class ThrowingGameScript : MonoBehaviour
           else if (this.state == ThrowingGameScript.States.Throwing1)
           {
             this.holdProjectile();
-            if ((UnityEngine.Object) this.character != (UnityEngine.Object) null && (UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null && !this.character.GetComponent<Animation>().isPlaying)
+            if (this.character != null && this.character.GetComponent<Animation>() != null && !this.character.GetComponent<Animation>().isPlaying)
             {
               LDSimpleTrigger trigger = this.GetComponent<LDSimpleTrigger>();
-              if ((UnityEngine.Object) trigger != (UnityEngine.Object) null)
+              if (trigger != null)
                 trigger.ForceStartScript(true);
               else
-                Debug.LogError((object) "Missing LDSimpleTrigger for throwing");
+                Debug.LogError("Missing LDSimpleTrigger for throwing");
               // The projectile is thrown along the last computed trace and moved up one parent
               // level, so it no longer follows the heap's rotation.
               ProjectileScript projectileScript = this.projectiles[this.currentProjectile].GetComponent<ProjectileScript>();
-              if ((UnityEngine.Object) projectileScript != (UnityEngine.Object) null)
+              if (projectileScript != null)
               {
                 projectileScript.Throw(this.trace, this.ProjectileSpeed);
-                ((Component) projectileScript).transform.parent = ((Component) projectileScript).transform.parent.parent;
+                projectileScript.transform.parent = projectileScript.transform.parent.parent;
               }
               ++this.projectilesInAir;
-              this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.throwAnimation2).name);
+              this.character.GetComponent<Animation>().Play(this.throwAnimation2.name);
               this.state = ThrowingGameScript.States.Throwing2;
             }
           }
-          else if (this.state == ThrowingGameScript.States.Throwing2 && (UnityEngine.Object) this.character != (UnityEngine.Object) null && ((UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null && !this.character.GetComponent<Animation>().isPlaying))
+          else if (this.state == ThrowingGameScript.States.Throwing2 && this.character != null && (this.character.GetComponent<Animation>() != null && !this.character.GetComponent<Animation>().isPlaying))
           {
             ++this.currentProjectile;
             // With a finite supply, the last throw leads to WaitFly. The result then comes from
@@ -520,26 +520,26 @@ public class ThrowingGameScript : MonoBehaviour
             {
               this.state = ThrowingGameScript.States.Load;
               this.rotatedProjectiles = 0.0f;
-              this.character.GetComponent<Animation>().CrossFade(((UnityEngine.Object) this.idleAnimation).name);
+              this.character.GetComponent<Animation>().CrossFade(this.idleAnimation.name);
               this.currentTime += 0.2f;
             }
             else
               this.state = ThrowingGameScript.States.WaitFly;
           }
-          if (this.state == ThrowingGameScript.States.WaitFly && (UnityEngine.Object) this.character != (UnityEngine.Object) null && (UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null)
-            this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.idleAnimation).name);
+          if (this.state == ThrowingGameScript.States.WaitFly && this.character != null && this.character.GetComponent<Animation>() != null)
+            this.character.GetComponent<Animation>().Play(this.idleAnimation.name);
           if (this.state == ThrowingGameScript.States.Fail)
           {
             if (this.mNixCalled)
             {
-              NotificationService<NixRandomizer.NixActionHandler>.Notify("ReadyForNix", (NixRandomizer.NixActionHandler) null);
+              NotificationService<NixRandomizer.NixActionHandler>.Notify("ReadyForNix", null);
               this.mNixCalled = false;
             }
             this.PlayClip("BGM_mini_game_throwing_lose", false);
             this.cameraTransitionDelay = 0.0f;
             this.cameraTransitionStart = Time.time;
             this.cameraTransitionTarget = this.cameraPositions.end;
-            this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.loseGameAnimation).name);
+            this.character.GetComponent<Animation>().Play(this.loseGameAnimation.name);
             this.targets = UnityEngine.Object.FindObjectsOfType(typeof (NPCScript)) as NPCScript[];
             if (this.targets != null)
             {
@@ -552,7 +552,7 @@ public class ThrowingGameScript : MonoBehaviour
             }
             this.state = ThrowingGameScript.States.SendFail;
           }
-          if (this.state == ThrowingGameScript.States.SendFail && (UnityEngine.Object) this.character != (UnityEngine.Object) null && (UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null)
+          if (this.state == ThrowingGameScript.States.SendFail && this.character != null && this.character.GetComponent<Animation>() != null)
           {
             this.lookAtCamera();
             this.hideCurrentProjectile();
@@ -566,29 +566,29 @@ public class ThrowingGameScript : MonoBehaviour
           {
             if (this.mNixCalled)
             {
-              NotificationService<NixRandomizer.NixActionHandler>.Notify("ReadyForNix", (NixRandomizer.NixActionHandler) null);
+              NotificationService<NixRandomizer.NixActionHandler>.Notify("ReadyForNix", null);
               this.mNixCalled = false;
             }
             this.PlayClip("BGM_mini_game_throwing_win", false);
             this.cameraTransitionStart = Time.time;
             this.cameraTransitionDelay = 0.0f;
             this.cameraTransitionTarget = this.cameraPositions.end;
-            this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.winGameAnimation).name);
+            this.character.GetComponent<Animation>().Play(this.winGameAnimation.name);
             this.lineRend.SetVertexCount(0);
             this.state = ThrowingGameScript.States.SendWin;
           }
-          if (this.state == ThrowingGameScript.States.SendWin && (UnityEngine.Object) this.character != (UnityEngine.Object) null && (UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null)
+          if (this.state == ThrowingGameScript.States.SendWin && this.character != null && this.character.GetComponent<Animation>() != null)
           {
             this.lookAtCamera();
             this.hideCurrentProjectile();
             if (!this.character.GetComponent<Animation>().isPlaying)
             {
               this.state = ThrowingGameScript.States.Done;
-              MiniGameManager.Instance.EndGame((object) true);
+              MiniGameManager.Instance.EndGame(true);
             }
           }
-          if (this.state == ThrowingGameScript.States.Done && (UnityEngine.Object) this.character != (UnityEngine.Object) null && (UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null)
-            this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.idleAnimation).name);
+          if (this.state == ThrowingGameScript.States.Done && this.character != null && this.character.GetComponent<Animation>() != null)
+            this.character.GetComponent<Animation>().Play(this.idleAnimation.name);
         }
       }
     }
@@ -600,17 +600,17 @@ public class ThrowingGameScript : MonoBehaviour
     projectile.SetActive(true);
     this.setCyrclePos(index, projectile);
     projectile.transform.parent = this.HeapPosition.transform;
-    projectile.name = "proj" + (object) index;
+    projectile.name = "proj" + index;
     projectile.layer = LayerMask.NameToLayer("Water");
     ProjectileScript component = projectile.GetComponent<ProjectileScript>();
-    if ((UnityEngine.Object) component != (UnityEngine.Object) null)
+    if (component != null)
       component.parentScript = this;
     this.projectiles.Add(projectile);
   }
 
   private void hideCurrentProjectile()
   {
-    if (this.currentProjectile >= this.projectiles.Count || !((bool) ((UnityEngine.Object) this.projectiles[this.currentProjectile])))
+    if (this.currentProjectile >= this.projectiles.Count || !((bool) (this.projectiles[this.currentProjectile])))
       return;
     this.projectiles[this.currentProjectile].transform.position = this.HeapPosition.transform.position;
   }
@@ -622,7 +622,7 @@ public class ThrowingGameScript : MonoBehaviour
 
   private void LateUpdate()
   {
-    if (!((UnityEngine.Object) null != (UnityEngine.Object) this.cameraTransitionTarget) || !((UnityEngine.Object) null != (UnityEngine.Object) this.mCamera))
+    if (!(null != this.cameraTransitionTarget) || !(null != this.mCamera))
       return;
     // The delay shifts the start, so t stays at or below 0 until it passes and the camera holds
     // still. After that the lerp from the current pose speeds up and reaches the target once t
@@ -641,9 +641,9 @@ public class ThrowingGameScript : MonoBehaviour
 
   private void walk(Vector3 newPos)
   {
-    if (!((UnityEngine.Object) this.character != (UnityEngine.Object) null) || !((UnityEngine.Object) this.character.GetComponent<Animation>() != (UnityEngine.Object) null))
+    if (!(this.character != null) || !(this.character.GetComponent<Animation>() != null))
       return;
-    this.character.GetComponent<Animation>().Play(((UnityEngine.Object) this.walkAnimation).name);
+    this.character.GetComponent<Animation>().Play(this.walkAnimation.name);
     this.character.transform.LookAt(newPos);
     this.character.transform.position = Vector3.Lerp(this.character.transform.position, newPos, Time.deltaTime);
   }
@@ -671,27 +671,27 @@ public class ThrowingGameScript : MonoBehaviour
     // Integer division: with 10 projectiles the heap must turn past 36 degrees, which moves the
     // next projectile into reach. The Load state seeds 400 on the first load so that wait is
     // skipped.
-    return (double) this.rotatedProjectiles > (double) (360 / this.projectiles.Count);
+    return this.rotatedProjectiles > (double) (360 / this.projectiles.Count);
   }
 
   private void lookAtCamera()
   {
-    if ((UnityEngine.Object) this.mCamera == (UnityEngine.Object) null)
+    if (this.mCamera == null)
       this.mCamera = this.GetCamera();
-    this.lookAtTarget(((Component) this.mCamera).transform.position);
+    this.lookAtTarget(this.mCamera.transform.position);
   }
 
   private Camera GetCamera()
   {
     Camera camera = MiniGameManager.Instance.FindMiniGameCamera();
-    if ((UnityEngine.Object) camera == (UnityEngine.Object) null)
+    if (camera == null)
       camera = Camera.main;
     return camera;
   }
 
   private void holdProjectile()
   {
-    if ((UnityEngine.Object) this.projectiles[this.currentProjectile] == (UnityEngine.Object) null)
+    if (this.projectiles[this.currentProjectile] == null)
       return;
     // Offsets the projectile half its size back along the hand's forward axis, so it sits in the
     // palm instead of centred on the bone.
@@ -737,25 +737,25 @@ public class ThrowingGameScript : MonoBehaviour
 
   private void OnNixAction()
   {
-    DownloadManager.LoadAsset("NixShield.unity3d", new DownloadManager.LoadAssetCallback(this.OnNixShieldLoaded), typeof (GameObject), (object) null, false);
+    DownloadManager.LoadAsset("NixShield.unity3d", new DownloadManager.LoadAssetCallback(this.OnNixShieldLoaded), typeof (GameObject), null, false);
   }
 
   private void OnNixShieldLoaded(string path, object obj, object param)
   {
     GameObject level = GameObject.Find(MiniGameManager.Instance.taskRootName);
-    if (!((UnityEngine.Object) level != (UnityEngine.Object) null) || !(obj is GameObject))
+    if (!(level != null) || !(obj is GameObject))
       return;
     for (int index = 0; index < level.transform.childCount; ++index)
     {
-      GameObject child = ((Component) level.transform.GetChild(index)).gameObject;
+      GameObject child = (level.transform.GetChild(index)).gameObject;
       LDSimpleTrigger trigger = child.GetComponent<LDSimpleTrigger>();
       NPCScript npc = child.GetComponent<NPCScript>();
       // Shields go on every direct child of the task root that is an active trigger or a target
       // that has not faded. The shield is named after its child index from 1.
-      if ((UnityEngine.Object) trigger != (UnityEngine.Object) null && trigger.triggerActive || (UnityEngine.Object) npc != (UnityEngine.Object) null && !npc.faded)
+      if (trigger != null && trigger.triggerActive || npc != null && !npc.faded)
       {
         GameObject shield = UnityEngine.Object.Instantiate<GameObject>((GameObject) obj);
-        ((UnityEngine.Object) shield).name = "Shield" + (object) (index + 1);
+        shield.name = "Shield" + (index + 1);
         shield.transform.parent = child.transform;
         shield.transform.localPosition = Vector3.zero;
         this.mShields.Add(shield);
@@ -774,12 +774,12 @@ public class ThrowingGameScript : MonoBehaviour
 
   internal void PlayNixClip(string clipName, bool loop)
   {
-    if ((UnityEngine.Object) this.mAudioSource == (UnityEngine.Object) null)
+    if (this.mAudioSource == null)
       this.mAudioSource = this.gameObject.AddComponent<AudioSource>();
-    if (!((UnityEngine.Object) this.mAudioSource != (UnityEngine.Object) null))
+    if (!(this.mAudioSource != null))
       return;
     AudioClip clip = SoundManager.Instance.GetClip(clipName);
-    if (!((UnityEngine.Object) clip != (UnityEngine.Object) null))
+    if (!(clip != null))
       return;
     this.mAudioSource.Stop();
     this.mAudioSource.clip = clip;

@@ -41,7 +41,7 @@ public class Tower : MonoBehaviour {
 	}
 	
 	GameObject GetBrick(float mass) {
-		GameObject obj = (GameObject)Object.Instantiate(sampleBrick);
+		GameObject obj = Object.Instantiate(sampleBrick);
 		if(parentObject) {
 			obj.transform.parent = parentObject;
 		}
@@ -193,7 +193,7 @@ public class Tower : MonoBehaviour {
 			obj.transform.position = pos + new Vector3(Width/2 - crenelation/2 - crenelation*i, h+bh/2, 0);
 		}
 		h += bh*c;
-		cannonInstance = (GameObject) Object.Instantiate(Cannon);
+		cannonInstance = Object.Instantiate(Cannon);
 		cannonInstance.GetComponent<AICannonController>().Player = PlayerCannonToTarget;
 		cannonInstance.transform.position = new Vector3(pos.x, pos.y+h+0.1f, pos.z);
 		
@@ -223,7 +223,7 @@ public class Tower : MonoBehaviour {
 		} 
 		
 		if(FlagTarget) {
-		   GameObject Flag = (GameObject)Object.Instantiate(FlagPrefab);
+		   GameObject Flag = Object.Instantiate(FlagPrefab);
 		   Flag.transform.position = FlagTarget.transform.position;
 		   Flag.transform.localPosition += new Vector3(0,2.3f,0);
 		   // Jointed to the tooth so the flag falls with it when the tower wakes.

@@ -229,7 +229,7 @@ public class TradingUIManager
 
 		if (origCamera != null)
 		{
-			newCamera = GameObject.Instantiate(origCamera) as GameObject;
+			newCamera = GameObject.Instantiate(origCamera);
 			newCamera.name = widgetName;
 
 			GameObject animObject = Tools.GetAnimationObject(player);

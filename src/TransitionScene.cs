@@ -88,7 +88,7 @@ public class TransitionScene: QueueableObject
 			}
 			IntroObjectController.Instance.ActivateNextObject();
 			
-			AWLoadingScreen script = IntroObjectController.Instance.currentObject.GetComponent<AWLoadingScreen>() as AWLoadingScreen;
+			AWLoadingScreen script = IntroObjectController.Instance.currentObject.GetComponent<AWLoadingScreen>();
 			// Called synchronously here, so the listener added above is removed before any
 			// notification arrives.
 			HandleSceneLoaded(script);

@@ -182,7 +182,7 @@ public class UIColorPicker : UIWidget
             {
                 for (int x = 0; x < 256; ++x)
                 {
-                    mTexture.SetPixel(x, y, GetColorAt((float)x / 256f, (float)y / 256f));
+                    mTexture.SetPixel(x, y, GetColorAt(x / 256f, y / 256f));
                 }
             }
 

@@ -206,7 +206,7 @@ public class UIContext : UIFrame
 
 					if (lbl != null)
 					{
-						lbl.region.SetRect((float)grh, cursorY - pullrh, itemWidth, grh + itemHeight);
+						lbl.region.SetRect(grh, cursorY - pullrh, itemWidth, grh + itemHeight);
 						lbl.layer		= 1;
 						lbl.shadow		= mShadow;
 						lbl.alignment	= mAlignment;

@@ -151,7 +151,7 @@ public class UIEditableLabel : UILabel
     }
     set
     {
-      if ((double) this.mCursorFlashSpeed == (double) value)
+      if (this.mCursorFlashSpeed == (double) value)
         return;
       this.mCursorFlashSpeed = value;
     }
@@ -186,7 +186,7 @@ public class UIEditableLabel : UILabel
   {
     if (this.alignment == TextAnchor.MiddleLeft)
     {
-      if ((double) pos.x <= (double) this.region.calculatedLeft)
+      if (pos.x <= (double) this.region.calculatedLeft)
         return 0;
       // The pixel distance from the edge becomes a width budget. For example, a click 37 px in
       // yields the number of whole characters that fit in 37 px.
@@ -195,7 +195,7 @@ public class UIEditableLabel : UILabel
       int num2 = this.mStart + num1;
       return num2;
     }
-    if ((double) pos.x >= (double) this.region.calculatedRight)
+    if (pos.x >= (double) this.region.calculatedRight)
       return this.mEnd;
     int characterLimit1 = Mathf.RoundToInt(this.region.calculatedRight - pos.x);
     int num3 = this.font.CountChar(this.mText, characterLimit1, this.mStart, this.mEnd, true);
@@ -275,7 +275,7 @@ public class UIEditableLabel : UILabel
     bool flag = false;
     if (this.mHasFocus)
     {
-      if ((double) Time.time > (double) this.mNextCursorFlashTime)
+      if ((double) Time.time > this.mNextCursorFlashTime)
       {
         this.mNextCursorFlashTime = Time.time + this.mCursorFlashSpeed;
         this.CursorFlash();
@@ -297,7 +297,7 @@ public class UIEditableLabel : UILabel
             // backspace is handled through OnKey and OnChar.
             if (ch != "\b"[0] && ch != "\n"[0] && (ch != "\r"[0] && ch != "\t"[0]) && ch != "\v"[0])
             {
-              this.mStrInput += (object) ch;
+              this.mStrInput += ch;
               flag = true;
             }
           }
@@ -361,7 +361,7 @@ public class UIEditableLabel : UILabel
   {
     // Draws only on the overlay layer, on its untextured pass, while focused and while the cursor
     // blink phase is visible.
-    if (currentLayer != this.layer + 1 || !((UnityEngine.Object) tex == (UnityEngine.Object) null) || !this.mHasFocus || !this.mCursorVisible)
+    if (currentLayer != this.layer + 1 || !(tex == null) || !this.mHasFocus || !this.mCursorVisible)
       return;
     Color color = this.mSelectionColor;
     color.a *= this.mRegion.calculatedAlpha;
@@ -404,17 +404,17 @@ public class UIEditableLabel : UILabel
       // highlight.
       if (num1 == num2)
       {
-        num4 = num3 + (float) this.font.cursorSize;
+        num4 = num3 + this.font.cursorSize;
         color = this.mCursorColor;
         color.a *= this.mRegion.calculatedAlpha;
       }
       else
-        num4 = num3 + (float) this.font.GetSize(this.mText, num1, num2);
+        num4 = num3 + this.font.GetSize(this.mText, num1, num2);
     }
     else
     {
       if (num1 < this.mEnd)
-        num3 = this.region.calculatedRight - (float) this.font.GetSize(this.mText, num1, this.mEnd);
+        num3 = this.region.calculatedRight - this.font.GetSize(this.mText, num1, this.mEnd);
       else
       {
         num2 = this.mEnd;
@@ -424,12 +424,12 @@ public class UIEditableLabel : UILabel
         num1 = this.mStart;
       if (num1 == num2)
       {
-        num4 = num3 + (float) this.font.cursorSize;
+        num4 = num3 + this.font.cursorSize;
         color = this.mCursorColor;
         color.a *= this.mRegion.calculatedAlpha;
       }
       else
-        num4 = num3 + (float) this.font.GetSize(this.mText, num1, num2);
+        num4 = num3 + this.font.GetSize(this.mText, num1, num2);
     }
     // The quad is vertically centred in the region and one font line high.
     float y1 = this.mRegion.calculatedTop + this.mRegion.calculatedHeight / 2f;
@@ -499,8 +499,8 @@ public class UIEditableLabel : UILabel
   public override void OnSerializeTo(TreeNode node)
   {
     base.OnSerializeTo(node);
-    node.AddChild("Selection Color", (object) this.mSelectionColor);
-    node.AddChild("Cursor Color", (object) this.mCursorColor);
+    node.AddChild("Selection Color", this.mSelectionColor);
+    node.AddChild("Cursor Color", this.mCursorColor);
   }
 
   public override bool OnMouseMove(Vector2 pos, Vector2 delta, bool dragging)

@@ -124,10 +124,10 @@ public class UIFace
     // Faces with zero size are not written at all.
     if ((double) this.mSize.magnitude == 0.0)
       return;
-    TreeNode treeNode = root.AddChild("Face", (object) this.mName);
-    treeNode.AddChild("Position", (object) this.mPos);
-    treeNode.AddChild("Size", (object) this.mSize);
+    TreeNode treeNode = root.AddChild("Face", this.mName);
+    treeNode.AddChild("Position", this.mPos);
+    treeNode.AddChild("Size", this.mSize);
     if (this.mBorder != 0)
-      treeNode.AddChild("Border", (object) this.mBorder);
+      treeNode.AddChild("Border", this.mBorder);
   }
 }

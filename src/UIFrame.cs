@@ -90,7 +90,7 @@ public class UIFrame : UIWidget
 
   protected override void OnDirty(int layer, Texture tex)
   {
-    UILayer mLayer = (UILayer) null;
+    UILayer mLayer = null;
     // Layers are created on first use, so marking any layer number dirty makes that layer exist.
     if (!this.mLayers.TryGetValue(layer, out mLayer))
     {
@@ -102,7 +102,7 @@ public class UIFrame : UIWidget
 
   protected override void OnDirty(int layer, UIFont font)
   {
-    UILayer mLayer = (UILayer) null;
+    UILayer mLayer = null;
     if (!this.mLayers.TryGetValue(layer, out mLayer))
     {
       mLayer = new UILayer();

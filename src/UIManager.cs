@@ -499,8 +499,8 @@ public class UIManager : MonoBehaviour
         DetermineScalingFactor();
 
         // We are resizing our internal elements, as side effect of rescaling
-        windowSize = new Vector2((float)System.Convert.ToInt32(Screen.width / resolutionScale * mCenterFrame.z),
-            (float)System.Convert.ToInt32(Screen.height / resolutionScale * mCenterFrame.w));
+        windowSize = new Vector2(System.Convert.ToInt32(Screen.width / resolutionScale * mCenterFrame.z),
+            System.Convert.ToInt32(Screen.height / resolutionScale * mCenterFrame.w));
     }
 
     /// <summary>
@@ -1513,19 +1513,19 @@ public class UIManager : MonoBehaviour
             Vector2 v;
 
             v = left.AsVector2();
-            v.y += (float)xOffset;
+            v.y += xOffset;
             left.value = v;
 
             v = right.AsVector2();
-            v.y += (float)xOffset;
+            v.y += xOffset;
             right.value = v;
 
             v = top.AsVector2();
-            v.y += (float)yOffset;
+            v.y += yOffset;
             top.value = v;
 
             v = bottom.AsVector2();
-            v.y += (float)yOffset;
+            v.y += yOffset;
             bottom.value = v;
         }
 
@@ -1624,8 +1624,8 @@ public class UIManager : MonoBehaviour
         {
             if (Screen.width > cFrame.z)
             {
-                cFrame.x = (((float)Screen.width) - cFrame.z) / (2 * ((float)Screen.width));
-                cFrame.z = cFrame.z / ((float)Screen.width);
+                cFrame.x = ((Screen.width) - cFrame.z) / (2 * ((float)Screen.width));
+                cFrame.z = cFrame.z / (Screen.width);
             }
             else
             {
@@ -1635,8 +1635,8 @@ public class UIManager : MonoBehaviour
 
             if (Screen.height > cFrame.w)
             {
-                cFrame.y = (((float)Screen.height) - cFrame.w) / (2 * ((float)Screen.height));
-                cFrame.w = cFrame.w / ((float)Screen.height);
+                cFrame.y = ((Screen.height) - cFrame.w) / (2 * ((float)Screen.height));
+                cFrame.w = cFrame.w / (Screen.height);
             }
             else
             {

@@ -348,10 +348,10 @@ public class UIRegion
 			float height = parent.mRect.height;
 			// In windowed mode a parent the size of the whole screen is shrunk to the centre
 			// frame's fraction of the screen before the relative anchors are applied.
-			if (!GameSettings.isFullScreen && this.mFullScreenAdjust && width == (float)Screen.width && height == (float)Screen.height)
+			if (!GameSettings.isFullScreen && this.mFullScreenAdjust && width == Screen.width && height == Screen.height)
 			{
-				width = UIManager.Instance.centerFrameRec.width * (float)Screen.width;
-				height = UIManager.Instance.centerFrameRec.height * (float)Screen.height;
+				width = UIManager.Instance.centerFrameRec.width * Screen.width;
+				height = UIManager.Instance.centerFrameRec.height * Screen.height;
 			}
 			// The relative part is cut to a whole pixel. For example 0.5 of width 333 gives 166,
 			// not 166.5.

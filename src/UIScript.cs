@@ -11,9 +11,9 @@ public class UIScript
 	// every event itself counts as modal.
 	public enum EventHandling
 	{
-		Ignore = (int)UIWidget.EventHandling.None,
-		FirstPass = (int)UIWidget.EventHandling.Children,
-		Modal = (int)UIWidget.EventHandling.All,
+		Ignore = UIWidget.EventHandling.None,
+		FirstPass = UIWidget.EventHandling.Children,
+		Modal = UIWidget.EventHandling.All,
 	}
 
 	private UIWidget mOwner;

@@ -216,7 +216,7 @@ public class UIScrollBar : UIWidget
 		// than wide means vertical.
 		if (!this.mIsOrientationInitialized && this.mBackGround != null)
 		{
-			this.mIsVertical = (this.mBackGround.relativeRect.height > (float)this.mBackGround.relativeRect.width);
+			this.mIsVertical = (this.mBackGround.relativeRect.height > this.mBackGround.relativeRect.width);
 			this.mIsOrientationInitialized = true;
 		}
 		return dimensionsChanged;
@@ -347,7 +347,7 @@ public class UIScrollBar : UIWidget
 
 	protected object FindOrCreate<T>(string name, bool recursive)
 	{
-		object obj = (object)base.FindWidget(name, recursive);
+		object obj = base.FindWidget(name, recursive);
 		if (obj != null)
 		{
 			return obj;

@@ -379,7 +379,7 @@ public class UISlider : UIWidget
 		Color col = mColor;
 		col.a *= region.calculatedAlpha;
 
-		Vector2 pixelSize = new Vector2((float)tex.width, (float)tex.height);
+		Vector2 pixelSize = new Vector2(tex.width, tex.height);
 		// A missing face gives a zero rect, so every texture coordinate for that quad becomes 0.
 		Rect rectFull = (mFull != null) ? mFull.GetRect(pixelSize) : new Rect(0f, 0f, 0f, 0f);
 		Rect rectEmpty = (mEmpty != null) ? mEmpty.GetRect(pixelSize) : new Rect(0f, 0f, 0f, 0f);

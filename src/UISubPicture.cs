@@ -263,7 +263,7 @@ public class UISubPicture : UIWidget
 		v.color.a *= region.calculatedAlpha;
 
 		// Calculate the accurate UV coordinates
-		Vector2 pixelSize = new Vector2((float)tex.width, (float)tex.height);
+		Vector2 pixelSize = new Vector2(tex.width, tex.height);
 		Rect tempFace = face.GetRect(pixelSize);
 
 		// With no border the whole face is drawn as a single quad.

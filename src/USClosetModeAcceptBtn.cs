@@ -30,7 +30,7 @@ public class USClosetModeAcceptBtn : UIScript {
 		mCurrAvAsset = DressAvatarManager.Instance.AvatarSwitcher.currAvatarAssets;
 
 		// update the avatar if we need to
-		if((object)ClientManager.Instance.player.activePlayerAvatar != (object)AvatarManager.Instance.GSFPlayerAvatars[DressAvatarManager.Instance.originalAvatar]) {
+		if(ClientManager.Instance.player.activePlayerAvatar != AvatarManager.Instance.GSFPlayerAvatars[DressAvatarManager.Instance.originalAvatar]) {
 			AvatarManager.Instance.UpdateAvatar(new GSFSession.CallResponseHandler(AvatarUpdated), mCurrAvAsset.gsfPlayerAvatar.oid);
 		}
 		else {
@@ -47,7 +47,7 @@ public class USClosetModeAcceptBtn : UIScript {
     }
 		
 	private void ReloadAvatar() {
-		if((object)DressAvatarManager.Instance.AvatarSwitcher.Avatars != null) {
+		if(DressAvatarManager.Instance.AvatarSwitcher.Avatars != null) {
 			DressAvatarManager.Instance.AvatarSwitcher.OnClose();
 		}
 	}

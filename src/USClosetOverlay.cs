@@ -5,7 +5,7 @@ public class USClosetOverlay : GameEvents {
 	
 	public override void FireEvent(object param) {
 		if(mTreeNode == null) return;
-		UIWidget widget = owner as UIWidget;
+		UIWidget widget = owner;
 		if (widget != null) {
 			// Each region child is applied in order, so later children can override earlier ones.
 			foreach(TreeNode child in mTreeNode.children){

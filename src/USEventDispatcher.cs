@@ -42,7 +42,7 @@ public class USEventDispatcher : UIScript
 		if (!hasFocus) Dispatch("NoFocus", null);
 	}
 
-	object Param { get { return mParameter != null ? (object)mParameter : owner; } }
+	object Param { get { return mParameter != null ? mParameter : owner; } }
 
 	void Dispatch(string what, object param)
 	{

@@ -43,7 +43,7 @@ public class USFixedScrollbar : UIScript
 
 	public void SetThumbPosition(int pNewThumbPosition)
 	{
-		(owner as UIScrollBar).value = (float)pNewThumbPosition / (float)mMaxFixedPositions;
+		(owner as UIScrollBar).value = pNewThumbPosition / (float)mMaxFixedPositions;
 	}
 
 	protected float GetPositionValue(Vector2 pos)

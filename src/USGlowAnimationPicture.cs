@@ -48,7 +48,7 @@ public class USGlowAnimationPicture : UIScript
 		Material uiShader = mPicture.UiShader;
 		mAlpha += AnimationSpeed;
 		// Alpha can overshoot 0.99 or drop below 0 by one step before it turns back.
-		if (mAlpha > 0.99f || (double)mAlpha < 0.0)
+		if (mAlpha > 0.99f || mAlpha < 0.0)
 		{
 			ReverseDirection();
 			mAnimationTimes += 1f;

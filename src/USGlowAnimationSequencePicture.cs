@@ -24,7 +24,7 @@ internal class USGlowAnimationSequencePicture : USGlowAnimationPicture
 		base.OnUpdate(dimensionsChanged);
 		// Runs until more than MaxFlashTime half-cycles have passed, then removes itself and hides
 		// the widget. With 3, that is 4 reversals.
-		if (mAnimationTimes > (float)MaxFlashTime)
+		if (mAnimationTimes > MaxFlashTime)
 		{
 			DestroySelf();
 			owner.visible = false;

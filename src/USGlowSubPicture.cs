@@ -40,7 +40,7 @@ internal class USGlowSubPicture : UIScript
 		if (usSelfUpdate)
 		{
 			mAlpha += AnimationSpeed * Time.smoothDeltaTime;
-			if (mAlpha > 0.99f || (double)mAlpha < 0.0)
+			if (mAlpha > 0.99f || mAlpha < 0.0)
 			{
 				ReverseDirection();
 				mAnimationTimes += 1f;

@@ -137,7 +137,7 @@ public partial class USItemPreview : UIScript
 		
 		if (gameObj != null && gameObj is GameObject)
 		{
-			GameObject itemInstance = GameObject.Instantiate((GameObject)gameObj) as GameObject;
+			GameObject itemInstance = GameObject.Instantiate((GameObject)gameObj);
 			itemInstance.name = "Preview Item";
 			// Drag rotation acts on this wrapper, so the item turns about the wrapper's origin and
 			// not its own pivot.
@@ -208,7 +208,7 @@ public partial class USItemPreview : UIScript
 			if (avatar.gsfPlayerAvatar.oid.ToLong() == activeAvatarId)
 			{
 				// Instantiate a new one here
-				mPreviewAvatar = GameObject.Instantiate(avatar.avatarGameObj) as GameObject;
+				mPreviewAvatar = GameObject.Instantiate(avatar.avatarGameObj);
 				mPreviewAvatar.name = "Preview Avatar";
 				mPreviewAvatar.transform.position = Vector3.zero;
 				

@@ -146,7 +146,7 @@ public class USJournalPageScrollbar : USFrameAwareScript
         }
 
         // Page 2 of 5 gives 2/4 = 0.5.
-        mScrollbar.value = (float)pPage / (float)(mTotalPages - 1);
+        mScrollbar.value = pPage / (float)(mTotalPages - 1);
         UpdatePage();
 
         UpdatePositions();

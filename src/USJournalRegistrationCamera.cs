@@ -231,7 +231,7 @@ public class USJournalRegistrationCamera : MonoBehaviour
         {
             GameObject dummyAvatar = asset as GameObject;
             // Kept across scene loads and reused by OnFinishRegistration and ResetDummyAvatar.
-            mDefaultAvatar = (GameObject)Instantiate(dummyAvatar, standingPiont, Quaternion.identity);
+            mDefaultAvatar = Instantiate(dummyAvatar, standingPiont, Quaternion.identity);
             mDefaultAvatar.name = "JournalLoadingAvatar";
 
             DontDestroyOnLoad(mDefaultAvatar);

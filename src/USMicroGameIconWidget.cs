@@ -157,10 +157,10 @@ public class USMicroGameIconWidget : UIScript
 			mGlowPicture.GetScript<USGlowSubPicture>().OnUpdateSync(AnimationSpeed * smoothDeltaTime);
 			// The value rises to 0.99 and then falls below 0. One full up-and-down counts as one
 			// pulse, which ends the animation and dequeues one callback.
-			if (mGlowMaxTime > 0.99f || (double)mGlowMaxTime < 0.0)
+			if (mGlowMaxTime > 0.99f || mGlowMaxTime < 0.0)
 			{
 				ReverseDirection();
-				if ((double)mGlowMaxTime < 0.0)
+				if (mGlowMaxTime < 0.0)
 				{
 					mAnimationTimes += 1f;
 				}

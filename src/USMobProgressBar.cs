@@ -37,7 +37,7 @@ public class USMobProgressBar : UIScript {
 	/// gives a non-finite ratio.
 	/// </summary>
 	public void UpdateVisual() {
-		float progress = (float)mCurrentProgress/(float)mTotalProgress;
+		float progress = mCurrentProgress/(float)mTotalProgress;
 		float width = mRight - mLeft;
 		owner.region.SetRight (0, mLeft + width * progress);
 	}

@@ -114,12 +114,12 @@ public class USPopulateDynamicGrid : UIScript
 			// A slider value of 1 shows the first row and 0 shows the last hidden row. For
 			// example, 10 expected rows, 4 shown and a value of 0.5 give index 3.
 			int num2 = mGrid.expectedRows - mGrid.rows;
-			displayIndex.y = (float)num2 * (1f - value);
+			displayIndex.y = num2 * (1f - value);
 		}
 		else
 		{
 			int num3 = mGrid.expectedColumns - mGrid.columns;
-			displayIndex.x = (float)num3 * (1f - value);
+			displayIndex.x = num3 * (1f - value);
 		}
 		mGrid.displayIndex = displayIndex;
 		SetChildrenState(mSlider.parent, true);
@@ -129,7 +129,7 @@ public class USPopulateDynamicGrid : UIScript
 	{
 		ScriptEventArgs<Vector2> scriptEventArgs = efa as ScriptEventArgs<Vector2>;
 		Vector2 value = scriptEventArgs.value;
-		OnChange((object)value);
+		OnChange(value);
 	}
 
 	public void OnChange(object param)

@@ -82,14 +82,14 @@ public abstract class USPopulateGrid : UIScript
 			{
 				return 1f;
 			}
-			return (float)((float)num - mGrid.displayIndex.y) / (float)num;
+			return (float)(num - mGrid.displayIndex.y) / num;
 		}
 		int num2 = mGrid.expectedColumns - mGrid.columns;
 		if (num2 == 0)
 		{
 			return 1f;
 		}
-		return (float)((float)num2 - mGrid.displayIndex.x) / (float)num2;
+		return (float)(num2 - mGrid.displayIndex.x) / num2;
 	}
 
 	protected abstract void PopulateGrid();
@@ -101,12 +101,12 @@ public abstract class USPopulateGrid : UIScript
 		if (mSlider.isVertical)
 		{
 			int num = mGrid.expectedRows - mGrid.rows;
-			displayIndex.y = (float)num * (1f - value);
+			displayIndex.y = num * (1f - value);
 		}
 		else
 		{
 			int num2 = mGrid.expectedColumns - mGrid.columns;
-			displayIndex.x = (float)num2 * (1f - value);
+			displayIndex.x = num2 * (1f - value);
 		}
 		mGrid.displayIndex = displayIndex;
 		// Writes the slider back from the new index so the two stay consistent.

@@ -551,7 +551,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 						this.mAvatarItemIndex -= lastIndex - this.mCurrentlyDisplayed.Count;
 						this.mAvatarItemIndex = ((this.mAvatarItemIndex >= 0) ? this.mAvatarItemIndex : 0);
 					}
-					this.mGrid.displayIndex = new Vector2((float)this.mAvatarItemIndex, 0f);
+					this.mGrid.displayIndex = new Vector2(this.mAvatarItemIndex, 0f);
 				}
 				this.mAvatarItemIndex = (int)this.mGrid.displayIndex.x;
 				this.mDisplayIndex = this.mAvatarItemIndex;
@@ -566,7 +566,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 					this.mHomeItemIndex -= lastIndex - this.mCurrentlyDisplayed.Count;
 					this.mHomeItemIndex = ((this.mHomeItemIndex >= 0) ? this.mHomeItemIndex : 0);
 				}
-				this.mGrid.displayIndex = new Vector2((float)this.mHomeItemIndex, 0f);
+				this.mGrid.displayIndex = new Vector2(this.mHomeItemIndex, 0f);
 				this.mHomeItemIndex = (int)this.mGrid.displayIndex.x;
 				this.mDisplayIndex = this.mHomeItemIndex;
 				break;
@@ -580,7 +580,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 					this.mMazeItemIndex -= lastIndex - this.mCurrentlyDisplayed.Count;
 					this.mMazeItemIndex = ((this.mMazeItemIndex >= 0) ? this.mMazeItemIndex : 0);
 				}
-				this.mGrid.displayIndex = new Vector2((float)this.mMazeItemIndex, 0f);
+				this.mGrid.displayIndex = new Vector2(this.mMazeItemIndex, 0f);
 				this.mMazeItemIndex = (int)this.mGrid.displayIndex.x;
 				this.mDisplayIndex = this.mMazeItemIndex;
 				break;
@@ -594,7 +594,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 					this.mHouseItemIndex -= lastIndex - this.mCurrentlyDisplayed.Count;
 					this.mHouseItemIndex = ((this.mHouseItemIndex >= 0) ? this.mHouseItemIndex : 0);
 				}
-				this.mGrid.displayIndex = new Vector2((float)this.mHouseItemIndex, 0f);
+				this.mGrid.displayIndex = new Vector2(this.mHouseItemIndex, 0f);
 				this.mHouseItemIndex = (int)this.mGrid.displayIndex.x;
 				this.mDisplayIndex = this.mHouseItemIndex;
 				break;
@@ -608,7 +608,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 					this.mConsumableItemIndex -= lastIndex - this.mCurrentlyDisplayed.Count;
 					this.mConsumableItemIndex = ((this.mConsumableItemIndex >= 0) ? this.mConsumableItemIndex : 0);
 				}
-				this.mGrid.displayIndex = new Vector2((float)this.mConsumableItemIndex, 0f);
+				this.mGrid.displayIndex = new Vector2(this.mConsumableItemIndex, 0f);
 				this.mConsumableItemIndex = (int)this.mGrid.displayIndex.x;
 				this.mDisplayIndex = this.mConsumableItemIndex;
 				break;
@@ -729,24 +729,24 @@ public class USPopulateInventoryGrid : USPopulateGrid
 		case ItemFilterType.AvatarItem:
 		case ItemFilterType.Clothing:
 			this.mAvatarItemIndex = this.mDisplayIndex;
-			this.mGrid.displayIndex = new Vector2((float)this.mAvatarItemIndex, 0f);
+			this.mGrid.displayIndex = new Vector2(this.mAvatarItemIndex, 0f);
 			break;
 		case ItemFilterType.Decoration:
 		case ItemFilterType.Yard:
 			this.mHomeItemIndex = this.mDisplayIndex;
-			this.mGrid.displayIndex = new Vector2((float)this.mHomeItemIndex, 0f);
+			this.mGrid.displayIndex = new Vector2(this.mHomeItemIndex, 0f);
 			break;
 		case ItemFilterType.MazeItem:
 			this.mMazeItemIndex = this.mDisplayIndex;
-			this.mGrid.displayIndex = new Vector2((float)this.mMazeItemIndex, 0f);
+			this.mGrid.displayIndex = new Vector2(this.mMazeItemIndex, 0f);
 			break;
 		case ItemFilterType.HouseCategory:
 			this.mHouseItemIndex = this.mDisplayIndex;
-			this.mGrid.displayIndex = new Vector2((float)this.mHouseItemIndex, 0f);
+			this.mGrid.displayIndex = new Vector2(this.mHouseItemIndex, 0f);
 			break;
 		case ItemFilterType.ConsumableCategory:
 			this.mConsumableItemIndex = this.mDisplayIndex;
-			this.mGrid.displayIndex = new Vector2((float)this.mConsumableItemIndex, 0f);
+			this.mGrid.displayIndex = new Vector2(this.mConsumableItemIndex, 0f);
 			break;
 		}
 		this.UpdateGrid(0f);

@@ -335,7 +335,7 @@ public class USPopulateNPCGrid : USPopulateDynamicGrid
 						mOrangeFace = orangeFace.face;
 					}
 					//what % of orange to show
-					float scale = (float)(relationship.points - relationship.min)  / 
+					float scale = (relationship.points - relationship.min)  / 
 						(float)(relationship.max - relationship.min);
 
 					// One face per grid item. Rows cloned from the same template would otherwise
@@ -636,8 +636,8 @@ public class USPopulateNPCGrid : USPopulateDynamicGrid
 		int textOffset = (rectWidth - width) / 2 - 4;
 		if(textOffset > 0)
 		{
-			textArea.region.SetLeft(textArea.region.left.mRelative, textArea.region.left.mAbsolute + (float)textOffset);
-			textArea.region.SetRight(textArea.region.right.mRelative, textArea.region.right.mAbsolute - (float)textOffset);
+			textArea.region.SetLeft(textArea.region.left.mRelative, textArea.region.left.mAbsolute + textOffset);
+			textArea.region.SetRight(textArea.region.right.mRelative, textArea.region.right.mAbsolute - textOffset);
 		}
 		textArea.text = text;
 		

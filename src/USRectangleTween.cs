@@ -289,7 +289,7 @@ public class USRectangleTween : UIScript
 		Vector2 lineVector = point-origin;
 		
 		result.x = lineVector.magnitude;
-		result.y = (float) (Math.Atan2((double) lineVector.y, (double)lineVector.x)/Math.PI*180.0);
+		result.y = (float) (Math.Atan2(lineVector.y, lineVector.x)/Math.PI*180.0);
 		
 		// Normalizing the angle
 		if (result.y < 0)

@@ -229,7 +229,7 @@ public class USRefreshOutfitBtns : GameEvents
         UIWidget membersIcon = bg.FindWidget(membersIconTag + outfitNumber);
         if (membersIcon != null)
         {
-            membersIcon.visible = (outfitNumber > (int)assets.gsfPlayerAvatar.avatar.maxOutfits);
+            membersIcon.visible = (outfitNumber > assets.gsfPlayerAvatar.avatar.maxOutfits);
         }
     }
     #endregion

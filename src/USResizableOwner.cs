@@ -132,7 +132,7 @@ public class USResizableOwner : UIScript
             }
             else
             {
-                mOwnerWidget = GetOwnerWidget((OwnerWidget)null);
+                mOwnerWidget = GetOwnerWidget(null);
                 if(mOwnerWidget.mOwner is UICustomBitmapFont)
                 {
                     mOwnerWidget.mOriginalRect = new Rect((mOwnerWidget.mOwner as UICustomBitmapFont).GetOriginalRect());

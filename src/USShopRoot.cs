@@ -628,7 +628,7 @@ public class USShopRoot : USMenuScreen
                 // Character models are used as they arrive. Any other downloaded asset is copied,
                 // so the preview can later destroy its copy without touching the asset it came
                 // from.
-                mPreviewObj = Instantiate(loadedGameObject) as GameObject; //must instantiate so that system doesnt have two pointers
+                mPreviewObj = Instantiate(loadedGameObject); //must instantiate so that system doesnt have two pointers
                                                                            //to same object
             }
             mPreviewObj.name = "Merchandise Preview";
@@ -669,7 +669,7 @@ public class USShopRoot : USMenuScreen
                             if(currAvatar.gsfPlayerAvatar.oid.ToLong() == ClientManager.Instance.player.activePlayerAvatar.oid.ToLong())
                             //activePlayerAvatar is cached "always" on first avatar actually spawned
                             {
-                                mAvatar = Instantiate(currAvatar.avatarGameObj) as GameObject;
+                                mAvatar = Instantiate(currAvatar.avatarGameObj);
                                 break;
                             }
                         }
@@ -678,7 +678,7 @@ public class USShopRoot : USMenuScreen
                             Animation anim = PlayerController.Instance.gameObject.GetComponentInChildren<Animation>();
                             if(anim != null)
                             {
-                                mAvatar = Instantiate(anim.gameObject) as GameObject; //gets only player as object
+                                mAvatar = Instantiate(anim.gameObject); //gets only player as object
                             }
                         }
                         // If neither the active avatar nor the player's Animation object was

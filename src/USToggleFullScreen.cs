@@ -46,7 +46,7 @@ public class USToggleFullScreen : UIScript
                 OptionsLoader.Options.GameOptions gameOptions = OptionsLoader.Instance.options.AllGameOptions;
                 if(gameOptions != null)
                 {
-                    (gameOptions as OptionsLoader.Options.GameOptions).isFullScreen = Screen.fullScreen ? 1 : 0;
+                    gameOptions.isFullScreen = Screen.fullScreen ? 1 : 0;
                 }
             }
             else if (isMaximized && isMaximized != mPrevMaximized && mActive)

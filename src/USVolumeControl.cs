@@ -187,7 +187,7 @@ class USVolumeControl : UIScript
                 Debug.LogError("Volume value out of range. Setting it on 50%.");
                 value = mMaxVolume / 2;
             }
-            float normalizedValue = Mathf.Abs(((float)value) / ((float)mMaxVolume));
+            float normalizedValue = Mathf.Abs((value) / ((float)mMaxVolume));
             mParentScrollBar.value = normalizedValue;
             SetVolume(mParentScrollBar.value);
         }

@@ -63,7 +63,7 @@ public class USWorldMap : GameEvents
 		SoundManager.Instance.BGMWorldMapSwitch(true);
 
 		// Prepare the world map : Change world map position, change layers
-		mWorldMap = GameObject.Instantiate(mUninstantiatedObj) as GameObject;
+		mWorldMap = GameObject.Instantiate(mUninstantiatedObj);
 		mWorldMap.name = "_WorldMap";
 		mWorldMap.layer = RaycastLayer.OffScreen;
 

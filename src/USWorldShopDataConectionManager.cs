@@ -308,8 +308,8 @@ public class USWorldShopDataConectionManager
 				}
 				else
 				{
-					(mItemCardLgLockIcon.GetComponent<MeshRenderer>() as Renderer).material.SetTexture("_MainTex", mLevelXPLockTexture[requiredLevel]);
-					(mItemCardSmLockIcon.GetComponent<MeshRenderer>() as Renderer).material.SetTexture("_MainTex", mLevelXPLockTexture[requiredLevel]);
+					(mItemCardLgLockIcon.GetComponent<MeshRenderer>()).material.SetTexture("_MainTex", mLevelXPLockTexture[requiredLevel]);
+					(mItemCardSmLockIcon.GetComponent<MeshRenderer>()).material.SetTexture("_MainTex", mLevelXPLockTexture[requiredLevel]);
 					SetCursorScript(mItemCardChild, true, true);
 				}
 	    	}
@@ -354,8 +354,8 @@ public class USWorldShopDataConectionManager
 			Debugger.LogError("Item Product " + mItemProducts[pId].Name + " has no image 2d");
 		}
 		
-		(mItemCardLgLockIcon.GetComponent<MeshRenderer>() as Renderer).material.SetTexture("_MainTex", mLockTierTexture);
-		(mItemCardSmLockIcon.GetComponent<MeshRenderer>() as Renderer).material.SetTexture("_MainTex", mLockTierTexture);
+		(mItemCardLgLockIcon.GetComponent<MeshRenderer>()).material.SetTexture("_MainTex", mLockTierTexture);
+		(mItemCardSmLockIcon.GetComponent<MeshRenderer>()).material.SetTexture("_MainTex", mLockTierTexture);
 		
 		BillboardEvent mEvent = mItemCardChild.AddComponent<BillboardEvent>();
 		TreeNode node = new TreeNode();
@@ -783,7 +783,7 @@ public class USWorldShopDataConectionManager
 			USWorldShopManager.Instance.sliderPositions.Add(mSliderInitialPosToCreate);
 			mSliderInitialPosToCreate -= mSliderOffSet;
 			
-			mItemCard = UnityEngine.Object.Instantiate(USWorldShopManager.Instance.itemCardObjectToInstantiate) as GameObject;
+			mItemCard = UnityEngine.Object.Instantiate(USWorldShopManager.Instance.itemCardObjectToInstantiate);
 			USWorldShopManager.Instance.itemGameObjects.Add(mItemCard);
 			mItemCard.transform.parent = USWorldShopManager.Instance.carouselItem.transform;
 			

@@ -118,7 +118,7 @@ public class USWorldShopManager : UIScript
             }
         }
 
-        if (mWorldShopWidget == null) { mWorldShopWidget = (UIWidget)UIManager.Instance.root.FindWidget("root uiwidget WorldShop_Layout"); }
+        if (mWorldShopWidget == null) { mWorldShopWidget = UIManager.Instance.root.FindWidget("root uiwidget WorldShop_Layout"); }
         // Assumes the WorldShop_Layout widget was found; if it is null, this line fails.
         if (mCategoryText == null) { mCategoryText = (UITextArea)mWorldShopWidget.FindWidget(categoryTextWidgetName); }
         if (mCloseWorldShop == null)

@@ -64,7 +64,7 @@ class USPopulateItem : USTweenSubPicture
     protected override void UIScaleTo(Vector3 scaleTo)
     {
         mCurrentScale = scaleTo;
-        Vector2 TempLen = new Vector2((float)this.OriginalLength.x * mCurrentScale.x, (float)this.OriginalLength.y * mCurrentScale.y);
+        Vector2 TempLen = new Vector2(this.OriginalLength.x * mCurrentScale.x, this.OriginalLength.y * mCurrentScale.y);
         Rect tempRect = this.owner.relativeRect;
         if (this.mUpdateEdge == Edges.bottom)
         {

@@ -76,7 +76,7 @@ internal class UncurseAbility
 		}
 		
 		
-		GameObject effectGameObject =  (GameObject)Object.Instantiate(quest.questAssets["UnCursed"]);
+		GameObject effectGameObject =  Object.Instantiate(quest.questAssets["UnCursed"]);
 		effectGameObject.name = "UncursedEffect";
 		effectGameObject.transform.parent = syncMoveController.transform;
 		effectGameObject.transform.localPosition = new Vector3(0, 0, 0);
@@ -178,7 +178,7 @@ internal class UncurseAbility
 		}
 		
 		
-		GameObject effectGameObject =  (GameObject)Object.Instantiate(multiplayerQuest.questAssets["UnCursed"]);
+		GameObject effectGameObject =  Object.Instantiate(multiplayerQuest.questAssets["UnCursed"]);
 		effectGameObject.name = "UncursedEffect";
 		effectGameObject.transform.parent = PlayerController.Instance.transform;
 		effectGameObject.transform.localPosition = new Vector3(0, 0, 0);

@@ -68,7 +68,7 @@ internal class UnfreezeAbility
 			return;
 		}
 		
-		GameObject effectGameObject =  (GameObject)Object.Instantiate(quest.questAssets["UnFreeze"]);
+		GameObject effectGameObject =  Object.Instantiate(quest.questAssets["UnFreeze"]);
 		effectGameObject.name = "UnfrozenEffect";
 		effectGameObject.transform.parent = syncMoveController.transform;
 		effectGameObject.transform.localPosition = new Vector3(0, 0, 0);
@@ -146,7 +146,7 @@ internal class UnfreezeAbility
 			return;
 		}
 		 
-		GameObject effectGameObject =  (GameObject)Object.Instantiate(multiplayerQuest.questAssets["UnFreeze"]);
+		GameObject effectGameObject =  Object.Instantiate(multiplayerQuest.questAssets["UnFreeze"]);
 		effectGameObject.name = "UnfrozenEffect";
 		effectGameObject.transform.parent = PlayerController.Instance.transform;
 		effectGameObject.transform.localPosition = new Vector3(0, 0, 0);

@@ -35,7 +35,7 @@ public class UserNameManager
         string names = null;
         mUserNames.Clear();
 
-        names = (string)PlayerPrefs.GetString("UserNames");
+        names = PlayerPrefs.GetString("UserNames");
 
         if(!string.IsNullOrEmpty(names))
         {

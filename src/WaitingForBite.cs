@@ -28,7 +28,7 @@ public class WaitingForBite : MonoBehaviour {
 
 	public void CreateBobberAndLine()
 	{
-		mBobber = GameObject.Instantiate(bobberAsset) as GameObject;
+		mBobber = GameObject.Instantiate(bobberAsset);
 		FishingRodTip tip = mBobber.GetComponent<FishingRodTip>();
 		mBobber.transform.parent = gameObject.transform;
 		mBobber.transform.position = mParams.bobberPosition;

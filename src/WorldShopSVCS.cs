@@ -62,9 +62,9 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
     /// Store id sent with every request from this service.
     /// </summary>
     public static GSFOID WORLD_SHOP_STORE_ID = new GSFOID(
-        (byte)0x04,
-        (byte)0x48,
-        (byte)0x00,
+        0x04,
+        0x48,
+        0x00,
         2946993L
     );
 
@@ -83,7 +83,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
     public void GetStoreId(GSFOID ZoneId, GSFOID npcId )
     {
         UserServiceCall(
-            (byte)GameSVCS.LIST_STORES,
+            GameSVCS.LIST_STORES,
             new GSFListStoresSvc.GSFRequest(
                 ZoneId,
                 npcId
@@ -416,7 +416,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         // empties it again.
         if (null == mLstCategory || mLstCategory.Count == 0)
         {
-            UserServiceCall((byte)GameSVCS.LIST_STORE_THEMES,
+            UserServiceCall(GameSVCS.LIST_STORE_THEMES,
                 new GSFGetStoreThemesSvc.GSFRequest(WORLD_SHOP_STORE_ID),
                 new GSFSession.CallResponseHandler(this.ListStoreCategoriesResponseHandler),
                 new GSFSession.CallErrorHandler(this.ErrorHandler)
@@ -1246,7 +1246,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         // and the callback is never invoked.
         if (lstItems.Count > 0 && pProduct.IsBuyBack)
         {
-            UserServiceCall((byte)GameSVCS.PURCHASE_ITEMS,
+            UserServiceCall(GameSVCS.PURCHASE_ITEMS,
                         new GSFPurchaseItemsSvc.GSFRequest(WORLD_SHOP_STORE_ID, lstItems),
                         new GSFSession.CallResponseHandler(this.ProductItemTransactionResponseHandler),
                         new GSFSession.CallErrorHandler(this.SellErrorHandler));
@@ -1311,7 +1311,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
         // invoked.
         if (pProduct.ProductId != null)
         {
-            UserServiceCall((byte)GameSVCS.PURCHASE_ITEMS,
+            UserServiceCall(GameSVCS.PURCHASE_ITEMS,
                         new GSFPurchaseItemsSvc.GSFRequest(WORLD_SHOP_STORE_ID, lstItems),
                         new GSFSession.CallResponseHandler(this.ProductItemTransactionResponseHandler),
                         new GSFSession.CallErrorHandler(this.ErrorHandler));
@@ -1380,7 +1380,7 @@ public class WorldShopSVCS : BaseCommunicationManager, IWorldShopServices
                     AvatarManager.Instance.AddAvatar(avatar, null);
                     AvatarManager.Instance.LoadAvatarAssets(avatar, AvatarAssetsHandler, null);
                     if (mAvatarName != null)
-                        UserServiceCall((byte)GameSVCS.SET_AVATAR_NAME,
+                        UserServiceCall(GameSVCS.SET_AVATAR_NAME,
                             new GSFUpdateAvatarNameSvc.GSFRequest(mAvatarName, avatar.oid),
                             null,
                             new GSFSession.CallErrorHandler(this.ErrorHandler), 0);

@@ -36,7 +36,7 @@ public class YardItems : ItemBehaviour
             return;
         }
         // The clone is moved to the Spawned layer so scene raycasts treat it as a placed item.
-        placeableObject = UnityEngine.GameObject.Instantiate( itemTemplate ) as UnityEngine.GameObject;
+        placeableObject = UnityEngine.GameObject.Instantiate( itemTemplate );
         ChangeLayer( placeableObject, RaycastLayer.Spawned );
 
         // Every yard object goes under one shared parent, created on first use.

@@ -172,7 +172,7 @@ public class ZoneManager : BaseCommunicationManager
 			{
 				maze.name += maze.oid;
 				playerMazes.Add(maze);
-				UnityEngine.Debug.LogWarning((object)("(((((((((((((((Adding maze " + maze.oid + " Parented to " + maze.parentId));
+				UnityEngine.Debug.LogWarning("(((((((((((((((Adding maze " + maze.oid + " Parented to " + maze.parentId);
 			}
 		}
 	}
@@ -303,11 +303,11 @@ public class ZoneManager : BaseCommunicationManager
 			PreTravelToHomeYard(oid);
 			// A player seated on an object is stood up first, so it is not carried along by its
 			// parent transform.
-			if ((UnityEngine.Object)PlayerController.Instance != (UnityEngine.Object)null && (UnityEngine.Object)((Component)PlayerController.Instance).transform.parent != (UnityEngine.Object)null)
+			if (PlayerController.Instance != null && PlayerController.Instance.transform.parent != null)
 			{
-				LDScriptManager.Instance.PlayerStandUp(((Component)((Component)PlayerController.Instance).transform.parent).gameObject);
+				LDScriptManager.Instance.PlayerStandUp(PlayerController.Instance.transform.parent.gameObject);
 			}
-			if (MazeManager.Instance.playerControllerState != null && (UnityEngine.Object)PlayerController.Instance != (UnityEngine.Object)null)
+			if (MazeManager.Instance.playerControllerState != null && PlayerController.Instance != null)
 			{
 				PlayerController.Instance.RemoveControllerState(MazeManager.Instance.playerControllerState);
 				MazeManager.Instance.playerControllerState = null;
@@ -400,9 +400,9 @@ public class ZoneManager : BaseCommunicationManager
 			Debugger.Log("we are already in the zone");
 			return;
 		}
-		if ((UnityEngine.Object)PlayerController.Instance != (UnityEngine.Object)null && (UnityEngine.Object)((Component)PlayerController.Instance).transform.parent != (UnityEngine.Object)null)
+		if (PlayerController.Instance != null && PlayerController.Instance.transform.parent != null)
 		{
-			LDScriptManager.Instance.PlayerStandUp(((Component)((Component)PlayerController.Instance).transform.parent).gameObject);
+			LDScriptManager.Instance.PlayerStandUp(PlayerController.Instance.transform.parent.gameObject);
 		}
 		NotificationService<GSFOID>.Notify("BeginZoneTransition", zoneId);
 		// The house name is cleared so a later yard trip does not show a stale home's name on its
@@ -598,14 +598,14 @@ public class ZoneManager : BaseCommunicationManager
 		else if (result.zoneInstance != null)
 		{
 			yardPlayerId = null;
-			UnityEngine.Debug.LogWarning((object)"Got zone instead of home");
+			UnityEngine.Debug.LogWarning("Got zone instead of home");
 			currentZone = result.zoneInstance;
 			playerHome = null;
 			NotificationService<GSFZoneInstance>.Notify("InitLocationEvent", currentZone);
 		}
 		else
 		{
-			UnityEngine.Debug.LogWarning((object)"InitLocationHomeResponseHandler home was null");
+			UnityEngine.Debug.LogWarning("InitLocationHomeResponseHandler home was null");
 		}
 		if (currentZone != null)
 		{
@@ -632,7 +632,7 @@ public class ZoneManager : BaseCommunicationManager
 		}
 		else
 		{
-			UnityEngine.Debug.LogWarning((object)"InitLocationZoneResponseHandler zone was null");
+			UnityEngine.Debug.LogWarning("InitLocationZoneResponseHandler zone was null");
 		}
 		if (currentZone != null)
 		{
@@ -708,7 +708,7 @@ public class ZoneManager : BaseCommunicationManager
 		}
 		else
 		{
-			UnityEngine.Debug.LogError((object)"Zone is null");
+			UnityEngine.Debug.LogError("Zone is null");
 		}
 		if (mZoneDict.Count == zones.Count)
 		{
@@ -723,7 +723,7 @@ public class ZoneManager : BaseCommunicationManager
 	private void EnterBuildingHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
 	{
 		GSFEnterBuildingSvc.GSFResponse result = (GSFEnterBuildingSvc.GSFResponse)response.Body;
-		UnityEngine.Debug.LogError((object)("ENTERED BUILDING: " + result.buildingID));
+		UnityEngine.Debug.LogError("ENTERED BUILDING: " + result.buildingID);
 		isInBuilding = true;
 		mCurrentBuildingId = result.buildingID;
 		// Notifies with the zone instance id, not the building id.

@@ -63,7 +63,7 @@ class ZoneMapDestinationMarker : ZoneMapObjectMarker
 		
 		if (savePlane)
 		{
-			mMappingPlane = Object.Instantiate(savePlane) as GameObject;
+			mMappingPlane = Object.Instantiate(savePlane);
 			// The copy is pushed down to y = -4 so it sits under the visible map plane.
 			mMappingPlane.transform.position = new Vector3(savePlane.transform.position.x, -4.0f, savePlane.transform.position.z);
 			mMappingPlane.transform.parent = savePlane.transform.parent;

@@ -496,7 +496,7 @@ public class ZoneMapUIManager
     private void MiniMapTextureGOLoaded(string path, object asset, object param)
     {
         mLayoutInitialized = true;
-        mMinmapTextureGO = MonoBehaviour.Instantiate(asset as GameObject) as GameObject;
+        mMinmapTextureGO = MonoBehaviour.Instantiate(asset as GameObject);
         mMinimapTexuturePath = path;
         GameObject parent = GameObject.Find("minimap_springtime");
         if (parent != null && mMinmapTextureGO != null)
