@@ -136,7 +136,7 @@ public static class GameHost
 			default:
 				if (name.StartsWith("scene_"))
 				{
-					// A mini-game's scene (scene_angrynix, scene_cargame, ... Task.2.cs:1111-1165):
+					// A mini-game's scene (scene_angrynix, scene_cargame, ... Task.cs:1111-1165):
 					// only the framework's root and camera (MiniGameManager.cs:531, 584-593); the
 					// game's own objects are bundle content.
 					GameObject miniGame = new GameObject("_MiniGame");
