@@ -52,9 +52,9 @@ public class AssetDownloadManager
                         this.assetsLoaded++;
                     }
                 }
-                foreach (AsyncOperation current2 in list)
+                foreach (AsyncOperation finished in list)
                 {
-                    this.mAsyncOperations.Remove(current2);
+                    this.mAsyncOperations.Remove(finished);
                 }
                 if (list.Count > 0)
                 {
@@ -192,25 +192,25 @@ public class AssetDownloadManager
     {
         get
         {
-            float num = 0f;
-            float num2 = 0f;
+            float totalSize = 0f;
+            float loadedSize = 0f;
             foreach (KeyValuePair<string, AssetDownloadInfo> current in AssetDownloadManager.assetToDownload)
             {
-                long num3 = current.Value.size;
+                long size = current.Value.size;
                 // Negative sizes are made positive so they still add weight instead of cancelling
                 // other entries.
-                if (num3 < 0L)
+                if (size < 0L)
                 {
-                    num3 *= -1;
+                    size *= -1;
                 }
-                num2 += num3 * current.Value.progress;
-                num += num3;
+                loadedSize += size * current.Value.progress;
+                totalSize += size;
             }
-            if ((double)num < 0.001)
+            if ((double)totalSize < 0.001)
             {
                 return 1;
             }
-            return (int)(num2 * 100f / num);
+            return (int)(loadedSize * 100f / totalSize);
         }
     }
 
@@ -235,20 +235,20 @@ public class AssetDownloadManager
     public static void LoadMainScene(Dictionary<string, List<GSFAsset>> assetMap, AssetMapLoadedCallback callback, bool additive, GSFAsset newUrl)
     {
         AssetDownloadManager.sceneAssetBundles.Clear();
-        foreach (KeyValuePair<string, List<GSFAsset>> current in assetMap)
+        foreach (KeyValuePair<string, List<GSFAsset>> entry in assetMap)
         {
-            if (current.Key == "Scene_Unity3D" || current.Key == "Prefab_Unity3D")
+            if (entry.Key == "Scene_Unity3D" || entry.Key == "Prefab_Unity3D")
             {
-                foreach (GSFAsset current2 in current.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    if (current2.groupName == "Main_Scene")
+                    if (asset.groupName == "Main_Scene")
                     {
                         SceneAsset sceneAsset = new SceneAsset();
-                        sceneAsset.asset = current2;
+                        sceneAsset.asset = asset;
                         // The scene name is the resource name with its ".unity3d" suffix cut off.
                         // For example, "zone_a.unity3d" gives "zone_a". A name without the suffix
                         // makes IndexOf return -1 and Substring throw.
-                        sceneAsset.name = current2.resName.Substring(0, current2.resName.IndexOf(".unity3d"));
+                        sceneAsset.name = asset.resName.Substring(0, asset.resName.IndexOf(".unity3d"));
                         sceneAsset.additive = additive;
                         if (newUrl != null)
                         {
@@ -256,8 +256,8 @@ public class AssetDownloadManager
                             // With newUrl, the scene name is taken from the last path segment of
                             // the URL, up to ".unity3d". For example, ".../b/zone_b.unity3d" gives
                             // "zone_b".
-                            int num = newUrl.fullUrl.LastIndexOf('/') + 1;
-                            sceneAsset.name = newUrl.fullUrl.Substring(num, newUrl.fullUrl.IndexOf(".unity3d") - num);
+                            int nameStart = newUrl.fullUrl.LastIndexOf('/') + 1;
+                            sceneAsset.name = newUrl.fullUrl.Substring(nameStart, newUrl.fullUrl.IndexOf(".unity3d") - nameStart);
                         }
                         AssetDownloadManager.AssetDownloadContent adc = new AssetDownloadManager.AssetDownloadContent();
                         adc.assetCount = 1;
@@ -266,10 +266,10 @@ public class AssetDownloadManager
                         AssetDownloadInfo value = default(AssetDownloadInfo);
                         // An unknown size (negative) falls back to 15728640 bytes (15 MiB), so
                         // progress still gives the scene some weight.
-                        value.size = ((current2.fileSize >= 0L) ? current2.fileSize : 15728640L);
+                        value.size = ((asset.fileSize >= 0L) ? asset.fileSize : 15728640L);
                         value.progress = 0f;
-                        AssetDownloadManager.assetToDownload.Add(current2.cdnId, value);
-                        Debug.Log("Start Loading Scene " + current2.resName);
+                        AssetDownloadManager.assetToDownload.Add(asset.cdnId, value);
+                        Debug.Log("Start Loading Scene " + asset.resName);
                         AssetDownloadManager.sceneAssetBundles.Add(sceneAsset.asset.fullUrl);
                         DownloadManager.LoadAsset(sceneAsset.asset, new DownloadManager.LoadAssetCallback(adc.HandleMainScene), typeof(AssetBundle), sceneAsset, false, false);
                         return;
@@ -288,34 +288,34 @@ public class AssetDownloadManager
     {
         AssetDownloadManager.sceneAssetBundles.Clear();
         NotificationService<string>.Notify("MiniGameLogicTransition", "mgSceneInit");
-        foreach (KeyValuePair<string, List<GSFAsset>> current in assetMap)
+        foreach (KeyValuePair<string, List<GSFAsset>> entry in assetMap)
         {
-            foreach (GSFAsset current2 in current.Value)
+            foreach (GSFAsset asset in entry.Value)
             {
-                if (!current2.groupName.Equals("Main_Scene") && current2.assetTypeName.Equals("Prefab_Unity3D"))
+                if (!asset.groupName.Equals("Main_Scene") && asset.assetTypeName.Equals("Prefab_Unity3D"))
                 {
-                    MiniGameManager.Instance.SetMiniGameAsset(current2.resName, current2);
+                    MiniGameManager.Instance.SetMiniGameAsset(asset.resName, asset);
                 }
             }
         }
-        foreach (KeyValuePair<string, List<GSFAsset>> current3 in assetMap)
+        foreach (KeyValuePair<string, List<GSFAsset>> entry in assetMap)
         {
-            foreach (GSFAsset current4 in current3.Value)
+            foreach (GSFAsset asset in entry.Value)
             {
-                if (current4.groupName == "Main_Scene")
+                if (asset.groupName == "Main_Scene")
                 {
                     AssetDownloadManager.AssetDownloadContent adc = new AssetDownloadManager.AssetDownloadContent();
                     AssetDownloadManager.mDownloadContent.Add(adc);
                     adc.allCallback = callback;
                     adc.assetCount = 1;
                     SceneAsset sceneAsset = new SceneAsset();
-                    sceneAsset.asset = current4;
-                    Debugger.Log("Loading MiniGame Scene = " + current4.resName);
-                    sceneAsset.name = current4.resName.Substring(0, current4.resName.IndexOf(".unity3d"));
+                    sceneAsset.asset = asset;
+                    Debugger.Log("Loading MiniGame Scene = " + asset.resName);
+                    sceneAsset.name = asset.resName.Substring(0, asset.resName.IndexOf(".unity3d"));
                     AssetDownloadInfo value = default(AssetDownloadInfo);
-                    value.size = ((current4.fileSize >= 0L) ? current4.fileSize : 15728640L);
+                    value.size = ((asset.fileSize >= 0L) ? asset.fileSize : 15728640L);
                     value.progress = 0f;
-                    AssetDownloadManager.assetToDownload.Add(current4.cdnId, value);
+                    AssetDownloadManager.assetToDownload.Add(asset.cdnId, value);
                     AssetDownloadManager.sceneAssetBundles.Add(sceneAsset.asset.fullUrl);
                     DownloadManager.LoadAsset(sceneAsset.asset, new DownloadManager.LoadAssetCallback(adc.HandleMiniGameScene), typeof(AssetBundle), sceneAsset.name, true, false);
                     return;
@@ -353,111 +353,111 @@ public class AssetDownloadManager
     /// </summary>
     private static void LoadAssetMap(Dictionary<string, List<GSFAsset>> assetMap, AssetDownloadManager.AssetDownloadContent adc, bool isPersistent, bool skipPrefabs)
     {
-        foreach (KeyValuePair<string, List<GSFAsset>> current in assetMap)
+        foreach (KeyValuePair<string, List<GSFAsset>> entry in assetMap)
         {
-            if (current.Value == null)
+            if (entry.Value == null)
             {
-                Debugger.LogError("List<GSFAsset> " + current.Key + " is null");
+                Debugger.LogError("List<GSFAsset> " + entry.Key + " is null");
             }
-            else if (current.Key == "Scene_Unity3D")
+            else if (entry.Key == "Scene_Unity3D")
             {
-                foreach (GSFAsset current2 in current.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
                     // Main_Scene and Locked scenes are skipped in both passes, so the count
                     // matches the loads that are actually issued.
-                    if (current2.groupName != "Main_Scene" && current2.groupName != "Locked")
+                    if (asset.groupName != "Main_Scene" && asset.groupName != "Locked")
                     {
                         adc.assetCount++;
                     }
                 }
             }
-            else if (current.Key == "Animation_Unity3D" || current.Key == "Property Text" || current.Key == "Font_Unity3D" || current.Key == "Audio" || current.Key == "Preload_PrefabUnity3D" || (!skipPrefabs && current.Key == "Prefab_Unity3D") || current.Key == "Treenode" || current.Key == "Text")
+            else if (entry.Key == "Animation_Unity3D" || entry.Key == "Property Text" || entry.Key == "Font_Unity3D" || entry.Key == "Audio" || entry.Key == "Preload_PrefabUnity3D" || (!skipPrefabs && entry.Key == "Prefab_Unity3D") || entry.Key == "Treenode" || entry.Key == "Text")
             {
-                adc.assetCount += current.Value.Count;
+                adc.assetCount += entry.Value.Count;
             }
         }
-        foreach (KeyValuePair<string, List<GSFAsset>> current3 in assetMap)
+        foreach (KeyValuePair<string, List<GSFAsset>> entry in assetMap)
         {
-            if (current3.Value == null)
+            if (entry.Value == null)
             {
-                Debugger.LogError("List<GSFAsset> " + current3.Key + " is null");
+                Debugger.LogError("List<GSFAsset> " + entry.Key + " is null");
             }
-            else if (!skipPrefabs && current3.Key == "Prefab_Unity3D")
+            else if (!skipPrefabs && entry.Key == "Prefab_Unity3D")
             {
-                foreach (GSFAsset current4 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    DownloadManager.LoadAsset(current4, new DownloadManager.LoadAssetCallback(adc.HandleObjects), typeof(GameObject), null, isPersistent, false);
+                    DownloadManager.LoadAsset(asset, new DownloadManager.LoadAssetCallback(adc.HandleObjects), typeof(GameObject), null, isPersistent, false);
                 }
             }
-            else if (current3.Key == "Scene_Unity3D")
+            else if (entry.Key == "Scene_Unity3D")
             {
-                foreach (GSFAsset current5 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    if (current5.groupName != "Main_Scene" && current5.groupName != "Locked")
+                    if (asset.groupName != "Main_Scene" && asset.groupName != "Locked")
                     {
                         SceneAsset sceneAsset = new SceneAsset();
-                        sceneAsset.asset = current5;
-                        Debugger.Log("Loading Scene " + current5.resName);
-                        sceneAsset.name = current5.resName.Substring(0, current5.resName.IndexOf(".unity3d"));
+                        sceneAsset.asset = asset;
+                        Debugger.Log("Loading Scene " + asset.resName);
+                        sceneAsset.name = asset.resName.Substring(0, asset.resName.IndexOf(".unity3d"));
                         AssetDownloadManager.sceneAssetBundles.Add(sceneAsset.asset.fullUrl);
                         DownloadManager.LoadAsset(sceneAsset.asset, new DownloadManager.LoadAssetCallback(adc.HandleScenes), typeof(AssetBundle), sceneAsset.name, isPersistent, false);
                     }
                 }
             }
-            else if (current3.Key == "Animation_Unity3D")
+            else if (entry.Key == "Animation_Unity3D")
             {
-                foreach (GSFAsset current6 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    DownloadManager.LoadAsset(current6, new DownloadManager.LoadAssetCallback(adc.HandleAnimations), typeof(Animation), null, isPersistent, false);
+                    DownloadManager.LoadAsset(asset, new DownloadManager.LoadAssetCallback(adc.HandleAnimations), typeof(Animation), null, isPersistent, false);
                 }
             }
-            else if (current3.Key == "Property Text")
+            else if (entry.Key == "Property Text")
             {
-                foreach (GSFAsset current7 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    DownloadManager.LoadAsset(current7, new DownloadManager.LoadAssetCallback(adc.HandleTreeNode), typeof(TreeNode), null, isPersistent, false);
+                    DownloadManager.LoadAsset(asset, new DownloadManager.LoadAssetCallback(adc.HandleTreeNode), typeof(TreeNode), null, isPersistent, false);
                 }
             }
-            else if (current3.Key == "Font_Unity3D")
+            else if (entry.Key == "Font_Unity3D")
             {
-                foreach (GSFAsset current8 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    DownloadManager.LoadAsset(current8, new DownloadManager.LoadAssetCallback(adc.HandleFont), typeof(Font), null, isPersistent, false);
+                    DownloadManager.LoadAsset(asset, new DownloadManager.LoadAssetCallback(adc.HandleFont), typeof(Font), null, isPersistent, false);
                 }
             }
-            else if (current3.Key == "LocalizedText")
+            else if (entry.Key == "LocalizedText")
             {
-                foreach (GSFAsset current9 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    Localization.Instance.Load(current9.fullUrl, current9.fileSize);
+                    Localization.Instance.Load(asset.fullUrl, asset.fileSize);
                 }
             }
-            else if (current3.Key == "Preload_PrefabUnity3D")
+            else if (entry.Key == "Preload_PrefabUnity3D")
             {
-                foreach (GSFAsset current10 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    DownloadManager.LoadAsset(current10, new DownloadManager.LoadAssetCallback(adc.HandlePreloadPrefabUnity3D), typeof(GameObject), null, true, false, null);
+                    DownloadManager.LoadAsset(asset, new DownloadManager.LoadAssetCallback(adc.HandlePreloadPrefabUnity3D), typeof(GameObject), null, true, false, null);
                 }
             }
-            else if (current3.Key == "Audio")
+            else if (entry.Key == "Audio")
             {
-                foreach (GSFAsset current11 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    DownloadManager.LoadAsset(current11, new DownloadManager.LoadAssetCallback(adc.HandleAudioClip), typeof(AudioClip), current11.resName, true, false);
+                    DownloadManager.LoadAsset(asset, new DownloadManager.LoadAssetCallback(adc.HandleAudioClip), typeof(AudioClip), asset.resName, true, false);
                 }
             }
-            else if (current3.Key == "Treenode")
+            else if (entry.Key == "Treenode")
             {
-                foreach (GSFAsset current12 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    DownloadManager.LoadAsset(current12, new DownloadManager.LoadAssetCallback(adc.HandleTreeNode), typeof(TreeNode), null, isPersistent, false);
+                    DownloadManager.LoadAsset(asset, new DownloadManager.LoadAssetCallback(adc.HandleTreeNode), typeof(TreeNode), null, isPersistent, false);
                 }
             }
-            else if (current3.Key == "Text")
+            else if (entry.Key == "Text")
             {
-                foreach (GSFAsset current13 in current3.Value)
+                foreach (GSFAsset asset in entry.Value)
                 {
-                    DownloadManager.LoadAsset(current13, new DownloadManager.LoadAssetCallback(adc.HandleAssetText), typeof(TreeNode), null, isPersistent, false);
+                    DownloadManager.LoadAsset(asset, new DownloadManager.LoadAssetCallback(adc.HandleAssetText), typeof(TreeNode), null, isPersistent, false);
                 }
             }
         }
