@@ -75,8 +75,7 @@ public class AssetDownloadManager
         /// </summary>
         public virtual void HandleScenes(string path, object assetBundle, object param)
         {
-            string path2 = param as string;
-            this.mAsyncOperations.Add(Application.LoadLevelAdditiveAsync(path2), assetBundle as AssetBundle);
+            this.mAsyncOperations.Add(Application.LoadLevelAdditiveAsync(param as string), assetBundle as AssetBundle);
             // The listener is added only for the first pending operation, so it is never
             // registered twice.
             if (this.mAsyncOperations.Count == 1)
@@ -92,8 +91,7 @@ public class AssetDownloadManager
         /// </summary>
         public virtual void HandleMiniGameScene(string path, object assetBundle, object param)
         {
-            string path2 = param as string;
-            this.mAsyncOperations.Add(Application.LoadLevelAdditiveAsync(path2), assetBundle as AssetBundle);
+            this.mAsyncOperations.Add(Application.LoadLevelAdditiveAsync(param as string), assetBundle as AssetBundle);
             if (this.mAsyncOperations.Count == 1)
             {
                 NotificationService<float>.AddListener("FrameUpdate", new CallbackDelegate<float>(this.TempUpdate));
