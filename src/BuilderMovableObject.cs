@@ -261,15 +261,15 @@ public class BuilderMovableObject : MonoBehaviour
         }
         if (BuilderOptions.Instance.movementMode == BuilderOptions.MovementMode.Move)
         {
-            // flag stays true only when the item has a collision component, is not a door or
+            // fitsNoMount stays true only when the item has a collision component, is not a door or
             // window, and no mount point category matches its types; only such items, and wall
             // decorations, get a FootPrint, and wallpaper and flooring never do.
-            bool flag = true;
+            bool fitsNoMount = true;
             if (collisionObj != null)
             {
                 if (collisionObj.itemTypes.Contains(ItemType.Door) || collisionObj.itemTypes.Contains(ItemType.Window))
                 {
-                    flag = false;
+                    fitsNoMount = false;
                 }
                 else
                 {
@@ -283,7 +283,7 @@ public class BuilderMovableObject : MonoBehaviour
                             {
                                 if (collisionObj.itemTypes.Contains(go.gameObject.GetComponent<USDecoration>().category))
                                 {
-                                    flag = false;
+                                    fitsNoMount = false;
                                 }
                             }
                         }
@@ -292,11 +292,11 @@ public class BuilderMovableObject : MonoBehaviour
             }
             else
             {
-                flag = false;
+                fitsNoMount = false;
             }
             if(collisionObj!= null)
             {
-                if (flag || collisionObj.itemTypes.Contains(ItemType.WallDecoration))
+                if (fitsNoMount || collisionObj.itemTypes.Contains(ItemType.WallDecoration))
                 {
                     if (!collisionObj.itemTypes.Contains(ItemType.Wallpaper) && !collisionObj.itemTypes.Contains(ItemType.Flooring))
                     {
@@ -335,7 +335,7 @@ public class BuilderMovableObject : MonoBehaviour
         }
         else if (BuilderOptions.Instance.movementMode == BuilderOptions.MovementMode.Rotate)
         {
-            bool flag = true;
+            bool fitsNoMount = true;
             if (collisionObj!= null)
             {
                 foreach (GameObject go in mMountPoints)
@@ -344,18 +344,18 @@ public class BuilderMovableObject : MonoBehaviour
                     {
                         if (collisionObj.itemTypes.Contains(go.gameObject.GetComponent<USDecoration>().category))
                         {
-                            flag = false;
+                            fitsNoMount = false;
                         }
                     }
                 }
             }
             else
             {
-                flag = false;
+                fitsNoMount = false;
             }
             if(collisionObj != null)
             {
-                if (flag || collisionObj.itemTypes.Contains(ItemType.WallDecoration))
+                if (fitsNoMount || collisionObj.itemTypes.Contains(ItemType.WallDecoration))
                 {
 
                     FootPrint footprint = gameObject.GetComponent<FootPrint>();
@@ -379,7 +379,7 @@ public class BuilderMovableObject : MonoBehaviour
             }
             else if (BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Builder)
             {
-                bool flag = true;
+                bool fitsNoMount = true;
                 if (collisionObj != null)
                 {
                     foreach (GameObject go in mMountPoints)
@@ -388,18 +388,18 @@ public class BuilderMovableObject : MonoBehaviour
                         {
                             if (collisionObj.itemTypes.Contains(go.gameObject.GetComponent<USDecoration>().category))
                             {
-                                flag = false;
+                                fitsNoMount = false;
                             }
                         }
                     }
                 }
                 else
                 {
-                    flag = false;
+                    fitsNoMount = false;
                 }
                 if(collisionObj!= null)
                 {
-                    if (flag || collisionObj.itemTypes.Contains(ItemType.WallDecoration))
+                    if (fitsNoMount || collisionObj.itemTypes.Contains(ItemType.WallDecoration))
                     {
                         MazeManager.Instance.PickupItem(gameObject, true);
                     }
@@ -859,7 +859,7 @@ public class BuilderMovableObject : MonoBehaviour
             }
         }
         CollisionDetectionItem cdi = GetComponent<CollisionDetectionItem>();
-        bool flag = true;
+        bool fitsNoMount = true;
         if (cdi != null)
         {
             foreach (GameObject go in mMountPoints)
@@ -868,19 +868,19 @@ public class BuilderMovableObject : MonoBehaviour
                 {
                     if (cdi.itemTypes.Contains(go.gameObject.GetComponent<USDecoration>().category))
                     {
-                        flag = false;
+                        fitsNoMount = false;
                     }
                 }
             }
         }
         else
         {
-            flag = false;
+            fitsNoMount = false;
         }
         bool attached = false;
         // Items that fit a mount point, other than wall decorations, attach to the current mount
         // when released outside the dock, and any item they swapped out is picked up.
-        if (!flag && (cdi == null || !cdi.itemTypes.Contains(ItemType.WallDecoration)))
+        if (!fitsNoMount && (cdi == null || !cdi.itemTypes.Contains(ItemType.WallDecoration)))
         {
             if (!(InventoryManager.InventoryDock.region.Contains(Mouse.Instance.position / UIManager.Instance.resolutionScale)))
             {
@@ -965,7 +965,7 @@ public class BuilderMovableObject : MonoBehaviour
             mStaticMount = mMount;
         }
         CollisionDetectionItem cdi = GetComponent<CollisionDetectionItem>();
-        bool flag = true;
+        bool fitsNoMount = true;
         if (cdi != null)
         {
             foreach (GameObject go in mMountPoints)
@@ -974,16 +974,16 @@ public class BuilderMovableObject : MonoBehaviour
                 {
                     if (cdi.itemTypes.Contains(go.GetComponent<USDecoration>().category))
                     {
-                        flag = false;
+                        fitsNoMount = false;
                     }
                 }
             }
         }
         else
         {
-            flag = false;
+            fitsNoMount = false;
         }
-        if (!flag)
+        if (!fitsNoMount)
         {
             return;
         }
