@@ -79,10 +79,10 @@ public class AWRegisterAvatar : MonoBehaviour
 	private void Awake()
 	{
 		// The login layout is torn down first so the two layouts do not overlap.
-		UIWidget uIWidget = UIManager.Instance.root.FindWidget("root uiwidget Log_In_Layout");
-		if (uIWidget != null)
+		UIWidget loginLayout = UIManager.Instance.root.FindWidget("root uiwidget Log_In_Layout");
+		if (loginLayout != null)
 		{
-			uIWidget.DestroySelf();
+			loginLayout.DestroySelf();
 		}
 		RuleEngineEventManager.Instance.PerformEvent(RuleEngineEventManager.Actions.PageHit, RuleEngineEventManager.BIElements.Called, null, new List<string>
 		{
@@ -112,10 +112,10 @@ public class AWRegisterAvatar : MonoBehaviour
 	{
 		// Per-frame gate for the Next button. A field counts as filled only while its text colour
 		// is black, which is how typed text is told apart from the placeholder hint.
-		AWRegisterAvatar.UIState uIState = this.mState;
-		if (uIState != AWRegisterAvatar.UIState.Name)
+		AWRegisterAvatar.UIState state = this.mState;
+		if (state != AWRegisterAvatar.UIState.Name)
 		{
-			if (uIState == AWRegisterAvatar.UIState.Register)
+			if (state == AWRegisterAvatar.UIState.Register)
 			{
 				// Register needs both the code and the captcha filled before Next is enabled.
 				if (this.mCodeInput != null && this.mCodeInput.textColor == Color.black && this.mCodeInput.text != string.Empty && this.mCapchaInput != null && this.mCapchaInput.textColor == Color.black && this.mCapchaInput.text != string.Empty)
@@ -135,13 +135,13 @@ public class AWRegisterAvatar : MonoBehaviour
 		}
 		else
 		{
-			string text = string.Empty;
+			string enteredName = string.Empty;
 			if (this.mNameInput != null)
 			{
-				text = this.mNameInput.text;
+				enteredName = this.mNameInput.text;
 			}
 			// Name needs non-blank text within mNameLength; a name of only spaces counts as empty.
-			if (this.mNameInput != null && this.mNameInput.textColor == Color.black && text.Trim().Length != 0 && this.mNameInput.text.Length <= this.mNameLength)
+			if (this.mNameInput != null && this.mNameInput.textColor == Color.black && enteredName.Trim().Length != 0 && this.mNameInput.text.Length <= this.mNameLength)
 			{
 				if (!this.mNextEnabled)
 				{
@@ -159,13 +159,13 @@ public class AWRegisterAvatar : MonoBehaviour
 
 	private void LoadDefaultAvatar()
 	{
-		GameObject gameObject = GameObject.Find("_Config");
+		GameObject configObject = GameObject.Find("_Config");
 		// Assumes a "_Config" object is in the scene; only the missing component is handled, by
 		// assembling the avatar directly.
-		LoadLoginScene component = gameObject.GetComponent<LoadLoginScene>();
-		if (component != null)
+		LoadLoginScene loginScene = configObject.GetComponent<LoadLoginScene>();
+		if (loginScene != null)
 		{
-			component.LoadAvatar(ClientManager.Instance.player.activePlayerAvatar, RaycastLayer.Avatar, new LoadLoginScene.OnAvatarLoaded(this.SwitchToDefaultAvatar), null);
+			loginScene.LoadAvatar(ClientManager.Instance.player.activePlayerAvatar, RaycastLayer.Avatar, new LoadLoginScene.OnAvatarLoaded(this.SwitchToDefaultAvatar), null);
 		}
 		else
 		{
@@ -178,7 +178,7 @@ public class AWRegisterAvatar : MonoBehaviour
 
 	private void SwitchToDefaultAvatar(GameObject avatar, object param)
 	{
-		float num = 0f;
+		float layoutDelay = 0f;
 		this.mDefaultAvatar = avatar;
 		this.mDefaultAvatar.name = "LoginScreenDefaultAvatar";
 		// The scene's "playerChoose" model gives the pose for the loaded avatar and is then moved
@@ -190,10 +190,10 @@ public class AWRegisterAvatar : MonoBehaviour
 			this.mDefaultAvatar.transform.rotation = this.mPlayer.transform.rotation;
 			this.ChangeLayer(this.mPlayer, RaycastLayer.OffScreen);
 		}
-		Animation component = this.mDefaultAvatar.GetComponentInChildren<Animation>();
-		CharacterAnimations component2 = this.mDefaultAvatar.GetComponent<CharacterAnimations>();
+		Animation avatarAnimation = this.mDefaultAvatar.GetComponentInChildren<Animation>();
+		CharacterAnimations charAnim = this.mDefaultAvatar.GetComponent<CharacterAnimations>();
 		// An avatar with no idle clip is logged and left without animation rather than failing.
-		if (component2.idles.Length == 0)
+		if (charAnim.idles.Length == 0)
 		{
 			Debugger.LogError("Error: Character Animations script doesn't have an idle animation.");
 		}
@@ -201,25 +201,25 @@ public class AWRegisterAvatar : MonoBehaviour
 		{
 			// The idle clip is added under its own name only when missing, so a second load does
 			// not add it twice.
-			if (component.GetClip(component2.idles[0].name) == null)
+			if (avatarAnimation.GetClip(charAnim.idles[0].name) == null)
 			{
-				component.AddClip(component2.idles[0], component2.idles[0].name);
+				avatarAnimation.AddClip(charAnim.idles[0], charAnim.idles[0].name);
 			}
-			component.Play(component2.idles[0].name);
+			avatarAnimation.Play(charAnim.idles[0].name);
 		}
-		GameObject gameObject = GameObject.Find("Main_Camera_register_page");
-		if (gameObject != null && gameObject.GetComponent<Animation>() != null)
+		GameObject cameraObject = GameObject.Find("Main_Camera_register_page");
+		if (cameraObject != null && cameraObject.GetComponent<Animation>() != null)
 		{
-			gameObject.GetComponent<Animation>().Play("Login_register_page");
-			AnimationClip clip = gameObject.GetComponent<Animation>().GetClip("Login_register_page");
+			cameraObject.GetComponent<Animation>().Play("Login_register_page");
+			AnimationClip clip = cameraObject.GetComponent<Animation>().GetClip("Login_register_page");
 			if (clip != null)
 			{
-				num = clip.length;
+				layoutDelay = clip.length;
 			}
 		}
 		// The layout waits until the camera move ends; with no camera clip the wait is zero and
 		// loading starts on the next frame.
-		base.StartCoroutine(this.LoadLayoutFile(num));
+		base.StartCoroutine(this.LoadLayoutFile(layoutDelay));
 	}
 
 	private IEnumerator LoadLayoutFile(float time)
@@ -288,16 +288,16 @@ public class AWRegisterAvatar : MonoBehaviour
 		// response.
 		EventReceiver.TriggerEvent("NextButtonDisabled", null);
 		this.mNextEnabled = false;
-		string text = string.Empty;
+		string enteredName = string.Empty;
 		if (this.mNameInput != null)
 		{
-			text = this.mNameInput.text;
+			enteredName = this.mNameInput.text;
 		}
 		// Same fill test as the frame check, repeated because the click can come before the frame
 		// check has run.
-		if (this.mNameInput != null && this.mNameInput.textColor == Color.black && text.Trim().Length != 0 && this.mNameInput.text.Length <= this.mNameLength)
+		if (this.mNameInput != null && this.mNameInput.textColor == Color.black && enteredName.Trim().Length != 0 && this.mNameInput.text.Length <= this.mNameLength)
 		{
-			if (this.ValidName(text))
+			if (this.ValidName(enteredName))
 			{
 				// Idle stops the frame check from turning Next back on while the rename request is
 				// pending.
@@ -392,10 +392,10 @@ public class AWRegisterAvatar : MonoBehaviour
 				AnimationClip clip = this.mPlayer.GetComponent<Animation>().GetClip("cheer");
 				if (clip != null)
 				{
-					GameObject gameObject = this.mDefaultAvatar.GetComponentInChildren<Animation>().gameObject;
-					gameObject.GetComponent<Animation>().AddClip(clip, "cheer");
-					gameObject.GetComponent<Animation>().Play("cheer", PlayMode.StopAll);
-					base.StartCoroutine(this.PlayIdleAnimation(gameObject.GetComponent<Animation>(), clip.length));
+					GameObject animationObj = this.mDefaultAvatar.GetComponentInChildren<Animation>().gameObject;
+					animationObj.GetComponent<Animation>().AddClip(clip, "cheer");
+					animationObj.GetComponent<Animation>().Play("cheer", PlayMode.StopAll);
+					base.StartCoroutine(this.PlayIdleAnimation(animationObj.GetComponent<Animation>(), clip.length));
 				}
 			}
 		}
@@ -444,7 +444,7 @@ public class AWRegisterAvatar : MonoBehaviour
 
 	private void AvatarJumpOut()
 	{
-		float num = 0f;
+		float jumpOutLength = 0f;
 		if (this.mAvatar != null)
 		{
 			// Only when a second avatar exists is the default one hidden, so the jump animates the
@@ -452,36 +452,36 @@ public class AWRegisterAvatar : MonoBehaviour
 			this.ChangeLayer(this.mDefaultAvatar, RaycastLayer.OffScreen);
 			this.mDefaultAvatar.SetActiveRecursively(false);
 		}
-		GameObject gameObject = GameObject.Find("registrationForegroundCinematic");
-		if (gameObject != null && gameObject.GetComponent<Animation>() != null)
+		GameObject cinematic = GameObject.Find("registrationForegroundCinematic");
+		if (cinematic != null && cinematic.GetComponent<Animation>() != null)
 		{
-			AnimationClip clip = gameObject.GetComponent<Animation>().GetClip("registrationJumpOut");
+			AnimationClip clip = cinematic.GetComponent<Animation>().GetClip("registrationJumpOut");
 			if (clip != null)
 			{
-				num = clip.length;
+				jumpOutLength = clip.length;
 			}
-			gameObject.GetComponent<Animation>().Play("registrationJumpOut");
+			cinematic.GetComponent<Animation>().Play("registrationJumpOut");
 		}
 		// Jumps with the newer avatar when one is loaded, otherwise with the default.
 		GameObject playerAvatar = (!(this.mAvatar != null)) ? this.mDefaultAvatar : this.mAvatar;
-		GameObject gameObject2 = GameObject.Find("registrationForegroundCinematic/Player");
-		if (gameObject2 != null)
+		GameObject cinematicPlayer = GameObject.Find("registrationForegroundCinematic/Player");
+		if (cinematicPlayer != null)
 		{
 			// Parenting to the cinematic's Player node makes the avatar follow the jump-out
 			// animation.
-			playerAvatar.transform.parent = gameObject2.transform;
+			playerAvatar.transform.parent = cinematicPlayer.transform;
 		}
 		if (this.mPlayer != null)
 		{
-			AnimationClip clip2 = this.mPlayer.GetComponent<Animation>().GetClip("jump003");
-			if (clip2 != null)
+			AnimationClip jumpClip = this.mPlayer.GetComponent<Animation>().GetClip("jump003");
+			if (jumpClip != null)
 			{
-				GameObject gameObject3 = playerAvatar.GetComponentInChildren<Animation>().gameObject;
-				gameObject3.GetComponent<Animation>().AddClip(clip2, "jump003");
-				gameObject3.GetComponent<Animation>().Play("jump003", PlayMode.StopAll);
+				GameObject animationObj = playerAvatar.GetComponentInChildren<Animation>().gameObject;
+				animationObj.GetComponent<Animation>().AddClip(jumpClip, "jump003");
+				animationObj.GetComponent<Animation>().Play("jump003", PlayMode.StopAll);
 			}
 		}
-		base.StartCoroutine(this.AvatarJumpIn(playerAvatar, num));
+		base.StartCoroutine(this.AvatarJumpIn(playerAvatar, jumpOutLength));
 	}
 
 	private IEnumerator AvatarJumpIn(GameObject avatar, float time)
@@ -747,13 +747,13 @@ public class AWRegisterAvatar : MonoBehaviour
 		// Registers the handler for naming a newly registered pet; the default-pet naming handler
 		// registered earlier is removed once that naming succeeds.
 		this.AddEventDelegate("NameZingRequest", new EventDelegate.EvntDelegate(this.NameZingHandler));
-		GameObject gameObject = GameObject.Find("_Config");
-		LoadLoginScene component = gameObject.GetComponent<LoadLoginScene>();
-		if (component != null)
+		GameObject configObject = GameObject.Find("_Config");
+		LoadLoginScene loginScene = configObject.GetComponent<LoadLoginScene>();
+		if (loginScene != null)
 		{
 			// The new pet loads on the off-screen layer and stays hidden until its reveal
 			// animation.
-			component.LoadAvatar(avatar, RaycastLayer.OffScreen, new LoadLoginScene.OnAvatarLoaded(this.AnimateAvatarUp), null);
+			loginScene.LoadAvatar(avatar, RaycastLayer.OffScreen, new LoadLoginScene.OnAvatarLoaded(this.AnimateAvatarUp), null);
 		}
 		else
 		{
@@ -766,14 +766,14 @@ public class AWRegisterAvatar : MonoBehaviour
 	{
 		EventReceiver.TriggerEvent("NextButtonDisabled", null);
 		this.mNextEnabled = false;
-		string text = string.Empty;
+		string enteredName = string.Empty;
 		if (this.mNameInput != null)
 		{
-			text = this.mNameInput.text;
+			enteredName = this.mNameInput.text;
 		}
-		if (this.mNameInput != null && this.mNameInput.textColor == Color.black && text.Trim().Length != 0 && this.mNameInput.text.Length <= this.mNameLength)
+		if (this.mNameInput != null && this.mNameInput.textColor == Color.black && enteredName.Trim().Length != 0 && this.mNameInput.text.Length <= this.mNameLength)
 		{
-			if (this.ValidName(text))
+			if (this.ValidName(enteredName))
 			{
 				this.mState = AWRegisterAvatar.UIState.Idle;
 				JournalRegistrationServices.Instance.RenameZing(new IJournalServices.JournalRenameZingSvcResponse(this.RenameZingHandler), this.mNameInput.text);
@@ -820,19 +820,19 @@ public class AWRegisterAvatar : MonoBehaviour
 	/// </summary>
 	private bool ValidName(string name)
 	{
-		bool flag = true;
+		bool valid = true;
 		for (int i = 0; i < name.Length; i++)
 		{
-			if (flag)
+			if (valid)
 			{
 				char c = name[i];
 				if ((c < 'A' || c > 'Z') && (c < 'a' || c > 'z'))
 				{
-					flag = false;
+					valid = false;
 				}
 			}
 		}
-		return flag;
+		return valid;
 	}
 
 	private void RenameZingHandler(string name, GSFPlayerAvatar avatar)
@@ -888,46 +888,46 @@ public class AWRegisterAvatar : MonoBehaviour
 			if (clip != null)
 			{
 				// Uses mAvatar, which is set by AnimateAvatarUp when the new pet loads.
-				GameObject gameObject = this.mAvatar.GetComponentInChildren<Animation>().gameObject;
-				gameObject.GetComponent<Animation>().AddClip(clip, "cheer");
-				gameObject.GetComponent<Animation>().Play("cheer", PlayMode.StopAll);
-				base.StartCoroutine(this.PlayIdleAnimation(gameObject.GetComponent<Animation>(), clip.length));
+				GameObject animationObj = this.mAvatar.GetComponentInChildren<Animation>().gameObject;
+				animationObj.GetComponent<Animation>().AddClip(clip, "cheer");
+				animationObj.GetComponent<Animation>().Play("cheer", PlayMode.StopAll);
+				base.StartCoroutine(this.PlayIdleAnimation(animationObj.GetComponent<Animation>(), clip.length));
 			}
 		}
 	}
 
 	private void AnimateAvatarUp(GameObject avatar, object param)
 	{
-		float num = 0f;
+		float revealUpLength = 0f;
 		this.mAvatar = avatar;
 		this.mAvatar.name = "LoginScreenAvatar";
 		if (this.mPlayer != null && this.mPlayer.GetComponent<Animation>() != null)
 		{
-			AnimationClip clip = this.mPlayer.GetComponent<Animation>().GetClip("registrationRevealUp");
-			AnimationClip clip2 = this.mPlayer.GetComponent<Animation>().GetClip("registrationRevealDown");
+			AnimationClip revealUpClip = this.mPlayer.GetComponent<Animation>().GetClip("registrationRevealUp");
+			AnimationClip revealDownClip = this.mPlayer.GetComponent<Animation>().GetClip("registrationRevealDown");
 			this.mAvatar.transform.position = this.mPlayer.transform.position;
 			this.mAvatar.transform.rotation = this.mPlayer.transform.rotation;
 			this.mPlayer.GetComponent<Animation>().Play("registrationRevealUp");
 			// The reveal clips are copied onto the avatar only when both exist; otherwise the wait
 			// is zero and the avatar is not hidden beforehand.
-			if (clip != null && clip2 != null)
+			if (revealUpClip != null && revealDownClip != null)
 			{
-				num = clip.length;
-				GameObject gameObject = this.mAvatar.GetComponentInChildren<Animation>().gameObject;
-				gameObject.GetComponent<Animation>().AddClip(clip, "registrationRevealUp");
-				gameObject.GetComponent<Animation>().AddClip(clip2, "registrationRevealDown");
-				gameObject.GetComponent<Animation>().Play("registrationRevealUp", PlayMode.StopAll);
+				revealUpLength = revealUpClip.length;
+				GameObject animationObj = this.mAvatar.GetComponentInChildren<Animation>().gameObject;
+				animationObj.GetComponent<Animation>().AddClip(revealUpClip, "registrationRevealUp");
+				animationObj.GetComponent<Animation>().AddClip(revealDownClip, "registrationRevealDown");
+				animationObj.GetComponent<Animation>().Play("registrationRevealUp", PlayMode.StopAll);
 				// Hidden while the scene model rises, then shown in AnimateAvatarDown after the
 				// rise clip length.
 				this.mAvatar.SetActiveRecursively(false);
 			}
 		}
-		GameObject gameObject2 = GameObject.Find("registrationForegroundCinematic");
-		if (gameObject2 != null && gameObject2.GetComponent<Animation>() != null)
+		GameObject cinematic = GameObject.Find("registrationForegroundCinematic");
+		if (cinematic != null && cinematic.GetComponent<Animation>() != null)
 		{
-			gameObject2.GetComponent<Animation>().Play("registrationRevealCinematic");
+			cinematic.GetComponent<Animation>().Play("registrationRevealCinematic");
 		}
-		base.StartCoroutine(this.AnimateAvatarDown(num));
+		base.StartCoroutine(this.AnimateAvatarDown(revealUpLength));
 	}
 
 	private IEnumerator AnimateAvatarDown(float time)
@@ -986,18 +986,18 @@ public class AWRegisterAvatar : MonoBehaviour
 
 	private void AnimateCamera()
 	{
-		float num = 0f;
-		GameObject gameObject = GameObject.Find("Main_Camera_register_page");
-		if (gameObject != null && gameObject.GetComponent<Animation>() != null)
+		float cameraClipLength = 0f;
+		GameObject cameraObject = GameObject.Find("Main_Camera_register_page");
+		if (cameraObject != null && cameraObject.GetComponent<Animation>() != null)
 		{
-			gameObject.GetComponent<Animation>().Play("Login_register_page2");
-			AnimationClip clip = gameObject.GetComponent<Animation>().GetClip("Login_register_page2");
+			cameraObject.GetComponent<Animation>().Play("Login_register_page2");
+			AnimationClip clip = cameraObject.GetComponent<Animation>().GetClip("Login_register_page2");
 			if (clip != null)
 			{
-				num = clip.length;
+				cameraClipLength = clip.length;
 			}
 		}
-		base.StartCoroutine(this.StartLogin(num));
+		base.StartCoroutine(this.StartLogin(cameraClipLength));
 	}
 
 	private IEnumerator StartLogin(float time)
@@ -1020,19 +1020,19 @@ public class AWRegisterAvatar : MonoBehaviour
 			"TutorialStep1",
 			"TutorialStep1"
 		});
-		GameObject gameObject = GameObject.Find("_Config");
-		LoadLoginScene component = gameObject.GetComponent<LoadLoginScene>();
-		if (component != null)
+		GameObject configObject = GameObject.Find("_Config");
+		LoadLoginScene loginScene = configObject.GetComponent<LoadLoginScene>();
+		if (loginScene != null)
 		{
 			// With no newly named pet, the login avatar is loaded fresh; otherwise the named one
 			// is passed on.
 			if (this.mAvatar == null)
 			{
-				component.LoadLoginAvatar();
+				loginScene.LoadLoginAvatar();
 			}
 			else
 			{
-				component.UpdateAvatar(this.mAvatar, null);
+				loginScene.UpdateAvatar(this.mAvatar, null);
 			}
 		}
 		else
@@ -1045,14 +1045,14 @@ public class AWRegisterAvatar : MonoBehaviour
 	/// <summary>
 	/// Layers are set on every child transform, since layer is not inherited by children.
 	/// </summary>
-	private void ChangeLayer(GameObject gameObject, int layer)
+	private void ChangeLayer(GameObject root, int layer)
 	{
-		if (gameObject != null)
+		if (root != null)
 		{
-			Transform[] componentsInChildren = gameObject.GetComponentsInChildren<Transform>();
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			Transform[] transforms = root.GetComponentsInChildren<Transform>();
+			for (int i = 0; i < transforms.Length; i++)
 			{
-				Transform transform = componentsInChildren[i];
+				Transform transform = transforms[i];
 				transform.gameObject.layer = layer;
 			}
 		}
@@ -1060,17 +1060,17 @@ public class AWRegisterAvatar : MonoBehaviour
 
 	private void AddEventDelegate(string eventName, EventDelegate.EvntDelegate eventHandler)
 	{
-		bool flag = false;
+		bool alreadyRegistered = false;
 		for (int i = this.mEventDelegates.Count - 1; i >= 0; i--)
 		{
 			// The whole list is scanned, and a match only marks the name as taken, so each event
 			// name keeps at most one handler.
 			if (this.mEventDelegates[i].eventName == eventName + ": Click")
 			{
-				flag = true;
+				alreadyRegistered = true;
 			}
 		}
-		if (!flag)
+		if (!alreadyRegistered)
 		{
 			EventDelegate eventDelegate = new EventDelegate();
 			eventDelegate.eventName = eventName + ": Click";
@@ -1095,9 +1095,9 @@ public class AWRegisterAvatar : MonoBehaviour
 
 	private void DisplayError(string key)
 	{
-		string text = Localization.Instance.Get("LOC_Error");
-		string text2 = Localization.Instance.Get(key);
+		string title = Localization.Instance.Get("LOC_Error");
+		string message = Localization.Instance.Get(key);
 		// Errors go through a warning dialog with the localized "LOC_Error" title.
-		MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Warning, text, text2);
+		MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Warning, title, message);
 	}
 }
