@@ -1052,8 +1052,7 @@ public class AWRegisterAvatar : MonoBehaviour
 			Transform[] transforms = root.GetComponentsInChildren<Transform>();
 			for (int i = 0; i < transforms.Length; i++)
 			{
-				Transform transform = transforms[i];
-				transform.gameObject.layer = layer;
+				transforms[i].gameObject.layer = layer;
 			}
 		}
 	}
