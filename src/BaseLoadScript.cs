@@ -32,17 +32,17 @@ public class BaseLoadScript
     {
         get
         {
-            int num = this.totalCommands - this.uncountedCommands;
-            if (num == 0)
+            int countedCommands = this.totalCommands - this.uncountedCommands;
+            if (countedCommands == 0)
             {
                 return 0;
             }
-            int num2 = (int)(100f * (1f - (this.mLoadQueue.activeCommands - this.uncountedCommands) / (float)num));
-            if (num2 >= 90)
+            int percent = (int)(100f * (1f - (this.mLoadQueue.activeCommands - this.uncountedCommands) / (float)countedCommands));
+            if (percent >= 90)
             {
-                num2 = 100;
+                percent = 100;
             }
-            return num2;
+            return percent;
         }
     }
 
