@@ -282,10 +282,10 @@ class CursorManager
                 }
                 return false;//already found a match stop this madness
             }
-            PlaceableYardObject item2 = parent.GetComponent<PlaceableYardObject>();
-            if (item2)
+            PlaceableYardObject yardItem = parent.GetComponent<PlaceableYardObject>();
+            if (yardItem)
             {
-                if (item2.GetComponent<Properties>() != null && item2.GetComponent<Properties>().clickable)
+                if (yardItem.GetComponent<Properties>() != null && yardItem.GetComponent<Properties>().clickable)
                 {
                     return true;
                 }
