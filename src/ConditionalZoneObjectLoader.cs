@@ -43,22 +43,22 @@ internal class ConditionalZoneObjectLoader : MonoBehaviour
         {
             return false;
         }
-        TreeNode treeNode2 = treeNode.FindChild("Conditions");
-        if (treeNode2 == null)
+        TreeNode conditions = treeNode.FindChild("Conditions");
+        if (conditions == null)
         {
             return false;
         }
-        for (int i = 0; i < treeNode2.children.Count; i++)
+        for (int i = 0; i < conditions.children.Count; i++)
         {
-            TreeNode treeNode3 = treeNode2.children[i];
-            if (ObjectConditionsManager.Instance.Match(treeNode3.tag, treeNode3.AsString()))
+            TreeNode condition = conditions.children[i];
+            if (ObjectConditionsManager.Instance.Match(condition.tag, condition.AsString()))
             {
-                if (treeNode3.children != null)
+                if (condition.children != null)
                 {
-                    for (int j = 0; j < treeNode3.children.Count; j++)
+                    for (int j = 0; j < condition.children.Count; j++)
                     {
-                        TreeNode treeNode4 = treeNode3.children[j];
-                        DownloadManager.LoadAsset(treeNode4.tag, new DownloadManager.LoadAssetCallback(this.GameObjectLoaded), typeof(GameObject), treeNode4, false);
+                        TreeNode objectNode = condition.children[j];
+                        DownloadManager.LoadAsset(objectNode.tag, new DownloadManager.LoadAssetCallback(this.GameObjectLoaded), typeof(GameObject), objectNode, false);
                     }
                 }
             }
@@ -77,38 +77,38 @@ internal class ConditionalZoneObjectLoader : MonoBehaviour
             Debug.LogError("ConditionalZoneObjectLoader.GameObjectLoaded ERROR gp == null");
             return;
         }
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(go as GameObject);
-        gameObject.name = (go as GameObject).name;
-        TreeNode treeNode = param as TreeNode;
-        TreeNode treeNode2 = treeNode.FindChild("Location");
-        if (treeNode2 != null)
+        GameObject spawned = UnityEngine.Object.Instantiate<GameObject>(go as GameObject);
+        spawned.name = (go as GameObject).name;
+        TreeNode objectNode = param as TreeNode;
+        TreeNode location = objectNode.FindChild("Location");
+        if (location != null)
         {
-            gameObject.transform.position = treeNode2.AsVector3();
+            spawned.transform.position = location.AsVector3();
         }
-        TreeNode treeNode3 = treeNode.FindChild("Rotation");
-        if (treeNode3 != null)
+        TreeNode rotation = objectNode.FindChild("Rotation");
+        if (rotation != null)
         {
-            gameObject.transform.rotation = treeNode3.AsQuaternion();
+            spawned.transform.rotation = rotation.AsQuaternion();
         }
-        TreeNode treeNode4 = treeNode.FindChild("Scripts");
-        if (treeNode4 != null && treeNode4.children != null)
+        TreeNode scripts = objectNode.FindChild("Scripts");
+        if (scripts != null && scripts.children != null)
         {
-            for (int i = 0; i < treeNode4.children.Count; i++)
+            for (int i = 0; i < scripts.children.Count; i++)
             {
-                TreeNode treeNode5 = treeNode4.children[i];
+                TreeNode scriptNode = scripts.children[i];
                 // Each Scripts child names a component by its tag. Only ConditonalObjectScript
                 // types, or types derived from it, are given the node's data.
-                Component component = gameObject.GetComponent(treeNode5.tag);
-                if (!component && Type.GetType(treeNode5.tag) != null)
+                Component component = spawned.GetComponent(scriptNode.tag);
+                if (!component && Type.GetType(scriptNode.tag) != null)
                 {
-                    component = gameObject.AddComponent(Type.GetType(treeNode5.tag));
+                    component = spawned.AddComponent(Type.GetType(scriptNode.tag));
                 }
                 if (component && (component.GetType() == typeof(ConditonalObjectScript) || component.GetType().IsSubclassOf(typeof(ConditonalObjectScript))))
                 {
-                    (component as ConditonalObjectScript).SerializeFrom(treeNode5);
+                    (component as ConditonalObjectScript).SerializeFrom(scriptNode);
                 }
             }
         }
-        NotificationService<GameObject>.Notify("ConditionalZoneGameObjectDownloaded", gameObject);
+        NotificationService<GameObject>.Notify("ConditionalZoneGameObjectDownloaded", spawned);
     }
 }
