@@ -135,28 +135,28 @@ public class AWLoadingScreen : MonoBehaviour
         frame.alwaysOnBottom = true;
         frame.BringToBack();
 
-        UIFrame frame2 = frame.AddWidget<UIFrame>("EntityNames");
-        frame2.eventHandling = 0u;
-        frame2.AbsolutePosition = true;
-        EntityName.entityNames = frame2;
+        UIFrame entityNamesFrame = frame.AddWidget<UIFrame>("EntityNames");
+        entityNamesFrame.eventHandling = 0u;
+        entityNamesFrame.AbsolutePosition = true;
+        EntityName.entityNames = entityNamesFrame;
 
-        UIFrame frame3 = frame.AddWidget<UIFrame>("npcNames");
-        frame3.eventHandling = 0u;
-        frame3.AbsolutePosition = true;
-        NPCName.entityNames = frame3;
+        UIFrame npcNamesFrame = frame.AddWidget<UIFrame>("npcNames");
+        npcNamesFrame.eventHandling = 0u;
+        npcNamesFrame.AbsolutePosition = true;
+        NPCName.entityNames = npcNamesFrame;
 
-        UIFrame frame4 = frame.AddWidget<UIFrame>("ChatBubbles");
-        frame4.eventHandling = 0u;
-        frame4.AddScript<USChatBubbleLayer>();
-        frame4.AbsolutePosition = true;
-        ChatManager.Instance.chatBubbleFrame = frame4;
+        UIFrame chatBubblesFrame = frame.AddWidget<UIFrame>("ChatBubbles");
+        chatBubblesFrame.eventHandling = 0u;
+        chatBubblesFrame.AddScript<USChatBubbleLayer>();
+        chatBubblesFrame.AbsolutePosition = true;
+        ChatManager.Instance.chatBubbleFrame = chatBubblesFrame;
 
-        UIFrame frame5 = frame.AddWidget<UIFrame>("ProgressMeter");
-        frame5.eventHandling = 0u;
-        frame5.AbsolutePosition = true;
+        UIFrame progressFrame = frame.AddWidget<UIFrame>("ProgressMeter");
+        progressFrame.eventHandling = 0u;
+        progressFrame.AbsolutePosition = true;
         // The progress layer is sized to the screen at the moment it is built.
-        frame5.region.SetRect(0f, 0f, Screen.width, Screen.height);
-        RewardSequenceAsyncManager.Instance.progressRoot = frame5;
+        progressFrame.region.SetRect(0f, 0f, Screen.width, Screen.height);
+        RewardSequenceAsyncManager.Instance.progressRoot = progressFrame;
 
         UIManager.Instance.SerializeFrom(treeNode as TreeNode);
 
