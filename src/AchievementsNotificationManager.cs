@@ -332,14 +332,14 @@ internal class AchievementsNotificationManager : IJournalServices
     /// </summary>
     void GetCmsAchievementsResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
-        var response1 = (GSFGetCmsMissionsSvc.GSFResponse)response.Body;
-        if (response1.missions == null || response1.missions.Count == 0)
+        var body = (GSFGetCmsMissionsSvc.GSFResponse)response.Body;
+        if (body.missions == null || body.missions.Count == 0)
         {
             Debugger.LogComment("No new achievments");
             return;
         }
 
-        foreach (var quest in response1.missions)
+        foreach (var quest in body.missions)
         {
             if (quest.locked)
             {
@@ -367,8 +367,8 @@ internal class AchievementsNotificationManager : IJournalServices
 
     void CreateAchievementResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
-        var response1 = (GSFCreatePlayerMissionSvc.GSFResponse)response.Body;
-        GSFOID playerQuestId = response1.playerMissionID;
+        var body = (GSFCreatePlayerMissionSvc.GSFResponse)response.Body;
+        GSFOID playerQuestId = body.playerMissionID;
         if (playerQuestId != null)
         {
             QuestManager.Instance.StartQuest(playerQuestId, null, null, null, StartQuestResponseHandler, AchievementErrorHandler);
@@ -553,8 +553,8 @@ internal class AchievementsNotificationManager : IJournalServices
 
     void GetCompletedAchievementsResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
-        var response1 = (GSFGetPlayerMissionsSvc.GSFResponse)response.Body;
-        foreach (var playerQuest in response1.playerMissions)
+        var body = (GSFGetPlayerMissionsSvc.GSFResponse)response.Body;
+        foreach (var playerQuest in body.playerMissions)
         {
             if (mAchievements.ContainsKey(playerQuest.quest.oid))
             {
@@ -573,8 +573,8 @@ internal class AchievementsNotificationManager : IJournalServices
     /// </summary>
     void GetPlayerAchievementsResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
     {
-        var response1 = (GSFGetPlayerMissionsSvc.GSFResponse)response.Body;
-        foreach (var playerQuest in response1.playerMissions)
+        var body = (GSFGetPlayerMissionsSvc.GSFResponse)response.Body;
+        foreach (var playerQuest in body.playerMissions)
         {
             if (mAchievements.ContainsKey(playerQuest.quest.oid))
             {
