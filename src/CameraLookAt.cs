@@ -97,11 +97,11 @@ public class CameraLookAt : MonoBehaviour {
             // Screen position in pixels, with the origin at the bottom left.
             mPosition = camera.WorldToScreenPoint(npc.transform.position);
             
-            // The camera orbits lookAtObject at a fixed radius dist. Only the direction temp1
+            // The camera orbits lookAtObject at a fixed radius dist. Only the direction orbitDir
             // changes during the search.
-            Vector3 temp1 = camera.transform.position - lookAtObject.transform.position;
-            float dist = temp1.magnitude;
-            temp1.Normalize();
+            Vector3 orbitDir = camera.transform.position - lookAtObject.transform.position;
+            float dist = orbitDir.magnitude;
+            orbitDir.Normalize();
             
             float cambioSigno = 1;
             float cambioSigno2 = 1;
@@ -115,7 +115,7 @@ public class CameraLookAt : MonoBehaviour {
             {
                 float lastX = mPosition.x;
                 
-                Quaternion tempRot = Quaternion.LookRotation(temp1);
+                Quaternion tempRot = Quaternion.LookRotation(orbitDir);
                 if (screenOffset.x < mPosition.x)
                 {
                     if (cambioSigno > 0)
@@ -126,7 +126,7 @@ public class CameraLookAt : MonoBehaviour {
                     }
                     lookAtObject.transform.rotation = tempRot;
                     lookAtObject.transform.RotateAroundLocal(Vector3.up, -amount);
-                    temp1 = lookAtObject.transform.forward;
+                    orbitDir = lookAtObject.transform.forward;
                 }
                 else if (screenOffset.x > mPosition.x)
                 {
@@ -138,11 +138,11 @@ public class CameraLookAt : MonoBehaviour {
                     }
                     lookAtObject.transform.rotation = tempRot;
                     lookAtObject.transform.RotateAroundLocal(Vector3.up, amount);
-                    temp1 = lookAtObject.transform.forward;
+                    orbitDir = lookAtObject.transform.forward;
                 }
                 
-                camera.transform.position = lookAtObject.transform.position + temp1 * dist;
-                camera.transform.rotation = Quaternion.LookRotation(-temp1);
+                camera.transform.position = lookAtObject.transform.position + orbitDir * dist;
+                camera.transform.rotation = Quaternion.LookRotation(-orbitDir);
                 
                 mPosition = camera.WorldToScreenPoint(npc.transform.position);
                 swept += amount;
@@ -160,7 +160,7 @@ public class CameraLookAt : MonoBehaviour {
             {
                 float lastY = mPosition.y;
                 
-                Quaternion tempRot = Quaternion.LookRotation(temp1);
+                Quaternion tempRot = Quaternion.LookRotation(orbitDir);
                 if (screenOffset.y > mPosition.y)
                 {
                     if (cambioSigno2 < 0)
@@ -171,7 +171,7 @@ public class CameraLookAt : MonoBehaviour {
                     }
                     lookAtObject.transform.rotation = tempRot;
                     lookAtObject.transform.RotateAroundLocal(axis, amount2);
-                    temp1 = lookAtObject.transform.forward;
+                    orbitDir = lookAtObject.transform.forward;
                 }
                 else if (screenOffset.y < mPosition.y)
                 {
@@ -183,11 +183,11 @@ public class CameraLookAt : MonoBehaviour {
                     }
                     lookAtObject.transform.rotation = tempRot;
                     lookAtObject.transform.RotateAroundLocal(axis, -amount2);
-                    temp1 = lookAtObject.transform.forward;
+                    orbitDir = lookAtObject.transform.forward;
                 }
                 
-                camera.transform.position = lookAtObject.transform.position + temp1 * dist;
-                camera.transform.rotation = Quaternion.LookRotation(-temp1);
+                camera.transform.position = lookAtObject.transform.position + orbitDir * dist;
+                camera.transform.rotation = Quaternion.LookRotation(-orbitDir);
                 
                 mPosition = camera.WorldToScreenPoint(npc.transform.position);
                 swept += amount2;
