@@ -284,16 +284,16 @@ public class AngleCamera : CameraScript
 			check = true;
 		}
 		
-		Vector3 position1 = (PlayerController.Instance.gameObject.transform.right * radius) + (Vector3.up * radius);
+		Vector3 rightOffset = (PlayerController.Instance.gameObject.transform.right * radius) + (Vector3.up * radius);
 		
-		if(Physics.Linecast(go.transform.position + position1, mPlayerPositionTo + position1, out hit, phymask))
+		if(Physics.Linecast(go.transform.position + rightOffset, mPlayerPositionTo + rightOffset, out hit, phymask))
 		{
 			check = true;
 		}
 		
-		Vector3 position2 = (-PlayerController.Instance.gameObject.transform.right * radius) + (Vector3.up * radius);
+		Vector3 leftOffset = (-PlayerController.Instance.gameObject.transform.right * radius) + (Vector3.up * radius);
 		
-		if(Physics.Linecast(go.transform.position + position2, mPlayerPositionTo + position2, out hit, phymask))
+		if(Physics.Linecast(go.transform.position + leftOffset, mPlayerPositionTo + leftOffset, out hit, phymask))
 		{
 			check = true;
 		}
