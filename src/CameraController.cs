@@ -360,10 +360,10 @@ public class CameraController : MonoBehaviour
                 }
             }
 
-            Entry ent2 = new Entry();
-            ent2.camera = cam;
-            ent2.fadeTime = fadeTime;
-            mCameras.Add(ent2);
+            Entry newEntry = new Entry();
+            newEntry.camera = cam;
+            newEntry.fadeTime = fadeTime;
+            mCameras.Add(newEntry);
             // mIsFading changes only when a new entry is added. With fadeTime 0 the callback fires
             // at once.
             mIsFading = fadeTime > 0f;
