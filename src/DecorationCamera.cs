@@ -545,32 +545,32 @@ public class DecorationCamera : CameraScript
         }
         if (camNav != null)
         {
-            UIButton temp = camNav.FindWidget("Zoom In") as UIButton;
-            UIButton temp2 = camNav.FindWidget("Zoom Out") as UIButton;
-            if (temp == null || temp2 == null)
+            UIButton zoomInButton = camNav.FindWidget("Zoom In") as UIButton;
+            UIButton zoomOutButton = camNav.FindWidget("Zoom Out") as UIButton;
+            if (zoomInButton == null || zoomOutButton == null)
             {
                 return;
             }
 
-            temp.SetState(UIButton.State.Enabled, true);
-            temp2.SetState(UIButton.State.Enabled, true);
-            temp.SetState(UIButton.State.Pressed, false);
-            temp2.SetState(UIButton.State.Pressed, false);
-            if (temp != null)
+            zoomInButton.SetState(UIButton.State.Enabled, true);
+            zoomOutButton.SetState(UIButton.State.Enabled, true);
+            zoomInButton.SetState(UIButton.State.Pressed, false);
+            zoomOutButton.SetState(UIButton.State.Pressed, false);
+            if (zoomInButton != null)
             {
                 // An exact float comparison is used here; it matches only because Zoom clamps
                 // finalDolly to these same values.
                 if (finalDolly == dollyMinDistance || !CanZoom(0.05f))
                 {
-                    temp.SetState(UIButton.State.Enabled, false);
+                    zoomInButton.SetState(UIButton.State.Enabled, false);
                     return;
                 }
             }
-            if (temp2 != null)
+            if (zoomOutButton != null)
             {
                 if (finalDolly == dollyMaxDistance || !CanZoom(-0.05f))
                 {
-                    temp2.SetState(UIButton.State.Enabled, false);
+                    zoomOutButton.SetState(UIButton.State.Enabled, false);
                     return;
                 }
             }
