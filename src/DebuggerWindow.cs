@@ -90,16 +90,16 @@ public class DebuggerWindow : UIWindow
 		mSlider.region.right.Set( 0, 20);
 		mSlider.region.bottom.Set( 1f, -20f);
 		mSlider.skin = skin;
-		USEventListener script = mSlider.AddScript<USEventListener>();
-		script.onValueChange = OnSliderValue;
+		USEventListener sliderListener = mSlider.AddScript<USEventListener>();
+		sliderListener.onValueChange = OnSliderValue;
 		
 		mHorizSlider = AddWidget<UISlider>("Debugger Horizontal Slider");		
 		mHorizSlider.region.left.Set(0, 20);
 		mHorizSlider.region.top.Set(1f, -20f);
 		mHorizSlider.region.bottom.Set(1f, 0f);
 		mHorizSlider.skin = skin;
-		USEventListener script2 = mHorizSlider.AddScript<USEventListener>();
-		script2.onValueChange = OnHorizSliderValue;
+		USEventListener horizSliderListener = mHorizSlider.AddScript<USEventListener>();
+		horizSliderListener.onValueChange = OnHorizSliderValue;
 	}
 	
 	void ClearLog (UIWidget widget, KeyCode key, Vector2 pos)	{ Debugger.Instance.list.Clear(); SetDirty(); }	
