@@ -401,17 +401,17 @@ public class AWLoadingScreen : MonoBehaviour
         PlayerControllerCamera playerControllerCamera = null;
         if ((resetPlayerController))
         {
-            GameObject gameObject = GameObject.Find("PlayerCamera(Clone)");
+            GameObject cameraObject = GameObject.Find("PlayerCamera(Clone)");
             // The alternative camera "Player Camera" is used when it is requested or when no
             // cloned player camera exists. Otherwise "Player Camera" is deactivated so only one
             // camera drives the view.
-            if (mUserAlternativeCamera || gameObject == null)
+            if (mUserAlternativeCamera || cameraObject == null)
             {
-                if (gameObject != null)
+                if (cameraObject != null)
                 {
-                    gameObject.GetComponent<PlayerControllerCamera>().enabled = false;
+                    cameraObject.GetComponent<PlayerControllerCamera>().enabled = false;
                 }
-                gameObject = GameObject.Find("Player Camera");
+                cameraObject = GameObject.Find("Player Camera");
             }
             else
             {
@@ -422,9 +422,9 @@ public class AWLoadingScreen : MonoBehaviour
                     playerCamera.GetComponent<PlayerControllerCamera>().enabled = false;
                 }
             }
-            if (gameObject != null)
+            if (cameraObject != null)
             {
-                playerControllerCamera = gameObject.GetComponent<PlayerControllerCamera>();
+                playerControllerCamera = cameraObject.GetComponent<PlayerControllerCamera>();
                 if (playerControllerCamera != null)
                 {
                     CameraController.Instance.Activate(playerControllerCamera);
@@ -476,10 +476,10 @@ public class AWLoadingScreen : MonoBehaviour
             USUserToggleDock.SetDefaultUserPreference(false);
         }
 
-        GameObject gameObject = AvatarManager.Instance.activeAvatarObject;
+        GameObject avatar = AvatarManager.Instance.activeAvatarObject;
         if (DressAvatarManager.Instance.CurrentAttire != null)
         {
-            DressAvatarManager.Instance.DressAttire(gameObject, DressAvatarManager.Instance.CurrentAttire.Clothes, true);
+            DressAvatarManager.Instance.DressAttire(avatar, DressAvatarManager.Instance.CurrentAttire.Clothes, true);
         }
 
         if (resetPlayerController)
@@ -489,7 +489,7 @@ public class AWLoadingScreen : MonoBehaviour
         RespawnPlayer.Instance.AddFallOffPlatform(new Vector3(100, -10, 100), new Vector3(250, 1, 250), "platform", null);
         if (SpawnLocationManager.Instance != null)
         {
-            SpawnLocationManager.Instance.DelayedSpawn(gameObject);
+            SpawnLocationManager.Instance.DelayedSpawn(avatar);
         }
         else
         {
@@ -499,7 +499,7 @@ public class AWLoadingScreen : MonoBehaviour
         MissionController.Instance.Activate();
         SeasonalGamesManager.Instance.Activate();
 
-        gameObject.GetComponent<CharacterAnimations>().SwitchSet("3d");
+        avatar.GetComponent<CharacterAnimations>().SwitchSet("3d");
     }
 
     /// <summary>
