@@ -765,9 +765,9 @@ public class ClientManager : BaseCommunicationManager
 	
 	public void PlaySoundCip(string clipName) 
 	{
-		GameObject gameObject = GameObject.Find("Audio");
-		if (gameObject != null && gameObject.transform != null) {
-			Transform audioObject = gameObject.transform.FindChild(clipName);
+		GameObject audioRoot = GameObject.Find("Audio");
+		if (audioRoot != null && audioRoot.transform != null) {
+			Transform audioObject = audioRoot.transform.FindChild(clipName);
 			if (audioObject != null && audioObject.gameObject != null) {
 				if (audioObject.gameObject.GetComponent<AudioSource>() != null && audioObject.gameObject.GetComponent<AudioSource>().clip != null) {
 					audioObject.gameObject.GetComponent<AudioSource>().Play();
