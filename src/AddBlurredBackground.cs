@@ -29,18 +29,18 @@ public class AddBlurredBackground : MonoBehaviour
         bool useAvatarCam = false;
         Camera camera = null;
 
-        GameObject cabinet = GameObject.Find("DressAvatarView/Camera");
+        GameObject cameraObject = GameObject.Find("DressAvatarView/Camera");
         Camera planeCamera = CamController.GetAvatarSelectCamera();
 
-        if (cabinet == null)
+        if (cameraObject == null)
         {
             Camera cam = MiniGameManager.Instance.FindMiniGameCamera();
-            cabinet = (cam != null) ? cam.gameObject : null;
+            cameraObject = (cam != null) ? cam.gameObject : null;
         }
 
-        if (cabinet != null)
+        if (cameraObject != null)
         {
-            camera = cabinet.GetComponent<Camera>();
+            camera = cameraObject.GetComponent<Camera>();
         }
         else if (planeCamera != null)
         {
@@ -218,8 +218,8 @@ public class AddBlurredBackground : MonoBehaviour
 
         if (mDistance != -1f && mBackground != null)
         {
-            GameObject argo = mBackground.gameObject;
-            TextureBlurEffect Tbe = argo.GetComponent<TextureBlurEffect>();
+            GameObject backgroundObject = mBackground.gameObject;
+            TextureBlurEffect Tbe = backgroundObject.GetComponent<TextureBlurEffect>();
             if (Tbe != null)
             {
                 Tbe.enabled = false;
