@@ -453,10 +453,10 @@ public class DecorationCamera : CameraScript
 
         if (delta.y != 0f)
         {
-            Vector3 horf = transform.forward;
-            horf.y = 0;
+            Vector3 flatForward = transform.forward;
+            flatForward.y = 0;
 
-            newPos += horf * delta.y * mDolly * 0.1f * v;
+            newPos += flatForward * delta.y * mDolly * 0.1f * v;
         }
         // If CalculatePan rejects the move, finalPos keeps its old value.
         mPos = finalPos = CalculatePan(newPos, finalPos, false);
