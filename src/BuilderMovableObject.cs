@@ -1151,10 +1151,10 @@ public class BuilderMovableObject : MonoBehaviour
             {
                 dest = mMount.transform.position;
                 transform.rotation = mMount.transform.rotation;
-                // fl is true when a displaced item was already being hidden from the previous
+                // hadReplaced is true when a displaced item was already being hidden from the previous
                 // frame; the mount is marked occupied only when nothing was displaced before, so a
                 // mount is not marked twice.
-                bool fl = false;
+                bool hadReplaced = false;
                 if (mReplacedMountObject != null)
                 {
                     // Reset Replaced mount to proper colliders
@@ -1164,7 +1164,7 @@ public class BuilderMovableObject : MonoBehaviour
                     {
                         rend.gameObject.layer = RaycastLayer.Spawned;
                     }
-                    fl = true;
+                    hadReplaced = true;
                 }
 
                 mReplacedMountObject = null;
@@ -1190,7 +1190,7 @@ public class BuilderMovableObject : MonoBehaviour
                         }
                     }
                 }
-                if (!fl)
+                if (!hadReplaced)
                 {
                     mMount.GetComponent<USDecoration>().SetOccupied(true);
                 }
