@@ -125,10 +125,10 @@ public class USPickUpUpdate : UIScript
                                 }
                             }
 
-                            var ud = go.gameObject.GetComponent<PlaceableYardObject>();
-                            if (ud != null)
+                            var yardObject = go.gameObject.GetComponent<PlaceableYardObject>();
+                            if (yardObject != null)
                             {
-                                ItemBase item = ud.parentObject;
+                                ItemBase item = yardObject.parentObject;
 
                                 // The mount slot is freed before the object is destroyed, so later
                                 // placements can reuse it.
@@ -137,21 +137,21 @@ public class USPickUpUpdate : UIScript
 
                                 InventoryManager.Instance.AddToInventoryList(item);
                                 UnityEngine.Object.Destroy(item.placeableObject);
-                                MazeManager.Instance.RemoveMazeItem(ud.parentObject.playerItem.oid);
+                                MazeManager.Instance.RemoveMazeItem(yardObject.parentObject.playerItem.oid);
                                 BuilderOptions.Instance.aquariumMode = BuilderOptions.AquariumMode.None;
                                 return true;
                             }
 
-                            var md = go.gameObject.GetComponent<PlaceableMazeItem>();
-                            if (md != null)
+                            var mazeItem = go.gameObject.GetComponent<PlaceableMazeItem>();
+                            if (mazeItem != null)
                             {
-                                ItemBase item = md.parentObject;
+                                ItemBase item = mazeItem.parentObject;
                                 RemoveFromMount(item, mountable);
                                 NotificationService<bool>.Notify("ShowDefaultMounts" + mountable.name, false);
 
                                 InventoryManager.Instance.AddToInventoryList(item);
                                 UnityEngine.Object.Destroy(item.placeableObject);
-                                MazeManager.Instance.RemoveMazeItem(md.parentObject.playerItem.oid);
+                                MazeManager.Instance.RemoveMazeItem(mazeItem.parentObject.playerItem.oid);
                                 BuilderOptions.Instance.aquariumMode = BuilderOptions.AquariumMode.None;
                                 return true;
                             }
