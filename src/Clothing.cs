@@ -24,7 +24,7 @@ public class Clothing : ItemBehaviour
 	{
 		bool result = false;
 		
-		bool baseBool = base.OnItemDropOutside(widget);
+		bool baseResult = base.OnItemDropOutside(widget);
 		
 		// The shop check comes after the base drop handler, so base behaviour still runs when the
 		// shop is open.
@@ -34,7 +34,7 @@ public class Clothing : ItemBehaviour
 		}
 		if(TradingManager.Instance.uiOpen) //clothes can't be worn in trading menu UI
 		{
-			return baseBool;
+			return baseResult;
 		}
 		
 		Vector2 mousePos = Mouse.Instance.position / UIManager.Instance.resolutionScale;
