@@ -65,7 +65,7 @@ public class BulletScript : MonoBehaviour {
 			foreach(ContactPoint contact in collision.contacts) {
 				
 				//Deccelerate a cannon ball if it  hits a dead utrat
-				if(contact.otherCollider.gameObject.layer == 23) {
+				if(contact.otherCollider.gameObject.layer == RaycastLayer.Terrain) {
 				
 					deccel = true;
 				}
