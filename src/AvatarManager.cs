@@ -339,7 +339,7 @@ public class AvatarManager : BaseCommunicationManager
 	public void UpdateAvatar(GSFSession.CallResponseHandler Callback, GSFOID gsfPlayerAvatarOID)
 	{
 		GSFUpdatePlayerActiveAvatarSvc.GSFRequest request = new GSFUpdatePlayerActiveAvatarSvc.GSFRequest( gsfPlayerAvatarOID );
-		UserServiceCall( 135, request, 
+		UserServiceCall( GSFUserMessageTypes.UPDATE_PLAYER_ACTIVE_AVATAR, request, 
                         Callback, 
                         ErrorHandler);
 	}
@@ -349,7 +349,7 @@ public class AvatarManager : BaseCommunicationManager
 		// startIndex = 0, endIndex = -1 to retrieve all the avatars
 		GSFGetAvatarsSvc.GSFRequest request = new GSFGetAvatarsSvc.GSFRequest(START_NUM, MAX_NUM, null);
 		
-                UserServiceCall(1, request, 
+                UserServiceCall(GSFUserMessageTypes.GET_AVATARS, request, 
                         onSuccess, 
                         onFail);
 	}

@@ -20,7 +20,7 @@ public class BloomCompleteIntro : LDScript {
         
         // The zone and mission refresh runs only after the server answers. On error, only a log
         // line is written.
-        ClientManager.Instance.UserServiceCall(316,
+        ClientManager.Instance.UserServiceCall(GSFUserMessageTypes.ADD_EVENT,
                                                new GSFAddEventSvc.GSFRequest(new GSFOID(322570323318584371L), null, null, null, null, null, false),
                                                new GSFSession.CallResponseHandler(this.CompleteIntroHandler),
                                                new GSFSession.CallErrorHandler( this.ErrorHandler ) );

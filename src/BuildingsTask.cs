@@ -381,7 +381,7 @@ class OidListTask : LoadAssetsTask
         {
             List<GSFOID> oidList = mOids.GetRange(mOffset, batchCount);
             mOffset += cBatchSize;
-            CMSVerify.Instance.UserServiceCall(179, new GSFGetAssetsByOIDsSvc.GSFRequest(oidList), OidAssetsHandler, OidAssetsErrorHandler);
+            CMSVerify.Instance.UserServiceCall(GSFUserMessageTypes.GET_ASSETS_BY_OIDS, new GSFGetAssetsByOIDsSvc.GSFRequest(oidList), OidAssetsHandler, OidAssetsErrorHandler);
 
 
         }
@@ -526,7 +526,7 @@ class QuestsTask : LoadAssetsTask
 
         mAllAssets = true;
         mCurrentQuest = 0;
-        CMSVerify.Instance.UserServiceCall(334, new GSFDebugCreateQuestSvc.GSFRequest(mQuestList[mCurrentQuest].oid, null),
+        CMSVerify.Instance.UserServiceCall(GSFUserMessageTypes.DEBUG_CREATE_QUEST, new GSFDebugCreateQuestSvc.GSFRequest(mQuestList[mCurrentQuest].oid, null),
                               new GSFSession.CallResponseHandler(CreateQuestHandler), new GSFSession.CallErrorHandler(CMSVerify.Instance.ErrorHandler));
 
         return true;
@@ -535,7 +535,7 @@ class QuestsTask : LoadAssetsTask
     public void LoadCurrentQuestsAsset()
     {
         mAllAssets = false;
-        CMSVerify.Instance.UserServiceCall(334, new GSFDebugCreateQuestSvc.GSFRequest(mQuestList[mCurrentQuest++].oid, null),
+        CMSVerify.Instance.UserServiceCall(GSFUserMessageTypes.DEBUG_CREATE_QUEST, new GSFDebugCreateQuestSvc.GSFRequest(mQuestList[mCurrentQuest++].oid, null),
                               new GSFSession.CallResponseHandler(CreateQuestHandler), new GSFSession.CallErrorHandler(CMSVerify.Instance.ErrorHandler));
     }
 
@@ -574,7 +574,7 @@ class QuestsTask : LoadAssetsTask
 
             if (mCurrentQuest < mQuestList.Count - 1)
             {
-                CMSVerify.Instance.UserServiceCall(334, new GSFDebugCreateQuestSvc.GSFRequest(mQuestList[++mCurrentQuest].oid, null),
+                CMSVerify.Instance.UserServiceCall(GSFUserMessageTypes.DEBUG_CREATE_QUEST, new GSFDebugCreateQuestSvc.GSFRequest(mQuestList[++mCurrentQuest].oid, null),
                     new GSFSession.CallResponseHandler(CreateQuestHandler), new GSFSession.CallErrorHandler(CMSVerify.Instance.ErrorHandler));
             }
             else

@@ -360,11 +360,11 @@ public class ChatManager : BaseCommunicationManager
         {
             if (typeId == privateType.oid)
             {
-                UserServiceCall(89, new GSFSendMessageSvc.GSFRequest(message, typeId, recipientId, playerChatGroupId), SendPrivateMessageResponseHandler, (session, response, request, viewContext) => PrivateChatErrorHandler(session, response, request, recipientId));
+                UserServiceCall(GSFUserMessageTypes.SEND_MESSAGE, new GSFSendMessageSvc.GSFRequest(message, typeId, recipientId, playerChatGroupId), SendPrivateMessageResponseHandler, (session, response, request, viewContext) => PrivateChatErrorHandler(session, response, request, recipientId));
             }
             else
             {
-                UserServiceCall(89, new GSFSendMessageSvc.GSFRequest(message, typeId, recipientId, playerChatGroupId), SendMessageResponseHandler, ErrorHandler);
+                UserServiceCall(GSFUserMessageTypes.SEND_MESSAGE, new GSFSendMessageSvc.GSFRequest(message, typeId, recipientId, playerChatGroupId), SendMessageResponseHandler, ErrorHandler);
             }
         }
     }
@@ -397,43 +397,43 @@ public class ChatManager : BaseCommunicationManager
         }
         else
         {
-            UserServiceCall(107, new GSFGetChatChannelTypesSvc.GSFRequest(), GetChatChannelTypesResponseHandler, ErrorHandler);
+            UserServiceCall(GSFUserMessageTypes.GET_CHAT_CHANNEL_TYPES, new GSFGetChatChannelTypesSvc.GSFRequest(), GetChatChannelTypesResponseHandler, ErrorHandler);
         }
     }
 
     public void GetPlayerChatHistory()
     {
-        UserServiceCall(118, new GSFGetPlayerChatHistorySvc.GSFRequest(null, null, null, null), GetPlayerChatHistoryResponseHandler, ErrorHandler);
+        UserServiceCall(GSFUserMessageTypes.GET_PLAYER_CHAT_HISTORY, new GSFGetPlayerChatHistorySvc.GSFRequest(null, null, null, null), GetPlayerChatHistoryResponseHandler, ErrorHandler);
     }
 
     public void AccectPrivateChatInvite(GSFOID chatGroupId)
     {
-        UserServiceCall(105, new GSFAcceptPrivateChatGroupInviteSvc.GSFRequest(chatGroupId, ClientManager.Instance.player.oid), AccectPrivateChatInviteResponseHandler, ErrorHandler);
+        UserServiceCall(GSFUserMessageTypes.ACCEPT_PRIVATE_CHAT_GROUP_INVITE, new GSFAcceptPrivateChatGroupInviteSvc.GSFRequest(chatGroupId, ClientManager.Instance.player.oid), AccectPrivateChatInviteResponseHandler, ErrorHandler);
     }
 
     public void DeclinePrivateChatInvite(GSFOID chatGroupId)
     {
-        UserServiceCall(122, new GSFDeclinePrivateChatGroupInviteSvc.GSFRequest(chatGroupId, ClientManager.Instance.player.oid), DeclinePrivateChatInviteResponseHandler, ErrorHandler);
+        UserServiceCall(GSFUserMessageTypes.DECLINE_PRIVATE_CHAT_GROUP_INVITE, new GSFDeclinePrivateChatGroupInviteSvc.GSFRequest(chatGroupId, ClientManager.Instance.player.oid), DeclinePrivateChatInviteResponseHandler, ErrorHandler);
     }
 
     public void StartPrivateGroup(List<GSFOID> playerIds, string groupName)
     {
-        UserServiceCall(104, new GSFStartPrivateChatGroupSvc.GSFRequest(playerIds, groupName), StartPrivateGroupResponseHandler, ErrorHandler);
+        UserServiceCall(GSFUserMessageTypes.START_PRIVATE_CHAT_GROUP, new GSFStartPrivateChatGroupSvc.GSFRequest(playerIds, groupName), StartPrivateGroupResponseHandler, ErrorHandler);
     }
 
     public void LeavePrivateGroup(GSFOID chatGroupId)
     {
-        UserServiceCall(106, new GSFLeavePrivateGroupSvc.GSFRequest(chatGroupId), LeavePrivateGroupResponseHandler, ErrorHandler);
+        UserServiceCall(GSFUserMessageTypes.LEAVE_PRIVATE_GROUP, new GSFLeavePrivateGroupSvc.GSFRequest(chatGroupId), LeavePrivateGroupResponseHandler, ErrorHandler);
     }
 
     public void RejoinPrivateChatGroup(GSFOID chatGroupId)
     {
-        UserServiceCall(116, new GSFRejoinPrivateChatGroupSvc.GSFRequest(chatGroupId), RejoinPrivateChatGroupResponseHandler, ErrorHandler);
+        UserServiceCall(GSFUserMessageTypes.REJOIN_PRIVATE_CHAT_GROUP, new GSFRejoinPrivateChatGroupSvc.GSFRequest(chatGroupId), RejoinPrivateChatGroupResponseHandler, ErrorHandler);
     }
 
     public void SendPrivateChatGroupInvite(GSFOID chatGroupId, GSFOID playerId)
     {
-        UserServiceCall(88, new GSFSendPrivateChatGroupInviteSvc.GSFRequest(chatGroupId, playerId), SendPrivateChatGroupInviteResponseHandler, ErrorHandler);
+        UserServiceCall(GSFUserMessageTypes.SEND_PRIVATE_CHAT_GROUP_INVITE, new GSFSendPrivateChatGroupInviteSvc.GSFRequest(chatGroupId, playerId), SendPrivateChatGroupInviteResponseHandler, ErrorHandler);
     }
 
     private void HandleChatNotify(GSFClientNotify response)

@@ -199,7 +199,7 @@ public class CollectionsManager : BaseCommunicationManager {
 
 	private void GetPlayerCollections() {
 		// Asks for up to 200 player missions under the collection hierarchy.
-		UserServiceCall(332, new GSFGetPlayerMissionsSvc.GSFRequest(200, 0, 0, mHierarchy), GetPlayerCollectionsResponseHandler, ErrorHandler);
+		UserServiceCall(GSFUserMessageTypes.GET_PLAYER_MISSIONS, new GSFGetPlayerMissionsSvc.GSFRequest(200, 0, 0, mHierarchy), GetPlayerCollectionsResponseHandler, ErrorHandler);
 	}
 
 	private void GetPlayerCollectionsResponseHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext) {
