@@ -314,8 +314,7 @@ class CMSDump
 	
 	private string ReplaceSpecialSymbols(string fileName)
 	{
-		string result = WWW.EscapeURL(fileName);
-		return result;
+		return WWW.EscapeURL(fileName);
 	}
 	
 	public void WriteWarning(string subFolder, string fileName, string info)
