@@ -280,8 +280,8 @@ public class ClientManager : BaseCommunicationManager
 		switch (mState) {
 		case UserQueuingState.WaitingForMessage:
 			if (mDialog != null) {
-				UIWidget mDialogWidget = UIManager.Instance.root.FindWidget(mDialog.LayoutFileRoot);
-				if (mDialogWidget != null) {
+				UIWidget dialogWidget = UIManager.Instance.root.FindWidget(mDialog.LayoutFileRoot);
+				if (dialogWidget != null) {
 					mDialog.SetOKButtonText("Cancel");
 					mDialog.SetOnOKCallback(OnClickCancelCallback);
 					mTimer = Time.time;
@@ -297,9 +297,9 @@ public class ClientManager : BaseCommunicationManager
 				float time = (mTimer + mRetryTime) - Time.time;
 				mDialog.SetMessage("Amazing World is full right now but we will try to connect you again in " + (int)time + " seconds.");
 				if (Time.time > (mTimer + mRetryTime)) {
-					UIWidget mDialogWidget = UIManager.Instance.root.FindWidget(mDialog.LayoutFileRoot);
-					if (mDialogWidget != null) {
-						mDialogWidget.DestroySelf();
+					UIWidget dialogWidget = UIManager.Instance.root.FindWidget(mDialog.LayoutFileRoot);
+					if (dialogWidget != null) {
+						dialogWidget.DestroySelf();
 					}
 					MessageDialogManager.Instance.OnMessageClose();
 					mState = UserQueuingState.Retry;
