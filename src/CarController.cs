@@ -142,15 +142,15 @@ public class CarController : Controller
 		List<Transform> newScan = new List<Transform> ();
 		while (newPlayerAnimation == null && toScan.Count > 0)
 		{
-			foreach (var transform1 in toScan)
+			foreach (var scanned in toScan)
 			{
-				if (transform1.name.Contains(plAnim))
+				if (scanned.name.Contains(plAnim))
 				{
-					newPlayerAnimation = transform1;
+					newPlayerAnimation = scanned;
 				}
 				else
 				{
-					foreach (Transform t in transform1)
+					foreach (Transform t in scanned)
 					{
 						newScan.Add(t);
 					}
