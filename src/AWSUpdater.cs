@@ -307,16 +307,16 @@ public class AWSUpdater : MonoBehaviour
     /// </summary>
     private void ShowAnnouncement (bool show)
     {
-        UIFrame temp = null;
+        UIFrame frame = null;
         MessageDialog currentDisplayedMessage = MessageDialogManager.Instance.GetCurrentMessage ();
 	if (currentDisplayedMessage != null) {
-		temp = UIManager.Instance.root.FindWidget (currentDisplayedMessage.LayoutFileRoot) as UIFrame;
+		frame = UIManager.Instance.root.FindWidget (currentDisplayedMessage.LayoutFileRoot) as UIFrame;
 	} else {
-		temp = UIManager.Instance.root.FindWidget ("root uiwidget Logout_Layout") as UIFrame;
+		frame = UIManager.Instance.root.FindWidget ("root uiwidget Logout_Layout") as UIFrame;
 	}
 
-        if (temp != null) {
-            temp.visible = show;
+        if (frame != null) {
+            frame.visible = show;
         }
         MessageDialogManager.Instance.ClearTimedQueue ();
     }
