@@ -49,11 +49,11 @@ public class CameraLookAt : MonoBehaviour {
             mStartLookAt = true;
             mActive = false;
             GameObject go = GameObject.Find("NPCbloom");
-            GameObject temp = new GameObject("NPC_CameraPoint");
+            GameObject cameraPoint = new GameObject("NPC_CameraPoint");
             DestroyImmediate(go.transform.FindChild("NPC_CameraPoint").gameObject);
-            temp.transform.parent = go.transform;
-            temp.transform.localPosition = mOldCameraPointPos;
-            temp.transform.localRotation = mOldCameraPointRot;
+            cameraPoint.transform.parent = go.transform;
+            cameraPoint.transform.localPosition = mOldCameraPointPos;
+            cameraPoint.transform.localRotation = mOldCameraPointRot;
         }
     }
 	
@@ -76,7 +76,7 @@ public class CameraLookAt : MonoBehaviour {
         if (mPosition == Vector2.zero)
         {
             GameObject go = GameObject.Find("NPCbloom");
-            GameObject temp = new GameObject("NPC_CameraPoint");
+            GameObject cameraPoint = new GameObject("NPC_CameraPoint");
             
             Vector3 oldPosition = camera.transform.position;
             Quaternion oldRotation = camera.transform.rotation;
@@ -217,9 +217,9 @@ public class CameraLookAt : MonoBehaviour {
             
             // The world pose is set before parenting; assigning transform.parent keeps the world
             // pose.
-            temp.transform.position = mFinalPosition;
-            temp.transform.rotation = mFinalRotation;
-            temp.transform.parent = go.transform;
+            cameraPoint.transform.position = mFinalPosition;
+            cameraPoint.transform.rotation = mFinalRotation;
+            cameraPoint.transform.parent = go.transform;
             
             camera.gameObject.AddComponent<IntroAngleCamera>();
             // Moves the player under the found camera position, keeping the player's height.
