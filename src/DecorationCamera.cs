@@ -519,20 +519,20 @@ public class DecorationCamera : CameraScript
 
     private void setMoveButton(string widgetName, Vector3 newPos)
     {
-        UiTweenButton temp = camNav.FindWidget(widgetName) as UiTweenButton;
+        UiTweenButton button = camNav.FindWidget(widgetName) as UiTweenButton;
         
-        if (temp != null)
+        if (button != null)
         {
             if (CalculatePan(newPos, finalPos, false) == finalPos)
             {
-                temp.SetState(UIButton.State.Enabled, false);
+                button.SetState(UIButton.State.Enabled, false);
                 return;
             }
             else
             {
-                temp.SetState(UIButton.State.Highlighted, false);
-                temp.SetState(UIButton.State.Enabled, true);
-                temp.SetState(UIButton.State.Pressed, false);
+                button.SetState(UIButton.State.Highlighted, false);
+                button.SetState(UIButton.State.Enabled, true);
+                button.SetState(UIButton.State.Pressed, false);
             }
         }
     }
