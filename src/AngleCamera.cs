@@ -229,9 +229,7 @@ public class AngleCamera : CameraScript
 		{
 			mPositionTime += speed;
 
-			Vector3 temp = Vector3.Slerp(mSaveCamPos, mPositionTo, mPositionTime);
-
-			CameraManager.Instance.activeCamera.transform.position = temp;
+			CameraManager.Instance.activeCamera.transform.position = Vector3.Slerp(mSaveCamPos, mPositionTo, mPositionTime);
 			CameraManager.Instance.activeCamera.transform.rotation = Quaternion.Slerp(mSaveCamRot, mRotationTo, mPositionTime);
 		}
 
