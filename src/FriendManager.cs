@@ -240,7 +240,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	public void GetOnlineStatuses(GSFSession.CallResponseHandler getStatusRequestHandler)
 	{
-		UserServiceCall(248, new GSFGetOnlineStatusesSvc.GSFRequest(), 
+		UserServiceCall(GSFUserMessageTypes.GET_ONLINE_STATUSES, new GSFGetOnlineStatusesSvc.GSFRequest(), 
 			getStatusRequestHandler, new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 	
@@ -273,7 +273,7 @@ public class FriendManager : BaseCommunicationManager
 		// before then overwrites them, so the handler acts on the latest invite.
 		mIsHomeInviteHost = isHost;
 		mHomeInvitePlayerId = friendPlayerID;
-		UserServiceCall(191, new GSFManageHomeInvitationsSvc.GSFRequest(
+		UserServiceCall(GSFUserMessageTypes.MANAGE_HOME_INVITATIONS, new GSFManageHomeInvitationsSvc.GSFRequest(
 			playerIds, accept, isHost, permenant), InviteHomeHandler, new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 	
@@ -285,7 +285,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	public void AddFriend(GSFOID friendPlayerID)
 	{
-		UserServiceCall(38, new GSFAddFriendSvc.GSFRequest(friendPlayerID, string.Empty,null), AddFriendHandler, new GSFSession.CallErrorHandler(ErrorHandler));
+		UserServiceCall(GSFUserMessageTypes.ADD_FRIEND, new GSFAddFriendSvc.GSFRequest(friendPlayerID, string.Empty,null), AddFriendHandler, new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 	
 	/// <summary>
@@ -302,7 +302,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	public void FindFriendByWordName(string playerWordName, GSFSession.CallErrorHandler pCallError)
 	{		
-		UserServiceCall(192, new GSFFindPlayerByNicknameSvc.GSFRequest(playerWordName, 1, 10), FindFriendByWordNameHandler, pCallError);
+		UserServiceCall(GSFUserMessageTypes.FIND_PLAYER_BY_NICKNAME, new GSFFindPlayerByNicknameSvc.GSFRequest(playerWordName, 1, 10), FindFriendByWordNameHandler, pCallError);
 	}
 	
 	/// <summary>
@@ -342,7 +342,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	private void FindFriendByFriendPlayerId(GSFOID friendPlayerId)
 	{
-		UserServiceCall(84, new GSFGetFriendByFriendPlayerIdSvc.GSFRequest(friendPlayerId), FindFriendByFriendPlayerHandler, new GSFSession.CallErrorHandler(ErrorHandler));
+		UserServiceCall(GSFUserMessageTypes.GET_FRIEND_BY_FRIEND_PLAYER_ID, new GSFGetFriendByFriendPlayerIdSvc.GSFRequest(friendPlayerId), FindFriendByFriendPlayerHandler, new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 	
 	/// <summary>
@@ -353,7 +353,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	private void FindFriendByPlayerFriendId(GSFOID playerFriendId)
 	{
-		UserServiceCall(85, new GSFFindFriendByPlayerFriendIdSvc.GSFRequest(playerFriendId), FindFriendByPlayerFriendHandler,  new GSFSession.CallErrorHandler(ErrorHandler));	
+		UserServiceCall(GSFUserMessageTypes.FIND_FRIEND_BY_PLAYER_FRIEND_ID, new GSFFindFriendByPlayerFriendIdSvc.GSFRequest(playerFriendId), FindFriendByPlayerFriendHandler,  new GSFSession.CallErrorHandler(ErrorHandler));	
 	}
 	
 	/// <summary>
@@ -369,7 +369,7 @@ public class FriendManager : BaseCommunicationManager
 		{			
 			Debugger.LogComment("Sent get active list service call");
 			// Requests page 1 with up to 2000 friends, so friends beyond 2000 are not loaded.
-			UserServiceCall(82, new GSFGetActiveFriendListSvc.GSFRequest(null, 1, 2000), GetActiveFriendHandler,  new GSFSession.CallErrorHandler(ErrorHandler));		
+			UserServiceCall(GSFUserMessageTypes.GET_ACTIVE_FRIEND_LIST, new GSFGetActiveFriendListSvc.GSFRequest(null, 1, 2000), GetActiveFriendHandler,  new GSFSession.CallErrorHandler(ErrorHandler));		
 		}
 		else
 		{			
@@ -491,28 +491,28 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	public void SetPlayerFindable(bool isFindable)
 	{
-		UserServiceCall(409, new GSFSetPlayerFindableSvc.GSFRequest(isFindable), SetPlayerFindableHandler,  new GSFSession.CallErrorHandler(ErrorHandler));	
+		UserServiceCall(GSFUserMessageTypes.SET_PLAYER_FINDABLE, new GSFSetPlayerFindableSvc.GSFRequest(isFindable), SetPlayerFindableHandler,  new GSFSession.CallErrorHandler(ErrorHandler));	
 	}
 	
 
 	public void ListSentMessageLimits()
 	{
-		UserServiceCall(396, new GSFListLimitsSvc.GSFRequest(), ListSentMessageLimitsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
+		UserServiceCall(GSFUserMessageTypes.LIST_LIMITS, new GSFListLimitsSvc.GSFRequest(), ListSentMessageLimitsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 
 	public void GetFriendshipRequestCounts()
 	{
-		UserServiceCall(459, new GSFGetFriendshipRequestCountsSvc.GSFRequest(), GetFriendshipRequestCountsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
+		UserServiceCall(GSFUserMessageTypes.GET_FRIENDSHIP_REQUEST_COUNTS, new GSFGetFriendshipRequestCountsSvc.GSFRequest(), GetFriendshipRequestCountsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 
 	public void ListLimits()
 	{
-		UserServiceCall(396, new GSFListLimitsSvc.GSFRequest(), ListLimitsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
+		UserServiceCall(GSFUserMessageTypes.LIST_LIMITS, new GSFListLimitsSvc.GSFRequest(), ListLimitsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 
 	public void ListReceivedMessageLimits()
 	{
-		UserServiceCall(396, new GSFListLimitsSvc.GSFRequest(), ListReceivedMessageLimitsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
+		UserServiceCall(GSFUserMessageTypes.LIST_LIMITS, new GSFListLimitsSvc.GSFRequest(), ListReceivedMessageLimitsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 	
 
@@ -521,7 +521,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </summary>
 	private void GetBlockedPlayers()
 	{
-		UserServiceCall(36, new GSFGetBlockedPlayersSvc.GSFRequest(1, 20), GetBlockedPlayersHandler, new GSFSession.CallErrorHandler(ErrorHandler));	
+		UserServiceCall(GSFUserMessageTypes.GET_BLOCKED_PLAYERS, new GSFGetBlockedPlayersSvc.GSFRequest(1, 20), GetBlockedPlayersHandler, new GSFSession.CallErrorHandler(ErrorHandler));	
 	}
 
 	/// <summary>
@@ -529,7 +529,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </summary>
 	public void GetFriendRequests()
 	{
-		UserServiceCall(83, new GSFGetFriendRequestsSvc.GSFRequest(), GetFriendRequestsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
+		UserServiceCall(GSFUserMessageTypes.GET_FRIEND_REQUESTS, new GSFGetFriendRequestsSvc.GSFRequest(), GetFriendRequestsHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 	
 	/// <summary>
@@ -543,7 +543,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	private void UpdateFriendComment(GSFOID friendPlayerID, string comment)    
 	{
-		UserServiceCall(81, new GSFUpdateFriendCommentSvc.GSFRequest(friendPlayerID, comment), UpdateCommentHandler, new GSFSession.CallErrorHandler(ErrorHandler));	
+		UserServiceCall(GSFUserMessageTypes.UPDATE_FRIEND_COMMENT, new GSFUpdateFriendCommentSvc.GSFRequest(friendPlayerID, comment), UpdateCommentHandler, new GSFSession.CallErrorHandler(ErrorHandler));	
 	}	   
 	
 	/// <summary>
@@ -557,7 +557,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	public void ManageBlockPlayer(GSFOID friendPlayerID, GSFManageFriendAction status)
 	{
-		UserServiceCall(37, new GSFManageBlockPlayerSvc.GSFRequest(friendPlayerID, (int)status),
+		UserServiceCall(GSFUserMessageTypes.MANAGE_BLOCK_PLAYER, new GSFManageBlockPlayerSvc.GSFRequest(friendPlayerID, (int)status),
 			ManageBlockHandler, new GSFSession.CallErrorHandler(ErrorHandler));	
 	}
 	
@@ -573,7 +573,7 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	public void RemoveFriend(GSFOID friendPlayerID, bool sendNotification)
 	{
-		UserServiceCall(34, new GSFRemoveFriendSvc.GSFRequest(friendPlayerID, sendNotification),
+		UserServiceCall(GSFUserMessageTypes.REMOVE_FRIEND, new GSFRemoveFriendSvc.GSFRequest(friendPlayerID, sendNotification),
 			RemoveFriendHandler, new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 	
@@ -591,13 +591,13 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	private void ManageFriendRequest(GSFOID friendPlayerID, int? action, string comment)
 	{
-		UserServiceCall(35, new GSFManageFriendRequestSvc.GSFRequest(friendPlayerID, action, comment, null,string.Empty),            
+		UserServiceCall(GSFUserMessageTypes.MANAGE_FRIEND_REQUEST, new GSFManageFriendRequestSvc.GSFRequest(friendPlayerID, action, comment, null,string.Empty),            
 		   ManageFriendRequestHandler,new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 	
 	public void GetSuggestedFriends(int page, int pageSize)
 	{
-		UserServiceCall(455, new GSFListFindablePlayersSvc.GSFRequest(page, pageSize), GetSuggestedFriendsRequestHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
+		UserServiceCall(GSFUserMessageTypes.LIST_FINDABLE_PLAYERS, new GSFListFindablePlayersSvc.GSFRequest(page, pageSize), GetSuggestedFriendsRequestHandler,  new GSFSession.CallErrorHandler(ErrorHandler));
 	}
 
 	/// <summary>
