@@ -183,7 +183,7 @@ public class FriendManager : BaseCommunicationManager
 			{
 				// The online value 2 comes from the server's status values, after
 				// ConvertOnlineStatus has mapped them.
-				return (friend.friendStatus == 2);
+				return (friend.friendStatus == (int)GSFOnlineStatus.GSFValue.ONLINE);
 			}
 		}
 		return false;
@@ -1479,7 +1479,7 @@ public class FriendManager : BaseCommunicationManager
 			{
 				UIWidget inviteLayout = UIManager.Instance.root.FindWidget("root uiwidget Home_Invite_Layout");
 				UIManager.Instance.InsertFrontFrameAt((UIFrame)inviteLayout, 0);
-				inviteLayout.eventHandling = 3;
+				inviteLayout.eventHandling = (uint)UIWidget.EventHandling.All;
 				inviteLayout.visible = true;
 				
 				UIWidget acceptedWindow = inviteLayout.FindWidget("AcceptedWindow");
@@ -1544,8 +1544,8 @@ public class FriendManager : BaseCommunicationManager
         {
             UIWidget inviteLayout = UIManager.Instance.root.FindWidget("root uiwidget Home_Invite_Layout");
 			UIManager.Instance.InsertFrontFrameAt ((UIFrame)inviteLayout, 0);
-            // Uses event-handling mode 1 here, while the accept dialogs use 3.
-            inviteLayout.eventHandling = 1;
+            // Uses Children event handling here, while the accept dialogs use All.
+            inviteLayout.eventHandling = (uint)UIWidget.EventHandling.Children;
             inviteLayout.visible = true;
 			
             UIWidget decline = inviteLayout.FindWidget("Decline");
@@ -1732,7 +1732,7 @@ public class FriendManager : BaseCommunicationManager
 		if (inviteLayout != null) 
 		{
 			UIManager.Instance.InsertFrontFrameAt ((UIFrame)inviteLayout, 0);
-			inviteLayout.eventHandling = 3;
+			inviteLayout.eventHandling = (uint)UIWidget.EventHandling.All;
 			inviteLayout.visible = true;
 			
 			UIWidget acceptWindow = inviteLayout.FindWidget("AcceptWindow");
@@ -2109,11 +2109,11 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	protected override void ErrorHandler(GSFSession session, GSFErrorMessage response, GSFRequestMessage request, params Object[] viewContext)
 	{
-		if (response.AppCode == 134)
+		if (response.AppCode == (int)GSFErrorCodes.UserServiceErrors.FRIEND_REQUEST_RECEIVED)
 		{
 			MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.TimedWarning, string.Empty, " Friend Request already received; this request is not sent out.");
 		}	
-		else if (response.AppCode == 108)
+		else if (response.AppCode == (int)GSFErrorCodes.UserServiceErrors.FRIEND_REQUEST_PENDING)
 		{
 			MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.TimedWarning, string.Empty, " Friend Request already sent to this player.");
 		}
