@@ -1225,11 +1225,11 @@ public class FriendManager : BaseCommunicationManager
 	/// </param>
 	private void RemoveFriendHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params Object[] viewContext)
 	{
-		GSFRemoveFriendSvc.GSFRequest friend = (GSFRemoveFriendSvc.GSFRequest)request.Body;
+		GSFRemoveFriendSvc.GSFRequest removeRequest = (GSFRemoveFriendSvc.GSFRequest)request.Body;
 		
 		// The friend is removed locally only after the server answers, using the id from the
 		// original request body.
-		RemoveFriend(friend.friendPlayerID);
+		RemoveFriend(removeRequest.friendPlayerID);
 	}
 	
 	/// <summary>
@@ -1257,10 +1257,10 @@ public class FriendManager : BaseCommunicationManager
 		if (friendRequest.action != null && 
 			 friendRequest.action.Value == (int)MessageActionType.accept)
 		{
-			GSFManageFriendRequestSvc.GSFResponse afriend = (GSFManageFriendRequestSvc.GSFResponse)response.Body;
+			GSFManageFriendRequestSvc.GSFResponse acceptResponse = (GSFManageFriendRequestSvc.GSFResponse)response.Body;
 		
-			afriend.playerFriend.friendStatus = ConvertOnlineStatus(afriend.onlineStatus);
-            AddFriendToList(afriend.playerFriend);			
+			acceptResponse.playerFriend.friendStatus = ConvertOnlineStatus(acceptResponse.onlineStatus);
+            AddFriendToList(acceptResponse.playerFriend);			
 		}
 		
 		// mNotification is set only for send actions, so only sent requests get an
