@@ -400,10 +400,10 @@ public class FishingGameState : ActionGameState  {
 		}
 	}
 	
-	private void GotNPCStoreId(GSFStore NPCOID)
+	private void GotNPCStoreId(GSFStore store)
 	{
 		NotificationService<GSFStore>.RemoveListener("GetStoreIdByNPCName", GotNPCStoreId);
-		mStoreId = NPCOID.oid;
+		mStoreId = store.oid;
 		
 		mFishingServices.GetStoreItem(mStoreId, mAwardItem.item.oid, HandleStoreItems);
 	}
@@ -999,10 +999,10 @@ public class FishingGameState : ActionGameState  {
 			switch(configTag)
 			{
 			case "tint":
-				Vector4 vector = node.AsVector4();
+				Vector4 tint = node.AsVector4();
 				// Tint channels are stored as 0–255, so each is divided by 255; 128 becomes about
 				// 0.5.
-				gameConfig.fishTint = new Color(vector.x / 255.0f, vector.y / 255.0f, vector.z / 255.0f, vector.w / 255.0f);
+				gameConfig.fishTint = new Color(tint.x / 255.0f, tint.y / 255.0f, tint.z / 255.0f, tint.w / 255.0f);
 				break;			
 			}
 		}
