@@ -322,7 +322,7 @@ public class FootPrint : MonoBehaviour
             return;
         }
 
-        bool hit = true;
+        bool noSupport = true;
         // The ray starts raycastDistance above the item and looks for the highest support beneath
         // it. The checks below only run for a hit that is higher than the best one found so far.
         RaycastHit[] hits = Physics.RaycastAll(transform.position + Vector3.up * raycastDistance, Vector3.down, 10);
@@ -336,14 +336,14 @@ public class FootPrint : MonoBehaviour
                 if (ObjectIdentifier.ObjectIsOfType(ObjectIdentifier.ObjectType.yardMovable, ray.collider.gameObject))
                 {
                     mTerrain = ray.point;
-                    hit = false;
+                    noSupport = false;
                     bestHeight = ray.point.y;
                     mMountPosition = Vector3.zero;
                 }
                 else if (ObjectIdentifier.ObjectIsOfType(ObjectIdentifier.ObjectType.roomFloor, ray.collider.gameObject) || ray.collider.gameObject.name.Contains("Terrain")) //This is to deal with terrain issues under the house
                 {
                     mTerrain = ray.point;
-                    hit = false;
+                    noSupport = false;
                     bestHeight = ray.point.y;
                     mMountPosition = Vector3.zero;
                 }
@@ -352,7 +352,7 @@ public class FootPrint : MonoBehaviour
                     if (head != null && head != gameObject && ray.collider.gameObject.layer == LayerMask.NameToLayer("MazeWalls"))
                     {
                         mMountPosition = ray.point;
-                        hit = false;
+                        noSupport = false;
                         bestHeight = ray.point.y;
                     }
                     else
@@ -360,7 +360,7 @@ public class FootPrint : MonoBehaviour
                         if (head != null && head != gameObject && ray.collider.gameObject.name.Contains("MOUNT"))
                         {
                             mMountPosition = ray.point;
-                            hit = false;
+                            noSupport = false;
                             bestHeight = ray.point.y;
                         }
                     }
@@ -379,7 +379,7 @@ public class FootPrint : MonoBehaviour
         // With no support, or for wall decorations, mTerrain follows the mouse at the editor
         // camera's dolly depth instead of snapping to the ground. Screen y is flipped because
         // Mouse.Instance measures from the top.
-        if (hit || (mCurrent != null && mCurrent.Contains(ItemType.WallDecoration)))
+        if (noSupport || (mCurrent != null && mCurrent.Contains(ItemType.WallDecoration)))
         {
             Vector3 position = CameraManager.Instance.activeCamera.ScreenToWorldPoint(new Vector3(Mouse.Instance.position.x, Screen.height - Mouse.Instance.position.y, BuilderOptions.Instance.editorCamera.GetComponent<DecorationCamera>().dolly));
             mTerrain = position;
@@ -465,7 +465,7 @@ public class FootPrint : MonoBehaviour
 
         GameObject pieceHit = null;
         List<GameObject> footprintHits = new List<GameObject>();
-        List<GameObject> rugHits = new List<GameObject>();
+        List<GameObject> nonRugHits = new List<GameObject>();
 
         string terrain = null;
         GameObject footPrintHitObject = null;
@@ -526,9 +526,9 @@ public class FootPrint : MonoBehaviour
                     if (mCurrent != null && mCurrent.Contains(ItemType.Placable))
                     {
                         //Check FootPrint Count on Pieces
-                        if (!footprintHits.Contains(rayHead) && !rugHits.Contains(rayHead) && !types.Contains(ItemType.Rug))
+                        if (!footprintHits.Contains(rayHead) && !nonRugHits.Contains(rayHead) && !types.Contains(ItemType.Rug))
                         {
-                            rugHits.Add(rayHead);
+                            nonRugHits.Add(rayHead);
                         }
 
                         int totalMounts = 0;
@@ -616,10 +616,10 @@ public class FootPrint : MonoBehaviour
         {
             if (pieceHit != null)
             {
-                rugHits.Remove(pieceHit);
+                nonRugHits.Remove(pieceHit);
             }
 
-            if (rugHits.Count > 0)
+            if (nonRugHits.Count > 0)
             {
                 footPrintHitObject = pieceHit;
                 mountableSurface = false;
@@ -652,7 +652,7 @@ public class FootPrint : MonoBehaviour
         }
 
         // A fully supported mount clears the collisions found earlier in this pass, except when
-        // extra pieces left in rugHits have already cleared mountableSurface.
+        // extra pieces left in nonRugHits have already cleared mountableSurface.
         if (mountableSurface)
         {
             return false;
@@ -947,8 +947,8 @@ public class FootPrint : MonoBehaviour
             if (closestMazeObject.gameObject.GetComponent<BuilderPiece>() == null && closestMazeObject.gameObject.GetComponent<PlaceableMazeItem>() != null
                 && closestMazeObject.gameObject.transform.position != gameObject.transform.position)
             {
-                CollisionDetectionItem column = closestMazeObject.gameObject.GetComponent<CollisionDetectionItem>();
-                if (!(column != null && column.itemTypes.Contains(ItemType.Rug)) && (!(gameObject.GetComponent<CollisionDetectionItem>() != null
+                CollisionDetectionItem mazeObjectDetection = closestMazeObject.gameObject.GetComponent<CollisionDetectionItem>();
+                if (!(mazeObjectDetection != null && mazeObjectDetection.itemTypes.Contains(ItemType.Rug)) && (!(gameObject.GetComponent<CollisionDetectionItem>() != null
                     && gameObject.GetComponent<CollisionDetectionItem>().itemTypes.Contains(ItemType.Rug))))
                 {
                     objectOnMaze = true;
