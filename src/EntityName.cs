@@ -196,20 +196,20 @@ public class EntityName : EntityAttachedWidget
                 mWidget.visible = false;
             return;
         }
-        UnityEngine.Vector2 ppos2 = CameraManager.Instance.activeCamera.WorldToScreenPoint(pos3);
+        UnityEngine.Vector2 screenPos = CameraManager.Instance.activeCamera.WorldToScreenPoint(pos3);
         // WorldToScreenPoint measures y up from the bottom; flipping it gives a y that runs down
         // from the top, lifted by screenOffset (-20 by default lowers it 20 pixels).
-        ppos2.y = UnityEngine.Screen.height - screenOffset - ppos2.y;
-        ppos2.x = UnityEngine.Mathf.Floor(ppos2.x);
-        ppos2.y = UnityEngine.Mathf.Floor(ppos2.y);
+        screenPos.y = UnityEngine.Screen.height - screenOffset - screenPos.y;
+        screenPos.x = UnityEngine.Mathf.Floor(screenPos.x);
+        screenPos.y = UnityEngine.Mathf.Floor(screenPos.y);
         // Screen positions within 2 pixels of the last one reuse it, so small per-frame changes in
         // the projected point don't make the tag jitter.
-        if ((ppos2 - mLastPos).magnitude < 2) {
-            ppos2 = mLastPos;
+        if ((screenPos - mLastPos).magnitude < 2) {
+            screenPos = mLastPos;
         } else {
-            mLastPos = ppos2;
+            mLastPos = screenPos;
         }
-        if (ppos2.x <= 0 || ppos2.x >= UnityEngine.Screen.width || ppos2.y <= 0 || ppos2.y >= UnityEngine.Screen.height) {
+        if (screenPos.x <= 0 || screenPos.x >= UnityEngine.Screen.width || screenPos.y <= 0 || screenPos.y >= UnityEngine.Screen.height) {
             if (mWidget != null)
                 mWidget.visible = false;
             return;
@@ -222,12 +222,12 @@ public class EntityName : EntityAttachedWidget
             return;
         }
 
-        float x = ppos2.x - (size.x * 0.5f);
-        float y = ppos2.y - (size.y * 0.5f);
+        float x = screenPos.x - (size.x * 0.5f);
+        float y = screenPos.y - (size.y * 0.5f);
         if (alignBottom) {
-            y = ppos2.y - (size.y * 1.5f);
+            y = screenPos.y - (size.y * 1.5f);
         } else if (alignTop) {
-            y = ppos2.y + (size.y * 1.5f);
+            y = screenPos.y + (size.y * 1.5f);
         }
         // While the local avatar's radial menu is open, the tag moves left by half the text width,
         // measured once and cached in mXShift.
