@@ -59,9 +59,9 @@ public class EntityName : EntityAttachedWidget
         widget = root.AddWidget<UIWidget>(gameObject.name + " name widget", false);
         widget.layer = 0;
         widget.visible = false;
-        widget.eventHandling = 0;
+        widget.eventHandling = (uint)UIWidget.EventHandling.None;
         mLabel = widget.AddWidget<UILabel>(gameObject.name + " Flag");
-        mLabel.eventHandling = 0;
+        mLabel.eventHandling = (uint)UIWidget.EventHandling.None;
         mLabel.alignment = UnityEngine.TextAnchor.MiddleCenter;
         mLabel.textColor = UnityEngine.Color.white;
         mLabel.layer = 1;
