@@ -109,8 +109,7 @@ public static class GameSettings {
 
 	private static string GetLocation()
 	{
-		string loc = System.IO.Path.GetDirectoryName(Application.dataPath) + "/Server/";
-		return loc;
+		return System.IO.Path.GetDirectoryName(Application.dataPath) + "/Server/";
 	}
 	
 	private static string GetURL(){
@@ -119,13 +118,10 @@ public static class GameSettings {
 	
 	public static long GetFileSize(string filename)
 	{
-		long size=0;
-		
 		filename = filename.Replace("\\", "/");
         int i=filename.LastIndexOf('/');
         filename =  filename.Substring(i+1); 
-		size=SiteContentFactory.Instance.GetAssetSize(filename);
-		return size;
+		return SiteContentFactory.Instance.GetAssetSize(filename);
 	}
 	
 	public static string GetGamePath(string filename)
@@ -204,8 +200,7 @@ public static class GameSettings {
 	}
 	
 	public static void GetStandAloneServerConfigSettings() {
-		GameObject cObject = GameObject.Find("_Config");
-		cObject.AddComponent<GetConfigurationFile>();
+		GameObject.Find("_Config").AddComponent<GetConfigurationFile>();
 	}
 	public static void ReadServerConfigAttributes(XmlReader reader) {
 		if (UnityEngine.Application.isEditor) {
