@@ -299,16 +299,16 @@ public static class GameSettings {
 				
 				lastPos=s.IndexOf('&', pos+1);
 				if (lastPos<0) {
-					string ss=s.Substring(pos+1);
-					string [] st=ss.Split('=');
-					ProcessWebPlayerURLParameter(st[0],st[1]);
+					string param=s.Substring(pos+1);
+					string [] nameAndValue=param.Split('=');
+					ProcessWebPlayerURLParameter(nameAndValue[0],nameAndValue[1]);
 					pos=s.Length;
 				}else {
 					
-					string ss=s.Substring(pos+1,lastPos-pos-1);
-					string [] st=ss.Split('=');
+					string param=s.Substring(pos+1,lastPos-pos-1);
+					string [] nameAndValue=param.Split('=');
 					
-					ProcessWebPlayerURLParameter(st[0],st[1]);
+					ProcessWebPlayerURLParameter(nameAndValue[0],nameAndValue[1]);
 					pos=lastPos;					
 				}
 			}
