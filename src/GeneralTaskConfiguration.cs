@@ -211,9 +211,7 @@ public class GeneralTaskConfiguration
     {
         // The file is loaded asynchronously; every field below keeps its initializer or previous
         // value until OnJsonLoaded runs.
-        string fileName = mConstFileName;
-
-        DownloadManager.LoadAsset(fileName, OnJsonLoaded, typeof(TreeNode), null, true);
+        DownloadManager.LoadAsset(mConstFileName, OnJsonLoaded, typeof(TreeNode), null, true);
     }
 
     private Dictionary<ArrowColor, string> mMinDistanceColors = new Dictionary<ArrowColor, string>();

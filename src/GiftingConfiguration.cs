@@ -33,9 +33,8 @@ public class GiftingConfiguration
 
     public void Init()
     {
-        string pURL = mConstFileName; 
         // Loads asynchronously, so values read before OnJsonLoaded runs are still 0.
-        DownloadManager.LoadAsset(pURL, OnJsonLoaded, typeof(TreeNode), null,true);
+        DownloadManager.LoadAsset(mConstFileName, OnJsonLoaded, typeof(TreeNode), null,true);
     }
 
     private void OnJsonLoaded(string path, object pJsonFileContent, object param)

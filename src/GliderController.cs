@@ -239,7 +239,6 @@ public class GliderController : MonoBehaviour
 	}
 	
 	private bool ButtonPressed() {
-		bool outputValue = false;
-		return outputValue;
+		return false;
 	}
 }
