@@ -77,33 +77,33 @@ public class GSFPlayerItem : GSFPlayerInventoryObject
 		{
 			if (this.mIcon == null && this.item.assetMap != null && this.item.assetMap.ContainsKey("Images"))
 			{
-				List<GSFAsset> gSFAssets = this.item.assetMap["Images"];
-				int num = 0;
+				List<GSFAsset> images = this.item.assetMap["Images"];
+				int i = 0;
 				// First pass picks the first "Inventory Icon", or an "Exterior Icon" whose resName
 				// contains "tier1"; && binds tighter than ||.
-				while (num < gSFAssets.Count && this.mIcon == null)
+				while (i < images.Count && this.mIcon == null)
 				{
-					if (!(gSFAssets[num].groupName == "Inventory Icon" || gSFAssets[num].groupName == "Exterior Icon" && gSFAssets[num].resName.Contains("tier1")))
+					if (!(images[i].groupName == "Inventory Icon" || images[i].groupName == "Exterior Icon" && images[i].resName.Contains("tier1")))
 					{
-						num++;
+						i++;
 					}
 					else
 					{
-						this.mIcon = gSFAssets[num];
+						this.mIcon = images[i];
 					}
 				}
-				int num1 = 0;
+				int j = 0;
 				// Fallback when the first pass finds nothing: the first image of any group other
 				// than "Wheel Icon".
-				while (num1 < gSFAssets.Count && this.mIcon == null)
+				while (j < images.Count && this.mIcon == null)
 				{
-					if (gSFAssets[num1].groupName == "Wheel Icon")
+					if (images[j].groupName == "Wheel Icon")
 					{
-						num1++;
+						j++;
 					}
 					else
 					{
-						this.mIcon = gSFAssets[num1];
+						this.mIcon = images[j];
 					}
 				}
 			}
@@ -224,9 +224,9 @@ public class GSFPlayerItem : GSFPlayerInventoryObject
 			{
 				continue;
 			}
-			GSFItem gSFItem = new GSFItem();
-			gSFItem.SerializeFrom(child);
-			this.item = gSFItem;
+			GSFItem parsedItem = new GSFItem();
+			parsedItem.SerializeFrom(child);
+			this.item = parsedItem;
 		}
 	}
 }
