@@ -56,14 +56,14 @@ public class GSFPlayerAuditAtom : GSFTransportObject
 		this.dbObjectType = input.ReadInt();
 		// ReadObject yields null for an absent price, which stays null; any other result is
 		// rewrapped as double?. Balance and delta follow the same pattern.
-		object obj = input.ReadObject(typeof(double?));
-		this.price = (obj == null ? null : new double?(((double?)obj).Value));
+		object rawPrice = input.ReadObject(typeof(double?));
+		this.price = (rawPrice == null ? null : new double?(((double?)rawPrice).Value));
 		this.currencyID = (GSFOID)input.ReadObject(typeof(GSFOID));
-		object obj1 = input.ReadObject(typeof(double?));
-		this.balance = (obj1 == null ? null : new double?(((double?)obj1).Value));
+		object rawBalance = input.ReadObject(typeof(double?));
+		this.balance = (rawBalance == null ? null : new double?(((double?)rawBalance).Value));
 		this.source = input.ReadString();
 		this.inventoryAddition = input.ReadBool();
-		object obj2 = input.ReadObject(typeof(int?));
-		this.delta = (obj2 == null ? null : new int?(((int?)obj2).Value));
+		object rawDelta = input.ReadObject(typeof(int?));
+		this.delta = (rawDelta == null ? null : new int?(((int?)rawDelta).Value));
 	}
 }

@@ -61,13 +61,13 @@ public class GSFPlayerContainer : MelsaVoObject
 		this.parentContainerID = (GSFOID)input.ReadObject(typeof(GSFOID));
 		// capacity and balance are nullable ints read as objects; a null result keeps them null
 		// instead of zero.
-		object obj = input.ReadObject(typeof(int?));
-		this.capacity = (obj == null ? null : new int?(((int?)obj).Value));
+		object rawCapacity = input.ReadObject(typeof(int?));
+		this.capacity = (rawCapacity == null ? null : new int?(((int?)rawCapacity).Value));
 		this.villagePlotID = (GSFOID)input.ReadObject(typeof(GSFOID));
 		this.zoneID = (GSFOID)input.ReadObject(typeof(GSFOID));
 		this.homeThemeID = (GSFOID)input.ReadObject(typeof(GSFOID));
-		object obj1 = input.ReadObject(typeof(int?));
-		this.balance = (obj1 == null ? null : new int?(((int?)obj1).Value));
+		object rawBalance = input.ReadObject(typeof(int?));
+		this.balance = (rawBalance == null ? null : new int?(((int?)rawBalance).Value));
 		this.userStore = input.ReadBool();
 		this.maxCapacity = input.ReadInt();
 	}
