@@ -521,12 +521,12 @@ public class GSFSession : GSFCommsObject {
 	}
 
 	private void HandleCallResponseOrRequest (byte[] payload) {
-		GSFMessage tport = mProtocol.ReadMessage (new BinaryReader (new MemoryStream (payload)));
-		if (tport is GSFNotifyMsg) {
-			inRequestQueue.Enqueue ((GSFNotifyMsg) tport);
+		GSFMessage message = mProtocol.ReadMessage (new BinaryReader (new MemoryStream (payload)));
+		if (message is GSFNotifyMsg) {
+			inRequestQueue.Enqueue ((GSFNotifyMsg) message);
 			return;
 		} else {
-			this.responseQueue.Enqueue (tport);
+			this.responseQueue.Enqueue (message);
 		}
 	}
 	
