@@ -51,12 +51,12 @@ public class GUIStateAction
 				wdgt.position -= ((UnityEngine.Vector2)this.parameter);
 			}
 		}else if(this.action == GUIStateManager.Action.Event){
-			string[] item = this.parameter as string[];
-			if(item == null){
+			string[] eventNames = this.parameter as string[];
+			if(eventNames == null){
 				return;
 			}
 			// Expects a pair of event names: [0] on activate and [1] on deactivate.
-			EventReceiver.TriggerEvent(activate ? item[0] : item[1], null);
+			EventReceiver.TriggerEvent(activate ? eventNames[0] : eventNames[1], null);
 		}
 		else if(this.action == GUIStateManager.Action.ChangeValue){
 			// ChangeValue only writes on activate, and only into UITextArea widgets.
