@@ -28,7 +28,7 @@ public class GestureGame : MicroGameBehaviour
 		GestureGameConfiguration cfg = pconfig as GestureGameConfiguration;
 		direction = cfg.direction;
 
-		Vector2 collisionPoint = new Vector2(0.0f, 0.0f);
+		Vector2 directionVector = new Vector2(0.0f, 0.0f);
 		// Each direction becomes a unit-grid vector; Atan2 turns it into an angle, e.g. TopLeft
 		// (-1, 1) gives 135 degrees.
 		if (!string.IsNullOrEmpty(direction))
@@ -36,45 +36,45 @@ public class GestureGame : MicroGameBehaviour
 			switch(direction)
 			{
 				case "Top":
-					collisionPoint.x = 0.0f;
-					collisionPoint.y = 1.0f;
+					directionVector.x = 0.0f;
+					directionVector.y = 1.0f;
 					break;
 				case "TopRight":
-					collisionPoint.x = 1.0f;
-					collisionPoint.y = 1.0f;
+					directionVector.x = 1.0f;
+					directionVector.y = 1.0f;
 					break;
 				case "Right":
-					collisionPoint.x = 1.0f;
-					collisionPoint.y = 0.0f;
+					directionVector.x = 1.0f;
+					directionVector.y = 0.0f;
 					break;
 				case "BottomRight":
-					collisionPoint.x = 1.0f;
-					collisionPoint.y = -1.0f;
+					directionVector.x = 1.0f;
+					directionVector.y = -1.0f;
 					break;
 				case "Bottom":
-					collisionPoint.x = 0.0f;
-					collisionPoint.y = -1.0f;
+					directionVector.x = 0.0f;
+					directionVector.y = -1.0f;
 					break;
 				case "BottomLeft":
-					collisionPoint.x = -1.0f;
-					collisionPoint.y = -1.0f;
+					directionVector.x = -1.0f;
+					directionVector.y = -1.0f;
 					break;
 				case "Left":
-					collisionPoint.x = -1.0f;
-					collisionPoint.y = 0.0f;
+					directionVector.x = -1.0f;
+					directionVector.y = 0.0f;
 					break;
 				case "TopLeft":
-					collisionPoint.x = -1.0f;
-					collisionPoint.y = 1.0f;
+					directionVector.x = -1.0f;
+					directionVector.y = 1.0f;
 					break;
 			}
 		}
 
 		// An unknown or empty direction leaves a zero vector; it is logged and 0 degrees, right,
 		// is used.
-		if (collisionPoint.magnitude != 0)
+		if (directionVector.magnitude != 0)
 		{
-			gestureScript.LineAngle = Mathf.Rad2Deg * Mathf.Atan2 (collisionPoint.y, collisionPoint.x);
+			gestureScript.LineAngle = Mathf.Rad2Deg * Mathf.Atan2 (directionVector.y, directionVector.x);
 		}
 		else
 		{
