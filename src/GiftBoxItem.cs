@@ -101,9 +101,9 @@ public class GiftBoxItem : LDScript
             {
                 if (DSReward != null)
                 {
-                    Vector3 directionVector = Quaternion.LookRotation(CameraController.Instance.position - gameObject.transform.position).eulerAngles;
+                    Vector3 lookAngles = Quaternion.LookRotation(CameraController.Instance.position - gameObject.transform.position).eulerAngles;
                     // Keeps the prefab's own x and z tilt but turns it on y to face the camera.
-                    Quaternion newDirection = Quaternion.Euler(DSReward.transform.rotation.eulerAngles.x, directionVector.y, DSReward.transform.rotation.eulerAngles.z);
+                    Quaternion newDirection = Quaternion.Euler(DSReward.transform.rotation.eulerAngles.x, lookAngles.y, DSReward.transform.rotation.eulerAngles.z);
                     DSRewardInstance = Instantiate(DSReward, gameObject.transform.position, newDirection);
                 }
                 PlayerController.Instance.gameObject.SendMessage("OnAnimation", "cheer", SendMessageOptions.DontRequireReceiver);
