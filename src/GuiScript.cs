@@ -25,11 +25,11 @@ public class GuiScript : MonoBehaviour
             Debug.LogWarning(" request " + 1);
             // The second argument picks the friend action; this screen uses 0 to send a request
             // and 2 to accept one.
-            FriendManager.Instance.ManageFriendByPlayerId(new GSFOID(4, 1, 1, 313), 0, string.Empty);
+            FriendManager.Instance.ManageFriendByPlayerId(new GSFOID(4, 1, 1, 313), (int)MessageActionType.send, string.Empty);
         }
         if (GUI.Button(new Rect(655, 105, 100, 30), "accept request"))
         {
-            FriendManager.Instance.ManageFriendByPlayerId(new GSFOID(4, 1, 1, 500), 2, string.Empty);
+            FriendManager.Instance.ManageFriendByPlayerId(new GSFOID(4, 1, 1, 500), (int)MessageActionType.accept, string.Empty);
         }
         // Despite its label, this button only fetches pending friend requests.
         if (GUI.Button(new Rect(655, 155, 100, 30), "remove Friend Test"))
