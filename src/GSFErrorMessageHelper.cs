@@ -27,12 +27,12 @@ public class GSFErrorMessageHelper
 		
 		// svcClass 18 is the user server and 19 or 20 the sync server. -1 marks a notice raised on
 		// the client.
-		if(response.Header.svcClass == 18){
+		if(response.Header.svcClass == (int)ServiceClass.UserServer){
 			serverStr += "UserServer";
-		}else if(response.Header.svcClass == 19 ||
-		   response.Header.svcClass == 20){
+		}else if(response.Header.svcClass == (int)ServiceClass.SyncServer ||
+		   response.Header.svcClass == (int)ServiceClass.Location){
 			serverStr += "SyncServer";
-		}else if(response.Header.svcClass == -1){
+		}else if(response.Header.svcClass == (int)ServiceClass.Client){
 			serverStr += "ClientNotify";
 		}else{
 			serverStr += "UNKNOWSERVER";
