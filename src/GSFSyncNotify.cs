@@ -7,6 +7,6 @@ public class GSFSyncNotify: GSFNotifyMsg
 {
     public GSFSyncNotify( GSFNotifyMsg.GSFRequest request) : base(  request )
     {
-        header.svcClass = 19;         
+        header.svcClass = (int)ServiceClass.SyncServer;         
     }
 }
