@@ -3122,10 +3122,10 @@ public class HUDManager
                     break;
 
                 case MenuState.GameSettings:
-                    UIWidget widget2 = UIManager.Instance.root.FindWidget("root uiwidget Settings_Layout");
-                    if (widget2 != null)
+                    UIWidget settingsLayout = UIManager.Instance.root.FindWidget("root uiwidget Settings_Layout");
+                    if (settingsLayout != null)
                     {
-                        widget2.DestroySelf();
+                        settingsLayout.DestroySelf();
                     }
                     PopMenuStack(mMenuStack.Peek());
                     break;
@@ -3515,19 +3515,19 @@ public class HUDManager
                     break;
 
                 case MenuState.GameSettings:
-                    UIWidget widget5 = UIManager.Instance.root.FindWidget("root uiwidget Settings_Layout");
-                    if (widget5 != null)
+                    UIWidget settingsLayout = UIManager.Instance.root.FindWidget("root uiwidget Settings_Layout");
+                    if (settingsLayout != null)
                     {
-                        widget5.DestroySelf();
+                        settingsLayout.DestroySelf();
                     }
                     PopMenuStack(mMenuStack.Peek());
                     break;
 
                 case MenuState.Options:
-                    UIWidget widget6 = UIManager.Instance.root.FindWidget("root uiwidget Options_Layout");
-                    if (widget6 != null)
+                    UIWidget optionsLayout = UIManager.Instance.root.FindWidget("root uiwidget Options_Layout");
+                    if (optionsLayout != null)
                     {
-                        widget6.DestroySelf();
+                        optionsLayout.DestroySelf();
                     }
                     PopMenuStack(mMenuStack.Peek());
                     break;
@@ -3536,10 +3536,10 @@ public class HUDManager
 					RemoveMobQuestDetails(); 
 					break;
                 case MenuState.ExitMessage:
-                    UIWidget widget4 = UIManager.Instance.root.FindWidget("root uiwidget ExitMessage_Layout");
-                    if (widget4 != null)
+                    UIWidget exitMessageLayout = UIManager.Instance.root.FindWidget("root uiwidget ExitMessage_Layout");
+                    if (exitMessageLayout != null)
                     {
-                        widget4.DestroySelf();
+                        exitMessageLayout.DestroySelf();
                     }
                     PopMenuStack(mMenuStack.Peek());
                     break;	
@@ -3572,8 +3572,8 @@ public class HUDManager
             {
                 UISubPicture roundTab = dock.FindWidget("DocCapLeftRound") as UISubPicture;
                 UISubPicture leftTab = dock.FindWidget("DockCapLeft") as UISubPicture;
-                UISubPicture tabMax = dock.FindWidget("TabMin") as UISubPicture;
-                UISubPicture tabMin = dock.FindWidget("DockTL") as UISubPicture;
+                UISubPicture minTab = dock.FindWidget("TabMin") as UISubPicture;
+                UISubPicture topLeftTab = dock.FindWidget("DockTL") as UISubPicture;
 
                 // Showing the dock (hide false) turns on the round cap and hides the side tabs.
                 // The minimize tab is hidden only when hideMinButton is set.
@@ -3581,15 +3581,15 @@ public class HUDManager
                 {
                     if (roundTab != null) roundTab.visible = true;
                     if (leftTab != null) leftTab.visible = false;
-                    if (tabMax != null && hideMinButton) tabMax.visible = false;
-                    if (tabMin != null) tabMin.visible = false;
+                    if (minTab != null && hideMinButton) minTab.visible = false;
+                    if (topLeftTab != null) topLeftTab.visible = false;
                 }
                 else
                 {
                     if (roundTab != null) roundTab.visible = false;
                     if (leftTab != null) leftTab.visible = true;
-                    if (tabMax != null) tabMax.visible = true;
-                    if (tabMin != null) tabMin.visible = true;
+                    if (minTab != null) minTab.visible = true;
+                    if (topLeftTab != null) topLeftTab.visible = true;
                 }
 
                 UIWidget hudLayout = UIManager.Instance.root.FindWidget("root uiwidget HUD_Layout");
@@ -3786,8 +3786,8 @@ public class HUDManager
                 topRight.eventHandling = (uint)(disable ? 0 : 1);
             }
 
-			UIButton loginBtn = hudLayout.FindWidget("NotificationBtn") as UIButton;
-			loginBtn.eventHandling = (uint)(disable ? 0 : 3);
+			UIButton notificationBtn = hudLayout.FindWidget("NotificationBtn") as UIButton;
+			notificationBtn.eventHandling = (uint)(disable ? 0 : 3);
 		}
         UIWidget relationshipWidget = UIManager.Instance.root.FindWidget("root uiwidget Relationships_Layout");
         if (relationshipWidget != null)
