@@ -1446,7 +1446,7 @@ public class HUDManager
             {
                 // Input to the job frame is switched off while the description covers it, and
                 // switched back on when it closes.
-                jobFrame.eventHandling = 0;
+                jobFrame.eventHandling = (uint)UIWidget.EventHandling.None;
             }
         }
         else
@@ -1454,7 +1454,7 @@ public class HUDManager
             UIWidget jobFrame = UIManager.Instance.root.FindWidget("root uiwidget JobFrame_Layout");
             if (jobFrame != null && jobFrame.visible)
             {
-                jobFrame.eventHandling = 1;
+                jobFrame.eventHandling = (uint)UIWidget.EventHandling.Children;
             }
 
             SetReturnToNPCVisibility(true);
@@ -3744,13 +3744,13 @@ public class HUDManager
         // Player buttons are changed only while the portrait is visible.
         if (playerButtons != null && WindowManager.Instance.PortraitVisible)
         {
-			playerButtons.eventHandling = (uint)(disable ? 0 : 1);
+			playerButtons.eventHandling = (uint)(disable ? UIWidget.EventHandling.None : UIWidget.EventHandling.Children);
         }
 
         UIWidget topRight = UIManager.Instance.root.FindWidget("TopRight");
         if (topRight != null)
         {
-			topRight.eventHandling = (uint)(disable ? 0 : 1);
+			topRight.eventHandling = (uint)(disable ? UIWidget.EventHandling.None : UIWidget.EventHandling.Children);
         }
 
         if (BuilderOptions.Instance != null && BuilderOptions.Instance.homeSceneMode == BuilderOptions.HomeSceneMode.Yard)
@@ -3760,7 +3760,7 @@ public class HUDManager
             if (yardFilter != null)
             {
                 // The yard filter is changed only in Yard mode. Its enabled value is 3, not 1.
-                yardFilter.eventHandling = (uint)(disable ? 0 : 3);
+                yardFilter.eventHandling = (uint)(disable ? UIWidget.EventHandling.None : UIWidget.EventHandling.All);
             }
         }
 
@@ -3783,11 +3783,11 @@ public class HUDManager
 		{			
             if (topRight != null)
             {
-                topRight.eventHandling = (uint)(disable ? 0 : 1);
+                topRight.eventHandling = (uint)(disable ? UIWidget.EventHandling.None : UIWidget.EventHandling.Children);
             }
 
 			UIButton notificationBtn = hudLayout.FindWidget("NotificationBtn") as UIButton;
-			notificationBtn.eventHandling = (uint)(disable ? 0 : 3);
+			notificationBtn.eventHandling = (uint)(disable ? UIWidget.EventHandling.None : UIWidget.EventHandling.All);
 		}
         UIWidget relationshipWidget = UIManager.Instance.root.FindWidget("root uiwidget Relationships_Layout");
         if (relationshipWidget != null)
@@ -3799,7 +3799,7 @@ public class HUDManager
                 if (widget != null)
                 {
                     UIButton btn = widget.FindWidget("GoBTN") as UIButton;
-					btn.eventHandling = (uint)(disable ? 0 : 3);
+					btn.eventHandling = (uint)(disable ? UIWidget.EventHandling.None : UIWidget.EventHandling.All);
                     continue;
                 }
                 break;

@@ -18,7 +18,7 @@ public class ItemDragBack : MonoBehaviour {
         mItemContainer = UIManager.Instance.root.AddWidget<UIFrame>("ItemDragged");
         // Zero event handling keeps the dragged frame from swallowing mouse events meant for the
         // widgets beneath it.
-        mItemContainer.eventHandling = 0;
+        mItemContainer.eventHandling = (uint)UIWidget.EventHandling.None;
 
         mHighLight = mItemContainer.AddWidget<UIHighlight>("Item Highlight");
         // Near-zero alpha keeps the highlight practically invisible while it still parents the

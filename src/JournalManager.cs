@@ -499,7 +499,7 @@ public sealed class JournalManager
             {
                 if (!value)
                 {
-                    mJournalRootWidget.eventHandling = 0;
+                    mJournalRootWidget.eventHandling = (uint)UIWidget.EventHandling.None;
                 }
                 else
                 {
