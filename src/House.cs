@@ -924,7 +924,7 @@ public class House : ItemBehaviour
 			{
 				// Tag suffixes must be integers, for example "stage_2" gives stage 2. A
 				// non-numeric suffix makes int.Parse throw.
-				int num = int.Parse(stage.Substring("stage_".Length));
+				int stageNumber = int.Parse(stage.Substring("stage_".Length));
 				if (playerItem.item.assetMap.ContainsKey("Prefab_Unity3D"))
 				{
 					foreach (GSFAsset asset in playerItem.item.assetMap["Prefab_Unity3D"])
@@ -933,7 +933,7 @@ public class House : ItemBehaviour
 						// extension.
 						if ((asset.resName == node.AsString() || asset.resName == (node.AsString() + ".unity3d")))
 						{
-							stagesAsset[num] = asset;
+							stagesAsset[stageNumber] = asset;
 							break;
 						}
 					}
@@ -941,7 +941,7 @@ public class House : ItemBehaviour
 			}
 			else if (stage.StartsWith("exterioricon_"))
 			{
-				int num = int.Parse(stage.Substring("exterioricon_".Length));
+				int stageNumber = int.Parse(stage.Substring("exterioricon_".Length));
 				var gsfAssetName = node.AsString();
 				if (playerItem.item.assetMap.ContainsKey("Images"))
 				{
@@ -949,7 +949,7 @@ public class House : ItemBehaviour
 					{
 						if (asset.resName == gsfAssetName)
 						{
-							iconsAsset[num] = asset;
+							iconsAsset[stageNumber] = asset;
 							break;
 						}
 					}
@@ -957,7 +957,7 @@ public class House : ItemBehaviour
 			}
 			else if (stage.StartsWith("interioricon_"))
 			{
-				int num = int.Parse(stage.Substring("interioricon_".Length));
+				int stageNumber = int.Parse(stage.Substring("interioricon_".Length));
 				var gsfAssetName = node.AsString();
 				if (playerItem.item.assetMap.ContainsKey("Images"))
 				{
@@ -965,7 +965,7 @@ public class House : ItemBehaviour
 					{
 						if (asset.resName == gsfAssetName)
 						{
-							interiorIconsAsset[num] = asset;
+							interiorIconsAsset[stageNumber] = asset;
 							break;
 						}
 					}
@@ -973,8 +973,8 @@ public class House : ItemBehaviour
 			}
 			else if (stage.StartsWith("interior_"))
 			{
-				int num = int.Parse(stage.Substring("interior_".Length));
-				interiorNames[num] = node.value.ToString();
+				int stageNumber = int.Parse(stage.Substring("interior_".Length));
+				interiorNames[stageNumber] = node.value.ToString();
 			}
 		}
 

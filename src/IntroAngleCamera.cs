@@ -268,9 +268,9 @@ public class IntroAngleCamera : CameraScript
         // Turns the target toward the final camera position but keeps its own pitch.
         float saveX = go.transform.rotation.eulerAngles.x;
         go.transform.LookAt(mPositionTo);
-        Vector3 asdf = go.transform.rotation.eulerAngles;
-        asdf.x = saveX;
-        go.transform.eulerAngles = asdf;
+        Vector3 lookAngles = go.transform.rotation.eulerAngles;
+        lookAngles.x = saveX;
+        go.transform.eulerAngles = lookAngles;
 
         // screenOffset is sampled with the camera briefly at the final pose, then the saved pose
         // is restored.

@@ -110,7 +110,7 @@ public class IntroLoadingScreen : AWLoadingScreen
             PlayerController.Instance.gameObject.AddComponent<AudioListener>();
 
         //extra fix for multiple audio listener if playercontroller is active
-        int num = 0;
+        int enabledCount = 0;
         // The player's listener was added just above, so with more than one enabled only the
         // player's survives.
         AudioListener[] audListeners = FindObjectsOfType(typeof(AudioListener)) as AudioListener[];
@@ -119,11 +119,11 @@ public class IntroLoadingScreen : AWLoadingScreen
             foreach (AudioListener adt in audListeners)
             {
                 if (adt.enabled)
-                    num++;
+                    enabledCount++;
             }
         }
 
-        if (num > 1 && PlayerController.Instance != null)
+        if (enabledCount > 1 && PlayerController.Instance != null)
         {
             foreach (AudioListener adt in audListeners)
             {

@@ -446,7 +446,7 @@ public class LDAnimationIntro : LDAnimation
 		}
 	}
 
-	public void SyncPlayerStandUp(GameObject go, GameObject animObj, bool flag)
+	public void SyncPlayerStandUp(GameObject go, GameObject animObj, bool ignoreSyncPlayer)
 	{
 		if( this.stopPlayerMovement && !stopPlayerForDuration )
 		{
