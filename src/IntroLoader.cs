@@ -13,17 +13,17 @@ public class IntroLoader
         // alwaysOnTop are kept.
         for (int i = UIManager.Instance.root.children.Count - 1; i >= 0; i--)
         {
-            UIWidget uIWidget = UIManager.Instance.root.children[i];
-            if (!(uIWidget is UIFrame) || !(uIWidget as UIFrame).alwaysOnTop)
+            UIWidget widget = UIManager.Instance.root.children[i];
+            if (!(widget is UIFrame) || !(widget as UIFrame).alwaysOnTop)
             {
-                uIWidget.DestroySelf();
+                widget.DestroySelf();
             }
         }
         Texture2D texture = (DownloadManager.LoadFromResources(this.mWipeTextureName, typeof(Texture2D)) as Texture2D);
         Texture2D alpha = (DownloadManager.LoadFromResources(this.mMaskTextureName, typeof(Texture2D)) as Texture2D);
         List<QueueableObject> list = new List<QueueableObject>();
-        StartMiniGameCommand command = new StartMiniGameCommand("IntroSidescroller", false);
-        StartMiniGameCommand command2 = new StartMiniGameCommand("IntroCarGame", true);
+        StartMiniGameCommand sidescrollerCommand = new StartMiniGameCommand("IntroSidescroller", false);
+        StartMiniGameCommand carGameCommand = new StartMiniGameCommand("IntroCarGame", true);
         AutoFadeTransition autoFadeTransition = new AutoFadeTransition();
         autoFadeTransition.fadeTime = 1.5f;
         // This only logs; the intro goes on even when there is no current scene id.
@@ -53,7 +53,7 @@ public class IntroLoader
             "TutorialStep3",
             "TutorialStep3"
         }));
-        list.Add(command);
+        list.Add(sidescrollerCommand);
         // Preload assets and textures load while the sidescroller is running, before the wait for
         // it to finish.
         list.Add(new LoadPreloadAssetsCommand());
@@ -83,7 +83,7 @@ public class IntroLoader
             "TutorialStep5"
         }));
         list.Add(new LoadAvatarCommand());
-        list.Add(command2);
+        list.Add(carGameCommand);
         list.Add(new WaitForMinigame("scene_introcargame"));
         list.Add(new SendAnalytics(RuleEngineEventManager.BIElements.CompleteActivity, new List<string>
         {

@@ -91,16 +91,16 @@ internal abstract class JournalCard
 		{
 			return;
 		}
-		global::UIButton uIButton = this.mRootWidget.FindWidget("Red", true) as global::UIButton;
-		if (uIButton != null)
+		global::UIButton closeButton = this.mRootWidget.FindWidget("Red", true) as global::UIButton;
+		if (closeButton != null)
 		{
-			uIButton.AddScript<USJournalShortcut>().shortcut = USJournalShortcut.Shortcut.CloseCard;
+			closeButton.AddScript<USJournalShortcut>().shortcut = USJournalShortcut.Shortcut.CloseCard;
 		}
-		UISubPicture uISubPicture = this.mRootWidget.FindWidget("Progress Fill", true) as UISubPicture;
+		UISubPicture barFill = this.mRootWidget.FindWidget("Progress Fill", true) as UISubPicture;
 		// Keeps the default width of 114 unless the fill widget has a measured width above zero.
-		if (uISubPicture != null && uISubPicture.region.calculatedWidth > 0f)
+		if (barFill != null && barFill.region.calculatedWidth > 0f)
 		{
-			this.mProgressBarWidth = uISubPicture.region.calculatedWidth;
+			this.mProgressBarWidth = barFill.region.calculatedWidth;
 		}
 	}
 
@@ -110,26 +110,26 @@ internal abstract class JournalCard
 		{
 			return;
 		}
-		UITextArea uITextArea = this.mRootWidget.FindWidget("Friend Name Header Text", true) as UITextArea;
-		UITextArea uITextArea2 = this.mRootWidget.FindWidget("Friend Tag Header Text", true) as UITextArea;
-		if (uITextArea != null)
+		UITextArea headerText = this.mRootWidget.FindWidget("Friend Name Header Text", true) as UITextArea;
+		UITextArea tagText = this.mRootWidget.FindWidget("Friend Tag Header Text", true) as UITextArea;
+		if (headerText != null)
 		{
-			uITextArea.text = pHeader;
+			headerText.text = pHeader;
 		}
-		if (uITextArea2 != null)
+		if (tagText != null)
 		{
-			uITextArea2.text = pTag;
+			tagText.text = pTag;
 		}
-		global::UIButton uIButton = this.mRootWidget.FindWidget("Green", true) as global::UIButton;
-		if (uIButton != null)
+		global::UIButton visitButton = this.mRootWidget.FindWidget("Green", true) as global::UIButton;
+		if (visitButton != null)
 		{
 			// Expects the tooltip to contain a space. The text before the first space is kept and
 			// the header appended, so "Visit home" becomes "Visit " followed by the header.
 			// Repeated calls therefore keep only the first word.
-			int spaceIndex = uIButton.tooltip.IndexOf(' ');
-			string text = uIButton.tooltip.Substring(0, spaceIndex);
+			int spaceIndex = visitButton.tooltip.IndexOf(' ');
+			string text = visitButton.tooltip.Substring(0, spaceIndex);
 			text = text + " " + pHeader;
-			uIButton.tooltip = text;
+			visitButton.tooltip = text;
 		}
 	}
 
