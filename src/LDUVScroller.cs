@@ -12,10 +12,10 @@ public class LDUVScroller : LDScript
 	
 	// Material (of the renderer) to texture scroll - defaults to the first material i.e. [0]
 	public int materialIndex;
-    private float offset1;
-    private float offset2;
-    private float offset3;
-    private float offset4;
+    private float mainTexOffsetX;
+    private float mainTexOffsetY;
+    private float bumpMapOffsetX;
+    private float bumpMapOffsetY;
     private Material mat;
     private bool offsetBumpMaps;
 
@@ -33,15 +33,15 @@ public class LDUVScroller : LDScript
             // Uses the shared material, so the scroll affects every renderer that shares it.
             mat = GetComponent<Renderer>().sharedMaterials[materialIndex];
             Vector2 vOffset = mat.GetTextureOffset("_MainTex");
-            offset1 = vOffset.x;
-            offset2 = vOffset.y;
+            mainTexOffsetX = vOffset.x;
+            mainTexOffsetY = vOffset.y;
 
             if (mat.HasProperty("_BumpMap"))
             {
                 offsetBumpMaps = true;
                 vOffset = mat.GetTextureOffset("_BumpMap");
-                offset3 = vOffset.x;
-                offset4 = vOffset.y;
+                bumpMapOffsetX = vOffset.x;
+                bumpMapOffsetY = vOffset.y;
             }
         }
     }
@@ -77,14 +77,14 @@ public class LDUVScroller : LDScript
 	        {
 	            // Offsets keep growing without wrapping; large values only lose precision after
 	            // running for a long time.
-	            offset1 += Time.deltaTime * speedTexX;
-	            offset2 += Time.deltaTime * speedTexY;
-	            offset3 += Time.deltaTime * speedBumpX;
-	            offset4 += Time.deltaTime * speedBumpY;
-	            mat.SetTextureOffset("_MainTex", new Vector2(offset1, offset2));
+	            mainTexOffsetX += Time.deltaTime * speedTexX;
+	            mainTexOffsetY += Time.deltaTime * speedTexY;
+	            bumpMapOffsetX += Time.deltaTime * speedBumpX;
+	            bumpMapOffsetY += Time.deltaTime * speedBumpY;
+	            mat.SetTextureOffset("_MainTex", new Vector2(mainTexOffsetX, mainTexOffsetY));
 	            if (offsetBumpMaps)
 	            {
-		            mat.SetTextureOffset("_BumpMap", new Vector2(offset3, offset4));
+		            mat.SetTextureOffset("_BumpMap", new Vector2(bumpMapOffsetX, bumpMapOffsetY));
 	            }
 	        }
 		} catch (System.Exception) {
