@@ -35,7 +35,7 @@ public class InitializeAbilityUI : QueueableObject
             }
             else if (quest.jsonData.FindChild("Game_Script_Name").AsString().ToLower().Contains("rune"))
             {
-                DownloadManager.LoadAsset(mAbilityRuneLayout, delegate(string path, object treenode, object param2)
+                DownloadManager.LoadAsset(mAbilityRuneLayout, delegate(string path, object treenode, object param)
                 {
                     UIManager.Instance.SerializeFrom(treenode as TreeNode);
                     InitializeRuneUI();
@@ -43,7 +43,7 @@ public class InitializeAbilityUI : QueueableObject
             }
             else if (quest.jsonData.FindChild("Game_Script_Name").AsString().ToLower().Contains("space"))
             {
-                DownloadManager.LoadAsset(mAbilityCosmoLayout, delegate(string path, object treenode, object param2)
+                DownloadManager.LoadAsset(mAbilityCosmoLayout, delegate(string path, object treenode, object param)
                 {
                     UIManager.Instance.SerializeFrom(treenode as TreeNode);
                     InitializeCosmoUI();

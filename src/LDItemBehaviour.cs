@@ -229,11 +229,11 @@ public class LDItemBehaviour : LDScript
 
                 string buttonID = multiStageTrigger.GetButtonID();
 
-                MultiplayerQuest quest1 = QuestManager.Instance.GetActiveQuest(QuestType.Multiplayer) as MultiplayerQuest;
+                MultiplayerQuest multiplayerQuest = QuestManager.Instance.GetActiveQuest(QuestType.Multiplayer) as MultiplayerQuest;
 
                 List<GSFSynchronizableObject> synchronizableObjects = new List<GSFSynchronizableObject>();
                 // Only the first synced object whose name matches the button is updated and sent.
-                foreach (GSFSynchronizableObject obj in quest1.syncObjects)
+                foreach (GSFSynchronizableObject obj in multiplayerQuest.syncObjects)
                 {
                     if (obj.uniqueName == buttonID)
                     {
@@ -243,7 +243,7 @@ public class LDItemBehaviour : LDScript
                        break;
                     }
                 }
-                QuestManager.Instance.ManageSynchronizedObjects(quest1.playerQuestId, quest1.template.oid, quest1.parentLocationId,
+                QuestManager.Instance.ManageSynchronizedObjects(multiplayerQuest.playerQuestId, multiplayerQuest.template.oid, multiplayerQuest.parentLocationId,
                     synchronizableObjects, (int)QuestManageSyncCommand.ADD_SYNC_ON_PARENT, null, null);
         break;
             case BehaviourType.WheelGame:
@@ -425,10 +425,10 @@ public class LDItemBehaviour : LDScript
             HUDManager.Instance.ToggleMainHUD(true);
         }
 
-        UIWidget w1 = UIManager.Instance.root.FindWidget(NPCChatRoot);
-        if (w1 != null)
+        UIWidget chatRoot = UIManager.Instance.root.FindWidget(NPCChatRoot);
+        if (chatRoot != null)
         {
-            UIButton button = FindButton(w1);
+            UIButton button = FindButton(chatRoot);
             if (button != null)
             {
                 button.RemoveScript<USEventDispatcher>();
