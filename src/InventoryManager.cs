@@ -605,12 +605,12 @@ public class InventoryManager : BaseCommunicationManager
 					ItemBase currentItem = mStackingItems[i][z];
 					if (currentItem.playerItem.oid == item.playerItem.oid)
 					{
-						bool value = mStackingItems[i].Remove(mStackingItems[i][z]);
+						bool removed = mStackingItems[i].Remove(mStackingItems[i][z]);
 						if(mStackingItems[i].Count == 0)
 						{
 							mStackingItems.Remove(mStackingItems[i]);
 						}
-						return value;
+						return removed;
 					}
 				}
                 
@@ -631,12 +631,12 @@ public class InventoryManager : BaseCommunicationManager
 
             if (mStackingItems[i][0].playerItem.item.oid == oid)
             {
-                bool value = mStackingItems[i].Remove(mStackingItems[i][0]);
+                bool removed = mStackingItems[i].Remove(mStackingItems[i][0]);
                 if(mStackingItems[i].Count == 0)
                 {
                     mStackingItems.Remove(mStackingItems[i]);
                 }
-				return value;
+				return removed;
             }
         }
 		return false;
@@ -1424,24 +1424,24 @@ public class InventoryManager : BaseCommunicationManager
 	{ 
 		// viewContext holds the callback and then the player item, in the order passed by
 		// GetCMSItemById. With only the callback present, it is invoked with no extra parameters.
-		ItemCallback param = (ItemCallback)viewContext[0];
-		GSFPlayerItem pStruct = null;
+		ItemCallback callback = (ItemCallback)viewContext[0];
+		GSFPlayerItem playerItem = null;
         if (viewContext.Length > 1)
         {
-            pStruct = (GSFPlayerItem)viewContext[1]; 
+            playerItem = (GSFPlayerItem)viewContext[1]; 
         }
 
 		GSFGetItemByIdSvc.GSFResponse resp = (GSFGetItemByIdSvc.GSFResponse)response.Body;	
 
-		if (param != null)
+		if (callback != null)
 		{	
 			if(viewContext.Length > 1)	
 			{
-				param.Invoke(resp.item, pStruct);
+				callback.Invoke(resp.item, playerItem);
 			}
 			else 
 			{
-				param.Invoke(resp.item);
+				callback.Invoke(resp.item);
 			}
 		}	
 	}
