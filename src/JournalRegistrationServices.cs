@@ -282,8 +282,8 @@ internal class JournalRegistrationServices : IJournalServices
 
         // App codes 222 and 266 report a null name; every other error reports an empty string, so
         // callers can tell the two cases apart.
-        string lName = (pError.Header.appCode == 222 ||
-                       pError.Header.appCode == 266)
+        string lName = (pError.Header.appCode == GSFUserAC.CRISP_UNAVAILABLE ||
+                       pError.Header.appCode == GSFUserAC.CRISP_NOT_RESPONDING)
                        ? null : string.Empty;
 
         if (mSvcRenameCallback != null)
