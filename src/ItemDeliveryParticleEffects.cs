@@ -57,11 +57,11 @@ public class ItemDeliveryParticleEffects
                     else
                     {         
                         // load the item
-                        GameObject gameObject = null;                        
-                        mParticlesDict.TryGetValue(gamePath, out gameObject);
+                        GameObject prefab = null;                        
+                        mParticlesDict.TryGetValue(gamePath, out prefab);
                         // Assumes the cached prefab is non-null; the handler only caches
                         // GameObjects, so a value in the dictionary is always one.
-                        GameObject instance = GameObject.Instantiate(gameObject);
+                        GameObject instance = GameObject.Instantiate(prefab);
                         // The name is what later lookups use to find and remove the effect, so it
                         // must stay equal to cParticles.
                         instance.name = cParticles;
@@ -73,10 +73,10 @@ public class ItemDeliveryParticleEffects
                             tr.gameObject.layer = RaycastLayer.Avatar;
                         }        
                         // attach to the player
-                        Transform transform = instance.transform;
-                        transform.parent = bonc;
-                        transform.localPosition = Vector3.zero;
-                        transform.localRotation = Quaternion.identity;
+                        Transform effectTransform = instance.transform;
+                        effectTransform.parent = bonc;
+                        effectTransform.localPosition = Vector3.zero;
+                        effectTransform.localRotation = Quaternion.identity;
                         if (synchronize)
                         {
                             // Only synchronized attachments are remembered, so NotifyIfNeeded can
