@@ -2476,10 +2476,10 @@ public class HUDManager
     {
         if (null == UIManager.Instance)
             return;
-        UIWidget inventoryBtn = UIManager.Instance.root.FindWidget("Dock");
-        if (inventoryBtn != null)
+        UIWidget inventoryDock = UIManager.Instance.root.FindWidget("Dock");
+        if (inventoryDock != null)
         {
-            inventoryBtn.visible = visible;
+            inventoryDock.visible = visible;
         }       
     }
 	
@@ -2547,9 +2547,9 @@ public class HUDManager
 	{
 		if( null == UIManager.Instance )
 			return;
-		UIWidget taskFrame = UIManager.Instance.root.FindWidget("Tutorial Arrow");
-		if( taskFrame != null )
-			taskFrame.visible = visible;
+		UIWidget tutorialArrow = UIManager.Instance.root.FindWidget("Tutorial Arrow");
+		if( tutorialArrow != null )
+			tutorialArrow.visible = visible;
 	}
 	
 	/// <summary>

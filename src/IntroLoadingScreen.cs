@@ -139,8 +139,8 @@ public class IntroLoadingScreen : AWLoadingScreen
 		// while a source with the load-screen loop clip exists and MusicOutro is playing.
 		if (mDeleted == false)
 		{
-			GameObject ht = GameObject.Find("MusicOutro");
-			if (ht != null)
+			GameObject musicOutro = GameObject.Find("MusicOutro");
+			if (musicOutro != null)
 			{
 				AudioSource[] audSources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
 				if (audSources != null)
@@ -150,13 +150,13 @@ public class IntroLoadingScreen : AWLoadingScreen
 						if (adt.clip != null && adt.clip.name == "BGM_amazing_world_load_screen_loop")
 						{
 							bool delete = false;
-							if(ht.GetComponent<AudioSource>().isPlaying)
+							if(musicOutro.GetComponent<AudioSource>().isPlaying)
 							{
 								mDeleted = true;
 								delete = true;
-								ht.GetComponent<AudioSource>().Stop();
-								ht.GetComponent<AudioSource>().clip = null;
-								Destroy(ht);
+								musicOutro.GetComponent<AudioSource>().Stop();
+								musicOutro.GetComponent<AudioSource>().clip = null;
+								Destroy(musicOutro);
 							}
 
 							if (delete)
