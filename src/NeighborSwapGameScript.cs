@@ -78,7 +78,7 @@ public class NeighborSwapGameScript : MonoBehaviour
 
 	public void Update()
 	{
-		Vector3 vector3;
+		Vector3 slotPosition;
 		switch (this._stage)
 		{
 			case NeighborSwapGameScript.Stages.Idle:
@@ -101,10 +101,10 @@ public class NeighborSwapGameScript : MonoBehaviour
 			}
 			case NeighborSwapGameScript.Stages.CameoCountdown:
 			{
-				// Truncation toward zero means num stays 0 until a full second past the countdown,
+				// Truncation toward zero means secondsLeft stays 0 until a full second past the countdown,
 				// e.g. countdown 3 ends after 4 seconds.
-				int num = (int)(this.cameoCountdown - (Time.time - this._stageStarted));
-				if (num >= 0)
+				int secondsLeft = (int)(this.cameoCountdown - (Time.time - this._stageStarted));
+				if (secondsLeft >= 0)
 				{
 					return;
 				}
@@ -144,46 +144,45 @@ public class NeighborSwapGameScript : MonoBehaviour
 				{
 					// Slot i shows tile _order[i]; only x and y are pulled toward the slot, and
 					// each tile keeps its own z.
-					vector3 = this._positions[i];
+					slotPosition = this._positions[i];
 					Vector3 localPosition = this._field[this._order[i]].transform.localPosition;
-					vector3.z = localPosition.z;
-					this._field[this._order[i]].transform.localPosition = Vector3.Lerp(localPosition, vector3, Time.deltaTime * 5f);
+					slotPosition.z = localPosition.z;
+					this._field[this._order[i]].transform.localPosition = Vector3.Lerp(localPosition, slotPosition, Time.deltaTime * 5f);
 				}
 				return;
 			}
 			case NeighborSwapGameScript.Stages.SolvePuzzle:
 			{
 				RaycastHit raycastHit = new RaycastHit();
-				NeighborSwapArrowScript parent = null;
+				NeighborSwapArrowScript hoveredArrow = null;
 				// Only colliders on the puzzle layer within 10 units of the view camera are hit.
 				if (Physics.Raycast(this.viewCam.ScreenPointToRay(this.GetMousePosition()), out raycastHit, 10f, 1 << (this.arrowLayer & 31)))
 				{
-					Transform transform = raycastHit.transform.parent;
+					Transform hitParent = raycastHit.transform.parent;
 					// The hit collider's parent must sit directly under the base object, which
 					// excludes colliders from anything else on the same layer.
-					if (transform != null && transform.transform.parent != null && transform.transform.parent == this._basseObject.transform)
+					if (hitParent != null && hitParent.transform.parent != null && hitParent.transform.parent == this._basseObject.transform)
 					{
-						parent = (NeighborSwapArrowScript)transform.GetComponent(typeof(NeighborSwapArrowScript));
+						hoveredArrow = (NeighborSwapArrowScript)hitParent.GetComponent(typeof(NeighborSwapArrowScript));
 					}
-					if (parent != null)
+					if (hoveredArrow != null)
 					{
-						NeighborSwapGameScript.Show(parent.gameObject, true, true);
+						NeighborSwapGameScript.Show(hoveredArrow.gameObject, true, true);
 					}
 				}
 				// The previously shown arrow is faded only when the hover target changes, so a
 				// steady hover does not flicker.
-				if (parent != this._shownArrow && this._shownArrow != null)
+				if (hoveredArrow != this._shownArrow && this._shownArrow != null)
 				{
 					NeighborSwapGameScript.Show(this._shownArrow.gameObject, false, true);
 				}
-				this._shownArrow = parent;
-				if (parent != null && Input.GetMouseButtonDown(0))
+				this._shownArrow = hoveredArrow;
+				if (hoveredArrow != null && Input.GetMouseButtonDown(0))
 				{
 					// Swapping two entries of _order moves the tiles visually through the lerp
 					// below; the arrow itself stays put.
 					int item = this._order[this._shownArrow.n0];
-					int num1 = this._order[this._shownArrow.n1];
-					this._order[this._shownArrow.n0] = num1;
+					this._order[this._shownArrow.n0] = this._order[this._shownArrow.n1];
 					this._order[this._shownArrow.n1] = item;
 					if (this.CheckCurrentOrder())
 					{
@@ -191,15 +190,15 @@ public class NeighborSwapGameScript : MonoBehaviour
 						this._stageStarted = Time.time;
 						// The arrow under the cursor is hidden here because SolvePuzzle no longer
 						// runs to clear it.
-						NeighborSwapGameScript.Show(parent.gameObject, false, true);
+						NeighborSwapGameScript.Show(hoveredArrow.gameObject, false, true);
 					}
 				}
 				for (int j = 0; j < this._field.Length; j++)
 				{
-					vector3 = this._positions[j];
-					Vector3 localPosition1 = this._field[this._order[j]].transform.localPosition;
-					vector3.z = localPosition1.z;
-					this._field[this._order[j]].transform.localPosition = Vector3.Lerp(localPosition1, vector3, Time.deltaTime * 2f);
+					slotPosition = this._positions[j];
+					Vector3 localPosition = this._field[this._order[j]].transform.localPosition;
+					slotPosition.z = localPosition.z;
+					this._field[this._order[j]].transform.localPosition = Vector3.Lerp(localPosition, slotPosition, Time.deltaTime * 2f);
 				}
 				return;
 			}
@@ -207,19 +206,19 @@ public class NeighborSwapGameScript : MonoBehaviour
 			{
 				// Progress reaches 0.5 after one second, when the stage ends, so the lerp never
 				// quite reaches its target.
-				float single = (Time.time - this._stageStarted) / 2f;
+				float progress = (Time.time - this._stageStarted) / 2f;
 				// The same cell size as at creation without the 0.95 gap, so the tiles close up
 				// into one picture.
-				Vector3 vector30 = new Vector3(1f / this.sx, 1f / this.sy, 1.5f);
+				Vector3 solvedScale = new Vector3(1f / this.sx, 1f / this.sy, 1.5f);
 				for (int k = 0; k < this._field.Length; k++)
 				{
-					vector3 = this._positions[k];
-					Vector3 localPosition2 = this._field[this._order[k]].transform.localPosition;
-					vector3.z = 0f;
-					this._field[this._order[k]].transform.localPosition = Vector3.Lerp(localPosition2, vector3, single);
-					this._field[this._order[k]].transform.localScale = Vector3.Lerp(this._field[this._order[k]].transform.localScale, vector30, single);
+					slotPosition = this._positions[k];
+					Vector3 localPosition = this._field[this._order[k]].transform.localPosition;
+					slotPosition.z = 0f;
+					this._field[this._order[k]].transform.localPosition = Vector3.Lerp(localPosition, slotPosition, progress);
+					this._field[this._order[k]].transform.localScale = Vector3.Lerp(this._field[this._order[k]].transform.localScale, solvedScale, progress);
 				}
-				if (single > 0.5f)
+				if (progress > 0.5f)
 				{
 					this._stage = NeighborSwapGameScript.Stages.DisplaySolvedPuzzle;
 				}
@@ -239,11 +238,11 @@ public class NeighborSwapGameScript : MonoBehaviour
 				GameObject[] gameObjectArray = this._field;
 				for (int l = 0; l < gameObjectArray.Length; l++)
 				{
-					GameObject gameObject1 = gameObjectArray[l];
+					GameObject tile = gameObjectArray[l];
 					// Each tile owns its own texture, so it is destroyed along with the tile;
 					// screenText is kept for the replacement cube.
-					UnityEngine.Object.Destroy(gameObject1.GetComponent<Renderer>().material.mainTexture);
-					UnityEngine.Object.Destroy(gameObject1);
+					UnityEngine.Object.Destroy(tile.GetComponent<Renderer>().material.mainTexture);
+					UnityEngine.Object.Destroy(tile);
 				}
 				this._stage = NeighborSwapGameScript.Stages.EndGameDisplay;
 				this._stageStarted = Time.time;
@@ -281,18 +280,18 @@ public class NeighborSwapGameScript : MonoBehaviour
 
 	private void ShuffleOnce()
 	{
-		int num;
-		int num1;
+		int first;
+		int second;
 		do
 		{
 			// Needs at least two tiles; with one the loop never ends.
-			num = UnityEngine.Random.Range(0, this._order.Length);
-			num1 = UnityEngine.Random.Range(0, this._order.Length);
+			first = UnityEngine.Random.Range(0, this._order.Length);
+			second = UnityEngine.Random.Range(0, this._order.Length);
 		}
-		while (num == num1);
-		int item = this._order[num];
-		this._order[num] = this._order[num1];
-		this._order[num1] = item;
+		while (first == second);
+		int item = this._order[first];
+		this._order[first] = this._order[second];
+		this._order[second] = item;
 	}
 
 	private IEnumerator Shuffle(float sleep)
