@@ -154,8 +154,8 @@ public class MultiplayerQuestController : BaseQuestController
 
     private bool IsAlreadyCollected(string uuid)
     {
-        bool flag = false;
-        return flag;
+        bool collected = false;
+        return collected;
     }
     
     private long ConvertUUID(string uuid)
@@ -850,13 +850,13 @@ public class MultiplayerQuestController : BaseQuestController
             Debug.Log("Response: quest.syncObjects " + quest.syncObjects.Count + " OBJECTS...");
             foreach (GSFSynchronizableObject item in response.synchObjects)
             {
-                foreach (GSFSynchronizableObject item2 in quest.syncObjects)
+                foreach (GSFSynchronizableObject existing in quest.syncObjects)
                 {
-                    if (item2.instanceID == item.instanceID)
+                    if (existing.instanceID == item.instanceID)
                     {
-                        Debug.Log("OLD STATE: " + item2.state + " NEW STATE: " + item.state);
-                        item2.state = item.state;
-                        item2.version = item.version;
+                        Debug.Log("OLD STATE: " + existing.state + " NEW STATE: " + item.state);
+                        existing.state = item.state;
+                        existing.version = item.version;
                         break;
                     }
                 }
