@@ -60,8 +60,7 @@ public abstract class PuzzleBase
 	private Color fade(Color col)
 	{
 		// Dims all channels, alpha included, by 1/1.2.
-		Color color = col / 1.2f;
-		return color;
+		return col / 1.2f;
 	}
 
 	protected Vector2 getBlockPosition()
@@ -82,12 +81,12 @@ public abstract class PuzzleBase
 	{
 		// Screen y is flipped to a top-down origin before dividing by block height.
 		float x = (Input.mousePosition.x - this.basex) / this.width;
-		float single = (Screen.height - Input.mousePosition.y - this.basey) / this.height;
+		float y = (Screen.height - Input.mousePosition.y - this.basey) / this.height;
 		// The first coordinate is checked against cols and the second against rows; the result
 		// returns the y cell first. Misses give (-1, -1).
-		if (single >= 0f && single < this.cols && x >= 0f && x < this.rows)
+		if (y >= 0f && y < this.cols && x >= 0f && x < this.rows)
 		{
-			return new Vector2(((int)single), ((int)x));
+			return new Vector2(((int)y), ((int)x));
 		}
 		return new Vector2(-1f, -1f);
 	}
@@ -96,10 +95,10 @@ public abstract class PuzzleBase
 	{
 		float x = (pos.x - this.basex) / this.width;
 		// Unlike the mouse version, pos.y is used as given, with no flip.
-		float single = (pos.y - this.basey) / this.height;
-		if (single >= 0f && single < this.cols && x >= 0f && x < this.rows)
+		float y = (pos.y - this.basey) / this.height;
+		if (y >= 0f && y < this.cols && x >= 0f && x < this.rows)
 		{
-			return new Vector2(((int)single), ((int)x));
+			return new Vector2(((int)y), ((int)x));
 		}
 		return new Vector2(-1f, -1f);
 	}
