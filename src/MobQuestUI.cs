@@ -909,10 +909,10 @@ public class MobQuestUI
 
 		if(mTeleportButton != null)
 		{
-			bool flag = unlocked && (QuestManager.Instance.GetActiveQuest(QuestType.Mobquest) == null ||
+			bool teleportEnabled = unlocked && (QuestManager.Instance.GetActiveQuest(QuestType.Mobquest) == null ||
 									 QuestManager.Instance.GetActiveQuest(QuestType.Mobquest) != mTeleportButton.GetScript<USMobquestTeleport>().quest);
 
-			mTeleportButton.SetState(UIButton.State.Enabled, flag);
+			mTeleportButton.SetState(UIButton.State.Enabled, teleportEnabled);
 		}
 	}
 
