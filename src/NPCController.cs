@@ -300,19 +300,19 @@ public class NPCController : NPCBaseScript
 
 		if (mIcon != null)
 		{
-			Vector3 v3 = transform.position;
+			Vector3 iconPosition = transform.position;
 			
 			if (transform.GetComponentInChildren<CapsuleCollider>() != null &&
 				!transform.GetComponentInChildren<CapsuleCollider>().name.Contains("IGNORE"))
 			{
-				v3.y += (transform.GetComponentInChildren<CapsuleCollider>().height * 1.2f);
+				iconPosition.y += (transform.GetComponentInChildren<CapsuleCollider>().height * 1.2f);
 			}
 			else if (transform.GetComponentInChildren<BoxCollider>() != null)
 			{
-				v3.y += (transform.GetComponentInChildren<BoxCollider>().bounds.size.y * 1.2f);
+				iconPosition.y += (transform.GetComponentInChildren<BoxCollider>().bounds.size.y * 1.2f);
 			}
 			
-			mIcon.transform.position = v3;
+			mIcon.transform.position = iconPosition;
 		}
 		
 		StartCoroutine(mLoopAnimation);
@@ -404,8 +404,8 @@ public class NPCController : NPCBaseScript
 			// NPC's heading, so the two face each other.
 			PlayerController.Instance.position = transform.position + transform.forward;
 			
-			Vector3 v3 = gameObject.transform.rotation.eulerAngles + (new Vector3(0,180,0));
-			PlayerController.Instance.rotation = Quaternion.Euler(v3);
+			Vector3 facing = gameObject.transform.rotation.eulerAngles + (new Vector3(0,180,0));
+			PlayerController.Instance.rotation = Quaternion.Euler(facing);
 			
 			mQuest = testTask.Value;
 		
@@ -1010,8 +1010,8 @@ public class NPCController : NPCBaseScript
 		
 		if(SoundManager.Instance != null && !mGreetingDialogInit && NPCManager.Instance.listRelationships.ContainsKey(mCurrentNpc))
 		{
-			int tempint = NPCManager.Instance.listRelationships[mCurrentNpc].level;
-			string path = mRelationship.GetRelationshipProximityDialog(tempint);
+			int level = NPCManager.Instance.listRelationships[mCurrentNpc].level;
+			string path = mRelationship.GetRelationshipProximityDialog(level);
 
 			if(!string.IsNullOrEmpty(path))
 			{
@@ -1446,7 +1446,7 @@ public class NPCController : NPCBaseScript
 
 			if (transform != null)
 			{
-				Vector3 v3 = transform.position;
+				Vector3 iconPosition = transform.position;
 				
 				// The icon sits 1.2 times the collider height above the NPC's origin. For example,
 				// a capsule 2 units tall places it 2.4 units up. Capsules whose name contains
@@ -1455,14 +1455,14 @@ public class NPCController : NPCBaseScript
 				if (transform.GetComponentInChildren<CapsuleCollider>() != null &&
 					!transform.GetComponentInChildren<CapsuleCollider>().name.Contains("IGNORE"))
 				{
-					v3.y += (transform.GetComponentInChildren<CapsuleCollider>().height * 1.2f);
+					iconPosition.y += (transform.GetComponentInChildren<CapsuleCollider>().height * 1.2f);
 				}
 				else if (transform.GetComponentInChildren<BoxCollider>() != null)
 				{
-					v3.y += (transform.GetComponentInChildren<BoxCollider>().bounds.size.y * 1.2f);
+					iconPosition.y += (transform.GetComponentInChildren<BoxCollider>().bounds.size.y * 1.2f);
 				}
 				
-				mIcon.transform.position = v3;	
+				mIcon.transform.position = iconPosition;	
 			}
 		}
 	}
