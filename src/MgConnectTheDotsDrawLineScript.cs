@@ -47,18 +47,18 @@ public class MgConnectTheDotsDrawLineScript : MonoBehaviour
 	}
 	
 	static Vector3 getPosition(Vector3 pos){
-		Vector3 v3=pos;
+		Vector3 point=pos;
 		// Fixed depth of 2 units in front of the camera, used for every converted point.
-		v3.z =2;
-		v3 = CameraController.Instance.GetComponent<Camera>().ScreenToWorldPoint(v3);
-		return v3;
+		point.z =2;
+		point = CameraController.Instance.GetComponent<Camera>().ScreenToWorldPoint(point);
+		return point;
 	}
 	
 	static Vector3 getPosition(){
-		Vector3 v3=Input.mousePosition;
-		v3.z =2;
-		v3 = CameraController.Instance.GetComponent<Camera>().ScreenToWorldPoint(v3);
-		return v3;
+		Vector3 point=Input.mousePosition;
+		point.z =2;
+		point = CameraController.Instance.GetComponent<Camera>().ScreenToWorldPoint(point);
+		return point;
 	}
 	// Update is called once per frame
 	void Update () 
