@@ -400,7 +400,7 @@ public class NPCName : EntityAttachedWidget
 	}
 
 
-	protected void Calculate(Vector3 pos3, int i)
+	protected void Calculate(Vector3 worldPosition, int i)
 	{
 
 		if (CameraManager.Instance.activeCamera == null)
@@ -416,7 +416,7 @@ public class NPCName : EntityAttachedWidget
 
 
 		float minDist = CameraManager.Instance.activeCamera.nearClipPlane;
-		Vector3 camRay = pos3 - CameraManager.Instance.activeCamera.transform.position;
+		Vector3 camRay = worldPosition - CameraManager.Instance.activeCamera.transform.position;
 		Vector3 camFar = CameraManager.Instance.activeCamera.transform.rotation * Vector3.forward;
 		bool occluded = false;
 
@@ -433,7 +433,7 @@ public class NPCName : EntityAttachedWidget
 
 			if (!occluded)
 			{
-				Vector2 tempScreenPoint = CameraManager.Instance.activeCamera.WorldToScreenPoint(pos3);
+				Vector2 tempScreenPoint = CameraManager.Instance.activeCamera.WorldToScreenPoint(worldPosition);
 				//Screen space has its origin at the bottom left corner
 				tempScreenPoint.y = Screen.height - screenOffset - tempScreenPoint.y;
 

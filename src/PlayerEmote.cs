@@ -323,12 +323,12 @@ public class EmoteController : MonoBehaviour
 			}
 			if (canPlay)
 			{
-				foreach (IEmoteComponent component2 in emote.Components)
+				foreach (IEmoteComponent component in emote.Components)
 				{
 					// During a minigame nothing runs and the duration stays 0.
 					if (!MiniGameManager.Instance.isInMinigame)
 					{
-						float componentDuration = component2.Execute(oid);
+						float componentDuration = component.Execute(oid);
 						if (componentDuration > duration)
 						{
 							duration = componentDuration;
