@@ -45,8 +45,7 @@ public class MgConnectTheDotsAssetLoadingScript:MonoBehaviour {
 
 	private AssetContainer patternAssetContainer {
 		get {
-			AssetContainer container = mAssetContainerList[ (int)AssetContainerId.Pattern ];
-			return container;
+			return mAssetContainerList[ (int)AssetContainerId.Pattern ];
 		}
 	}
 
@@ -59,8 +58,7 @@ public class MgConnectTheDotsAssetLoadingScript:MonoBehaviour {
 
 	private AssetContainer sparkleAssetContainer {
 		get {
-			AssetContainer container = mAssetContainerList[ (int)AssetContainerId.Sparkle ];
-			return container;
+			return mAssetContainerList[ (int)AssetContainerId.Sparkle ];
 		}
 	}
 

@@ -1216,8 +1216,7 @@ public class MgConnectTheDotsV1 : MicroGameBehaviour
         // and half a dot size are added, then y is flipped. For example, with Screen.height 540
         // and a summed y of 200, the screen y is 340. dz becomes the depth that ScreenToWorldPoint
         // uses.
-        Vector3 posAbs = new Vector3(dx + microgameWidget.relativeRect.x + this.mGameContainerWidget.relativeRect.x + this.mDotSize.x / 2.0f, UnityEngine.Screen.height - (dy + microgameWidget.relativeRect.y + this.mGameContainerWidget.relativeRect.y + this.mDotSize.y / 2.0f), dz);
-        return posAbs;
+        return new Vector3(dx + microgameWidget.relativeRect.x + this.mGameContainerWidget.relativeRect.x + this.mDotSize.x / 2.0f, UnityEngine.Screen.height - (dy + microgameWidget.relativeRect.y + this.mGameContainerWidget.relativeRect.y + this.mDotSize.y / 2.0f), dz);
     }
 
     ////////////////////////////

@@ -60,7 +60,6 @@ internal class MiniMapDestinationPointerLocator {
     /// Always returns zero, so the overload above always hides the marker.
     /// </summary>
     public Vector2 CorrectDestinationMarker(Vector3 userMarkerPos, Vector3 destinationPos, float extension) {
-        Vector2 ret = Vector2.zero;
-        return ret;
+        return Vector2.zero;
 	}
 }

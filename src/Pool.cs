@@ -23,8 +23,7 @@ public static class Pool<T> where T : class, new ()
 			Generate(1);
 		}
 		
-		T obj = mPooledObjects[type].Pop() as T;
-		return obj;
+		return mPooledObjects[type].Pop() as T;
 	}
 	
 	public static void Generate(int quantity)

@@ -1235,8 +1235,7 @@ public class PuzzleJigSaw : PuzzleBase
 		    x = rect.xMin + c * width + width * 0.5f;
 		    y = rect.yMin + r * height + height * 0.5f;
 		}
-		Vector2 v = ToParetCoords(new Vector2(x, y));
-		return v;
+		return ToParetCoords(new Vector2(x, y));
 	}
 
 	private Rect GetRecPict()//returns location of the picture, centered in GameWindow
@@ -1328,8 +1327,7 @@ public class PuzzleJigSaw : PuzzleBase
 		static Color transp = new Color(0, 0, 0, 0);
 		static Color fade(Color col)
 		{
-			Color temp = col / 1.2f;
-			return temp;
+			return col / 1.2f;
 		}
 
 		public static Texture2D makeOutLine(Texture2D text)
