@@ -42,7 +42,7 @@ public class PublicChat : ChatBase
     public override void HandleInput(KeyCode key)
     {
         if ((key == KeyCode.Return)
-            || ((int)key == 271) || ((int)key == 323))
+            || (key == KeyCode.KeypadEnter) || (key == KeyCode.Mouse0))
         {
             if (mInputField.text.Length > 0)
             {
