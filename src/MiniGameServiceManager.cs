@@ -48,7 +48,7 @@ public class MiniGameServiceManager : BaseCommunicationManager
 	{
 		mGetGamesCallback = getGamesCallback;
 
-		UserServiceCall(132,
+		UserServiceCall(GSFUserMessageTypes.GET_GAMES,
 				new GSFGetGamesSvc.GSFRequest(),
 				GetGamesResponseHandler,
 				GetGamesErrorHandler);
@@ -64,7 +64,7 @@ public class MiniGameServiceManager : BaseCommunicationManager
 	{
 		mGetZoneGamesCallback = getZoneGamesCallback;
 
-		UserServiceCall(189,
+		UserServiceCall(GSFUserMessageTypes.GET_PLAYER_GAMES_BY_ZONE,
 				new GSFGetZoneGamesSvc.GSFRequest(zoneId, dailyLimit),
 				GetZoneGamesResponseHandler,
 				GetZoneGamesErrorHandler);
@@ -80,7 +80,7 @@ public class MiniGameServiceManager : BaseCommunicationManager
 		// An unknown name reports failure at once with (null, null) instead of calling the server.
 		if(mGamesList.TryGetValue(name.ToLower(), out data))
 		{
-			UserServiceCall(120,
+			UserServiceCall(GSFUserMessageTypes.START_GAME,
 					new GSFStartGameSvc.GSFRequest(data.game.oid),
 					StartGameResponseHandler,
 					StartGameErrorHandler);
@@ -99,7 +99,7 @@ public class MiniGameServiceManager : BaseCommunicationManager
 		mEndGameCallback = endGameCallback;
 
 
-		UserServiceCall(120,
+		UserServiceCall(GSFUserMessageTypes.START_GAME,
 				new GSFStartGameSvc.GSFRequest(gameId),
 				StartGameResponseHandler,
 				StartGameErrorHandler);
@@ -111,7 +111,7 @@ public class MiniGameServiceManager : BaseCommunicationManager
 		// the first EndGame per start reaches the server.
 		if(mCurrentGameId != null)
 		{
-			UserServiceCall(53,
+			UserServiceCall(GSFUserMessageTypes.END_GAME,
 				new GSFEndGameSvc.GSFRequest(mCurrentGameId, isComplete, score, gameStages),
 				EndGameResponseHandler,
 				EndGameErrorHandler);

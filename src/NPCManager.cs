@@ -97,7 +97,7 @@ public class NPCManager : BaseCommunicationManager
         // duplicate key.
         npcMap.Clear();
         lockedNpcs.Clear();
-        UserServiceCall(16,
+        UserServiceCall(GSFUserMessageTypes.GET_PLAYER_NPCS,
                         new GSFGetPlayerNpcsSvc.GSFRequest(playerId, zoneId),
                         new GSFSession.CallResponseHandler(GetNPCsHandler),
                         new GSFSession.CallErrorHandler(ErrorHandler)
@@ -108,7 +108,7 @@ public class NPCManager : BaseCommunicationManager
     {
         npcMap.Clear();
         lockedNpcs.Clear();
-        UserServiceCall(16,
+        UserServiceCall(GSFUserMessageTypes.GET_PLAYER_NPCS,
                         new GSFGetPlayerNpcsSvc.GSFRequest(playerId, HardCodedZoneId),
                         new GSFSession.CallResponseHandler(GetHomeZoneNPCsHandler),
                         new GSFSession.CallErrorHandler(ErrorHandler)
@@ -118,7 +118,7 @@ public class NPCManager : BaseCommunicationManager
     public void GetPlayerNPCs(GSFOID playerId, GSFOID zoneId = null)
     {
         playerNpcMap.Clear();
-        UserServiceCall(16,
+        UserServiceCall(GSFUserMessageTypes.GET_PLAYER_NPCS,
                         new GSFGetPlayerNpcsSvc.GSFRequest(playerId, zoneId),
                         new GSFSession.CallResponseHandler(GetPlayerNPCsHandler),
                         new GSFSession.CallErrorHandler(ErrorHandler)
@@ -129,7 +129,7 @@ public class NPCManager : BaseCommunicationManager
     {
         // Only the lock list is refilled. The request asks about the NPCs held in listNpcs.
         lockedNpcs.Clear();
-        UserServiceCall(343,
+        UserServiceCall(GSFUserMessageTypes.GET_ALL_NPCS,
                         new GSFGetNpcsSvc.GSFRequest(listNpcs, false),
                         new GSFSession.CallResponseHandler(UpdateLockedNpcsHandler),
                         new GSFSession.CallErrorHandler(ErrorHandler)
@@ -138,7 +138,7 @@ public class NPCManager : BaseCommunicationManager
 
     public void GetNPCRelationships(GSFOID zoneID)
     {
-        UserServiceCall(171,
+        UserServiceCall(GSFUserMessageTypes.GET_NPC_RELATIONSHIPS,
                         new GSFGetNpcRelationshipsSvc.GSFRequest(zoneID),
                         new GSFSession.CallResponseHandler(GetNPCRelationshipsHandler),
                         new GSFSession.CallErrorHandler(ErrorHandler)
@@ -150,7 +150,7 @@ public class NPCManager : BaseCommunicationManager
     /// </summary>
     public void NpcInteraction(GSFOID npcID, int level, int points)
     {
-        UserServiceCall(169,
+        UserServiceCall(GSFUserMessageTypes.NPC_INTERACTION,
                         new GSFNpcInteractionSvc.GSFRequest(npcID, points),
                         new GSFSession.CallResponseHandler(NpcInteractionHandler),
                         new GSFSession.CallErrorHandler(ErrorHandler)
@@ -159,7 +159,7 @@ public class NPCManager : BaseCommunicationManager
     
     public void GetRuleCount(GSFOID instanceId, GSFOID templateId, GSFOID locationId, string expression, bool evaluate, GSFSession.CallResponseHandler callback)
     {
-        UserServiceCall(436,
+        UserServiceCall(GSFUserMessageTypes.GET_RULE_COUNT,
                         new GSFGetRuleCountSvc.GSFRequest(instanceId, templateId, locationId, expression, null, evaluate),
                         callback,
                         null
@@ -168,7 +168,7 @@ public class NPCManager : BaseCommunicationManager
 
     public void GetRuleCountList(List<GSFOID> oids, List<string> expressions, bool evaluate, GSFSession.CallResponseHandler callback)
     {
-        UserServiceCall(511,
+        UserServiceCall(GSFUserMessageTypes.GET_RULE_COUNT_LIST,
                         new GSFGetRuleCountListSvc.GSFRequest(oids, expressions, null, evaluate),
                         callback,
                         null
@@ -184,7 +184,7 @@ public class NPCManager : BaseCommunicationManager
             NotificationService<List<GSFQuest>>.Notify("GetTaskList", questList);
             return;
         }
-        UserServiceCall(328,
+        UserServiceCall(GSFUserMessageTypes.GET_DEBUG_QUESTS,
                         new GSFGetDebugQuestsSvc.GSFRequest(null),
                         new GSFSession.CallResponseHandler(GetDebugQuestsHandler),
                         new GSFSession.CallErrorHandler(ErrorHandler)
@@ -193,7 +193,7 @@ public class NPCManager : BaseCommunicationManager
     
     public void DebugCreateQuest(GSFOID questID)
     {
-        UserServiceCall(334,
+        UserServiceCall(GSFUserMessageTypes.DEBUG_CREATE_QUEST,
                         new GSFDebugCreateQuestSvc.GSFRequest(questID, null),
                         new GSFSession.CallResponseHandler(DebugCreateQuestHandler),
                         new GSFSession.CallErrorHandler(ErrorHandler)
@@ -395,7 +395,7 @@ public class NPCManager : BaseCommunicationManager
             if (zone.name == "Spring Bay")
             {
                 mZone = zone;
-                UserServiceCall(16,
+                UserServiceCall(GSFUserMessageTypes.GET_PLAYER_NPCS,
                                 new GSFGetPlayerNpcsSvc.GSFRequest(ClientManager.Instance.player.oid, zone.oid),
                                 new GSFSession.CallResponseHandler(GetNPCsByNameHandler),
                                 new GSFSession.CallErrorHandler(ErrorHandler)

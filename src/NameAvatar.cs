@@ -92,7 +92,7 @@ public class NameAvatar
     private void OnRandomButtonPressed(object param)
     {
         // Asks the server for one name; the reply only fills the input box and does not submit it.
-        ClientManager.Instance.UserServiceCall(541/*GetRandomNames*/, new GSFGetRandomNamesSvc.GSFRequest(1, "second_name"), RandomNameHandler, null, 1);
+        ClientManager.Instance.UserServiceCall(GSFUserMessageTypes.GET_RANDOM_NAMES, new GSFGetRandomNamesSvc.GSFRequest(1, "second_name"), RandomNameHandler, null, 1);
     }
 
     private void RandomNameHandler(GSFSession session, GSFResponseMessage response, GSFRequestMessage request, params object[] viewContext)
@@ -115,7 +115,7 @@ public class NameAvatar
             // fails here.
             if(Regex.IsMatch(mAvatarName, "^[a-zA-Z]{1,16}$"))
             {
-                ClientManager.Instance.UserServiceCall(543, new GSFValidateNameSvc.GSFRequest(mAvatarName), ValidateNameHandler, ValidateNameErrorHandler, 1);
+                ClientManager.Instance.UserServiceCall(GSFUserMessageTypes.VALIDATE_NAME, new GSFValidateNameSvc.GSFRequest(mAvatarName), ValidateNameHandler, ValidateNameErrorHandler, 1);
             }
             else
             {

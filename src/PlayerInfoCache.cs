@@ -211,7 +211,7 @@ public class PlayerInfoCache : BaseCommunicationManager
 			{
 				mPlayerRequests[oid].Add(new PlayerInfoRequest(handler, parameters));
 			}
-			UserServiceCall(207,
+			UserServiceCall(GSFUserMessageTypes.GET_OTHER_PLAYER_DETAILS,
 				new GSFGetOtherPlayerDetailsSvc.GSFRequest(oid),
 				OtherPlayerDetailsResponse, OtherPlayerDetailErrorHandler
 				);
