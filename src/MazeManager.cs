@@ -284,7 +284,7 @@ public class MazeManager : BaseCommunicationManager
 			Debug.LogWarning("loadingPlayerMaze is null");
 		}
 
-		// BUG 1493 Special case for saving name
+		// Special case for saving name
 		if (playerMaze.name == "PlayerMaze")
 		{
 			playerMaze.name = "maze.interior.home";
@@ -744,7 +744,7 @@ public class MazeManager : BaseCommunicationManager
 			mAquariumItem = null;
 		}
 
-		// AQ-489 Cloned items are not linked to its respective game object, therefore item cannot be removed from the game scene.
+		// Cloned items are not linked to its respective game object, therefore item cannot be removed from the game scene.
 		foreach (GSFPlayerItem item in mMazeItems)
 		{
 			// Reuses the inventory entry when one exists. Otherwise a new item is built from the
@@ -805,7 +805,7 @@ public class MazeManager : BaseCommunicationManager
 		}
 		else
 		{
-			// BUG: 1033
+			// The item is no longer in the scene, so it is added back.
 			item.AddToScene(true, new List<ItemBase>());
 		}
 	}
