@@ -1707,10 +1707,10 @@ public class PlayerInstancesManager : BaseCommunicationManager
             mPlayerBins[(short)PlayerBins.Out].Add(oid);
             return;
         }
-        Vector3 posy = entry.transform.position;
+        Vector3 position = entry.transform.position;
         if(CameraManager.Instance.activeCamera != null)
         {
-            if (CameraManager.Instance.activeCamera.WorldToViewportPoint(posy).z < 0)
+            if (CameraManager.Instance.activeCamera.WorldToViewportPoint(position).z < 0)
             {
                 mPlayerBins[(short)PlayerBins.Out].Add(oid);
                 return;

@@ -522,17 +522,17 @@ public class PuzzleJigSaw : PuzzleBase
 	}
 	private Texture2D makeGrayScale(Texture2D tex)
 	{
-		Texture2D pric = new Texture2D(tex.width, tex.height);
-		pric.name = "JigSawGrayScale";
+		Texture2D grayTexture = new Texture2D(tex.width, tex.height);
+		grayTexture.name = "JigSawGrayScale";
 		for(int i = 0; i < tex.width; i++)
 		{
 			for(int j = 0; j < tex.height; j++)
 			{
-				pric.SetPixel(i, j, grayScale(tex.GetPixel(i, j)));
+				grayTexture.SetPixel(i, j, grayScale(tex.GetPixel(i, j)));
 			}
 		}
-		pric.Apply();
-		return pric;
+		grayTexture.Apply();
+		return grayTexture;
 	}
 	private Color grayScale(Color col)
 	{

@@ -282,8 +282,8 @@ public class PuzzleRotate : PuzzleBase {
 		shr.y -= myRect.height*shadowOffset*0.5f;
 		shr.width += myRect.width*shadowOffset*1.5f;
 		shr.height += myRect.height*shadowOffset*1.5f;
-		UIPictureRotated pdod = this.DrawTexturePuzzle(shr, shadow, shadowName, angle);
-		pdod.alpha = 0.4f;
+		UIPictureRotated shadowPicture = this.DrawTexturePuzzle(shr, shadow, shadowName, angle);
+		shadowPicture.alpha = 0.4f;
 		
 		this.DrawTexturePuzzle(myRect, tex, name, angle);
 	}
