@@ -94,8 +94,8 @@ public class MiniMapCameraScript : MonoBehaviour
         mMaterial.SetFloat("AspectRatio", mRatio);
 		
 		Vector3 vector = transform.GetComponent<Camera>().transform.position;
-        Matrix4x4 matrix4x4 = mSnapShotCamera.projectionMatrix * mSnapShotCamera.worldToCameraMatrix;
-        vector = matrix4x4.MultiplyPoint3x4(vector);
+        Matrix4x4 viewProjection = mSnapShotCamera.projectionMatrix * mSnapShotCamera.worldToCameraMatrix;
+        vector = viewProjection.MultiplyPoint3x4(vector);
         // After projection the snapshot view spans -1 to 1. Passing 0.5 on either axis means the
         // minimap has moved far enough that a new snapshot is taken.
         if (Mathf.Abs(vector.x) > 0.5)

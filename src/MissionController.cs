@@ -468,9 +468,9 @@ public class MissionController : BaseCommunicationManager
 	/// The invited quest id is remembered, and the received invites are looked up. The matching
 	/// invite is accepted when they arrive.
 	/// </summary>
-	public void AcceptQuestInvite(object obj, EventArgs efa) 
+	public void AcceptQuestInvite(object obj, EventArgs args) 
 	{
-		ScriptEventArgs<Notification> eventArgs = efa as ScriptEventArgs<Notification>;
+		ScriptEventArgs<Notification> eventArgs = args as ScriptEventArgs<Notification>;
 		Notification n = eventArgs.value;
 		
 		UserServiceCall( GSFPlayerMessageType.GetPlayerReceivedQuestInvites, 
@@ -783,9 +783,9 @@ public class MissionController : BaseCommunicationManager
 		}
 	}
 	
-	public void DeclineQuestInvite(object obj, EventArgs efa) 
+	public void DeclineQuestInvite(object obj, EventArgs args) 
 	{
-		ScriptEventArgs<Notification> eventArgs = efa as ScriptEventArgs<Notification>;
+		ScriptEventArgs<Notification> eventArgs = args as ScriptEventArgs<Notification>;
 		Notification n = eventArgs.value;
 		
 		UserServiceCall( GSFPlayerMessageType.GetPlayerReceivedQuestInvites, 

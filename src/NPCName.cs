@@ -361,11 +361,11 @@ public class NPCName : EntityAttachedWidget
 		mBitFont[i].SetChars(name);
 	}
 
-	public void SetVisibility(bool flag)
+	public void SetVisibility(bool visible)
 	{
 		foreach (UIBitmapFont font in mBitFont)
 		{
-			font.visible = flag;
+			font.visible = visible;
 		}
 	}
 
