@@ -226,19 +226,19 @@ public class NeighborSwapGameScript : MonoBehaviour
 			}
 			case NeighborSwapGameScript.Stages.DisplaySolvedPuzzle:
 			{
-				GameObject gameObject = GameObject.CreatePrimitive(PrimitiveType.Cube);
-				gameObject.layer = this.arrowLayer;
-				gameObject.transform.parent = this._basseObject.transform;
+				GameObject solvedCube = GameObject.CreatePrimitive(PrimitiveType.Cube);
+				solvedCube.layer = this.arrowLayer;
+				solvedCube.transform.parent = this._basseObject.transform;
 				// One cube showing the whole captured texture replaces all the tiles.
-				gameObject.transform.localScale = new Vector3(1f, 1f, 1.425f);
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localRotation = Quaternion.identity;
-				gameObject.GetComponent<Renderer>().material.shader = Shader.Find("Unlit/Texture");
-				gameObject.GetComponent<Renderer>().material.mainTexture = this.screenText;
-				GameObject[] gameObjectArray = this._field;
-				for (int l = 0; l < gameObjectArray.Length; l++)
+				solvedCube.transform.localScale = new Vector3(1f, 1f, 1.425f);
+				solvedCube.transform.localPosition = Vector3.zero;
+				solvedCube.transform.localRotation = Quaternion.identity;
+				solvedCube.GetComponent<Renderer>().material.shader = Shader.Find("Unlit/Texture");
+				solvedCube.GetComponent<Renderer>().material.mainTexture = this.screenText;
+				GameObject[] tiles = this._field;
+				for (int l = 0; l < tiles.Length; l++)
 				{
-					GameObject tile = gameObjectArray[l];
+					GameObject tile = tiles[l];
 					// Each tile owns its own texture, so it is destroyed along with the tile;
 					// screenText is kept for the replacement cube.
 					UnityEngine.Object.Destroy(tile.GetComponent<Renderer>().material.mainTexture);
