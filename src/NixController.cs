@@ -134,12 +134,12 @@ public class NixController : BaseNixController
         bool found = false;
         for (int i = 0; i < spawner.transform.childCount && !found; ++i)
         {
-            Transform transform = spawner.transform.GetChild(i);
-            if (transform.name == "NPC")
+            Transform child = spawner.transform.GetChild(i);
+            if (child.name == "NPC")
             {
                 // This nix becomes a child of the effect's "NPC" node so that it follows the
                 // effect. Only the first child with that name is used.
-                this.transform.parent = transform;
+                this.transform.parent = child;
                 found = true;
             }
         }
