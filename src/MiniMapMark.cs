@@ -17,8 +17,7 @@ public static class MiniMapMark
         // not z-fight. The offset only grows.
         relativePosition.y = 5 + offset;
         offset += 0.001f;
-        string path = prefab;
-        UnityEngine.Object objFile = DownloadManager.LoadFromResources(path);
+        UnityEngine.Object objFile = DownloadManager.LoadFromResources(prefab);
         if (objFile == null)
         {
             return null;

@@ -423,8 +423,7 @@ public class NPCWalk : NPCBaseScript
 
 		if (mCurrentItr < this.PathScript.Animations.Count)
 		{
-			string tempAnim = this.PathScript.Animations[mCurrentItr];
-			WalkAnim = tempAnim;
+			WalkAnim = this.PathScript.Animations[mCurrentItr];
 		}
 		this.StopAllAnimationCoroutine();
 		if (TurnBeforeStart())

@@ -132,8 +132,7 @@ public class PlayerControllerCamera : CameraScript
             {
                 return 2f;
             }
-            float rv = dollyDistance;
-            return Mathf.Clamp( rv, dollyMinRange, dollyMaxRange);
+            return Mathf.Clamp( dollyDistance, dollyMinRange, dollyMaxRange);
         }
     }
 

@@ -879,8 +879,7 @@ public class PuzzleJigSaw : PuzzleBase
 				{
 					for(int j = 0; j < rows; j++)
 					{
-						Vector2 temp = GetPivotPointCenter(jigBlocks[i][j].gridPos);
-						jigBlocks[i][j].pos = temp;
+						jigBlocks[i][j].pos = GetPivotPointCenter(jigBlocks[i][j].gridPos);
 						jigBlocks[i][j].scale = idleScale;
 					}
 				}
