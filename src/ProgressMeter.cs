@@ -243,8 +243,8 @@ public class ProgressMeter
         
         if (type == RadialType.XP)
         {
-			UIWidget mProgressLevelUp = levelUpContainerWidget.FindWidget("LevelNumber");
-	        UICustomBitmapFont newCustomFont = mProgressLevelUp as UICustomBitmapFont; 
+			UIWidget levelNumber = levelUpContainerWidget.FindWidget("LevelNumber");
+	        UICustomBitmapFont newCustomFont = levelNumber as UICustomBitmapFont; 
 		
 			// The label text must parse as an integer, or int.Parse throws.
 			newCustomFont.SetChars( ( int.Parse( newCustomFont.text ) + 1 ).ToString() );
@@ -260,8 +260,8 @@ public class ProgressMeter
         }
         else
         {
-			UIWidget mProgressLevelUp = levelUpContainerWidget.FindWidget("LevelNumberSp");
-	        UICustomBitmapFont newCustomFont = mProgressLevelUp as UICustomBitmapFont; 
+			UIWidget levelNumber = levelUpContainerWidget.FindWidget("LevelNumberSp");
+	        UICustomBitmapFont newCustomFont = levelNumber as UICustomBitmapFont; 
 		
 			newCustomFont.SetChars( ( int.Parse( newCustomFont.text ) + 1 ).ToString() );
 			USResizableOwner resizableOwner = GetParentResizable( "LevelNumberSp" );
