@@ -25,43 +25,43 @@ public class MatchGameConfiguration : MicrogameConfiguration
         {
             base.Serialize(pConfigNode);
 
-            foreach (TreeNode temp in pConfigNode.children)
+            foreach (TreeNode child in pConfigNode.children)
             {
                 // Tags are matched without case; values that fail to parse set the field to 0
                 // because TryParse writes 0 on failure.
-                if (temp.tag.ToLower() == "correcttime")
+                if (child.tag.ToLower() == "correcttime")
                 {
-                    float.TryParse(temp.value.ToString(), out correctTime);
+                    float.TryParse(child.value.ToString(), out correctTime);
                 }
-                if (temp.tag.ToLower() == "incorrecttime")
+                if (child.tag.ToLower() == "incorrecttime")
                 {
-                    float.TryParse(temp.value.ToString(), out incorrectTime);
-                }
-
-                if (temp.tag.ToLower() == "target_icon")
-                {
-                    targetIcons = StringToList(temp.value.ToString());
+                    float.TryParse(child.value.ToString(), out incorrectTime);
                 }
 
-                if (temp.tag.ToLower() == "icon_set")
+                if (child.tag.ToLower() == "target_icon")
                 {
-                    iconSet = StringToList(temp.value.ToString());
+                    targetIcons = StringToList(child.value.ToString());
                 }
 
-                if (temp.tag.ToLower() == "moving_direction")
+                if (child.tag.ToLower() == "icon_set")
+                {
+                    iconSet = StringToList(child.value.ToString());
+                }
+
+                if (child.tag.ToLower() == "moving_direction")
                 {
                     // Enum.Parse ignores case here but throws on an unknown direction name.
-                    direction = (MovingDirection)Enum.Parse(typeof(MovingDirection), temp.value.ToString(), true)  ;
+                    direction = (MovingDirection)Enum.Parse(typeof(MovingDirection), child.value.ToString(), true)  ;
                 }
 
-                if (temp.tag.ToLower() == "moving_speed")
+                if (child.tag.ToLower() == "moving_speed")
                 {
-                    float.TryParse(temp.value.ToString(), out speed);
+                    float.TryParse(child.value.ToString(), out speed);
                 }
 
-                if (temp.tag.ToLower() == "skin_txt_file")
+                if (child.tag.ToLower() == "skin_txt_file")
                 {
-                    skinPath = temp.value.ToString();
+                    skinPath = child.value.ToString();
                 }
             }
         }        
