@@ -212,12 +212,12 @@ public class QAToolsMenu : QAToolsUI
 	{
 		if (TaskController.Instance != null && Time.time - mLastItemTime > 0.5f)
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool tickDone = false;
+			bool finished = false;
 			mLastItemTime = Time.time;
 			// The loop skips entries already at zero in the same tick, so the delay applies only
 			// between real pushes.
-			while (!flag && mItemIndex < mTaskPushInfo.Length)
+			while (!tickDone && mItemIndex < mTaskPushInfo.Length)
 			{
 				if (mTaskPushInfo[mItemIndex].amount > 0)
 				{
@@ -226,22 +226,22 @@ public class QAToolsMenu : QAToolsUI
 					// The amount is counted down locally, so each call to Notify stands for one
 					// collected item.
 					mTaskPushInfo[mItemIndex].amount--;
-					flag = true;
+					tickDone = true;
 				}
 				else
 				{
 					mItemIndex++;
 					if (mItemIndex == mTaskPushInfo.Length)
 					{
-						flag = true;
-						flag2 = true;
+						tickDone = true;
+						finished = true;
 					}
 				}
 			}
 			Task currentPlayerTask = TaskController.Instance.currentPlayerTask;
 			// It also stops early when the task disappears, for instance when the last push
 			// completed it.
-			if (currentPlayerTask == null || flag2)
+			if (currentPlayerTask == null || finished)
 			{
 				mCompletingTask = false;
 				base.owner.alpha = 1f;
@@ -258,12 +258,12 @@ public class QAToolsMenu : QAToolsUI
 	{
 		if (Time.time - mLastItemTime > QASettings.Instance.completionRate)
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool tickDone = false;
+			bool finished = false;
 			mLastItemTime = Time.time;
 			// spawnPoints is indexed by position through ElementAt, so its order must stay stable
 			// while this runs.
-			while (!flag && mItemIndex < mMobQuestPush.spawnPoints.Count)
+			while (!tickDone && mItemIndex < mMobQuestPush.spawnPoints.Count)
 			{
 				GSFOID key = mMobQuestPush.spawnPoints.ElementAt(mItemIndex).Key;
 				if (mMobQuestPush.spawnPoints[key].spawnAmount > 0)
@@ -276,20 +276,20 @@ public class QAToolsMenu : QAToolsUI
 						z = 0
 					};
 					QuestManager.Instance.AddQuestItem(mMobQuestPush.playerQuestId, mMobQuestPush.template.oid, string.Empty, key, 1, string.Empty, ZoneManager.Instance.currentZone.oid, spawnPosition);
-					flag = true;
+					tickDone = true;
 				}
 				else
 				{
 					mItemIndex++;
 					if (mItemIndex == mMobQuestPush.spawnPoints.Count)
 					{
-						flag = true;
-						flag2 = true;
+						tickDone = true;
+						finished = true;
 					}
 				}
 			}
 			Mobquest mobquest = QuestManager.Instance.GetActiveQuest(QuestType.Mobquest) as Mobquest;
-			if (mobquest == null || flag2)
+			if (mobquest == null || finished)
 			{
 				mCompletingMobQuest = false;
 				base.owner.alpha = 1f;
@@ -307,23 +307,23 @@ public class QAToolsMenu : QAToolsUI
 		if (Time.time - mLastItemTime > 0.5f)
 		{
 			MultiplayerQuest multiplayerQuest = QuestManager.Instance.GetActiveQuest(QuestType.Multiplayer) as MultiplayerQuest;
-			UIWidget uIWidget = UIManager.Instance.root.FindWidget("root uiwidget CosmicCrystals_Layout");
-			UIWidget uIWidget2 = UIManager.Instance.root.FindWidget("root uiwidget TeamAdventure_WinLose_Layout");
-			if (multiplayerQuest != null && uIWidget != null && uIWidget2 == null)
+			UIWidget questLayout = UIManager.Instance.root.FindWidget("root uiwidget CosmicCrystals_Layout");
+			UIWidget winLoseLayout = UIManager.Instance.root.FindWidget("root uiwidget TeamAdventure_WinLose_Layout");
+			if (multiplayerQuest != null && questLayout != null && winLoseLayout == null)
 			{
 				mLastItemTime = Time.time;
 				TaskActionItem[] array = UnityEngine.Object.FindObjectsOfType(typeof(TaskActionItem)) as TaskActionItem[];
 				if (array != null && array.Length > 0)
 				{
-					// Random.Range with int arguments excludes the maximum, so num is a valid
+					// Random.Range with int arguments excludes the maximum, so the pick is a valid
 					// index. Picking an item already used wastes that tick without retrying.
-					int num = UnityEngine.Random.Range(0, array.Length);
-					if (!mUsedActionItems.Contains(array[num].instanceId))
+					int index = UnityEngine.Random.Range(0, array.Length);
+					if (!mUsedActionItems.Contains(array[index].instanceId))
 					{
 						// Used ids are never cleared, so items triggered in earlier runs are
 						// skipped in later ones.
-						mUsedActionItems.Add(array[num].instanceId);
-						array[num].Action();
+						mUsedActionItems.Add(array[index].instanceId);
+						array[index].Action();
 					}
 				}
 			}
