@@ -124,32 +124,32 @@ public class SequenceMatchGame : MicroGameBehaviour
         case GameState.AcceptInput:
             if (mSwap)
             {
-                float num = mSpeed * Time.deltaTime;
+                float step = mSpeed * Time.deltaTime;
                 if (mSwapFirstOriginal.x < mSwapSecondOriginal.x)
                 {
-                    float num2 = mSwapFirst.position.x + num;
+                    float firstX = mSwapFirst.position.x + step;
                     // Each card is snapped onto the other's starting position when it would
                     // overshoot; this exact match is what the completion check below needs.
-                    if (num2 >= mSwapSecondOriginal.x)
+                    if (firstX >= mSwapSecondOriginal.x)
                     {
                         mSwapFirst.position = mSwapSecondOriginal;
                         mSwapCardFirst.position = mSwapCardSecondOriginal;
                     }
                     else
                     {
-                        mSwapFirst.position = new Vector2(num2, mSwapFirst.position.y);
-                        mSwapCardFirst.position = new Vector2(mSwapCardFirst.position.x + num, mSwapCardFirst.position.y);
+                        mSwapFirst.position = new Vector2(firstX, mSwapFirst.position.y);
+                        mSwapCardFirst.position = new Vector2(mSwapCardFirst.position.x + step, mSwapCardFirst.position.y);
                     }
-                    float num3 = mSwapSecond.position.x - num;
-                    if (num3 <= mSwapFirstOriginal.x)
+                    float secondX = mSwapSecond.position.x - step;
+                    if (secondX <= mSwapFirstOriginal.x)
                     {
                         mSwapSecond.position = mSwapFirstOriginal;
                         mSwapCardSecond.position = mSwapCardFirstOriginal;
                     }
                     else
                     {
-                        mSwapSecond.position = new Vector2(num3, mSwapSecond.position.y);
-                        mSwapCardSecond.position = new Vector2(mSwapCardSecond.position.x - num, mSwapCardSecond.position.y);
+                        mSwapSecond.position = new Vector2(secondX, mSwapSecond.position.y);
+                        mSwapCardSecond.position = new Vector2(mSwapCardSecond.position.x - step, mSwapCardSecond.position.y);
                     }
                 }
                 if (mSwapFirst.position == mSwapSecondOriginal && mSwapSecond.position == mSwapFirstOriginal && mSwap)
@@ -206,27 +206,27 @@ public class SequenceMatchGame : MicroGameBehaviour
         microgameWidget = UIManager.Instance.root.FindWidget("root uiwidget MicroSwapping_Layout");
         AdjustToCenter();
         ChangeInstructionText();
-        UIWidget uIWidget = microgameWidget.FindWidget("Tries", true);
-        if (uIWidget != null)
+        UIWidget tries = microgameWidget.FindWidget("Tries", true);
+        if (tries != null)
         {
-            UIWidget uIWidget2 = null;
-            int num = 1;
+            UIWidget tryWidget = null;
+            int tryNumber = 1;
             // Shows one point slot per required hit and hides any extra "Try N" slots in the
             // layout.
-            while ((uIWidget2 = uIWidget.FindWidget("Try " + num, true)) != null)
+            while ((tryWidget = tries.FindWidget("Try " + tryNumber, true)) != null)
             {
-                UIWidget uIWidget3 = uIWidget2.FindWidget("Blank", true);
-                if (num++ <= mHitsRequired)
+                UIWidget blank = tryWidget.FindWidget("Blank", true);
+                if (tryNumber++ <= mHitsRequired)
                 {
-                    if (uIWidget3 != null)
+                    if (blank != null)
                     {
-                        uIWidget3.visible = true;
+                        blank.visible = true;
                     }
-                    AddPointImage(uIWidget2);
+                    AddPointImage(tryWidget);
                 }
-                else if (uIWidget3 != null)
+                else if (blank != null)
                 {
-                    uIWidget3.visible = false;
+                    blank.visible = false;
                 }
             }
         }
@@ -326,39 +326,39 @@ public class SequenceMatchGame : MicroGameBehaviour
             object value = userSequence[selectedIdx - 1];
             userSequence[selectedIdx - 1] = userSequence[tempIdx - 1];
             userSequence[tempIdx - 1] = value;
-            UISubPicture uISubPicture2 = mSet.FindWidget(mCardIcon + tempIdx) as UISubPicture;
-            float difference2 = (uISubPicture2.region.right.mAbsolute - uISubPicture2.region.left.mAbsolute) * mScaleSelect / 2f;
-            ScaleSubpicture(uISubPicture2, difference2);
-            uISubPicture2.backColor = mHighlight;
+            UISubPicture secondCard = mSet.FindWidget(mCardIcon + tempIdx) as UISubPicture;
+            float difference = (secondCard.region.right.mAbsolute - secondCard.region.left.mAbsolute) * mScaleSelect / 2f;
+            ScaleSubpicture(secondCard, difference);
+            secondCard.backColor = mHighlight;
             SoundManager.Instance.Play(SoundManager.Instance.GetClip("SFX_mini_games_swap_items_move"), SoundManager.VolumeSource.Sounds);
             StartCoroutine("WaitAndAnimate", 0.3f);
         }
         else
         {
             selectedIdx = tempIdx;
-            UISubPicture uISubPicture3 = mSet.FindWidget(mCardIcon + selectedIdx) as UISubPicture;
-            float difference3 = (uISubPicture3.region.right.mAbsolute - uISubPicture3.region.left.mAbsolute) * mScaleSelect / 2f;
-            ScaleSubpicture(uISubPicture3, difference3);
-            uISubPicture3.backColor = mHighlight;
+            UISubPicture selectedCard = mSet.FindWidget(mCardIcon + selectedIdx) as UISubPicture;
+            float difference = (selectedCard.region.right.mAbsolute - selectedCard.region.left.mAbsolute) * mScaleSelect / 2f;
+            ScaleSubpicture(selectedCard, difference);
+            selectedCard.backColor = mHighlight;
         }
     }
 
     private void CheckWin()
     {
-        bool flag = false;
+        bool anyCorrect = false;
         // Only the two swapped slots can become correct, so only they are checked for the chime or
         // failure sound.
         if (sequence[selectedIdx - 1] == userSequence[selectedIdx - 1])
         {
-            flag = true;
+            anyCorrect = true;
             Flash(selectedIdx);
         }
         if (sequence[tempIdx - 1] == userSequence[tempIdx - 1])
         {
-            flag = true;
+            anyCorrect = true;
             Flash(tempIdx);
         }
-        if (flag)
+        if (anyCorrect)
         {
             StartCoroutine("PlayCorrectSound", 0.2f);
         }
@@ -411,12 +411,12 @@ public class SequenceMatchGame : MicroGameBehaviour
     {
         System.Random random = new System.Random();
         // Fisher-Yates shuffle done in place: the list passed in is modified and also returned.
-        for (int num = list.Count - 1; num >= 0; num--)
+        for (int i = list.Count - 1; i >= 0; i--)
         {
-            int index = random.Next(num + 1);
+            int index = random.Next(i + 1);
             object value = list[index];
-            list[index] = list[num];
-            list[num] = value;
+            list[index] = list[i];
+            list[i] = value;
         }
         return list;
     }
@@ -424,37 +424,37 @@ public class SequenceMatchGame : MicroGameBehaviour
     private List<object> ReShuffle(List<object> list)
     {
         System.Random random = new System.Random();
-        List<object> list2 = new List<object>();
-        list2.AddRange(list);
-        List<object> list3 = new List<object>();
-        list3.AddRange(list);
-        list3.RemoveAt(0);
+        List<object> shuffled = new List<object>();
+        shuffled.AddRange(list);
+        List<object> candidates = new List<object>();
+        candidates.AddRange(list);
+        candidates.RemoveAt(0);
         // Fills slots from the last down to 1 with elements taken from other positions, and keeps
-        // list[num] out of the candidates for its own slot.
-        for (int num = list.Count - 1; num > 0; num--)
+        // list[i] out of the candidates for its own slot.
+        for (int i = list.Count - 1; i > 0; i--)
         {
-            bool flag = false;
-            if (list3.Contains(list[num]))
+            bool wasCandidate = false;
+            if (candidates.Contains(list[i]))
             {
-                flag = true;
-                list3.Remove(list[num]);
+                wasCandidate = true;
+                candidates.Remove(list[i]);
             }
             // Next(Count - 1) can never pick the last candidate, and for Count == 1 it returns 0;
             // the draw is therefore not uniform.
-            int index = random.Next(list3.Count - 1);
-            list2[num] = list3[index];
-            list3.Remove(list3[index]);
-            if (flag)
+            int index = random.Next(candidates.Count - 1);
+            shuffled[i] = candidates[index];
+            candidates.Remove(candidates[index]);
+            if (wasCandidate)
             {
-                list3.Add(list[num]);
+                candidates.Add(list[i]);
             }
         }
         // Slot 0 takes the value of a random later slot, and the original first element goes
         // there, so slot 0 also moves away from its starting picture.
-        int num2 = random.Next(1, list.Count);
-        list2[0] = list2[num2];
-        list2[num2] = list[0];
-        return list2;
+        int swapIndex = random.Next(1, list.Count);
+        shuffled[0] = shuffled[swapIndex];
+        shuffled[swapIndex] = list[0];
+        return shuffled;
     }
 
     private IEnumerator WaitAndAnimate(float waitTime)
@@ -516,12 +516,12 @@ public class SequenceMatchGame : MicroGameBehaviour
 
     private void WholeAnimation(int index)
     {
-        UISubPicture value = mSet.FindWidget(mCardIcon + index) as UISubPicture;
-        UIPicture value2 = mSet.FindWidget(mSwapIcon + index) as UIPicture;
-        if (value != null || value2 != null)
+        UISubPicture card = mSet.FindWidget(mCardIcon + index) as UISubPicture;
+        UIPicture icon = mSet.FindWidget(mSwapIcon + index) as UIPicture;
+        if (card != null || icon != null)
         {
-            StartCoroutine("ScaleAndColor", value);
-            StartCoroutine("Scale", value2);
+            StartCoroutine("ScaleAndColor", card);
+            StartCoroutine("Scale", icon);
         }
     }
 
@@ -687,10 +687,10 @@ public class SequenceMatchGame : MicroGameBehaviour
         object value = userSequence[selectedIdx - 1];
         userSequence[selectedIdx - 1] = userSequence[tempIdx - 1];
         userSequence[tempIdx - 1] = value;
-        UISubPicture uISubPicture2 = mSet.FindWidget(mCardIcon + tempIdx) as UISubPicture;
-        difference = (uISubPicture2.region.right.mAbsolute - uISubPicture2.region.left.mAbsolute) * mScaleSelect / 2f;
-        ScaleSubpicture(uISubPicture2, difference);
-        uISubPicture2.backColor = mHighlight;
+        UISubPicture secondCard = mSet.FindWidget(mCardIcon + tempIdx) as UISubPicture;
+        difference = (secondCard.region.right.mAbsolute - secondCard.region.left.mAbsolute) * mScaleSelect / 2f;
+        ScaleSubpicture(secondCard, difference);
+        secondCard.backColor = mHighlight;
         SoundManager.Instance.Play(SoundManager.Instance.GetClip("SFX_mini_games_swap_items_move"), SoundManager.VolumeSource.Sounds, false);
         StartCoroutine("WaitAndAnimate", 0.3f);
     }
@@ -747,10 +747,10 @@ public class SequenceMatchGame : MicroGameBehaviour
         UISubPicture secondCard = GetSecondCard();
         if (secondCard != null)
         {
-            USMicroNixEffectScript script2 = secondCard.GetScript<USMicroNixEffectScript>();
-            if (script2 != null)
+            USMicroNixEffectScript script = secondCard.GetScript<USMicroNixEffectScript>();
+            if (script != null)
             {
-                script2.Start();
+                script.Start();
             }
         }
     }
@@ -769,10 +769,10 @@ public class SequenceMatchGame : MicroGameBehaviour
         UISubPicture secondCard = GetSecondCard();
         if (secondCard != null)
         {
-            USMicroNixEffectScript script2 = secondCard.GetScript<USMicroNixEffectScript>();
-            if (script2 != null)
+            USMicroNixEffectScript script = secondCard.GetScript<USMicroNixEffectScript>();
+            if (script != null)
             {
-                script2.Stop();
+                script.Stop();
             }
         }
     }
@@ -791,10 +791,10 @@ public class SequenceMatchGame : MicroGameBehaviour
         UISubPicture secondCard = GetSecondCard();
         if (secondCard != null)
         {
-            USMicroNixEffectScript script2 = secondCard.GetScript<USMicroNixEffectScript>();
-            if (script2 != null)
+            USMicroNixEffectScript script = secondCard.GetScript<USMicroNixEffectScript>();
+            if (script != null)
             {
-                script2.StartShaking();
+                script.StartShaking();
             }
         }
         mNoClick = true;
