@@ -61,11 +61,11 @@ public class QAOIDConvertor : QAToolsUI
     /// </summary>
     private void ConvertOIDToLongOID(string oid)
     {
-        int i1 = oid.IndexOf('-', 0);
-        int i2 = (i1>=0) ? oid.IndexOf('-', i1+1) : -1;
-        int i3 = (i2>=0) ? oid.IndexOf('-', i2+1) : -1;
+        int dash1 = oid.IndexOf('-', 0);
+        int dash2 = (dash1>=0) ? oid.IndexOf('-', dash1+1) : -1;
+        int dash3 = (dash2>=0) ? oid.IndexOf('-', dash2+1) : -1;
         
-        if (i1 >= 0 && i2 >= 0 && i3 >= 0)
+        if (dash1 >= 0 && dash2 >= 0 && dash3 >= 0)
         {
             ulong cls = 0;
             ulong type = 0;
@@ -74,10 +74,10 @@ public class QAOIDConvertor : QAToolsUI
             
             try
             {
-                cls = System.Convert.ToUInt64(oid.Substring(0, i1));
-                type = System.Convert.ToUInt64(oid.Substring(i1 + 1, i2 - i1 - 1));
-                svr = System.Convert.ToUInt64(oid.Substring(i2 + 1, i3 - i2 - 1));
-                num = System.Convert.ToUInt64(oid.Substring(i3 + 1, oid.Length - i3 - 1));
+                cls = System.Convert.ToUInt64(oid.Substring(0, dash1));
+                type = System.Convert.ToUInt64(oid.Substring(dash1 + 1, dash2 - dash1 - 1));
+                svr = System.Convert.ToUInt64(oid.Substring(dash2 + 1, dash3 - dash2 - 1));
+                num = System.Convert.ToUInt64(oid.Substring(dash3 + 1, oid.Length - dash3 - 1));
                 
                 // Class takes bits 56-63, type 48-55, server 40-47 and number 0-39. The parts are
                 // not masked, so an oversized part spills into its neighbours. For example,
