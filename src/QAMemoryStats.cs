@@ -33,8 +33,8 @@ public class QAMemoryStats : QAToolsUI
                 }
                 // Textures are ordered by name in reverse (Z before A), while the other lists put
                 // the largest first.
-                texSizes.Sort(delegate(TextureSizes pProd1, TextureSizes pProd2)
-                               { return pProd2.tex.name.CompareTo(pProd1.tex.name); });
+                texSizes.Sort(delegate(TextureSizes a, TextureSizes b)
+                               { return b.tex.name.CompareTo(a.tex.name); });
             
                 Mesh[] meshes =  Resources.FindObjectsOfTypeAll(typeof(Mesh)) as Mesh[];
                 List<Mesh> listMeshes = new List<Mesh>(meshes);
@@ -49,8 +49,8 @@ public class QAMemoryStats : QAToolsUI
                     meshSizes.Add(meshSize);
                 }
                 // Largest mesh first, so the biggest consumers head the file.
-                meshSizes.Sort(delegate(MeshSizes pProd1, MeshSizes pProd2)
-                                { return pProd2.compMemSize.CompareTo(pProd1.compMemSize); });
+                meshSizes.Sort(delegate(MeshSizes a, MeshSizes b)
+                                { return b.compMemSize.CompareTo(a.compMemSize); });
                 
                 AudioClip[] audios = Resources.FindObjectsOfTypeAll(typeof(AudioClip)) as AudioClip[];
                 List<AudioClip> listAudios = new List<AudioClip>(audios);
@@ -64,8 +64,8 @@ public class QAMemoryStats : QAToolsUI
                     totalAudioSize += audioSize.audioMemSize;
                     audioSizes.Add(audioSize);
                 }
-                audioSizes.Sort(delegate(AudioSizes pProd1, AudioSizes pProd2)
-                                { return pProd2.audioMemSize.CompareTo(pProd1.audioMemSize); });
+                audioSizes.Sort(delegate(AudioSizes a, AudioSizes b)
+                                { return b.audioMemSize.CompareTo(a.audioMemSize); });
                 
                 AnimationClip[] anims = Resources.FindObjectsOfTypeAll(typeof(AnimationClip)) as AnimationClip[];
                 List<AnimationClip> listAnimations = new List<AnimationClip>(anims);
@@ -79,8 +79,8 @@ public class QAMemoryStats : QAToolsUI
                     totalAnimationsSize += animSize.animMemSize;
                     animSizes.Add(animSize);
                 }
-                animSizes.Sort(delegate(AnimationSizes pProd1, AnimationSizes pProd2)
-                                { return pProd2.animMemSize.CompareTo(pProd1.animMemSize); });
+                animSizes.Sort(delegate(AnimationSizes a, AnimationSizes b)
+                                { return b.animMemSize.CompareTo(a.animMemSize); });
                 
                 // Integer division truncates; 3,145,727 bytes reports as 2 MB.
                 uint totalSize = (Profiler.usedHeapSize / 1024 / 1024);
@@ -132,9 +132,9 @@ public class QAMemoryStats : QAToolsUI
     /// <summary>
     /// Truncates toward zero, so anything under 1,048,576 bytes shows as 0.
     /// </summary>
-    private int ConvertBytesToMB(int num)
+    private int ConvertBytesToMB(int bytes)
     {   
-        return num / 1024 / 1024;
+        return bytes / 1024 / 1024;
     }
 
 }

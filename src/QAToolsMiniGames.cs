@@ -12,7 +12,7 @@ public class QAToolsMiniGames : QAToolsUI
 
 	private void GetZoneGamesHandler(List<GSFGame> games)
 	{
-		int num = 0;
+		int buttonNumber = 0;
 		UIWidget uIWidget = UIManager.Instance.root.FindWidget("root MiniGames");
 		if (uIWidget != null)
 		{
@@ -20,7 +20,7 @@ public class QAToolsMiniGames : QAToolsUI
 			// and are skipped.
 			foreach (string key in MiniGameServiceManager.Instance.gamesList.Keys)
 			{
-				UIButton uIButton = uIWidget.FindWidget("MiniGameButton" + ++num) as UIButton;
+				UIButton uIButton = uIWidget.FindWidget("MiniGameButton" + ++buttonNumber) as UIButton;
 				if (uIButton != null)
 				{
 					uIButton.visible = true;

@@ -130,17 +130,16 @@ public class QAToolsUI : UIScript
 		if (UIManager.Instance.root.children != null)
 		{
 			// Iterates backwards because DestroySelf may remove the child from the list.
-			for (int num = UIManager.Instance.root.children.Count - 1; num >= 0; num--)
+			for (int i = UIManager.Instance.root.children.Count - 1; i >= 0; i--)
 			{
-				if (UIManager.Instance.root.children[num] != owner)
+				if (UIManager.Instance.root.children[i] != owner)
 				{
-					UIManager.Instance.root.children[num].DestroySelf();
+					UIManager.Instance.root.children[i].DestroySelf();
 				}
 			}
 		}
 		UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
-		UnityEngine.Object[] array2 = array;
-		foreach (UnityEngine.Object obj in array2)
+		foreach (UnityEngine.Object obj in array)
 		{
 			GameObject gameObject = (GameObject)obj;
 			if (gameObject.transform.parent == null && gameObject.name != "_Config" && gameObject.name != "_SceneConfig" && gameObject.name != "_SoundManager")
