@@ -141,8 +141,7 @@ class SiteContentFactory
 		
 		SiteContent content = new SiteContent( contentName );
 		mSiteContents[contentName] = content;
-		bool retval = content.LoadContent();
-		return retval;
+		return content.LoadContent();
 	}
 	
 	// create new content based on assets from APIResponse
@@ -158,8 +157,7 @@ class SiteContentFactory
 		
 		SiteContent content = new SiteContent( contentName );
 		mSiteContents[contentName] = content;
-		bool retval = content.LoadContent( assetMap, null );
-		return retval;
+		return content.LoadContent( assetMap, null );
 	}
 	
 	// add content if the content is not exist,

@@ -814,8 +814,7 @@ public class TaskController
                 // form; children missing from that map are skipped.
                 if (gsfResponse.subQuestMap.ContainsKey(quest.oid.ToLong().ToString()))
                 {
-                    GSFOID tmp = gsfResponse.subQuestMap[quest.oid.ToLong().ToString()];
-                    quest.playerQuestId = tmp;
+                    quest.playerQuestId = gsfResponse.subQuestMap[quest.oid.ToLong().ToString()];
                     mQuest.questStepsAssets.Add(quest);
                 }
             }
