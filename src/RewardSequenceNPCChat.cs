@@ -80,8 +80,8 @@ public class RewardSequenceNPCChat : RewardSequenceBaseObject
         // would throw here.
         UIWidget w = UIManager.Instance.root.FindWidget("root uiwidget TaskChatLayout");
 
-        UIButton btn2 = (UIButton)w.FindWidget("Next Button", true);
-        btn2.ButtonPressed += new UIButton.ButtonPressedEventHandler(OnClickNext);
+        UIButton nextButton = (UIButton)w.FindWidget("Next Button", true);
+        nextButton.ButtonPressed += new UIButton.ButtonPressedEventHandler(OnClickNext);
     }
 	
 	private void OnClickNext(UIButton button)

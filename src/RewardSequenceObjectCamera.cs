@@ -25,8 +25,8 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
 	private float mResetTime = 0;
 	private float mFov = -1f;
 	
-	private Vector3 mPosition2;
-	private Vector3 mPosition3;
+	private Vector3 mResetStart;
+	private Vector3 mResetEnd;
 	
 	private bool mNpcClickableOld = true;
 	
@@ -226,9 +226,9 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
             Vector3 posForward = new Vector3(RScam.transform.position.x, RScam.transform.position.y, RScam.transform.position.z); 
             // The target point is the current camera position raised by the player camera's tilt.
             posForward.y += camControlCam.CameraTilt; 
-            mPosition2 = new Vector3(RScam.transform.position.x, RScam.transform.position.y, RScam.transform.position.z);
-            mPosition3 = posForward;
-            RScam.transform.position = Vector3.Slerp(mPosition2, mPosition3, mResetTime);
+            mResetStart = new Vector3(RScam.transform.position.x, RScam.transform.position.y, RScam.transform.position.z);
+            mResetEnd = posForward;
+            RScam.transform.position = Vector3.Slerp(mResetStart, mResetEnd, mResetTime);
         }else if (mResetTime < 1)
         {
             mResetTime += deltaTime / mResetLength;
@@ -238,7 +238,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
             if (array.Length > 0)
                 RScam = array[0];
             RScam.fov = Mathf.Lerp(mFov, camControlCam.fov, mResetTime);
-            RScam.transform.position = Vector3.Slerp(mPosition2, mPosition3, mResetTime);
+            RScam.transform.position = Vector3.Slerp(mResetStart, mResetEnd, mResetTime);
             RScam.transform.rotation.SetLookRotation(RScam.transform.position);
 
         }else{
@@ -249,7 +249,7 @@ public class RewardSequenceObjectCamera : RewardSequenceBaseObject
                 RScam = array[0];
             // At completion the player camera takes the end position and the reward camera's
             // rotation before switching back.
-            camControlCam.gameObject.transform.position = mPosition3;
+            camControlCam.gameObject.transform.position = mResetEnd;
             camControlCam.gameObject.transform.rotation = new Quaternion(RScam.transform.rotation.x, RScam.transform.rotation.y, RScam.transform.rotation.z, RScam.transform.rotation.w);
             camControlCam.SetCameraParams();
             CameraManager.Instance.ActivateCamera("CameraController_Camera");

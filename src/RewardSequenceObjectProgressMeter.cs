@@ -109,12 +109,12 @@ public class RewardSequenceObjectProgressMeter : RewardSequenceBaseObject
 
 					USResizableOwner bar = root.FindWidget ("MiddleBar").AddScript<USResizableOwner>();
 					USResizableOwner poi = root.FindWidget ("Experience Bar").AddScript<USResizableOwner>();
-					Rect? b1 = poi.GetParentResizable().GetScript<USResizableOwner>().GetOriginalRect(root.FindWidget ("Experience Bar").parent.name);
+					Rect? originalRect = poi.GetParentResizable().GetScript<USResizableOwner>().GetOriginalRect(root.FindWidget ("Experience Bar").parent.name);
 					// The fill is the share of the earlier level's range already earned, clamped
 					// to 0..1. Min 100, max 200, start 152 gives (152-100-2)/100 = 0.5.
 					float per = (ProgressMeter.prevStartingPointsXP - ProgressMeter.prevPointsMinXP - 2)/((float)(ProgressMeter.prevPointsMaxXP - ProgressMeter.prevPointsMinXP));
 					per = Mathf.Clamp(per, 0,1);
-					poi.ChangeWidgetRect(b1.Value.width*per, b1.Value.height);
+					poi.ChangeWidgetRect(originalRect.Value.width*per, originalRect.Value.height);
 				}
 				else
 				{
@@ -187,8 +187,8 @@ public class RewardSequenceObjectProgressMeter : RewardSequenceBaseObject
 				rec = new Rect(rec.xMin, rec.yMin, poi.parent.relativeRect.width*per, rec.height);
 				poi.relativeRect = rec;
 				root.FindWidget("SkillsBar").AddScript<USResizableOwner>();
-				UICustomBitmapFont a1 = root.FindWidget("SkillsBar").FindWidget("Bar TextFieldSkill") as UICustomBitmapFont;
-				a1.SetChars(RewardSequenceManager.skillName);
+				UICustomBitmapFont skillLabel = root.FindWidget("SkillsBar").FindWidget("Bar TextFieldSkill") as UICustomBitmapFont;
+				skillLabel.SetChars(RewardSequenceManager.skillName);
 
 			}
 			

@@ -731,7 +731,7 @@ public class TaskActionItem : TaskItem
         USChatPopup lPopup = lBubble.AddScript<USChatPopup>();
 
         UIWidget lDetails = lRootWidget.FindWidget("Details", true);
-        USChatPopup lPopup2 = lDetails.AddScript<USChatPopup>();
+        USChatPopup lDetailsPopup = lDetails.AddScript<USChatPopup>();
 
         // Offset the dialog window to a certain position
         TaskWindow.Instance.OffsetWindow(lBubble, this.underLyingNPC);

@@ -1168,11 +1168,11 @@ public class TaskGUI
             }
         }
 
-        USTween uSTween2 = root.AddScript<USTween>();
-        uSTween2.tweenEdge.Set(USGUIBackdrop.Edge.TopRight);
+        USTween tween = root.AddScript<USTween>();
+        tween.tweenEdge.Set(USGUIBackdrop.Edge.TopRight);
         // Slides the pop-up 240 units down from the top-right edge over 1.25 seconds, with an
         // overshoot.
-        uSTween2.Start(new Vector2(0f, 0f), new Vector2(0f, 240f), 1.25f, TweenInterpolation.BackEaseOut, 0f);
+        tween.Start(new Vector2(0f, 0f), new Vector2(0f, 240f), 1.25f, TweenInterpolation.BackEaseOut, 0f);
     }
 
     private void GoToNPCCallback(string path, UIWidget root, object param)
@@ -1226,9 +1226,9 @@ public class TaskGUI
             SoundManager.Instance.LoadAudioClip("dock_up.mp3", OnAudioLoaded, null, false);
         }
 
-        USTween uSTween2 = root.AddScript<USTween>();
-        uSTween2.tweenEdge.Set(USGUIBackdrop.Edge.TopRight);
-        uSTween2.Start(new Vector2(0f, 0f), new Vector2(0f, 240f), 1.25f, TweenInterpolation.BackEaseOut, 0f);
+        USTween tween = root.AddScript<USTween>();
+        tween.tweenEdge.Set(USGUIBackdrop.Edge.TopRight);
+        tween.Start(new Vector2(0f, 0f), new Vector2(0f, 240f), 1.25f, TweenInterpolation.BackEaseOut, 0f);
     }
 	
 	private void AddNewTaskAvailableCallback(string path, UIWidget root, object param)

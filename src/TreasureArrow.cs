@@ -114,8 +114,8 @@ public class TreasureArrow : TaskItemIndicator
         }
 
         float distance = float.MaxValue;
-        Vector3? position2 = new Vector3(0, 0, 0);
-        TaskController.Instance.currentPlayerTask.GetDistanceToNearestTaskItem(ref distance, ref position2, true);
+        Vector3? nearestPosition = new Vector3(0, 0, 0);
+        TaskController.Instance.currentPlayerTask.GetDistanceToNearestTaskItem(ref distance, ref nearestPosition, true);
 
         PulsingSize(distance);
     }
