@@ -301,7 +301,7 @@ public class RewardSequenceAsyncManager
       // The level is clamped to at least 1 before it is sent as a short. The quest id rides along
       // as the view context so the response can find its reward.
       int level = UnityEngine.Mathf.Max(PlayerStatsUpdater.Instance.GetPlayerStatValue(GSFPlayerStatsType.GSFValue.LEVEL), 1);
-      ClientManager.Instance.UserServiceCall(213, new GSFGetRequiredExperienceSvc.GSFRequest((short)level), OnPreprocessMeters, OnPreprocessMetersError, questId);
+      ClientManager.Instance.UserServiceCall(GSFUserMessageTypes.GET_REQUIRED_EXPERIENCE, new GSFGetRequiredExperienceSvc.GSFRequest((short)level), OnPreprocessMeters, OnPreprocessMetersError, questId);
    }
 
    private void OnPreprocessMeters(GSFSession session, GSFResponseMessage message, GSFRequestMessage request, params object[] viewContext)

@@ -32,7 +32,7 @@ public class RewardSequenceScriptLevelUp : RewardSequenceBaseScript
         RewardSequenceManager.Instance.hasLevelUpAssets = false;
         level = PlayerStatsUpdater.Instance.GetPlayerStatValue(GSFPlayerStatsType.GSFValue.LEVEL);
         // The level sent is the player's current LEVEL stat, cast to short for the request.
-        ClientManager.Instance.UserServiceCall(213,
+        ClientManager.Instance.UserServiceCall(GSFUserMessageTypes.GET_REQUIRED_EXPERIENCE,
             new GSFGetRequiredExperienceSvc.GSFRequest((short)level), SuccessCallback, ErrorCallback);
     }
 
