@@ -108,8 +108,8 @@ public class SpawnerScript : MonoBehaviour
         float windAdjustment = WindScript.Instance.GetSpawnPosAdjusment();
         float spawnX = Random.Range(-spawnBoundary + windAdjustment, spawnBoundary - windAdjustment);
 
-        Vector3 vector = this.transform.position + new Vector3(spawnX, 0, 0);
+        Vector3 spawnPosition = this.transform.position + new Vector3(spawnX, 0, 0);
 
-        Instantiate(decoyPrefab.gameObject, vector, Quaternion.identity);
+        Instantiate(decoyPrefab.gameObject, spawnPosition, Quaternion.identity);
     }
 }

@@ -73,9 +73,8 @@ public class StoneZing : MonoBehaviour
         {
             if (anim.name.Equals("playerAnimation"))
             {
-                Animation foo = anim;
-                foo.Stop(animationName);
-                foo[animationName].layer = 1;
+                anim.Stop(animationName);
+                anim[animationName].layer = 1;
             }
         }
         var t = PlayerController.Instance.transform.FindChild("PlayerPetrifyEffects");
