@@ -1130,11 +1130,11 @@ public class TaskGUI
                 {
                     foreach (GSFOID key in MissionController.Instance.missions.Keys)
                     {
-                        foreach (GSFOID key2 in MissionController.Instance.missions[key].steps.Keys)
+                        foreach (GSFOID stepKey in MissionController.Instance.missions[key].steps.Keys)
                         {
                             // Finds the mission that owns the current mission step, using its long
                             // id, and shows that mission's picture instead of a portrait.
-                            if (key2.ToLong() == TaskController.Instance.currentMission.Id.ToLong())
+                            if (stepKey.ToLong() == TaskController.Instance.currentMission.Id.ToLong())
                             {
                                 MissionController.Mission targetMission = new MissionController.Mission();
                                 if (MissionController.Instance.missions.TryGetValue(key, out targetMission) && targetMission.imagePic != null && null != targetMission.imagePic.texture)
