@@ -190,17 +190,13 @@ public class UIEditableLabel : UILabel
         return 0;
       // The pixel distance from the edge becomes a width budget. For example, a click 37 px in
       // yields the number of whole characters that fit in 37 px.
-      int characterLimit = Mathf.RoundToInt(pos.x - this.region.calculatedLeft);
-      int num1 = this.font.CountChar(this.mText, characterLimit, this.mStart, int.MaxValue, false);
-      int num2 = this.mStart + num1;
-      return num2;
+      int widthFromLeft = Mathf.RoundToInt(pos.x - this.region.calculatedLeft);
+      return this.mStart + this.font.CountChar(this.mText, widthFromLeft, this.mStart, int.MaxValue, false);
     }
     if (pos.x >= (double) this.region.calculatedRight)
       return this.mEnd;
-    int characterLimit1 = Mathf.RoundToInt(this.region.calculatedRight - pos.x);
-    int num3 = this.font.CountChar(this.mText, characterLimit1, this.mStart, this.mEnd, true);
-    int num4 = this.mEnd - num3;
-    return num4;
+    int widthFromRight = Mathf.RoundToInt(this.region.calculatedRight - pos.x);
+    return this.mEnd - this.font.CountChar(this.mText, widthFromRight, this.mStart, this.mEnd, true);
   }
 
   private void _HighlightWord(Vector2 position)
@@ -208,20 +204,20 @@ public class UIEditableLabel : UILabel
     this._MoveCursorTo(this._GetIndexAt(position));
     // Splits the text at the caret to find the word around it: the start follows the last space
     // before the caret, and the end is the first space after it, or the end of the text.
-    string str1 = this.mText.Substring(0, this.mSelectionStart);
-    string str2 = this.mText.Substring(this.mSelectionStart);
-    int num1 = str1.LastIndexOf(' ') + 1;
-    int num2 = str2.IndexOf(' ');
-    if (num2 < 0)
+    string textBefore = this.mText.Substring(0, this.mSelectionStart);
+    string textAfter = this.mText.Substring(this.mSelectionStart);
+    int wordStart = textBefore.LastIndexOf(' ') + 1;
+    int wordEnd = textAfter.IndexOf(' ');
+    if (wordEnd < 0)
     {
-      num2 = this.mText.Length;
+      wordEnd = this.mText.Length;
     }
     else
     {
-      num2 += this.mSelectionStart;
+      wordEnd += this.mSelectionStart;
     }
-    this.mSelectionStart = num1;
-    this.mSelectionEnd = num2;
+    this.mSelectionStart = wordStart;
+    this.mSelectionEnd = wordEnd;
   }
 
   protected virtual void _MoveCursorTo(int index)
@@ -232,11 +228,11 @@ public class UIEditableLabel : UILabel
     if (index > this.mText.Length)
       index = this.mText.Length;
     // While Shift is held the anchor stays fixed, so only the caret moves and the selection grows.
-    bool flag1 = Keyboard.Instance.IsKeyDown(KeyCode.LeftShift) || Keyboard.Instance.IsKeyDown(KeyCode.RightShift);
-    bool flag2 = false;
-    if (!flag1)
+    bool shiftHeld = Keyboard.Instance.IsKeyDown(KeyCode.LeftShift) || Keyboard.Instance.IsKeyDown(KeyCode.RightShift);
+    bool anchorMoved = false;
+    if (!shiftHeld)
     {
-      flag2 = index != this.mSelectionStart;
+      anchorMoved = index != this.mSelectionStart;
       this.mSelectionStart = index;
     }
     // A caret left of the window scrolls the window so that it starts at the caret.
@@ -250,13 +246,12 @@ public class UIEditableLabel : UILabel
     {
       // A caret right of the window scrolls it so that the characters fitting the width end at the
       // caret. CountChar runs backward from index.
-      int num1 = this.font.CountChar(this.mText, Mathf.RoundToInt(this.mRegion.calculatedWidth), 0, index, true);
-      int num2 = index - num1;
+      int fittingChars = this.font.CountChar(this.mText, Mathf.RoundToInt(this.mRegion.calculatedWidth), 0, index, true);
       this.mSelectionEnd = index;
-      this.mStart = num2;
+      this.mStart = index - fittingChars;
       this.SetDirty();
     }
-    else if (index != this.mSelectionEnd || flag2)
+    else if (index != this.mSelectionEnd || anchorMoved)
       this.mSelectionEnd = index;
     this.SetDirty();
   }
@@ -272,7 +267,7 @@ public class UIEditableLabel : UILabel
   /// </summary>
   public override bool OnUpdate(bool dimensionsChanged)
   {
-    bool flag = false;
+    bool hasNewInput = false;
     if (this.mHasFocus)
     {
       if ((double) Time.time > this.mNextCursorFlashTime)
@@ -298,13 +293,13 @@ public class UIEditableLabel : UILabel
             if (ch != "\b"[0] && ch != "\n"[0] && (ch != "\r"[0] && ch != "\t"[0]) && ch != "\v"[0])
             {
               this.mStrInput += ch;
-              flag = true;
+              hasNewInput = true;
             }
           }
         }
-        if (flag)
+        if (hasNewInput)
         {
-          flag = false;
+          hasNewInput = false;
           int start;
           int end;
           if (this.mSelectionEnd < this.mSelectionStart)
@@ -329,19 +324,16 @@ public class UIEditableLabel : UILabel
             if (string.IsNullOrEmpty(this.mText))
             {
               this.text = s;
-              int left = start + s.Length;
-              this.OnFinishInput(left);
+              this.OnFinishInput(start + s.Length);
             }
             else
             {
               // Typed text replaces the current selection; start is the smaller of anchor and
               // caret.
-              string str1 = this.mText.Substring(0, start);
-              string str2 = this.mText.Substring(end);
-              string str3 = str1 + s;
-              this.text = str3 + str2;
-              int left2 = start + s.Length;
-              this.OnFinishInput(left2);
+              string textBefore = this.mText.Substring(0, start);
+              string textAfter = this.mText.Substring(end);
+              this.text = textBefore + s + textAfter;
+              this.OnFinishInput(start + s.Length);
             }
           }
         }
@@ -366,88 +358,88 @@ public class UIEditableLabel : UILabel
     Color color = this.mSelectionColor;
     color.a *= this.mRegion.calculatedAlpha;
     UIQueue.Vertex vertex = new UIQueue.Vertex();
-    int num1 = 0;
-    int num2 = 0;
-    float num3;
-    float num4 = 0.0f;
+    int selStart = 0;
+    int selEnd = 0;
+    float xLeft;
+    float xRight = 0.0f;
     if (this.mSelectionEnd < this.mSelectionStart)
     {
-      num1 = this.mSelectionEnd;
-      num2 = this.mSelectionStart;
+      selStart = this.mSelectionEnd;
+      selEnd = this.mSelectionStart;
     }
     else
     {
-      num1 = this.mSelectionStart;
-      num2 = this.mSelectionEnd;
+      selStart = this.mSelectionStart;
+      selEnd = this.mSelectionEnd;
     }
     if (this.alignment == TextAnchor.MiddleLeft)
     {
-      if (num1 > this.mStart)
+      if (selStart > this.mStart)
       {
         GUIStyle guiStyle = new GUIStyle();
         guiStyle.font = this.font.font;
         GUIContent content = new GUIContent();
-        content.text = this.mText.Substring(this.mStart, num1 - this.mStart);
+        content.text = this.mText.Substring(this.mStart, selStart - this.mStart);
         // Left edge of the selection, measured by Unity's GUIStyle with the slice from mStart up
         // to the selection start.
-        Vector2 pixelPosition = guiStyle.GetCursorPixelPosition(this.region.rect, content, num1 - this.mStart);
-        num3 = pixelPosition.x;
+        Vector2 pixelPosition = guiStyle.GetCursorPixelPosition(this.region.rect, content, selStart - this.mStart);
+        xLeft = pixelPosition.x;
       }
       else
       {
-        num1 = this.mStart;
-        num3 = this.region.calculatedLeft;
+        selStart = this.mStart;
+        xLeft = this.region.calculatedLeft;
       }
-      if (num2 > this.mEnd)
-        num2 = this.mEnd;
+      if (selEnd > this.mEnd)
+        selEnd = this.mEnd;
       // An empty selection draws a cursor cursorSize pixels wide in the cursor colour instead of a
       // highlight.
-      if (num1 == num2)
+      if (selStart == selEnd)
       {
-        num4 = num3 + this.font.cursorSize;
+        xRight = xLeft + this.font.cursorSize;
         color = this.mCursorColor;
         color.a *= this.mRegion.calculatedAlpha;
       }
       else
-        num4 = num3 + this.font.GetSize(this.mText, num1, num2);
+        xRight = xLeft + this.font.GetSize(this.mText, selStart, selEnd);
     }
     else
     {
-      if (num1 < this.mEnd)
-        num3 = this.region.calculatedRight - this.font.GetSize(this.mText, num1, this.mEnd);
+      if (selStart < this.mEnd)
+        xLeft = this.region.calculatedRight - this.font.GetSize(this.mText, selStart, this.mEnd);
       else
       {
-        num2 = this.mEnd;
-        num3 = this.region.calculatedRight;
+        selEnd = this.mEnd;
+        xLeft = this.region.calculatedRight;
       }
-      if (num1 < this.mStart)
-        num1 = this.mStart;
-      if (num1 == num2)
+      if (selStart < this.mStart)
+        selStart = this.mStart;
+      if (selStart == selEnd)
       {
-        num4 = num3 + this.font.cursorSize;
+        xRight = xLeft + this.font.cursorSize;
         color = this.mCursorColor;
         color.a *= this.mRegion.calculatedAlpha;
       }
       else
-        num4 = num3 + this.font.GetSize(this.mText, num1, num2);
+        xRight = xLeft + this.font.GetSize(this.mText, selStart, selEnd);
     }
     // The quad is vertically centred in the region and one font line high.
     float y1 = this.mRegion.calculatedTop + this.mRegion.calculatedHeight / 2f;
     float y2 = y1 - (float) this.mFont.size / 2f;
     float y3 = y1 + (float) this.mFont.size / 2f;
     // Clamps the quad to the right edge so it never extends past the region.
-    if ((double) num4 > (double) this.mRegion.calculatedRight)
-      num4 = this.mRegion.calculatedRight;
-    if ((double) num3 >= (double) this.mRegion.calculatedRight)
-      num3 = this.mRegion.calculatedRight - 1f;
+    if ((double) xRight > (double) this.mRegion.calculatedRight)
+      xRight = this.mRegion.calculatedRight;
+    if ((double) xLeft >= (double) this.mRegion.calculatedRight)
+      xLeft = this.mRegion.calculatedRight - 1f;
     vertex.color = color;
-    vertex.pos = new Vector3(num3, y2, 0.0f);
+    vertex.pos = new Vector3(xLeft, y2, 0.0f);
     verts.Add(vertex);
-    vertex.pos = new Vector3(num3, y3, 0.0f);
+    vertex.pos = new Vector3(xLeft, y3, 0.0f);
     verts.Add(vertex);
-    vertex.pos = new Vector3(num4, y3, 0.0f);
+    vertex.pos = new Vector3(xRight, y3, 0.0f);
     verts.Add(vertex);
-    vertex.pos = new Vector3(num4, y2, 0.0f);
+    vertex.pos = new Vector3(xRight, y2, 0.0f);
     verts.Add(vertex);
   }
 
@@ -557,15 +549,15 @@ public class UIEditableLabel : UILabel
     if (isDown)
     {
       // Holding a Windows key makes the arrow keys jump to the start or end of the text.
-      bool flag = Keyboard.Instance.IsKeyDown(KeyCode.LeftWindows) || Keyboard.Instance.IsKeyDown(KeyCode.RightWindows);
+      bool windowsKeyHeld = Keyboard.Instance.IsKeyDown(KeyCode.LeftWindows) || Keyboard.Instance.IsKeyDown(KeyCode.RightWindows);
       if (key == KeyCode.Home)
         this._MoveCursorTo(0);
       else if (key == KeyCode.End)
         this._MoveCursorTo(int.MaxValue);
       else if (key == KeyCode.LeftArrow || key == KeyCode.UpArrow)
-        this._MoveCursorTo((this.mSelectionEnd <= 0 ? 0 : (!flag ? this.mSelectionEnd - 1 : 0)));
+        this._MoveCursorTo((this.mSelectionEnd <= 0 ? 0 : (!windowsKeyHeld ? this.mSelectionEnd - 1 : 0)));
       else if (key == KeyCode.RightArrow || key == KeyCode.DownArrow)
-        this._MoveCursorTo(flag ? int.MaxValue : this.mSelectionEnd + 1);
+        this._MoveCursorTo(windowsKeyHeld ? int.MaxValue : this.mSelectionEnd + 1);
       else if (key != KeyCode.Return && key != KeyCode.KeypadEnter)
         this.OnChar(key);
     }
@@ -635,38 +627,36 @@ public class UIEditableLabel : UILabel
 
   protected void OnChar(KeyCode key)
   {
-    int index1;
-    int index2;
+    int start;
+    int end;
     if (this.mSelectionEnd < this.mSelectionStart)
     {
-      index1 = this.mSelectionEnd;
-      index2 = this.mSelectionStart;
+      start = this.mSelectionEnd;
+      end = this.mSelectionStart;
     }
     else
     {
-      index1 = this.mSelectionStart;
-      index2 = this.mSelectionEnd;
+      start = this.mSelectionStart;
+      end = this.mSelectionEnd;
     }
     if (key == KeyCode.Delete || key == KeyCode.Backspace)
     {
-      string str1 = this.mText.Substring(0, index1);
-      string str2 = this.mText.Substring(index2);
       // With no selection, Backspace removes the character before the caret and Delete removes the
       // one after; each is a no-op at its end of the text.
-      if (index1 == index2)
+      if (start == end)
       {
         if (key == KeyCode.Backspace)
         {
-          if (index1 > 0)
-            --index1;
+          if (start > 0)
+            --start;
         }
-        else if (index2 < this.mText.Length)
-          ++index2;
+        else if (end < this.mText.Length)
+          ++end;
       }
-      string str3 = this.mText.Substring(0, index1);
-      string str4 = this.mText.Substring(index2);
-      this.text = str3 + str4;
-      this.OnFinishInput(index1);
+      string textBefore = this.mText.Substring(0, start);
+      string textAfter = this.mText.Substring(end);
+      this.text = textBefore + textAfter;
+      this.OnFinishInput(start);
     }
   }
   
@@ -678,14 +668,14 @@ public class UIEditableLabel : UILabel
   {
     if (key == KeyCode.Backspace || key == KeyCode.Delete)
     {
-      string str1 = this.mText.Substring(0, left);
-      string str2 = this.mText.Substring(right);
+      string textBefore = this.mText.Substring(0, left);
+      string textAfter = this.mText.Substring(right);
       
       if (left == right)
       {
         // Inside right-to-left text the visual directions are mirrored, so Backspace consumes the
         // character after the caret and Delete the one before.
-        if (str2.Length > 0 && (UnicodeText.IsRightToLeft(str2[0]) || UnicodeText.IsSymbol(str2[0])) && (str1.Length == 0 || str1.Length > 0 && UnicodeText.IsRightToLeft(str1[str1.Length - 1])))
+        if (textAfter.Length > 0 && (UnicodeText.IsRightToLeft(textAfter[0]) || UnicodeText.IsSymbol(textAfter[0])) && (textBefore.Length == 0 || textBefore.Length > 0 && UnicodeText.IsRightToLeft(textBefore[textBefore.Length - 1])))
         {
           if (key == KeyCode.Backspace)
           {
@@ -697,13 +687,13 @@ public class UIEditableLabel : UILabel
         }
         else
         {
-          if ((str1.Length == 0 || str1.Length > 0 && UnicodeText.IsRightToLeft(str1[str1.Length - 1])) && str2.Length > 0)
+          if ((textBefore.Length == 0 || textBefore.Length > 0 && UnicodeText.IsRightToLeft(textBefore[textBefore.Length - 1])) && textAfter.Length > 0)
           {
             // Skips over a left-to-right run that follows right-to-left text, up to the next
             // right-to-left character or space.
-            for (int index = 0; index < str2.Length; ++index)
+            for (int index = 0; index < textAfter.Length; ++index)
             {
-              if (UnicodeText.IsRightToLeft(str2[index]) || str2[index] == ' ')
+              if (UnicodeText.IsRightToLeft(textAfter[index]) || textAfter[index] == ' ')
                 break;
               
               ++left;
@@ -720,17 +710,17 @@ public class UIEditableLabel : UILabel
             ++right;
         }
         
-        str1 = this.mText.Substring(0, left);
-        str2 = this.mText.Substring(right);
-        this.text = str1 + str2;
+        textBefore = this.mText.Substring(0, left);
+        textAfter = this.mText.Substring(right);
+        this.text = textBefore + textAfter;
       }
       
       this.OnFinishInput(left);
     }
     else
     {
-      string str1 = this.mText.Substring(0, left);
-      string str2 = this.mText.Substring(right);
+      string textBefore = this.mText.Substring(0, left);
+      string textAfter = this.mText.Substring(right);
       string s = this.mStrInput + Input.inputString;
       this.mStrInput = string.Empty;
       this.mInputRead = true;
@@ -744,59 +734,59 @@ public class UIEditableLabel : UILabel
           {
             // A right-to-left character or symbol typed after left-to-right text first moves the
             // caret back to just after the last right-to-left character.
-            if (str1.Length > 0 && !UnicodeText.IsRightToLeft(str1[str1.Length - 1]))
+            if (textBefore.Length > 0 && !UnicodeText.IsRightToLeft(textBefore[textBefore.Length - 1]))
             {
-              int length = str1.Length;
+              int length = textBefore.Length;
               while (length > 0)
               {
-                if (UnicodeText.IsRightToLeft(str1[--length]))
+                if (UnicodeText.IsRightToLeft(textBefore[--length]))
                   break;
 
                 --left;
                 --right;
               }
               
-              str1 = this.mText.Substring(0, left);
-              str2 = this.mText.Substring(right);
+              textBefore = this.mText.Substring(0, left);
+              textAfter = this.mText.Substring(right);
             }
             
-            str1 = s + str1;
+            textBefore = s + textBefore;
           }
           else
           {
             string temp = string.Empty;
             
-            if (str2.Length > 0)
+            if (textAfter.Length > 0)
             {
               // Spaces and special symbols directly after the caret are collected reversed into
               // temp and re-inserted after the typed character. They are discarded if
               // right-to-left text or an ordinary symbol follows.
-              if (UnicodeText.IsSpecialSymbol(str2[0]) || str2[0] == ' ')
+              if (UnicodeText.IsSpecialSymbol(textAfter[0]) || textAfter[0] == ' ')
               {
-                for (int index = 0; index < str2.Length; ++index)
+                for (int index = 0; index < textAfter.Length; ++index)
                 {
-                  if (UnicodeText.IsSpecialSymbol(str2[index]) || str2[index] == ' ')
-                    temp = str2[index] + temp;
+                  if (UnicodeText.IsSpecialSymbol(textAfter[index]) || textAfter[index] == ' ')
+                    temp = textAfter[index] + temp;
                   else
                   {
-                    if (UnicodeText.IsRightToLeft(str2[index]) || (UnicodeText.IsSymbol(str2[index]) && !UnicodeText.IsSpecialSymbol(str2[index])))
+                    if (UnicodeText.IsRightToLeft(textAfter[index]) || (UnicodeText.IsSymbol(textAfter[index]) && !UnicodeText.IsSpecialSymbol(textAfter[index])))
                       temp = string.Empty;
                     break;
                   }
                 }
 
-                str2 = str2.Substring(temp.Length);
-                mText = str1 + str2;
+                textAfter = textAfter.Substring(temp.Length);
+                mText = textBefore + textAfter;
                 
-                for (int index = 0; index < str2.Length; ++index)
+                for (int index = 0; index < textAfter.Length; ++index)
                 {
-                  if (UnicodeText.IsRightToLeft(str2[index]))
+                  if (UnicodeText.IsRightToLeft(textAfter[index]))
                   {
                     while (index > 0)
                     {
                       --index;
                       
-                      if (UnicodeText.IsSymbol(str2[index]) || (UnicodeText.IsNumber(str2[index]) && UnicodeText.IsLetter(current)))
+                      if (UnicodeText.IsSymbol(textAfter[index]) || (UnicodeText.IsNumber(textAfter[index]) && UnicodeText.IsLetter(current)))
                         --left;
                       else
                         break;
@@ -811,18 +801,18 @@ public class UIEditableLabel : UILabel
                 // Clamped at zero because the backward walk over symbols and digits can overshoot.
                 left = right = Mathf.Max(left, 0);
                 
-                str1 = this.mText.Substring(0, left);
-                str2 = this.mText.Substring(right);
+                textBefore = this.mText.Substring(0, left);
+                textAfter = this.mText.Substring(right);
               }
             }
             
-            str1 = str1 + temp + s;
+            textBefore = textBefore + temp + s;
             
             ++left;
             left += temp.Length;
           }
           
-          this.text = str1 + str2;
+          this.text = textBefore + textAfter;
         }
         this.OnFinishInput(left);
       }
