@@ -84,10 +84,10 @@ public class UIScrollBar : UIWidget
 		}
 		set
 		{
-			float num = Mathf.Clamp(value, 0f, 1f);
-			if (this.mScrollAmount != num)
+			float clamped = Mathf.Clamp(value, 0f, 1f);
+			if (this.mScrollAmount != clamped)
 			{
-				this.mScrollAmount = num;
+				this.mScrollAmount = clamped;
 				this.SetDirty();
 			}
 		}
@@ -101,13 +101,12 @@ public class UIScrollBar : UIWidget
 		}
 		set
 		{
-			float num = value;
-			num = Mathf.Clamp(num, 0f, 1f);
+			float clamped = Mathf.Clamp(value, 0f, 1f);
 			// OnValueChange and the repositioning run only when the clamped value really changes,
 			// so clicks past either end do nothing.
-			if (num != this.mValue)
+			if (clamped != this.mValue)
 			{
-				this.mValue = num;
+				this.mValue = clamped;
 				this.OnValueChange();
 				this.SetDirty();
 			}
@@ -172,7 +171,7 @@ public class UIScrollBar : UIWidget
 	protected override void OnInit()
 	{
 		base.OnInit();
-		base.eventHandling = 1u;
+		base.eventHandling = (uint)EventHandling.Children;
 	}
 
 	public override void OnLayerChanged()
@@ -241,7 +240,7 @@ public class UIScrollBar : UIWidget
 	{
 		this.mBackGround = (UISubPicture)this.FindOrCreate<UISubPicture>("Background", false);
 		this.mBackGround.AddScript<USEventListener>().onMouseClick = new USEventListener.OnMouseClickDelegate(this.OnScrollbarClick);
-		this.mBackGround.eventHandling = 3u;
+		this.mBackGround.eventHandling = (uint)EventHandling.All;
 		this.mThumb = (UIButton)this.FindOrCreate<UIButton>("Thumb", false);
 		this.mThumb.AddScript<USEventListener>().onMouseMove = new USEventListener.OnMouseMoveDelegate(this.OnThumbMove);
 	}
@@ -252,45 +251,45 @@ public class UIScrollBar : UIWidget
 		{
 			return;
 		}
-		Rect relativeRect = this.mThumb.relativeRect;
-		Rect relativeRect2 = this.mBackGround.relativeRect;
+		Rect thumbRect = this.mThumb.relativeRect;
+		Rect backgroundRect = this.mBackGround.relativeRect;
 		if (this.isVertical)
 		{
 			if (this.isThumbCalculatedFromBackground)
 			{
-				float y = relativeRect2.y;
-				float num = relativeRect2.y + relativeRect2.height - relativeRect.height;
-				float num2 = num - y;
+				float y = backgroundRect.y;
+				float trackEnd = backgroundRect.y + backgroundRect.height - thumbRect.height;
+				float travel = trackEnd - y;
 				// The thumb moves from the track start to the track end minus its own length. For
 				// example a track at y 0 of height 100 with a thumb of height 20 puts value 0.5 at
 				// y 40.
-				relativeRect.y = y + num2 * this.value;
+				thumbRect.y = y + travel * this.value;
 			}
 			else
 			{
 				// The gap runs from the end of the increase button to the start of the decrease
 				// button, less the thumb size.
-				float num3 = this.mIncreaseButton.relativeRect.y + this.mIncreaseButton.relativeRect.height;
-				float num4 = this.mDecreaseButton.relativeRect.y - relativeRect.height;
-				float num5 = num4 - num3;
-				relativeRect.y = num3 + num5 * this.value;
+				float trackStart = this.mIncreaseButton.relativeRect.y + this.mIncreaseButton.relativeRect.height;
+				float trackEnd = this.mDecreaseButton.relativeRect.y - thumbRect.height;
+				float travel = trackEnd - trackStart;
+				thumbRect.y = trackStart + travel * this.value;
 			}
 		}
 		else if (this.isThumbCalculatedFromBackground)
 		{
-			float x = relativeRect2.x;
-			float num6 = relativeRect2.x + relativeRect2.width - relativeRect.width;
-			float num7 = num6 - x;
-			relativeRect.x = x + num7 * this.value;
+			float x = backgroundRect.x;
+			float trackEnd = backgroundRect.x + backgroundRect.width - thumbRect.width;
+			float travel = trackEnd - x;
+			thumbRect.x = x + travel * this.value;
 		}
 		else
 		{
-			float num8 = this.mIncreaseButton.relativeRect.x + this.mIncreaseButton.relativeRect.width;
-			float num9 = this.mDecreaseButton.relativeRect.x - relativeRect.width;
-			float num10 = num9 - num8;
-			relativeRect.x = num8 + num10 * this.value;
+			float trackStart = this.mIncreaseButton.relativeRect.x + this.mIncreaseButton.relativeRect.width;
+			float trackEnd = this.mDecreaseButton.relativeRect.x - thumbRect.width;
+			float travel = trackEnd - trackStart;
+			thumbRect.x = trackStart + travel * this.value;
 		}
-		this.mThumb.relativeRect = relativeRect;
+		this.mThumb.relativeRect = thumbRect;
 	}
 
 	protected void OnUpClick(UIWidget widget, KeyCode key, Vector2 pos)
@@ -322,14 +321,14 @@ public class UIScrollBar : UIWidget
 			{
 				// The offset from the thumb's centre to the pointer, divided by the track length,
 				// is added to the value so the thumb centre follows the pointer.
-				float num = pos.y - this.mThumb.region.calculatedTop - this.mThumb.region.calculatedHeight * 0.5f;
-				this.value += num / this.mBackGround.subRegion.calculatedHeight;
+				float offset = pos.y - this.mThumb.region.calculatedTop - this.mThumb.region.calculatedHeight * 0.5f;
+				this.value += offset / this.mBackGround.subRegion.calculatedHeight;
 			}
 		}
 		else if (this.mBackGround.subRegion.calculatedWidth > 0f)
 		{
-			float num2 = pos.x - (this.mThumb.region.calculatedLeft + this.mThumb.region.calculatedWidth * 0.5f);
-			this.value += num2 / this.mBackGround.subRegion.calculatedWidth;
+			float offset = pos.x - (this.mThumb.region.calculatedLeft + this.mThumb.region.calculatedWidth * 0.5f);
+			this.value += offset / this.mBackGround.subRegion.calculatedWidth;
 		}
 	}
 
