@@ -7,18 +7,17 @@ internal class UIRoundWidget : UIWidget
 {
 	private bool IsInsideRadius(Vector2 pos)
 	{
-		Vector2 vector = new Vector2((base.region.calculatedLeft + base.region.calculatedRight) * 0.5f, (base.region.calculatedTop + base.region.calculatedBottom) * 0.5f);
-		float num = base.region.calculatedWidth * 0.5f;
+		Vector2 center = new Vector2((base.region.calculatedLeft + base.region.calculatedRight) * 0.5f, (base.region.calculatedTop + base.region.calculatedBottom) * 0.5f);
+		float radius = base.region.calculatedWidth * 0.5f;
 		// The window padding is taken off the position before the distance test, matching the
 		// offset that AdjustForWindowLayout adds.
-		Vector2 v = pos - vector - new Vector2(UIManager.Instance.padding.x, UIManager.Instance.padding.y);
-		float num2 = v.x * v.x + v.y * v.y;
-		return num2 <= num * num;
+		Vector2 v = pos - center - new Vector2(UIManager.Instance.padding.x, UIManager.Instance.padding.y);
+		return v.x * v.x + v.y * v.y <= radius * radius;
 	}
 
 	public override UIWidget FindWidget(Vector2 pos, bool onlyEventReceivers)
 	{
-		if (onlyEventReceivers && base.eventHandling == 0u)
+		if (onlyEventReceivers && base.eventHandling == (uint)EventHandling.None)
 		{
 			return null;
 		}
@@ -27,10 +26,10 @@ internal class UIRoundWidget : UIWidget
 			if (this.mChildren != null)
 			{
 				// Children are searched from last to first so the one added later gets the hit.
-				int num = this.mChildren.Count;
-				while (num > 0)
+				int i = this.mChildren.Count;
+				while (i > 0)
 				{
-					UIWidget uIWidget = this.mChildren[--num].FindWidget(pos, onlyEventReceivers);
+					UIWidget uIWidget = this.mChildren[--i].FindWidget(pos, onlyEventReceivers);
 					if (uIWidget != null)
 					{
 						return uIWidget;
@@ -38,8 +37,8 @@ internal class UIRoundWidget : UIWidget
 				}
 			}
 			// When only event receivers are wanted, the widget itself is returned only for
-			// eventHandling 3.
-			if (!onlyEventReceivers || base.eventHandling == 3u)
+			// eventHandling All.
+			if (!onlyEventReceivers || base.eventHandling == (uint)EventHandling.All)
 			{
 				return this;
 			}
