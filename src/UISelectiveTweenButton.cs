@@ -22,7 +22,7 @@ public sealed class UISelectiveTweenButton : UiTweenButton
 				this.backGroundHighlight.skin = skin;
 				this.backGroundHighlight.SetFace(this.mBackgroundFace, true);
 				this.backGroundHighlight.layer = this.layer - 1;
-				this.backGroundHighlight.eventHandling = 0u;
+				this.backGroundHighlight.eventHandling = (uint)EventHandling.None;
 				this.backGroundHighlight.alpha = 0f;
 				this.backGroundHighlight.SetDirty();
 				this.backGroundHighlight.visible = false;

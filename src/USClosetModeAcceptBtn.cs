@@ -23,7 +23,7 @@ public class USClosetModeAcceptBtn : UIScript {
 		// OnComplete.
 		USHUDInterface.Instance.IgnoreInput(true);
 		UIWidget dress = UIManager.Instance.root.FindWidget("root uiwidget DressYourZing_Layout");
-		if (dress != null) dress.eventHandling = 0u;
+		if (dress != null) dress.eventHandling = (uint)UIWidget.EventHandling.None;
 		
 	    EventReceiver.TriggerEvent("DressAvatarModeEvent: Click", null);
         USDressingArea.RunParticleEffects();

@@ -35,7 +35,7 @@ public class USLoadIntro : UIScript
 		{
 			button = owner;
 		}
-		button.eventHandling = 0;
+		button.eventHandling = (uint)UIWidget.EventHandling.None;
 
 		IntroManager.destroyed = false;
 		IntroManager.Instance.LoadIntro(string.Empty, string.Empty);

@@ -114,7 +114,7 @@ public class USLogin : UIScript
 		UIWidget button = layout.FindWidget(disableButton);
 		if (button != null)
 		{
-			button.eventHandling = 0;
+			button.eventHandling = (uint)UIWidget.EventHandling.None;
 		}
 	}
 

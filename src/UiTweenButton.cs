@@ -62,7 +62,7 @@ public class UiTweenButton : UIButton
 				foreGroundHighlight.skin = skin;
 				foreGroundHighlight.SetFace(mBackgroundFace, true);
 				foreGroundHighlight.layer = layer + 1;				
-				foreGroundHighlight.eventHandling = 0u; // Disable event handling for this subpicture.  
+				foreGroundHighlight.eventHandling = (uint)EventHandling.None; // Disable event handling for this subpicture.  
 				foreGroundHighlight.alpha = 0f;
 				foreGroundHighlight.SetDirty();
 				foreGroundHighlight.visible = false;
