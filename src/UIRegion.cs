@@ -320,9 +320,9 @@ public class UIRegion
 	/// </summary>
 	public bool Update(Vector2 size, bool forceUpdate)
 	{
-		UIRegion uIRegion = new UIRegion();
-		uIRegion.mRect.Set(0f, size.x, 0f, size.y);
-		return this.Update(uIRegion, forceUpdate, true);
+		UIRegion parent = new UIRegion();
+		parent.mRect.Set(0f, size.x, 0f, size.y);
+		return this.Update(parent, forceUpdate, true);
 	}
 
 	/// <summary>
@@ -333,14 +333,14 @@ public class UIRegion
 	{
 		// A previous unscheduled call leaves mUnscheduled set, so the next call also reports a
 		// change.
-		bool flag = forceUpdate || this.mUnscheduled;
-		bool flag2 = this.mIsVisible;
+		bool changed = forceUpdate || this.mUnscheduled;
+		bool wasVisible = this.mIsVisible;
 		this.mParentAlpha = parent.calculatedAlpha;
-		float num = this.mParentAlpha * this.mRelativeAlpha;
-		if (!object.Equals(this.mAlpha, num))
+		float alpha = this.mParentAlpha * this.mRelativeAlpha;
+		if (!object.Equals(this.mAlpha, alpha))
 		{
-			flag = true;
-			this.mAlpha = num;
+			changed = true;
+			this.mAlpha = alpha;
 		}
 		if (forceUpdate || this.mDimsChanged)
 		{
@@ -355,38 +355,38 @@ public class UIRegion
 			}
 			// The relative part is cut to a whole pixel. For example 0.5 of width 333 gives 166,
 			// not 166.5.
-			float num2 = parent.mRect.mLeft + this.mRelativeLeft.mAbsolute + (int)(this.mRelativeLeft.mRelative * width);
-			float num3 = parent.mRect.mLeft + this.mRelativeRight.mAbsolute + (int)(this.mRelativeRight.mRelative * width);
-			float num4 = parent.mRect.mTop + this.mRelativeTop.mAbsolute + (int)(this.mRelativeTop.mRelative * height);
-			float num5 = parent.mRect.mTop + this.mRelativeBottom.mAbsolute + (int)(this.mRelativeBottom.mRelative * height);
+			float left = parent.mRect.mLeft + this.mRelativeLeft.mAbsolute + (int)(this.mRelativeLeft.mRelative * width);
+			float right = parent.mRect.mLeft + this.mRelativeRight.mAbsolute + (int)(this.mRelativeRight.mRelative * width);
+			float top = parent.mRect.mTop + this.mRelativeTop.mAbsolute + (int)(this.mRelativeTop.mRelative * height);
+			float bottom = parent.mRect.mTop + this.mRelativeBottom.mAbsolute + (int)(this.mRelativeBottom.mRelative * height);
 			// Inverted anchors collapse to zero width or height instead of producing a negative
 			// size.
-			if (num3 < num2)
+			if (right < left)
 			{
-				num3 = num2;
+				right = left;
 			}
-			if (num5 < num4)
+			if (bottom < top)
 			{
-				num5 = num4;
+				bottom = top;
 			}
 			// After a recompute the flag only stays true when an edge actually moved, so a forced
 			// update with the same result is not reported as a change.
-			this.mDimsChanged = (!object.Equals(num2, this.mRect.mLeft) || !object.Equals(num3, this.mRect.mRight) || !object.Equals(num4, this.mRect.mTop) || !object.Equals(num5, this.mRect.mBottom));
+			this.mDimsChanged = (!object.Equals(left, this.mRect.mLeft) || !object.Equals(right, this.mRect.mRight) || !object.Equals(top, this.mRect.mTop) || !object.Equals(bottom, this.mRect.mBottom));
 			if (this.mDimsChanged)
 			{
-				this.mRect.Set(num2, num3, num4, num5);
+				this.mRect.Set(left, right, top, bottom);
 			}
 		}
 		// Visible only when the region overlaps the parent, has positive width and height, and its
 		// alpha is above 0.001.
-		bool flag3 = !(this.mRect.mLeft > parent.mRect.mRight) && !(this.mRect.mRight < parent.mRect.mLeft) && !(this.mRect.mTop > parent.mRect.mBottom) && !(this.mRect.mBottom < parent.mRect.mTop) && this.mRect.mRight > this.mRect.mLeft && this.mRect.mBottom > this.mRect.mTop && this.mAlpha > 0.001f;
-		flag = (this.mDimsChanged || flag2 != flag3 || (flag3 && flag));
-		this.mIsVisible = flag3;
+		bool nowVisible = !(this.mRect.mLeft > parent.mRect.mRight) && !(this.mRect.mRight < parent.mRect.mLeft) && !(this.mRect.mTop > parent.mRect.mBottom) && !(this.mRect.mBottom < parent.mRect.mTop) && this.mRect.mRight > this.mRect.mLeft && this.mRect.mBottom > this.mRect.mTop && this.mAlpha > 0.001f;
+		changed = (this.mDimsChanged || wasVisible != nowVisible || (nowVisible && changed));
+		this.mIsVisible = nowVisible;
 		// The dirty flag is cleared even if the dimension branch was skipped, so a SetDirty call
 		// is used up by a single Update.
 		this.mDimsChanged = false;
 		this.mUnscheduled = !scheduledUpdate;
-		return flag;
+		return changed;
 	}
 
 	private bool ToAnchor(Vector2 value, UIAnchor a)
