@@ -76,23 +76,22 @@ public class UIFont
       end = text.Length;
     if (end - start < 0)
       return 0;
-    string text1 = text.Substring(start, end - start);
-    char[] chArray = text1.ToCharArray();
+    string slice = text.Substring(start, end - start);
+    char[] chArray = slice.ToCharArray();
     for (int index = 0; index < end - start; ++index)
     {
       // Every '1' is measured as 'k'.
       if (chArray[index] == '1')
         chArray[index] = 'k';
     }
-    text1 = new string(chArray);
+    slice = new string(chArray);
     // Measures the text with a trailing "a" and subtracts the width of "a" alone, so trailing
     // spaces count toward the width.
-    string text2 = text1 + "a";
-    this.mContent.text = text2;
-    int num2 = (int) this.mStyle.CalcSize(this.mContent).x;
+    this.mContent.text = slice + "a";
+    int paddedWidth = (int) this.mStyle.CalcSize(this.mContent).x;
     this.mContent.text = "a";
-    int num6 = (int) this.mStyle.CalcSize(this.mContent).x;
-    return num2 - num6;
+    int aWidth = (int) this.mStyle.CalcSize(this.mContent).x;
+    return paddedWidth - aWidth;
   }
 
   /// <summary>
@@ -103,9 +102,9 @@ public class UIFont
   {
     if (string.IsNullOrEmpty(text))
       return 0;
-    int num1 = 0;
-    int num2 = 0;
-    int num3 = 0;
+    int count = 0;
+    int totalWidth = 0;
+    int charWidth = 0;
     if (end > text.Length)
       end = text.Length;
     if (inReverse)
@@ -119,15 +118,15 @@ public class UIFont
           // A lone space measures zero wide, so its width is taken as width("a a") minus twice
           // width("a").
           this.mContent.text = "a";
-          num3 = (int) this.mStyle.CalcSize(this.mContent).x;
+          charWidth = (int) this.mStyle.CalcSize(this.mContent).x;
           this.mContent.text = "a a";
-          num3 = (int) this.mStyle.CalcSize(this.mContent).x - num3 * 2;
+          charWidth = (int) this.mStyle.CalcSize(this.mContent).x - charWidth * 2;
         }
         else
-          num3 = (int) this.mStyle.CalcSize(this.mContent).x;
-        num2 += num3;
-        if (num2 <= width)
-          ++num1;
+          charWidth = (int) this.mStyle.CalcSize(this.mContent).x;
+        totalWidth += charWidth;
+        if (totalWidth <= width)
+          ++count;
         else
           break;
       }
@@ -141,20 +140,20 @@ public class UIFont
         if (this.mContent.text == " ")
         {
           this.mContent.text = "a";
-          num3 = (int) this.mStyle.CalcSize(this.mContent).x;
+          charWidth = (int) this.mStyle.CalcSize(this.mContent).x;
           this.mContent.text = "a a";
-          num3 = (int) this.mStyle.CalcSize(this.mContent).x - num3 * 2;
+          charWidth = (int) this.mStyle.CalcSize(this.mContent).x - charWidth * 2;
         }
         else
-          num3 = (int) this.mStyle.CalcSize(this.mContent).x;
-        num2 += num3;
-        if (num2 <= width)
-          ++num1;
+          charWidth = (int) this.mStyle.CalcSize(this.mContent).x;
+        totalWidth += charWidth;
+        if (totalWidth <= width)
+          ++count;
         else
           break;
       }
     }
-    return num1;
+    return count;
   }
 
   public float GetHeight(string text, float width)
