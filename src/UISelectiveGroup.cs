@@ -12,12 +12,12 @@ internal class UISelectiveGroup : UIWidget
 		{
 			if (current is UISelectiveTweenButton)
 			{
-				foreach (UIWidget current2 in base.children)
+				foreach (UIWidget other in base.children)
 				{
-					if (current2 is UISelectiveTweenButton && current2.name != current.name)
+					if (other is UISelectiveTweenButton && other.name != current.name)
 					{
 						USEventHandler<string> script = current.GetScript<USEventHandler<string>>();
-						script.ClickEvent += new EventHandler<ScriptEventArgs<string>>((current2 as UISelectiveTweenButton).OnSelectiveClick);
+						script.ClickEvent += new EventHandler<ScriptEventArgs<string>>((other as UISelectiveTweenButton).OnSelectiveClick);
 					}
 				}
 			}

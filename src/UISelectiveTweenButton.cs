@@ -47,9 +47,9 @@ public sealed class UISelectiveTweenButton : UiTweenButton
 		// Moves this button to the second-to-last slot among its parent's children. With one child
 		// the clamp keeps the index at 0.
 		this.parent.children.Remove(this);
-		int num = this.parent.children.Count - 1;
-		num = Mathf.Clamp(num, 0, this.parent.children.Count);
-		this.parent.children.Insert(num, this);
+		int insertIndex = this.parent.children.Count - 1;
+		insertIndex = Mathf.Clamp(insertIndex, 0, this.parent.children.Count);
+		this.parent.children.Insert(insertIndex, this);
 		USSelectiveTweenPicuture uSSelectiveTweenPicuture = new USSelectiveTweenPicuture();
 		uSSelectiveTweenPicuture.isPopup = this.mPopup;
 		base.AddExistingScript(uSSelectiveTweenPicuture);

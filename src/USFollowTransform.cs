@@ -94,8 +94,8 @@ public class USFollowTransform : UIScript
 		Camera activeCamera = CameraManager.Instance.activeCamera;
 		if (!(activeCamera == null))
 		{
-			bool flag = IsWithinRange();
-			if ((visible && activeCamera.WorldToViewportPoint(mTarget.position).z < 0f && flag) || (!visible && activeCamera.WorldToViewportPoint(mTarget.position).z >= 0f && flag))
+			bool inRange = IsWithinRange();
+			if ((visible && activeCamera.WorldToViewportPoint(mTarget.position).z < 0f && inRange) || (!visible && activeCamera.WorldToViewportPoint(mTarget.position).z >= 0f && inRange))
 			{
 				visible = !visible;
 				owner.visible = visible;
@@ -116,8 +116,8 @@ public class USFollowTransform : UIScript
 		if (mTarget.gameObject.layer == NPCSyncPlayerLayer)
 		{
 			Camera component = CameraManager.Instance.activeCamera.GetComponent<Camera>();
-			float num = component.layerCullDistances[NPCSyncPlayerLayer];
-			if (num != 0f && mCamDistance > num)
+			float cullDistance = component.layerCullDistances[NPCSyncPlayerLayer];
+			if (cullDistance != 0f && mCamDistance > cullDistance)
 			{
 				return false;
 			}

@@ -77,10 +77,10 @@ public class USGrowOnHover : UIScript
 		}
 		// Keeps the centre fixed relative to the parent. With amount 0.4, a full hover makes a
 		// 100-wide rect 140 wide.
-		Vector2 vector = new Vector2((mRect.xMin + mRect.xMax) * 0.5f - owner.parent.region.calculatedLeft, (mRect.yMin + mRect.yMax) * 0.5f - owner.parent.region.calculatedTop);
-		Vector2 vector2 = new Vector2((mRect.xMax - mRect.xMin) * 0.5f, (mRect.yMax - mRect.yMin) * 0.5f);
-		vector2 *= 1f + mAmount * mSize;
-		owner.region.SetRect(vector.x - vector2.x, vector.y - vector2.y, vector2.x * 2f, vector2.y * 2f);
+		Vector2 center = new Vector2((mRect.xMin + mRect.xMax) * 0.5f - owner.parent.region.calculatedLeft, (mRect.yMin + mRect.yMax) * 0.5f - owner.parent.region.calculatedTop);
+		Vector2 halfSize = new Vector2((mRect.xMax - mRect.xMin) * 0.5f, (mRect.yMax - mRect.yMin) * 0.5f);
+		halfSize *= 1f + mAmount * mSize;
+		owner.region.SetRect(center.x - halfSize.x, center.y - halfSize.y, halfSize.x * 2f, halfSize.y * 2f);
 		// Once fully shrunk, the saved rect is released so the next hover takes a fresh snapshot.
 		if (mSize == mTarget && mTarget == 0f)
 		{
