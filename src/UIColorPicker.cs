@@ -106,13 +106,13 @@ public class UIColorPicker : UIWidget
         }
 
         // y blends the hue towards white, so y 0 is the full hue and y 1 is white.
-        Vector3 max3 = mColorSpline.Sample(x, true);
+        Vector3 hueColor = mColorSpline.Sample(x, true);
 
         return new Color()
         {
-            r = Mathf.Clamp01(Interpolation.Linear(max3.x, 1f, y)),
-            g = Mathf.Clamp01(Interpolation.Linear(max3.y, 1f, y)),
-            b = Mathf.Clamp01(Interpolation.Linear(max3.z, 1f, y)),
+            r = Mathf.Clamp01(Interpolation.Linear(hueColor.x, 1f, y)),
+            g = Mathf.Clamp01(Interpolation.Linear(hueColor.y, 1f, y)),
+            b = Mathf.Clamp01(Interpolation.Linear(hueColor.z, 1f, y)),
             a = 1f,
         };
     }

@@ -1303,11 +1303,11 @@ public class UIManager : MonoBehaviour
         mTooltipWidget.DestroyAllWidgets();
         mTooltipWidget.region.SetRect(0, 0, 0, 0);
 
-        Vector2 size2 = new Vector2(Screen.width / resolutionScale, Screen.height / resolutionScale);
+        Vector2 screenSize = new Vector2(Screen.width / resolutionScale, Screen.height / resolutionScale);
 
-        if (mSize != size2)
+        if (mSize != screenSize)
         {
-            mSize = size2;
+            mSize = screenSize;
             mDimsChanged = true;
         }
 
@@ -1731,11 +1731,11 @@ public class UIManager : MonoBehaviour
         bool screenChanged = false;
 
         // Detect window dimension changes
-        Vector2 size2 = new Vector2(Screen.width / resolutionScale, Screen.height / resolutionScale);
+        Vector2 screenSize = new Vector2(Screen.width / resolutionScale, Screen.height / resolutionScale);
 
-        if (mSize != size2)
+        if (mSize != screenSize)
         {
-            mSize = size2;
+            mSize = screenSize;
             screenChanged = true;
             mDimsChanged = true;
         }
@@ -1964,9 +1964,9 @@ public class UIManager : MonoBehaviour
         {
             SerializeFrom(node);
         }
-        CallbackDelegate<UIWidget> cb1 = (CallbackDelegate<UIWidget>)p[1];
-        if (cb1 != null)
-            cb1((root.FindWidget((string)p[0])));
+        CallbackDelegate<UIWidget> callback = (CallbackDelegate<UIWidget>)p[1];
+        if (callback != null)
+            callback((root.FindWidget((string)p[0])));
     }
 
     private void DetermineScalingFactor()

@@ -97,9 +97,9 @@ using UnityEngine;
             
             if (widgetSubcategoryName != null)
             {
-                USTween tween1 = widgetSubcategoryName.AddScript<USTween>();
-                tween1.tweenEdge.Set(UITweener.TweenEdgeTypes.kCenterBack);
-                tween1.Start(new Vector2(0 , -widgetSubcategoryName.position.y), new Vector2(0, 0), 0.3f*(mSubcategoryNumber+1), TweenInterpolation.BackEaseIn, 0.0f, null);
+                USTween nameTween = widgetSubcategoryName.AddScript<USTween>();
+                nameTween.tweenEdge.Set(UITweener.TweenEdgeTypes.kCenterBack);
+                nameTween.Start(new Vector2(0 , -widgetSubcategoryName.position.y), new Vector2(0, 0), 0.3f*(mSubcategoryNumber+1), TweenInterpolation.BackEaseIn, 0.0f, null);
             }                        
         }
     }    

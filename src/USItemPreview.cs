@@ -157,17 +157,17 @@ public partial class USItemPreview : UIScript
 			// Add in bounds for avatar
 			if (mPreviewAvatar != null)
 			{
-				Vector3 min2 = Vector3.zero;
-				Vector3 max2 = Vector3.zero;
+				Vector3 avatarMin = Vector3.zero;
+				Vector3 avatarMax = Vector3.zero;
 				
 				// The avatar stands 0.25 units left of the item's minimum x, level with its lowest
 				// y, at its far z edge.
 				mPreviewAvatar.transform.position = new Vector3(min.x - 0.25f, min.y, max.z); // Offset in y axis is ok, since feet are on the ground plane
-				ProcessItemForDisplay(mPreviewAvatar, out min2, out max2);
+				ProcessItemForDisplay(mPreviewAvatar, out avatarMin, out avatarMax);
 				
 				// Adjust the model bounds to contain the avatar
-				min = new Vector3(Mathf.Min(min.x, min2.x), Mathf.Min(min.y, min2.y), Mathf.Min(min.z, min2.z));
-				max = new Vector3(Mathf.Max(max.x, max2.x), Mathf.Max(max.y, max2.y), Mathf.Max(max.z, max2.z));
+				min = new Vector3(Mathf.Min(min.x, avatarMin.x), Mathf.Min(min.y, avatarMin.y), Mathf.Min(min.z, avatarMin.z));
+				max = new Vector3(Mathf.Max(max.x, avatarMax.x), Mathf.Max(max.y, avatarMax.y), Mathf.Max(max.z, avatarMax.z));
 			}
 			
 			Bounds modelBounds = new Bounds();
