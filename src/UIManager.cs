@@ -1378,14 +1378,14 @@ public class UIManager : MonoBehaviour
             }
             else if (child.TagIs("Skin"))
             {
-                UISkin deac = GetSkin(child.AsString(), true);
-                deac.SerializeFrom(child);
-                if (mDefaultSkin == null) mDefaultSkin = deac;
+                UISkin skin = GetSkin(child.AsString(), true);
+                skin.SerializeFrom(child);
+                if (mDefaultSkin == null) mDefaultSkin = skin;
             }
             else if (child.TagIs("Font"))
             {
-                UIFont deaf = GetFont(child.AsString());
-                if (mDefaultFont == null) mDefaultFont = deaf;
+                UIFont font = GetFont(child.AsString());
+                if (mDefaultFont == null) mDefaultFont = font;
             }
             else if (child.TagIs("Default Font"))
             {

@@ -165,14 +165,14 @@ public class USAvatarSnapshot : UIScript
 		    RenderTextureWidget.texture = avatarsLoaded[0].selfPortrait;
 		}
 
-		AvatarAssets avtsts = avatarsLoaded[0];
+		AvatarAssets avatarAssets = avatarsLoaded[0];
 		
 		// set the update callback to take the resulting texture and put it in the widget (UIRenderWidget)
 
-		avtsts.SetSelfPortraitUpdateCallback( new AvatarAssets.OnSelfPortraitUpdate( OnRenderTextureUpdate ) );
+		avatarAssets.SetSelfPortraitUpdateCallback( new AvatarAssets.OnSelfPortraitUpdate( OnRenderTextureUpdate ) );
 		
 		// The camera name is kept so OnDestroy can find and destroy that object.
-		cameraObjname = avtsts.StartSelfPortraitCamera();
+		cameraObjname = avatarAssets.StartSelfPortraitCamera();
     }
 
     // be sure to set the UI elements in the callback
