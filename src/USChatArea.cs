@@ -64,7 +64,7 @@ public class USChatArea : UIScript
     private bool handleChatFocus(KeyCode key, bool isDown)
     {
         if ((key == KeyCode.Return) ||
-            ((int)key == 271)) // Numpad enter
+            (key == KeyCode.KeypadEnter)) // Numpad enter
         {
             if (!isDown)
             {

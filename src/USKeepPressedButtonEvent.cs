@@ -9,7 +9,7 @@ internal class USKeepPressedButtonEvent<T> : USEventHandler<T>
 		base.OnStateChange(state, set);
 		// Bit 4 is taken as the pressed state. While it is set, a synthetic Mouse0 click fires on
 		// every update.
-		if ((state & 4u) != 0 && set)
+		if ((state & (uint)UIButton.State.Pressed) != 0 && set)
 		{
 			mPressedEvent = true;
 		}
