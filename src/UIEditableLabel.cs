@@ -317,8 +317,8 @@ public class UIEditableLabel : UILabel
           this.mInputRead = true;
           if (!string.IsNullOrEmpty(s) && this.mAddInputString)
           {
-            // Multi-character input blocks further insertion until line 317 resets the flag at the
-            // end of this update.
+            // Multi-character input blocks further insertion until the flag is reset at the end of
+            // this update.
             if (s.Length > 1)
               this.mAddInputString = false;
             if (string.IsNullOrEmpty(this.mText))
@@ -344,7 +344,7 @@ public class UIEditableLabel : UILabel
       this._MoveCursorTo(this.mText.Length);
       this.mMoveCursorToEnd = false;
     }
-    // Re-enabled on every update, so the block set at line 291 lasts one frame at most.
+    // Re-enabled on every update, so the block set above lasts one frame at most.
     this.mAddInputString = true;
     return false;
   }
