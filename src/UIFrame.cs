@@ -90,25 +90,25 @@ public class UIFrame : UIWidget
 
   protected override void OnDirty(int layer, Texture tex)
   {
-    UILayer mLayer = null;
+    UILayer frameLayer = null;
     // Layers are created on first use, so marking any layer number dirty makes that layer exist.
-    if (!this.mLayers.TryGetValue(layer, out mLayer))
+    if (!this.mLayers.TryGetValue(layer, out frameLayer))
     {
-      mLayer = new UILayer();
-      this.mLayers.Add(layer, mLayer);
+      frameLayer = new UILayer();
+      this.mLayers.Add(layer, frameLayer);
     }
-    mLayer.SetDirty(tex);
+    frameLayer.SetDirty(tex);
   }
 
   protected override void OnDirty(int layer, UIFont font)
   {
-    UILayer mLayer = null;
-    if (!this.mLayers.TryGetValue(layer, out mLayer))
+    UILayer frameLayer = null;
+    if (!this.mLayers.TryGetValue(layer, out frameLayer))
     {
-      mLayer = new UILayer();
-      this.mLayers.Add(layer, mLayer);
+      frameLayer = new UILayer();
+      this.mLayers.Add(layer, frameLayer);
     }
-    mLayer.SetDirty(font);
+    frameLayer.SetDirty(font);
   }
 
   protected override uint _OnDraw()
