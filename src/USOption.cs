@@ -19,25 +19,25 @@ public class USOption : UIScript
 		{
 			return;
 		}
-		UIButton uIButton = (UIButton)owner;
-		bool flag = (state & 4) != 0;
-		if (!flag)
+		UIButton button = (UIButton)owner;
+		bool pressed = (state & (uint)UIButton.State.Pressed) != 0;
+		if (!pressed)
 		{
 			return;
 		}
 		// Selecting one option clears every sibling that also has USOption and reports the name to
 		// the parent's USOptionGroup.
 		List<UIWidget> children = owner.parent.children;
-		if (uIButton != null && set && flag)
+		if (button != null && set && pressed)
 		{
 			foreach (UIWidget item in children)
 			{
 				if (item is UIButton && item != owner)
 				{
-					UIButton uIButton2 = (UIButton)item;
-					if (uIButton2.GetScript<USOption>() != null)
+					UIButton sibling = (UIButton)item;
+					if (sibling.GetScript<USOption>() != null)
 					{
-						uIButton2.SetState(4u, false);
+						sibling.SetState(UIButton.State.Pressed, false);
 					}
 				}
 			}
@@ -50,18 +50,18 @@ public class USOption : UIScript
 		}
 		// This runs for a clear: if no other sibling option is still selected, the state is set
 		// back on, so the group is never left empty.
-		foreach (UIWidget item2 in children)
+		foreach (UIWidget child in children)
 		{
-			if (item2 is UIButton && item2 != owner)
+			if (child is UIButton && child != owner)
 			{
-				UIButton uIButton3 = (UIButton)item2;
-				if (uIButton3.GetScript<USOption>() != null && (uIButton3.state & 4) != 0)
+				UIButton sibling = (UIButton)child;
+				if (sibling.GetScript<USOption>() != null && (sibling.state & (uint)UIButton.State.Pressed) != 0)
 				{
 					return;
 				}
 			}
 		}
-		((UIButton)owner).SetState(4u, true);
+		((UIButton)owner).SetState(UIButton.State.Pressed, true);
 	}
 
 	public override void OnSerializeFrom(TreeNode node)
@@ -69,7 +69,7 @@ public class USOption : UIScript
 		base.OnSerializeFrom(node);
 		if (node.TagIs("Selected"))
 		{
-			((UIButton)owner).SetState(4u, node.AsBool());
+			((UIButton)owner).SetState(UIButton.State.Pressed, node.AsBool());
 		}
 	}
 }
