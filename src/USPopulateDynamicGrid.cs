@@ -88,14 +88,14 @@ public class USPopulateDynamicGrid : UIScript
 
 	public void ResetSliderOffset()
 	{
-		float num = 1f;
+		float hiddenFraction = 1f;
 		if (!mGrid.inverseUpdate)
 		{
 			// The fraction of content hidden beyond the visible height. For example, with content
 			// 500 tall in a 200 view, (500-200)/500 = 0.6.
-			num = (mGrid.dynamicSize.y - mGrid.region.rect.height) / mGrid.dynamicSize.y;
+			hiddenFraction = (mGrid.dynamicSize.y - mGrid.region.rect.height) / mGrid.dynamicSize.y;
 		}
-		mGrid.rowOffsetPosition = (1f - mSlider.value) * num;
+		mGrid.rowOffsetPosition = (1f - mSlider.value) * hiddenFraction;
 		mGrid.SetDirty();
 	}
 
@@ -103,23 +103,23 @@ public class USPopulateDynamicGrid : UIScript
 	{
 		float value = mSlider.value;
 		Vector2 displayIndex = mGrid.displayIndex;
-		float num = 1f;
+		float hiddenFraction = 1f;
 		if (!mGrid.inverseUpdate)
 		{
-			num = (mGrid.dynamicSize.y - mGrid.region.rect.height) / mGrid.dynamicSize.y;
+			hiddenFraction = (mGrid.dynamicSize.y - mGrid.region.rect.height) / mGrid.dynamicSize.y;
 		}
-		mGrid.rowOffsetPosition = (1f - mSlider.value) * num;
+		mGrid.rowOffsetPosition = (1f - mSlider.value) * hiddenFraction;
 		if (mSlider.isVertical)
 		{
 			// A slider value of 1 shows the first row and 0 shows the last hidden row. For
 			// example, 10 expected rows, 4 shown and a value of 0.5 give index 3.
-			int num2 = mGrid.expectedRows - mGrid.rows;
-			displayIndex.y = num2 * (1f - value);
+			int hiddenRows = mGrid.expectedRows - mGrid.rows;
+			displayIndex.y = hiddenRows * (1f - value);
 		}
 		else
 		{
-			int num3 = mGrid.expectedColumns - mGrid.columns;
-			displayIndex.x = num3 * (1f - value);
+			int hiddenColumns = mGrid.expectedColumns - mGrid.columns;
+			displayIndex.x = hiddenColumns * (1f - value);
 		}
 		mGrid.displayIndex = displayIndex;
 		SetChildrenState(mSlider.parent, true);

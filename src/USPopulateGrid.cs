@@ -75,21 +75,21 @@ public abstract class USPopulateGrid : UIScript
 	{
 		if (mSlider.isVertical)
 		{
-			int num = mGrid.expectedRows - mGrid.rows;
+			int hiddenRows = mGrid.expectedRows - mGrid.rows;
 			// The inverse of SliderValueChanged: index 0 gives 1. If expected equals shown, the
 			// grid cannot scroll and the value stays at 1.
-			if (num == 0)
+			if (hiddenRows == 0)
 			{
 				return 1f;
 			}
-			return (float)(num - mGrid.displayIndex.y) / num;
+			return (float)(hiddenRows - mGrid.displayIndex.y) / hiddenRows;
 		}
-		int num2 = mGrid.expectedColumns - mGrid.columns;
-		if (num2 == 0)
+		int hiddenColumns = mGrid.expectedColumns - mGrid.columns;
+		if (hiddenColumns == 0)
 		{
 			return 1f;
 		}
-		return (float)(num2 - mGrid.displayIndex.x) / num2;
+		return (float)(hiddenColumns - mGrid.displayIndex.x) / hiddenColumns;
 	}
 
 	protected abstract void PopulateGrid();
@@ -100,13 +100,13 @@ public abstract class USPopulateGrid : UIScript
 		Vector2 displayIndex = mGrid.displayIndex;
 		if (mSlider.isVertical)
 		{
-			int num = mGrid.expectedRows - mGrid.rows;
-			displayIndex.y = num * (1f - value);
+			int hiddenRows = mGrid.expectedRows - mGrid.rows;
+			displayIndex.y = hiddenRows * (1f - value);
 		}
 		else
 		{
-			int num2 = mGrid.expectedColumns - mGrid.columns;
-			displayIndex.x = num2 * (1f - value);
+			int hiddenColumns = mGrid.expectedColumns - mGrid.columns;
+			displayIndex.x = hiddenColumns * (1f - value);
 		}
 		mGrid.displayIndex = displayIndex;
 		// Writes the slider back from the new index so the two stay consistent.
