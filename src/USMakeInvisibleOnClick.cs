@@ -12,17 +12,17 @@ public class USMakeInvisibleOnClick : UIScript
 	{
 		get
 		{
-			UIWidget uIWidget = owner;
+			UIWidget widget = owner;
 			do
 			{
-				if (uIWidget.name == parentName)
+				if (widget.name == parentName)
 				{
-					return uIWidget;
+					return widget;
 				}
-				uIWidget = uIWidget.parent;
+				widget = widget.parent;
 			}
-			while (uIWidget != null && uIWidget.parent != null);
-			return uIWidget;
+			while (widget != null && widget.parent != null);
+			return widget;
 		}
 	}
 

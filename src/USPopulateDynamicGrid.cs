@@ -62,18 +62,18 @@ public class USPopulateDynamicGrid : UIScript
 	/// </summary>
 	public void SetChildrenState(UIWidget widget, bool state)
 	{
-		UIButton uIButton = widget as UIButton;
-		if (uIButton != null)
+		UIButton button = widget as UIButton;
+		if (button != null)
 		{
-			uIButton.SetState(UIButton.State.Enabled, state);
+			button.SetState(UIButton.State.Enabled, state);
 		}
-		UISlider uISlider = widget as UISlider;
-		if (uISlider != null)
+		UISlider slider = widget as UISlider;
+		if (slider != null)
 		{
-			uISlider.SetState(1u, state);
+			slider.SetState((uint)UISlider.State.Enabled, state);
 			if (!state)
 			{
-				uISlider.value = 1f;
+				slider.value = 1f;
 			}
 		}
 		if (widget.children == null)
@@ -148,16 +148,16 @@ public class USPopulateDynamicGrid : UIScript
 		if (node.TagIs("ButtonClick"))
 		{
 			string text = node.AsString();
-			UIButton uIButton;
+			UIButton button;
 			if (text.Contains("Down"))
 			{
-				uIButton = owner.parent.FindWidget("DecreaseButton") as UIButton;
+				button = owner.parent.FindWidget("DecreaseButton") as UIButton;
 			}
 			else
 			{
-				uIButton = owner.parent.FindWidget("IncreaseButton") as UIButton;
+				button = owner.parent.FindWidget("IncreaseButton") as UIButton;
 			}
-			if (uIButton != null)
+			if (button != null)
 			{
 				Vector2 vector = Vector2.zero;
 				if (node.hasChildren)
@@ -172,11 +172,11 @@ public class USPopulateDynamicGrid : UIScript
 				}
 				// The Increase and Decrease buttons get a repeating handler, so holding one keeps
 				// scrolling on every frame.
-				USKeepPressedButtonEvent<Vector2> uSKeepPressedButtonEvent = new USKeepPressedButtonEvent<Vector2>();
-				uSKeepPressedButtonEvent.mEventArgs = new ScriptEventArgs<Vector2>(vector);
-				uIButton.AddExistingScript(uSKeepPressedButtonEvent);
-				uSKeepPressedButtonEvent.Init(uIButton);
-				uSKeepPressedButtonEvent.ClickEvent += OnChange;
+				USKeepPressedButtonEvent<Vector2> keepPressedEvent = new USKeepPressedButtonEvent<Vector2>();
+				keepPressedEvent.mEventArgs = new ScriptEventArgs<Vector2>(vector);
+				button.AddExistingScript(keepPressedEvent);
+				keepPressedEvent.Init(button);
+				keepPressedEvent.ClickEvent += OnChange;
 			}
 		}
 		else
@@ -185,12 +185,12 @@ public class USPopulateDynamicGrid : UIScript
 			{
 				return;
 			}
-			UIWidget uIWidget = owner.parent.FindWidget(node.AsString(), true);
-			if (uIWidget != null && uIWidget is UISlider)
+			UIWidget sliderWidget = owner.parent.FindWidget(node.AsString(), true);
+			if (sliderWidget != null && sliderWidget is UISlider)
 			{
-				mSlider = uIWidget as UISlider;
-				USEventListener uSEventListener = mSlider.AddScript<USEventListener>();
-				uSEventListener.onValueChange = SliderValueChanged;
+				mSlider = sliderWidget as UISlider;
+				USEventListener listener = mSlider.AddScript<USEventListener>();
+				listener.onValueChange = SliderValueChanged;
 			}
 		}
 	}

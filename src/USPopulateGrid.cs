@@ -146,12 +146,12 @@ public abstract class USPopulateGrid : UIScript
 			}
 			// Searches the slider from the grandparent, unlike the dynamic grid, which searches
 			// from the parent.
-			UIWidget uIWidget = owner.parent.parent.FindWidget(node.AsString(), true);
-			if (uIWidget != null && uIWidget is UISlider)
+			UIWidget sliderWidget = owner.parent.parent.FindWidget(node.AsString(), true);
+			if (sliderWidget != null && sliderWidget is UISlider)
 			{
-				mSlider = uIWidget as UISlider;
-				USEventListener uSEventListener = mSlider.AddScript<USEventListener>();
-				uSEventListener.onValueChange = SliderValueChanged;
+				mSlider = sliderWidget as UISlider;
+				USEventListener listener = mSlider.AddScript<USEventListener>();
+				listener.onValueChange = SliderValueChanged;
 			}
 		}
 	}
