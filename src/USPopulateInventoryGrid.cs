@@ -120,11 +120,11 @@ public class USPopulateInventoryGrid : USPopulateGrid
 			while (enumerator.MoveNext())
 			{
 				List<ItemBase> group = enumerator.Current;
-				UIWidget uIWidget = this.mGrid.FindWidget("Grid Item" + gridIndex);
-				if (uIWidget != null)
+				UIWidget gridItem = this.mGrid.FindWidget("Grid Item" + gridIndex);
+				if (gridItem != null)
 				{
-					UIPicture uIPicture = uIWidget.FindWidget("InventoryIcon") as UIPicture;
-					USAnimatedTexture script = uIPicture.GetScript<USAnimatedTexture>();
+					UIPicture icon = gridItem.FindWidget("InventoryIcon") as UIPicture;
+					USAnimatedTexture script = icon.GetScript<USAnimatedTexture>();
 					// A slot already animating is pointed at the fresh list, so the grid is
 					// rebuilt when that animation ends rather than immediately.
 					if (script != null)
@@ -142,20 +142,20 @@ public class USPopulateInventoryGrid : USPopulateGrid
 					// item with nothing else stacked with it.
 					if (itemBase == null || (this.HighlightedSoldItem != null && itemBase.playerItem.oid == this.HighlightedSoldItem && group.Count == 1))
 					{
-						USAnimatedTexture uSAnimatedTexture = uIPicture.AddScript<USAnimatedTexture>();
+						USAnimatedTexture smoke = icon.AddScript<USAnimatedTexture>();
 						// 128-pixel frames, four per row of the sheet. The -35 offsets shift the
 						// larger frame left and up over the icon.
-						uSAnimatedTexture.spriteHeight = 128;
-						uSAnimatedTexture.spriteWidth = 128;
-						uSAnimatedTexture.spriteMapWidth = 4;
-						uSAnimatedTexture.loop = false;
-						uSAnimatedTexture.initialDelay = 0f;
-						uSAnimatedTexture.adjustLeft = -35f;
-						uSAnimatedTexture.adjustTop = -35f;
-						uSAnimatedTexture.spriteMap = this.SmokeSpriteMap;
-						uSAnimatedTexture.NotificationName = "SmokeAnimationFinished";
-						uSAnimatedTexture.NotificationParam = items;
-						uSAnimatedTexture.Setup();
+						smoke.spriteHeight = 128;
+						smoke.spriteWidth = 128;
+						smoke.spriteMapWidth = 4;
+						smoke.loop = false;
+						smoke.initialDelay = 0f;
+						smoke.adjustLeft = -35f;
+						smoke.adjustTop = -35f;
+						smoke.spriteMap = this.SmokeSpriteMap;
+						smoke.NotificationName = "SmokeAnimationFinished";
+						smoke.NotificationParam = items;
+						smoke.Setup();
 						// Cleared so the same sale is not animated again by ShowAnimations once
 						// the grid is rebuilt.
 						this.HighlightedSoldItem = null;
@@ -183,8 +183,8 @@ public class USPopulateInventoryGrid : USPopulateGrid
 		if ((this.HighlightedBoughtItem != null && item.playerItem.item.oid == this.HighlightedBoughtItem) || (this.HighlightedSoldItem != null && item.playerItem.item.oid == this.HighlightedSoldItem))
 		{
 			int lastIndexByOID = this.getLastIndexByOID(item.playerItem.item.oid);
-			UIWidget uIWidget = this.mGrid.FindWidget("Grid Item" + lastIndexByOID, false);
-			UIPicture uIPicture = uIWidget.FindWidget("InventoryIcon") as UIPicture;
+			UIWidget gridItem = this.mGrid.FindWidget("Grid Item" + lastIndexByOID, false);
+			UIPicture icon = gridItem.FindWidget("InventoryIcon") as UIPicture;
 			Texture2D spriteMap = null;
 			if (this.HighlightedBoughtItem != null && item.playerItem.item.oid == this.HighlightedBoughtItem)
 			{
@@ -207,8 +207,8 @@ public class USPopulateInventoryGrid : USPopulateGrid
 			{
 				bought = false;
 			}
-			USMerchandiseBoughtSequence uSMerchandiseBoughtSequence = uIPicture.AddScript<USMerchandiseBoughtSequence>();
-			uSMerchandiseBoughtSequence.Start(spriteMap, bought);
+			USMerchandiseBoughtSequence sequence = icon.AddScript<USMerchandiseBoughtSequence>();
+			sequence.Start(spriteMap, bought);
 		}
 	}
 
@@ -257,23 +257,23 @@ public class USPopulateInventoryGrid : USPopulateGrid
 		}
 		PlayerInstancesManager.Instance.CheckEditor();
 		int gridIndex = -1;
-		using (List<List<ItemBase>>.Enumerator enumerator2 = this.mCurrentlyDisplayed.GetEnumerator())
+		using (List<List<ItemBase>>.Enumerator enumerator = this.mCurrentlyDisplayed.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				List<ItemBase> group = enumerator2.Current;
+				List<ItemBase> group = enumerator.Current;
 				// Every group must hold at least one item, and its id must resolve in
 				// InventoryManager, because itemById is used unchecked below.
 				ItemBase itemById = InventoryManager.Instance.GetItemById(group[0].playerItem.oid);
 				gridIndex++;
-				UIWidget uIWidget = this.mGrid.AddWidget<UIWidget>("Grid Item" + gridIndex, false);
-				uIWidget.SerializeFrom(this.mGrid.gridItemTemplate);
+				UIWidget gridItem = this.mGrid.AddWidget<UIWidget>("Grid Item" + gridIndex, false);
+				gridItem.SerializeFrom(this.mGrid.gridItemTemplate);
 				int itemCount = 0;
-				using (List<ItemBase>.Enumerator enumerator3 = group.GetEnumerator())
+				using (List<ItemBase>.Enumerator itemEnumerator = group.GetEnumerator())
 				{
-					while (enumerator3.MoveNext())
+					while (itemEnumerator.MoveNext())
 					{
-						ItemBase groupItem = enumerator3.Current;
+						ItemBase groupItem = itemEnumerator.Current;
 						// A unit with quantity 0 that still has units to expire counts as one. For
 						// example, a group of quantity 3 plus one such unit shows 4. The badge
 						// only appears above 1.
@@ -289,31 +289,31 @@ public class USPopulateInventoryGrid : USPopulateGrid
 				}
 				if (itemCount > 1)
 				{
-					UISubPicture uISubPicture = uIWidget.AddWidget<UISubPicture>("Grid Item Circle");
-					uISubPicture.layer = 4;
-					uISubPicture.eventHandling = 0u;
-					uISubPicture.serializable = false;
-					uISubPicture.region.SetLeft(1f, -20f);
-					uISubPicture.region.SetRight(1f, 0f);
-					uISubPicture.region.SetTop(1f, -20f);
-					uISubPicture.region.SetBottom(1f, 0f);
-					uISubPicture.SetFace("Icon Notification", false);
-					UILabel uILabel = uISubPicture.AddWidget<UILabel>("Grid Item Label");
-					uILabel.layer = 5;
-					uILabel.eventHandling = 0u;
-					uILabel.serializable = false;
-					uILabel.region.SetTop(0f, 5f);
-					uILabel.alignment = TextAnchor.MiddleCenter;
-					uILabel.wordWrap = false;
-					uILabel.textColor = Color.black;
-					uILabel.text = itemCount.ToString();
-					uILabel.font = UIManager.Instance.GetFont("FONT 12 Privaza AW Titling");
+					UISubPicture countCircle = gridItem.AddWidget<UISubPicture>("Grid Item Circle");
+					countCircle.layer = 4;
+					countCircle.eventHandling = 0u;
+					countCircle.serializable = false;
+					countCircle.region.SetLeft(1f, -20f);
+					countCircle.region.SetRight(1f, 0f);
+					countCircle.region.SetTop(1f, -20f);
+					countCircle.region.SetBottom(1f, 0f);
+					countCircle.SetFace("Icon Notification", false);
+					UILabel countLabel = countCircle.AddWidget<UILabel>("Grid Item Label");
+					countLabel.layer = 5;
+					countLabel.eventHandling = 0u;
+					countLabel.serializable = false;
+					countLabel.region.SetTop(0f, 5f);
+					countLabel.alignment = TextAnchor.MiddleCenter;
+					countLabel.wordWrap = false;
+					countLabel.textColor = Color.black;
+					countLabel.text = itemCount.ToString();
+					countLabel.font = UIManager.Instance.GetFont("FONT 12 Privaza AW Titling");
 				}
-				USInventoryItem uSInventoryItem = uIWidget.AddScript<USInventoryItem>();
-				uSInventoryItem.item = itemById;
+				USInventoryItem inventoryItem = gridItem.AddScript<USInventoryItem>();
+				inventoryItem.item = itemById;
                 if (itemById.categories.Contains(ItemType.Clothing))
                 {
-                    uSInventoryItem.visibleInScene = true;
+                    inventoryItem.visibleInScene = true;
                 }
 			}
 		}
@@ -355,10 +355,10 @@ public class USPopulateInventoryGrid : USPopulateGrid
 				}
                 if (!string.IsNullOrEmpty(list[0].OverrideName))
 				{
-					UIWidget uIWidget = this.mGrid.FindWidget("Grid Item" + this.mCurrentlyDisplayedIndex, false);
-					if (uIWidget != null)
+					UIWidget gridItem = this.mGrid.FindWidget("Grid Item" + this.mCurrentlyDisplayedIndex, false);
+					if (gridItem != null)
 					{
-						uIWidget.tooltip = list[0].OverrideName;
+						gridItem.tooltip = list[0].OverrideName;
 					}
 				}
 			}
@@ -422,18 +422,18 @@ public class USPopulateInventoryGrid : USPopulateGrid
 	private void DisplayMarker(string markerName, string markerFace)
 	{
 		// Targets the slot the house status walk is currently on, not an arbitrary slot.
-		UIWidget uIWidget = this.mGrid.FindWidget("Grid Item" + this.mCurrentlyDisplayedIndex, false);
-		if (uIWidget != null)
+		UIWidget gridItem = this.mGrid.FindWidget("Grid Item" + this.mCurrentlyDisplayedIndex, false);
+		if (gridItem != null)
 		{
-			UISubPicture uISubPicture = uIWidget.AddWidget<UISubPicture>(markerName);
-			uISubPicture.layer = 3;
-			uISubPicture.eventHandling = 0u;
-			uISubPicture.serializable = false;
-			uISubPicture.region.SetLeft(1f, -28f);
-			uISubPicture.region.SetRight(1f, 0f);
-			uISubPicture.region.SetTop(1f, -28f);
-			uISubPicture.region.SetBottom(1f, 0f);
-			uISubPicture.SetFace(markerFace, false);
+			UISubPicture marker = gridItem.AddWidget<UISubPicture>(markerName);
+			marker.layer = 3;
+			marker.eventHandling = 0u;
+			marker.serializable = false;
+			marker.region.SetLeft(1f, -28f);
+			marker.region.SetRight(1f, 0f);
+			marker.region.SetTop(1f, -28f);
+			marker.region.SetBottom(1f, 0f);
+			marker.SetFace(markerFace, false);
 		}
 	}
 
@@ -635,20 +635,20 @@ public class USPopulateInventoryGrid : USPopulateGrid
 				{
 					itemBase.LoadAssets(new List<ItemBase>(), new object[0]);
 				}
-				UIWidget uIWidget = this.mGrid.FindWidget("Grid Item" + i);
-				if (uIWidget == null)
+				UIWidget gridItem = this.mGrid.FindWidget("Grid Item" + i);
+				if (gridItem == null)
 				{
 					continue;
 				}
-				UIPicture uIPicture = uIWidget.FindWidget("InventoryIcon") as UIPicture;
+				UIPicture icon = gridItem.FindWidget("InventoryIcon") as UIPicture;
 				// Assigned before the null check, so the item's image can be set to null.
-				itemBase.image = uIPicture;
-				if (uIPicture == null)
+				itemBase.image = icon;
+				if (icon == null)
 				{
 					continue;
 				}
 				// The icon is already loaded, so only a pending effect is checked.
-				if (uIPicture.texture != null)
+				if (icon.texture != null)
 				{
 					this.ShowAnimations(itemBase);
 				}
@@ -665,38 +665,38 @@ public class USPopulateInventoryGrid : USPopulateGrid
 							itemBase.playerItem.icon = exteriorImage;
 						}
 					}
-					uIPicture.LoadTexture(itemBase.playerItem.icon, new UIPicture.TextureLoaded(this.OnLoadedTexture), itemBase, true);
+					icon.LoadTexture(itemBase.playerItem.icon, new UIPicture.TextureLoaded(this.OnLoadedTexture), itemBase, true);
 					// While the trading window is open, items that are not tradeable or carry
 					// attached items are dimmed and covered with the no-trade icon.
 					if (!itemBase.playerItem.item.isTradeable || (itemBase.playerItem.attachedItems != null && itemBase.playerItem.attachedItems.Count > 0))
 					{
 						if (TradingManager.Instance.uiOpen)
 						{
-							uIPicture.alpha = 0.3f;
-							UISubPicture uISubPicture = uIWidget.AddWidget<UISubPicture>("Grid Item Ban");
-							uISubPicture.layer = 4;
-							uISubPicture.eventHandling = 0u;
-							uISubPicture.serializable = false;
-							uISubPicture.region.SetLeft(0f, 10f);
-							uISubPicture.region.SetRight(1f, -10f);
-							uISubPicture.region.SetTop(0f, 10f);
-							uISubPicture.region.SetBottom(1f, -10f);
-							uISubPicture.SetFace("Icon Notrade", false);
+							icon.alpha = 0.3f;
+							UISubPicture banIcon = gridItem.AddWidget<UISubPicture>("Grid Item Ban");
+							banIcon.layer = 4;
+							banIcon.eventHandling = 0u;
+							banIcon.serializable = false;
+							banIcon.region.SetLeft(0f, 10f);
+							banIcon.region.SetRight(1f, -10f);
+							banIcon.region.SetTop(0f, 10f);
+							banIcon.region.SetBottom(1f, -10f);
+							banIcon.SetFace("Icon Notrade", false);
 						}
 					}
 					if (!string.IsNullOrEmpty(itemBase.OverrideName))
 					{
-						uIWidget.tooltip = itemBase.OverrideName;
+						gridItem.tooltip = itemBase.OverrideName;
 					}
 					// A non-empty localized name replaces the OverrideName tooltip. Otherwise the
 					// name is fetched and applied to the widget later.
 					if (string.IsNullOrEmpty(itemBase.playerItem.item.localizedName))
 					{
-						InventoryManager.LoadLocalizedName(itemBase.playerItem.item, uIWidget);
+						InventoryManager.LoadLocalizedName(itemBase.playerItem.item, gridItem);
 					}
 					else
 					{
-						uIWidget.tooltip = itemBase.playerItem.item.localizedName;
+						gridItem.tooltip = itemBase.playerItem.item.localizedName;
 					}
 				}
 			}
