@@ -165,7 +165,7 @@ public class USMerchandiseThumbnail : USShopUIScript
 
                     // eventHandling 3 makes the lock accept clicks; the level-lock branch sets 0
                     // so clicks fall through to the tile.
-                    lockPic.eventHandling = 3u;
+                    lockPic.eventHandling = (uint)UIWidget.EventHandling.All;
 
                     lockPic.AddScript<USEventListener>().onMouseClick = OnMembersOnlyClick;
 
@@ -186,7 +186,7 @@ public class USMerchandiseThumbnail : USShopUIScript
                         DownloadAndAssignLevelLockImg(lockPic);
                     }
 
-                    lockPic.eventHandling = 0u;
+                    lockPic.eventHandling = (uint)UIWidget.EventHandling.None;
 
                     lockPic.AddScript<USEventListener>().onMouseClick = null;
 
@@ -199,7 +199,7 @@ public class USMerchandiseThumbnail : USShopUIScript
             else
             {
                 lockPic.texture = null;
-                lockPic.eventHandling = 0u;
+                lockPic.eventHandling = (uint)UIWidget.EventHandling.None;
                 if (level != null)
                 {
                     level.SetChars(string.Empty);

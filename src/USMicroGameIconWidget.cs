@@ -91,11 +91,11 @@ public class USMicroGameIconWidget : UIScript
 		{
 			// 3 turns on the icon's event handling and 0 turns it off; the meaning of each bit is
 			// not defined here.
-			mColorIcon.eventHandling = 3u;
+			mColorIcon.eventHandling = (uint)UIWidget.EventHandling.All;
 		}
 		else
 		{
-			mColorIcon.eventHandling = 0u;
+			mColorIcon.eventHandling = (uint)UIWidget.EventHandling.None;
 		}
 	}
 

@@ -291,7 +291,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 				{
 					UISubPicture countCircle = gridItem.AddWidget<UISubPicture>("Grid Item Circle");
 					countCircle.layer = 4;
-					countCircle.eventHandling = 0u;
+					countCircle.eventHandling = (uint)UIWidget.EventHandling.None;
 					countCircle.serializable = false;
 					countCircle.region.SetLeft(1f, -20f);
 					countCircle.region.SetRight(1f, 0f);
@@ -300,7 +300,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 					countCircle.SetFace("Icon Notification", false);
 					UILabel countLabel = countCircle.AddWidget<UILabel>("Grid Item Label");
 					countLabel.layer = 5;
-					countLabel.eventHandling = 0u;
+					countLabel.eventHandling = (uint)UIWidget.EventHandling.None;
 					countLabel.serializable = false;
 					countLabel.region.SetTop(0f, 5f);
 					countLabel.alignment = TextAnchor.MiddleCenter;
@@ -427,7 +427,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 		{
 			UISubPicture marker = gridItem.AddWidget<UISubPicture>(markerName);
 			marker.layer = 3;
-			marker.eventHandling = 0u;
+			marker.eventHandling = (uint)UIWidget.EventHandling.None;
 			marker.serializable = false;
 			marker.region.SetLeft(1f, -28f);
 			marker.region.SetRight(1f, 0f);
@@ -675,7 +675,7 @@ public class USPopulateInventoryGrid : USPopulateGrid
 							icon.alpha = 0.3f;
 							UISubPicture banIcon = gridItem.AddWidget<UISubPicture>("Grid Item Ban");
 							banIcon.layer = 4;
-							banIcon.eventHandling = 0u;
+							banIcon.eventHandling = (uint)UIWidget.EventHandling.None;
 							banIcon.serializable = false;
 							banIcon.region.SetLeft(0f, 10f);
 							banIcon.region.SetRight(1f, -10f);

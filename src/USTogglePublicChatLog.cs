@@ -146,7 +146,7 @@ public class USTogglePublicChatLog : UIScript
     {
         if (mUIRoot != null)
         {
-            mUIRoot.eventHandling = 1u;
+            mUIRoot.eventHandling = (uint)UIWidget.EventHandling.Children;
             mUIRoot.visible = true;
         }
 

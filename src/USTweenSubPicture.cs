@@ -65,7 +65,7 @@ class USTweenSubPicture : UIScript {
 		OriginalLength = new Vector2(owner.relativeRect.width,owner.relativeRect.height);
 		OnHover(true);
 		//ignore events while popping up
-		owner.eventHandling = 0;
+		owner.eventHandling = (uint)UIWidget.EventHandling.None;
 	}
 	public UIPicture mPicture;
 	protected UnityEngine.Vector3 mCurrentScale = new UnityEngine.Vector3(1,1,1);

@@ -81,7 +81,7 @@ class ZoneMapAvatarMarker : ZoneMapObjectMarker
         
         mZoneMarker.SetFace(iconArrowType, true);
         // The marker ignores events, so clicks go to the map underneath.
-        mZoneMarker.eventHandling = 0;
+        mZoneMarker.eventHandling = (uint)UIWidget.EventHandling.None;
         mZoneMarker.visible = true;
 
         mAvatarArrow = mZoneMarker.parent.AddWidget<UISubPicture>("AvatarArrowIcon");

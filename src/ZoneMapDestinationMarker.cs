@@ -26,7 +26,7 @@ class ZoneMapDestinationMarker : ZoneMapObjectMarker
         }
         // Set after the visibility branch so both the found and missing destination cases get the
         // same click handling and layer.
-        mZoneMarker.eventHandling = 3;
+        mZoneMarker.eventHandling = (uint)UIWidget.EventHandling.All;
         mZoneMarker.layer = 10;
         mZoneMarker.AddScript<USEventListener>().onMouseClick = OnRemove;
         // A marker click on the map drops the dragged destination at that position, but only while

@@ -107,7 +107,7 @@ class ZoneMapMarker
             mZoneMarker = ZoneMapUIManager.Instance.root.AddWidget<UISubPicture>(iconName);
             mZoneMarker.skin = UIManager.Instance.GetSkin(iconSkin);
             mZoneMarker.SetFace(faceName);
-            mZoneMarker.eventHandling = 3;
+            mZoneMarker.eventHandling = (uint)UIWidget.EventHandling.All;
             mZoneMarker.layer = (int)layer;
             mZoneMarker.AddScript<USEventListener>().onMouseButton = OnMouseButton;
             mZoneMarker.AddScript<USEventListener>().onHover = OnHover;
