@@ -22,7 +22,7 @@ public class USTabBehaviour : UIScript
             }
 
             // Focus moves only to a widget whose event handling equals 3.
-            if (newWidget != null && newWidget.eventHandling == 3u)
+            if (newWidget != null && newWidget.eventHandling == (uint)UIWidget.EventHandling.All)
             {
                 UIManager.Instance.GiveFocusTo(newWidget);
             }

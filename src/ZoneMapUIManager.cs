@@ -112,19 +112,19 @@ public class ZoneMapUIManager
             // Each direction needs the mouse over that button with bit 0 of its state set; the
             // first match wins in the order left, right, up, down, and no move is reported while
             // the map is being dragged.
-            if (!mMapDragging && mMoveLeft != null && mMoveLeft.MouseOnButton() && (mMoveLeft.state & 1u) != 0)
+            if (!mMapDragging && mMoveLeft != null && mMoveLeft.MouseOnButton() && (mMoveLeft.state & (uint)UIButton.State.Enabled) != 0)
             {
                 return MoveCommand.Left;
             }
-            if (!mMapDragging && mMoveRight != null && mMoveRight.MouseOnButton() && (mMoveRight.state & 1u) != 0)
+            if (!mMapDragging && mMoveRight != null && mMoveRight.MouseOnButton() && (mMoveRight.state & (uint)UIButton.State.Enabled) != 0)
             {
                 return MoveCommand.Right;
             }
-            if (!mMapDragging && mMoveUp != null && mMoveUp.MouseOnButton() && (mMoveUp.state & 1u) != 0)
+            if (!mMapDragging && mMoveUp != null && mMoveUp.MouseOnButton() && (mMoveUp.state & (uint)UIButton.State.Enabled) != 0)
             {
                 return MoveCommand.Top;
             }
-            if (!mMapDragging && mMoveDown != null && mMoveDown.MouseOnButton() && (mMoveDown.state & 1u) != 0)
+            if (!mMapDragging && mMoveDown != null && mMoveDown.MouseOnButton() && (mMoveDown.state & (uint)UIButton.State.Enabled) != 0)
             {
                 return MoveCommand.Bottom;
             }
