@@ -251,10 +251,10 @@ public class USPopulateFriendGrid : USPopulateDynamicGrid, IFriendGridObservable
                 tempData.IsEmptyWidget = true;
                 // getDetails is turned off while playerFriend is assigned and then restored, so
                 // setting the friend does not trigger whatever getDetails governs.
-                bool flag = tempData.getDetails;
+                bool savedGetDetails = tempData.getDetails;
                 tempData.getDetails = false;
                 tempData.playerFriend = friend;
-                tempData.getDetails = flag;
+                tempData.getDetails = savedGetDetails;
                 global_match = false;
             }
         }

@@ -673,13 +673,13 @@ public class USTeamPlayRoot : UIScript
 				// Items are grouped by item id for the quest, and the flat list is sent to
 				// StartQuest.
 				quest.spawnItems = new Dictionary<GSFOID, List<GSFSpawnedItem>>();
-				foreach (GSFSpawnedItem item2 in spawnItems)
+				foreach (GSFSpawnedItem spawnedItem in spawnItems)
 				{
-					if (!quest.spawnItems.ContainsKey(item2.itemID))
+					if (!quest.spawnItems.ContainsKey(spawnedItem.itemID))
 					{
-						quest.spawnItems.Add(item2.itemID, new List<GSFSpawnedItem>());
+						quest.spawnItems.Add(spawnedItem.itemID, new List<GSFSpawnedItem>());
 					}
-					quest.spawnItems[item2.itemID].Add(item2);
+					quest.spawnItems[spawnedItem.itemID].Add(spawnedItem);
 				}
 
 				LDScriptManager.Instance.RemoveUsedAnimationPlayerCollider();
