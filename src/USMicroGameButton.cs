@@ -71,11 +71,11 @@ internal class USMicroGameButton : USMicroGameIconWidget
 		}
 		if (expandedIt)
 		{
-			float smoothDeltaTime2 = Time.smoothDeltaTime;
-			mMaxScaleTime += AnimationSpeed * smoothDeltaTime2;
+			float scaleDeltaTime = Time.smoothDeltaTime;
+			mMaxScaleTime += AnimationSpeed * scaleDeltaTime;
 			if (mMaxScaleTime < 0.99f)
 			{
-				mColorIcon.GetScript<USScaleSubPicture>().OnUpdateSync(AnimationSpeed * smoothDeltaTime2);
+				mColorIcon.GetScript<USScaleSubPicture>().OnUpdateSync(AnimationSpeed * scaleDeltaTime);
 			}
 		}
 		if (!resetIt)
@@ -84,12 +84,12 @@ internal class USMicroGameButton : USMicroGameIconWidget
 		}
 		// During reset, mGlowMaxTime falls by a negative AnimationSpeed step each frame, and the
 		// scale and glow are pushed back by the same amount.
-		float smoothDeltaTime3 = Time.smoothDeltaTime;
-		mGlowMaxTime += AnimationSpeed * smoothDeltaTime3;
+		float resetDeltaTime = Time.smoothDeltaTime;
+		mGlowMaxTime += AnimationSpeed * resetDeltaTime;
 		if (mGlowMaxTime > 0f)
 		{
-			mColorIcon.GetScript<USScaleSubPicture>().OnUpdateSync(AnimationSpeed * smoothDeltaTime3);
-			mGlowPicture.GetScript<USGlowSubPicture>().OnUpdateSync(AnimationSpeed * smoothDeltaTime3);
+			mColorIcon.GetScript<USScaleSubPicture>().OnUpdateSync(AnimationSpeed * resetDeltaTime);
+			mGlowPicture.GetScript<USGlowSubPicture>().OnUpdateSync(AnimationSpeed * resetDeltaTime);
 			return;
 		}
 		// Back at 0: everything is restored and the speed is made positive again. The next glow

@@ -293,17 +293,17 @@ public class USNPCStoreDataConectionManager {
 			// The big lock overlay copies the texture, position and size of the small lock on the
 			// same card, so both show the same level.
 			if (mDisplayItemProducts[pId / 3][pId % 3].IsLocked) {
-			UISkin skinTemp2 = new UISkin();
-			skinTemp2.name = mLockSkinReplace[pId].name;
-			skinTemp2.texture = mLockSkinReplace[pId].texture;
-			UIFace faceTemp2 = new UIFace();
-			faceTemp2.name = "ItemImage";
-			faceTemp2.position = mLockSkinReplace[pId].face.position;
-			faceTemp2.size = mLockSkinReplace[pId].face.size;
-			skinTemp2.faces = new System.Collections.Generic.List<UIFace>();
-			skinTemp2.faces.Add(faceTemp2);
+			UISkin lockSkin = new UISkin();
+			lockSkin.name = mLockSkinReplace[pId].name;
+			lockSkin.texture = mLockSkinReplace[pId].texture;
+			UIFace lockFace = new UIFace();
+			lockFace.name = "ItemImage";
+			lockFace.position = mLockSkinReplace[pId].face.position;
+			lockFace.size = mLockSkinReplace[pId].face.size;
+			lockSkin.faces = new System.Collections.Generic.List<UIFace>();
+			lockSkin.faces.Add(lockFace);
 
-			mLockMainReplace.Set(skinTemp2, "ItemImage");
+			mLockMainReplace.Set(lockSkin, "ItemImage");
 			mLockMainReplace.SetDirty();
 			mLockMainReplace.visible= true;
 

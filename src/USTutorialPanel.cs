@@ -205,27 +205,27 @@ class USTutorialPanel : UIScript
 			
 			inittimes ++;
 			
-            USEventHandler<string> test = new USEventHandler<string>();
-            test.mEventArgs = new ScriptEventArgs<string>("thisisexitbutton");
-            mExitButton.AddExistingScript(test);
-            test.Init(mExitButton);
-            test.ClickEvent += OnExit;
+            USEventHandler<string> exitHandler = new USEventHandler<string>();
+            exitHandler.mEventArgs = new ScriptEventArgs<string>("thisisexitbutton");
+            mExitButton.AddExistingScript(exitHandler);
+            exitHandler.Init(mExitButton);
+            exitHandler.ClickEvent += OnExit;
 
-            USEventHandler<string> test2 = new USEventHandler<string>();
-            test2.mEventArgs = new ScriptEventArgs<string>("thisisbackwardbutton");
-            mButtonBackword.AddExistingScript(test2);
+            USEventHandler<string> backHandler = new USEventHandler<string>();
+            backHandler.mEventArgs = new ScriptEventArgs<string>("thisisbackwardbutton");
+            mButtonBackword.AddExistingScript(backHandler);
 			// The Back button starts disabled because the panel opens on slide 1.
 			mButtonBackword.SetState(UIButton.State.Enabled, false);
-            test2.Init(mButtonBackword);
+            backHandler.Init(mButtonBackword);
 			
 			
-            test2.ClickEvent += OnPrev;
+            backHandler.ClickEvent += OnPrev;
 
-            USEventHandler<string> test3 = new USEventHandler<string>();
-            test3.mEventArgs = new ScriptEventArgs<string>("thisisforwardbutton");
-            mButtonForword.AddExistingScript(test3);
-            test3.Init(mButtonForword);
-            test3.ClickEvent += OnNext;
+            USEventHandler<string> forwardHandler = new USEventHandler<string>();
+            forwardHandler.mEventArgs = new ScriptEventArgs<string>("thisisforwardbutton");
+            mButtonForword.AddExistingScript(forwardHandler);
+            forwardHandler.Init(mButtonForword);
+            forwardHandler.ClickEvent += OnNext;
 
             NotificationService<AutoFade>.AddListener("AutoFadeEvent", HandleFadeComplete);
 
