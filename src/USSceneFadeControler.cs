@@ -50,9 +50,9 @@ public class USSceneFadeControler : UIScript
 		DownloadManager.LoadAsset(Fadelayout,delegate(string name, object node, object param)
                                   {
                                       UIManager.Instance.SerializeFrom(node as TreeNode);
-                                      DownloadManager.LoadAsset(Textlayout,delegate(string name2, object node2, object param2) 
+                                      DownloadManager.LoadAsset(Textlayout,delegate(string textName, object textNode, object textParam) 
                                                                 {
-                                          UIManager.Instance.SerializeFrom(node2 as TreeNode);
+                                          UIManager.Instance.SerializeFrom(textNode as TreeNode);
                                           UIFrame root =UIManager.Instance.root
                                               .FindWidget("root uiwidget minigame_fade_Layout",true)as UIFrame;
                                           if(root!=null)

@@ -281,17 +281,17 @@ public class YardItems : ItemBehaviour
                 // fails.
                 PlaceableMazeItem pmi = MazeManager.Instance.AddMazeItemRadialMenu( playerItem.oid );
                 pmi.parentObject = InventoryManager.Instance.GetItemById( playerItem.oid );
-				bool result2 = true;
+				bool mounted = true;
 
                 if ((bmo != null))
                 {
 					// With no mover the item counts as mounted and skips the floor fallback.
-					result2 = bmo.CallMountPoint();
+					mounted = bmo.CallMountPoint();
                 }
 
                 // When mounting fails the item stands on the floor if its footprint allows, or is
                 // flagged unplaceable otherwise.
-                if ( !result2 )
+                if ( !mounted )
                 {
                     // can't mount on wall, drop on the floor
                     FootPrint footPrint = placeableObject.GetComponent<FootPrint>();
