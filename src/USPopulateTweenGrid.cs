@@ -102,20 +102,20 @@ internal class USPopulateTweenGrid:USPopulateDynamicGrid
 			foreach(UIWidget temp in mGrid.children)
 			{
 				UIGridItem dynTemp=temp as UIGridItem;
-				UISubPicture wtemp=dynTemp.FindWidget("New Task",true) as UISubPicture;
-				UISubPicture wtemp2=dynTemp.FindWidget("In Progress",true) as UISubPicture;
+				UISubPicture newTaskIcon=dynTemp.FindWidget("New Task",true) as UISubPicture;
+				UISubPicture inProgressIcon=dynTemp.FindWidget("In Progress",true) as UISubPicture;
 				
 
 				if(dynTemp.center.y<0)//above top grid
 				{
 					
-					if((wtemp!=null && wtemp.visible) || (wtemp2!=null && wtemp2.visible))
+					if((newTaskIcon!=null && newTaskIcon.visible) || (inProgressIcon!=null && inProgressIcon.visible))
 						upArrow++;
 					upButton.visible=true;
 				}
 				else if( Mathf.Abs( dynTemp.center.y-(mGrid.position.y+mGrid.region.rect.height))<20)
 				{
-					if((wtemp!=null && wtemp.visible) || (wtemp2!=null && wtemp2.visible))
+					if((newTaskIcon!=null && newTaskIcon.visible) || (inProgressIcon!=null && inProgressIcon.visible))
 						downArrow++;
 					downButton.visible=true;
 				}
@@ -148,10 +148,10 @@ internal class USPopulateTweenGrid:USPopulateDynamicGrid
 			for(int i=mMaxVisible;i<mGrid.children.Count;++i)
 			{
 				UIGridItem dynTemp=mGrid.children[i] as UIGridItem;
-				UISubPicture wtemp=dynTemp.FindWidget("New Task",true) as UISubPicture;
-				UISubPicture wtemp2=dynTemp.FindWidget("In Progress",true) as UISubPicture;
+				UISubPicture newTaskIcon=dynTemp.FindWidget("New Task",true) as UISubPicture;
+				UISubPicture inProgressIcon=dynTemp.FindWidget("In Progress",true) as UISubPicture;
 				
-				if((wtemp!=null && wtemp.visible) || (wtemp2!=null && wtemp2.visible))
+				if((newTaskIcon!=null && newTaskIcon.visible) || (inProgressIcon!=null && inProgressIcon.visible))
 					downArrow++;
 			}
 		
