@@ -69,9 +69,9 @@ class USTopLeftButtons :
 
     protected Hashtable arg;
 
-    private USTweenBehaviour mItween1;
-    private USTweenBehaviour mItween2;
-    private USTweenBehaviour mItween3;
+    private USTweenBehaviour mJournalTween;
+    private USTweenBehaviour mFriendTween;
+    private USTweenBehaviour mRelationPointsTween;
 
     private bool isInExpandedState ()
     {
@@ -119,9 +119,9 @@ class USTopLeftButtons :
             GameObject.DontDestroyOnLoad (itweenParent);
         }
 
-        mItween1 = InitItween ("journalBtnTween", out journalTweenGameObject, OnTweenUpdate, OnJournalTweenComplete);
-        mItween2 = InitItween ("friendBtnTween", out friendTweenGameObject, OnFriendTweenUpdate, OnFriendTweenComplete);
-        mItween3 = InitItween ("rpBtnTween", out relationPointsTweenGameObject, OnRPTweenUpdate, OnRPTweenComplete);
+        mJournalTween = InitItween ("journalBtnTween", out journalTweenGameObject, OnTweenUpdate, OnJournalTweenComplete);
+        mFriendTween = InitItween ("friendBtnTween", out friendTweenGameObject, OnFriendTweenUpdate, OnFriendTweenComplete);
+        mRelationPointsTween = InitItween ("rpBtnTween", out relationPointsTweenGameObject, OnRPTweenUpdate, OnRPTweenComplete);
     }
 
     public override void OnHover(bool isOverWidget)
@@ -146,16 +146,16 @@ class USTopLeftButtons :
             {
                 // When collapsed, buttons spring from their current tween positions to the
                 // expanded spots.
-                mItween1.ReTween (positionChart [(int)buttons.Journal, (int)expandedState.isExpanded], journalTweenGameObject.transform.position, 1.2f);
-                mItween2.ReTween (positionChart [(int)buttons.Friend, (int)expandedState.isExpanded], friendTweenGameObject.transform.position, 1.2f);
-                mItween3.ReTween (positionChart [(int)buttons.RelationPoints, (int)expandedState.isExpanded], relationPointsTweenGameObject.transform.position, 1.2f);
+                mJournalTween.ReTween (positionChart [(int)buttons.Journal, (int)expandedState.isExpanded], journalTweenGameObject.transform.position, 1.2f);
+                mFriendTween.ReTween (positionChart [(int)buttons.Friend, (int)expandedState.isExpanded], friendTweenGameObject.transform.position, 1.2f);
+                mRelationPointsTween.ReTween (positionChart [(int)buttons.RelationPoints, (int)expandedState.isExpanded], relationPointsTweenGameObject.transform.position, 1.2f);
             }
             else
             {
 
-                mItween1.ReTween (positionChart [(int)buttons.Journal, (int)expandedState.isNotExpanded], positionChart [(int)buttons.Journal, (int)expandedState.isExpanded], 1.2f);
-                mItween2.ReTween (positionChart [(int)buttons.Friend, (int)expandedState.isNotExpanded], positionChart [(int)buttons.Friend, (int)expandedState.isExpanded], 1.2f);
-                mItween3.ReTween (positionChart [(int)buttons.RelationPoints, (int)expandedState.isNotExpanded], positionChart [(int)buttons.RelationPoints, (int)expandedState.isExpanded], 1.2f);
+                mJournalTween.ReTween (positionChart [(int)buttons.Journal, (int)expandedState.isNotExpanded], positionChart [(int)buttons.Journal, (int)expandedState.isExpanded], 1.2f);
+                mFriendTween.ReTween (positionChart [(int)buttons.Friend, (int)expandedState.isNotExpanded], positionChart [(int)buttons.Friend, (int)expandedState.isExpanded], 1.2f);
+                mRelationPointsTween.ReTween (positionChart [(int)buttons.RelationPoints, (int)expandedState.isNotExpanded], positionChart [(int)buttons.RelationPoints, (int)expandedState.isExpanded], 1.2f);
             }            
         }
         else if ( !isOverWidget && ( mState & states.Hover ) != 0 )
@@ -170,9 +170,9 @@ class USTopLeftButtons :
             widget = owner.parent.FindWidget ("NPC Relationships");
             if (widget != null) { widget.eventHandling = (uint)UIWidget.EventHandling.None; }
 
-            mItween1.ReTween (hiddenPos, journalTweenGameObject.transform.position, 1.2f);
-            mItween2.ReTween (hiddenPos, friendTweenGameObject.transform.position, 1.2f);
-            mItween3.ReTween (hiddenPos, relationPointsTweenGameObject.transform.position, 1.2f);
+            mJournalTween.ReTween (hiddenPos, journalTweenGameObject.transform.position, 1.2f);
+            mFriendTween.ReTween (hiddenPos, friendTweenGameObject.transform.position, 1.2f);
+            mRelationPointsTween.ReTween (hiddenPos, relationPointsTweenGameObject.transform.position, 1.2f);
         }
     }
 
@@ -184,12 +184,12 @@ class USTopLeftButtons :
         if ( ( mState & states.Expanded ) == 0 )
         {
             mState |= states.Expanded;
-            mItween1.ReTween (positionChart [(int)buttons.Journal, (int)expandedState.isNotExpanded], positionChart [(int)buttons.Journal, (int)expandedState.isExpanded], 1.2f);
+            mJournalTween.ReTween (positionChart [(int)buttons.Journal, (int)expandedState.isNotExpanded], positionChart [(int)buttons.Journal, (int)expandedState.isExpanded], 1.2f);
         }
         else
         {
             mState &= ~states.Expanded;
-            mItween1.ReTween (positionChart [(int)buttons.Journal, (int)expandedState.isExpanded], positionChart [(int)buttons.Journal, (int)expandedState.isNotExpanded], 1.2f);
+            mJournalTween.ReTween (positionChart [(int)buttons.Journal, (int)expandedState.isExpanded], positionChart [(int)buttons.Journal, (int)expandedState.isNotExpanded], 1.2f);
         }
 
         // isPos1 flips independently of Expanded, so the friend and relationship buttons can fall
@@ -198,20 +198,20 @@ class USTopLeftButtons :
 
         if ( isPos1 )
         {
-            mItween2.ReTween (friendPos1, friendPos2, 1.2f);
+            mFriendTween.ReTween (friendPos1, friendPos2, 1.2f);
         }
         else
         {
-            mItween2.ReTween (friendPos2, friendPos1, 1.2f);
+            mFriendTween.ReTween (friendPos2, friendPos1, 1.2f);
         }
 
         if ( isPos1 )
         {
-            mItween3.ReTween (relationPos1, relationPos2, 1.2f);
+            mRelationPointsTween.ReTween (relationPos1, relationPos2, 1.2f);
         }
         else
         {
-            mItween3.ReTween (relationPos2, relationPos1, 1.2f);
+            mRelationPointsTween.ReTween (relationPos2, relationPos1, 1.2f);
         }
     }
 
