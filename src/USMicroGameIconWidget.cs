@@ -175,8 +175,8 @@ public class USMicroGameIconWidget : UIScript
 				mGlowPicture.GetScript<USGlowSubPicture>().ResetAlpha(0f);
 				if (GlowAnimationQueue.Count > 0)
 				{
-					AnimaitonCallback animaitonCallback = GlowAnimationQueue.Dequeue();
-					animaitonCallback();
+					AnimaitonCallback glowCallback = GlowAnimationQueue.Dequeue();
+					glowCallback();
 				}
 			}
 		}
@@ -186,8 +186,8 @@ public class USMicroGameIconWidget : UIScript
 			mFlashMaxTime = 1.2f;
 			if (FlashAnimationQueue.Count > 0)
 			{
-				AnimaitonCallback animaitonCallback2 = FlashAnimationQueue.Dequeue();
-				animaitonCallback2();
+				AnimaitonCallback flashCallback = FlashAnimationQueue.Dequeue();
+				flashCallback();
 			}
 		}
 	}
