@@ -76,8 +76,7 @@ class USTweenBehaviour : iTween {
 		// iTween reads its pending argument sets from the front of this list when the component
 		// starts, so the args must be queued before AddComponent.
 		iTween.tweens.Insert(0, args);
-		USTweenBehaviour tween = target.AddComponent<USTweenBehaviour>(); 
-		return tween;
+		return target.AddComponent<USTweenBehaviour>();
 	}
 	protected override void TweenComplete () {
 		isRunning = false;	
