@@ -82,7 +82,7 @@ public class USTeleportToNpc : UIScript
 
 					USTeleport.npc = NPCManager.Instance.npcMap[TaskController.Instance.viewingTask.NpcController.currentNpc];
 					USTeleport script = new USTeleport();
-					script.OnMouseClick(0, Vector2.zero);
+					script.OnMouseClick(KeyCode.None, Vector2.zero);
 				}
 			}
 
@@ -159,7 +159,7 @@ public class USTeleportToNpc : UIScript
 		{
 			USTeleport.npc = targetNPC;
 			USTeleport script = new USTeleport();
-			script.OnMouseClick(0, Vector2.zero);
+			script.OnMouseClick(KeyCode.None, Vector2.zero);
 		}
 		else
 		{
