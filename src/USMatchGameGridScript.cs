@@ -91,10 +91,10 @@ internal class USMatchGameGridScript : UIScript
 
     private void IconTextureLoaded(System.Object name, Texture2D texture2d, string path)
     {
-        string str = name as string;
-        if (str != null)
+        string textureName = name as string;
+        if (textureName != null)
         {
-            texture2d.name = str;
+            texture2d.name = textureName;
         }
 
 		mPaths.Add(path);

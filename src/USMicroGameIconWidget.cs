@@ -78,10 +78,10 @@ public class USMicroGameIconWidget : UIScript
 		{
 			return;
 		}
-		AudioSource component = sfxObj.GetComponent<AudioSource>();
-		if (component != null)
+		AudioSource audioSource = sfxObj.GetComponent<AudioSource>();
+		if (audioSource != null)
 		{
-			component.Play();
+			audioSource.Play();
 		}
 	}
 

@@ -39,10 +39,10 @@ public class WaitForMinigame: QueueableObject
 
 	private void EndMiniGame(Collider collider)
 	{
-		UIWidget text = UIManager.Instance.root.FindWidget("root uiwidget Intro_Instructions_Layout");
-		if(text != null)
+		UIWidget instructions = UIManager.Instance.root.FindWidget("root uiwidget Intro_Instructions_Layout");
+		if(instructions != null)
 		{
-			text.DestroyAllWidgets();
+			instructions.DestroyAllWidgets();
 		}
 
 		NotificationService<Collider>.RemoveListener(EndGameTrigger.END_INTRO_GAME, EndMiniGame);
