@@ -147,9 +147,9 @@ public class USPopulateDynamicGrid : UIScript
 	{
 		if (node.TagIs("ButtonClick"))
 		{
-			string text = node.AsString();
+			string eventName = node.AsString();
 			UIButton button;
-			if (text.Contains("Down"))
+			if (eventName.Contains("Down"))
 			{
 				button = owner.parent.FindWidget("DecreaseButton") as UIButton;
 			}
