@@ -157,9 +157,9 @@ internal class USPopulateFriendFinderPanel : UIScript
                     if (asset.resName.EndsWith("profile.png"))
                     {
                         // load the the asset of type name profile.png
-                        DownloadManager.LoadAsset(asset, delegate(string path, object asset2, object param)
+                        DownloadManager.LoadAsset(asset, delegate(string path, object loadedAsset, object param)
                         {
-							avatarPic.texture = asset2 as Texture2D;
+							avatarPic.texture = loadedAsset as Texture2D;
 							avatarPic.visible = true;
 							avatarPic.layer = 100;
 							// Loaded paths are recorded so FriendManager can release them when the

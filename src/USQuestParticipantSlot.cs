@@ -109,9 +109,9 @@ public class USQuestParticipantSlot : UIScript
                     if (iconAsset.resName.EndsWith("icon.png"))
                     {
                         DownloadManager.LoadAsset(iconAsset,
-                        delegate(string path, object asset2, object param)
+                        delegate(string path, object loadedAsset, object param)
                         {
-                            pic.texture = asset2 as Texture2D;
+                            pic.texture = loadedAsset as Texture2D;
                             pic.visible = true;
                             pic.SetDirty();
                         },

@@ -192,9 +192,9 @@ public class USSlotBehaviour : UIScript
 				{
 					if (asset.resName.EndsWith("icon.png"))
 					{
-						DownloadManager.LoadAsset(asset, delegate( string path, object asset2, object param)
+						DownloadManager.LoadAsset(asset, delegate( string path, object loadedAsset, object param)
 						{
-							avatarPic.texture = asset2 as Texture2D;
+							avatarPic.texture = loadedAsset as Texture2D;
 							avatarPic.visible = true;
 							avatarPic.SetDirty();
 						}
