@@ -199,16 +199,16 @@ public class USMultiplayerRewardRoot : UIScript {
 				
 			
 			
-			UITextArea title2 = award.FindWidget("Event Name", true) as UITextArea;
-			if (title2 != null)
+			UITextArea awardTitle = award.FindWidget("Event Name", true) as UITextArea;
+			if (awardTitle != null)
 			{
-				title2.text = quest.jsonData.FindChild ("Task_Title").AsString();
+				awardTitle.text = quest.jsonData.FindChild ("Task_Title").AsString();
 			}
 			
-			UITextArea description2 = award.FindWidget("Event Description", true) as UITextArea;
-			if (description2 != null)
+			UITextArea awardDescription = award.FindWidget("Event Description", true) as UITextArea;
+			if (awardDescription != null)
 			{
-				description2.text = quest.jsonData.FindChild ("Task_Complete2").AsString();
+				awardDescription.text = quest.jsonData.FindChild ("Task_Complete2").AsString();
 			}
 			
 			// Slot names do not match their contents: Reward 1 shows experience, Reward 2 shows
