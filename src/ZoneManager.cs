@@ -390,12 +390,12 @@ public class ZoneManager : BaseCommunicationManager
 			return;
 		}
 		currentTargetZoneId = zoneId;
-		if (zoneId.ObjectType == 16 && currentZone != null && currentZone.zone.oid == zoneId && !isInBuilding)
+		if (zoneId.ObjectType == MelsaVoObjectTypes.ZONE && currentZone != null && currentZone.zone.oid == zoneId && !isInBuilding)
 		{
 			Debugger.Log("we are already in the zone: " + zoneId);
 			return;
 		}
-		if (zoneId.ObjectType == 191 && currentZone != null && currentZone.oid == zoneId && !isInBuilding)
+		if (zoneId.ObjectType == MelsaVoObjectTypes.ZONE_INSTANCE && currentZone != null && currentZone.oid == zoneId && !isInBuilding)
 		{
 			Debugger.Log("we are already in the zone");
 			return;
