@@ -57,7 +57,7 @@ public static class GameHost
 				// RemoveOriginalScene keeps (QAToolsUI.cs:145); they open nothing while the debugger is off.
 				config.AddComponent<QAToolsManager>();
 				// The analytics plug-in, whose tracker takes the game's hits from the login on
-				// (BIManager.cs:38-44), with the settings GameSettings.cs:273-281 gives it.
+				// (BIManager.cs:38-44), with the settings GameSettings.cs:268-276 gives it.
 				config.AddComponent<Analytics>();
 				new GameObject("GetConfigurationFile").AddComponent<GetConfigurationFile>().configGO = config;
 				break;
