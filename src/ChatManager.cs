@@ -372,7 +372,7 @@ public class ChatManager : BaseCommunicationManager
     protected void PrivateChatErrorHandler(GSFSession session, GSFErrorMessage response, GSFRequestMessage request, params object[] viewContext)
     {
         Debugger.LogError(GSFErrorMessageHelper.GetErrorResponseMessage(response));
-        if (response.AppCode == 222 || response.AppCode == 266)
+        if (response.AppCode == GSFUserAC.CRISP_UNAVAILABLE || response.AppCode == GSFUserAC.CRISP_NOT_RESPONDING)
         {   
             MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Warning, "AW Admin", Localization.Instance.Get("LOC_Chat_Error"));
         }
@@ -510,7 +510,7 @@ public class ChatManager : BaseCommunicationManager
 
     protected override void ErrorHandler(GSFSession session, GSFErrorMessage response, GSFRequestMessage request, params object[] viewContext)
     {
-        if (response.AppCode == 222 || response.AppCode == 266)
+        if (response.AppCode == GSFUserAC.CRISP_UNAVAILABLE || response.AppCode == GSFUserAC.CRISP_NOT_RESPONDING)
         {
             MessageDialogManager.Instance.Create(MessageDialogManager.MessageType.Warning, "AW Admin", Localization.Instance.Get("LOC_Chat_Error"));
         }
