@@ -247,7 +247,7 @@ public class InventoryManager : BaseCommunicationManager
                 instanceIds.Add(playerItemOid);
             }
 
-            UserServiceCall(20, new GSFGetInventoryObjectsSvc.GSFRequest(itemCategoryIDs: null,
+            UserServiceCall(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, new GSFGetInventoryObjectsSvc.GSFRequest(itemCategoryIDs: null,
                                                                          containerID: null,
                                                                          playerItemIDs: instanceIds),
                                  new GSFSession.CallResponseHandler(GetInventoryObjectsUpdateHandler), new GSFSession.CallErrorHandler(ItemAwardedErrorHandlerInventory));
@@ -967,7 +967,7 @@ public class InventoryManager : BaseCommunicationManager
     //--------------------------------------------------------------------------
     void GetInventoryObjects(GSFOID inventoryTypeId, GSFOID containerId)
     {  
-		UserServiceCall(20, new GSFGetInventoryObjectsSvc.GSFRequest(
+		UserServiceCall(GSFUserMessageTypes.GET_INVENTORY_OBJECTS, new GSFGetInventoryObjectsSvc.GSFRequest(
 			containerID: containerId),
 			new GSFSession.CallResponseHandler(GetInventoryObjectsResponseHandler), new GSFSession.CallErrorHandler(ErrorHandlerInventory));
     }
@@ -977,7 +977,7 @@ public class InventoryManager : BaseCommunicationManager
     //--------------------------------------------------------------------------
     public void GetItemCategories()
   	{
-  		UserServiceCall(137, new GSFGetItemCategoriesSvc.GSFRequest(), 
+  		UserServiceCall(GSFUserMessageTypes.GET_CMS_ITEMCATEGORIES, new GSFGetItemCategoriesSvc.GSFRequest(), 
 			new GSFSession.CallResponseHandler(GetItemCategoriesResponseHandler), new GSFSession.CallErrorHandler(ErrorHandler));
   	}
   	
@@ -1002,19 +1002,19 @@ public class InventoryManager : BaseCommunicationManager
     //--------------------------------------------------------------------------
     public void MoveInventoryItem(GSFOID targetId, GSFOID destinationId, int? destinationType, short? ordinal)
     {
-		UserServiceCall(94, new GSFMoveInventoryItemSvc.GSFRequest(targetId, destinationId, destinationType, ordinal),
+		UserServiceCall(GSFUserMessageTypes.MOVE_INVENTORY_ITEM, new GSFMoveInventoryItemSvc.GSFRequest(targetId, destinationId, destinationType, ordinal),
 			new GSFSession.CallResponseHandler(MoveInventoryItemResponseHandler), new GSFSession.CallErrorHandler(ErrorHandler));
     }
     
     public void SwapInventoryItem(GSFOID firstItemId, GSFOID secondItemId)
     {
-		UserServiceCall(95, new GSFSwapInventoryItemsSvc.GSFRequest(firstItemId, secondItemId),
+		UserServiceCall(GSFUserMessageTypes.SWAP_INVENTORY_ITEMS, new GSFSwapInventoryItemsSvc.GSFRequest(firstItemId, secondItemId),
 			new GSFSession.CallResponseHandler(SwapInventoryItemResponseHandler), new GSFSession.CallErrorHandler(ErrorHandler));
     }
     
     public void ConsumeInventoryItem(GSFOID inventoryId)
     {
-		UserServiceCall(93, new GSFConsumeInventoryItemSvc.GSFRequest(
+		UserServiceCall(GSFUserMessageTypes.CONSUME_INVENTORY_ITEM, new GSFConsumeInventoryItemSvc.GSFRequest(
 			inventoryID: inventoryId),
 			new GSFSession.CallResponseHandler(ConsumeInventoryItemResponseHandler), new GSFSession.CallErrorHandler(ErrorHandler));
     }
@@ -1052,7 +1052,7 @@ public class InventoryManager : BaseCommunicationManager
         // earlier callback. Detach, cancel and attached-items requests follow the same rule.
         mAttachItemCallback = callback;
 
-        UserServiceCall(110, new GSFDressAvatarSvc.GSFRequest(
+        UserServiceCall(GSFUserMessageTypes.DRESS_AVATAR, new GSFDressAvatarSvc.GSFRequest(
             inventoryID: inventoryId,
             playerAvatarID: ClientManager.Instance.player.activePlayerAvatar.oid,
             slotID: slotId
@@ -1067,7 +1067,7 @@ public class InventoryManager : BaseCommunicationManager
         
         mDetachItemCallback = callback;
         
-        UserServiceCall(176, new GSFUndressAvatarSvc.GSFRequest(
+        UserServiceCall(GSFUserMessageTypes.UNDRESS_AVATAR, new GSFUndressAvatarSvc.GSFRequest(
             playerAvatarID: ClientManager.Instance.player.activePlayerAvatar.oid,
             inventoryIDs: itemList
 		),
@@ -1079,7 +1079,7 @@ public class InventoryManager : BaseCommunicationManager
         mAttachedItemsCallback = callback;
         mAttachedItemsCallData = callData;
     
-        UserServiceCall(102, new GSFGetAvatarItemsSvc.GSFRequest(
+        UserServiceCall(GSFUserMessageTypes.GET_AVATAR_ITEMS, new GSFGetAvatarItemsSvc.GSFRequest(
             playerAvatarID: ClientManager.Instance.player.activePlayerAvatar.oid,
             playerID: ClientManager.Instance.player.oid),
     		new GSFSession.CallResponseHandler(GetAttachedInventoryItemsResponseHandler), new GSFSession.CallErrorHandler(GetAttachedInventoryItemsErrorHandler));
@@ -1090,7 +1090,7 @@ public class InventoryManager : BaseCommunicationManager
         mAttachedItemsCallback = callback;
         mAttachedItemsCallData = callData;
     
-        UserServiceCall(102, new GSFGetAvatarItemsSvc.GSFRequest(
+        UserServiceCall(GSFUserMessageTypes.GET_AVATAR_ITEMS, new GSFGetAvatarItemsSvc.GSFRequest(
             playerAvatarID: playerAvatarId,
             playerID: playerId),
 			new GSFSession.CallResponseHandler(GetAttachedInventoryItemsResponseHandler), new GSFSession.CallErrorHandler(GetAttachedInventoryItemsErrorHandler));
@@ -1102,7 +1102,7 @@ public class InventoryManager : BaseCommunicationManager
         
         // The same item id is passed as both subject and target, with the inventory id as context,
         // for one unit.
-        UserServiceCall(316, new GSFAddEventSvc.GSFRequest(
+        UserServiceCall(GSFUserMessageTypes.ADD_EVENT, new GSFAddEventSvc.GSFRequest(
             new GSFOID(322570323317856697L),
             itemId, // subject
             inventoryId, // context
@@ -1113,7 +1113,7 @@ public class InventoryManager : BaseCommunicationManager
 
 	public void GetCMSItemById(GSFOID itemId, ItemCallback callback, GSFPlayerItem playerItem)
 	{
-		UserServiceCall(569, new GSFGetItemByIdSvc.GSFRequest(
+		UserServiceCall(GSFUserMessageTypes.GET_ITEM_BY_ID, new GSFGetItemByIdSvc.GSFRequest(
 		    itemID: itemId),
 				new GSFSession.CallResponseHandler(GetItemByIdResponseHandler), new GSFSession.CallErrorHandler(GetItemByIdErrorHandler), callback, playerItem);
 	}

@@ -26,7 +26,7 @@ internal class JournalAccountLinkingServices : IJournalServices
         mExternalSiteMapCallback = externalSiteMapCallback;
 
         // Service id must match the external site map fetch request on the server.
-        UserServiceCall(527, 
+        UserServiceCall(GSFUserMessageTypes.GET_PLAYER_EXTERNAL_SITE_MAP, 
             new GSFGetPlayerExternalSiteMapSvc.GSFRequest(null),
             GetExternalSiteMapHandler,
             ErrorHandler);
@@ -34,7 +34,7 @@ internal class JournalAccountLinkingServices : IJournalServices
 
     public void SetExternalSiteMap(string siteMap, string token)
     {
-        UserServiceCall(528, 
+        UserServiceCall(GSFUserMessageTypes.SET_PLAYER_EXTERNAL_SITE_MAP, 
             new GSFSetPlayerExternalSiteMapSvc.GSFRequest(null, siteMap, null, token),
             SetExternalSiteMapHandler,
             ErrorHandler);
