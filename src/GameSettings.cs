@@ -39,6 +39,7 @@ public static class GameSettings {
 	public static string syncServerIP = string.Empty;
 	
 	private static string mSyncServerToken = string.Empty;
+	private static string mPassword = string.Empty;
 
 	// //////////////////////server url
 	public static string serverIP = "203.0.113.10";
@@ -142,17 +143,18 @@ public static class GameSettings {
 	}
 	
 	public static bool firstUse {
-	   get { return String.IsNullOrEmpty(PlayerPrefs.GetString("Password")); }
+	   get { return String.IsNullOrEmpty(PlayerPrefs.GetString("UserName")); }
 	}
 	public static string username
     {
         get { return PlayerPrefs.GetString("UserName"); }
         set { PlayerPrefs.SetString("UserName", value); }
     }
+    // Kept for this session only (its retries and logins again), never saved on the machine.
     public static string password
     {
-           get { return PlayerPrefs.GetString("Password"); }
-           set { PlayerPrefs.SetString("Password", value); }
+           get { return mPassword; }
+           set { mPassword = value ?? string.Empty; }
     }
     public static string pin
     {

@@ -329,6 +329,17 @@ public class HostSettingsTests : IDisposable
 		Assert.Equal(0, OptionsLoader.Instance.options.AllGameOptions.music);
 		Assert.False(ResolutionManager.Instance.playerNames);
 	}
+
+	[Fact]
+	public void TheLoginKeepsThePasswordForTheSessionAndSavesOnlyTheName()
+	{
+		// The session logs in again with it (ClientManager.cs:314-316); the machine keeps the name.
+		Assert.Equal("player", GameSettings.password);
+		string saved = File.ReadAllText(PlayerPrefs.FilePath);
+		Assert.Contains("UserName\tplayer", saved);
+		Assert.DoesNotContain("Password", saved);
+		Assert.False(PlayerPrefs.HasKey("Password"));
+	}
 }
 
 /// <summary>
