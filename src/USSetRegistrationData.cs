@@ -27,9 +27,9 @@ public class USSetRegistrationData : UIScript
 	public override void OnMouseClick(KeyCode key, Vector2 pos)
 	{
 		if (type == typeof(UICheckbox)) {
-			// Sends the checkbox's name, not its checked state; SetData treats "free" as true only
-			// if the name is "true".
-			RegistrationManager.Instance.SetData( property, (owner as UICheckbox).name );
+			// Sends the checkbox's checked state, after the click's toggle; SetData treats "free" as
+			// true only for "true".
+			RegistrationManager.Instance.SetData( property, (owner as UICheckbox).isChecked ? "true" : "false" );
 		}
 	}
 

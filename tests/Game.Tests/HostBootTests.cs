@@ -103,6 +103,27 @@ public class HostBootTests : IDisposable
 	}
 
 	[Fact]
+	public void ARegistrationCheckboxSetsItsValueToWhetherItIsChecked()
+	{
+		// A sign-up form's checkbox for the free account, over the login screen: a click checks it.
+		Layout("UICheckbox = Free Box\n{\nLeft = 0, 10\nRight = 0, 60\nTop = 0, 10\nBottom = 0, 40\nReceives Events = All\nScript = USSetRegistrationData\n{\nProperty = free\n}\n}\n");
+		Assert.True(GameHost.Click("Free Box"));
+		Assert.True(WorldBoot.RunUntil(() => RegistrationManager.Instance.currentData.free, 100));
+		// A moment later, as a hand clicks, it is unchecked again.
+		WorldBoot.RunUntil(() => false, 40);
+		Assert.True(GameHost.Click("Free Box"));
+		Assert.True(WorldBoot.RunUntil(() => !RegistrationManager.Instance.currentData.free, 100));
+		Assert.False(((UICheckbox)UIManager.Instance.root.FindWidget("Free Box")).isChecked);
+	}
+
+	// A layout's widgets, added to the screen's and laid out over the next frames.
+	private static void Layout(string widgets)
+	{
+		UIManager.Instance.SerializeFrom(TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("UI\n{\nLayout\n{\n" + widgets + "}\n}\n")));
+		WorldBoot.RunUntil(() => false, 5);
+	}
+
+	[Fact]
 	public void ADisconnectsMessageOKLogsOut()
 	{
 		GameHost.Click("Username Text");
