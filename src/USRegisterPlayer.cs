@@ -47,6 +47,7 @@ public class USRegisterPlayer : USFrameAwareScript
 
     private bool                                            mValidData              = false;
     private bool                                            mValidatingName         = false;
+    private bool                                            mSubmitWaiting          = false;
     private string                                          mErrorMessage           = string.Empty;
     private UIWidget                                        mRoot                   = null;
     private UIEditableArea                                  mNameInput              = null;
@@ -149,6 +150,7 @@ public class USRegisterPlayer : USFrameAwareScript
     /// </summary>
     private void ContinueValidation()
     {
+        mSubmitWaiting = false;
         // Data validation was trigger via IrZing, continue checking rest of data
         
         if (!mValidData)
@@ -212,11 +214,14 @@ public class USRegisterPlayer : USFrameAwareScript
     //---------------------------------------------
     private void ValidateName(object param)
     {
-        // While a server check of the name is pending, every further call returns at once and its
-        // param is dropped. Only the pending check can resume a submit.
+        // While a server check of the name is pending, every further call returns at once. A
+        // submit among them waits, and the pending check's callbacks resume it.
         if (mValidatingName)
         {
-            // We are in the process of validating we just take the last update to the name and run that.
+            if (param != null)
+            {
+                mSubmitWaiting = true;
+            }
             return;
         }
 
@@ -581,7 +586,7 @@ public class USRegisterPlayer : USFrameAwareScript
             EventReceiver.TriggerEvent("NameErrorText", mErrorMessage);
             mValidatingName = false;
 
-            if (param != null)
+            if (param != null || mSubmitWaiting)
             {
                 ContinueValidation();
             }
@@ -591,7 +596,8 @@ public class USRegisterPlayer : USFrameAwareScript
 
     /// <summary>
     /// Last step of the name check. It clears mValidatingName so later edits are checked again.
-    /// Only a submit (non-null param) goes on to the remaining fields.
+    /// Only a submit (non-null param, or one that waited for this check) goes on to the remaining
+    /// fields.
     /// </summary>
     private void CheckNameAvailabilityHandler(bool valid, object param)
     {
@@ -611,7 +617,7 @@ public class USRegisterPlayer : USFrameAwareScript
         EventReceiver.TriggerEvent("NameErrorText", mErrorMessage);
         mValidatingName = false;
 
-        if (param != null)
+        if (param != null || mSubmitWaiting)
         {
             ContinueValidation();
         }

@@ -103,6 +103,34 @@ public class HostBootTests : IDisposable
 	}
 
 	[Fact]
+	public void ASubmitWhileTheNamesCheckIsWaitingGoesOnWhenItsAnswerComes()
+	{
+		// A sign-up form, filled in, over the login screen.
+		Layout("UIFrame = Sign Up\n{\nLeft = 0, 0\nRight = 0, 300\nTop = 0, 0\nBottom = 0, 300\nReceives Events = Children Only\n"
+			+ Field("UIEditableArea = Name Input", "newkid1") + Field("UIInterchangablePasswordInput = Password Input", "secret1")
+			+ Field("UIInterchangablePasswordInput = Confirm Password Input", "secret1") + Field("UIEditableArea = Email Input", "kid@example.com")
+			+ Field("UIEditableArea = Confirm Email Input", "kid@example.com") + "UIButton = Register\n{\nReceives Events = All\nScript = USRegisterPlayer\n}\n}\n");
+		bool approval = false;
+		EventDelegate shown = new EventDelegate { eventName = "ShowApproval", callback = p => approval |= (bool)p };
+		EventReceiver.RegisterEvent(shown);
+		try
+		{
+			// The user leaves each field in turn, the name's for the server to check it, and clicks
+			// Register before its answer comes.
+			foreach (string field in new[] { "Name", "Password", "ConfirmPassword", "Email", "ConfirmEmail" })
+			{
+				EventReceiver.TriggerEvent(field + "Entered: NoFocus");
+			}
+			UIManager.Instance.root.FindWidget("Register").OnMouseClick(KeyCode.Mouse0, Vector2.zero);
+			Assert.True(WorldBoot.RunUntil(() => approval, 300));
+		}
+		finally
+		{
+			EventReceiver.UnregisterEvent(shown);
+		}
+	}
+
+	[Fact]
 	public void ARegistrationCheckboxSetsItsValueToWhetherItIsChecked()
 	{
 		// A sign-up form's checkbox for the free account, over the login screen: a click checks it.
@@ -121,6 +149,12 @@ public class HostBootTests : IDisposable
 	{
 		UIManager.Instance.SerializeFrom(TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("UI\n{\nLayout\n{\n" + widgets + "}\n}\n")));
 		WorldBoot.RunUntil(() => false, 5);
+	}
+
+	// A form's field with its text typed in (black: GetInput reads black text only).
+	private static string Field(string widget, string text)
+	{
+		return widget + "\n{\nText = " + text + "\nText Color = 0, 0, 0\n}\n";
 	}
 
 	[Fact]
