@@ -15,9 +15,8 @@ public class AvatarPortrait : MonoBehaviour
 		{
 			ChangeParent();
 
-			// The camera is destroyed on the same frame it is reparented, and this component
-			// removes itself, so all of this runs at most once.
-			Destroy(mPortraitCam);
+			// The camera stays under the avatar, and this component removes itself, so all of this
+			// runs at most once.
 			Destroy(this);
 		}
 	}

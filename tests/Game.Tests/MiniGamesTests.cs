@@ -186,8 +186,8 @@ public class MiniGamesTests : IDisposable
 /// <summary>
 /// The rules the mini-games rest on, each through its own game's classes on the engine stand-in:
 /// the reward script's case of the last game, marbles, fishing, Angry Nix's tower, egg drop,
-/// the treasure hunter, the glider, throwing and ice cream. Each test starts and ends on an empty
-/// world.
+/// the treasure hunter, the glider, throwing and ice cream, with the avatar's clone, look and
+/// portrait camera pieces. Each test starts and ends on an empty world.
 /// </summary>
 public class MiniGamesRulesTests : IDisposable
 {
@@ -456,6 +456,26 @@ public class MiniGamesRulesTests : IDisposable
 		game.WinGame();
 		Assert.Equal(ThrowingGameScript.States.Done, script.state);
 		game.ExitGame();
+	}
+
+	// The player's avatar takes the portrait camera under its animated body, with its pose, and
+	// keeps it.
+	[Fact]
+	public void ThePlayersAvatarTakesThePortraitCameraUnderItsAnimatedBody()
+	{
+		GameObject camera = new GameObject("Portrait Camera", typeof(Camera));
+		camera.transform.localPosition = new Vector3(0f, 1f, 2f);
+		GameObject avatar = new GameObject("Player_Base(Clone)");
+		GameObject body = new GameObject("playerAnimation", typeof(Animation));
+		body.transform.parent = avatar.transform;
+		avatar.AddComponent<AvatarPortrait>();
+
+		PlayerLoop.Frame();
+		PlayerLoop.Frame();
+		Assert.Same(camera, GameObject.Find("Portrait Camera"));
+		Assert.Same(body.transform, camera.transform.parent);
+		Assert.Equal(new Vector3(0f, 1f, 2f), camera.transform.localPosition);
+		Assert.Null(avatar.GetComponent<AvatarPortrait>());
 	}
 
 	// Ice cream (a placeholder game) shows its point total and an exit button through the
