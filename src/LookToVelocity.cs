@@ -91,8 +91,8 @@ public class LookToVelocity : MonoBehaviour {
 			}
 		}
 		
-		// smoothTime is a rate multiplied by deltaTime, so larger values turn faster and 0 keeps
-		// the rotation unchanged.
-		transform.rotation = Quaternion.Lerp(transform.rotation, desiredRotation, smoothTime * Time.deltaTime);
+		// With smoothRotationChange on, smoothTime is a rate multiplied by deltaTime, so larger
+		// values turn faster; with it off the rotation is set at once.
+		transform.rotation = smoothRotationChange ? Quaternion.Lerp(transform.rotation, desiredRotation, smoothTime * Time.deltaTime) : desiredRotation;
 	}
 }

@@ -458,6 +458,22 @@ public class MiniGamesRulesTests : IDisposable
 		game.ExitGame();
 	}
 
+	// The look-to-velocity arrow, left at its defaults (no smoothing), faces along the body's
+	// velocity at once.
+	[Fact]
+	public void TheLookToVelocityArrowFacesAlongTheBodysVelocityAtOnce()
+	{
+		Rigidbody body = new GameObject("Ball").AddComponent<Rigidbody>();
+		body.useGravity = false;
+		body.velocity = new Vector3(2f, 0f, 0f);
+		LookToVelocity arrow = new GameObject("Arrow").AddComponent<LookToVelocity>();
+		arrow.observedRigidbody = body;
+		arrow.lookX = true;
+
+		PlayerLoop.Frame();
+		Assert.True(Vector3.Distance(Vector3.right, arrow.transform.forward) < 0.001f);
+	}
+
 	// The player's avatar takes the portrait camera under its animated body, with its pose, and
 	// keeps it.
 	[Fact]
