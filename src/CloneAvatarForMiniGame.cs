@@ -97,13 +97,14 @@ public class CloneAvatarForMiniGame : MonoBehaviour
 			mPlayerAniObj = tTmp.gameObject;
 		}
 
-		// With no placeholder child, the clone is only parented; layers, animation components and
-		// the callback are left out.
+		// With no placeholder child, the clone is added as a new child; both paths then get the
+		// layers, the animation setup and the callback below.
 		if(null == mPlayerAniObj)
 		{
 			GameObject tNewObj = GameObject.Instantiate(tPlayerBase.gameObject);
 			tNewObj.name = PLAYER_ANI_NAME;
 			tNewObj.transform.parent = this.transform;
+			mPlayerAniObj = tNewObj;
 		}
 		else
 		{
@@ -115,62 +116,60 @@ public class CloneAvatarForMiniGame : MonoBehaviour
 			GameObject.Destroy(mPlayerAniObj);
 			mPlayerAniObj = tNewObj;
 			mPlayerAniObj.transform.parent = this.transform;
+		}
 
-			// The clone copies the player's layers, so they are reset to this object's layer so
-			// the mini game camera sees it.
-			ChangeLayerInChildren(mPlayerAniObj,mPlayerAniObj.transform.parent.gameObject.layer);
+		// The clone copies the player's layers, so they are reset to this object's layer so
+		// the mini game camera sees it.
+		ChangeLayerInChildren(mPlayerAniObj,mPlayerAniObj.transform.parent.gameObject.layer);
 
-			if(mPlayerAniObj.transform.parent.parent.gameObject.GetComponent<CharacterAnimations>() != null)
-			{
-				mCharAnim = mPlayerAniObj.transform.parent.parent.gameObject.GetComponent<CharacterAnimations>();
-			}
-			else
-			{
-				// A new CharacterAnimations gets the player's names copied in; an existing one is
-				// kept unchanged.
-				mCharAnim = mPlayerAniObj.transform.parent.parent.gameObject.AddComponent<CharacterAnimations>();
-				CharacterAnimations tCharAnim = tPlayerBase.transform.parent.gameObject.GetComponent<CharacterAnimations>();
+		if(mPlayerAniObj.transform.parent.parent.gameObject.GetComponent<CharacterAnimations>() != null)
+		{
+			mCharAnim = mPlayerAniObj.transform.parent.parent.gameObject.GetComponent<CharacterAnimations>();
+		}
+		else
+		{
+			// A new CharacterAnimations gets the player's names copied in; an existing one is
+			// kept unchanged.
+			mCharAnim = mPlayerAniObj.transform.parent.parent.gameObject.AddComponent<CharacterAnimations>();
+			CharacterAnimations tCharAnim = tPlayerBase.transform.parent.gameObject.GetComponent<CharacterAnimations>();
 
-				mCharAnim.IdleNames.AddRange(tCharAnim.IdleNames);
-				mCharAnim.RunName = tCharAnim.RunName;
-				mCharAnim.SecondaryIdleNames.AddRange(tCharAnim.SecondaryIdleNames);
-				mCharAnim.WalkName = tCharAnim.WalkName;
-				mCharAnim.JumpAnimNames.AddRange(tCharAnim.JumpAnimNames);
-				mCharAnim.JumpApexNames.AddRange(tCharAnim.JumpApexNames);
-				mCharAnim.JumpFallingNames.AddRange(tCharAnim.JumpFallingNames);
-				mCharAnim.JumpLandingNames.AddRange(tCharAnim.JumpLandingNames);
-				mCharAnim.JumpRisingNames.AddRange(tCharAnim.JumpRisingNames);
-			}
+			mCharAnim.IdleNames.AddRange(tCharAnim.IdleNames);
+			mCharAnim.RunName = tCharAnim.RunName;
+			mCharAnim.SecondaryIdleNames.AddRange(tCharAnim.SecondaryIdleNames);
+			mCharAnim.WalkName = tCharAnim.WalkName;
+			mCharAnim.JumpAnimNames.AddRange(tCharAnim.JumpAnimNames);
+			mCharAnim.JumpApexNames.AddRange(tCharAnim.JumpApexNames);
+			mCharAnim.JumpFallingNames.AddRange(tCharAnim.JumpFallingNames);
+			mCharAnim.JumpLandingNames.AddRange(tCharAnim.JumpLandingNames);
+			mCharAnim.JumpRisingNames.AddRange(tCharAnim.JumpRisingNames);
+		}
 	
-			// One set is added per source set, so running Clone again on the same grandparent adds
-			// duplicates.
-			CharacterAnimationSet[] tCharAnims = tPlayerBase.transform.parent.gameObject.GetComponents<CharacterAnimationSet>();
+		// One set is added per source set, so running Clone again on the same grandparent adds
+		// duplicates.
+		CharacterAnimationSet[] tCharAnims = tPlayerBase.transform.parent.gameObject.GetComponents<CharacterAnimationSet>();
 
-			foreach(CharacterAnimationSet tAnimSet in tCharAnims)
-			{
-				CharacterAnimationSet tASet = mPlayerAniObj.transform.parent.parent.gameObject.AddComponent<CharacterAnimationSet>();
+		foreach(CharacterAnimationSet tAnimSet in tCharAnims)
+		{
+			CharacterAnimationSet tASet = mPlayerAniObj.transform.parent.parent.gameObject.AddComponent<CharacterAnimationSet>();
 
-				tASet.IdleNames.AddRange(tAnimSet.IdleNames);
-				tASet.name = tAnimSet.name;
-				tASet.RunName = tAnimSet.RunName;
-				tASet.SecondaryIdleNames.AddRange(tAnimSet.SecondaryIdleNames);
-				tASet.WalkName = tAnimSet.WalkName;
-				tASet.JumpAnimNames.AddRange(tAnimSet.JumpAnimNames);
-				tASet.JumpApexNames.AddRange(tAnimSet.JumpApexNames);
-				tASet.JumpFallingNames.AddRange(tAnimSet.JumpFallingNames);
-				tASet.JumpLandingNames.AddRange(tAnimSet.JumpLandingNames);
-				tASet.JumpRisingNames.AddRange(tAnimSet.JumpRisingNames);
-				tASet.Turn180LeftName = tAnimSet.Turn180LeftName;
-				tASet.Turn180RightName = tAnimSet.Turn180RightName;
-			}
+			tASet.IdleNames.AddRange(tAnimSet.IdleNames);
+			tASet.name = tAnimSet.name;
+			tASet.RunName = tAnimSet.RunName;
+			tASet.SecondaryIdleNames.AddRange(tAnimSet.SecondaryIdleNames);
+			tASet.WalkName = tAnimSet.WalkName;
+			tASet.JumpAnimNames.AddRange(tAnimSet.JumpAnimNames);
+			tASet.JumpApexNames.AddRange(tAnimSet.JumpApexNames);
+			tASet.JumpFallingNames.AddRange(tAnimSet.JumpFallingNames);
+			tASet.JumpLandingNames.AddRange(tAnimSet.JumpLandingNames);
+			tASet.JumpRisingNames.AddRange(tAnimSet.JumpRisingNames);
+			tASet.Turn180LeftName = tAnimSet.Turn180LeftName;
+			tASet.Turn180RightName = tAnimSet.Turn180RightName;
+		}
 
-			// Listeners hear only from the placeholder path, and only when the clone carries an
-			// Animation.
-			if(null != onFinishedClone && null != mPlayerAniObj.GetComponent<Animation>() )
-			{
-				onFinishedClone(mPlayerAniObj.GetComponent<Animation>());
-			}
-
+		// Listeners hear from both paths, but only when the clone carries an Animation.
+		if(null != onFinishedClone && null != mPlayerAniObj.GetComponent<Animation>() )
+		{
+			onFinishedClone(mPlayerAniObj.GetComponent<Animation>());
 		}
 
 

@@ -458,6 +458,27 @@ public class MiniGamesRulesTests : IDisposable
 		game.ExitGame();
 	}
 
+	// The egg drop's player: with no placeholder under it, the player's animated avatar is cloned
+	// under it all the same, on its layer, with the player's animation names on its parent.
+	[Fact]
+	public void TheEggDropsPlayerClonesTheAvatarWithItsAnimationsWithoutAPlaceholder()
+	{
+		GameObject avatar = new GameObject("Player_Base(Clone)", typeof(Rigidbody));
+		avatar.AddComponent<CharacterAnimations>().RunName = "sprint";
+		new GameObject("playerAnimation", typeof(Animation)).transform.parent = avatar.transform;
+		avatar.AddComponent<PlayerController>();
+		GameObject stage = new GameObject("Stage");
+		GameObject player = new GameObject("Player");
+		player.layer = 9;
+		player.transform.parent = stage.transform;
+
+		CloneAvatarForMiniGame clone = player.AddComponent<CloneAvatarForMiniGame>();
+		Assert.NotNull(clone.playerAnimation);
+		Assert.Same(player.transform, clone.playerAnimation.transform.parent);
+		Assert.Equal(9, clone.playerAnimation.gameObject.layer);
+		Assert.Equal("sprint", stage.GetComponent<CharacterAnimations>().RunName);
+	}
+
 	// The look-to-velocity arrow, left at its defaults (no smoothing), faces along the body's
 	// velocity at once.
 	[Fact]
