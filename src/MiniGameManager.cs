@@ -113,11 +113,11 @@ public class MiniGameManager
 			NotificationService<float>.RemoveListener("FrameUpdate", MoveToGameUpdate);
 			updateListener = false;
 			
-			// If the move-to-game poll was still registered, the task never reached the game. The
-			// earlier task is declined here.
-			if(mPrevAssociatedTask != null) {
-				mPrevAssociatedTask.Decline();
-				mPrevAssociatedTask = null;
+			// If the move-to-game poll was still registered, the accepted task never reached the
+			// game. It is declined here.
+			if(mAssociatedTask != null) {
+				mAssociatedTask.Decline();
+				mAssociatedTask = null;
 			}
 		}
 

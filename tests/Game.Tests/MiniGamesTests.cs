@@ -103,6 +103,44 @@ public class MiniGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => skye.quest != null && skye.quest.questAssets.oid == new GSFOID(4, 15, 0, 41), 600));
 	}
 
+	// A logout while Skye's task is accepted but its game's menu has not come yet declines the task,
+	// which never reached its game. The stand-in server answers the task's start in the same frame,
+	// so the user logs out as the acceptance comes.
+	[Fact]
+	public void SkyesTaskLoggedOutOfBeforeItsGamesMenuIsDeclined()
+	{
+		NPCController skye = null;
+		WorldBoot.ToSpringBay(() => (skye = WorldBoot.Npc("Skye")) != null);
+		WorldBoot.Type("stick right 1 0 1");
+		Assert.True(WorldBoot.RunUntil(() => skye.quest != null && !PlayerController.ignoreInput, 600));
+		WorldBoot.Type("click-object NPC_Skye");
+		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("[Accept]"), 300), GameHost.ScreenText());
+		Task task = null;
+		bool pending = false;
+		Task.StatusType loggedOut = Task.StatusType.Waiting;
+		CallbackDelegate<Task> logOut = accepted =>
+		{
+			if (task != null) return;
+			task = accepted;
+			pending = MiniGameManager.Instance.updateListener && MiniGameManager.Instance.associatedTask == task;
+			ClientManager.Instance.Logout(false);
+			loggedOut = task.Status;
+		};
+		NotificationService<Task>.AddListener("TaskAccepted", logOut);
+		try
+		{
+			WorldBoot.Type("click Accept");
+			Assert.True(WorldBoot.RunUntil(() => task != null, 300));
+		}
+		finally
+		{
+			NotificationService<Task>.RemoveListener("TaskAccepted", logOut);
+		}
+		Assert.True(pending);
+		Assert.Equal(Task.StatusType.Declined, loggedOut);
+		Assert.Null(MiniGameManager.Instance.associatedTask);
+	}
+
 	// Car driving: the car game from its trigger beside the arcade's: its game enters with the
 	// plays left today, and the close sends its score as its end.
 	[Fact]
