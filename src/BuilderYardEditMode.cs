@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Yard decorate mode: hides avatar and chat, lowers volume and drives the decoration camera.
@@ -6,9 +7,9 @@ using UnityEngine;
 public class BuilderYardEditMode : BuilderState
 {
 	/// <summary>
-	/// Holds only the last yardMovable collider's trigger flag; all are restored to this one value.
+	/// Each yardMovable collider's trigger flag from before editing, restored to it when editing ends.
 	/// </summary>
-	public bool mOldTrigger;
+	public Dictionary<Collider, bool> mOldTrigger = new Dictionary<Collider, bool>();
 
 	public  BuilderYardEditMode()
 		{
@@ -22,6 +23,7 @@ public class BuilderYardEditMode : BuilderState
     public static Vector3 direction = new Vector3(-1, -1, 0);
 
     int mCullingMask;
+    bool mSetUp;
 
     public override void SetupBuilderMode()
 	{
@@ -29,13 +31,14 @@ public class BuilderYardEditMode : BuilderState
 
 		mPlayerArea = GetPlayerArea();
 
-		// Without an area nothing is set up, yet EndBuilderMode still runs its full restore.
+		// Without an area nothing is set up, so EndBuilderMode leaves the volume and camera mask.
 		if( mPlayerArea == null )
 		{
 			Debug.LogError("NO PLAYER AREA");
 			return;
 		}
 
+        mSetUp = true;
         ChangeVolumeByFactor(false);
 
         ObjectIdentifier[] objectIdentifiers =  UnityEngine.Object.FindObjectsOfType(typeof(ObjectIdentifier)) as ObjectIdentifier[];
@@ -44,7 +47,7 @@ public class BuilderYardEditMode : BuilderState
         {
             if (oi.objectType == ObjectIdentifier.ObjectType.yardMovable)
             {
-                mOldTrigger = oi.gameObject.GetComponent<Collider>().isTrigger;
+                mOldTrigger[oi.gameObject.GetComponent<Collider>()] = oi.gameObject.GetComponent<Collider>().isTrigger;
                 // Colliders are made solid so raycasts while editing hit the yard objects.
                 oi.gameObject.GetComponent<Collider>().isTrigger = false;
                 
@@ -147,16 +150,20 @@ public class BuilderYardEditMode : BuilderState
 
         BuilderOptions.Instance.builderUpdateUI = null;
 
-        ChangeVolumeByFactor(true);
+        if (mSetUp)
+        {
+            ChangeVolumeByFactor(true);
 
-        CameraController.Instance.GetComponent<Camera>().cullingMask = mCullingMask;
+            CameraController.Instance.GetComponent<Camera>().cullingMask = mCullingMask;
+        }
 
         ObjectIdentifier[] objectIdentifiers = UnityEngine.Object.FindObjectsOfType(typeof(ObjectIdentifier)) as ObjectIdentifier[];
 
         foreach (ObjectIdentifier oi in objectIdentifiers)
         {
-            if (oi.objectType == ObjectIdentifier.ObjectType.yardMovable)
-                oi.gameObject.GetComponent<Collider>().isTrigger = mOldTrigger;
+            bool oldTrigger;
+            if (oi.objectType == ObjectIdentifier.ObjectType.yardMovable && mOldTrigger.TryGetValue(oi.gameObject.GetComponent<Collider>(), out oldTrigger))
+                oi.gameObject.GetComponent<Collider>().isTrigger = oldTrigger;
         }
 
 		BuilderOptions.Instance.ShowAvatar();

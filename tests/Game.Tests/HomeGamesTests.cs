@@ -173,6 +173,44 @@ public class HomeGamesTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
 	}
 
+	// Home builder and decorating: Decorate with the player off the yard's area sets nothing up, and
+	// leaving it then leaves the camera's layers and the sound as they were; back on the area, Done
+	// gives each yard area back its own trigger flag.
+	[Fact]
+	public void LeavingDecorateGivesBackTheCameraTheSoundAndEachYardAreasOwnTrigger()
+	{
+		LogInToYard();
+		Camera camera = CameraController.Instance.GetComponent<Camera>();
+		int layers = camera.cullingMask;
+		float volume = SoundManager.Instance.musicVolume;
+		// A second yard area, solid where the yard's own is a trigger.
+		GameObject lawn = new GameObject("Lawn");
+		lawn.transform.position = new Vector3(100f, 0f, 100f);
+		lawn.AddComponent<BoxCollider>();
+		lawn.AddComponent<ObjectIdentifier>().objectType = ObjectIdentifier.ObjectType.yardMovable;
+		Collider yard = GameObject.Find("Yard Area").GetComponent<Collider>();
+		Assert.True(yard.isTrigger);
+
+		Vector3 spot = PlayerController.Instance.transform.position;
+		PlayerController.Instance.transform.position = new Vector3(300f, 0f, 300f);
+		GameHost.TypeLine("click DecorateFilterYard");
+		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Decorate, 100));
+		Assert.Null(BuilderState.mPlayerArea);
+		PlayerController.Instance.transform.position = spot;
+		// A button takes one click in half a second (UIButton.cs:416-420).
+		WorldBoot.RunUntil(() => false, 20);
+		Decorate();
+		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);
+		WorldBoot.RunUntil(() => false, 20);
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
+
+		Assert.Equal(layers, camera.cullingMask);
+		Assert.Equal(volume, SoundManager.Instance.musicVolume, 4);
+		Assert.True(yard.isTrigger);
+		Assert.False(lawn.GetComponent<Collider>().isTrigger);
+	}
+
 	// Voting: the sign in the yard shows the yard's votes on its digits; a click on it casts a
 	// vote, which the server counts once: a second click, and the sign after a trip away and back,
 	// take no more.
