@@ -579,9 +579,8 @@ public class DecorationCamera : CameraScript
 
     public override void OnMouseScroll(float delta)
     {
-        // This gives the sign of the scroll. A zero delta gives NaN, and the clamp in Zoom then
-        // decides the result.
-        float dir = Mathf.Abs(delta) / delta;
+        // This gives the sign of the scroll; a zero delta zooms by nothing (Abs/delta would be NaN).
+        float dir = delta == 0 ? 0 : Mathf.Abs(delta) / delta;
 
         // Two steps of 0.05 make 0.5 dolly units per scroll notch.
         Zoom(0.05f * dir);

@@ -211,6 +211,23 @@ public class HomeGamesTests : IDisposable
 		Assert.False(lawn.GetComponent<Collider>().isTrigger);
 	}
 
+	// Home builder and decorating: a scroll of nothing leaves the decoration camera where it was.
+	[Fact]
+	public void TheDecorationCameraStaysPutOnAScrollOfNothing()
+	{
+		LogInToYard();
+		Decorate();
+		DecorationCamera camera = (DecorationCamera)CameraController.Instance.activeCamera;
+		WorldBoot.RunUntil(() => false, 10);
+		float dolly = camera.dolly;
+		Vector3 position = camera.transform.position;
+
+		camera.OnMouseScroll(0f);
+		WorldBoot.RunUntil(() => false, 10);
+		Assert.Equal(dolly, camera.dolly);
+		Assert.Equal(position, camera.transform.position);
+	}
+
 	// Voting: the sign in the yard shows the yard's votes on its digits; a click on it casts a
 	// vote, which the server counts once: a second click, and the sign after a trip away and back,
 	// take no more.
