@@ -50,8 +50,8 @@ public class ItemDeliveryParticleEffects
                         data.player = player;
                         data.synchronize = synchronize;
                         // Requests for the same path made before the load completes each start
-                        // their own load; the handler attaches only for the first to finish, so
-                        // later callers get no effect.
+                        // their own load; each handler attaches for its own caller, and the first
+                        // to finish caches the prefab.
                         DownloadManager.LoadAsset(gamePath, ParticleEffectsHandler, typeof(GameObject), data);
                     }    
                     else
@@ -140,10 +140,10 @@ public class ItemDeliveryParticleEffects
             if (!mParticlesDict.ContainsKey(path))
             {
                 mParticlesDict.Add(path, (GameObject)obj);
-                
-                PlayerData data = (PlayerData)param;
-                this.AttachToPlayer(path, data.player, data.synchronize);
             }
+
+            PlayerData data = (PlayerData)param;
+            this.AttachToPlayer(path, data.player, data.synchronize);
         }
     }
 

@@ -560,4 +560,23 @@ public class MicrogamesRulesTests : IDisposable
 		PlayerLoop.Frame();
 		Assert.Null(GameObject.Find("microGame"));
 	}
+
+	// Item delivery: its effect, asked for on two players before its file has loaded, goes on both.
+	[Fact]
+	public void ItemDeliverysEffectAskedForTwoPlayersWhileItLoadsGoesOnBoth()
+	{
+		GameTestSupport.DropQueuedLoads();
+		ItemDeliveryParticleEffects.Instance.CleanUp();
+		GameObject first = new GameObject("first");
+		new GameObject("BONCchest").transform.parent = first.transform;
+		GameObject second = new GameObject("second");
+		new GameObject("BONCchest").transform.parent = second.transform;
+		ItemDeliveryParticleEffects.Instance.AttachToPlayer("DeliveryGlow.unity3d", first, false);
+		ItemDeliveryParticleEffects.Instance.AttachToPlayer("DeliveryGlow.unity3d", second, false);
+		DownloadManager.Instance.Update();
+		ItemDeliveryParticleEffects.Instance.CleanUp();
+
+		Assert.NotNull(first.transform.Find("BONCchest/Particles"));
+		Assert.NotNull(second.transform.Find("BONCchest/Particles"));
+	}
 }
