@@ -34,10 +34,8 @@ internal class JournalProfileServices : IJournalServices
 		mProfileDO.joinDate             = joinDate.ToString("MMMM d, yyyy");
 		mProfileDO.userName             = GetNameUtil.GetWorldName(ClientManager.Instance.player);
 		mProfileDO.zingName             = gsfPlayer.activePlayerAvatar.name;
-		// The callback is stored only after GetPlayerStats runs, so that call reports to the
-		// previous caller, or to none on first use.
-		GetPlayerStats();
 		mSvcCallback                    = pCallback;
+		GetPlayerStats();
 	}
 	void GetPlayerStats()
 	{

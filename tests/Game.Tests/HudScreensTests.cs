@@ -436,6 +436,47 @@ public class HudServicesTests : IDisposable
 		}
 	}
 
+	// The journal: its profile goes to the one who asks for it, again at the same level, with the
+	// level's range the server gave.
+	[Fact]
+	public void TheJournalsProfileGoesToEachOneWhoAsksAtTheSameLevelToo()
+	{
+		GameTestSupport.Connect();
+		GSFPlayer before = ClientManager.Instance.player;
+		GSFPlayer player = new GSFPlayer();
+		player.playerName = "Player";
+		player.activePlayerAvatar = new GSFPlayerAvatar();
+		player.activePlayerAvatar.oid = new GSFOID(4, 11, 0, 1);
+		player.activePlayerAvatar.name = "Biscuit";
+		ClientManager.Instance.player = player;
+		// JournalProfileServices and its answer's type are internal to the game, reached as the
+		// profile tab reaches them.
+		System.Reflection.Assembly game = typeof(ClientManager).Assembly;
+		object services = game.GetType("JournalProfileServices").GetField("Instance").GetValue(null);
+		Type answer = game.GetType("IJournalServices+JournalProfileSvcResponse");
+		List<object> first = new List<object>(), second = new List<object>();
+		System.Reflection.MethodInfo add = typeof(List<object>).GetMethod("Add");
+		Func<object, int> nextLevelPts = profile => (int)profile.GetType().GetField("nextLevelPts").GetValue(profile);
+		try
+		{
+			services.GetType().GetMethod("Initialize").Invoke(services, null);
+			services.GetType().GetMethod("GetProfileInfo").Invoke(services, new object[] { Delegate.CreateDelegate(answer, first, add) });
+			Assert.True(GameTestSupport.RunUntil(() => first.Exists(profile => nextLevelPts(profile) == 400)));
+			int told = first.Count;
+
+			// Asked again at the same level: the new caller gets the profile, the first one nothing.
+			services.GetType().GetMethod("GetProfileInfo").Invoke(services, new object[] { Delegate.CreateDelegate(answer, second, add) });
+			object profile = Assert.Single(second);
+			Assert.Equal("Biscuit", profile.GetType().GetField("zingName").GetValue(profile));
+			Assert.Equal(400, nextLevelPts(profile));
+			Assert.Equal(told, first.Count);
+		}
+		finally
+		{
+			ClientManager.Instance.player = before;
+		}
+	}
+
 	// The journal: its play time counts each heartbeat after the first for the active avatar.
 	[Fact]
 	public void JournalPlayTimeCountsEachHeartbeatAfterTheFirstForTheActiveAvatar()
