@@ -76,7 +76,6 @@ public class QATravelZones : MonoBehaviour
 				mFPSLog = gameObject.AddComponent<FPSLog>();
 			}
 		}
-		UpdateCurrentZone();
 		// With no current zone, the name is "Yard" if the maze is initialized and "Home"
 		// otherwise. Spaces are stripped so "Yard" can be compared.
 		string text = (ZoneManager.Instance.currentZone == null) ? ((!BuilderOptions.Instance.MazeIsInitialized()) ? "Home" : "Yard") : ZoneManager.Instance.currentZone.zone.name.Replace(" ", string.Empty);
@@ -84,6 +83,7 @@ public class QATravelZones : MonoBehaviour
 		// goes back to the home yard.
 		if (text == "Yard")
 		{
+			UpdateCurrentZone();
 			ZoneManager.Instance.TravelToZone(mZones[mCurrentZone].oid);
 		}
 		else if (text != "Yard")
