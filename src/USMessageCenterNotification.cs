@@ -9,8 +9,7 @@ public class USMessageCenterNotification : UIScript
 
         foreach (MessageCenterNotification notif in MessageCenterManager.Instance.notifications)
         {
-            // A null widget is passed, so FillWidget returns at its guard for every notification.
-            FillWidget(null, notif);
+            FillWidget(owner, notif);
         }
 	}
     private void FillWidget(UIWidget widget, MessageCenterNotification notif)

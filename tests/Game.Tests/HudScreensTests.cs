@@ -477,6 +477,29 @@ public class HudServicesTests : IDisposable
 		}
 	}
 
+	// The message centre: a notification's widget shows the notification's text when it shows.
+	[Fact]
+	public void AMessageCentreNotificationsWidgetShowsItsTextWhenItShows()
+	{
+		Notification request = new Notification(new GSFOID(4, 1, 1, 2));
+		request.notificationType = NotificationTypes.FriendRequestPending;
+		request.notificationText = "Bud wants to be your friend.";
+		LinkedListNode<MessageCenterNotification> entry = MessageCenterManager.Instance.notifications.AddLast(new MessageCenterNotification(request));
+		try
+		{
+			UIWidget widget = new UIWidget();
+			UITextArea name = widget.AddWidget<UITextArea>("notif_name");
+			widget.AddScript<USMessageCenterNotification>();
+			widget.visible = false;
+			widget.visible = true;
+			Assert.Equal("Bud wants to be your friend.", name.text);
+		}
+		finally
+		{
+			MessageCenterManager.Instance.notifications.Remove(entry);
+		}
+	}
+
 	// The journal: its play time counts each heartbeat after the first for the active avatar.
 	[Fact]
 	public void JournalPlayTimeCountsEachHeartbeatAfterTheFirstForTheActiveAvatar()
