@@ -155,6 +155,7 @@ public class USQuestParticipantSlot : UIScript
         UIWidget parentWidget = owner.FindParentWidget(key);
         if (state == ParticipantState.None)
         {
+            parentWidget.visible = true;
             foreach (UIWidget w in parentWidget.children)
             {
                 if (w.name == "Gold " + dbNameSlot)

@@ -192,6 +192,40 @@ public class MobQuestRulesTests : IDisposable
 		}
 	}
 
+	// Group quests: a participant's slot, hidden while too few play, shows the player who joins.
+	[Fact]
+	public void AParticipantSlotHiddenWhileTooFewPlayShowsThePlayerWhoJoins()
+	{
+		GameTestSupport.Connect();
+		GSFPlayer before = ClientManager.Instance.player;
+		ClientManager.Instance.player = new GSFPlayer();
+		ClientManager.Instance.player.oid = new GSFOID(4, 1, 1, 1);
+		MultiplayerQuest quest = new MultiplayerQuest();
+		quest.AddParticipant(ClientManager.Instance.player.oid);
+		// The quest the player's group plays (set as the controller sets it when the quest is accepted).
+		object controller = typeof(QuestManager).GetField("mMultiPlayerQuestController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(QuestManager.Instance);
+		controller.GetType().GetField("mActiveQuest", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, quest);
+		UIWidget slot = new UIWidget();
+		slot.Init(null, "Player2");
+		UITextArea name = slot.AddWidget<UITextArea>("Name 2");
+		try
+		{
+			name.AddScript<USQuestParticipantSlot>();
+			Assert.False(slot.visible);
+
+			// Bud joins; his name comes from the server.
+			quest.AddParticipant(new GSFOID(4, 1, 1, 2));
+			Assert.True(GameTestSupport.RunUntil(() => name.text == "Bud"));
+			Assert.True(slot.visible);
+		}
+		finally
+		{
+			name.GetScript<USQuestParticipantSlot>()?.OnDestroy();
+			QuestManager.Instance.ClearActiveQuest(QuestType.Multiplayer);
+			ClientManager.Instance.player = before;
+		}
+	}
+
 	// The space race unshields new items until it is aborted.
 	[Fact]
 	public void SpaceRaceUnshieldsNewItemsUntilAborted()
