@@ -22,9 +22,6 @@ public class USToggleMobDetails : UIScript {
 	}
 	
 	public override void OnSerializeFrom(TreeNode node) {
-		// Resets the type each time a node is read, so a QuestType node must come after other tags
-		// to stick.
-		mDetails.questType = QuestType.Mobquest;
 		if (node.TagIs("Show")) {
 			mDetails.show = node.AsBool();
 		}

@@ -226,6 +226,29 @@ public class MobQuestRulesTests : IDisposable
 		}
 	}
 
+	// Mob quests: a details button sends the quest type its layout names, before its Show or after.
+	[Fact]
+	public void AMobDetailsButtonSendsTheQuestTypeItsLayoutNames()
+	{
+		TreeNode script = new TreeNode("Script", "USToggleMobDetails");
+		script.AddChild("QuestType", "WorldEvent");
+		script.AddChild("Show", true);
+		USToggleMobDetails button = (USToggleMobDetails)new UIWidget().AddScript(script);
+		USToggleMobDetails.UIQuestDetails details = null;
+		CallbackDelegate<USToggleMobDetails.UIQuestDetails> listener = sent => details = sent;
+		NotificationService<USToggleMobDetails.UIQuestDetails>.AddListener("ShowMobUIDetails", listener);
+		try
+		{
+			button.OnMouseClick(KeyCode.Mouse0, Vector2.zero);
+		}
+		finally
+		{
+			NotificationService<USToggleMobDetails.UIQuestDetails>.RemoveListener("ShowMobUIDetails", listener);
+		}
+		Assert.Equal(QuestType.WorldEvent, details.questType);
+		Assert.True(details.show);
+	}
+
 	// The space race unshields new items until it is aborted.
 	[Fact]
 	public void SpaceRaceUnshieldsNewItemsUntilAborted()
