@@ -292,15 +292,15 @@ public class UIRegion
 	}
 
 	/// <summary>
-	/// Right and bottom are shifted by left and top rather than by their own arguments, so the
-	/// whole region moves without changing size.
+	/// Each edge is moved by its own argument: equal left and right (or top and bottom) move the
+	/// region, different ones resize it.
 	/// </summary>
 	public void Adjust(float left, float top, float right, float bottom)
 	{
 		this.mRelativeLeft.mAbsolute += left;
 		this.mRelativeTop.mAbsolute += top;
-		this.mRelativeRight.mAbsolute += left;
-		this.mRelativeBottom.mAbsolute += top;
+		this.mRelativeRight.mAbsolute += right;
+		this.mRelativeBottom.mAbsolute += bottom;
 		this.mDimsChanged = true;
 	}
 

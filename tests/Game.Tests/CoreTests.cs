@@ -98,6 +98,25 @@ public class CoreTests : IDisposable
 		}
 	}
 
+	// The layout core: a widget adjusted at its edges, as a window resized by its corner is, moves
+	// each edge by its own amount, so it grows at its right and bottom and keeps its left and top.
+	[Fact]
+	public void AWidgetAdjustedAtItsRightAndBottomGrowsThereAndKeepsItsLeftAndTop()
+	{
+		UIWidget page = new UIWidget();
+		page.region.Update(new Vector2(400f, 300f), true);
+		UIWidget window = page.AddWidget<UIWidget>("Window");
+		window.region.SetRect(10f, 20f, 100f, 50f);
+		window.region.Update(page.region);
+
+		window.Adjust(0f, 0f, 30f, 40f);
+
+		Assert.Equal(10f, window.region.calculatedLeft);
+		Assert.Equal(20f, window.region.calculatedTop);
+		Assert.Equal(130f, window.region.calculatedWidth);
+		Assert.Equal(90f, window.region.calculatedHeight);
+	}
+
 	private static GSFAsset Asset(string name, string cdnId, string group)
 	{
 		GSFAsset asset = new GSFAsset();
