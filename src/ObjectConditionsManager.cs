@@ -36,8 +36,8 @@ class ObjectConditionsManager
 	}
 	
 	/// <summary>
-	/// The stored value is never compared; a known name only enables the check, and only
-	/// AccountType with "Free" can return true, taken from GameSettings.
+	/// A known name only enables the check. AccountType with "Free" is taken from GameSettings,
+	/// not from the stored value; any other condition matches when its stored value is the same.
 	/// </summary>
 	public bool Match(string condName, string value)
 	{
@@ -50,6 +50,8 @@ class ObjectConditionsManager
 				if(value == "Free")
 					return GameSettings.isFreePlayMode;
 				break;
+			default:
+				return mConditions[condName] == value;
  		}
 		return false;
 	}
