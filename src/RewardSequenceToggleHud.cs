@@ -30,15 +30,9 @@ public class RewardSequenceToggleHud : RewardSequenceBaseObject
         base.Begin();
         if (mSkip) return;
 
-        // A step that does not wait ends, and finishes the queue if it is last, before the HUD
-        // change below, so Finished runs before the toggle.
+        // The HUD is toggled before a step that does not wait ends, so the next step and, if this
+        // is last, the queue's finish see the HUD as set here.
         RewardSequenceAsyncManager.Instance.mCurrentQueableObject = this;
-        if (!mWaitToFinish)
-        {
-            End();
-            if (mLastInQueue)
-                Finished();
-        }
         if (mEnable)
         {
             HUDManager.Instance.ShowRewardSequenceHUD();
@@ -46,6 +40,12 @@ public class RewardSequenceToggleHud : RewardSequenceBaseObject
         else
         {
             HUDManager.Instance.HideRewardSequenceHUD();
+        }
+        if (!mWaitToFinish)
+        {
+            End();
+            if (mLastInQueue)
+                Finished();
         }
     }
 }
