@@ -298,10 +298,11 @@ public class TaskActionItem : TaskItem
         if (microgame.MicrogameConfiguration.triggerType == TriggerType.OnClickObject)
             microgameTriggered = false;
 
-        // Microgames that do not disable the player only credit the active mob quest on a win;
-        // nothing else happens here for them.
+        // Microgames that do not disable the player give the item back to Action and only credit
+        // the active mob quest on a win; nothing else happens here for them.
         if (microgame.MicrogameConfiguration.disablePlayer == false)
         {
+            _enabled = true;
             if (pResult.HasWon)
             {
                 Mobquest lMobQuest = QuestManager.Instance.GetActiveQuest(QuestType.Mobquest) as Mobquest;
