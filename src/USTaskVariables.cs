@@ -36,6 +36,7 @@ public class USTaskVariables : MonoBehaviour
 
     void IncrementCurrentCollect()
     {
+        bool wasFinished = mFinished;
         if (!mFinished)
         {
             ++mCollectCount;
@@ -48,8 +49,9 @@ public class USTaskVariables : MonoBehaviour
             }
         }
 
-        // Once finished, every further call sends biEvent and activates the next object again.
-        if (mFinished)
+        // Reaching the target sends biEvent and activates the next object, once; a further call
+        // does neither.
+        if (mFinished && !wasFinished)
         {
             if (!string.IsNullOrEmpty(biEvent))
             {
