@@ -174,6 +174,7 @@ public class Task
     public static bool isSpringZoneUnloaded = false;
     private float mCompletionEventEndTime = 0;
     private float mCinematicExpiryTime = 0;
+    private bool mAwaitingCinematicObject = false;
 	
 	//when requesting a task, we cap the delay to status animations that could result 
 	private static float mTaskRequestTime = 0f;
@@ -1284,20 +1285,26 @@ public class Task
             return;
         }
 
-        LoadAndAttachObject();
-
-        // Actions are added to CurrentActions before Accept is called on them, so an action that
-        // finishes inside Accept can already be removed.
-        foreach (string action in StarterActions)
+        // A retry while the cinematic object is awaited has attached the object, accepted the
+        // starter actions and teleported already.
+        if (!mAwaitingCinematicObject)
         {
-            CurrentActions.Add(Actions[action]);
-            Actions[action].Accept();
-        }
+            LoadAndAttachObject();
 
-        if (TeleportToTask)
-        {
-            TaskController.Instance.TeleportToTask(this);
+            // Actions are added to CurrentActions before Accept is called on them, so an action
+            // that finishes inside Accept can already be removed.
+            foreach (string action in StarterActions)
+            {
+                CurrentActions.Add(Actions[action]);
+                Actions[action].Accept();
+            }
+
+            if (TeleportToTask)
+            {
+                TaskController.Instance.TeleportToTask(this);
+            }
         }
+        mAwaitingCinematicObject = false;
 
         // adds the NPCWalk component and moves the object along
         if (TaskType == QuestTypes.FOLLOW)
@@ -1343,8 +1350,9 @@ public class Task
             if (CinematicObjectAsset == null)
             {
                 Debug.LogError("The object " + CinematicObject + " could not be found.");
-                // Retries the whole Accept every 30 frames until the object appears. The status
-                // stays Accepting meanwhile.
+                // Retries Accept every 30 frames until the object appears. The status stays
+                // Accepting meanwhile.
+                mAwaitingCinematicObject = true;
                 NotificationService<float>.AddListener("FrameUpdate", FrameUpdate);
                 return;
             }
