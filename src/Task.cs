@@ -1099,6 +1099,7 @@ public class Task
             Debugger.LogError("Critical Error: The rules data should be set");
             if (errorCallbacks.ContainsKey(task.Id) && errorCallbacks[task.Id] != null)
                 errorCallbacks[task.Id]();
+            return;
         }
 
         // returns the callback if there is a callback for the task
