@@ -131,6 +131,101 @@ public class ZonesPeopleTests : IDisposable
 		Assert.True(WorldBoot.RunUntil(() => GameHost.ScreenText().Contains("Lovely day at the bay"), 300));
 	}
 
+	// Tasks: a quest file without its Data is no task: its error is told, and the half-made task is
+	// not handed over as made.
+	[Fact]
+	public void AQuestFileWithoutItsDataReportsTheErrorAndHandsNoTaskOver()
+	{
+		LoginAchievementShown();
+		GSFQuest quest = new GSFQuest() { oid = new GSFOID(4, 15, 0, 951), assetMap = new Dictionary<string, List<GSFAsset>>() };
+		quest.assetMap["Treenode"] = new List<GSFAsset>() { new GSFAsset() { assetTypeName = "Treenode", cdnId = "World/NPC_Emotes.txt", resName = "World/NPC_Emotes.txt" } };
+		int errors = 0;
+		Task made = null;
+		Task.Create(quest, t => made = t, () => errors++);
+		Assert.True(WorldBoot.RunUntil(() => errors == 1, 300));
+		Assert.Null(made);
+	}
+
+	// Tasks: a cinematic task whose object is not in the scene yet waits for it, trying its accept
+	// again every 30 frames, with its starter action accepted once; the player quits it.
+	[Fact]
+	public void ACinematicTaskWaitingForItsObjectAcceptsItsStarterActionOnce()
+	{
+		LoginAchievementShown();
+		Task task = new Task(new GSFQuest() { oid = new GSFOID(4, 15, 0, 952) });
+		task.TaskType = QuestTypes.CINEMATIC;
+		task.CinematicObject = "ZonesPeople Cinematic";
+		WaitAction wait = new WaitAction(task);
+		task.Actions.Add("wait", wait);
+		task.StarterActions.Add("wait");
+		task.Accept(new GSFOID(4, 53, 0, 952));
+		Assert.True(WorldBoot.RunUntil(() => wait.accepts > 0, 300));
+		WorldBoot.RunUntil(() => false, 100);
+		Assert.Equal(Task.StatusType.Accepting, task.Status);
+		Assert.Equal(1, wait.accepts);
+		Assert.Single(task.CurrentActions);
+
+		task.Quit();
+		WorldBoot.RunUntil(() => false, 40);
+		Assert.Equal(Task.StatusType.Quitted, task.Status);
+		Assert.Equal(1, wait.accepts);
+	}
+
+	/// <summary>
+	/// Waits for the achievement the login brings to reach the message centre: a logout while it
+	/// still waits to show keeps it waiting in AchievementsNotificationManager, and later logins
+	/// show none.
+	/// </summary>
+	private static void LoginAchievementShown()
+	{
+		Assert.True(WorldBoot.RunUntil(() => ((UILabel)UIManager.Instance.root.FindWidget("NotificationNumber")).text == "1", 900));
+	}
+
+	/// <summary>A step that only counts its accepts.</summary>
+	private class WaitAction : TaskAction
+	{
+		public int accepts;
+
+		public WaitAction(Task task) : base(task, new TaskFinishCondition())
+		{
+		}
+
+		public override void Accept()
+		{
+			accepts++;
+			base.Accept();
+		}
+	}
+
+	// Reward sequences: a step that shows the reward HUD, then the last step, which hides it again
+	// without waiting, before its queue reports the sequence finished.
+	[Fact]
+	public void ARewardSequencesLastHudStepHidesTheRewardHudBeforeTheSequenceFinishes()
+	{
+		LoginAchievementShown();
+		RewardSequenceToggleHud show = new RewardSequenceToggleHud(TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("ToggleRewardHUD = show\n{\nEnable = true\n}\n")), "ZonesPeople Reward");
+		RewardSequenceToggleHud hide = new RewardSequenceToggleHud(TreeNode.FromBytes(System.Text.Encoding.UTF8.GetBytes("ToggleRewardHUD = hide\n{\nEnable = false\nLastInQueue = true\n}\n")), "ZonesPeople Reward");
+		List<bool> hudAtFinish = new List<bool>();
+		CallbackDelegate<bool> onFinished = f => hudAtFinish.Add(USHUDInterface.IsVisible);
+		NotificationService<bool>.AddListener("ZonesPeople Reward", onFinished);
+		try
+		{
+			show.Begin();
+			Assert.False(USHUDInterface.IsVisible);
+			Assert.True(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.RewardSequence));
+			Assert.Empty(hudAtFinish);
+			hide.Begin();
+		}
+		finally
+		{
+			NotificationService<bool>.RemoveListener("ZonesPeople Reward", onFinished);
+			RewardSequenceAsyncManager.Instance.mCurrentQueableObject = null;
+		}
+		Assert.Equal(new[] { true }, hudAtFinish);
+		Assert.True(USHUDInterface.IsVisible);
+		Assert.False(HUDManager.Instance.IsMenuVisible(HUDManager.MenuState.RewardSequence));
+	}
+
 	[Fact]
 	public void SandysTaskDeclinedWithCloseGivesTheCameraAndTheHandsBack()
 	{
@@ -470,6 +565,48 @@ public class ZonesPeopleRulesTests : IDisposable
 		ring.triggerActive = true;
 		pull.TriggerScripts();
 		Assert.True(bell.activeSelf);
+	}
+
+	// The intro's collection count: reaching the target reports it and plays the intro's next
+	// object, once; a further pickup does neither.
+	[Fact]
+	public void TheIntrosCollectionCountMovesTheIntroOnOnceWhenItsTargetIsReached()
+	{
+		Analytics.Tracker saved = Analytics.gua;
+		Analytics.gua = new Analytics.Tracker();
+		IntroManager.destroyed = false;
+		try
+		{
+			foreach (string step in new[] { "Intro Step 1", "Intro Step 2", "Intro Step 3" }) new GameObject(step);
+			IntroObjectController intro = new GameObject("Intro Objects").AddComponent<IntroObjectController>();
+			intro.objects.AddRange(new[] { "Intro Step 1", "Intro Step 2", "Intro Step 3" });
+			PlayerLoop.Frame();
+			Assert.Equal("Intro Step 1", IntroObjectController.Instance.currentObject.name);
+
+			// Half of the four shells: the second one collected reaches the target.
+			USTaskVariables count = new GameObject("Shells").AddComponent<USTaskVariables>();
+			count.percentageOfTotal = 0.5f;
+			List<CollectObject> shells = new List<CollectObject>();
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject shell = new GameObject("Shell");
+				shell.transform.parent = count.transform;
+				shells.Add(shell.AddComponent<CollectObject>());
+			}
+			shells[0].StartScript();
+			Assert.Equal("Intro Step 1", IntroObjectController.Instance.currentObject.name);
+			shells[1].StartScript();
+			Assert.Equal("Intro Step 2", IntroObjectController.Instance.currentObject.name);
+			shells[2].StartScript();
+			Assert.Equal("Intro Step 2", IntroObjectController.Instance.currentObject.name);
+			Assert.Equal(new[] { "screen /complete_nix" }, Analytics.gua.hits);
+			Assert.Equal(2, count.mCollectCount);
+		}
+		finally
+		{
+			Analytics.gua = saved;
+			IntroManager.Instance.DestroyIntroObjects();
+		}
 	}
 
 	/// <summary>Scripts are set up before their object wakes, as a scene's saved fields are.</summary>
