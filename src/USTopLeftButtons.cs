@@ -192,9 +192,9 @@ class USTopLeftButtons :
             mJournalTween.ReTween (positionChart [(int)buttons.Journal, (int)expandedState.isExpanded], positionChart [(int)buttons.Journal, (int)expandedState.isNotExpanded], 1.2f);
         }
 
-        // isPos1 flips independently of Expanded, so the friend and relationship buttons can fall
-        // out of step with the journal.
-        isPos1 = !isPos1;
+        // isPos1 follows Expanded, so the friend and relationship buttons move with the journal:
+        // to their first spots when Expanded is set, back to the second when it is cleared.
+        isPos1 = isInExpandedState ();
 
         if ( isPos1 )
         {

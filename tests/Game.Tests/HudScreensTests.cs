@@ -534,4 +534,23 @@ public class HudServicesTests : IDisposable
 			ClientManager.Instance.player = before;
 		}
 	}
+
+	// The top-left buttons: a click moves the journal, friend list and relationship buttons the
+	// same way, all to their first spots (the first click after they sprang out on hover).
+	[Fact]
+	public void TopLeftButtonsClickMovesTheJournalFriendAndRelationshipButtonsTheSameWay()
+	{
+		UIWidget bar = new UIWidget();
+		UIWidget journal = bar.AddWidget<UIWidget>("Journal");
+		UIWidget friends = bar.AddWidget<UIWidget>("FriendList");
+		UIWidget relations = bar.AddWidget<UIWidget>("NPC Relationships");
+		UIScript buttons = bar.AddWidget<UIWidget>("Toggle").AddScript("USTopLeftButtons");
+		for (int i = 0; i < 40; i++) PlayerLoop.Frame();
+
+		buttons.OnMouseClick(KeyCode.Mouse0, Vector2.zero);
+		for (int i = 0; i < 40; i++) PlayerLoop.Frame();
+		Assert.Equal(new Vector2(20f, 20f), journal.position);
+		Assert.Equal(new Vector2(0f, 20f), friends.position);
+		Assert.Equal(new Vector2(40f, 20f), relations.position);
+	}
 }
