@@ -116,8 +116,8 @@ public class CarCamera : MonoBehaviour
 		{
 			if (hitInfo.distance < distance)
 			{
-				// direction is not normalized, so this offset scales with the camera distance.
-				position = hitInfo.point + 0.1f * direction;
+				// The camera stops 0.1 short of the hit, on the target's side of the obstacle.
+				position = hitInfo.point - 0.1f * direction.normalized;
 			}
 		}
 		

@@ -568,4 +568,29 @@ public class MiniGamesRulesTests : IDisposable
 		Assert.Contains(drawn, d => d.kind == "Button" && d.text == "EXIT GAME");
 		Assert.Contains(drawn, d => d.kind == "Label" && d.text == "8");
 	}
+
+	// The car game's camera: a wall between the car and the camera puts the camera just in front
+	// of the wall, on the car's side.
+	[Fact]
+	public void CarCameraBehindAWallComesToJustInFrontOfItOnTheCarsSide()
+	{
+		Terrain.activeTerrain = new GameObject("Terrain").AddComponent<Terrain>();
+		GameObject car = new GameObject("Car");
+		CarCamera camera = new GameObject("Camera").AddComponent<CarCamera>();
+		camera.target = car.transform;
+		camera.Smooth = false;
+		GameObject wall = new GameObject("Wall");
+		wall.AddComponent<BoxCollider>().size = new Vector3(10f, 10f, 1f);
+		wall.transform.position = new Vector3(0f, 0f, -5f);
+		try
+		{
+			// The camera wants to be 10 behind the car; the wall's near face is 4.5 behind it.
+			PlayerLoop.Frame();
+			Assert.Equal(-4.4f, camera.transform.position.z, 2);
+		}
+		finally
+		{
+			Terrain.activeTerrain = null;
+		}
+	}
 }
