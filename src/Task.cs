@@ -1193,7 +1193,7 @@ public class Task
     public void PlayDescriptionAudio(Task task)
     {
         // offset -1 is for when the task objective audio is playing, repeat with the Descriptions queue currently one off
-        if (task.TaskIntroAudios.Count - 1 != task.Descriptions.Count)
+        if (task.TaskIntroAudios.Count > 0 && task.TaskIntroAudios.Count - 1 != task.Descriptions.Count)
         {
             SoundManager.Instance.Stop(task.TaskIntroAudios.Dequeue());
         }

@@ -146,6 +146,22 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Null(made);
 	}
 
+	// Tasks: Sandy's quest has a description but no intro audio; asking for its description audio
+	// plays nothing.
+	[Fact]
+	public void DescriptionAudioOfSandysQuestWithoutIntroAudioPlaysNothing()
+	{
+		LoginAchievementShown();
+		GSFQuest quest = new GSFQuest() { oid = new GSFOID(4, 15, 0, 954), assetMap = new Dictionary<string, List<GSFAsset>>() };
+		quest.assetMap["Treenode"] = new List<GSFAsset>() { new GSFAsset() { assetTypeName = "Treenode", cdnId = "World/Quest_Shells.txt", resName = "World/Quest_Shells.txt" } };
+		Task made = null;
+		Task.Create(quest, t => made = t, null);
+		Assert.True(WorldBoot.RunUntil(() => made != null, 300));
+		made.PlayDescriptionAudio(made);
+		Assert.Empty(made.TaskIntroAudios);
+		Assert.Single(made.Descriptions);
+	}
+
 	// Tasks: a cinematic task whose object is not in the scene yet waits for it, trying its accept
 	// again every 30 frames, with its starter action accepted once; the player quits it.
 	[Fact]
