@@ -726,18 +726,24 @@ public class Task
                             break;
 
                         case "finishrules":
-                            // Forces the finish rule's Amount to the required count. An Amount
-                            // already in the json is overwritten.
-                            if (node.FindChild("Amount") == null)
+                            // Forces the first rule's Amount to the required count of its own item
+                            // (the server's, else the json's) when the items came first; an Amount
+                            // already in the json is overwritten. Otherwise the rule keeps its own.
+                            TaskObjectInfo ruleItem = itemsParser == null ? null : itemsParser.Items.Find(info => info.Id == node.FindChild<string>("ItemId"));
+                            if (ruleItem != null)
                             {
-                                TreeNode item = new TreeNode("Amount", collectResult);
-                                // Requires a "Rule" child when Amount is missing; otherwise
-                                // FindChild returns null here.
-                                node.FindChild("Rule").AddChild(item);
-                            }
-                            else
-                            {
-                                node.FindChild("Amount").value = collectResult;
+                                collectResult = ruleItem.CollectAmount;
+                                if (node.FindChild("Amount") == null)
+                                {
+                                    TreeNode item = new TreeNode("Amount", collectResult);
+                                    // Requires a "Rule" child when Amount is missing; otherwise
+                                    // FindChild returns null here.
+                                    node.FindChild("Rule").AddChild(item);
+                                }
+                                else
+                                {
+                                    node.FindChild("Amount").value = collectResult;
+                                }
                             }
 
                             finishCondition = new TaskFinishCondition(node);
@@ -954,14 +960,19 @@ public class Task
                             break;
 
                         case "finishrules":
-                            if (node.FindChild("Amount") == null)
+                            TaskObjectInfo ruleItem = itemsParser == null ? null : itemsParser.Items.Find(info => info.Id == node.FindChild<string>("ItemId"));
+                            if (ruleItem != null)
                             {
-                                TreeNode item = new TreeNode("Amount", collectResult);
-                                node.FindChild("Rule").AddChild(item);
-                            }
-                            else
-                            {
-                                node.FindChild("Amount").value = collectResult;
+                                collectResult = ruleItem.CollectAmount;
+                                if (node.FindChild("Amount") == null)
+                                {
+                                    TreeNode item = new TreeNode("Amount", collectResult);
+                                    node.FindChild("Rule").AddChild(item);
+                                }
+                                else
+                                {
+                                    node.FindChild("Amount").value = collectResult;
+                                }
                             }
 
                             finishCondition = new TaskFinishCondition(node);
@@ -1042,14 +1053,19 @@ public class Task
                             break;
 
                         case "finishrules":
-                            if (node.FindChild("Amount") == null)
+                            TaskObjectInfo ruleItem = itemsParser == null ? null : itemsParser.Items.Find(info => info.Id == node.FindChild<string>("ItemId"));
+                            if (ruleItem != null)
                             {
-                                TreeNode item = new TreeNode("Amount", collectResult);
-                                node.FindChild("Rule").AddChild(item);
-                            }
-                            else
-                            {
-                                node.FindChild("Amount").value = collectResult;
+                                collectResult = ruleItem.CollectAmount;
+                                if (node.FindChild("Amount") == null)
+                                {
+                                    TreeNode item = new TreeNode("Amount", collectResult);
+                                    node.FindChild("Rule").AddChild(item);
+                                }
+                                else
+                                {
+                                    node.FindChild("Amount").value = collectResult;
+                                }
                             }
 
                             finishCondition = new TaskFinishCondition(node);

@@ -146,6 +146,32 @@ public class ZonesPeopleTests : IDisposable
 		Assert.Null(made);
 	}
 
+	// Tasks: a collection quest's finish rule keeps the count its file gives, also when the rule
+	// comes before the items and the server has no count for the item yet.
+	[Fact]
+	public void ACollectionQuestsFinishRuleBeforeItsItemsKeepsTheCountItsFileGives()
+	{
+		LoginAchievementShown();
+		string dir = GameTestSupport.TempFiles("Quest_Rules.txt", "Data\n{\nTask_Type = Straight Collection\n}\nFinishRules\n{\nRule\n{\nItemId = Shell\nAmount = 3\n}\n}\n"
+			+ "Items\n{\nItem\n{\nId = Shell\nGSFOid = 291889550848951001\nAssetBundle = Shell.unity3d\nCollectAmount = 3\n}\n}\n");
+		string deliveryURL = GameSettings.assetDeliveryURL;
+		GameSettings.assetDeliveryURL = "file://" + dir + "/";
+		try
+		{
+			GSFQuest quest = new GSFQuest() { oid = new GSFOID(4, 15, 0, 953), assetMap = new Dictionary<string, List<GSFAsset>>() };
+			quest.assetMap["Treenode"] = new List<GSFAsset>() { new GSFAsset() { assetTypeName = "Treenode", cdnId = "Quest_Rules.txt", resName = "Quest_Rules.txt" } };
+			Task made = null;
+			Task.Create(quest, t => made = t, null);
+			Assert.True(WorldBoot.RunUntil(() => made != null, 300));
+			Assert.Equal(3, made.Actions["collect"].GetAmountsForItemType()["Shell"]);
+		}
+		finally
+		{
+			GameSettings.assetDeliveryURL = deliveryURL;
+			System.IO.Directory.Delete(dir, true);
+		}
+	}
+
 	// Tasks: Sandy's quest has a description but no intro audio; asking for its description audio
 	// plays nothing.
 	[Fact]
