@@ -62,14 +62,16 @@ public class BuilderYardEditMode : BuilderState
 
 		itemList.Clear();
 
-		// itemList drops duplicate ids so each item gets one radial menu.
+		// itemList drops duplicate ids so each item gets one radial menu; an id the inventory does
+		// not know gets none.
 		foreach (var item in BuilderOptions.Instance.yardItems)
 		{
 			if (!itemList.Contains (item))
 			{
 				itemList.Add (item);
 				ItemBase m = InventoryManager.Instance.GetItemById(item);
-                MazeManager.Instance.AddMazeItemRadialMenu(m.playerItem.oid);
+				if (m != null)
+					MazeManager.Instance.AddMazeItemRadialMenu(m.playerItem.oid);
 			}
 			
 		}
