@@ -18,6 +18,7 @@ public class PlaceableMazeItem : MonoBehaviour
         {
             USDecoration deco = mOldMount.GetComponent<USDecoration>();
             deco.SetOccupied(false);
+            mOldMount = null;
         }
 
         // Here we've actually picked up the piece that is sitting on the piece that might be occupied so
