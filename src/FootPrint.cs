@@ -963,10 +963,9 @@ public class FootPrint : MonoBehaviour
         {
             gameObject.transform.parent = BuilderOptions.selectedMazePiece.transform;
         }
-        // Reflects the last object the ray hit, not only a parent that was set. A false result
-        // makes MouseRelease parent the item to the yard.
-        bool haveParent = closestMazeObject != null
-            && !closestMazeObject.name.Equals(gameObject.transform.name);
+        // True only when a parent was set here; a false result makes MouseRelease parent the item
+        // to the yard.
+        bool haveParent = objectOnMaze || BuilderOptions.selectedMazePiece != null;
         return haveParent;
     }
 }
