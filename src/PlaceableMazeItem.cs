@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 public class PlaceableMazeItem : MonoBehaviour 
 {
@@ -138,9 +139,9 @@ public class PlaceableMazeItem : MonoBehaviour
             List<string> zoneNameList = new List<string>();
             
             zoneNameList.Add(BuilderState.mPlayerArea.name);
-            // Rotation is sent as text with two decimals, for example "(0.00, 0.71, 0.00, 0.71)".
-            // Precision below 0.01 is lost.
-            string rot =  String.Format("({0:F2}, {1:F2}, {2:F2}, {3:F2})", gameObject.transform.rotation.x, gameObject.transform.rotation.y, gameObject.transform.rotation.z, gameObject.transform.rotation.w);
+            // Rotation is sent as text with two decimals and a decimal point in every culture, for
+            // example "(0.00, 0.71, 0.00, 0.71)". Precision below 0.01 is lost.
+            string rot =  String.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", gameObject.transform.rotation.x, gameObject.transform.rotation.y, gameObject.transform.rotation.z, gameObject.transform.rotation.w);
             MazeManager.Instance.PlaceMazeItem(inventoryId, null, null, gfsPos, rot, zoneNameList);
     
             // There is the possibility that the item we are seting up has sub components
