@@ -211,6 +211,92 @@ public class HomeGamesTests : IDisposable
 		Assert.False(lawn.GetComponent<Collider>().isTrigger);
 	}
 
+	// Home builder and decorating: a yard id that the inventory does not know (InventoryManager.GetItemById
+	// gives null) gets no radial menu, and Decorate still sets up the rest: the decoration camera on the yard.
+	[Fact]
+	public void DecorateWithAYardIdTheInventoryDoesNotKnowStillBringsTheDecorationCamera()
+	{
+		LogInToYard();
+		BuilderOptions.Instance.yardItems.Insert(0, new GSFOID(4, 24, 0, 99));
+		Decorate();
+		Assert.Equal("Yard Area", BuilderState.mPlayerArea.name);
+		Assert.True(CameraController.Instance.activeCamera is DecorationCamera);
+		WorldBoot.RunUntil(() => false, 20);
+		GameHost.TypeLine("click GreenDoneBTN");
+		Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
+	}
+
+	// Home builder and decorating: an item picked up from the surface it stands on and put back on the
+	// same surface marks that surface occupied again.
+	[Fact]
+	public void AnItemPickedUpFromASurfaceAndPutBackOnItLeavesTheSurfaceOccupied()
+	{
+		LogInToYard();
+		Decorate();
+		GameObject bench = Place(Bench);
+		GameObject planter = Place(Planter);
+		// A surface on the bench, of the planter's kind.
+		GameObject seat = new GameObject("MOUNT");
+		seat.transform.parent = bench.transform;
+		USDecoration surface = seat.AddComponent<USDecoration>();
+		surface.category = ItemType.Placable;
+		PlaceableMazeItem item = planter.GetComponent<PlaceableMazeItem>();
+		item.AttachAndPlaceItem(seat);
+		Assert.True(surface.GetOccupiedStatus());
+
+		item.ItemPickedUp();
+		Assert.False(surface.GetOccupiedStatus());
+		item.AttachAndPlaceItem(seat);
+		Assert.True(surface.GetOccupiedStatus());
+	}
+
+	// Home builder and decorating: an item that stood on another one, moved off it onto the yard's
+	// ground, belongs to the yard again.
+	[Fact]
+	public void AnItemMovedOffAnotherOntoTheGroundBelongsToTheYardAgain()
+	{
+		LogInToYard();
+		GameHost.TypeLine("stick left 0 -1 0.5");
+		Assert.True(WorldBoot.RunUntil(() => !GameHost.Typing, 200));
+		Decorate();
+		GameObject bench = Place(Bench);
+		GameObject planter = Place(Planter);
+		PlaceableMazeItem.AttachItem(planter, bench);
+		GameHost.TypeLine("drag " + Bench + " to Player_Base");
+		Assert.True(WorldBoot.RunUntil(() => !GameHost.Typing && bench.GetComponent<BuilderMovableObject>() == null, 100));
+		Assert.Equal("_Yard_Parent", bench.transform.parent.name);
+	}
+
+	// Home builder and decorating: a bench turned by a player whose numbers take a decimal comma
+	// (de-DE) is saved turned, and after a trip away and back stands turned.
+	[Fact]
+	public void ATurnSavedUnderADecimalCommaCultureIsKeptAfterATrip()
+	{
+		LogInToYard();
+		Decorate();
+		GameObject bench = Place(Bench);
+		float facing = bench.transform.eulerAngles.y;
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			GameHost.TypeLine("click RotateBTN");
+			Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.movementMode == BuilderOptions.MovementMode.Rotate, 10));
+			GameHost.TypeLine("click-object " + Bench);
+			Assert.True(WorldBoot.RunUntil(() => Mathf.Abs(Mathf.DeltaAngle(bench.transform.eulerAngles.y, facing - 45f)) < 1f, 100));
+			GameHost.TypeLine("click GreenDoneBTN");
+			Assert.True(WorldBoot.RunUntil(() => BuilderOptions.Instance.editMode == BuilderOptions.EditMode.Play, 100));
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+
+		TripAwayAndBack();
+		Assert.True(WorldBoot.RunUntil(() => (bench = GameObject.Find(Bench)) != null, 300));
+		Assert.True(Mathf.Abs(Mathf.DeltaAngle(bench.transform.eulerAngles.y, facing - 45f)) < 1f);
+	}
+
 	// Home builder and decorating: a scroll of nothing leaves the decoration camera where it was.
 	[Fact]
 	public void TheDecorationCameraStaysPutOnAScrollOfNothing()
