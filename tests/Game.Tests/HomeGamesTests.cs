@@ -234,6 +234,8 @@ public class HomeGamesTests : IDisposable
 		LogInToYard();
 		Decorate();
 		GameObject bench = Place(Bench);
+		GameHost.TypeLine("drag " + Bench + " to Player_Base");
+		Assert.True(WorldBoot.RunUntil(() => !GameHost.Typing, 100));
 		GameObject planter = Place(Planter);
 		// A surface on the bench, of the planter's kind.
 		GameObject seat = new GameObject("MOUNT");
